@@ -1,0 +1,12 @@
+namespace QUAREVIA.Trading.AlgoOrderMonitor.UIContract 
+{
+    /// <summary>
+    /// Kind of grid area, such as a cell or empty space.
+    /// </summary>
+    public enum AlgoOrderMonitorAreaType
+    {
+        Default,
+        Empty,
+        Cell
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    /// <summary>
+    /// Flag bits may be combined, so test one with a bitwise and rather than with equality;
+    /// NotConnected is the empty set.
+    /// </summary>
+    [Flags]
+    public enum ConnectionStatus
+    {
+        NotConnected = 0x00000000,
+        LoggedOn = 0x00000001,
+        Connected = 0x00000002,
+        NetworkOk = 0x00000004,
+        Unknown = 0x00000080
+    }
+}

@@ -1,0 +1,11 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum ExtendedOrderSide
+    {
+        /// <summary>
+        /// Default value, meaning no extended side was set.
+        /// </summary>
+        Undefined,
+        Short
+    }
+}

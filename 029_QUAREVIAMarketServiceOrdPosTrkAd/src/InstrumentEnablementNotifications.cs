@@ -1,0 +1,17 @@
+using System;
+
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    [Flags]
+    public enum InstrumentEnablementNotifications
+    {
+        /// <summary>
+        /// All is the two received flags combined, so a value equals All only once both have been
+        /// seen.
+        /// </summary>
+        None = 0x00,
+        AllowedInstrumentsEnablementsReceived = 0x01,
+        OrderOptionsEnablementsReceived = 0x02,
+        All = 0x03
+    }
+}

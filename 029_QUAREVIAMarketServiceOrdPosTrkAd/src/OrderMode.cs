@@ -1,0 +1,11 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum OrderMode
+    {
+        /// <summary>
+        /// Normal is the default value of this enum.
+        /// </summary>
+        Normal,
+        Bracket
+    }
+}

@@ -1,0 +1,12 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum OrderPlaceInQueueMode
+    {
+        /// <summary>
+        /// Lots is the default value of this enum.
+        /// </summary>
+        Lots,
+        Orders,
+        LotsAndOrders
+    }
+}

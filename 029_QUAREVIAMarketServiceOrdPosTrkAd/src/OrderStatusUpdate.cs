@@ -1,0 +1,15 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum OrderStatusUpdate
+    {
+        /// <summary>
+        /// Generic is the default value of this enum.
+        /// </summary>
+        Generic,
+        OrderPlaced,
+        ActionCancelled,
+        InActivate,
+        InModify,
+        InCancel
+    }
+}

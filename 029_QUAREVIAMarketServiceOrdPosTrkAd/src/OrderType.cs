@@ -1,0 +1,14 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum OrderType
+    {
+        /// <summary>
+        /// Default value, meaning no order type was set.
+        /// </summary>
+        Undefined,
+        Market,
+        Limit,
+        Stop,
+        StopLimit
+    }
+}

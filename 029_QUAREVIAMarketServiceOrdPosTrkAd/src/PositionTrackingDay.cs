@@ -1,0 +1,12 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum PositionTrackingDay
+    {
+        /// <summary>
+        /// Default value, meaning no day was chosen.
+        /// </summary>
+        Undefined,
+        Current,
+        Previous
+    }
+}

@@ -1,0 +1,14 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum TcaMetricType
+    {
+        /// <summary>
+        /// Default value; the others name the type a metric value is read as.
+        /// </summary>
+        Undefined,
+        Long,
+        Double,
+        String,
+        Boolean
+    }
+}

@@ -1,0 +1,14 @@
+namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
+{
+    public enum TradingInterface
+    {
+        /// <summary>
+        /// Any is the default value of this enum.
+        /// </summary>
+        Any,
+        HeadsUpDisplay,
+        OrderView,
+        ResponsiveDomTrader,
+        DynamicDomTrader
+    }
+}

@@ -1,0 +1,11 @@
+namespace QUAREVIA.Trading.FxQuoteboard.ControllerContract.Preferences
+{
+    /// <summary>
+    /// Stored as preference values, so the numbers must stay fixed.
+    /// </summary>
+    public enum CardSize
+    {
+        Small = 0,
+        Large = 1,
+    }
+}

@@ -1,0 +1,12 @@
+namespace QUAREVIA.CustomerExperience.Common
+{
+    /// <summary>Type of aggregating.</summary>
+    public enum AggregationGrouping
+    {
+        /// <summary>Time aggregation.</summary>
+        Time,
+        
+        /// <summary>Frequency aggregation.</summary>
+        Frequency
+    }
+}

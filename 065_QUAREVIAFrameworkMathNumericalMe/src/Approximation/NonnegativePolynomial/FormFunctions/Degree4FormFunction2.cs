@@ -1,0 +1,51 @@
+using QUAREVIA.Framework.Math.NumericalMethodsContract;
+
+namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePolynomial.FormFunctions
+{
+    /// <summary>
+    /// The form is -a²(x-L)(x-R)(x-L+a1²)(x-L+a2²). Both extra roots lie at or left of L, so those
+    /// factors are ≥ 0 and the leading -(x-L)(x-R) ≥ 0 keeps the whole product nonnegative.
+    /// </summary>
+    internal sealed class Degree4FormFunction2 : FormFunctionBase
+    {
+        private const uint PARAMETERSCOUNT = 3;
+
+        public Degree4FormFunction2(Interval approximationInterval) : base(approximationInterval, PARAMETERSCOUNT, new[] { 1.0, 0.1, 0.1 })
+        {
+        }
+
+        public override double CalculateValue(double x)
+        {
+            return -_a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * (x - _leftBound + _a[1] * _a[1]) *
+                                        (x - _leftBound + _a[2] * _a[2]);
+        }
+
+        public override double[] CalculateDerivatives(double x)
+        {
+            double temp = 2 * _a[0] * (x - _leftBound) * (x - _rightBound);
+            double temp1 = x - _leftBound + _a[1] * _a[1];
+            double temp2 = x - _leftBound + _a[2] * _a[2];
+
+            // Each derivative carries the leading minus sign; temp includes the factor 2a0.
+            _derivatives[0] = -temp * temp1 * temp2;
+            _derivatives[1] = -_a[0] * temp * _a[1] * temp2;
+            _derivatives[2] = -_a[0] * temp * temp1 * _a[2];
+
+            return _derivatives;
+        }
+
+        protected override double[] calculateCoefficients()
+        {
+            _coefficients[0] = -_a[0] * _a[0];
+            _coefficients[1] = _leftBound;
+            _coefficients[2] = _rightBound;
+            // Both derived roots are L minus a square.
+            _coefficients[3] = _leftBound - _a[1] * _a[1];
+            _coefficients[4] = _leftBound - _a[2] * _a[2];
+
+            return _coefficients;
+        }
+
+        private double[] _coefficients = new double[5];
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace QUAREVIA.IM.Domain.Data.Protocol
+{
+    [Serializable]
+    public enum ClientRequestReason
+    {
+        LiveChat,
+        WelcomeLiveChat
+    }
+}

@@ -1,0 +1,7 @@
+namespace QUAREVIA.Messaging.Service.ClientContract
+{
+	public interface IMessageCenter
+	{
+        void AddProvider(IMessageProvider provider);
+    }
+}

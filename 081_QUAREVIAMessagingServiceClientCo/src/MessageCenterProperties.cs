@@ -1,0 +1,10 @@
+using System;
+
+namespace QUAREVIA.Messaging.Service.ClientContract
+{
+	[Serializable]
+	public struct MessageCenterProperties
+	{
+		public bool IsLiveChatEnabled;
+	}
+}

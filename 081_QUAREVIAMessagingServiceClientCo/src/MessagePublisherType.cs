@@ -1,0 +1,7 @@
+namespace QUAREVIA.Messaging.Service.ClientContract
+{
+	public enum MessagePublisherType
+	{
+		SystemLog = 0,
+	}
+}

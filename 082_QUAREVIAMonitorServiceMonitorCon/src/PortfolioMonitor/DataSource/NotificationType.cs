@@ -1,0 +1,20 @@
+using System;
+
+namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource
+{
+    /// <summary>
+    /// Represents the type of notification used for cell and column notifications. See <see cref="QUAREVIA.Monitor.Domain.Data.Identifiers.INotificationInfo"/>.
+    /// </summary>
+    [Flags]
+    public enum NotificationType
+    {
+        /// <summary>
+        /// Flags enum: values combine, e.g. Background | CheckmarkIcon = 0x03. None (0) must stay
+        /// zero so a HasFlag test on it is always true.
+        /// </summary>
+        None = 0,
+        Background = 0x01,
+        CheckmarkIcon = 0x02,
+        RejectedOrExpired = 0x04
+    }
+}

@@ -1,0 +1,48 @@
+using QUAREVIA.Framework.Domain.Data;
+using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
+
+namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View
+{
+    /// <summary>
+    /// Enumeration of sorting order of the portfolio monitor columns.
+    /// </summary>
+    public enum SortOrder
+    {
+        /// <summary>
+        /// No sorting.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Ascending order of the column.
+        /// </summary>
+        Ascending,
+
+        /// <summary>
+        /// Descending order of the column.
+        /// </summary>
+        Descending
+    }
+
+
+    /// <summary>
+    /// Enumeration of types of rows sorting in the portfolio monitor.
+    /// </summary>
+    public enum SortingType
+    {
+        /// <summary>
+        /// Dynamic sorting according to the sorting column.
+        /// </summary>
+        Dynamic,
+
+        /// <summary>
+        /// As last time.
+        /// </summary>
+        LastUsed,
+
+        /// <summary>
+        /// As it is in monitor.
+        /// </summary>
+        Default,
+    }
+}

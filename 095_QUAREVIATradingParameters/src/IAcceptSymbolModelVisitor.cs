@@ -1,0 +1,7 @@
+namespace QUAREVIA.Trading.Parameters
+{
+	public interface IAcceptSymbolModelVisitor
+	{
+		void AcceptVisitor(ISymbolModelVisitor visitor);
+	}
+}

@@ -1,0 +1,8 @@
+namespace QUAREVIA.Trading.Parameters
+{
+    public enum ModelType
+    {
+        Spread,
+        Aggregation
+    }
+}

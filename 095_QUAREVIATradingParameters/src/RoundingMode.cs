@@ -1,0 +1,9 @@
+namespace QUAREVIA.Trading.Parameters
+{
+    public enum RoundingMode
+    {
+        Down,
+        Up,
+        Math
+    }
+}

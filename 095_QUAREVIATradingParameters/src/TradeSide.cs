@@ -1,0 +1,8 @@
+namespace QUAREVIA.Trading.Parameters
+{
+	public enum TradeSide
+	{
+		Buys,
+		Sells
+	}
+}

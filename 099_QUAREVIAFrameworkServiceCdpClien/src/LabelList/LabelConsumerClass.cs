@@ -1,0 +1,14 @@
+using System;
+
+namespace QUAREVIA.Framework.Service.CdpClientContract.LabelList
+{
+	/// <summary>
+	/// Monitor uses bit 1, leaving bit 0 unused.
+	/// </summary>
+	[Flags]
+	public enum LabelConsumerClass
+	{
+		None = 0,
+		Monitor = 1 << 1,
+	}
+}

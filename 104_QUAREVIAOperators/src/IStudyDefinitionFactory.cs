@@ -1,0 +1,10 @@
+namespace QUAREVIA.Operators
+{
+    public interface IStudyDefinitionFactory
+    {
+        /// <summary>
+        /// Builds a complete study definition.
+        /// </summary>
+        StudyDefinition Create();
+    }
+}

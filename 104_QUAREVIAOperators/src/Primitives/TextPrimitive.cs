@@ -1,0 +1,3 @@
+namespace QUAREVIA.Operators.Primitives
+{
+}

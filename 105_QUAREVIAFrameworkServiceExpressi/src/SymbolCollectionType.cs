@@ -1,0 +1,23 @@
+namespace QUAREVIA.Framework.Service.ExpressionResolutionManagerContract
+{
+    /// <summary>
+    /// Types of symbol collection.
+    /// </summary>
+    public enum SymbolCollectionType
+    {
+        /// <summary>
+        /// Represents an undefined value.
+        /// </summary>
+        Undefined = 0,
+
+        /// <summary>
+        /// Represents a set of instruments relating to other instruments. 
+        /// </summary>
+        RelatedInstruments,
+
+        /// <summary>
+        /// Represents symbols referenced by a formula.
+        /// </summary>
+        FormulaSymbols
+    }
+}

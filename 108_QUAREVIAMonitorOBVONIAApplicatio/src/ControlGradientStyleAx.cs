@@ -1,0 +1,17 @@
+using System.Runtime.InteropServices;
+
+namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract
+{
+	/// <summary>
+	/// Values follow declaration order from zero, so adding or reordering members changes what COM
+	/// clients receive.
+	/// </summary>
+	[ComVisible(true)]
+	public enum ControlGradientStyleAx
+	{
+		Unknown,
+		Flat,
+		Gradient,
+		Glass,
+	}
+}

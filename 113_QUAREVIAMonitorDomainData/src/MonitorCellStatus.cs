@@ -1,0 +1,20 @@
+namespace QUAREVIA.Monitor.Domain.Data
+{
+    /// <summary>
+    /// ContractUnavailable is 0, so an unset status reads as that, not as NoData.
+    /// </summary>
+    public enum MonitorCellStatus
+    {
+        ContractUnavailable,
+        ContractResolutionInProgress,
+        UnresolvableText,
+        DataRequestNotConfigured,
+        DataNotApplicable,
+        DataNotRequested,
+        DataRequestInProgress,
+        DataRequestFailed,
+        NoData,
+        HasData,
+        NotEnabled
+    }
+}

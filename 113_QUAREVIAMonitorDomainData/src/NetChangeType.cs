@@ -1,0 +1,13 @@
+namespace QUAREVIA.Monitor.Domain.Data
+{
+    /// <summary>
+    /// Values are explicit. None, at 0, is the default and is kept apart from Flat.
+    /// </summary>
+    public enum NetChangeType
+    {
+        None = 0,
+        Flat = 1,
+        Negative = 2,
+        Positive = 3
+    }
+}

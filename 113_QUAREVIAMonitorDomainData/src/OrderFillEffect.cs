@@ -1,0 +1,24 @@
+namespace QUAREVIA.Monitor.Domain.Data
+{
+    /// <summary>
+    /// Defines order fill effect (affects on position).
+    /// </summary>
+    public enum OrderFillEffect
+    {
+        /// <summary>
+        /// Undefined fill effect. 
+        /// </summary>
+        Undefined = 0,
+        /// <summary>
+        /// Fill Effect is Open Order. Can be used for Buy/Sell orders.
+        /// </summary>
+        Open = 1,
+        /// <summary>
+        /// Close, CloseYesterday and Auto are fixed at 2 to 4. Keep these numbers if the values are
+        /// stored or exchanged.
+        /// </summary>
+        Close = 2,
+        CloseYesterday = 3,
+        Auto = 4,
+    }
+}

@@ -1,0 +1,14 @@
+namespace QUAREVIA.Monitor.Domain.Data
+{
+    /// <summary>
+    /// Defines order side mode.
+    /// </summary>
+    public enum OrderSideMode
+    {
+        /// <summary>
+        /// Invert is 0, so it is the default, not Direct.
+        /// </summary>
+        Invert = 0,
+        Direct = 1,
+    }
+}

@@ -1,0 +1,14 @@
+namespace QUAREVIA.Monitor.Domain.Data
+{
+    /// <summary>
+    /// Undefined is 0, the default. PriceData compares and hashes this value.
+    /// </summary>
+    public enum PriceTypeInfo
+    {
+        Undefined,
+        BestBid,
+        BestAsk,
+        Trade,
+        Settlement
+    }
+}

@@ -1,0 +1,12 @@
+namespace QUAREVIA.Monitor.Domain.Data
+{
+    /// <summary>
+    /// Undefined is 0, the default, and is kept apart from Buy and Sell.
+    /// </summary>
+    public enum TradeSide
+    {
+        Undefined,
+        Buy,
+        Sell
+    }
+}

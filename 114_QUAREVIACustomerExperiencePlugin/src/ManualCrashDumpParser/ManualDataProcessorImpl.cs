@@ -1,0 +1,11 @@
+using QUAREVIA.CustomerExperience.Common;
+using QUAREVIA.CustomerExperience.Common.Configuration;
+
+namespace QUAREVIA.CustomerExperience.Plugins.ManualCrashDumpParser
+{
+	[ComponentDescription((int)ComponentDescriptionId.ManualCrashDumpParser,
+		"Manual Crash Dump Parser", CommonConfigurationType = typeof(ExternalComponentConfiguration))]
+	public sealed class ManualDataProcessorImpl : BaseExternalComponent
+	{
+	}
+}

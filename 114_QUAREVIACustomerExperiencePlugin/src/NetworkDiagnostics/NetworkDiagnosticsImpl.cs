@@ -1,0 +1,17 @@
+using QUAREVIA.CustomerExperience.Common;
+using QUAREVIA.CustomerExperience.Common.Configuration;
+
+namespace QUAREVIA.CustomerExperience.Plugins.NetworkDiagnostics
+{
+	[ComponentDescription((int)ComponentDescriptionId.NetworkDiagnostics, "Network Diagnostics", 
+		CommonConfigurationType = typeof(BaseComponentConfiguration))]
+    public class NetworkDiagnosticsImpl : BaseAgentPlugin
+	{
+		public NetworkDiagnosticsImpl()
+		{
+			RegisterDataRequest(new PingDataRequest(1));
+			RegisterDataRequest(new TraceRouteDataRequest(2));
+			RegisterDataRequest(new NetstatDataRequest(3));
+		}
+	}
+}

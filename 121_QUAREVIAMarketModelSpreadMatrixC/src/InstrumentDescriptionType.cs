@@ -1,0 +1,17 @@
+namespace QUAREVIA.Market.Model.SpreadMatrixContract
+{
+    /// <summary>
+    /// Selects the text form produced by ISpreadMatrixModel.CreateDescription.
+    /// </summary>
+    public enum InstrumentDescriptionType
+    {
+        NativeSpreadName,
+        NativeSpreadNameSuffix,
+        ShortSpreadFormula,
+        FullSpreadFormula,
+        ShortExtendedNotation,
+        QFormulaDescription,
+        MixedSyntheticSpreadFormula,
+        SymbolLabel
+    }
+}

@@ -1,0 +1,25 @@
+namespace QUAREVIA.Market.Model.SpreadMatrixContract
+{
+    /// <summary>
+    /// Direction of the combined position for an instrument.
+    /// </summary>
+    public enum OrdersPositionType
+    {
+        /// <summary>
+        /// Is returned when all the instrument's legs are supported.
+        /// </summary>
+        Unknown,
+        /// <summary>
+        /// For spread means combo order is not specified on server.
+        /// </summary>
+        Zero,
+        /// <summary>
+        /// For spread means combo order has negative direction.
+        /// </summary>
+        Short,
+        /// <summary>
+        /// For spread means combo order has positive direction.
+        /// </summary>
+        Long,
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+namespace QUAREVIA.Framework.UI.Charting.Services
+{
+	/// <summary>
+	/// T must be the concrete, sealed subclass itself, so Merge and the callback can cast this to
+	/// T. Both constructors check this and throw otherwise.
+	/// </summary>
+	public abstract class DeferredOperationBase<T> : IDeferredOperation where T : class, IDeferredOperation
+	{
+		public delegate void OperationCallback(T source);
+
+		private DeferredOperationBase<T>.OperationCallback _operationCallback;
+
+		public abstract OperationPriority OperationPriority
+		{
+			get;
+		}
+
+		protected DeferredOperationBase() : this(null)
+		{
+			if (typeof(T) != base.GetType())
+			{
+				throw new InvalidOperationException(string.Format("Type {0} declared incorrectly", base.GetType().FullName));
+			}
+			if (!typeof(T).IsSealed)
+			{
+				throw new InvalidOperationException(string.Format("Type {0} should be sealed", typeof(T).FullName));
+			}
+		}
+
+		protected DeferredOperationBase(DeferredOperationBase<T>.OperationCallback callback)
+		{
+			if (typeof(T) != base.GetType())
+			{
+				throw new InvalidOperationException(string.Format("Type {0} declared incorrectly", base.GetType().FullName));
+			}
+			if (!typeof(T).IsSealed)
+			{
+				throw new InvalidOperationException(string.Format("Type {0} should be sealed", typeof(T).FullName));
+			}
+			this._operationCallback = callback;
+		}
+
+		public virtual void Execute()
+		{
+			if (this._operationCallback != null)
+			{
+				this._operationCallback(this as T);
+			}
+		}
+
+		/// <summary>
+		/// The queued operation absorbs the incoming one. The incoming callbacks are copied into
+		/// this instance, and the caller then drops the incoming operation.
+		/// </summary>
+		public bool Merge(IDeferredOperation oper)
+		{
+			T t = oper as T;
+			if (t != null && this.CanMerge(t))
+			{
+				(t as DeferredOperationBase<T>).CopyTo(this as T);
+				return true;
+			}
+			return false;
+		}
+
+		protected virtual bool CanMerge(T source)
+		{
+			return base.GetType() == source.GetType();
+		}
+
+		/// <summary>
+		/// Appends this instance's callbacks to the target, skipping those already present by
+		/// delegate equality. When either side has no callback, the lists are simply combined.
+		/// </summary>
+		protected virtual void CopyTo(T target)
+		{
+			DeferredOperationBase<T> deferredOperationBase = target as DeferredOperationBase<T>;
+			if (deferredOperationBase._operationCallback != null && this._operationCallback != null)
+			{
+				Delegate[] invocationList = deferredOperationBase._operationCallback.GetInvocationList();
+				Delegate[] invocationList2 = this._operationCallback.GetInvocationList();
+				Delegate[] array = invocationList2;
+				for (int i = 0; i < array.Length; i++)
+				{
+					Delegate @delegate = array[i];
+					bool flag = false;
+					Delegate[] array2 = invocationList;
+					for (int j = 0; j < array2.Length; j++)
+					{
+						Delegate delegate2 = array2[j];
+						if (delegate2 == @delegate)
+						{
+							flag = true;
+							break;
+						}
+					}
+					if (!flag)
+					{
+						deferredOperationBase._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(deferredOperationBase._operationCallback, @delegate);
+					}
+				}
+			}
+			else
+			{
+				deferredOperationBase._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(deferredOperationBase._operationCallback, this._operationCallback);
+			}
+		}
+	}
+}

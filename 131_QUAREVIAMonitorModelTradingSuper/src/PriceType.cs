@@ -1,0 +1,80 @@
+namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
+{
+	/// <summary>
+	/// Describes the order mouse interaction mode.
+	/// </summary>
+	public enum ButtonNameMode
+	{
+		/// <summary>
+		/// Normal mode: Buy buttons are used to place market orders.
+		/// </summary>
+		Normal,
+
+		/// <summary>
+		/// Inverted mode: Ask/Sell buttons are used to place market orders.
+		/// </summary>
+		Inverted,
+
+		/// <summary>
+		/// Active Bid mode: Buy buttons are used to place market orders.
+		/// Set/cancel bid if it is absent on the Buy buttons.
+		/// </summary>
+		ActiveBid,
+
+		/// <summary>
+		/// Inverted active bid mode: Ask/Sell buttons are used to place market orders.
+		/// Set/cancel bid if it is absent on the Ask buttons.
+		/// </summary>
+		ActiveBidInverted,
+
+		/// <summary>
+		/// Active Ask mode: Ask/Sell buttons are used to place market orders.
+		/// Set/cancel ask if it is absent on the Bid buttons.
+		/// </summary>
+		ActiveAsk,
+
+		/// <summary>
+		/// Inverted ask mode: Buy buttons are used to place market orders.
+		/// Set/cancel ask if it is absent on the Sell button.
+		/// </summary>
+		ActiveAskInverted,
+
+		/// <summary>
+		/// Active Bid mode: Sell buttons are used to place market orders to increase/decrease bid order size.
+		/// Set/cancel bid if it is absent on the Buy buttons.
+		/// </summary>
+		ActiveBidVolume,
+
+		/// <summary>
+		/// Inverted active bid mode: Buy buttons are used to place market orders to increase/decrease bid order size.
+		/// Set/cancel bid if it is absent on the Sell buttons.
+		/// </summary>
+		ActiveBidVolumeInverted,
+
+		/// <summary>
+		/// Active Ask mode: Buy buttons are used to place market orders to increase/decrease ask order size.
+		/// Set/cancel ask if it is absent on the Sell buttons.
+		/// </summary>
+		ActiveAskVolume,
+
+		/// <summary>
+		/// Inverted ask mode: Sell buttons are used to place market orders to increase/decrease ask order size.
+		/// Set/cancel ask if it is absent on the Buy buttons.
+		/// </summary>
+		ActiveAskVolumeInverted
+	} // enum ButtonNameMode
+
+	/// <summary>
+	/// Values start at 1, so default(DomDepthMode) is 0, which is not a named member. Code that
+	/// reads an unset field must handle it.
+	/// </summary>
+	public enum DomDepthMode
+	{
+		/// <summary>
+		/// ButtonNameMode members have implicit values, so Normal is 0 and is the default.
+		/// Inserting a member shifts the number of every member after it.
+		/// </summary>
+		Truncated = 1,
+		Full = 2
+	}
+} // namespace QUAREVIA.Monitor.Model.TradingSupervisorContract

@@ -1,0 +1,10 @@
+namespace QUAREVIA.Market.Service.VisualParametersContract.Histogram
+{
+    public enum HistogramAxisLocation : byte
+    {
+        /// <summary>
+        /// Values count from zero in this order, so adding one in between renumbers the rest.
+        /// </summary>
+        LeftRight, AllLeft, Center, AllRight
+    }
+}

@@ -1,0 +1,11 @@
+namespace QUAREVIA.Market.UI.Accessories.Preferences
+{
+	/// <summary>
+	/// Font family choices for the display settings.
+	/// </summary>
+	public enum FontFamily
+	{
+		Arial,
+		QuareviaSwiss
+	}
+}

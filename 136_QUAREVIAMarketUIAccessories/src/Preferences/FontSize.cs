@@ -1,0 +1,15 @@
+namespace QUAREVIA.Market.UI.Accessories.Preferences
+{
+	/// <summary>
+	/// Font size steps, ordered from smallest to largest, stored as a byte.
+	/// </summary>
+	public enum FontSize : byte
+	{
+		ExtraSmall,
+		Small,
+		Medium,
+		Large,
+		ExtraLarge,
+		Wallboard
+	}
+}

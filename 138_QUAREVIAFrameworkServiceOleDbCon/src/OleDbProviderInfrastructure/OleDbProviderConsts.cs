@@ -1,0 +1,42 @@
+using System;
+
+namespace QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure
+{
+    internal static class OleDbProviderConsts
+    {
+        #region Rowset properties
+
+        /// <summary>
+        /// Bit value for a rowset's asynchronous property that asks for population in the
+        /// background.
+        /// </summary>
+        public const Int32 DBPROPVAL_ASYNCH_BACKGROUNDPOPULATION = 0x08;
+
+        #endregion
+
+        #region Property GUIDs
+
+        /// <summary>
+        /// These GUIDs must match the provider's property set identifiers exactly; a wrong byte
+        /// makes the provider reject the properties.
+        /// </summary>
+        public static readonly Guid DBPROPSET_DBINIT = new Guid(0xc8b522bcU, 0x5cf3, 0x11ce, 0xad, 0xe5, 0x00, 0xaa, 0x00,
+                                                                0x44, 0x77, 0x3d);
+        public static readonly Guid DBPROPSET_ROWSET = new Guid(0xc8b522beU, 0x5cf3, 0x11ce, 0xad, 0xe5, 0x00, 0xaa, 0x00,
+                                                                0x44, 0x77, 0x3d);
+        
+        public static readonly Guid DBGUID_DEFAULT = new Guid(0xc8b521fbU, 0x5cf3, 0x11ce, 0xad, 0xe5, 0x00, 0xaa, 0x00,
+                                                              0x44, 0x77, 0x3d);
+
+        #endregion
+
+        #region Constants
+
+        /// <summary>
+        /// Zero means no chapter, so the whole rowset is addressed.
+        /// </summary>
+        public static readonly IntPtr DB_NULL_HCHAPTER = IntPtr.Zero;
+
+        #endregion
+    }
+}

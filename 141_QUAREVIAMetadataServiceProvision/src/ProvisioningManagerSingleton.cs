@@ -1,0 +1,7 @@
+namespace QUAREVIA.Metadata.Service.Provisioning
+{
+    public static class ProvisioningManagerSingleton
+    {
+        public static readonly ProvisioningManager Instance = new ProvisioningManager();
+    }
+}

@@ -1,0 +1,12 @@
+namespace QUAREVIA.Monitor.Service.MonitorController
+{
+    /// <summary>
+    /// Kinds of dialog used to modify monitor content.
+    /// </summary>
+    internal enum ModificationDialogTypes
+    {
+        MarkItConditionsDialog,
+        MarkItShapePicker,
+        ModifyStudyDialog
+    }
+}
