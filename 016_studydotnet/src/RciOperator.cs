@@ -11,7 +11,7 @@ namespace studydotnet
 	/// Computes the Rank Correlation Index of the last period prices; the result lies between -100
 	/// and 100.
 	/// </summary>
-	[CQGOperator("RciOp(@, period)", FillInvalids = true)]
+	[QUAREVIAOperator("RciOp(@, period)", FillInvalids = true)]
 	public class RciOperator: IOperator
 	{
         private int _period = 10;

@@ -10,7 +10,7 @@ using Math = System.Math;
 
 namespace TestOperators
 {
-    [CQGOperatorAttribute("ShowBorder(@, @, @, borderType)")]
+    [QUAREVIAOperatorAttribute("ShowBorder(@, @, @, borderType)")]
     public class ShowBorder : IOperator
     {
         private BorderPrimitiveType _borderType;
@@ -59,7 +59,7 @@ namespace TestOperators
         }
     }
 
-    [CQGOperatorAttribute("ShowLine(@, @, @, @, @, width)")]
+    [QUAREVIAOperatorAttribute("ShowLine(@, @, @, @, @, width)")]
     public class ShowLines : IOperator
     {
         public int Initialize(IDictionary<string, string> i_params, IBarsRebuilder i_barsRebuilder)
@@ -151,7 +151,7 @@ namespace TestOperators
         private double _width = 1.0;
     }
 
-    [CQGOperatorAttribute("ShowText(@, @, @, backOpacity, foreOpacity)")]
+    [QUAREVIAOperatorAttribute("ShowText(@, @, @, backOpacity, foreOpacity)")]
     public class ShowText : IOperator
     {
         public int Initialize(IDictionary<string, string> i_params, IBarsRebuilder i_barsRebuilder)
@@ -228,7 +228,7 @@ namespace TestOperators
         private int _backOpacity = 0xFF;
     }
 
-    [CQGOperatorAttribute("ShowSymbol(@, @, @, @)")]
+    [QUAREVIAOperatorAttribute("ShowSymbol(@, @, @, @)")]
     public class ShowSymbol : IOperator
     {
         public int Initialize(IDictionary<string, string> i_params, IBarsRebuilder i_barsRebuilder)

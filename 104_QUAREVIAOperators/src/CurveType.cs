@@ -44,6 +44,7 @@ namespace QUAREVIA.Operators
         LetterR         = 35,
         CircleUpperHalf = 36,
         CircleLowerHalf = 37,
-        TitleValue      = 38
+        TitleValue      = 38,
+        Thick           = 39
     }
 }

@@ -7,6 +7,7 @@ namespace QUAREVIA.Operators
     {
         Auto    = 0,
         On      = 1,
-        Off     = 2
+        Off     = 2,
+        Separate = 3
     }
 }

@@ -61,7 +61,7 @@ namespace ChartingAPI
         public void SaveState()
         {
             // Cloned so later changes to UserData leave the snapshot untouched.
-            _savedUserData = (UserData != null) ? UserData.DeepClone() : null;
+            _savedUserData = (UserData != null) ? (IDeepCloneable)UserData.DeepClone() : null;
             foreach(var inputState in Inputs)
                 inputState.SaveState();
         }
@@ -69,7 +69,7 @@ namespace ChartingAPI
         public void RestoreState()
         {
             // Cloned again so the same snapshot can be restored more than once.
-            UserData = (_savedUserData != null) ? _savedUserData.DeepClone() : null;
+            UserData = (_savedUserData != null) ? (IDeepCloneable)_savedUserData.DeepClone() : null;
             foreach (var inputState in Inputs)
                 inputState.RestoreState();
         }

@@ -8,7 +8,7 @@ using QUAREVIA.Operators.Primitives;
 
 namespace SampleMPVA
 {
-    [CQGOperator("SampleMPVA(@, @, @, @, @, @, color0, color1, color2, pocColor)", FillInvalids = false)]
+    [QUAREVIAOperator("SampleMPVA(@, @, @, @, @, @, color0, color1, color2, pocColor)", FillInvalids = false)]
     public class SampleMPVA : IOperator
     {
         private const int _stepCount = 2000;

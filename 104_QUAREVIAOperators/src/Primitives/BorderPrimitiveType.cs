@@ -6,6 +6,8 @@ namespace QUAREVIA.Operators.Primitives
     public enum BorderPrimitiveType
     {
         Rectangle   = 0,
-        Ellipse     = 1
+        Ellipse     = 1,
+        Fixed       = 2,
+        Dynamic     = 3
     }
 }

@@ -40,6 +40,10 @@ namespace QUAREVIA.Operators.Primitives
         UpArrowCentered         = 29,
         DownArrowCentered       = 30,
         Line                    = 31,
-        LetterR                 = 32
+        LetterR                 = 32,
+        CheckMark_9             = 33,
+        DoneConsistent_35       = 34,
+        GoldenCross_37          = 35,
+        Anguished_39            = 36
     }
 }
