@@ -47,44 +47,39 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadInvalidSchema()
         {
             var stream = new MemoryStream();
             // The writer is never flushed, so the stream stays empty; the test only requires that
             // loading unusable input raises ApplicationException.
             new StreamWriter(stream).WriteLine("<something/>");
-            new DataAccessMockImpl().LoadSchemas(stream);
+            Assert.Throws<ApplicationException>(() => new DataAccessMockImpl().LoadSchemas(stream));
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadInvalidDataSet()
         {
             var stream = new MemoryStream();
             new StreamWriter(stream).WriteLine("<something/>");
-            new DataAccessMockImpl().LoadDataSets(stream);
+            Assert.Throws<ApplicationException>(() => new DataAccessMockImpl().LoadDataSets(stream));
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadDataSetNotFound()
         {
-            _dataAccess.GetReaderFromXml("InvalidName");
+            Assert.Throws<ApplicationException>(() => _dataAccess.GetReaderFromXml("InvalidName"));
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadSchemaNotFound()
         {
-            _dataAccess.GetReaderFromXml("InvalidSchemaDataset");
+            Assert.Throws<ApplicationException>(() => _dataAccess.GetReaderFromXml("InvalidSchemaDataset"));
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadFieldNotFound()
         {
-            _dataAccess.GetReaderFromXml("DatasetWithUnknownField");
+            Assert.Throws<ApplicationException>(() => _dataAccess.GetReaderFromXml("DatasetWithUnknownField"));
         }
 
         [TestAttribute]
@@ -121,17 +116,15 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadReaderUnknownSchema()
         {
-            _dataAccess.GetReaderFromString("UnknownSchema", "");
+            Assert.Throws<ApplicationException>(() => _dataAccess.GetReaderFromString("UnknownSchema", ""));
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestLoadReaderFromInvalidString()
         {
-            _dataAccess.GetReaderFromString("SomeSchema", "abracadabra");
+            Assert.Throws<ApplicationException>(() => _dataAccess.GetReaderFromString("SomeSchema", "abracadabra"));
         }
 
         [TestAttribute]
@@ -175,11 +168,10 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(ApplicationException))]
         public void TestNotEnoughResultsSpecified()
         {
             // With no result queued, the call throws instead of returning a default.
-            _dataAccess.ExecuteNonQuery(String.Empty, new SqlParameter[0]);
+            Assert.Throws<ApplicationException>(() => _dataAccess.ExecuteNonQuery(String.Empty, new SqlParameter[0]));
         }
 
         [TestAttribute]
@@ -190,7 +182,6 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(AssertionException))]
         public void TestUnexpectedCalled()
         {
             _dataAccess.AddExpectedCall("name");
@@ -198,23 +189,21 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
             // The mismatch with the expected name surfaces only at Verify, as an NUnit
             // AssertionException.
             _dataAccess.ExecuteNonQuery("anothername", new SqlParameter[0]);
-            _dataAccess.Verify();
+            Assert.Throws<AssertionException>(() => _dataAccess.Verify());
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(AssertionException))]
         public void TestVerifyParameterWrongValue()
         {
             SqlParameter expectedParam = new SqlParameter("@param", 1);
             SqlParameter[] actualParams = { new SqlParameter("@param", 2) };
-            verifyParams(expectedParam, actualParams);
+            Assert.Throws<AssertionException>(() => verifyParams(expectedParam, actualParams));
         }
 
         [TestAttribute]
-        [ExpectedException(typeof(AssertionException))]
         public void TestVerifyParameterNotPassed()
         {
-            verifyParams(new SqlParameter("@param", 1), new SqlParameter[] { });
+            Assert.Throws<AssertionException>(() => verifyParams(new SqlParameter("@param", 1), new SqlParameter[] { }));
         }
 
         [TestAttribute]
