@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Domain.Data.Observers;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.Enablements.CompositeEnablementValueProvider;
 
 namespace QUAREVIA.Framework.Service.Enablements
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Exposes one bool computed from several flag observers. Its state is the strong aggregate of
     /// theirs, and it owns them, releasing them on Release.

@@ -1,6 +1,6 @@
+using System;
 namespace QUAREVIA.Framework.Service.Enablements
 {
-    using System;
     using System.Collections.Generic;
 
     using QUAREVIA.Framework.Core.ComponentsContract;

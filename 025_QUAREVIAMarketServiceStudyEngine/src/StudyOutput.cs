@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.Expression;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Framework.Service.PriceFormattingContract;
@@ -11,6 +10,7 @@ using QUAREVIA.Market.Service.StudyEngineContract;
 
 namespace QUAREVIA.Market.Service.StudyEngine
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// One output line of a study. Each raw value is turned into a price-formatted string and a
     /// normalized number using the latest scale data, and the result is cached until the value, the

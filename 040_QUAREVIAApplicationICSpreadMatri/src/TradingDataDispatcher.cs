@@ -8,7 +8,6 @@ using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.Observers;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
 using QUAREVIA.Framework.Domain.DataContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Framework.Service.CdpClientContract.TickSizeInfo;
@@ -25,6 +24,7 @@ using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
 
 namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     ///     Trading dispatcher for components which work with data from low level providers (OrdPosTrk adapter, CDP etc.).
     /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
 using QUAREVIA.Framework.Service.CdpClientContract.Label;
 using QUAREVIA.Framework.Service.CdpClientContract;
@@ -12,6 +11,7 @@ using QUAREVIA.Framework.Core.Utility;
 
 namespace QUAREVIA.Market.Service.LabelComponents
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Output for a single field of one symbol, made live by Subscribe and stopped by Unsubscribe
     /// or Release.

@@ -1,11 +1,11 @@
 using System;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.EnablementsContract;
 using QUAREVIA.Market.Service.ColumnManagerContract;
 using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Answers whether a monitor column may be shown, from four enablement observers plus a
     /// spreadsheet-trader flag set by the owner; raises EnablementChanged whenever any observer

@@ -2,12 +2,12 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Wraps one statistics consumer and exposes its latest counts as observable state. The state
     /// starts as NA and becomes Available on the first update.

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using ORILib;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     ///     Provides ability to observe a contract root settings.
     /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
@@ -9,6 +8,7 @@ using ORILib;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     ///     Provides ability to observe a current trading day change.
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Cache.ReferenceCache;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapter.ObserverIdentityKeys;
@@ -10,6 +9,7 @@ using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     ///     A Provider that creates observers that track current trading day change event.
     /// </summary>

@@ -1,6 +1,6 @@
+using System;
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
-    using System;
     using QUAREVIA.Framework.Core.Utility;
     using QUAREVIA.Framework.Domain.DataContract.Observers;
     using QUAREVIA.Framework.Service.OptProviderAccessorContract;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
@@ -13,6 +12,7 @@ using ORILib;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Implements <see cref="IObserver"/> to allow DataGateway subscriptions on provider responses..
     /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 
 using QUAREVIA.Framework.Core.Cache.ReferenceCache;
@@ -15,6 +14,7 @@ using QUAREVIA.Market.Service.OrdPosTrkAdapter.ObserverIdentityKeys;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Implements <see cref="IOrderQueryProvider"/>.
     /// </summary>

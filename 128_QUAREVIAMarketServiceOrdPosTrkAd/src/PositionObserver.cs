@@ -1,6 +1,6 @@
+using System;
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
-	using System;
 	using System.Collections.Generic;
 	using ORILib;
 	using QUAREVIA.Framework.Core.Utility;

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using ORILib;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Observer of the engine's TCA metric list. It starts as Unavailable and becomes Available on
 	/// the first Update. It is shared by reference count through TcaMetricListProvider, so Release

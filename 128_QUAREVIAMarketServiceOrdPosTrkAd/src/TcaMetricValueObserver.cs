@@ -1,12 +1,12 @@
 using System;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using ORILib;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Observer of one TCA metric value for one order and metric name. Values are cast to T, so T
 	/// must match the metric's engine type: bool, double, long or string.

@@ -2,12 +2,12 @@ using System;
 using QUAREVIA.Framework.Core.Cache.ReferenceCache;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Shares value observers per (order id, metric name) key. The reference cache counts users and
 	/// unsubscribes an observer when it is removed.

@@ -4,7 +4,6 @@ using System.Linq;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.ExpressionResolutionManagerContract;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
@@ -17,6 +16,7 @@ using OrderStatus = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderStatus;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     ///     Manages orders.
     /// </summary>

@@ -2,12 +2,12 @@ using System;
 using System.Globalization;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Shows one metric for one order by holding an observer from the metric provider; the observer
     /// exists only while a subscription is both requested and allowed.

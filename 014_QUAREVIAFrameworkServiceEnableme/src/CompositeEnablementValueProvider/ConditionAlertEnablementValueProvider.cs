@@ -1,9 +1,9 @@
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using System;
 using System.Linq;
 
 namespace QUAREVIA.Framework.Service.Enablements.CompositeEnablementValueProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// All source observers must report true; with no observers All would return true.
     /// </summary>

@@ -1,7 +1,6 @@
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data.Observers;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClient.CdpManager;
 using QUAREVIA.Framework.Service.CdpClient.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
@@ -10,6 +9,7 @@ using System;
 
 namespace QUAREVIA.Framework.Service.CdpClient.Dom
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Builds depth queries and shares subscriptions through a per-instance cache keyed by the
     /// query text. The mappers are static because they keep no state.

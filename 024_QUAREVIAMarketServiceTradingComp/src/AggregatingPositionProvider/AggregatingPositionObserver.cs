@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data.Observers;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Presents one position built from one or more underlying subscriptions whose sides and
     /// tracking days together make up the requested position.

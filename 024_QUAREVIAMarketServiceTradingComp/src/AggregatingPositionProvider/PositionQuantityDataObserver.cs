@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data.Observers;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Merges one to four position feeds for a symbol and account into a single long/short,
     /// today/yesterday view, plus per-leg figures. It re-publishes only while the combined state is

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.ContractRootSettingsProvider;
 
 namespace QUAREVIA.Market.Service.TradingComponents.ContractRootSettingsProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Answers per-root-symbol settings from a list kept in step with an observer; a root with no
     /// entry gets the defaults below.

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.OrderProvider;
@@ -14,6 +13,7 @@ using QUAREVIA.Market.Service.TradingComponentsContract.OrderProvider;
 
 namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Provides actual (updated) collection of <see cref="IOrderState{IOrder}"/> objects.
 	/// All orders should match defined filter.

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Provides access to orders filtered by OrderFilterData.
     /// </summary>

@@ -1,5 +1,4 @@
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.OrderGraphics;
@@ -9,6 +8,7 @@ using System;
 
 namespace QUAREVIA.Market.Service.TradingComponents.OrderSizeFormatter
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Formats, steps and parses order sizes using the latest scale data. When no scale data has
     /// arrived yet, it falls back to pass-through behaviour.

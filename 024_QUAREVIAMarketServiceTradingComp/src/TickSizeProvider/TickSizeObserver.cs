@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Framework.Service.CdpClientContract.TickSizeInfo;
@@ -9,6 +8,7 @@ using QUAREVIA.Framework.Domain.Data.TimeSeries;
 
 namespace QUAREVIA.Market.Service.TradingComponents.TickSizeProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Per-symbol tick size feed. It reads tick size info once. If the first entry is
     /// month-dependent, it switches to the scale feed's "TickSize" column and follows that from

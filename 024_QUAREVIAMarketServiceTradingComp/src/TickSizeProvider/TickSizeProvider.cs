@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Cache.ReferenceCache;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.TickSizeInfo;
 using QUAREVIA.Market.Service.TradingComponentsContract.TickSizeProvider;
@@ -10,6 +9,7 @@ using QUAREVIA.Market.Service.TradingComponentsContract.TickSizeProvider;
 
 namespace QUAREVIA.Market.Service.TradingComponents.TickSizeProvider
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Hands out one shared, reference-counted observer per symbol.
     /// </summary>

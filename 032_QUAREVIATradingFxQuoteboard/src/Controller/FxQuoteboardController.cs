@@ -6,7 +6,6 @@ using QUAREVIA.Framework.Core.PreferencesContract.SystemWide;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.EnablementsContract;
 using QUAREVIA.Market.Domain.Data;
@@ -34,6 +33,7 @@ using QUAREVIA.Trading.UI.LegacyTradingControlsContract;
 
 namespace QUAREVIA.Trading.FxQuoteboard.Controller
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Coordinates the quote board: owns the row list through the data source, routes control
 	/// requests to the supervisor, and re-syncs or refreshes the view after each change. Start must

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.OrderGraphics;
@@ -11,6 +10,7 @@ using QUAREVIA.Trading.FxQuoteboard.ModelContract;
 
 namespace QUAREVIA.Trading.FxQuoteboard.Model
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Holds per-symbol order size and iceberg visible size; entries are rebuilt from preferences
 	/// and rounded to the precision reported by each symbol's scale observer.

@@ -4,7 +4,6 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.Observers;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.Label;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
@@ -15,6 +14,7 @@ using QUAREVIA.Market.Domain.Data.Output;
 
 namespace QUAREVIA.Market.Service.LabelComponents.GroupedTradeVolume
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     public sealed class GroupedTradeVolumeOutput : ISubscribableValueOutput<GroupedTradeVolumeData>, ISubscribableValueOutput, IReleasable
     {
         /// <summary>

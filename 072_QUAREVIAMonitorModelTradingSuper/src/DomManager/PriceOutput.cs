@@ -5,7 +5,6 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.Observers;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.Label;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
@@ -26,6 +25,7 @@ using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.DomManager
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     internal sealed class PriceOutput : IPriceOutput
     {
         /// <summary>

@@ -5,7 +5,6 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.Collections;
 using QUAREVIA.Framework.Domain.Data.Observers;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.AggregatingPositionProvider;
@@ -23,6 +22,7 @@ using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderRoutingManager
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// An implementation of the <see cref="IOrderRoutingManager"/> interface.
 	/// </summary>

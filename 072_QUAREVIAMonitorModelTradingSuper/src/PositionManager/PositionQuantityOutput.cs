@@ -2,7 +2,6 @@ using System;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Domain.Data.Output;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Service.TradingComponentsContract.AggregatingPositionProvider;
 using static QUAREVIA.Framework.Core.Utility.QUAREVIAUtils;
 using static QUAREVIA.Framework.Core.Utility.Log;
@@ -15,6 +14,7 @@ using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.PositionManager
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Streams the position quantity and its display text for one account, symbol, tracking type,
     /// side and day. Three observers feed it: the position, the long and short quantities, and the

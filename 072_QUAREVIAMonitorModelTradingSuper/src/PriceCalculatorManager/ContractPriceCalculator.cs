@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.Observers;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.TickSizeInfo;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.MarketDataProvider;
@@ -14,6 +13,7 @@ using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Maps row distances to prices for one contract, from live market data and tick sizes. It
 	/// answers only while both subscriptions report Ok and returns null otherwise.

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.LabelList;
 
 namespace QUAREVIA.Market.Service.ColumnManager.MetaData
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Fetches the label list once. After the first result, or after a fault, the observer is
     /// released and no further updates arrive.

@@ -5,7 +5,6 @@ using QUAREVIA.Framework.Core.Collections.Generic;
 using QUAREVIA.Framework.Core.Components;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Market.Domain.Data.Orders;
 using QUAREVIA.Market.Service.ColumnManager.Properties;
@@ -15,6 +14,7 @@ using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 namespace QUAREVIA.Market.Service.ColumnManager.MetaData
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Supplies order monitor columns: a fixed set built once in the constructor, plus one column
     /// per transaction-cost metric, rebuilt whenever the metric list changes.

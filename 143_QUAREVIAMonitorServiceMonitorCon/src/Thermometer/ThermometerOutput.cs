@@ -1,5 +1,4 @@
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract.Label;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Framework.Service.PriceFormatting;
@@ -15,6 +14,7 @@ using Label = QUAREVIA.Framework.Service.CdpClientContract.Label;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.Thermometer
 {
+	using QUAREVIA.Framework.Domain.DataContract.Observers;
 	/// <summary>
 	/// Builds a display-ready quote from two streamed subscriptions, one for quotes and one for
 	/// scale data, and recomputes it whenever either one or their combined state changes.

@@ -6,7 +6,6 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.Collections;
 using QUAREVIA.Framework.Domain.DataContract;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup;
 using QUAREVIA.Framework.Service.CdpClientContract.SysInfo;
@@ -21,6 +20,7 @@ using OptionType = QUAREVIA.Options.Domain.Data.OptionType;
 
 namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// This class implements <see cref="IEquatable{T}.Equals(T)"/>, <see cref="object.ToString"/>, <see cref="object.Equals(object)"/>
     /// and <see cref="object.GetHashCode"/> methods in the base class <see cref="EquatableType"/> because each property of this class

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.SysInfo;
 using QUAREVIA.Market.Domain.Data;
@@ -11,6 +10,7 @@ using QUAREVIA.Options.OptionWindow.Model.Contract;
 
 namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// One subscription to the platform's UTC system time, exposed as an option value output.
     /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
@@ -15,6 +14,7 @@ using Column = QUAREVIA.Market.Service.ColumnManagerContract.Column;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Hightlight price manager for Portfolio Monitor.
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data.Observers;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Domain.Logic;
 using QUAREVIA.Framework.Service.EnablementsContract;
 using QUAREVIA.Market.Service.VisualParametersContract;
@@ -18,6 +17,7 @@ using System.Collections.ObjectModel;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// A grid row for one instrument. A top-level row has distance 0, and a child row has distance
     /// equal to its 1-based position among its parent's children.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.MarketDataProvider;
@@ -19,6 +18,7 @@ using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     /// <summary>
     /// Tracks order status changes per watchlist symbol and stores timed cell notifications keyed
     /// by symbol, price and optional order side. Order and market data observers exist for a symbol

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.Service.CdpClientContract.Dom;
@@ -23,6 +22,7 @@ using TradingDragDropType = QUAREVIA.Market.Service.ColumnManagerContract.Column
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
     internal sealed class TradingDragDropHandlerPlaceOrder : TradingDragDropHandlerBase
     {
         private const int SWEEP_ORDER_PLACEMENT_MAX_DISTANCE = 4;
