@@ -1,0 +1,11 @@
+namespace QUAREVIA.Framework.Core.Time
+{
+    using System;
+
+    /// <summary>
+    /// Arguments of a change of the local time.
+    /// </summary>
+    public class TimeChangedEventArgs : EventArgs
+    {
+    }
+}

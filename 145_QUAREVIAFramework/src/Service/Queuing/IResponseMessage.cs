@@ -1,0 +1,9 @@
+namespace QUAREVIA.Framework.Service.Queuing
+{
+    /// <summary>
+    /// A response message.
+    /// </summary>
+    public interface IResponseMessage
+    {
+    }
+}
