@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Management;
+
+namespace QUAREVIA.Framework.Core.Utility.Shell
+{
+    /// <summary>
+    /// Finds running processes by name, executable path or folder, and tells how the current
+    /// process was started. Processes whose executable cannot be read (other users, exiting)
+    /// are skipped.
+    /// </summary>
+    public static class ProcessUtil
+    {
+        /// <summary>The id that stands for "no process".</summary>
+        public const uint INVALID_PROCESS_ID = 0;
+
+        private const string SERVICE_CONTROL_MANAGER_PROCESS_NAME = "services";
+        private const string EXE_EXTENSION = ".exe";
+
+        /// <summary>
+        /// The id of a running process started from <paramref name="executableFileFullPath"/>, or
+        /// <see cref="INVALID_PROCESS_ID"/> when there is none.
+        /// </summary>
+        public static uint GetProcessId(string executableFileFullPath)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(executableFileFullPath, "executableFileFullPath");
+
+            string name = Path.GetFileName(executableFileFullPath);
+            foreach (Process process in Process.GetProcessesByName(stripExe(name)))
+            {
+                using (process)
+                {
+                    string path = tryGetExecutablePath(process);
+                    if (path != null && string.Equals(Path.GetFullPath(path), Path.GetFullPath(executableFileFullPath), StringComparison.OrdinalIgnoreCase))
+                    {
+                        return (uint)process.Id;
+                    }
+                }
+            }
+            return INVALID_PROCESS_ID;
+        }
+
+        /// <summary>Whether a process started from <paramref name="executableFileFullPath"/> is running.</summary>
+        public static bool IsExeRunning(string executableFileFullPath)
+        {
+            return GetProcessId(executableFileFullPath) != INVALID_PROCESS_ID;
+        }
+
+        /// <summary>
+        /// The running processes with the image name <paramref name="processName"/> (with or without
+        /// ".exe", case-insensitive).
+        /// </summary>
+        public static List<ProcessInfo> GetProcessInfoListByName(string processName)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(processName, "processName");
+
+            var result = new List<ProcessInfo>();
+            foreach (Process process in Process.GetProcessesByName(stripExe(processName)))
+            {
+                using (process)
+                {
+                    addProcessInfo(process, result);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The running processes whose executable lies in <paramref name="directory"/>.</summary>
+        public static List<ProcessInfo> GetProcessInfoListByDir(string directory)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(directory, "directory");
+
+            string fullDirectory = Path.GetFullPath(directory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            var result = new List<ProcessInfo>();
+            foreach (Process process in Process.GetProcesses())
+            {
+                using (process)
+                {
+                    string path = tryGetExecutablePath(process);
+                    if (path != null && string.Equals(Path.GetDirectoryName(Path.GetFullPath(path)), fullDirectory, StringComparison.OrdinalIgnoreCase))
+                    {
+                        result.Add(new ProcessInfo(process.ProcessName, path));
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The process that started <paramref name="process"/>, or null when it no longer runs.</summary>
+        public static Process GetParentProcess(Process process)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNull(process, "process");
+
+            int parentId = getParentProcessId(process.Id);
+            if (parentId <= 0)
+            {
+                return null;
+            }
+
+            try
+            {
+                Process parent = Process.GetProcessById(parentId);
+                // An id can be reused: a parent must have started before its child.
+                return parent.StartTime <= process.StartTime ? parent : null;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>Whether the current process was started by the Windows service control manager.</summary>
+        public static bool IsCurrentProcessRunningAsService()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+            {
+                return false;
+            }
+
+            using (Process current = Process.GetCurrentProcess())
+            using (Process parent = GetParentProcess(current))
+            {
+                return parent != null
+                    && string.Equals(parent.ProcessName, SERVICE_CONTROL_MANAGER_PROCESS_NAME, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        private static int getParentProcessId(int processId)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // /proc/<pid>/stat: "pid (name) state ppid ..."; the name may hold spaces.
+                string stat = File.ReadAllText("/proc/" + processId + "/stat");
+                string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+                return int.Parse(fields[1]);
+            }
+
+            using (var searcher = new ManagementObjectSearcher(
+                "SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = " + processId))
+            using (ManagementObjectCollection processes = searcher.Get())
+            {
+                foreach (ManagementBaseObject process in processes)
+                {
+                    return Convert.ToInt32(process["ParentProcessId"]);
+                }
+            }
+            return 0;
+        }
+
+        private static void addProcessInfo(Process process, List<ProcessInfo> result)
+        {
+            string path = tryGetExecutablePath(process);
+            if (path != null)
+            {
+                result.Add(new ProcessInfo(process.ProcessName, path));
+            }
+        }
+
+        private static string tryGetExecutablePath(Process process)
+        {
+            try
+            {
+                return process.MainModule == null ? null : process.MainModule.FileName;
+            }
+            catch (Exception ex)
+            {
+                QUAREVIAUtils.RethrowIfFatal(ex);
+                return null;
+            }
+        }
+
+        private static string stripExe(string name)
+        {
+            return name.EndsWith(EXE_EXTENSION, StringComparison.OrdinalIgnoreCase)
+                ? name.Substring(0, name.Length - EXE_EXTENSION.Length)
+                : name;
+        }
+    }
+}
