@@ -1,0 +1,9 @@
+namespace QUAREVIA.Framework.Core.MetricsContract
+{
+    /// <summary>
+    /// A metric of the system.
+    /// </summary>
+    public enum MetricType
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace QUAREVIA.Framework.Service.ErrorReporterContract
+{
+    /// <summary>
+    /// Level of a reported error.
+    /// </summary>
+    public enum LoggingLevel
+    {
+    }
+}
