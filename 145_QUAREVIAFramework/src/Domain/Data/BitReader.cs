@@ -32,6 +32,12 @@ namespace QUAREVIA.Framework.Domain.Data
         }
 
         /// <inheritdoc />
+        public bool IsReading
+        {
+            get { return true; }
+        }
+
+        /// <inheritdoc />
         /// <exception cref="InvalidOperationException">Fewer bits are left.</exception>
         public uint ReadUInt(int bitCount)
         {
@@ -97,6 +103,20 @@ namespace QUAREVIA.Framework.Domain.Data
             for (int i = 0; i < count; ++i)
                 value[i] = ReadByte();
             return value;
+        }
+
+        /// <inheritdoc />
+        public IBitReader GetCountedReader()
+        {
+            return new BitReader(ReadCountedByteArray());
+        }
+
+        /// <inheritdoc />
+        public void Align()
+        {
+            int offset = _position % BITS_IN_BYTE;
+            if (offset != 0)
+                _position += BITS_IN_BYTE - offset;
         }
     }
 }

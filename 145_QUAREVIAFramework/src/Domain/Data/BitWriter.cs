@@ -25,6 +25,12 @@ namespace QUAREVIA.Framework.Domain.Data
         }
 
         /// <inheritdoc />
+        public bool IsWriting
+        {
+            get { return true; }
+        }
+
+        /// <inheritdoc />
         public void WriteUInt(uint value, int bitCount)
         {
             QUAREVIAUtils.VerifyArgumentInRange(bitCount, 0, BITS_IN_UINT32, "bitCount");
@@ -81,6 +87,12 @@ namespace QUAREVIA.Framework.Domain.Data
 
             foreach (byte b in value)
                 WriteByte(b);
+        }
+
+        /// <inheritdoc />
+        public void Align()
+        {
+            _bitCount = _bytes.Count * BITS_IN_BYTE;
         }
     }
 }

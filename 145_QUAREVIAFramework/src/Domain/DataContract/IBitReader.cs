@@ -13,6 +13,11 @@ namespace QUAREVIA.Framework.Domain.DataContract
         int AvailableBits { get; }
 
         /// <summary>
+        /// Gets whether this archive is read; always true for a reader.
+        /// </summary>
+        bool IsReading { get; }
+
+        /// <summary>
         /// Reads a value of <paramref name="bitCount"/> bits.
         /// </summary>
         /// <param name="bitCount">Number of bits, from 0 to 32.</param>
@@ -42,5 +47,16 @@ namespace QUAREVIA.Framework.Domain.DataContract
         /// Reads a byte array written by <see cref="IBitWriter.WriteCountedByteArray"/>.
         /// </summary>
         byte[] ReadCountedByteArray();
+
+        /// <summary>
+        /// Reads a byte array written by <see cref="IBitWriter.WriteCountedByteArray"/> and
+        /// returns a reader of it, for an archive nested in this one.
+        /// </summary>
+        IBitReader GetCountedReader();
+
+        /// <summary>
+        /// Skips the padding bits up to the next byte boundary.
+        /// </summary>
+        void Align();
     }
 }

@@ -14,6 +14,11 @@ namespace QUAREVIA.Framework.Domain.DataContract
         byte[] Bytes { get; }
 
         /// <summary>
+        /// Gets whether this archive is written; always true for a writer.
+        /// </summary>
+        bool IsWriting { get; }
+
+        /// <summary>
         /// Writes the lowest <paramref name="bitCount"/> bits of the value.
         /// </summary>
         /// <param name="value">Value to write.</param>
@@ -45,5 +50,10 @@ namespace QUAREVIA.Framework.Domain.DataContract
         /// Writes the bytes of the array without their count; the reader must know where they end.
         /// </summary>
         void WriteByteArray(byte[] value);
+
+        /// <summary>
+        /// Pads the archive with zero bits up to the next byte boundary.
+        /// </summary>
+        void Align();
     }
 }

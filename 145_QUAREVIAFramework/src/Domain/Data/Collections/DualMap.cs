@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Domain.DataContract.Collections;
 
@@ -16,6 +17,18 @@ namespace QUAREVIA.Framework.Domain.Data.Collections
         private readonly Dictionary<TValue, TKey> _keysByValue = new Dictionary<TValue, TKey>();
         private bool _hasNullValue;
         private TKey _keyOfNullValue;
+
+        /// <inheritdoc />
+        public TValue this[TKey key]
+        {
+            get { return _valuesByKey[key]; }
+        }
+
+        /// <inheritdoc />
+        public TKey this[TValue value]
+        {
+            get { return GetKey(value); }
+        }
 
         /// <inheritdoc />
         public ICollection<TKey> Keys
@@ -109,6 +122,19 @@ namespace QUAREVIA.Framework.Domain.Data.Collections
             if (!TryGetKey(value, out key))
                 throw new KeyNotFoundException(string.Format("The value {0} is not in the map.", value));
             return key;
+        }
+
+        /// <summary>
+        /// Enumerates the pairs.
+        /// </summary>
+        public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
+        {
+            return _valuesByKey.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

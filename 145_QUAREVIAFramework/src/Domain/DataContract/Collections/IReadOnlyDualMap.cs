@@ -8,8 +8,20 @@ namespace QUAREVIA.Framework.Domain.DataContract.Collections
     /// </summary>
     /// <typeparam name="TKey">Type of the keys.</typeparam>
     /// <typeparam name="TValue">Type of the values.</typeparam>
-    public interface IReadOnlyDualMap<TKey, TValue>
+    public interface IReadOnlyDualMap<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
     {
+        /// <summary>
+        /// Gets the value of a key that is in the map.
+        /// </summary>
+        /// <exception cref="KeyNotFoundException">The key is not in the map.</exception>
+        TValue this[TKey key] { get; }
+
+        /// <summary>
+        /// Gets the key of a value that is in the map.
+        /// </summary>
+        /// <exception cref="KeyNotFoundException">The value is not in the map.</exception>
+        TKey this[TValue value] { get; }
+
         /// <summary>
         /// Gets the keys.
         /// </summary>
