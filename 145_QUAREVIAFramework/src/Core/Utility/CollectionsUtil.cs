@@ -63,7 +63,7 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>Calls <paramref name="action"/> for each element.</summary>
-        public static void ForEach<T>(IEnumerable<T> collection, Action<T> action)
+        public static void ForEach<T>(this IEnumerable<T> collection, Action<T> action)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(action, "action");
             if (collection == null)
@@ -78,7 +78,7 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>Returns the first element that matches <paramref name="match"/>, or the default value.</summary>
-        public static T Find<T>(IEnumerable<T> collection, Predicate<T> match)
+        public static T Find<T>(this IEnumerable<T> collection, Predicate<T> match)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(match, "match");
             if (collection != null)
@@ -95,7 +95,7 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>Whether any element matches <paramref name="match"/>.</summary>
-        public static bool Exists<T>(IEnumerable<T> collection, Predicate<T> match)
+        public static bool Exists<T>(this IEnumerable<T> collection, Predicate<T> match)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(match, "match");
             if (collection != null)
@@ -146,7 +146,7 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>Returns the first element met by enumeration, or the default value of an empty sequence.</summary>
-        public static T GetTheFirstComeAcrossElement<T>(IEnumerable<T> collection)
+        public static T GetTheFirstComeAcrossElement<T>(this IEnumerable<T> collection)
         {
             if (collection != null)
             {
@@ -196,6 +196,80 @@ namespace QUAREVIA.Framework.Core.Utility
                 }
             }
             return result;
+        }
+
+        /// <summary>The number of elements; 0 for null.</summary>
+        public static int GetCount<T>(this IEnumerable<T> collection)
+        {
+            if (collection == null)
+            {
+                return 0;
+            }
+
+            if (collection is ICollection<T> sized)
+            {
+                return sized.Count;
+            }
+
+            int count = 0;
+            using (IEnumerator<T> enumerator = collection.GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// The elements of <paramref name="collection"/> that are not in <paramref name="toRemove"/>,
+        /// in their order.
+        /// </summary>
+        public static List<T> Minus<T>(this IEnumerable<T> collection, IEnumerable<T> toRemove)
+        {
+            var removed = toRemove == null ? new HashSet<T>() : new HashSet<T>(toRemove);
+            var result = new List<T>();
+            if (collection != null)
+            {
+                foreach (T item in collection)
+                {
+                    if (!removed.Contains(item))
+                    {
+                        result.Add(item);
+                    }
+                }
+            }
+            return result;
+        }
+
+        /// <summary>Converts each element with <paramref name="converter"/>.</summary>
+        public static List<TOutput> ConvertTo<TInput, TOutput>(this IEnumerable<TInput> collection, Converter<TInput, TOutput> converter)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNull(converter, "converter");
+            var result = new List<TOutput>();
+            if (collection != null)
+            {
+                foreach (TInput item in collection)
+                {
+                    result.Add(converter(item));
+                }
+            }
+            return result;
+        }
+
+        /// <summary>The index of <paramref name="item"/> itself (not of an equal element) in the list, or -1.</summary>
+        public static int IndexOfReference<T>(this IList<T> list, T item) where T : class
+        {
+            QUAREVIAUtils.VerifyArgumentNotNull(list, "list");
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (ReferenceEquals(list[i], item))
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
 
         /// <summary>Lists the elements separated by commas, for log messages.</summary>

@@ -28,7 +28,7 @@ namespace QUAREVIA.Framework.Core.Utility
         /// Returns 0 when <paramref name="first"/> and <paramref name="second"/> differ by at most
         /// <see cref="DEFAULT_EPSILON"/>, otherwise -1 or 1 as the first is smaller or greater.
         /// </summary>
-        public static int Compare(double first, double second)
+        public static int Compare(this double first, double second)
         {
             return Compare(first, second, DEFAULT_EPSILON);
         }
@@ -38,7 +38,7 @@ namespace QUAREVIA.Framework.Core.Utility
         /// <paramref name="epsilon"/>, otherwise -1 or 1 as the first is smaller or greater.
         /// Two NaNs are equal, and NaN is smaller than any number.
         /// </summary>
-        public static int Compare(double first, double second, double epsilon)
+        public static int Compare(this double first, double second, double epsilon)
         {
             if (double.IsNaN(first) || double.IsNaN(second))
             {

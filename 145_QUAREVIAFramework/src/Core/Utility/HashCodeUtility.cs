@@ -14,7 +14,7 @@ namespace QUAREVIA.Framework.Core.Utility
         /// <summary>
         /// Folds the hash code of <paramref name="value"/> (0 for null) into <paramref name="seed"/>.
         /// </summary>
-        public static int hash<T>(int seed, T value)
+        public static int hash<T>(this int seed, T value)
         {
             unchecked
             {

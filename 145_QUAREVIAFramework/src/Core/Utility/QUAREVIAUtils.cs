@@ -94,7 +94,7 @@ namespace QUAREVIA.Framework.Core.Utility
         /// outside [<paramref name="minValue"/>, <paramref name="maxValue"/>] (both bounds included).
         /// </summary>
         [DebuggerStepThrough]
-        public static void VerifyArgumentInRange<T>(T argument, T minValue, T maxValue, string argumentName)
+        public static void VerifyArgumentInRange<T>(this T argument, T minValue, T maxValue, string argumentName)
             where T : IComparable<T>
         {
             if (argument.CompareTo(minValue) < 0 || argument.CompareTo(maxValue) > 0)
