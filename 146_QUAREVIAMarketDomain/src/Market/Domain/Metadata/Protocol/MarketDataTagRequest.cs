@@ -1,0 +1,46 @@
+using QUAREVIA.Framework.Domain.DataContract;
+
+namespace QUAREVIA.Market.Domain.Metadata.Protocol
+{
+    /// <summary>
+    /// Asks the metadata server for the market data tag.
+    /// </summary>
+    public sealed class MarketDataTagRequest : MetadataMessage
+    {
+        /// <summary>
+        /// Creates an empty request, to be read from an archive.
+        /// </summary>
+        public MarketDataTagRequest()
+        {
+        }
+
+        /// <summary>
+        /// Creates the request.
+        /// </summary>
+        public MarketDataTagRequest(RequestActionType actionType)
+        {
+            ActionType = actionType;
+        }
+
+        /// <summary>Gets what the request asks for.</summary>
+        public RequestActionType ActionType { get; private set; }
+
+        /// <inheritdoc/>
+        public override string ToString()
+        {
+            return "MarketDataTagRequest(" + ActionType + ")";
+        }
+
+        /// <inheritdoc/>
+        protected override void WriteFields(IBitWriter archive, byte version)
+        {
+            archive.WriteByte((byte)ActionType);
+        }
+
+        /// <inheritdoc/>
+        protected override void ReadFields(IBitReader archive, byte version)
+        {
+            ActionType = (RequestActionType)archive.ReadByte();
+        }
+    }
+}
