@@ -1,11 +1,14 @@
 // Stand-in for ORILib, the host application's order routing, position and account type library
 // (a COM type library of the native host). Order, account and query objects; IOMFactory creates
-// them by interface id. Members keep the library's lowercase field names.
+// them by interface id (typeof(IOMx).GUID, hence the Guid attributes). Members keep the library's
+// lowercase field names.
 using System;
+using System.Runtime.InteropServices;
 
 namespace ORILib
 {
     /// <summary>Gateway account id.</summary>
+    [Guid("CF4B63B9-C49B-4DF5-B7EA-F45D18054839")]
     public interface IOMAcctID
     {
         int gwacctid { get; set; }
@@ -29,12 +32,14 @@ namespace ORILib
     }
 
     /// <summary>List of accounts of a query filter.</summary>
+    [Guid("A7690A95-EAD0-4807-BF57-AE0DFFF3A8EB")]
     public interface IOMAccountList
     {
         IOMAccount this[int index] { get; }
     }
 
     /// <summary>Duration of an order.</summary>
+    [Guid("B6650FAF-980C-4ED1-8027-4DAECCC7066B")]
     public interface IOMDuration
     {
         eOMDuration duration { get; set; }
@@ -78,11 +83,13 @@ namespace ORILib
     }
 
     /// <summary>Market order.</summary>
+    [Guid("783E96E1-07D0-4696-BF8C-E4EF509E19F3")]
     public interface IOMPlaceMarketOrder : IOMPlaceOrder
     {
     }
 
     /// <summary>Limit order, optionally trailing.</summary>
+    [Guid("F477766A-FCFB-453A-BE01-B914AD97D41B")]
     public interface IOMPlaceLimitOrder : IOMPlaceOrder
     {
         double limitprice { get; set; }
@@ -92,6 +99,7 @@ namespace ORILib
     }
 
     /// <summary>Stop order, optionally trailing.</summary>
+    [Guid("5454DC24-8109-4721-9CF9-1FCAEF6B8FF1")]
     public interface IOMPlaceStopOrder : IOMPlaceOrder
     {
         double stopprice { get; set; }
@@ -100,6 +108,7 @@ namespace ORILib
     }
 
     /// <summary>Stop-limit order, optionally trailing.</summary>
+    [Guid("27794AFC-98AB-4BCC-9FA6-C20DCEE26FF6")]
     public interface IOMPlaceStopLimitOrder : IOMPlaceOrder
     {
         double stopprice { get; set; }
@@ -110,6 +119,7 @@ namespace ORILib
     }
 
     /// <summary>Request to modify an order; each bHas flag tells whether its value is set.</summary>
+    [Guid("7D2BA7B4-6B77-42FE-AC84-20B817ABD6B5")]
     public interface IOMC2SModOrder
     {
         IOMAcctID AcctID { get; set; }
@@ -127,6 +137,7 @@ namespace ORILib
     }
 
     /// <summary>Request to cancel an order.</summary>
+    [Guid("62E53056-5211-400D-9D27-ACBA0164B827")]
     public interface IOMC2SCancelOrder
     {
         IOMAcctID AcctID { get; set; }
@@ -137,6 +148,7 @@ namespace ORILib
     }
 
     /// <summary>Request for quotes on a symbol.</summary>
+    [Guid("4E17A9C3-0D09-413A-9879-7F7AD8443353")]
     public interface IOMC2SQuoteRequest
     {
         string sym { get; set; }
@@ -157,6 +169,7 @@ namespace ORILib
     }
 
     /// <summary>Status of an order with its placed order, modification and transactions.</summary>
+    [Guid("A59F8181-D050-435A-A900-01460D0FD1DB")]
     public interface IOMOrderStatus
     {
         IOMPlaceOrder PlaceOrder { get; set; }
@@ -200,6 +213,7 @@ namespace ORILib
     }
 
     /// <summary>Filter of an order query or an order event subscription.</summary>
+    [Guid("AA607072-E0A9-4F6A-96AA-76B5D1284DD2")]
     public interface IOMQueryOrdersFilter
     {
         string Symbol { get; set; }
@@ -224,18 +238,21 @@ namespace ORILib
     }
 
     /// <summary>Sort keys of an order query.</summary>
+    [Guid("C74E0E28-F677-4303-937E-D837CA759636")]
     public interface IOMQueryOrdersSortItemList
     {
         IOMQueryOrdersSortItem this[int index] { get; }
     }
 
     /// <summary>Sorting of an order query.</summary>
+    [Guid("0B5CA073-E381-4694-A401-33CE53409095")]
     public interface IOMQueryOrdersSort
     {
         IOMQueryOrdersSortItemList list { get; set; }
     }
 
     /// <summary>Order query: filter and sorting.</summary>
+    [Guid("0ACFAABF-B11B-48BF-B8E4-67A5E60C367E")]
     public interface IOMC2SQueryOrders
     {
         IOMQueryOrdersFilter Filter { get; set; }
@@ -263,6 +280,7 @@ namespace ORILib
     }
 
     /// <summary>Position quantities of the legs of an order.</summary>
+    [Guid("41333384-3A0F-40EB-BB1B-FB33ACD79CF6")]
     public interface IPositionQuantityCollection
     {
         IPositionQuantityData this[uint index] { get; }
@@ -279,9 +297,9 @@ namespace ORILib
     /// Creates the library's objects by interface id (<c>typeof(IOMx).GUID</c>). The id is passed by
     /// reference, as the library declares it; callers may leave out <c>ref</c>.
     /// </summary>
-    [System.Runtime.InteropServices.ComImport]
-    [System.Runtime.InteropServices.Guid("9CCB29E3-98A6-4AD2-852B-3A707EF2ABB7")]
-    [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport]
+    [Guid("9CCB29E3-98A6-4AD2-852B-3A707EF2ABB7")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IOMFactory
     {
         object Create(ref Guid iid);
