@@ -41,7 +41,6 @@ namespace AutomationLib
     /// <summary>Whether a chart caption names the symbol.</summary>
     public enum ConsiderSymbolInChartCaption
     {
-        No = 0,
         Yes = 1
     }
 

@@ -199,7 +199,6 @@ namespace ORILib
     /// <summary>Kind of the FCM of an account.</summary>
     public enum eOMFCMType
     {
-        eOM_FCM_Unknown = 0
     }
 
     /// <summary>Class of the FCM of an account.</summary>
@@ -245,7 +244,6 @@ namespace ORILib
     /// <summary>Logon state of the gateway connection.</summary>
     public enum ELogonState
     {
-        elsLoggedOff = 0
     }
 
     /// <summary>User interface level an order action comes from.</summary>
