@@ -107,20 +107,20 @@ namespace AutomationLib
     }
 
     /// <summary>Dialog that modifies one study or all of them.</summary>
-    public interface ICQGModifyStudyDialog
+    public interface IQUAREVIAModifyStudyDialog
     {
         int ShowForAllStudies(ICQGStudyManager studyManager, ICQGDialogApplyHandler applyHandler);
         int ShowForStudy(ICQGStudyManager studyManager, long studyInstanceId, ICQGDialogApplyHandler applyHandler);
     }
 
     /// <summary>Dialog that modifies the conditions of a curve.</summary>
-    public interface ICQGConditionDialog
+    public interface IQUAREVIAConditionDialog
     {
         void Show(ICQGCurve curve, ICQGDialogApplyHandler applyHandler);
     }
 
     /// <summary>Dialog that modifies a chart (its root study and bar build specification).</summary>
-    public interface ICQGChartModifyDialog
+    public interface IQUAREVIAChartModifyDialog
     {
         void LaunchForIMon(ICQGStudy study, ICQGBarBuildSpec barBuildSpec, int showForModify,
             int isGlobalRecalculationModeUsed, ICQGDialogApplyHandler applyHandler);
@@ -135,7 +135,7 @@ namespace AutomationLib
     }
 
     /// <summary>Dialog that edits a formula.</summary>
-    public interface ICQGFormulaDialog
+    public interface IQUAREVIAFormulaDialog
     {
         void Show(string formula);
     }
@@ -155,7 +155,7 @@ namespace AutomationLib
     }
 
     /// <summary>Alerts of the host and their limits.</summary>
-    public interface ICQGAlertManager
+    public interface IQUAREVIAAlertManager
     {
         int PriceAlertsLimit { get; }
         int PriceAlertsCount { get; }

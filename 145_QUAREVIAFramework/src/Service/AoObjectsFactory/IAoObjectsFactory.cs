@@ -14,7 +14,7 @@ namespace QUAREVIA.Framework.Service.AoObjectsFactory
         ICQGApplication GetQuareviaApplication();
 
         /// <summary>The alert manager.</summary>
-        ICQGAlertManager GetQuareviaAlertManager();
+        IQUAREVIAAlertManager GetQuareviaAlertManager();
 
         /// <summary>The definitions of the studies.</summary>
         ICQGStudyDefinitionManager GetQuareviaStudyDefenitionManager();
@@ -41,16 +41,16 @@ namespace QUAREVIA.Framework.Service.AoObjectsFactory
         ICQGRemoveStudyDialog CreateQuareviaRemoveStudyDialog();
 
         /// <summary>Creates the dialog modifying a study.</summary>
-        ICQGModifyStudyDialog CreateQuareviaModifyStudyDialog();
+        IQUAREVIAModifyStudyDialog CreateQuareviaModifyStudyDialog();
 
         /// <summary>Creates the dialog modifying a chart.</summary>
-        ICQGChartModifyDialog CreateQuareviaChartModifyDialog();
+        IQUAREVIAChartModifyDialog CreateQuareviaChartModifyDialog();
 
         /// <summary>Creates the dialog of a condition.</summary>
-        ICQGConditionDialog CreateQuareviaConditionDialog();
+        IQUAREVIAConditionDialog CreateQuareviaConditionDialog();
 
         /// <summary>Creates the formula dialog.</summary>
-        ICQGFormulaDialog CreateQuareviaFormulaDialog();
+        IQUAREVIAFormulaDialog CreateQuareviaFormulaDialog();
 
         /// <summary>Creates the picker of mark-it shapes.</summary>
         ICQGMarkItShapePicker CreateQuareviaMarkItShapePicker();
