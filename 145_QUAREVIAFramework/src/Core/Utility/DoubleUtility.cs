@@ -53,6 +53,19 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>
+        /// Compares like <see cref="Compare(double, double)"/>; two missing values are equal and a
+        /// missing value is smaller than any number.
+        /// </summary>
+        public static int Compare(this double? first, double? second)
+        {
+            if (!first.HasValue || !second.HasValue)
+            {
+                return first.HasValue.CompareTo(second.HasValue);
+            }
+            return Compare(first.Value, second.Value);
+        }
+
+        /// <summary>
         /// Formats <paramref name="value"/> in the invariant culture without exponent notation
         /// (0.5 gives "0.5", never "5E-01").
         /// </summary>
