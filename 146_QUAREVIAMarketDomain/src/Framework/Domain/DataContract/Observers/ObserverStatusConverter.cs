@@ -25,5 +25,14 @@ namespace QUAREVIA.Framework.Domain.DataContract.Observers
                     return ValueRequestState.Error;
             }
         }
+
+        /// <summary>
+        /// As <see cref="Convert(ObserverStatus)"/>; no status (no observer) gives
+        /// <see cref="ValueRequestState.NotSubscribed"/>.
+        /// </summary>
+        public static ValueRequestState Convert(this ObserverStatus? status)
+        {
+            return status.HasValue ? Convert(status.Value) : ValueRequestState.NotSubscribed;
+        }
     }
 }
