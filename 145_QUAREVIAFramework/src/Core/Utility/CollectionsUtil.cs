@@ -272,6 +272,12 @@ namespace QUAREVIA.Framework.Core.Utility
             return -1;
         }
 
+        /// <summary>Returns <paramref name="collection"/>, or a new empty one when it is null.</summary>
+        public static T EnsureNotNull<T>(this T collection) where T : class, IEnumerable, new()
+        {
+            return collection ?? new T();
+        }
+
         /// <summary>Lists the elements separated by commas, for log messages.</summary>
         public static string EnumerableToString(this IEnumerable collection)
         {
