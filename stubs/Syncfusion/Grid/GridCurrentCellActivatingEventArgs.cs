@@ -1,0 +1,24 @@
+// Stand-in for Syncfusion.Windows.Forms.Grid.GridCurrentCellActivatingEventArgs
+// (Syncfusion.Grid.Windows): a cell is about to become the active current cell; cancelling leaves
+// no cell active.
+
+using System.ComponentModel;
+
+namespace Syncfusion.Windows.Forms.Grid
+{
+    /// <summary>
+    /// Data of GridDataBoundGrid.CurrentCellActivating.
+    /// </summary>
+    public class GridCurrentCellActivatingEventArgs : CancelEventArgs
+    {
+        internal GridCurrentCellActivatingEventArgs(int rowIndex, int colIndex)
+        {
+            RowIndex = rowIndex;
+            ColIndex = colIndex;
+        }
+
+        public int RowIndex { get; private set; }
+
+        public int ColIndex { get; private set; }
+    }
+}
