@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Text.RegularExpressions;
 
 namespace QUAREVIA.Framework.Core.Utility
 {
@@ -80,6 +81,40 @@ namespace QUAREVIA.Framework.Core.Utility
                 }
             }
             return zippedFiles;
+        }
+
+        /// <summary>
+        /// Extracts the zip archive read from <paramref name="zipStream"/> into
+        /// <paramref name="targetDirectory"/> (created when needed), replacing existing files. With a
+        /// <paramref name="fileFilter"/> (a regular expression) only the entries whose names match
+        /// are extracted; null extracts all.
+        /// </summary>
+        public static void UnzipToDirectory(Stream zipStream, string targetDirectory, string fileFilter)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNull(zipStream, "zipStream");
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(targetDirectory, "targetDirectory");
+
+            DirectoryUtil.EnsureDirectoryExists(targetDirectory);
+            using (var archive = new ZipArchive(zipStream, ZipArchiveMode.Read, true))
+            {
+                foreach (ZipArchiveEntry entry in archive.Entries)
+                {
+                    if (fileFilter != null && !Regex.IsMatch(entry.FullName, fileFilter))
+                    {
+                        continue;
+                    }
+
+                    string targetPath = Path.Combine(targetDirectory, entry.FullName.Replace('/', Path.DirectorySeparatorChar));
+                    if (entry.FullName.EndsWith("/", StringComparison.Ordinal))
+                    {
+                        DirectoryUtil.EnsureDirectoryExists(targetPath);
+                        continue;
+                    }
+
+                    DirectoryUtil.EnsureDirectoryExists(Path.GetDirectoryName(targetPath));
+                    entry.ExtractToFile(targetPath, true);
+                }
+            }
         }
 
         /// <summary>The source that reads <paramref name="fileToAdd"/>.</summary>
