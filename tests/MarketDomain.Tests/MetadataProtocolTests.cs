@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using NUnit.Framework;
+using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
+using QUAREVIA.Market.Domain.Metadata;
 using QUAREVIA.Market.Domain.Data.Metadata.Streaming;
 using QUAREVIA.Market.Domain.Metadata.Instrument;
 using QUAREVIA.Market.Domain.Metadata.Instrument.Interfaces;
@@ -129,6 +131,21 @@ namespace MarketDomain.Tests
             Assert.AreEqual(4500.25, (double)read.Symbols[0][2]);
             Assert.IsNull(read.Symbols[1][2]);
             Assert.IsTrue(read.Categories.Contains(2));
+        }
+
+        [Test]
+        public void MetadataCacheEntryReadsBackAsTheSameKindOfInstrument()
+        {
+            MessageRegistrator.RegisterMessages();
+            IInstrumentMetadata option = new OptionInstrumentMetadata { InstrumentId = 20, FullName = "C.US.EPZ234500", StrikePrice = 4500 };
+
+            // The metadata cache stores each object as a serialization object of its own.
+            var writer = SerializationFactory.SerializeObject(0, SerializationFactory.NewSerializationObject(option));
+            var read = SerializationFactory.DeserializeObject(new BitReader(writer.Bytes)).SerializationData as IInstrumentMetadata;
+
+            Assert.IsInstanceOf<IOptionInstrumentMetadata>(read);
+            Assert.AreEqual("C.US.EPZ234500", read.FullName);
+            Assert.IsTrue(SerializationFactory.IsRegistered(MetadataMessageType.MetadataContainer));
         }
     }
 }
