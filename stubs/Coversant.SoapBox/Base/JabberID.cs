@@ -63,7 +63,7 @@ namespace Coversant.SoapBox.Base
 
         public string Server { get; set; }
 
-        public string Resource { get; set; }
+        internal string Resource { get; set; }
 
         /// <summary>
         /// The address without its resource, as a new JabberID.

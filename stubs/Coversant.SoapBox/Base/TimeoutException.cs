@@ -11,7 +11,7 @@ namespace Coversant.SoapBox.Base
     [Serializable]
     public class TimeoutException : Exception
     {
-        public TimeoutException(string message)
+        internal TimeoutException(string message)
             : base(message)
         {
         }

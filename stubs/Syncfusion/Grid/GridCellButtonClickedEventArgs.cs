@@ -10,14 +10,11 @@ namespace Syncfusion.Windows.Forms.Grid
     /// </summary>
     public class GridCellButtonClickedEventArgs : EventArgs
     {
-        internal GridCellButtonClickedEventArgs(int rowIndex, int colIndex)
+        internal GridCellButtonClickedEventArgs(int rowIndex)
         {
             RowIndex = rowIndex;
-            ColIndex = colIndex;
         }
 
         public int RowIndex { get; private set; }
-
-        public int ColIndex { get; private set; }
     }
 }

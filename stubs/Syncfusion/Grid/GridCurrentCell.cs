@@ -52,7 +52,7 @@ namespace Syncfusion.Windows.Forms.Grid
         public void Reactivate()
         {
             if (!IsActive && RowIndex >= 0)
-                IsActive = _grid.RaiseCurrentCellActivating(RowIndex, ColIndex);
+                IsActive = _grid.RaiseCurrentCellActivating(RowIndex);
             _grid.Invalidate();
         }
 
@@ -61,11 +61,11 @@ namespace Syncfusion.Windows.Forms.Grid
         /// </summary>
         internal bool Move(int rowIndex, int colIndex, bool selectRow)
         {
-            if (!_grid.RaiseCurrentCellMoving(rowIndex, colIndex))
+            if (!_grid.RaiseCurrentCellMoving(rowIndex))
                 return false;
             RowIndex = rowIndex;
             ColIndex = colIndex;
-            IsActive = _grid.RaiseCurrentCellActivating(rowIndex, colIndex);
+            IsActive = _grid.RaiseCurrentCellActivating(rowIndex);
             _grid.OnCurrentCellMoved(rowIndex, selectRow);
             return true;
         }

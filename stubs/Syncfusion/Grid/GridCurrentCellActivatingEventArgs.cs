@@ -11,14 +11,11 @@ namespace Syncfusion.Windows.Forms.Grid
     /// </summary>
     public class GridCurrentCellActivatingEventArgs : CancelEventArgs
     {
-        internal GridCurrentCellActivatingEventArgs(int rowIndex, int colIndex)
+        internal GridCurrentCellActivatingEventArgs(int rowIndex)
         {
             RowIndex = rowIndex;
-            ColIndex = colIndex;
         }
 
         public int RowIndex { get; private set; }
-
-        public int ColIndex { get; private set; }
     }
 }

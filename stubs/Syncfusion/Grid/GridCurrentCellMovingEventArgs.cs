@@ -10,17 +10,14 @@ namespace Syncfusion.Windows.Forms.Grid
     /// </summary>
     public class GridCurrentCellMovingEventArgs : CancelEventArgs
     {
-        internal GridCurrentCellMovingEventArgs(int rowIndex, int colIndex)
+        internal GridCurrentCellMovingEventArgs(int rowIndex)
         {
             RowIndex = rowIndex;
-            ColIndex = colIndex;
         }
 
         /// <summary>
         /// The row the current cell moves to.
         /// </summary>
         public int RowIndex { get; private set; }
-
-        public int ColIndex { get; private set; }
     }
 }

@@ -493,16 +493,16 @@ namespace Syncfusion.Windows.Forms.Grid
             Invalidate();
         }
 
-        internal bool RaiseCurrentCellMoving(int rowIndex, int colIndex)
+        internal bool RaiseCurrentCellMoving(int rowIndex)
         {
-            var e = new GridCurrentCellMovingEventArgs(rowIndex, colIndex);
+            var e = new GridCurrentCellMovingEventArgs(rowIndex);
             CurrentCellMoving?.Invoke(this, e);
             return !e.Cancel;
         }
 
-        internal bool RaiseCurrentCellActivating(int rowIndex, int colIndex)
+        internal bool RaiseCurrentCellActivating(int rowIndex)
         {
-            var e = new GridCurrentCellActivatingEventArgs(rowIndex, colIndex);
+            var e = new GridCurrentCellActivatingEventArgs(rowIndex);
             CurrentCellActivating?.Invoke(this, e);
             return !e.Cancel;
         }
@@ -578,7 +578,7 @@ namespace Syncfusion.Windows.Forms.Grid
             _pressedButtonCell = new Point(-1, -1);
             int row, col;
             if (pressed.Y >= 0 && hitTest(e.Location, out row, out col) && row == pressed.Y && col == pressed.X && isInButton(e.Location, row, col))
-                CellButtonClicked?.Invoke(this, new GridCellButtonClickedEventArgs(row, col));
+                CellButtonClicked?.Invoke(this, new GridCellButtonClickedEventArgs(row));
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)

@@ -11,7 +11,7 @@ namespace Coversant.SoapBox.Core.Stream
     [Serializable]
     public class ConflictStreamException : Exception
     {
-        public ConflictStreamException(string message)
+        internal ConflictStreamException(string message)
             : base(message)
         {
         }
