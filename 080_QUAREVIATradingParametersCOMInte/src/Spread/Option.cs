@@ -2,6 +2,10 @@ using System.Runtime.InteropServices;
 
 namespace QUAREVIA.Trading.Parameters.COMInterop.Spread
 {
+	// SpreadOverfillManagement, SpreadLegReplaceOrderType and SpreadLegThresholdConditionType are declared
+	// in their own files too; those versions are built, as 144 converts these enums by member name to and
+	// from the models of 095, whose members they match. The copies here stay out of the build.
+#if QUAREVIA_STALE_SPREAD_ENUMS
 	/// <summary>
 	/// Overfill management mode.
 	/// </summary>
@@ -22,6 +26,7 @@ namespace QUAREVIA.Trading.Parameters.COMInterop.Spread
 		/// </summary>
 		Disable
 	}
+#endif
 
 	/// <summary>
 	/// Align to strategy lots mode.
@@ -71,6 +76,7 @@ namespace QUAREVIA.Trading.Parameters.COMInterop.Spread
 		Market
 	}
 
+#if QUAREVIA_STALE_SPREAD_ENUMS
 	/// <summary>
 	/// Spread leg replace order type
 	/// </summary>
@@ -124,6 +130,7 @@ namespace QUAREVIA.Trading.Parameters.COMInterop.Spread
 		/// </summary>
 		Timeout,
 	}
+#endif
 
 	/// <summary>
 	/// What will the spork model do if order's primary price won't fit in the symbol's working price range.
