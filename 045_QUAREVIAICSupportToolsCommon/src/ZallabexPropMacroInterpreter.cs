@@ -23,7 +23,7 @@ namespace QUAREVIA.ICSupportTools.Common
             if (valueName == "QuareviaDataServerHost")
             {
                 // This is the HostName key of the Network section of the QUAREVIA ini file.
-                string dataHost = ICUtil.GetQuareviaIniValue("Network", "HostName");
+                string dataHost = ICUtil.GetQuareviaIniValue("Network", "HostName", null);
                 return new[] { dataHost };
             }
             throw new ArgumentException("Unsupported macro value", "valueName");

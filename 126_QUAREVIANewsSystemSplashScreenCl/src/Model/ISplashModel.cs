@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using QUAREVIA.News.Domain.DataContract;
-using QUAREVIA.News.Utility;
+using QUAREVIA.Framework.Domain.DataContract.Observers;
 
 
 namespace QUAREVIA.News.System.SplashScreen.ClientContract.Model

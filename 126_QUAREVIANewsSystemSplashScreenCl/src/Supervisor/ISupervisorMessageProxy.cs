@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using QUAREVIA.News.Utility;
+using QUAREVIA.Framework.Domain.DataContract.Observers;
 
 
 namespace QUAREVIA.News.System.SplashScreen.ClientContract.Supervisor
