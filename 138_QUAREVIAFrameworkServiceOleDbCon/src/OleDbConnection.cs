@@ -1,8 +1,8 @@
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure;
-using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderEnums;
-using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderInterfaces;
-using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderStructs;
+using static QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderEnums;
+using static QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderInterfaces;
+using static QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderStructs;
 using System;
 
 namespace QUAREVIA.Framework.Service.OleDbConsumer

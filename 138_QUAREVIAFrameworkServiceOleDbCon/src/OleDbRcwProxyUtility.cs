@@ -1,7 +1,7 @@
 using System;
 
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderInterfaces;
+using static QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderInterfaces;
 
 namespace QUAREVIA.Framework.Service.OleDbConsumer
 {
@@ -12,22 +12,22 @@ namespace QUAREVIA.Framework.Service.OleDbConsumer
     /// </summary>
     internal static class OleDbRcwProxyUtility
     {
-        public static RcwProxy CreateOleDbProviderRcw(Object rcw, Boolean clone)
+        public static RcwProxy CreateOleDbProviderRcw(Object rcw, Boolean clone = false)
         {
             return createOleDbRcwProxy(rcw, clone, verifyOleDbProviderRcw);
         }
 
-        public static RcwProxy CreateCommandCreatorRcw(Object rcw, Boolean clone)
+        public static RcwProxy CreateCommandCreatorRcw(Object rcw, Boolean clone = false)
         {
             return createOleDbRcwProxy(rcw, clone, verifyCommandCreatorRcw);
         }
 
-        public static RcwProxy CreateRowsetRcw(Object rcw, Boolean clone)
+        public static RcwProxy CreateRowsetRcw(Object rcw, Boolean clone = false)
         {
             return createOleDbRcwProxy(rcw, clone, verifyRowsetRcw);
         }
 
-        public static RcwProxy CreateCommandRcw(Object rcw, Boolean clone)
+        public static RcwProxy CreateCommandRcw(Object rcw, Boolean clone = false)
         {
             return createOleDbRcwProxy(rcw, clone, verifyCommandRcw);
         }

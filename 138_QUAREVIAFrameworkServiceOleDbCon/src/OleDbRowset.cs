@@ -3,8 +3,8 @@ using System;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure;
-using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderEnums;
-using QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderInterfaces;
+using static QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderEnums;
+using static QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure.OleDbProviderInterfaces;
 
 namespace QUAREVIA.Framework.Service.OleDbConsumer
 {

@@ -14,6 +14,26 @@ namespace QUAREVIA.Framework.Service.OleDbConsumer.OleDbProviderInfrastructure
 
         #endregion
 
+        #region Initialization and authorization properties (DBPROPSET_DBINIT)
+
+        public const Int32 DBPROP_AUTH_PASSWORD = 0x09;
+        public const Int32 DBPROP_AUTH_USERID = 0x0c;
+        public const Int32 DBPROP_INIT_DATASOURCE = 0x3b;
+        public const Int32 DBPROP_INIT_PROVIDERSTRING = 0xa0;
+
+        #endregion
+
+        #region Asynchronous phases
+
+        /// <summary>
+        /// Phases an asynchronous operation reports through IDBAsynchStatus.GetStatus and
+        /// IDBAsynchNotify.OnProgress (DBASYNCHPHASE_COMPLETE and DBASYNCHPHASE_CANCELED).
+        /// </summary>
+        public const UInt32 DB_ASYNCHPHASE_COMPLETE = 2;
+        public const UInt32 DB_ASYNCHPHASE_ABORT = 3;
+
+        #endregion
+
         #region Property GUIDs
 
         /// <summary>
