@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Core.PreferencesContract;
+using Consumer = QUAREVIA.Framework.Core.PreferencesContract.Consumer;
 
 namespace QUAREVIA.Framework.Test.Mocks.PreferenceManager
 {
