@@ -26,12 +26,12 @@ namespace QUAREVIA.Framework.Service.DataAccessContract
         /// <summary>
         /// Runs a stored procedure and returns the number of rows affected.
         /// </summary>
-        int ExecuteNonQuery(string spName, DbParameter[] parameterValues);
+        int ExecuteNonQuery(string spName, params DbParameter[] parameterValues);
 
         /// <summary>
         /// Runs a stored procedure and returns the first column of the first row.
         /// </summary>
-        object ExecuteScalar(string spName, DbParameter[] parameterValues);
+        object ExecuteScalar(string spName, params DbParameter[] parameterValues);
 
         /// <summary>
         /// Creates a connection to the database.
