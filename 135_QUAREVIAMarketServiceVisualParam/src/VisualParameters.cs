@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.Serialization;
+using ISerializable = System.Runtime.Serialization.ISerializable;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
@@ -146,7 +147,7 @@ namespace QUAREVIA.Market.Service.VisualParametersContract
 			// Conditional coloring is copied only when both data types match or the destination
 			// type is still Unknown, because condition parameters are parsed per data type.
 			if (source.ConditionalColoring != null && destination.ConditionalColoring != null
-				&& (destination.ConditionalColoring.DataType == source.ConditionalColoring.DataType || destination.ConditionalColoring.DataType == DataType.Unknown))
+				&& (destination.ConditionalColoring.DataType == source.ConditionalColoring.DataType || destination.ConditionalColoring.DataType == DataType.None))
 			{
 				// A copy is assigned so later edits to the source do not leak into the
 				// destination.

@@ -117,9 +117,12 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.Heatmap {
 		#endregion
 	}
 
+	// HeatmapOperator is declared in HeatmapOperator.cs, which is built; this older copy stays out of the build.
+#if QUAREVIA_STALE_HEATMAP_OPERATOR
 	public enum HeatmapOperator {
 		GreaterThan,
 		LessThan,
 		EqualsTo,
 	}
+#endif
 }
