@@ -14,6 +14,18 @@ namespace QUAREVIA.Framework.Core.Utility
         /// <summary>
         /// Folds the hash code of <paramref name="value"/> (0 for null) into <paramref name="seed"/>.
         /// </summary>
+        public static int hash(int seed, object value)
+        {
+            unchecked
+            {
+                return seed * MULTIPLIER + (value == null ? 0 : value.GetHashCode());
+            }
+        }
+
+        /// <summary>
+        /// Folds the hash code of <paramref name="value"/> (0 for null) into <paramref name="seed"/>;
+        /// the same result as <see cref="hash(int, object)"/>, without boxing.
+        /// </summary>
         public static int hash<T>(this int seed, T value)
         {
             unchecked

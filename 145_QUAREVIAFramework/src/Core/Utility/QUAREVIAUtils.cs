@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -65,9 +66,19 @@ namespace QUAREVIA.Framework.Core.Utility
             }
         }
 
+        /// <summary>
+        /// Throws <see cref="ArgumentException"/> with the formatted message when
+        /// <paramref name="condition"/> (a check of <paramref name="argument"/>) is false.
+        /// </summary>
+        [DebuggerStepThrough]
+        public static void VerifyArgument<T>(this T argument, bool condition, string messageFormat, params object[] args)
+        {
+            VerifyArgument(condition, messageFormat, args);
+        }
+
         /// <summary>Throws <see cref="ArgumentNullException"/> when <paramref name="argument"/> is null.</summary>
         [DebuggerStepThrough]
-        public static void VerifyArgumentNotNull(this object argument, string argumentName)
+        public static void VerifyArgumentNotNull(object argument, string argumentName)
         {
             if (argument == null)
             {
@@ -75,15 +86,32 @@ namespace QUAREVIA.Framework.Core.Utility
             }
         }
 
+        /// <summary>Throws <see cref="ArgumentNullException"/> when <paramref name="argument"/> is null.</summary>
+        [DebuggerStepThrough]
+        public static void VerifyArgumentNotNull<T>(this T argument, string argumentName)
+        {
+            VerifyArgumentNotNull((object)argument, argumentName);
+        }
+
         /// <summary>
         /// Throws <see cref="ArgumentNullException"/> when <paramref name="argument"/> is null and
         /// <see cref="ArgumentException"/> when it is empty.
         /// </summary>
         [DebuggerStepThrough]
-        public static void VerifyArgumentNotNullOrEmpty(this string argument, string argumentName)
+        public static void VerifyArgumentNotNullOrEmpty(string argument, string argumentName)
+        {
+            VerifyArgumentNotNullOrEmpty<string>(argument, argumentName);
+        }
+
+        /// <summary>
+        /// Throws <see cref="ArgumentNullException"/> when <paramref name="argument"/> (a string or a
+        /// collection) is null and <see cref="ArgumentException"/> when it is empty.
+        /// </summary>
+        [DebuggerStepThrough]
+        public static void VerifyArgumentNotNullOrEmpty<T>(this T argument, string argumentName) where T : class, IEnumerable
         {
             VerifyArgumentNotNull(argument, argumentName);
-            if (argument.Length == 0)
+            if (argument.IsEmpty())
             {
                 throw new ArgumentException(SafeFormatter.SafeFormat("Argument \"{0}\" is empty.", argumentName), argumentName);
             }
