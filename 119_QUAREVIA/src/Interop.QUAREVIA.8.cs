@@ -512,7 +512,7 @@ namespace QUAREVIA
 		/// event handler <see cref="CQGCEL.IsReady"/> 
 		/// </summary>	
 		[MethodImpl(MethodImplOptions.InternalCall)]
-		void IsReady (out eReadyStatus ready_status);
+		void IsReady (ref eReadyStatus ready_status);
 		/// <summary>
 		/// event handler <see cref="CQGCEL.OnIdle"/> 
 		/// </summary>	

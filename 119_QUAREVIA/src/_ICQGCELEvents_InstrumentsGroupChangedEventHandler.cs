@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+
+namespace QUAREVIA
+{
+    /// <summary>
+    /// Handler of the InstrumentsGroupChanged event. The arguments are those of the same event of
+    /// _ICQGCELInstrumentEvents, as its sink helper receives them.
+    /// </summary>
+    [ComVisible(false)]
+    public delegate void _ICQGCELEvents_InstrumentsGroupChangedEventHandler([In] eChangeType pChangeType, [In, MarshalAs(UnmanagedType.Interface)] QUAREVIAInstrumentsGroup pInstrumentsGroup, [In, MarshalAs(UnmanagedType.Interface)] QUAREVIAStringCollection pChangedInstruments);
+}
