@@ -1,8 +1,18 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.Agneta
 {
-    public enum AgnetaState { }
+    /// <summary>
+    /// State of an <see cref="AgnetaButton"/>: all groups expanded, all collapsed, or a mix chosen
+    /// by the user.
+    /// </summary>
+    public enum AgnetaState
+    {
+        /// <summary>Some groups are expanded and some collapsed.</summary>
+        SemiSelected,
+
+        /// <summary>All groups are expanded.</summary>
+        Selected,
+
+        /// <summary>All groups are collapsed.</summary>
+        Deselected
+    }
 }

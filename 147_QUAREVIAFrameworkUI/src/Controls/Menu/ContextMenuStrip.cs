@@ -1,8 +1,27 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
+using System.ComponentModel;
 
 namespace QUAREVIA.Framework.UI.Controls.Menu
 {
-    public class ContextMenuStrip : System.Windows.Forms.ContextMenuStrip { }
+    /// <summary>
+    /// A context menu in the framework look.
+    /// </summary>
+    public class ContextMenuStrip : System.Windows.Forms.ContextMenuStrip
+    {
+        /// <summary>
+        /// Creates a menu.
+        /// </summary>
+        public ContextMenuStrip()
+        {
+            Renderer = new MenuRenderer();
+        }
+
+        /// <summary>
+        /// Creates a menu that <paramref name="container"/> disposes.
+        /// </summary>
+        public ContextMenuStrip(IContainer container)
+            : base(container)
+        {
+            Renderer = new MenuRenderer();
+        }
+    }
 }

@@ -1,8 +1,9 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.Menu
 {
-    public class ToolStripSeparator : System.Windows.Forms.ToolStripSeparator { }
+    /// <summary>
+    /// A separator line of the framework menus.
+    /// </summary>
+    public class ToolStripSeparator : System.Windows.Forms.ToolStripSeparator
+    {
+    }
 }
