@@ -21,7 +21,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
             get { return _state; }
             set
             {
-                checkRequestStateValue(_state);
+                checkRequestStateValue(value);
                 _state = value;
             }
         }
@@ -85,7 +85,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 
         private static void checkRequestStateValue(RequestState value)
         {
-            if ((value != RequestState.New) && (value != RequestState.Closed) && (value != RequestState.Assigned))
+            if ((value != RequestState.Pending) && (value != RequestState.Closed) && (value != RequestState.Active))
     			throw new InvalidEnumArgumentException(string.Format("{0} is an unknown state for a client request.", value.ToString()));
         }
 

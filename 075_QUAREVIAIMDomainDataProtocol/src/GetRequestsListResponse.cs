@@ -15,7 +15,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 		public GetRequestsListResponse() : base(_iqTypeId)
 		{
 		}
-		public GetRequestsListResponse(GetRequestsListCommand request) : base(_iqTypeId)
+		public GetRequestsListResponse(GetRequestsListCommand request) : base(_iqTypeId, request)
 		{
 		}
 
