@@ -1,8 +1,17 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.MessageBox
 {
-    public enum MessageBoxButtons { }
+    /// <summary>
+    /// The standard button sets of a framework message box.
+    /// </summary>
+    public enum MessageBoxButtons
+    {
+        /// <summary>An OK button.</summary>
+        OK,
+
+        /// <summary>OK and Cancel buttons.</summary>
+        OKCancel,
+
+        /// <summary>Yes and No buttons.</summary>
+        YesNo
+    }
 }

@@ -1,8 +1,20 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.MessageBox
 {
-    public enum MessageBoxIcon { }
+    /// <summary>
+    /// The icon shown beside the text of a framework message box.
+    /// </summary>
+    public enum MessageBoxIcon
+    {
+        /// <summary>A question mark.</summary>
+        Question,
+
+        /// <summary>An error sign.</summary>
+        Error,
+
+        /// <summary>A warning sign.</summary>
+        Warning,
+
+        /// <summary>An exclamation mark.</summary>
+        Exclamation
+    }
 }
