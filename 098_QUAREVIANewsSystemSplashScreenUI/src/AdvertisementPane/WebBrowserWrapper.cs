@@ -246,6 +246,29 @@ namespace QUAREVIA.News.System.SplashScreen.UI.Controls.AdvertisementPane
         /// </summary>
         private global::System.Windows.Forms.AxHost.ConnectionPointCookie _cookie;
         private WebBrowserEvents _events;
+
+        /// <summary>
+        /// Connects the <see cref="WebBrowserEvents" /> sink to the browser's DWebBrowserEvents connection point.
+        /// </summary>
+        protected override void CreateSink()
+        {
+            base.CreateSink();
+            _events = new WebBrowserEvents(this);
+            _cookie = new global::System.Windows.Forms.AxHost.ConnectionPointCookie(ActiveXInstance, _events, typeof(DWebBrowserEvents));
+        }
+
+        /// <summary>
+        /// Disconnects the sink connected by <see cref="CreateSink" />.
+        /// </summary>
+        protected override void DetachSink()
+        {
+            if (_cookie != null)
+            {
+                _cookie.Disconnect();
+                _cookie = null;
+            }
+            base.DetachSink();
+        }
 		
         /// <summary>
         /// The WebBrowserEvents proxy class, specifies and catches methods, indicating events of interest to the object.
