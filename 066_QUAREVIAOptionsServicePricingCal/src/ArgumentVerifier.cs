@@ -64,7 +64,7 @@ namespace QUAREVIA.Options.Service.PricingCalculators
             QUAREVIAUtils.VerifyArgument(argumentCondition, messageWithInsertables, args);
         }
 
-        public static double IsValidOutput(double argument, string argumentName)
+        public static double IsValidOutput(this double argument, string argumentName)
         {
             // NaN and both infinities are rejected together, so a division by zero in a model
             // surfaces here as an ArithmeticException.

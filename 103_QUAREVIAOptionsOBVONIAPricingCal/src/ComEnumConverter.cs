@@ -27,7 +27,7 @@ namespace QUAREVIA.Options.OBVONIA.PricingCalculators
                 case eUnderlyingType.Futures:
                     return UnderlyingType.Futures;
                 case eUnderlyingType.Equity:
-                    return UnderlyingType.Equity;
+                    return UnderlyingType.Stock;
                 case eUnderlyingType.Currency:
                     return UnderlyingType.Currency;
                 default:

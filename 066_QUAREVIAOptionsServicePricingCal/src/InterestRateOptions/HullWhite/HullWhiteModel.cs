@@ -183,7 +183,7 @@ namespace QUAREVIA.Options.Service.PricingCalculators.InterestRateOptions.HullWh
 
 			double result;
 
-			if (_optionType == OptionType.CALL)
+			if (_optionType == OptionType.Call)
 			{
 				result = _bondPrincipal * _pOfTau * _normDistrOfH * (j + k) + _strike * _pOfT * (_interestRate * _cumNormDistrOfHMinusSigmaP - _normDistrOfHMinusSigmaP * (j - k));
 			}
@@ -203,7 +203,7 @@ namespace QUAREVIA.Options.Service.PricingCalculators.InterestRateOptions.HullWh
 
 			double result;
 
-			if (_optionType == OptionType.CALL)
+			if (_optionType == OptionType.Call)
 			{
 				result = _bondPrincipal * _pOfTau * (_normDistrOfH * _timeDiff - _timeToMaturity * _cumNormDistrOfH) + _strike * _pOfT * (_timeToExpiration * _cumNormDistrOfHMinusSigmaP - _normDistrOfHMinusSigmaP * _timeDiff);
 			}

@@ -207,7 +207,7 @@ namespace QUAREVIA.Options.OBVONIA.PricingCalculators.ExoticOptions.Lookback
         {
             // Floating strike: a call uses the lowest observed price and a put the highest.
             double priceExtremeObserved;
-            if (pricingInput.OptionType == Options.Domain.Data.OptionType.CALL)
+            if (pricingInput.OptionType == Options.Domain.Data.OptionType.Call)
             {
                 priceExtremeObserved = pricingInput.LowestPrice;
             }
@@ -233,7 +233,7 @@ namespace QUAREVIA.Options.OBVONIA.PricingCalculators.ExoticOptions.Lookback
             // Fixed strike is the reverse: a call uses the highest observed price and a put the
             // lowest.
             double priceExtremeObserved;
-            if (pricingInput.OptionType == Options.Domain.Data.OptionType.CALL)
+            if (pricingInput.OptionType == Options.Domain.Data.OptionType.Call)
             {
                 priceExtremeObserved = pricingInput.HighestPrice;
             }
