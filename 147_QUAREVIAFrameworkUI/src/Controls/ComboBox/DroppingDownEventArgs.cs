@@ -1,8 +1,12 @@
 using System;
-using System.Drawing;
-using System.Windows.Forms;
 
 namespace QUAREVIA.Framework.UI.Controls.ComboBox
 {
-    public class DroppingDownEventArgs : EventArgs { }
+    /// <summary>
+    /// Arguments of <see cref="DropDownList.DroppingDown"/>, raised before the list opens so that
+    /// its items can be filled.
+    /// </summary>
+    public class DroppingDownEventArgs : EventArgs
+    {
+    }
 }

@@ -1,8 +1,13 @@
-using System;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace QUAREVIA.Framework.UI.Controls.Styles
 {
-    public interface IBackColorProvider { }
+    /// <summary>
+    /// Something whose background colour other elements take their colours from.
+    /// </summary>
+    public interface IBackColorProvider
+    {
+        /// <summary>Gets the background colour.</summary>
+        Color BackColor { get; }
+    }
 }
