@@ -12,23 +12,19 @@ namespace QUAREVIA.Framework.UI.Controls.ComboBox
 {
     /// <summary>
     /// The client's combo box: a <see cref="DropDownList"/> that by default also takes typed text,
-    /// with a drop-down width that can follow its items, a hint text for the empty box, a clear
-    /// mark, and a marker column in the list whose bullet shows the selected item.
+    /// with a hint text for the empty box, a clear mark, its own text region colours and a
+    /// read-only mode.
     /// </summary>
     public class ComboBox : DropDownList
     {
-        private const int MARKER_COLUMN_WIDTH = 14;
         private const int CLEAR_MARK_WIDTH = 14;
         private const int THUMB_WIDTH = 16;
 
-        private bool _autoDropDownWidth = true;
-        private int _maxAutoDropDownWidth;
         private bool _clearMarkVisible;
         private string _initialText;
-        private bool _isMarkerColumnVisible;
-        private bool _autoBullet;
         private AlgorythmicButtonStyle _textRegionStyle;
         private bool _forceFocusRectangle;
+        private bool _readOnly;
 
         /// <summary>
         /// Creates a combo box that takes typed text.
@@ -36,27 +32,6 @@ namespace QUAREVIA.Framework.UI.Controls.ComboBox
         public ComboBox()
         {
             DropDownStyle = ComboBoxStyle.DropDown;
-        }
-
-        /// <summary>
-        /// Gets or sets whether the open list is as wide as its widest item (at least as wide as
-        /// the box, at most <see cref="MaxAutoDropDownWidth"/>).
-        /// </summary>
-        [DefaultValue(true)]
-        public bool AutoDropDownWidth
-        {
-            get { return _autoDropDownWidth; }
-            set { _autoDropDownWidth = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the largest width <see cref="AutoDropDownWidth"/> gives the list (0 for no limit).
-        /// </summary>
-        [DefaultValue(0)]
-        public int MaxAutoDropDownWidth
-        {
-            get { return _maxAutoDropDownWidth; }
-            set { _maxAutoDropDownWidth = Math.Max(0, value); }
         }
 
         /// <summary>
@@ -81,26 +56,6 @@ namespace QUAREVIA.Framework.UI.Controls.ComboBox
         }
 
         /// <summary>
-        /// Gets or sets whether the list has a marker column at the left of its items.
-        /// </summary>
-        [DefaultValue(false)]
-        public bool IsMarkerColumnVisible
-        {
-            get { return _isMarkerColumnVisible; }
-            set { _isMarkerColumnVisible = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets whether the selected item shows a bullet in the marker column.
-        /// </summary>
-        [DefaultValue(false)]
-        public bool AutoBullet
-        {
-            get { return _autoBullet; }
-            set { _autoBullet = value; }
-        }
-
-        /// <summary>
         /// Gets or sets the colours of the text region (the box face); the box gradients are used
         /// when null.
         /// </summary>
@@ -120,6 +75,55 @@ namespace QUAREVIA.Framework.UI.Controls.ComboBox
         {
             get { return _forceFocusRectangle; }
             set { _forceFocusRectangle = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Gets or sets whether the user cannot change the text or open the list.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool ReadOnly
+        {
+            get { return _readOnly; }
+            set { _readOnly = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// A read-only box does not open its list.
+        /// </summary>
+        protected override void OnDropDown(EventArgs e)
+        {
+            base.OnDropDown(e);
+            if (_readOnly)
+            {
+                BeginInvoke(new MethodInvoker(CloseDropDown));
+            }
+        }
+
+        /// <summary>
+        /// A read-only box ignores typed characters.
+        /// </summary>
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            if (_readOnly)
+            {
+                e.Handled = true;
+                return;
+            }
+            base.OnKeyPress(e);
+        }
+
+        /// <summary>
+        /// A read-only box ignores the keys that change the text or the selection.
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (_readOnly && (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back || e.KeyCode == Keys.Up || e.KeyCode == Keys.Down
+                              || e.KeyCode == Keys.PageUp || e.KeyCode == Keys.PageDown || e.KeyCode == Keys.F4))
+            {
+                e.Handled = true;
+                return;
+            }
+            base.OnKeyDown(e);
         }
 
         /// <inheritdoc/>
@@ -150,28 +154,6 @@ namespace QUAREVIA.Framework.UI.Controls.ComboBox
         {
             string text = base.GetBoxText();
             return string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(_initialText) ? _initialText : text;
-        }
-
-        /// <summary>
-        /// Widens the list to its items before it opens.
-        /// </summary>
-        protected override void OnDropDown(EventArgs e)
-        {
-            base.OnDropDown(e);
-            if (!_autoDropDownWidth || Items.Count == 0)
-            {
-                return;
-            }
-
-            int widest = Items.Cast<object>()
-                .Select(item => TextRenderer.MeasureText(GetItemText(item), Font).Width)
-                .Max() + 8 + (_isMarkerColumnVisible ? MARKER_COLUMN_WIDTH : 0) + SystemInformation.VerticalScrollBarWidth;
-            int width = Math.Max(Width, widest);
-            if (_maxAutoDropDownWidth > 0)
-            {
-                width = Math.Min(width, Math.Max(Width, _maxAutoDropDownWidth));
-            }
-            DropDownWidth = width;
         }
 
         /// <summary>
@@ -206,41 +188,6 @@ namespace QUAREVIA.Framework.UI.Controls.ComboBox
                 return;
             }
             base.OnMouseDown(e);
-        }
-
-        /// <summary>
-        /// Draws the marker column (with the bullet of the selected item) before the item.
-        /// </summary>
-        protected override void DrawDropDownItem(DrawItemEventArgs e, object item)
-        {
-            if (!_isMarkerColumnVisible)
-            {
-                base.DrawDropDownItem(e, item);
-                return;
-            }
-
-            bool selected = (e.State & DrawItemState.Selected) != 0;
-            using (var background = new SolidBrush(selected ? DefaultColors.SELECTION_GLOBAL_COLOR_TEXTBACKGROUND : BackColor))
-            {
-                e.Graphics.FillRectangle(background, e.Bounds);
-            }
-
-            var comboBoxItem = item as ComboBoxItem;
-            DrawSeparator(e.Graphics, e.Bounds, comboBoxItem != null ? comboBoxItem.Separator : SeparatorPosition.None);
-
-            Color textColor = selected ? DefaultColors.TEXT_GLOBAL_COLOR_SELECTED : ForeColor;
-            if (_autoBullet && e.Index == SelectedIndex)
-            {
-                int size = 5;
-                using (var brush = new SolidBrush(textColor))
-                {
-                    e.Graphics.FillEllipse(brush, e.Bounds.X + (MARKER_COLUMN_WIDTH - size) / 2, e.Bounds.Y + (e.Bounds.Height - size) / 2, size, size);
-                }
-            }
-
-            Rectangle textBounds = Rectangle.FromLTRB(e.Bounds.Left + MARKER_COLUMN_WIDTH, e.Bounds.Top, e.Bounds.Right - 2, e.Bounds.Bottom);
-            TextRenderer.DrawText(e.Graphics, GetItemText(item), Font, textBounds, textColor,
-                TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
         }
 
         private Rectangle getClearMarkBounds()
