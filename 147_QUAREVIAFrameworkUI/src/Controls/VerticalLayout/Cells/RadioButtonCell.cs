@@ -5,13 +5,15 @@ using System.Windows.Forms;
 namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
 {
     /// <summary>
-    /// A cell with one radio button of an option row. The button does not check itself: a click
-    /// reports the wish through the row's CellValueChanged (value true) and the row holding the
+    /// A cell with one radio button of an option row. The button does not check itself: a click on
+    /// an unchecked button is reported through the row's CellValueChanged, and the row holding the
     /// options checks it and clears the other options of the same column.
     /// </summary>
     internal sealed class RadioButtonCell : ControlHostCell
     {
         private static readonly Size RadioButtonSize = new Size(17, 17);
+
+        private bool _isChecked;
 
         public RadioButtonCell()
             : base(new System.Windows.Forms.RadioButton
@@ -29,8 +31,12 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
         /// <summary>Whether the button is checked.</summary>
         public override object Value
         {
-            get { return RadioButton.Checked; }
-            set { RadioButton.Checked = value != null && (bool)value; }
+            get { return _isChecked; }
+            set
+            {
+                _isChecked = value != null && (bool)value;
+                RadioButton.Checked = _isChecked;
+            }
         }
 
         private System.Windows.Forms.RadioButton RadioButton
@@ -55,7 +61,13 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
 
         private void onClick(object sender, EventArgs e)
         {
-            if (!RadioButton.Checked && RadioButton.Enabled)
+            // Some runtimes toggle the button on a click even without AutoCheck, so the cell's own
+            // state is put back before the option row decides.
+            if (RadioButton.Checked != _isChecked)
+            {
+                RadioButton.Checked = _isChecked;
+            }
+            if (!_isChecked && RadioButton.Enabled)
             {
                 OnValueChanged();
             }
