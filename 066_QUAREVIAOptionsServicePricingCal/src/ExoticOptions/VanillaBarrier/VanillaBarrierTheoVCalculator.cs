@@ -127,7 +127,7 @@ namespace QUAREVIA.Options.Service.PricingCalculators.ExoticOptions.VanillaBarri
         private double calculateTheoV(double underlyingPrice, double volatility, double timeToExpiration,
             double interestRate)
         {
-            double costOfCarryRate = CostOfCarryRate.Calculate(_underlyingType, _interestRate, _dividendYield,
+            double costOfCarryRate = CostOfCarryRate.Calculate(_underlyingType, interestRate, _dividendYield,
                 _foreignInterestRate);
             // mu = b / sigma^2 - 1/2. For example, b = 0.05 and sigma = 0.2 give 0.05 / 0.04 - 0.5
             // = 0.75. Zero volatility makes this infinite.
