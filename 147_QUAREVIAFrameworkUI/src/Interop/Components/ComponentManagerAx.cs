@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Xml;
 
@@ -24,8 +25,9 @@ namespace QUAREVIA.Framework.Interop.Components
     /// </summary>
     /// <remarks>
     /// A configured component whose type (or interface) is not installed, because its assembly is
-    /// missing, is left out with a warning; a component whose constructor needs a service that is
-    /// neither configured nor registered makes the start fail.
+    /// missing, or whose constructor needs a service that is neither configured nor registered
+    /// before the start, is left out with a warning; a bundle that asks for its service then fails
+    /// in <c>CreateObject</c>, naming the service.
     /// </remarks>
     [ComVisible(true)]
     public sealed class ComponentManagerAx : IComponentManagerAx
@@ -109,7 +111,8 @@ namespace QUAREVIA.Framework.Interop.Components
             ComponentManager componentManager;
             lock (_syncRoot)
             {
-                componentManager = new ComponentManager(readInstalledComponents(path), null, _externalComponents.ToArray());
+                ExternalComponent[] externalComponents = _externalComponents.ToArray();
+                componentManager = new ComponentManager(readInstalledComponents(path, externalComponents), null, externalComponents);
             }
 
             componentManager.Startup();
@@ -183,10 +186,11 @@ namespace QUAREVIA.Framework.Interop.Components
         }
 
         /// <summary>
-        /// Reads the configuration and leaves out the components whose type or interfaces are not
-        /// installed.
+        /// Reads the configuration and leaves out the components that can't be created here: those
+        /// whose type or interfaces are not installed, and then, until none is left out, those with
+        /// no constructor whose parameters the other components or the external components fill.
         /// </summary>
-        private static string readInstalledComponents(string path)
+        private static string readInstalledComponents(string path, ExternalComponent[] externalComponents)
         {
             var document = new XmlDocument { XmlResolver = null };
             try
@@ -199,8 +203,8 @@ namespace QUAREVIA.Framework.Interop.Components
                 throw new ComponentConfigurationException(string.Format("Component configuration '{0}' can't be read.", path), ex);
             }
 
-            List<XmlElement> components = document.GetElementsByTagName("component", ComponentManager.NamespaceUri).Cast<XmlElement>().ToList();
-            foreach (XmlElement component in components)
+            var components = new Dictionary<XmlElement, Type>();
+            foreach (XmlElement component in document.GetElementsByTagName("component", ComponentManager.NamespaceUri).Cast<XmlElement>().ToList())
             {
                 IEnumerable<string> typeNames = new[] { component.GetAttribute("type") }.Concat(
                     component.GetElementsByTagName("interface", ComponentManager.NamespaceUri).Cast<XmlElement>().Select(element => element.GetAttribute("type")));
@@ -211,9 +215,59 @@ namespace QUAREVIA.Framework.Interop.Components
                     Log.Warn("[ComponentManagerAx.readInstalledComponents] Component '{0}' is left out: type '{1}' is not installed.", component.GetAttribute("type"), missing);
                     component.ParentNode.RemoveChild(component);
                 }
+                else if (!string.IsNullOrEmpty(component.GetAttribute("type")))
+                {
+                    components.Add(component, Type.GetType(component.GetAttribute("type")));
+                }
+            }
+
+            bool isLeftOut = true;
+            while (isLeftOut)
+            {
+                isLeftOut = false;
+                foreach (KeyValuePair<XmlElement, Type> component in components.ToArray())
+                {
+                    Type[] available = components.Values.Where(type => type != component.Value)
+                        .Concat(externalComponents.SelectMany(external => external.Interfaces)).ToArray();
+                    string unfilled = "?";
+                    bool canBeCreated;
+                    try
+                    {
+                        canBeCreated = component.Value.GetConstructors().Any(constructor =>
+                        {
+                            ParameterInfo parameter = constructor.GetParameters().FirstOrDefault(p => !isFilled(p, available));
+                            unfilled = parameter == null ? unfilled : parameter.ParameterType.FullName;
+                            return parameter == null;
+                        });
+                    }
+                    catch (Exception ex) when (ex is TypeLoadException || ex is FileNotFoundException || ex is FileLoadException)
+                    {
+                        // A type the constructor uses lives in an assembly that is not installed.
+                        unfilled = ex.Message;
+                        canBeCreated = false;
+                    }
+
+                    if (!canBeCreated)
+                    {
+                        Log.Warn("[ComponentManagerAx.readInstalledComponents] Component '{0}' is left out: no component for '{1}'.",
+                            component.Value, unfilled);
+                        component.Key.ParentNode.RemoveChild(component.Key);
+                        components.Remove(component.Key);
+                        isLeftOut = true;
+                    }
+                }
             }
 
             return document.OuterXml;
+        }
+
+        private static bool isFilled(ParameterInfo parameter, Type[] available)
+        {
+            Type type = parameter.ParameterType;
+            return parameter.IsOptional
+                || type == typeof(IInstanceConfiguration)
+                || type == typeof(IComponentManager)
+                || available.Any(type.IsAssignableFrom);
         }
     }
 }
