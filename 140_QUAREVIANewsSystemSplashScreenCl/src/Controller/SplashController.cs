@@ -8,6 +8,7 @@ using QUAREVIA.News.System.SplashScreen.UI.ControlsContract;
 using QUAREVIA.News.Domain.DataContract;
 using QUAREVIA.News.Utility;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Core.Components;
 using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Interop.Components;

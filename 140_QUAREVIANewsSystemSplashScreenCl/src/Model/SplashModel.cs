@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.News.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.News.Domain.DataContract;
 using QUAREVIA.News.Service.CacheContract;

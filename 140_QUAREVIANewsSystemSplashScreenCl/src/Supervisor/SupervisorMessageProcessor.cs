@@ -3,6 +3,7 @@ using QUAREVIA.News.System.SplashScreen.ClientContract.Supervisor;
 using QUAREVIA.News.Utility;
 using System.Runtime.InteropServices;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Domain.DataContract.Observers;
 
 namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 {
@@ -101,7 +102,7 @@ namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 				var message = e.Data;
 				switch (message.Type)
 				{
-					case SupervisorMessageType.StringStatus:
+					case SupervisorMessageType.ShowCurrentStatus:
 						{
 							// Data points to a null-terminated UTF-16 string in the sender's
 							// copied buffer; it is only valid during the message, so it is read at
@@ -111,7 +112,7 @@ namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 							EventsHelper.InvokeEventHandler(ShowCurrentStatus, this, new DataEventArgs<string>(currentStatus));
 							break;
 						}
-					case SupervisorMessageType.ProductVersion:
+					case SupervisorMessageType.ShowCurrentZALLABEXVersion:
 						{
 							var stringFromQUAREVIA = Marshal.PtrToStringUni(message.Data);
 							var separator = new char[] { '|' };
@@ -128,7 +129,7 @@ namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 							EventsHelper.InvokeEventHandler(ShowCurrentZALLABEXVersion, this, eventArgs);
 							break;
 						}
-					case SupervisorMessageType.TimeZone:
+					case SupervisorMessageType.UpdateTimeZone:
 						{
 							// The payload is a raw 32-bit integer, not a string.
 							var timeZoneOffset = Marshal.ReadInt32(message.Data);
@@ -136,11 +137,11 @@ namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 							EventsHelper.InvokeEventHandler(UpdateTimeZone, this, new DataEventArgs<int>(timeZoneOffset));
 							break;
 						}
-					case SupervisorMessageType.CloseSplash:
+					case SupervisorMessageType.StopSplash:
 						Log.Info("[{0}]: proxy_OnMessageReceived - {1} message received", GetType().Name, message.Type);
 						EventsHelper.InvokeEventHandler(StopSplash, this, EventArgs.Empty);
 						break;
-					case SupervisorMessageType.News:
+					case SupervisorMessageType.ShowNews:
 						{
 							var eventArgs = createShowNewsEventArgs(message);
 							if (eventArgs != null)
@@ -149,7 +150,7 @@ namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 							}
 							break;
 						}
-					case SupervisorMessageType.MessageIfShiftIsNotPressed:
+					case SupervisorMessageType.ShowMessageToHoldShift:
 						{
 							// Only the value 1 means true; any other integer, including 2, reads
 							// as false.
@@ -158,25 +159,25 @@ namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 							EventsHelper.InvokeEventHandler(ShowMessageToHoldShift, this, new DataEventArgs<bool>(value));
 							break;
 						}
-					case SupervisorMessageType.SiteName:
+					case SupervisorMessageType.ShowCurrentHost:
 						{
 							var siteName = Marshal.PtrToStringUni(message.Data);
 							Log.Info("[{0}]: proxy_OnMessageReceived - {1} message received: {2}", GetType().Name, message.Type, siteName);
 							EventsHelper.InvokeEventHandler(ShowCurrentHost, this, new DataEventArgs<string>(siteName));
 							break;
 						}
-					case SupervisorMessageType.CopyrightYear:
+					case SupervisorMessageType.ShowCopyrightYear:
 						{
 							var copyrightYear = Marshal.ReadInt32(message.Data);
 							Log.Info("[{0}]: proxy_OnMessageReceived - {1} message received: {2}", GetType().Name, message.Type, copyrightYear);
 							EventsHelper.InvokeEventHandler(ShowCopyrightYear, this, new DataEventArgs<int>(copyrightYear));
 							break;
 						}
-					case SupervisorMessageType.ExpandMessage:
+					case SupervisorMessageType.ShowViewFromTray:
 						Log.Info("[{0}]: proxy_OnMessageReceived - {1} message received", GetType().Name, message.Type);
 						EventsHelper.InvokeEventHandler(ShowViewFromTray, this, EventArgs.Empty);
 						break;
-					case SupervisorMessageType.Advertisement:
+					case SupervisorMessageType.ShowAdvertisement:
 						{
 							var adBase64String = Marshal.PtrToStringUni(message.Data);
 							Log.Info("[{0}]: proxy_OnMessageReceived - {1} message received: {2}", GetType().Name, message.Type, adBase64String);

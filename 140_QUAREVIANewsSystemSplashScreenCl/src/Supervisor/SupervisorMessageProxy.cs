@@ -6,6 +6,7 @@ using QUAREVIA.News.System.SplashScreen.ClientContract.Supervisor;
 using QUAREVIA.News.Utility;
 using System.Runtime.InteropServices;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Domain.DataContract.Observers;
 
 namespace QUAREVIA.News.System.SplashScreen.Client.Supervisor
 {

@@ -1,3 +1,5 @@
+using System;
+
 namespace QUAREVIA.News.Domain.DataContract
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace QUAREVIA.News.Domain.DataContract
     /// </summary>
     public interface IHeadline
     {
+        /// <summary>
+        /// Time of the story, in UTC.
+        /// </summary>
+        DateTime Time { get; }
+
+        /// <summary>
+        /// Text of the headline.
+        /// </summary>
+        string Text { get; }
     }
 }
