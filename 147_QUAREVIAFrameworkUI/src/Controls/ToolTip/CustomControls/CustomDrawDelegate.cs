@@ -1,8 +1,10 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace QUAREVIA.Framework.UI.Controls.ToolTip.CustomControls
 {
-    public delegate void CustomDrawDelegate(Graphics graphics, Rectangle bounds);
+    /// <summary>
+    /// Draws the content of a custom-drawn tooltip cell into <paramref name="bounds"/>.
+    /// </summary>
+    public delegate void CustomDrawDelegate(Graphics graphics, Rectangle bounds, HorizontalAlignment alignment);
 }
