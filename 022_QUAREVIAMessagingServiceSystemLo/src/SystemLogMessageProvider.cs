@@ -85,8 +85,8 @@ namespace QUAREVIA.Messaging.Service.SystemLogMessageProvider
 
         public void InjectComponent(IMessagePublisherContainer component)
         {
-            // Registered with MessagePublisherType.None.
-            component.AddPublisher(MessagePublisherType.None, this);
+            // Registered as the system log publisher.
+            component.AddPublisher(MessagePublisherType.SystemLog, this);
         }
 
         #endregion
