@@ -1,0 +1,206 @@
+// Stand-in for the native host application (not part of this code and not rebuilt): what the host
+// sets up before it creates a .NET component, and the creation itself.
+
+using System;
+using System.IO;
+
+using QUAREVIA.Framework.Core.PreferencesContract;
+using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Interop.Components;
+using QUAREVIA.Framework.Interop.Components.LaunchInfo;
+using QUAREVIA.Framework.Interop.ComponentsContract;
+using QUAREVIA.Framework.Interop.DotNetFrameworkContract;
+using QUAREVIA.Framework.Service.IniFileContract;
+using QUAREVIA.Framework.UI.Branding;
+using QUAREVIA.Framework.UI.BrandingContract;
+using QUAREVIA.Trading.UI.KeyboardShortcuts;
+
+namespace QUAREVIA.HostStandIn
+{
+    /// <summary>
+    /// The host's process: its folders (Config, Log, Private, Public, Temp under one data folder),
+    /// the log, the brand, the services it provides to the components, the component manager, and
+    /// the creation of the .NET components it lists in Config/Components.ini.
+    /// </summary>
+    /// <remarks>
+    /// The data folder starts as a copy of the files shipped in bin/HostStandIn (from stubs/Host);
+    /// files already there are kept, so the user's settings, shortcuts and window archives stay
+    /// from one start to the next.
+    /// </remarks>
+    public sealed class HostApplication : IDisposable
+    {
+        /// <summary>Name of the folder of the shipped data files beside the stand-in's assembly.</summary>
+        public const string DATA_FOLDER_NAME = "HostStandIn";
+
+        private const string COMPONENTS_FILE_NAME = "Components.ini";
+        private const string COMPONENTS_SECTION = "Components";
+        private const string COMPONENT_CONFIGURATION_FILE_NAME = "ComponentConfiguration.xml";
+        private const string INI_FILE_NAME = "quarevia.ini";
+        private const string PREFERENCES_FILE_NAME = "Preferences.xml";
+        private const string SHORTCUTS_FILE_NAME = "KeyboardShortcuts.txt";
+        private const string ARCHIVES_FOLDER_NAME = "Archives";
+        private const string HOST_SECTION = "HostStandIn";
+
+        private readonly string _dataDirectory;
+        private ComponentManagerAx _componentManager;
+        private HostIniFile _iniFile;
+
+        /// <summary>
+        /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
+        /// </summary>
+        public HostApplication(string dataDirectory)
+        {
+            _dataDirectory = Path.GetFullPath(QUAREVIAUtils.EnsureArgumentNotNullOrEmpty(dataDirectory, "dataDirectory"));
+        }
+
+        /// <summary>
+        /// The shipped data folder, bin/HostStandIn.
+        /// </summary>
+        public static string DefaultDataDirectory
+        {
+            get { return Path.Combine(Path.GetDirectoryName(typeof(HostApplication).Assembly.Location), DATA_FOLDER_NAME); }
+        }
+
+        /// <summary>Folder of the host's configuration files.</summary>
+        public string ConfigDirectory
+        {
+            get { return Path.Combine(_dataDirectory, "Config"); }
+        }
+
+        /// <summary>Folder of the log files.</summary>
+        public string LogDirectory
+        {
+            get { return Path.Combine(_dataDirectory, "Log"); }
+        }
+
+        /// <summary>The user's folder: quarevia.ini, preferences, shortcuts, window archives.</summary>
+        public string PrivateDirectory
+        {
+            get { return Path.Combine(_dataDirectory, "Private"); }
+        }
+
+        /// <summary>
+        /// Sets up the folders, the log, the brand, the host's services and the component manager.
+        /// </summary>
+        public void Start()
+        {
+            QUAREVIAUtils.Verify(_componentManager == null, "The host is already started.");
+
+            copyShippedFiles(DefaultDataDirectory, _dataDirectory);
+            string publicDirectory = Path.Combine(_dataDirectory, "Public");
+            string tempDirectory = Path.Combine(_dataDirectory, "Temp");
+            foreach (string directory in new[] { ConfigDirectory, LogDirectory, PrivateDirectory, publicDirectory, tempDirectory })
+            {
+                Directory.CreateDirectory(directory);
+            }
+
+            DomainEnvironment.ConfigDirectory = ConfigDirectory;
+            DomainEnvironment.LogDirectory = LogDirectory;
+            DomainEnvironment.PrivateDirectory = PrivateDirectory;
+            DomainEnvironment.PublicDirectory = publicDirectory;
+            DomainEnvironment.TempDirectory = tempDirectory;
+
+            Log.Configure(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Log.DEFAULT_CONFIG_FILE), LogDirectory);
+            Log.Info("[HostApplication.Start] Data folder '{0}'.", _dataDirectory);
+
+            BrandingHelper.Instance.Initialize(new OBVONIABrandInfo(), new BrandingIniFileAccessor());
+
+            // The services the host provides itself are registered before the start, so the
+            // configured components get them too.
+            _iniFile = new HostIniFile(Path.Combine(PrivateDirectory, INI_FILE_NAME));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IIniFile), _iniFile);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IPreferenceManager), new HostPreferenceManager(Path.Combine(PrivateDirectory, PREFERENCES_FILE_NAME)));
+
+            var componentManager = new ComponentManagerAx();
+            componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
+            componentManager.Startup();
+            _componentManager = componentManager;
+        }
+
+        /// <summary>
+        /// Creates the component of that name as the host does: hands it its callback (the window
+        /// it is shown in), initializes it from its archive of the last run or else from a new
+        /// launch info, and connects the host's side of its own interface. The window is not shown yet.
+        /// </summary>
+        public HostWindow OpenComponent(string componentName)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(componentName, "componentName");
+            QUAREVIAUtils.Verify(_componentManager != null, "The host is not started.");
+
+            string typeName = new IniFile(Path.Combine(ConfigDirectory, COMPONENTS_FILE_NAME)).ReadValue(COMPONENTS_SECTION, componentName);
+            QUAREVIAUtils.Verify(!string.IsNullOrEmpty(typeName), "Component '{0}' is not listed in {1}.", componentName, COMPONENTS_FILE_NAME);
+
+            Type type = Type.GetType(typeName, true);
+            var component = Activator.CreateInstance(type, true) as IComponentAxBase;
+            QUAREVIAUtils.Verify(component != null, "Component '{0}' ({1}) is not a window of the host.", componentName, type);
+            Log.Info("[HostApplication.OpenComponent] '{0}' created ({1}).", componentName, type);
+
+            string archiveFileName = Path.Combine(PrivateDirectory, ARCHIVES_FOLDER_NAME, componentName + ".archive");
+            var window = new HostWindow(componentName, component, archiveFileName,
+                _iniFile.GetValue(HOST_SECTION, "UseGlobalColors", "0") == "1");
+            component.SetCallback(window);
+
+            if (File.Exists(archiveFileName))
+            {
+                component.LoadFromArchive(false, File.ReadAllBytes(archiveFileName));
+            }
+            else
+            {
+                component.Initialize(new LaunchInfoAx());
+            }
+
+            window.HostSide = connectHostSide(component);
+            return window;
+        }
+
+        /// <summary>
+        /// Stops the component manager.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_componentManager != null)
+            {
+                _componentManager.Shutdown();
+                _componentManager = null;
+            }
+        }
+
+        /// <summary>
+        /// The host's side of the component's own interface, for the components that have one.
+        /// </summary>
+        private IDisposable connectHostSide(IComponentAxBase component)
+        {
+            var shortcutEditor = component as IAxEditorControl;
+            if (shortcutEditor != null)
+            {
+                var layout = (LayoutType)Enum.Parse(typeof(LayoutType), _iniFile.GetValue(HOST_SECTION, "ShortcutEditorLayout", LayoutType.DOMTrader.ToString()), true);
+                var shortcuts = new ShortcutsFile(Path.Combine(PrivateDirectory, SHORTCUTS_FILE_NAME));
+                var defaults = new ShortcutsFile(Path.Combine(ConfigDirectory, SHORTCUTS_FILE_NAME));
+                return new ShortcutEditorHostSide(shortcutEditor, shortcuts, defaults, layout);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Copies the shipped files that the data folder does not hold yet.
+        /// </summary>
+        private static void copyShippedFiles(string sourceDirectory, string targetDirectory)
+        {
+            if (!Directory.Exists(sourceDirectory) || string.Equals(Path.GetFullPath(sourceDirectory), targetDirectory, StringComparison.Ordinal))
+            {
+                return;
+            }
+
+            foreach (string source in Directory.GetFiles(sourceDirectory, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(targetDirectory, source.Substring(sourceDirectory.Length).TrimStart(Path.DirectorySeparatorChar));
+                if (!File.Exists(target))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(source, target);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,159 @@
+// Stand-in for the native host application (not part of this code and not rebuilt): the frame the
+// host shows a .NET component in, and the host's side of the component's callbacks.
+
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+
+using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Interop.ComponentsContract;
+using QUAREVIA.Framework.UI.BrandingContract;
+
+namespace QUAREVIA.HostStandIn
+{
+    /// <summary>
+    /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
+    /// calls, completes its initialization once shown, and on close asks it for its archive, which
+    /// is kept in a file for the next start.
+    /// </summary>
+    public sealed class HostWindow : Form, IWindowAxCallback
+    {
+        private readonly string _componentName;
+        private readonly IComponentAxBase _component;
+        private readonly string _archiveFileName;
+        private readonly bool _useGlobalColors;
+
+        /// <summary>
+        /// Creates the frame of a created component; <paramref name="archiveFileName"/> receives its
+        /// archive on close.
+        /// </summary>
+        internal HostWindow(string componentName, IComponentAxBase component, string archiveFileName, bool useGlobalColors)
+        {
+            _componentName = componentName;
+            _component = component;
+            _archiveFileName = archiveFileName;
+            _useGlobalColors = useGlobalColors;
+
+            var control = (Control)component;
+            Text = string.Format("{0} - {1}", BrandingHelper.Instance.ProductName, componentName);
+            ClientSize = component.GetFitSize();
+            control.Dock = DockStyle.Fill;
+            Controls.Add(control);
+        }
+
+        /// <summary>
+        /// The component shown in the frame.
+        /// </summary>
+        public IComponentAxBase Component
+        {
+            get { return _component; }
+        }
+
+        /// <summary>
+        /// The host's side of the component's own interface (events and calls), or null; disposed
+        /// when the frame closes.
+        /// </summary>
+        public IDisposable HostSide { get; internal set; }
+
+        /// <summary>
+        /// Whether the component told that its archive changed since it was created.
+        /// </summary>
+        public bool IsModified { get; private set; }
+
+        #region IWindowAxCallback
+
+        /// <inheritdoc />
+        public void ChangeTitle(string shortTitle, string fullTitle)
+        {
+            Text = string.IsNullOrEmpty(fullTitle) ? shortTitle : fullTitle;
+        }
+
+        /// <inheritdoc />
+        public void ChangeMinMaxSize(Size minimumSize, Size maximumSize)
+        {
+            MinimumSize = minimumSize.IsEmpty ? Size.Empty : SizeFromClientSize(minimumSize);
+            MaximumSize = maximumSize.IsEmpty ? Size.Empty : SizeFromClientSize(maximumSize);
+        }
+
+        /// <inheritdoc />
+        public void SetSize(Size size)
+        {
+            ClientSize = size;
+        }
+
+        /// <inheritdoc />
+        public void OnStateChanged()
+        {
+            IsModified = true;
+        }
+
+        /// <inheritdoc />
+        public void OnLaunchInfoChanged()
+        {
+            Log.Debug("[HostWindow.OnLaunchInfoChanged] '{0}': no linked windows in the stand-in.", _componentName);
+        }
+
+        /// <inheritdoc />
+        public bool UseGlobalColors
+        {
+            get { return _useGlobalColors; }
+        }
+
+        /// <inheritdoc />
+        public void ShowPreferences()
+        {
+            Log.Warn("[HostWindow.ShowPreferences] '{0}': the stand-in has no preferences dialog.", _componentName);
+        }
+
+        /// <inheritdoc />
+        public void OnNewWindowOpening(WindowCodeAx windowCode, byte[] archive, CreateWindowModeAx createMode, UpdateWindowModeAx updateMode)
+        {
+            Log.Warn("[HostWindow.OnNewWindowOpening] '{0}' asks for a window {1}; the stand-in shows one window only.", _componentName, windowCode);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Once shown, the component completes its initialization.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            _component.CompleteInitialization();
+        }
+
+        /// <summary>
+        /// The component is told it closes, and its archive is kept for the next start.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (e.Cancel)
+            {
+                return;
+            }
+
+            _component.PreClose();
+            byte[] archive = _component.SaveToArchive();
+            Directory.CreateDirectory(Path.GetDirectoryName(_archiveFileName));
+            File.WriteAllBytes(_archiveFileName, archive);
+            Log.Info("[HostWindow.OnFormClosing] '{0}': archive of {1} bytes kept in '{2}'.", _componentName, archive.Length, _archiveFileName);
+        }
+
+        /// <summary>
+        /// The host's side is disconnected and the component loses its callback.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (HostSide != null)
+            {
+                HostSide.Dispose();
+                HostSide = null;
+            }
+
+            _component.ResetCallback();
+            base.OnFormClosed(e);
+        }
+    }
+}
