@@ -30,7 +30,7 @@ namespace QUAREVIA.Framework.UI.Controls.Utility
         /// <summary>
         /// Returns <paramref name="rectangle"/> shrunk by <paramref name="padding"/> on each side.
         /// </summary>
-        public static Rectangle Contract(Rectangle rectangle, Padding padding)
+        public static Rectangle Contract(this Rectangle rectangle, Padding padding)
         {
             return new Rectangle(
                 rectangle.X + padding.Left,
