@@ -1,7 +1,9 @@
 namespace QUAREVIA.Market.Model.SpreadMatrixContract
 {
     /// <summary>
-    /// Selects the text form produced by ISpreadMatrixModel.CreateDescription.
+    /// Selects the text form produced by ISpreadMatrixModel.CreateDescription. NativeSpread,
+    /// NativeSuffix and MixedDescription name the same forms as NativeSpreadName,
+    /// NativeSpreadNameSuffix and MixedSyntheticSpreadFormula.
     /// </summary>
     public enum InstrumentDescriptionType
     {
@@ -12,6 +14,21 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         ShortExtendedNotation,
         QFormulaDescription,
         MixedSyntheticSpreadFormula,
-        SymbolLabel
+        SymbolLabel,
+        ShortCommonNotation,
+        NativeOrSpreadFormula,
+        SpreadExpression,
+        DotNetSpreadExpression,
+        ShortCalendarSpreadDescription,
+        ExpressionDisplayWithStrategyName,
+        Custom,
+        Breadcrumb,
+        Best,
+        ShortName,
+        Full,
+        Native,
+        NativeSpread = NativeSpreadName,
+        NativeSuffix = NativeSpreadNameSuffix,
+        MixedDescription = MixedSyntheticSpreadFormula
     }
 }

@@ -29,5 +29,24 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         OrdersPosition = 32,
 
         WorkingOrdersState = 64,
+
+        #region Other names of the same bits
+
+        BidPrice = BestBid,
+        BidPriceChanged = BestBid,
+        AskPrice = BestAsk,
+        AskPriceChanged = BestAsk,
+        BidAskPrice = BothPrices,
+        PriceChanged = BothPrices,
+        BidVolume = BestBidVolume,
+        BidVolumeChanged = BestBidVolume,
+        AskVolume = BestAskVolume,
+        AskVolumeChanged = BestAskVolume,
+        TradedVolumeChanged = TradedVolume,
+        OrdersPositionChanged = OrdersPosition,
+        WorkingOrderChanged = WorkingOrdersState,
+        WorkingOrderStates = WorkingOrdersState,
+
+        #endregion
     }
 }

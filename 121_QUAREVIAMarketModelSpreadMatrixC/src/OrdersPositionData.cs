@@ -154,7 +154,7 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         /// outright clearing block and the manual notice. Each of those two is preceded by
         /// dividerLine only when it added lines.
         /// </summary>
-        public List<string> BuildToolTip(string dividerLine, StringSplitOptions stringSplitOptions)
+        public List<string> BuildToolTip(string dividerLine = null, StringSplitOptions stringSplitOptions = StringSplitOptions.None)
         {
             var result = new List<string>();
 

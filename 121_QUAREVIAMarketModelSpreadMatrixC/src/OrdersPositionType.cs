@@ -21,5 +21,11 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         /// For spread means combo order has positive direction.
         /// </summary>
         Long,
+        /// <summary>Same as Zero.</summary>
+        NoPosition = Zero,
+        /// <summary>Same as Short.</summary>
+        ShortPosition = Short,
+        /// <summary>Same as Long.</summary>
+        LongPosition = Long,
     }
 }

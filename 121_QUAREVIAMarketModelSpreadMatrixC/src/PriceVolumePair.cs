@@ -19,6 +19,8 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         public const double PRICE_NOT_SET = 2147483648d;
         public const double PRICE_INVALID_VALUE = int.MinValue;
         public const decimal VOLUME_NOT_INITIALIZED = decimal.MinValue;
+        public const double InvalidPrice = PRICE_INVALID_VALUE;
+        public const decimal InvalidVolume = VOLUME_NOT_INITIALIZED;
 
         public static bool IsInvalidPrice(double price)
         {

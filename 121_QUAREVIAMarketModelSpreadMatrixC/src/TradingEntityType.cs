@@ -1,11 +1,17 @@
 namespace QUAREVIA.Market.Model.SpreadMatrixContract
 {
     /// <summary>
-    /// Outright is 0 and is therefore the default.
+    /// Outright is 0 and is therefore the default. OutrightPriceData and InterCommodity name the
+    /// same values as Outright and Spread.
     /// </summary>
     public enum TradingEntityType
     {
         Outright = 0,
-        Spread
+        Spread,
+        IntraStrategySpread,
+        ArbitraryInstrument,
+        ExplicitSpreadFutures,
+        OutrightPriceData = Outright,
+        InterCommodity = Spread
     }
 }

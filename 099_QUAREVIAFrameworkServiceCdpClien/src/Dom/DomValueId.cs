@@ -20,7 +20,8 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Dom
 		OrderContributorId = 1 << 7,
 		IsOrderImplied = 1 << 8,
 		OrderTime = 1 << 9,
+		Market = 1 << 10,
 		All = Time | Price | Type | Volume | OrderId | OrderIdStr |
-			OrderVolume | OrderContributorId | IsOrderImplied | OrderTime,
+			OrderVolume | OrderContributorId | IsOrderImplied | OrderTime | Market,
 	}
 }

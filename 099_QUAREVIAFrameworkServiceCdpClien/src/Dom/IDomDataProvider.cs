@@ -11,6 +11,6 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Dom
 	{
 		IObserver<ISeries<TData>> Subscribe<TData>(string symbol, PriceScale priceScale, int? domDepth, DataUpdateMode updateMode, NotificationSpecification notificationSpecification, DomValueId domValueIds, IDataMapper<TData> dataMapper);
 		IObserver<ISeries<DomData>> Subscribe(string symbol, PriceScale priceScale, int? domDepth, DataUpdateMode updateMode, NotificationSpecification notificationSpecification, bool useOrderEstimatedPlaceInQueue);
-		IObserver<ISeries<VolumeData>> SubscribeOnVolumeData(string symbol, PriceScale priceScale, int? domDepth, DataUpdateMode updateMode, NotificationSpecification notificationSpecification);
+		IObserver<ISeries<VolumeData>> SubscribeOnVolumeData(string symbol, PriceScale priceScale, int? domDepth, DataUpdateMode updateMode, NotificationSpecification notificationSpecification = null);
 	}
 }

@@ -10,6 +10,6 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup
 	/// </summary>
 	public interface IInstrumentGroupProvider
 	{
-		IObserver<IEnumerable<TData>> SubscribeOnOptionGroup<TData>(string optionSymbol, IDataMapper<TData> dataMapper, InstrumentAttributes instrumentAttributes, OptionGroupSubscriptionParameters optionGroupSubscriptionParameters, EntryDuplicationMode entryDuplicationMode, DataUpdateMode dataUpdateMode);
+		IObserver<IEnumerable<TData>> SubscribeOnOptionGroup<TData>(string optionSymbol, IDataMapper<TData> dataMapper, InstrumentAttributes instrumentAttributes, OptionGroupSubscriptionParameters optionGroupSubscriptionParameters, EntryDuplicationMode entryDuplicationMode = EntryDuplicationMode.Distinct, DataUpdateMode dataUpdateMode = DataUpdateMode.Default);
 	}
 }

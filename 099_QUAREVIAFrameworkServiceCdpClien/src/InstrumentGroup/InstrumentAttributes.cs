@@ -4,7 +4,7 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup
 {
 	/// <summary>
 	/// Flag bits start at 1 &lt;&lt; 1, so bit 0 is unused; AllAvailable is the union of every
-	/// defined flag.
+	/// defined flag, AllExceptSymbol the same without the symbol names.
 	/// </summary>
 	[Flags]
 	public enum InstrumentAttributes
@@ -31,6 +31,9 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup
 		Currency = 1 << 19,
 		IsAtTheMoney = 1 << 20,
 		QuareviaLongSymbol = 1 << 21,
+		DialectSymbol = 1 << 22,
+		OptionType = 1 << 23,
+		AtTheMoneyStrike = 1 << 24,
 		AllAvailable = None |
 			ExpirationDate |
 			Prefix |
@@ -52,6 +55,10 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup
 			MaintenanceMargin |
 			Currency |
 			IsAtTheMoney |
-			QuareviaLongSymbol,
+			QuareviaLongSymbol |
+			DialectSymbol |
+			OptionType |
+			AtTheMoneyStrike,
+		AllExceptSymbol = AllAvailable & ~(LongSymbol | ShortSymbol | QuareviaLongSymbol | DialectSymbol),
 	}
 }

@@ -8,5 +8,7 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Label
 		None = 0,
 		Consolidate = 1,
 		SessionInherited = 2,
+		/// <summary>Legacy configuration code: consolidate with the period given beside it.</summary>
+		ConsolidateAndPeriod = 3,
 	}
 }

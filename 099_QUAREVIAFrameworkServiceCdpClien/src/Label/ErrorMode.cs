@@ -8,5 +8,11 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Label
 		NotDefined = 0,
 
 		NoErrors,
+
+		NotifyAboutDataIntegrityProblems,
+
+		ErrorIfCompletedBeforeFirstData,
+
+		ReturnLittleInfoNews,
 	}
 }

@@ -4,6 +4,8 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.LabelList
 {
 	/// <summary>
 	/// Bit flags for label attributes; AllAvailable must be extended whenever a flag is added.
+	/// LabelListRequestMask is what a label list request asks for (every attribute);
+	/// AllExceptDynamic leaves out the indications that change with the market.
 	/// </summary>
 	[Flags]
 	public enum LabelAttributes
@@ -38,5 +40,7 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.LabelList
 						IsVolumeFormattingPossible |
 						LabelCategory |
 						ConsumerClass,
+		LabelListRequestMask = AllAvailable,
+		AllExceptDynamic = AllAvailable & ~(IsFastMarketIndicationNeeded | IsNewHighIndicationNeeded | IsNewLowIndicationNeeded),
 	}
 }

@@ -1,8 +1,9 @@
 namespace QUAREVIA.Framework.Service.CdpClientContract.LabelList
 {
 	/// <summary>
-	/// Numeric class codes from 0x00 to 0x1c, one per kind of value a label carries, such as price,
-	/// volume or date.
+	/// Numeric class codes from 0x00 to 0x28, one per kind of value a label carries, such as price,
+	/// volume or date. The short names from None on name the same codes as the InfoClass ones or
+	/// add the codes from 0x1d on.
 	/// </summary>
 	public enum LabelClass
 	{
@@ -35,5 +36,24 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.LabelList
 		InfoClassYieldBate = 0x0000001a,
 		InfoClassYieldDelta = 0x0000001b,
 		InfoClassCouponRate = 0x0000001c,
+		None = InfoClass0,
+		Date = InfoClassDate,
+		DateTime = InfoClassDateTime,
+		Price = InfoClassPrice,
+		NetChange = InfoClassPriceDelta,
+		TimeSpan = InfoClassTimeDelta,
+		OpenInterest = InfoClassOpenInterest,
+		ExchOffsetDateTime = 0x0000001d,
+		ExchOffsetTime = 0x0000001e,
+		TradeQuantity = 0x0000001f,
+		MarketData = 0x00000020,
+		MarketStatistics = 0x00000021,
+		VolumeTotal = 0x00000022,
+		VolumeTotalFiveMin = 0x00000023,
+		VolumeFinal = 0x00000024,
+		Spread = 0x00000025,
+		SpreadRatio = 0x00000026,
+		SpreadInDays = 0x00000027,
+		MarginVariation = 0x00000028,
 	}
 }

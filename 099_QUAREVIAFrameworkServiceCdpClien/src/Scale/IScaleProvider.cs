@@ -9,7 +9,7 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Scale
 	/// </summary>
 	public interface IScaleProvider
 	{
-		IObserver<ScaleData> Subscribe(string expression, DataUpdateMode dataUpdateMode);
+		IObserver<ScaleData> Subscribe(string expression, DataUpdateMode dataUpdateMode = DataUpdateMode.Default);
 		IObserver<TData> Subscribe<TData>(string expression, string requestedColumns, DataUpdateMode dataUpdateMode, IDataMapper<TData> dataMapper);
 	}
 }

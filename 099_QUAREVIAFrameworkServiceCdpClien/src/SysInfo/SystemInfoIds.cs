@@ -10,5 +10,6 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.SysInfo
 	{
 		ConsolidationState = 1 << 0,
 		LineTimeHiRes = 1 << 1,
+		UtcTime = 1 << 2,
 	}
 }

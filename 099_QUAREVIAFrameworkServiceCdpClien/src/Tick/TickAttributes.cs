@@ -3,7 +3,7 @@ using System;
 namespace QUAREVIA.Framework.Service.CdpClientContract.Tick
 {
 	/// <summary>
-	/// AllAvailable combines Time, Price, Volume, CumVolume and Bate.
+	/// AllAvailable combines Time, Price, Volume, CumVolume and Bate; All is another name of it.
 	/// </summary>
 	[Flags]
 	public enum TickAttributes
@@ -15,5 +15,6 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Tick
 		CumVolume = 1 << 3,
 		Bate = 1 << 4,
 		AllAvailable = Time | Price | Volume | CumVolume | Bate,
+		All = AllAvailable,
 	}
 }
