@@ -34,6 +34,7 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup
 		DialectSymbol = 1 << 22,
 		OptionType = 1 << 23,
 		AtTheMoneyStrike = 1 << 24,
+		AdditionalProperties = 1 << 25,
 		AllAvailable = None |
 			ExpirationDate |
 			Prefix |
@@ -58,7 +59,8 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup
 			QuareviaLongSymbol |
 			DialectSymbol |
 			OptionType |
-			AtTheMoneyStrike,
+			AtTheMoneyStrike |
+			AdditionalProperties,
 		AllExceptSymbol = AllAvailable & ~(LongSymbol | ShortSymbol | QuareviaLongSymbol | DialectSymbol),
 	}
 }
