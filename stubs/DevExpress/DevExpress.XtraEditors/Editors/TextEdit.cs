@@ -11,9 +11,10 @@ using DevExpress.XtraEditors.ViewInfo;
 namespace DevExpress.XtraEditors
 {
     /// <summary>
-    /// A text editor. Its text is edited in a borderless text box (<see cref="MaskBox"/>) placed in
-    /// the editor's text area; the painter draws the background and border around it, and draws
-    /// the text itself when the text box is hidden.
+    /// A text editor. While it has the focus, its text is edited in a borderless text box
+    /// (<see cref="MaskBox"/>) placed in the editor's text area; otherwise the text box is hidden
+    /// and the painter of its kind draws the text. The painter always draws the background and
+    /// border.
     /// </summary>
     public class TextEdit : BaseEdit
     {
@@ -23,7 +24,8 @@ namespace DevExpress.XtraEditors
         /// <summary>Creates an empty text editor.</summary>
         public TextEdit()
         {
-            _maskBox = new TextBoxMaskBox(this);
+            SetStyle(ControlStyles.Selectable, true);
+            _maskBox = new TextBoxMaskBox(this) { Visible = false };
             _maskBox.TextChanged += onMaskBoxTextChanged;
             _maskBox.KeyDown += (sender, e) => OnKeyDown(e);
             _maskBox.KeyUp += (sender, e) => OnKeyUp(e);
@@ -34,7 +36,7 @@ namespace DevExpress.XtraEditors
             _maskBox.Click += (sender, e) => OnClick(e);
             _maskBox.DoubleClick += (sender, e) => OnDoubleClick(e);
             _maskBox.GotFocus += (sender, e) => Invalidate();
-            _maskBox.LostFocus += (sender, e) => { OnLostFocus(e); Invalidate(); };
+            _maskBox.LostFocus += (sender, e) => { OnLostFocus(e); layoutMaskBox(); Invalidate(); };
             Controls.Add(_maskBox);
             applyProperties();
         }
@@ -87,6 +89,7 @@ namespace DevExpress.XtraEditors
         /// <summary>Types the key into the text box, replacing the selection.</summary>
         public override void SendKey(Message msg, KeyPressEventArgs e)
         {
+            ShowMaskBox();
             if (!IsMaskBoxVisible || _maskBox.ReadOnly || char.IsControl(e.KeyChar))
             {
                 base.SendKey(msg, e);
@@ -102,6 +105,7 @@ namespace DevExpress.XtraEditors
         /// <summary>Puts the caret where the mouse was pressed.</summary>
         public override void SendMouse(MouseEventArgs e)
         {
+            ShowMaskBox();
             if (IsMaskBoxVisible && _maskBox.Bounds.Contains(e.Location))
             {
                 _maskBox.Focus();
@@ -184,8 +188,35 @@ namespace DevExpress.XtraEditors
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);
-            if (IsMaskBoxVisible)
-                _maskBox.Focus();
+            ShowMaskBox();
+        }
+
+        /// <summary>Puts the caret where the mouse was pressed in the text area.</summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (e.Button != MouseButtons.Left || _maskBox.Visible || !_maskBox.Bounds.Contains(e.Location) || !(ViewInfo is TextEditViewInfo viewInfo) || !viewInfo.AllowMaskBox)
+                return;
+            Focus();
+            int index = _maskBox.GetCharIndexFromPosition(new Point(e.X - _maskBox.Left, e.Y - _maskBox.Top));
+            if (index >= 0 && index < _maskBox.TextLength && e.X - _maskBox.Left > _maskBox.GetPositionFromCharIndex(index).X)
+                index++;
+            _maskBox.Select(Math.Max(0, index), 0);
+        }
+
+        /// <summary>Shows the text box for editing and gives it the focus.</summary>
+        private void ShowMaskBox()
+        {
+            if (_maskBox == null)
+                return;
+            var viewInfo = ViewInfo as TextEditViewInfo;
+            if (viewInfo == null || !viewInfo.AllowMaskBox)
+                return;
+            UpdateViewInfo();
+            _maskBox.Bounds = viewInfo.MaskBoxRect;
+            _maskBox.Visible = true;
+            _maskBox.Focus();
+            Invalidate();
         }
 
         /// <inheritdoc />
@@ -205,7 +236,7 @@ namespace DevExpress.XtraEditors
             var viewInfo = ViewInfo as TextEditViewInfo;
             if (viewInfo == null)
                 return;
-            bool visible = viewInfo.AllowMaskBox;
+            bool visible = viewInfo.AllowMaskBox && (Focused || _maskBox.Focused);
             _maskBox.Bounds = viewInfo.MaskBoxRect;
             if (_maskBox.Visible != visible)
                 _maskBox.Visible = visible;
