@@ -1,8 +1,26 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.Screen
 {
-    public class ScreenProvider : IScreenProvider { }
+    /// <summary>
+    /// The real screens, as reported by <see cref="System.Windows.Forms.Screen.AllScreens"/>
+    /// (read afresh on every call, so screens plugged in later are seen).
+    /// </summary>
+    public sealed class ScreenProvider : IScreenProvider
+    {
+        private static readonly ScreenProvider _instance = new ScreenProvider();
+
+        private ScreenProvider()
+        {
+        }
+
+        /// <summary>The shared instance.</summary>
+        public static ScreenProvider Instance
+        {
+            get { return _instance; }
+        }
+
+        public System.Windows.Forms.Screen[] AllScreens
+        {
+            get { return System.Windows.Forms.Screen.AllScreens; }
+        }
+    }
 }

@@ -1,8 +1,11 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.ScrollBar
 {
-    public class HScrollBar : ScrollBar { }
+    /// <summary>Horizontal <see cref="ScrollBar"/>.</summary>
+    public class HScrollBar : ScrollBar
+    {
+        protected override bool IsHorizontal
+        {
+            get { return true; }
+        }
+    }
 }

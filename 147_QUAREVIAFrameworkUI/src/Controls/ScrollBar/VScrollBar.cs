@@ -1,8 +1,11 @@
-using System;
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace QUAREVIA.Framework.UI.Controls.ScrollBar
 {
-    public class VScrollBar : ScrollBar { }
+    /// <summary>Vertical <see cref="ScrollBar"/>.</summary>
+    public class VScrollBar : ScrollBar
+    {
+        protected override bool IsHorizontal
+        {
+            get { return false; }
+        }
+    }
 }
