@@ -1,0 +1,11 @@
+using System;
+
+namespace QUAREVIA.Framework.UI.Rendering
+{
+	/// <summary>
+	/// Data of <see cref="IRenderMeasureInstrument.RenderMetricsReported"/>.
+	/// </summary>
+	public class RenderMetricsReportedEventArgs : EventArgs
+	{
+	}
+}

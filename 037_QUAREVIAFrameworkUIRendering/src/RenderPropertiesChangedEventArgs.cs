@@ -1,0 +1,11 @@
+using System;
+
+namespace QUAREVIA.Framework.UI.Rendering
+{
+	/// <summary>
+	/// Data of <see cref="RenderPropertiesChangedEventHandler"/>.
+	/// </summary>
+	public class RenderPropertiesChangedEventArgs : EventArgs
+	{
+	}
+}
