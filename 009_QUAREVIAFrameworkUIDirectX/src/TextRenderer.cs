@@ -8,6 +8,7 @@ using QUAREVIA.Framework.Core.Utility;
 using SlimDX.Direct3D9;
 using Font = System.Drawing.Font;
 using Matrix = SlimDX.Matrix;
+using Blend = SlimDX.Direct3D9.Blend;
 
 namespace QUAREVIA.Framework.UI.DirectX
 {
@@ -113,7 +114,7 @@ namespace QUAREVIA.Framework.UI.DirectX
         private void initializeTextPixelShaders()
         {
             IList<Pair<ColorWriteEnable, byte[]>> pixelShaderInfoList =
-                    TextShaderUtility.GetPixelShaders(_isFontSmoothingEnabled, _currentFontSmoothingType);
+                    TextShaderUtility.GetPixelShaders(_isFontSmoothingEnabled, _currentFontSmoothingType).ToList();
             foreach (Pair<ColorWriteEnable, byte[]> shader in pixelShaderInfoList)
                 _textShadersList.Add(
                         new Pair<ColorWriteEnable, PixelShader>(
