@@ -80,6 +80,11 @@ namespace QUAREVIA.Framework.UI.Controls.InformationBar
             Visible = false;
         }
 
+        protected override Size DefaultSize
+        {
+            get { return new Size(200, 21); }
+        }
+
         /// <summary>Raised when a link of a message shown with ParseLinks is clicked.</summary>
         public event LinkLabelLinkClickedEventHandler LinkClicked;
 
@@ -242,6 +247,8 @@ namespace QUAREVIA.Framework.UI.Controls.InformationBar
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
+            if (_label == null)
+                return; // during construction
             Rectangle client = ClientRectangle;
             int right = _closableByUser ? CloseGlyphBounds.Left - 4 : client.Right - Padding.Right;
             _label.Bounds = new Rectangle(client.Left + Padding.Left, client.Top + Padding.Top,

@@ -256,13 +256,15 @@ namespace QUAREVIA.Framework.UI.Controls.RatioEditBox
         protected override void OnFontChanged(EventArgs e)
         {
             base.OnFontChanged(e);
+            if (_textBox == null)
+                return;
             _textBox.Font = Font;
             updateSize();
         }
 
         protected override void OnEnabledChanged(EventArgs e)
         {
-            if (!Enabled)
+            if (!Enabled && _autoApplyTimer != null)
                 apply();
             base.OnEnabledChanged(e);
         }
@@ -270,6 +272,8 @@ namespace QUAREVIA.Framework.UI.Controls.RatioEditBox
         protected override void OnLayout(LayoutEventArgs levent)
         {
             base.OnLayout(levent);
+            if (_textBox == null)
+                return; // during construction
             _textBox.Bounds = new Rectangle(0, (ClientSize.Height - _textBox.Height) / 2, ClientSize.Width, _textBox.Height);
         }
 

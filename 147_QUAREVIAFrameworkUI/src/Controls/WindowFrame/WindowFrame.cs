@@ -164,7 +164,10 @@ namespace QUAREVIA.Framework.UI.Controls.WindowFrame
             if (_caption != null)
             {
                 _caption.Dock = DockStyle.Top;
-                _caption.BringToFront();
+                // Docking goes from the back of the z-order to the front: the caption stays behind
+                // the view so it takes the top before the view fills the rest.
+                _caption.SendToBack();
+                _panelView.BringToFront();
                 _caption.Invalidate();
             }
         }
