@@ -95,10 +95,7 @@ namespace DevExpress.XtraEditors.Controls
 
     /// <summary>Handles a popup closing.</summary>
     public delegate void ClosedEventHandler(object sender, ClosedEventArgs e);
-}
 
-namespace DevExpress.XtraEditors.Container
-{
     /// <summary>An in-place editor's value is about to be accepted.</summary>
     public class BaseContainerValidateEditorEventArgs : EventArgs
     {

@@ -37,7 +37,7 @@ namespace DevExpress.XtraEditors.Drawing
             if (!back.IsEmpty && back.A > 0)
                 info.Cache.FillRectangle(back, viewInfo.ContentRect);
             if (viewInfo.AllowDrawText)
-                DrawString(info, viewInfo.GetTextBounds(), viewInfo.DisplayText, viewInfo.Appearance);
+                DrawString(info, viewInfo.GetTextBounds(), viewInfo.DisplayText, NullTextAppearance(viewInfo));
         }
 
         /// <summary>Draws one button: its face, then its image or ellipsis and caption.</summary>

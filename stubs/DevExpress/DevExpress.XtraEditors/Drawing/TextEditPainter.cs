@@ -16,8 +16,19 @@ namespace DevExpress.XtraEditors.Drawing
             if (viewInfo == null || viewInfo.AllowDrawText)
             {
                 var editInfo = (BaseEditViewInfo)info.ViewInfo;
-                DrawString(info, editInfo.GetTextBounds(), editInfo.DisplayText, editInfo.Appearance);
+                DrawString(info, editInfo.GetTextBounds(), editInfo.DisplayText, NullTextAppearance(editInfo));
             }
+        }
+
+        /// <summary>The appearance of the display text: grey for the null text of an empty value.</summary>
+        internal static AppearanceObject NullTextAppearance(BaseEditViewInfo viewInfo)
+        {
+            if (!viewInfo.Item.IsNullValue(viewInfo.EditValue) || string.IsNullOrEmpty(viewInfo.Item.NullText))
+                return viewInfo.Appearance;
+            var appearance = new AppearanceObject();
+            appearance.Assign(viewInfo.Appearance);
+            appearance.ForeColor = SystemColors.GrayText;
+            return appearance;
         }
 
         /// <summary>Draws the display text.</summary>

@@ -143,6 +143,17 @@ namespace DevExpress.XtraEditors
             OnMouseUp(e);
         }
 
+        /// <summary>Whether the editor takes the height its content needs when the settings ask for it.</summary>
+        internal virtual bool AllowAutoHeight => true;
+
+        /// <summary>Keeps the height at <see cref="CalcMinHeight"/> while the settings' AutoHeight is set.</summary>
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            if (_properties != null && _properties.AutoHeight && AllowAutoHeight)
+                height = CalcMinHeight();
+            base.SetBoundsCore(x, y, width, height, specified);
+        }
+
         /// <summary>Creates the settings of the editor's kind.</summary>
         protected virtual RepositoryItem CreateRepositoryItem()
         {
@@ -185,6 +196,8 @@ namespace DevExpress.XtraEditors
         {
             if (_properties.ContextMenu != null)
                 ContextMenu = _properties.ContextMenu;
+            if (_properties.AutoHeight && AllowAutoHeight && Height != CalcMinHeight())
+                Height = CalcMinHeight();
             PerformLayout();
             Invalidate();
         }

@@ -56,5 +56,8 @@ namespace DevExpress.XtraEditors
 
         /// <summary>The editor's settings.</summary>
         public new RepositoryItemPictureEdit Properties => (RepositoryItemPictureEdit)base.Properties;
+
+        /// <inheritdoc />
+        internal override bool AllowAutoHeight => false;
     }
 }

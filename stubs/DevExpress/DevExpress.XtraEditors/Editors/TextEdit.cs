@@ -137,9 +137,7 @@ namespace DevExpress.XtraEditors
                 base.OnEditValueChanged();
                 return;
             }
-            string text = Properties.GetDisplayText(EditValue);
-            if (EditValue == null)
-                text = string.Empty;
+            string text = Properties.GetEditText(EditValue);
             if (_maskBox.Text != text)
             {
                 _syncing = true;

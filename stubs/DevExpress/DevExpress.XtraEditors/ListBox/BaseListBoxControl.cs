@@ -79,10 +79,10 @@ namespace DevExpress.XtraEditors
         /// <summary>The number of items.</summary>
         public int ItemCount => ItemsCore.Count;
 
-        /// <summary>The focused item, or -1.</summary>
+        /// <summary>The focused selected item, else the first selected item, or -1.</summary>
         public int SelectedIndex
         {
-            get => _selectedIndices.Count > 0 ? _focusedIndex : -1;
+            get => _selectedIndices.Contains(_focusedIndex) ? _focusedIndex : _selectedIndices.Count > 0 ? _selectedIndices[0] : -1;
             set => SelectSingle(value);
         }
 

@@ -13,6 +13,7 @@ namespace DevExpress.XtraEditors.Mask
         {
             _owner = owner;
             BorderStyle = BorderStyle.None;
+            AutoSize = false;
         }
 
         /// <summary>The editor the box belongs to.</summary>

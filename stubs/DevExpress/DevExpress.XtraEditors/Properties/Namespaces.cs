@@ -14,3 +14,11 @@ namespace DevExpress.XtraEditors.Popup
     {
     }
 }
+
+namespace DevExpress.XtraEditors.Container
+{
+    /// <summary>Holds the namespace the code imports.</summary>
+    internal static class NamespaceHolder
+    {
+    }
+}

@@ -161,6 +161,18 @@ namespace DevExpress.XtraEditors.Repository
             return Convert.ToString(editValue);
         }
 
+        /// <summary>The text of a value as it is edited: empty for no value.</summary>
+        internal string GetEditText(object editValue)
+        {
+            return editValue == null || editValue is DBNull ? string.Empty : Convert.ToString(editValue);
+        }
+
+        /// <summary>Whether a value shows the null text.</summary>
+        internal bool IsNullValue(object editValue)
+        {
+            return editValue == null || editValue is DBNull || editValue is string text && text.Length == 0;
+        }
+
         /// <summary>Copies the settings and event handlers of other settings of the same kind.</summary>
         protected internal virtual void Assign(RepositoryItem item)
         {

@@ -27,6 +27,14 @@ namespace DevExpress.XtraEditors.Repository
         /// <summary>The input mask.</summary>
         public MaskProperties Mask { get; } = new MaskProperties();
 
+        /// <summary>The text shown for a value; an empty text shows the null text.</summary>
+        protected internal override string GetDisplayText(object editValue)
+        {
+            if (editValue is string text && text.Length == 0)
+                return NullText;
+            return base.GetDisplayText(editValue);
+        }
+
         /// <inheritdoc />
         protected internal override void Assign(RepositoryItem item)
         {
