@@ -9,7 +9,7 @@ using QUAREVIA.Framework.UI.Controls.VerticalLayout.Buttons;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Visitors;
-using ColorPickerPopup = QUAREVIA.Framework.UI.Controls.ColorPicker.ColorPicker;
+using GridColorPicker = QUAREVIA.Framework.UI.Controls.ColorPicker.ColorPicker;
 
 namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
 {
@@ -58,7 +58,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         private GridButton _pressedButton;
         private GridElement _toolTipElement;
         private Point _toolTipLocation;
-        private ColorPickerPopup _colorPicker;
+        private GridColorPicker _colorPicker;
 
         /// <summary>Creates an empty grid.</summary>
         public VerticalGridControl()
@@ -172,13 +172,13 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
 
         /// <summary>The colour picker the colour cells of the grid open (one per grid).</summary>
         [Browsable(false)]
-        public ColorPickerPopup ColorPicker
+        public GridColorPicker ColorPicker
         {
             get
             {
                 if (_colorPicker == null)
                 {
-                    _colorPicker = new ColorPickerPopup();
+                    _colorPicker = new GridColorPicker();
                 }
                 return _colorPicker;
             }
@@ -267,6 +267,16 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
                 _fontVariations.Add(style, variation);
             }
             return variation;
+        }
+
+        /// <summary>
+        /// Calls <paramref name="action"/> for every window of type <typeparamref name="T"/> the grid
+        /// hosts (editors of cells, check boxes and buttons of group rows), e.g. to restyle buttons.
+        /// </summary>
+        public void ForEachControl<T>(Action<T> action) where T : Control
+        {
+            action.VerifyArgumentNotNull(nameof(action));
+            forEachControl(Controls, action);
         }
 
         /// <summary>Sets the tooltip of a window shown in the grid (e.g. a group row check box).</summary>
@@ -735,6 +745,19 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
                 _colorPicker = null;
             }
             base.Dispose(disposing);
+        }
+
+        private static void forEachControl<T>(Control.ControlCollection controls, Action<T> action) where T : Control
+        {
+            foreach (Control control in controls)
+            {
+                var typed = control as T;
+                if (typed != null)
+                {
+                    action(typed);
+                }
+                forEachControl(control.Controls, action);
+            }
         }
 
         private void setAllCollapsed(bool collapsed)

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QUAREVIA.Framework.UI.Controls.ColorPicker;
-using ColorPickerPopup = QUAREVIA.Framework.UI.Controls.ColorPicker.ColorPicker;
+using GridColorPicker = QUAREVIA.Framework.UI.Controls.ColorPicker.ColorPicker;
 
 namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
 {
@@ -18,7 +18,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
 
         private ColorPick _value = new ColorPick(Color.Empty, true);
         private ColorChipType _colorChipType = ColorChipType.Background;
-        private ColorPickerPopup _openPicker;
+        private GridColorPicker _openPicker;
 
         /// <summary>The colour; a <see cref="ColorPick"/>, possibly "no colour".</summary>
         public override object Value
@@ -143,7 +143,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
             _openPicker = picker;
             picker.Closed += onPickerClosed;
             var bounds = Bounds;
-            picker.Show(grid, grid.PointToScreen(new Point(bounds.Left, bounds.Bottom)));
+            picker.Show(grid, grid.RectangleToScreen(bounds));
         }
 
         private void onPickerClosed(object sender, EventArgs e)
