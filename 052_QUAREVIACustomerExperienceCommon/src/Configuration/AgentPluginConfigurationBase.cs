@@ -98,7 +98,7 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
 
 		public override string ToString()
 		{
-			return this.ToString<AgentPluginConfigurationBase>();
+			return ObjectUtil.ToString(this);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
 		/// <summary>
 		/// Id -1 and empty Start/Stop make this a plugin that does nothing when started or stopped.
 		/// </summary>
-		[Metadata.ComponentDescription(-1, "Not configured plug-in", CommonConfigurationType = typeof(AgentPluginConfigurationBase))]
+		[ComponentDescription(-1, "Not configured plug-in", CommonConfigurationType = typeof(AgentPluginConfigurationBase))]
 		public class NotConfiguredPlugin : BaseAgentPlugin
 		{
 			/// <summary>

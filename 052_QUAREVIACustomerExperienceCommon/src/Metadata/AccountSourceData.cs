@@ -114,7 +114,7 @@ namespace QUAREVIA.CustomerExperience.Common.Metadata
         {
             // Equality is delegated to the AreEqual helper; a non-AccountSourceData argument
             // arrives as null.
-            return this.AreEqual(obj as AccountSourceData);
+            return ObjectUtil.AreEqual(this, obj as AccountSourceData);
         }
 
         ///<summary>
@@ -136,7 +136,7 @@ namespace QUAREVIA.CustomerExperience.Common.Metadata
         public override string ToString()
         {
             // Text form comes from the generic ToString helper for this type.
-            return this.ToString<AccountSourceData>();
+            return ObjectUtil.ToString(this);
         }
     }
 }

@@ -12,5 +12,7 @@ namespace QUAREVIA.CustomerExperience.Common.Metadata
 		BITS = 0,
 		[Description("CE File Transfer Service")]
 		CeFTS = 1,
+		[Description("CE File Transfer Service and BITS")]
+		FTSAndBITS = 2,
 	}
 }
