@@ -32,14 +32,14 @@ namespace QUAREVIA.CustomerExperience.AgentService
                 string logDirectory;
                 string tempDirectory;
                 string artifactDirectory;
-                // Stays "full" unless a QUAREVIA account passes a data-operation-mode argument;
-                // Hybrid always uses it.
+                // Stays "full" unless a ZALLABEX account passes a data-operation-mode argument;
+                // FQDN always uses it.
                 string dataOperationMode = "full";
 
                 var accountSystem = Util.GetAgentAccountSystemFromCommandLine();
                 switch (accountSystem)
                 {
-                    case AccountSystem.QUAREVIA:
+                    case AccountSystem.ZALLABEX:
                         {
                             string quareviaExePath = null;
                             // The path finder is seeded from the directory of the given executable
@@ -63,7 +63,7 @@ namespace QUAREVIA.CustomerExperience.AgentService
                         }
 
                         break;
-                    case AccountSystem.Hybrid:
+                    case AccountSystem.FQDN:
                         string agentHomeDirectory = null;
                         // Without a home-directory argument the agent's own base directory is
                         // used, so log and artifact folders sit beside the executable.

@@ -46,7 +46,7 @@ namespace QUAREVIA.CustomerExperience.Agent
 		[Description("Interval between connection attempts (If previous connection attempt failed in this interval another connection attempt will be taken).")]
         public readonly TimeSpan DataCollectionStartAttemptsInterval;
 
-		[DefaultValue(AccountSystem.ACC)]
+		[DefaultValue(AccountSystem.ZALLABEX)]
 		[Description("Accounting system.")]
         public readonly AccountSystem AccountSystem;
 
@@ -140,11 +140,11 @@ namespace QUAREVIA.CustomerExperience.Agent
             // Not read from local configuration; fixed at fifteen minutes until Apply supplies a
             // server value.
             ZallabexUserMessagePollingInterval = TimeSpan.FromMinutes(15);
-            // An unrecognised string falls back to ACC instead of failing, so the IsDefined check
+            // An unrecognised string falls back to ZALLABEX instead of failing, so the IsDefined check
             // below only rejects values that parse but are not defined, such as a numeric string
             // like "99".
             AccountSystem = EnumUtil.EnumSafeParse(configuration.GetOptionalArgument("account-system",
-                AccountSystem.ACC.ToString()), AccountSystem.ACC);
+                AccountSystem.ZALLABEX.ToString()), AccountSystem.ZALLABEX);
             QUAREVIAUtils.Verify(Enum.IsDefined(typeof(AccountSystem), AccountSystem),
                                 "Account system type (for Customer Experience Agent) key must be specified (account-system).");
         }
