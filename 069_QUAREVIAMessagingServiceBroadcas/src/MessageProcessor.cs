@@ -10,6 +10,7 @@ using Coversant.SoapBox.Base;
 using Coversant.SoapBox.Core.Message;
 using Coversant.SoapBox.Core.Presence;
 using QUAREVIA.Framework.Core.Utility;
+using IMessageProcessor = QUAREVIA.Messaging.Service.BroadcastMessageProvider.Contract.IMessageProcessor;
 
 namespace QUAREVIA.Messaging.Service.BroadcastMessageProvider
 {
