@@ -46,6 +46,8 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         private int _layoutSuspendCount;
         private bool _isLayoutPending;
         private bool _isInLayout;
+        private bool _isRepeatingLayout;
+        private int _layoutWidth = -1;
         private int _tabIndex;
 
         private bool _autoCompacting;
@@ -349,7 +351,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
                 // pass lays out with the final width.
                 for (int pass = 0; pass < 2; pass++)
                 {
-                    int clientWidth = ClientSize.Width;
+                    int clientWidth = getAvailableWidth();
                     markDisplayedRows(_rows, true, 0);
                     computeColumns(clientWidth);
 
@@ -363,7 +365,8 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
                     {
                         AutoScrollMinSize = minSize;
                     }
-                    if (ClientSize.Width == clientWidth)
+                    _layoutWidth = clientWidth;
+                    if (getAvailableWidth() == clientWidth)
                     {
                         break;
                     }
@@ -389,6 +392,21 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
             finally
             {
                 _isInLayout = false;
+            }
+
+            // A scroll bar shown or hidden by this layout changes the client size while the
+            // layout runs; the layout that asked for then runs once more with the final size.
+            if (_isLayoutPending && !_isRepeatingLayout)
+            {
+                _isRepeatingLayout = true;
+                try
+                {
+                    PerformGridLayout();
+                }
+                finally
+                {
+                    _isRepeatingLayout = false;
+                }
             }
             Invalidate();
         }
@@ -546,7 +564,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (_isLayoutPending && _layoutSuspendCount == 0)
+            if ((_isLayoutPending || _layoutWidth != getAvailableWidth()) && _layoutSuspendCount == 0)
             {
                 PerformGridLayout();
             }
@@ -726,6 +744,16 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         }
 
         /// <inheritdoc />
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            if (_layoutWidth != getAvailableWidth())
+            {
+                PerformGridLayout();
+            }
+        }
+
+        /// <inheritdoc />
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
@@ -771,6 +799,15 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
             {
                 ResumeGridLayout();
             }
+        }
+
+        /// <summary>
+        /// Width the columns can fill. Some runtimes keep the client size when a scroll bar shows
+        /// and shrink only the display rectangle, so the smaller of both is taken.
+        /// </summary>
+        private int getAvailableWidth()
+        {
+            return Math.Max(0, Math.Min(ClientSize.Width, DisplayRectangle.Width));
         }
 
         private static void markDisplayedRows(RowCollection rows, bool parentShown, int level)
