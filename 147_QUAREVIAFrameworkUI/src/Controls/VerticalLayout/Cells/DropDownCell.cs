@@ -6,8 +6,9 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
 {
     /// <summary>
     /// A cell with a drop-down list. <see cref="Value"/> is the selected item (null when none);
-    /// setting a value that is not in the list selects nothing. Every change of the selection
-    /// raises the row's CellValueChanging and CellValueChanged.
+    /// setting a value that is not in the list selects nothing. The held item is the list's
+    /// committed (bulleted) item. Every change of the selection raises the row's
+    /// CellValueChanging and CellValueChanged.
     /// </summary>
     public class DropDownCell : FocusableControlHostCell
     {
@@ -18,6 +19,9 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
             : base(new DropDownList())
         {
             Control.DropDownStyle = ComboBoxStyle.DropDownList;
+            // The item the cell holds is marked with a bullet in the open list.
+            Control.IsMarkerColumnVisible = true;
+            Control.AutoBullet = true;
             Control.SelectedIndexChanged += onSelectedIndexChanged;
         }
 
@@ -38,6 +42,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells
                 {
                     Control.SelectedIndex = index;
                 }
+                Control.CommitSelection();
                 reportChange();
             }
         }
