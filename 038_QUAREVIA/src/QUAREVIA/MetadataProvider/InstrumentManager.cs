@@ -27,6 +27,7 @@ using PrefixMetadata = QUAREVIA.Market.Domain.Metadata.Instrument.PrefixMetadata
 using LiquidityBandMetadata = QUAREVIA.Market.Domain.Metadata.Instrument.LiquidityBandMetadata;
 using StrategyMetadata = QUAREVIA.Market.Domain.Metadata.Instrument.StrategyMetadata;
 using ReturnMetadataFor = QUAREVIA.Market.Domain.Metadata.Protocol.Enums.ReturnMetadataFor;
+using SymbolType = QUAREVIA.Market.Domain.Metadata.Protocol.Enums.SymbolType;
 using InstrumentInfoRequestParams = DotNetComponentsLib.InstrumentInfoRequestParams;
 using IFuturesContractInfoRequest = DotNetComponentsLib.IFuturesContractInfoRequest;
 using System.Linq;
@@ -197,7 +198,7 @@ namespace QUAREVIA.MetadataProvider
         {
             var resolutionMode = MetadataConverter.Convert(requestParams.Mode);
             var subscriptionLevel = requestParams.NeedUpdates ? SubscriptionLevel.MarketByOrder : SubscriptionLevel.None;
-            var requestItem = new ResolutionRequestItem(proposedSymbol, requestParams.Type, resolutionMode, FAKE_UNDERLYING_PRICE,
+            var requestItem = new ResolutionRequestItem(proposedSymbol, (SymbolType)requestParams.Type, resolutionMode, FAKE_UNDERLYING_PRICE,
                                             subscriptionLevel, requestParams.DialectCode, requestParams.ResolveDeadInstrument,
                                             requestParams.PreferredCountries, requestParams.PreferredTypes);
             return requestItem;
@@ -315,7 +316,7 @@ namespace QUAREVIA.MetadataProvider
                               responseItem.ResolutionErrorLevel);
                     InstrumentResolutionResult status = responseItem.ResolutionErrorLevel == InstrumentResolutionErrorLevel.InvalidSymbol
                                                             ? InstrumentResolutionResult.InvalidSymbol
-                                                            : InstrumentResolutionResult.OtherError;
+                                                            : InstrumentResolutionResult.UnexpectedError;
                     var info = MetadataConverter.CreateInvalidInstrumentInfo(status);
                     var item = new SymbolResolutionRequestState<DotNetComponentsLib.InstrumentInfo>.Item(responseItem.RequestItem.ProposedSymbol, info);
                     items.Add(item);
@@ -402,7 +403,7 @@ namespace QUAREVIA.MetadataProvider
                               responseItem.RequestItem.ProposedSymbol, responseItem.ResolutionErrorLevel);
                     InstrumentResolutionResult status = responseItem.ResolutionErrorLevel == InstrumentResolutionErrorLevel.InvalidSymbol
                                                             ? InstrumentResolutionResult.InvalidSymbol
-                                                            : InstrumentResolutionResult.OtherError;
+                                                            : InstrumentResolutionResult.UnexpectedError;
                     var futureContractInfo = MetadataConverter.CreateInvalidFuturesContracInfo(status);
                     responseItems.Add(new SymbolResolutionRequestState<FuturesContractInfo>.Item(responseItem.RequestItem.ProposedSymbol,
                                                                                                futureContractInfo));
@@ -769,7 +770,7 @@ namespace QUAREVIA.MetadataProvider
             foreach (string symbol in symbols)
             {
                 var resolutionMode = MetadataConverter.Convert(requestParams.Mode);
-                resolutionItemsList.Add(new ResolutionRequestItem(symbol, requestParams.Type, resolutionMode, FAKE_UNDERLYING_PRICE,
+                resolutionItemsList.Add(new ResolutionRequestItem(symbol, (SymbolType)requestParams.Type, resolutionMode, FAKE_UNDERLYING_PRICE,
                                                               SubscriptionLevel.Unsubscribe, requestParams.DialectCode, requestParams.ResolveDeadInstrument,
                                                               requestParams.PreferredCountries, requestParams.PreferredTypes));
             }

@@ -8,6 +8,7 @@ using QUAREVIA.Market.Client.ImsConnection;
 using QUAREVIA.Market.Domain.Metadata.Instrument;
 using QUAREVIA.Market.Domain.Metadata.Instrument.Interfaces;
 using QUAREVIA.Market.Domain.Metadata.Protocol;
+using QUAREVIA.Market.Domain.Metadata.Protocol.Enums;
 using QUAREVIA.Metadata.Domain.Metadata.Instrument.Enums;
 using DotNetComponentsLib;
 
@@ -42,7 +43,7 @@ namespace QUAREVIA.MetadataProvider
 
                 Log.Info("[InstrumentsByPrefixRequest.MakeRequest] Request instrument list for '" + requestParams.Prefix + "'");
 #pragma warning disable CS0618 // Type or member is obsolete
-                var imsRequest = new InstrumentListRequest(requestParams.Prefix, requestParams.CountryCode, instrumentListTypes,
+                var imsRequest = new Market.Domain.Metadata.Protocol.InstrumentListRequest(requestParams.Prefix, requestParams.CountryCode, instrumentListTypes,
                     RequestActionType.Subscribe, protocolSnapshotInfo: 0, retAllowed: false,
                     returnMetadataFor: ReturnMetadataFor.SYMBOL | ReturnMetadataFor.LAST_MARKET | ReturnMetadataFor.EXPIRATIONS,
                     flipContractAndSpreadNames: false);
@@ -73,7 +74,7 @@ namespace QUAREVIA.MetadataProvider
                 _imsDataAccess.InstrumentListItemUpdate -= request.OnUpdate;
 
 #pragma warning disable CS0618 // Type or member is obsolete
-                var imsRequest = new InstrumentListRequest(requestParams.Prefix, requestParams.CountryCode, instrumentListTypes,
+                var imsRequest = new Market.Domain.Metadata.Protocol.InstrumentListRequest(requestParams.Prefix, requestParams.CountryCode, instrumentListTypes,
                     RequestActionType.Unsubscribe, protocolSnapshotInfo: 0, retAllowed: false,
                     returnMetadataFor: ReturnMetadataFor.SYMBOL | ReturnMetadataFor.SYMBOL_PREFIX, flipContractAndSpreadNames: false);
 #pragma warning restore CS0618

@@ -673,7 +673,7 @@ namespace QUAREVIA.Market.Client.ImsConnection
         private void onBalanceClientComplete(object sender, BalanceClientCompleteEventArgs eventArgs)
         {
             TellLoginServerBalanceClientResponseResult tellLoginServerBalanceClientResponseResult = new TellLoginServerBalanceClientResponseResult();
-            if (eventArgs.ServerType == ServiceTypeExt.IMS)
+            if (eventArgs.ServerType == (int)ServiceTypeExt.IMS)
             {
                 tellLoginServerBalanceClientResponseResult.Case = TellLoginServerBalanceClientResponseCase.BalanceClientComplete;
                 tellLoginServerBalanceClientResponseResult.Address = eventArgs.Address;
