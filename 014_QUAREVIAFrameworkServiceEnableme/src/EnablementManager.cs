@@ -14,6 +14,7 @@ namespace QUAREVIA.Framework.Service.Enablements
     using QUAREVIA.Framework.Service.Enablements.CompositeEnablementValueProvider;
     using QUAREVIA.Framework.Service.Enablements.DataMapper;
     using QUAREVIA.Framework.Service.EnablementsContract;
+    using IEnablementProvider = QUAREVIA.Framework.Service.CdpClientContract.Enablement.IEnablementProvider;
 
     /// <summary>
     /// Hands out one observer per server-side enablement flag, combines alert flags into single
