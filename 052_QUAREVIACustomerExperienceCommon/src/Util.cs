@@ -74,7 +74,7 @@ namespace QUAREVIA.CustomerExperience.Common
 				case AccountSystem.ZALLABEX:
 					return ICUtil.GetSerialNumber();
 				case AccountSystem.FQDN:
-					return Dns.GetHostEntry(string.Empty).HostName;
+					return Dns.GetHostEntry(Dns.GetHostName()).HostName;
 			}
 
 			QUAREVIAUtils.Verify(false, "No client credential is defined for account system {0}.", accountSystem);

@@ -29,6 +29,12 @@ namespace QUAREVIA.CustomerExperience.Common.Metadata
 		/// </summary>
 		public bool? HasGivenPermission { get; set; }
 
+		/// <summary>
+		/// Gets or sets the ID of the configuration set assigned to the account; the center's
+		/// default set is <see cref="ConfigurationSetData.DefaultID"/>.
+		/// </summary>
+		public int ConfigurationSetID { get; set; } = ConfigurationSetData.DefaultID;
+
 		public override string ToString()
 		{
 			return string.Format("[AccountID={0}, HasCeEnablement={1}]", AccountID, HasCeEnablement);
