@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using QUAREVIA.Messaging.Service.ControllerContract;
+using QUAREVIA.Messaging.Service.ClientContract;
 using QUAREVIA.Framework.Service.ApplicationControllerContract;
 using QUAREVIA.IM.Service.Controller;
 using QUAREVIA.Framework.Core.Utility;
