@@ -21,6 +21,10 @@ namespace QUAREVIA.CustomerExperience.Common.Metadata
 
         /// <summary>Wpfe Android</summary>
         [Description("Wpfe Android")]
-        WpfeAndroid = 4
+        WpfeAndroid = 4,
+
+        /// <summary>Rithmic Paper Trading</summary>
+        [Description("Rithmic Paper Trading")]
+        RithmicPaperTrading = 5
     }
 }
