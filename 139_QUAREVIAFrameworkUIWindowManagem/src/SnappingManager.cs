@@ -631,7 +631,7 @@ namespace QUAREVIA.Framework.UI.WindowManagement.Snapping
 				// Edge-to-opposite-edge alignment (side by side) only applies when neither
 				// rectangle asks for inner snapping; inner snapping keeps the window aligned
 				// inside its target, as with a screen work area.
-				if ((((int)target.Mode | (int)window.Mode) & (int)SnappingMode.InnerSnapping) == 0)
+				if ((((int)target.Mode | (int)window.Mode) & (int)SnappingMode.InnerSide) == 0)
 				{
 					result.X = computeMinimumDelta(target.Bounds.Left - window.Bounds.Right, result.X);
 					result.X = computeMinimumDelta(target.Bounds.Right - window.Bounds.Left, result.X);
@@ -643,7 +643,7 @@ namespace QUAREVIA.Framework.UI.WindowManagement.Snapping
 				result.Y = computeMinimumDelta(target.Bounds.Top - window.Bounds.Top, result.Y);
 				result.Y = computeMinimumDelta(target.Bounds.Bottom - window.Bounds.Bottom, result.Y);
 
-				if ((((int)target.Mode | (int)window.Mode) & (int)SnappingMode.InnerSnapping) == 0)
+				if ((((int)target.Mode | (int)window.Mode) & (int)SnappingMode.InnerSide) == 0)
 				{
 					result.Y = computeMinimumDelta(target.Bounds.Top - window.Bounds.Bottom, result.Y);
 					result.Y = computeMinimumDelta(target.Bounds.Bottom - window.Bounds.Top, result.Y);
