@@ -51,10 +51,13 @@ namespace QUAREVIA.Framework.Service.CdpClient
 			_supportedLabelAttributes = QUAREVIA.Framework.Core.Utility.EnumUtil.GetValues<LabelAttributes>();
 			_supportedLabelAttributes.Remove(LabelAttributes.None);//don't need None because it has different semantics
 			_supportedLabelAttributes.Remove(LabelAttributes.AllExceptDynamic); //don't need AllExceptDynamic because it is combined value
+			_supportedLabelAttributes.Remove(LabelAttributes.AllAvailable); //combined value; LabelListRequestMask is a second name of it, so it is listed twice
+			_supportedLabelAttributes.Remove(LabelAttributes.LabelListRequestMask);
 			_supportedSysInfoIds = QUAREVIA.Framework.Core.Utility.EnumUtil.GetValues<SystemInfoIds>();
 			_supportedTickAttributes = QUAREVIA.Framework.Core.Utility.EnumUtil.GetValues<TickAttributes>();
 			_supportedTickAttributes.Remove(TickAttributes.None);
 			_supportedTickAttributes.Remove(TickAttributes.All); //don't need All because it is combined value
+			_supportedTickAttributes.Remove(TickAttributes.AllAvailable); //All and AllAvailable share the combined value, listed once for each name
 			_supportedDomValueIds = QUAREVIA.Framework.Core.Utility.EnumUtil.GetValues<DomValueId>();
 			_supportedDomValueIds.Remove(DomValueId.None);
 			_supportedDomValueIds.Remove(DomValueId.All);//don't need All because it is combined value
@@ -64,6 +67,7 @@ namespace QUAREVIA.Framework.Service.CdpClient
 			_supportedInstrumentAttributes = QUAREVIA.Framework.Core.Utility.EnumUtil.GetValues<InstrumentAttributes>();
 			_supportedInstrumentAttributes.Remove(InstrumentAttributes.None);
 			_supportedInstrumentAttributes.Remove(InstrumentAttributes.AllExceptSymbol);//don't need AllExceptSymbol because it is combined value
+			_supportedInstrumentAttributes.Remove(InstrumentAttributes.AllAvailable);//don't need AllAvailable because it is combined value
 		}
 
 		/// <summary>

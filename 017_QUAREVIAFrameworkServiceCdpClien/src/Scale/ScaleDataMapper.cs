@@ -20,17 +20,17 @@ namespace QUAREVIA.Framework.Service.CdpClient.Scale
 
         public ScaleData Create(IDataRow dataRow)
         {
-            short label = dataRow.AsInt16((int)ScaleParameter.LogicalLabel);
-            string priceDisplaySpec = dataRow.AsString((int)ScaleParameter.PriceDisplaySpecString);
-            string increment = dataRow.AsString((int)ScaleParameter.IncrementString);
-            bool allowEditing = dataRow.AsBool((int)ScaleParameter.AllowEditing);
-            int decimalPlaces = dataRow.AsInt32((int)ScaleParameter.DecimalPlaces);
-            int numerator = dataRow.AsInt32((int)ScaleParameter.Numerator);
-            bool step = dataRow.AsBool((int)ScaleParameter.Step);
-            int denominator = dataRow.AsInt32((int)ScaleParameter.Denominator);
-            decimal tickSize = dataRow.AsDecimal((int)ScaleParameter.TickSize);
-            int subDenominator = dataRow.AsInt32((int)ScaleParameter.SubDenominator);
-            int subIncrementPerIncrement = dataRow.AsInt32((int)ScaleParameter.SubIncrementPerIncrement);
+            short label = dataRow.AsInt16((int)ScaleParameter.Scale);
+            string priceDisplaySpec = dataRow.AsString((int)ScaleParameter.PriceDisplaySpec);
+            string increment = dataRow.AsString((int)ScaleParameter.AdaptivePriceDisplaySpec);
+            bool allowEditing = dataRow.AsBool((int)ScaleParameter.HasAdjustedPriceScale);
+            int decimalPlaces = dataRow.AsInt32((int)ScaleParameter.YieldResolution);
+            int numerator = dataRow.AsInt32((int)ScaleParameter.ExpressionInfoClass);
+            bool step = dataRow.AsBool((int)ScaleParameter.IsVolumeFormatting);
+            int denominator = dataRow.AsInt32((int)ScaleParameter.FractionalVolumeDisplayScale);
+            decimal tickSize = dataRow.AsDecimal((int)ScaleParameter.FractionalVolumeMinSize);
+            int subDenominator = dataRow.AsInt32((int)ScaleParameter.VolumeExtraResolution);
+            int subIncrementPerIncrement = dataRow.AsInt32((int)ScaleParameter.VolumeExtraResolutionForHighPrecision);
 
             // The display and increment specs come back as JSON strings and are parsed into
             // specifications here.

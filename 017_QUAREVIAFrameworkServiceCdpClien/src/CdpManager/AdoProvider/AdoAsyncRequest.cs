@@ -8,7 +8,7 @@ namespace QUAREVIA.Framework.Service.CdpClient.CdpManager.AdoProvider
     /// <summary>
     /// Runs one CDP query as an ADO recordset and raises completion from the fetch-complete event.
     /// </summary>
-    sealed class AdoAsyncRequest : CdpAsyncRequestBase
+    sealed partial class AdoAsyncRequest : CdpAsyncRequestBase
     {
         public AdoAsyncRequest(string cdpQuery, _Connection cdpConnection, AdoResponseChecker adoResponseChecker)
             : base(cdpQuery)

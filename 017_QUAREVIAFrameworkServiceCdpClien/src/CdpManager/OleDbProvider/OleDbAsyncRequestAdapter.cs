@@ -121,7 +121,7 @@ namespace QUAREVIA.Framework.Service.CdpClient.CdpManager.OleDbProvider
 
             CdpRecordsetResponseEventArgs cdpResponseEventArgs;
 
-            if (eventArgs.ResolutionState == OleDbRequestResolutionState.Succeeded)
+            if (eventArgs.ResolutionState == OleDbRequestResolutionState.Success)
             {
                 OleDbRowsetAdapter adapter = new OleDbRowsetAdapter(eventArgs.ResultRowset);
                 adapter.Initialize();

@@ -70,11 +70,11 @@ namespace QUAREVIA.Framework.Service.CdpClient.CdpManager.OleDbProvider
         {
             switch (value)
             {
-                case OleDbRowsetChangeReason.Deleted:
+                case OleDbRowsetChangeReason.RowDeleted:
                     return RecordsetChangeReason.RowDeleted;
-                case OleDbRowsetChangeReason.Inserted:
+                case OleDbRowsetChangeReason.RowInserted:
                     return RecordsetChangeReason.RowInserted;
-                case OleDbRowsetChangeReason.Updated:
+                case OleDbRowsetChangeReason.RowUpdated:
                     return RecordsetChangeReason.RowUpdated;
                 case OleDbRowsetChangeReason.Unspecified:
                     return RecordsetChangeReason.Unspecified;

@@ -7,6 +7,10 @@ namespace QUAREVIA.Framework.Service.CdpClientContract.Dom
 	{
 		None,
 		ActualOnly,
-		Any
+		Any,
+		/// <summary>Detail with the estimated place in queue of the orders (DomDataProvider).</summary>
+		NumberOfOrdersEstimatedPlaceInQueue,
+		/// <summary>Detail for each price (DomDataProvider).</summary>
+		ForEachPrice
 	}
 }
