@@ -13,7 +13,7 @@ namespace QUAREVIA.Framework.UI.Controls.Utility
         /// <summary>
         /// Returns the sum of two points (a point moved by an offset).
         /// </summary>
-        public static Point Add(Point point, Point offset)
+        public static Point Add(this Point point, Point offset)
         {
             return new Point(point.X + offset.X, point.Y + offset.Y);
         }
