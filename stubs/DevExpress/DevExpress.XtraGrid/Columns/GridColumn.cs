@@ -1,7 +1,4 @@
-// Stands in for the DevExpress grid: the columns of a view.
-using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
+// Stands in for the DevExpress grid: a column of a view, bound to a field of the rows.
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
@@ -9,110 +6,202 @@ using DevExpress.XtraGrid.Views.Base;
 
 namespace DevExpress.XtraGrid.Columns
 {
-    /// <summary>Whether a column or band is fixed at a side.</summary>
-    public enum FixedStyle { None, Left, Right }
-
-    /// <summary>A column of a view, bound to a field of the rows.</summary>
+    /// <summary>
+    /// A column of a view: the field it shows, its header, width, editor, appearance and sort
+    /// order. Its visibility and position are kept by the view; values set before the column
+    /// joins a view are applied when it joins.
+    /// </summary>
     public class GridColumn
     {
-        public string FieldName { get; set; } = string.Empty;
-        public string Caption { get; set; } = string.Empty;
+        private string _fieldName = string.Empty;
+        private string _caption = string.Empty;
+        private int _width = 75;
+        private int _minWidth = 20;
+        private int _maxWidth;
+        private bool _visible;
+        private int _visibleIndex = -1;
+        private ColumnSortOrder _sortOrder;
+        private RepositoryItem _columnEdit;
+        private UnboundColumnType _unboundType;
+
+        /// <summary>Creates a hidden column.</summary>
+        public GridColumn()
+        {
+            OptionsColumn = new OptionsColumn(this);
+            AppearanceCell.Changed += (sender, e) => ColumnView?.LayoutChanged();
+            AppearanceHeader.Changed += (sender, e) => ColumnView?.LayoutChanged();
+        }
+
+        /// <summary>The field of the rows the column shows; a dotted name reads a nested property.</summary>
+        public string FieldName
+        {
+            get => _fieldName;
+            set { _fieldName = value ?? string.Empty; ColumnView?.OnColumnBindingChanged(this); }
+        }
+
+        /// <summary>The header text; the field name shows when it is empty.</summary>
+        public string Caption
+        {
+            get => _caption;
+            set { _caption = value ?? string.Empty; ColumnView?.LayoutChanged(); }
+        }
+
+        /// <summary>The column's name.</summary>
         public string Name { get; set; } = string.Empty;
-        public bool Visible { get; set; }
-        public int VisibleIndex { get; set; } = -1;
-        public int Width { get; set; } = 75;
-        public int MinWidth { get; set; } = 20;
-        public int MaxWidth { get; set; }
-        public object Tag { get; set; }
-        public FixedStyle Fixed { get; set; }
-        public RepositoryItem ColumnEdit { get; set; }
-        public ColumnSortOrder SortOrder { get; set; }
+
+        /// <summary>Whether the column shows.</summary>
+        public bool Visible
+        {
+            get => ColumnView != null ? ColumnView.IsColumnShown(this) : _visible;
+            set
+            {
+                _visible = value;
+                if (ColumnView != null)
+                    ColumnView.SetColumnVisible(this, value);
+                else if (!value)
+                    _visibleIndex = -1;
+            }
+        }
+
+        /// <summary>The column's position among the shown columns; -1 when hidden. Setting it shows the column there.</summary>
+        public int VisibleIndex
+        {
+            get => ColumnView != null ? ColumnView.GetColumnVisibleIndex(this) : _visibleIndex;
+            set
+            {
+                _visibleIndex = value;
+                _visible = value >= 0;
+                ColumnView?.SetColumnVisibleIndex(this, value);
+            }
+        }
+
+        /// <summary>The width in pixels; it is never less than <see cref="MinWidth"/> nor, when set, more than <see cref="MaxWidth"/>.</summary>
+        public int Width
+        {
+            get => _width;
+            set
+            {
+                int width = System.Math.Max(value, _minWidth);
+                if (_maxWidth > 0)
+                    width = System.Math.Min(width, _maxWidth);
+                if (width == _width)
+                    return;
+                _width = width;
+                ColumnView?.OnColumnWidthChanged(this);
+            }
+        }
+
+        /// <summary>The least width.</summary>
+        public int MinWidth
+        {
+            get => _minWidth;
+            set
+            {
+                _minWidth = System.Math.Max(0, value);
+                if (_width < _minWidth)
+                    Width = _minWidth;
+            }
+        }
+
+        /// <summary>The greatest width; 0 is no limit.</summary>
+        public int MaxWidth
+        {
+            get => _maxWidth;
+            set
+            {
+                _maxWidth = System.Math.Max(0, value);
+                if (_maxWidth > 0 && _width > _maxWidth)
+                    Width = _maxWidth;
+            }
+        }
+
+        /// <summary>The editor settings that show and edit the column's cells; null uses a text editor.</summary>
+        public RepositoryItem ColumnEdit
+        {
+            get => _columnEdit;
+            set { _columnEdit = value; ColumnView?.LayoutChanged(); }
+        }
+
+        /// <summary>The sort direction; setting it adds the column to the view's sorting or removes it.</summary>
+        public ColumnSortOrder SortOrder
+        {
+            get => ColumnView != null ? ColumnView.GetColumnSortOrder(this) : _sortOrder;
+            set
+            {
+                _sortOrder = value;
+                ColumnView?.SetColumnSortOrder(this, value);
+            }
+        }
+
+        /// <summary>How the column sorts.</summary>
         public ColumnSortMode SortMode { get; set; }
+
+        /// <summary>When the cell editor's buttons show.</summary>
         public ShowButtonModeEnum ShowButtonMode { get; set; }
-        public UnboundColumnType UnboundType { get; set; }
+
+        /// <summary>Whether the values come from the view's CustomUnboundColumnData event rather than the data source, and their type.</summary>
+        public UnboundColumnType UnboundType
+        {
+            get => _unboundType;
+            set { _unboundType = value; ColumnView?.OnColumnBindingChanged(this); }
+        }
+
+        /// <summary>How values are formatted for display.</summary>
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
-        public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
+
+        /// <summary>What the column allows.</summary>
+        public OptionsColumn OptionsColumn { get; }
+
+        /// <summary>The appearance of the column's cells.</summary>
         public AppearanceObjectEx AppearanceCell { get; } = new AppearanceObjectEx();
+
+        /// <summary>The appearance of the column's header.</summary>
         public AppearanceObjectEx AppearanceHeader { get; } = new AppearanceObjectEx();
 
-        /// <summary>The column's index in its view's columns.</summary>
+        /// <summary>The column's index in its view's columns; -1 outside a view.</summary>
         public int ColumnHandle { get; internal set; } = -1;
 
-        /// <summary>The column's position among all columns.</summary>
-        public int AbsoluteIndex => ColumnHandle;
-
         /// <summary>The view of the column.</summary>
-        public BaseView View { get; internal set; }
+        public BaseView View => ColumnView;
 
-        /// <summary>The width that shows the widest cell and the header.</summary>
-        public int GetBestWidth() { throw new NotImplementedException(); }
+        /// <summary>The column view of the column.</summary>
+        internal ColumnView ColumnView { get; set; }
 
-        /// <summary>Sets the width to the best width.</summary>
-        public void BestFit() { throw new NotImplementedException(); }
-    }
+        /// <summary>Whether the column was made visible before it joined a view, and where.</summary>
+        internal bool PendingVisible => _visible;
 
-    /// <summary>What a column allows.</summary>
-    public class OptionsColumn
-    {
-        public bool AllowEdit { get; set; } = true;
-        public bool AllowFocus { get; set; } = true;
-        public bool AllowSize { get; set; } = true;
-        public bool AllowShowHide { get; set; } = true;
-        public bool FixedWidth { get; set; }
-        public bool ReadOnly { get; set; }
-        public bool ShowInCustomizationForm { get; set; } = true;
-        public bool TabStop { get; set; } = true;
-        public DefaultBoolean AllowSort { get; set; }
-    }
+        internal int PendingVisibleIndex => _visibleIndex;
 
-    /// <summary>The columns of a view.</summary>
-    public class GridColumnCollection : Collection<GridColumn>
-    {
-        /// <summary>The column bound to a field, or null.</summary>
-        public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
+        internal ColumnSortOrder PendingSortOrder => _sortOrder;
 
-        /// <summary>Adds a visible column bound to a field.</summary>
-        public GridColumn AddField(string fieldName) { throw new NotImplementedException(); }
+        /// <summary>The header text shown.</summary>
+        internal string HeaderText => string.IsNullOrEmpty(_caption) ? _fieldName : _caption;
 
-        /// <summary>Adds several columns.</summary>
-        public void AddRange(GridColumn[] columns) { throw new NotImplementedException(); }
+        /// <summary>Whether the column reads its values from the data source.</summary>
+        internal bool IsBound => _unboundType == UnboundColumnType.Bound;
 
-        /// <summary>The column bound to a field, or null.</summary>
-        public GridColumn ColumnByFieldName(string fieldName)
+        /// <summary>The width that shows the header and the widest cell.</summary>
+        public int GetBestWidth()
         {
-            foreach (GridColumn column in this)
-            {
-                if (column.FieldName == fieldName)
-                    return column;
-            }
-            return null;
-        }
-    }
-
-    /// <summary>A read-only list of columns, such as the sorted or the visible ones.</summary>
-    public class GridColumnReadOnlyCollection : ReadOnlyCollection<GridColumn>
-    {
-        internal GridColumnReadOnlyCollection(IList<GridColumn> list) : base(list) { }
-    }
-
-    /// <summary>A column and its sort direction.</summary>
-    public class GridColumnSortInfo
-    {
-        /// <summary>Creates the sorting of a column.</summary>
-        public GridColumnSortInfo(GridColumn column, ColumnSortOrder sortOrder)
-        {
-            Column = column;
-            SortOrder = sortOrder;
+            return ColumnView != null ? ColumnView.CalcColumnBestWidth(this) : _width;
         }
 
-        public GridColumn Column { get; }
-        public ColumnSortOrder SortOrder { get; }
-    }
+        /// <summary>Sets the width to <see cref="GetBestWidth"/>.</summary>
+        public void BestFit()
+        {
+            Width = GetBestWidth();
+        }
 
-    /// <summary>The sorting of a view, column by column.</summary>
-    public class GridColumnSortInfoCollection : Collection<GridColumnSortInfo>
-    {
-        /// <summary>Replaces the sorting.</summary>
-        public void AddRange(GridColumnSortInfo[] sortInfos) { throw new NotImplementedException(); }
+        /// <summary>Sets the width without telling the view, as the view does when it lays columns out.</summary>
+        internal void SetWidthCore(int width)
+        {
+            _width = width;
+        }
+
+        /// <inheritdoc />
+        public override string ToString()
+        {
+            return HeaderText;
+        }
     }
 }
