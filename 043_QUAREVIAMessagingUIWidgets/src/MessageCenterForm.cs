@@ -31,6 +31,9 @@ using QUAREVIA.Messaging.Service.ClientContract.Events;
 using QUAREVIA.Messaging.Service.SystemLogMessageProvider;
 using QUAREVIA.Messaging.UI.Widgets.Properties;
 using MessagePriority = QUAREVIA.Messaging.Service.ClientContract.MessagePriority;
+using IPreferencesManager = QUAREVIA.Messaging.Service.ClientContract.IPreferencesManager;
+using MessageEventArgs = QUAREVIA.Messaging.Service.ClientContract.Events.MessageEventArgs;
+using LocalPreferencesChangedEventArgs = QUAREVIA.Messaging.Service.ClientContract.Events.LocalPreferencesChangedEventArgs;
 
 namespace QUAREVIA.Messaging.UI.Widgets
 {
@@ -310,7 +313,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 			// switch messages tabPage
 			if (ArchivedMessage.IsArchivedMessage(m))
 				selectCategoryNode(tnArchived);
-			else if (m.Priority == MessagePriority.High)
+			else if (m.Priority == MessagePriority.Urgent)
 				selectCategoryNode(tnUrgent);
 			else
 				selectCategoryNode(tnAll);
@@ -400,9 +403,9 @@ namespace QUAREVIA.Messaging.UI.Widgets
 							(
 								() => _model.CalcMessageStatistic
 								(
-									new MessageSearchParams(null, MessagePriority.High, null, false)
+									new MessageSearchParams(null, MessagePriority.Urgent, null, false)
 								),
-								() => _model.SetFilter(new MessageSearchParams(null, MessagePriority.High, false))
+								() => _model.SetFilter(new MessageSearchParams(null, MessagePriority.Urgent, false))
 							);
 			leftPaneTree.Nodes.Add(tnUrgent);
 			//
@@ -996,7 +999,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 				ZallabexInterTaskMessenger.Send
 				(
 					"cqgsp",
-					ZallabexInterTaskMessage.MT_WM_SUPPORTMETHODREQUESTED,
+					ZallabexInterTaskMessage.CQGPC_IT_IM_LIVE_CHAT,
 					0,  // wParam
 					new byte[0] // lParam
 				);
@@ -1129,7 +1132,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 
 			// High-priority mail that arrives while the window is not focused turns the external
 			// notification on. It is saved at once so the flag survives a crash.
-			if (!_isMessageCenterFocused && msg.Priority == MessagePriority.High)
+			if (!_isMessageCenterFocused && msg.Priority == MessagePriority.Urgent)
 			{
 				ExternalVisualNotificationEnabled = true;
 				SavePreferences();

@@ -20,6 +20,14 @@ namespace QUAREVIA.Messaging.UI.Widgets
             _isRead = isRead;
         }
 
+        /// <summary>
+        /// A filter that leaves the read state out.
+        /// </summary>
+        public MessageSearchParams(string category, MessagePriority? priority, bool? isArchived)
+            : this(category, priority, isArchived, null)
+        {
+        }
+
         public string Category
         {
             get { return _category; }

@@ -10,6 +10,7 @@ using QUAREVIA.IM.Service.ClientContract;
 using QUAREVIA.Messaging.Service.ClientContract;
 
 using WindowFrame = QUAREVIA.Framework.UI.Controls.WindowFrame.WindowFrame;
+using IPreferencesManager = QUAREVIA.Messaging.Service.ClientContract.IPreferencesManager;
 
 namespace QUAREVIA.Messaging.UI.Widgets
 {
@@ -55,7 +56,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 
     public HelpId HelpId
     {
-      get { return HelpId.MessageCenterPreferences; }
+      get { return HelpId.ConfiguringMC; }
     }
 
     /// <summary>

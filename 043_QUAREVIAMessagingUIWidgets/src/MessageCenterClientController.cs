@@ -1,0 +1,91 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+using QUAREVIA.Framework.Service.ApplicationControllerContract;
+using QUAREVIA.Messaging.Service.ClientContract;
+using QUAREVIA.Messaging.Service.ControllerContract;
+
+namespace QUAREVIA.Messaging.UI.Widgets
+{
+	/// <summary>
+	/// The object the message center process serves over IPC to the host's message center
+	/// controller. Remoting makes it on the first call, on its own thread; each call runs on the UI
+	/// thread of the process.
+	/// </summary>
+	public sealed class MessageCenterClientController : MarshalByRefObject, IExtAppController, IMessageCenterController
+	{
+		/// <summary>
+		/// The object lives as long as the process, like the controller's own callback wrapper.
+		/// </summary>
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+
+		void IExtAppController.Start(IExtAppControllerCallback host)
+		{
+			invoke(() => MessageCenterWindowManager.Instance.SetHost(host));
+		}
+
+		/// <summary>
+		/// The message center has no session of its own; the connection settings go to the form.
+		/// </summary>
+		void IExtAppController.Login(ConnectionSettings settings, LoginInfo loginInfo)
+		{
+			invoke(() => MessageCenterWindowManager.Instance.MessageCenterWindow.SetConnectionSettings(settings));
+		}
+
+		void IExtAppController.Redirect(string hostname, ushort port)
+		{
+		}
+
+		void IExtAppController.Logout()
+		{
+		}
+
+		uint IExtAppController.GetProcessId()
+		{
+			return (uint)Process.GetCurrentProcess().Id;
+		}
+
+		/// <summary>
+		/// Ends the process: the message loop stops and the forms close.
+		/// </summary>
+		void IExtAppController.Stop()
+		{
+			invoke(Application.Exit);
+		}
+
+		void IExtAppController.Show()
+		{
+			invoke(() => MessageCenterWindowManager.Instance.MessageCenterWindow.RestoreWindow());
+		}
+
+		/// <summary>
+		/// The folders came on the command line; the controller keeps the paths for the next start.
+		/// </summary>
+		void IExtAppController.SetPath(PathInfo pathInfo)
+		{
+		}
+
+		void IMessageCenterController.NewMessage(MessagePriority messagePriority, string messageSubject, string messageBody)
+		{
+			invoke(() => MessageCenterWindowManager.Instance.NewMessage(messagePriority, messageSubject, messageBody));
+		}
+
+		void IMessageCenterController.SetProperties(MessageCenterProperties properties)
+		{
+			invoke(() => MessageCenterWindowManager.Instance.MessageCenterWindow.SetProperties(properties));
+		}
+
+		void IMessageCenterController.UpdateStatistics()
+		{
+			invoke(() => MessageCenterWindowManager.Instance.UpdateStatistics());
+		}
+
+		private static void invoke(MethodInvoker action)
+		{
+			MessageCenterWindowManager.SyncInvoke.Invoke(action, null);
+		}
+	}
+}
