@@ -257,4 +257,38 @@ namespace DevExpress.XtraTreeList
 
     /// <summary>Handles the cell style request.</summary>
     public delegate void GetCustomNodeCellStyleEventHandler(object sender, GetCustomNodeCellStyleEventArgs e);
+
+    /// <summary>The focused node changed.</summary>
+    public class FocusedNodeChangedEventArgs : NodeEventArgs
+    {
+        /// <summary>Creates the data for the new and old nodes.</summary>
+        public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node)
+            : base(node)
+        {
+            OldNode = oldNode;
+        }
+
+        /// <summary>The node focused before.</summary>
+        public TreeListNode OldNode { get; }
+    }
+
+    /// <summary>Handles a focused node change.</summary>
+    public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
+
+    /// <summary>Asks for the height of a node's preview.</summary>
+    public class NodePreviewHeightEventArgs : NodeEventArgs
+    {
+        /// <summary>Creates the data for a node and the preview height the tree list would use.</summary>
+        public NodePreviewHeightEventArgs(TreeListNode node, int previewHeight)
+            : base(node)
+        {
+            PreviewHeight = previewHeight;
+        }
+
+        /// <summary>The preview's height in pixels; a handler may change it, 0 hides the preview.</summary>
+        public int PreviewHeight { get; set; }
+    }
+
+    /// <summary>Handles the preview height request.</summary>
+    public delegate void NodePreviewHeightEventHandler(object sender, NodePreviewHeightEventArgs e);
 }

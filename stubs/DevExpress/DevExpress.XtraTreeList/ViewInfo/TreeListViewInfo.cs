@@ -1,87 +1,61 @@
 // Stands in for the DevExpress library: the layout of a tree list.
-using System;
-using System.Collections.Generic;
 using System.Drawing;
-using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList.ViewInfo
 {
-    /// <summary>The layout of a tree list: rows, columns and rectangles.</summary>
+    /// <summary>
+    /// The layout of a tree list, computed before it paints or is hit-tested: the rectangles of
+    /// its areas, the column headers and the rows shown with their cells.
+    /// </summary>
     public class TreeListViewInfo
     {
-        public GraphicsInfo GInfo { get; } = new GraphicsInfo();
+        internal TreeListViewInfo(TreeList treeList)
+        {
+            TreeList = treeList;
+            GInfo = new GraphicsInfo(treeList);
+        }
+
+        /// <summary>The tree list laid out.</summary>
+        internal TreeList TreeList { get; }
+
+        /// <summary>A Graphics lent for measuring.</summary>
+        public GraphicsInfo GInfo { get; }
+
+        /// <summary>The rows shown.</summary>
         public RowsInfo RowsInfo { get; } = new RowsInfo();
+
+        /// <summary>The column headers.</summary>
         public ColumnsInfo ColumnsInfo { get; } = new ColumnsInfo();
+
+        /// <summary>The rectangles of the areas.</summary>
         public ViewRects ViewRects { get; } = new ViewRects();
+
+        /// <summary>The width and height the border takes, both sides together.</summary>
         public Size BorderSize { get; internal set; }
+
+        /// <summary>The height of a row without its preview.</summary>
+        internal int RowHeight { get; set; }
+
+        /// <summary>The width of one level of indent.</summary>
+        internal int IndentWidth => 18;
 
         /// <summary>The row under a point, or null.</summary>
         public RowInfo GetRowInfoByPoint(Point p)
         {
-            throw new NotImplementedException();
+            foreach (RowInfo row in RowsInfo)
+            {
+                if (row.Bounds.Contains(p))
+                    return row;
+            }
+            return null;
         }
-    }
 
-    /// <summary>A Graphics lent for measuring outside painting.</summary>
-    public class GraphicsInfo
-    {
-        /// <summary>Takes a Graphics; null creates one.</summary>
-        public void AddGraphics(Graphics g)
+        /// <summary>Forgets the rows and columns laid out.</summary>
+        internal void Clear()
         {
-            throw new NotImplementedException();
+            RowsInfo.Clear();
+            ColumnsInfo.Clear();
         }
-
-        /// <summary>Releases the Graphics taken.</summary>
-        public void ReleaseGraphics()
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    /// <summary>The rectangles of a tree list.</summary>
-    public class ViewRects
-    {
-        public Rectangle Client { get; internal set; }
-        public Rectangle Rows { get; internal set; }
-        public Rectangle ColumnPanel { get; internal set; }
-    }
-
-    /// <summary>The layout of one row.</summary>
-    public class RowInfo
-    {
-        public TreeListNode Node { get; internal set; }
-        public Rectangle Bounds { get; internal set; }
-        public List<CellInfo> Cells { get; } = new List<CellInfo>();
-    }
-
-    /// <summary>The layout of one cell.</summary>
-    public class CellInfo
-    {
-        public TreeListColumn Column { get; internal set; }
-        public Rectangle Bounds { get; internal set; }
-        public BaseEditViewInfo EditorViewInfo { get; internal set; }
-    }
-
-    /// <summary>The layout of one column header.</summary>
-    public class ColumnInfo
-    {
-        public TreeListColumn Column { get; internal set; }
-        public Rectangle Bounds { get; internal set; }
-    }
-
-    /// <summary>The laid out rows, by node.</summary>
-    public class RowsInfo : List<RowInfo>
-    {
-        /// <summary>The row of a node, or null.</summary>
-        public RowInfo this[TreeListNode node] => Find(r => r.Node == node);
-    }
-
-    /// <summary>The laid out column headers, by column.</summary>
-    public class ColumnsInfo : List<ColumnInfo>
-    {
-        /// <summary>The header of a column, or null.</summary>
-        public ColumnInfo this[TreeListColumn column] => Find(c => c.Column == column);
     }
 }
