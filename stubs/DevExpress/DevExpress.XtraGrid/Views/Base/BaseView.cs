@@ -175,6 +175,12 @@ namespace DevExpress.XtraGrid.Views.Base
                 LayoutChanged();
         }
 
+        /// <summary>Moves the focus to the view's grid.</summary>
+        public bool Focus()
+        {
+            return _gridControl != null && _gridControl.Focus();
+        }
+
         /// <summary>Repaints the view.</summary>
         public virtual void Invalidate()
         {

@@ -33,6 +33,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private readonly GridOptionsCustomization _optionsCustomization;
         private int _topRowIndex;
         private int _leftCoord;
+        private int _fixedLineWidth = 2;
         private int _hotTrackRow = GridControl.InvalidRowHandle;
         private DrawFocusRectStyle _focusRectStyle = DrawFocusRectStyle.CellFocus;
         private ScrollVisibility _horzScrollVisibility = ScrollVisibility.Auto;
@@ -157,6 +158,13 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             get => _vertScrollVisibility;
             set { _vertScrollVisibility = value; LayoutChanged(); }
+        }
+
+        /// <summary>The width of the line between the fixed columns and those that scroll.</summary>
+        public int FixedLineWidth
+        {
+            get => _fixedLineWidth;
+            set { _fixedLineWidth = Math.Max(0, value); LayoutChanged(); }
         }
 
         /// <summary>The position of the top row shown.</summary>

@@ -37,6 +37,8 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.Drawing
                     drawBand(args, viewInfo, band);
             }
             base.DrawHeaderPanels(e);
+            if (viewInfo != null && !viewInfo.FixedLineBounds.IsEmpty)
+                e.Cache.FillRectangle(SystemColors.ControlDark, viewInfo.FixedLineBounds);
         }
 
         private void drawBand(BandedGridViewDrawArgs e, BandedGridViewInfo viewInfo, GridBandInfoArgs band)

@@ -28,6 +28,9 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
         /// <summary>The band headers: the indicator's, then the top bands with their children.</summary>
         public GridBandInfoCollection BandsInfo { get; } = new GridBandInfoCollection();
 
+        /// <summary>The line between the fixed columns and those that scroll; empty without fixed columns.</summary>
+        internal Rectangle FixedLineBounds { get; private set; }
+
         /// <summary>The height of one row of band headers.</summary>
         internal int BandRowHeight { get; private set; }
 
@@ -117,6 +120,9 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
             int fixedWidth = 0;
             foreach (GridBand band in tops.Where(band => band.Fixed == FixedStyle.Left))
                 fixedWidth += measureBand(band, widthOf);
+            int fixedColumnsWidth = fixedWidth;
+            if (fixedWidth > 0)
+                fixedWidth += view.FixedLineWidth;
             int fixedX = left;
             int scrollX = left + fixedWidth - view.LeftCoord;
             int scrollStart = scrollX;
@@ -134,6 +140,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
             ViewRects.ColumnPanelLeft = left + fixedWidth;
             ScrollableWidth = Math.Max(0, client.Right - ViewRects.ColumnPanelLeft);
             ViewRects.FixedLeft = fixedWidth > 0 ? new Rectangle(left, client.Y, fixedWidth, client.Height) : Rectangle.Empty;
+            FixedLineBounds = fixedColumnsWidth > 0 ? new Rectangle(left + fixedColumnsWidth, client.Y, view.FixedLineWidth, client.Height) : Rectangle.Empty;
             int right = Math.Max(fixedX, scrollX);
             ViewRects.DataRectRight = Math.Min(right, client.Right);
             AddEmptyHeader(new Rectangle(right, columnPanel.Y, Math.Max(0, client.Right - right), columnPanel.Height));

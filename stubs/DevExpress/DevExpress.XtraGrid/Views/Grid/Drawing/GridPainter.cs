@@ -238,8 +238,10 @@ namespace DevExpress.XtraGrid.Views.Grid.Drawing
                 e.Graphics.SetClip(viewInfo.ViewRects.Rows, CombineMode.Intersect);
                 foreach (GridRowInfo row in viewInfo.RowsInfo)
                 {
-                    if (e.Graphics.IsVisible(row.TotalBounds))
-                        DrawRow(e, row);
+                    if (!e.Graphics.IsVisible(row.TotalBounds))
+                        continue;
+                    viewInfo.UpdateBeforePaint(row);
+                    DrawRow(e, row);
                 }
             }
             finally

@@ -17,7 +17,8 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 namespace DevExpress.XtraGrid.Views.Grid.Handler
 {
     /// <summary>
-    /// Handles the mouse and keys of a grid view: a click on a cell focuses and selects it, a
+    /// Handles the mouse and keys of a grid view: a click on a cell focuses and selects it (a
+    /// right click only moves the focus), a
     /// click on a focused cell opens its editor, a header click sorts, dragging a header edge
     /// sizes the column, dragging a header moves it (through the drag manager that
     /// <see cref="CreateDragManager"/> makes), a right click on a header shows the column menu,
@@ -93,13 +94,15 @@ namespace DevExpress.XtraGrid.Views.Grid.Handler
             if (hit.HitTest == GridHitTest.RowCell || hit.HitTest == GridHitTest.RowIndicator || hit.HitTest == GridHitTest.Row)
             {
                 _downOnFocusedCell = hit.RowHandle == view.FocusedRowHandle && hit.Column != null && hit.Column == view.FocusedColumn;
-                if (ev.Button == MouseButtons.Right && view.IsRowSelected(hit.RowHandle))
+                if (ev.Button != MouseButtons.Left)
                 {
+                    if (hit.Column != null && hit.Column.OptionsColumn.AllowFocus)
+                        view.FocusedColumn = hit.Column;
                     view.FocusedRowHandle = hit.RowHandle;
                     return true;
                 }
                 focusAndSelect(hit, Control.ModifierKeys);
-                if (ev.Button == MouseButtons.Left && hit.HitTest == GridHitTest.RowCell)
+                if (hit.HitTest == GridHitTest.RowCell)
                 {
                     EditorShowMode mode = view.OptionsBehavior.EditorShowMode;
                     if (mode == EditorShowMode.MouseDown || ((mode == EditorShowMode.Default) && _downOnFocusedCell))

@@ -204,6 +204,35 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
             return null;
         }
 
+        /// <summary>The shown cell a hit is on, or null.</summary>
+        public GridCellInfo GetGridCellInfo(GridHitInfo hitInfo)
+        {
+            return hitInfo == null ? null : GetGridCellInfo(hitInfo.RowHandle, hitInfo.Column);
+        }
+
+        /// <summary>Reads the values, texts and appearances of a row's cells again before the row is painted.</summary>
+        public void UpdateBeforePaint(GridRowInfo ri)
+        {
+            var row = ri as GridDataRowInfo;
+            if (row == null || !View.IsValidRowHandle(row.RowHandle))
+                return;
+            row.RowState = View.GetRowCellState(row.RowHandle, null);
+            row.BaseAppearance = View.GetRowAppearance(row.RowHandle, row.RowState, false);
+            row.Appearance = View.GetRowAppearance(row.RowHandle, row.RowState, true);
+            foreach (GridCellInfo cell in row.Cells)
+                UpdateCell(cell);
+        }
+
+        /// <summary>Works out a cell's state and appearance again.</summary>
+        public void UpdateCellAppearance(GridCellInfo cell)
+        {
+            if (cell?.RowInfo == null || cell.Column == null)
+                return;
+            cell.State = View.GetRowCellState(cell.RowHandle, cell.Column);
+            cell.Appearance = View.GetCellAppearance(cell.RowHandle, cell.Column, cell.State, cell.RowInfo.BaseAppearance);
+            cell.ViewInfo?.SetPaintAppearance(cell.Appearance);
+        }
+
         /// <summary>The height the view needs to show all its rows within a rectangle, no more than the rectangle's height.</summary>
         public int CalcRealViewHeight(Rectangle viewRect)
         {

@@ -39,6 +39,7 @@ namespace DevExpress.XtraGrid.Views.Layout.Drawing
             {
                 if (!e.Graphics.IsVisible(card.Bounds))
                     continue;
+                viewInfo.UpdateBeforePaint(card);
                 drawCard(e, view, card, cardPainter);
             }
         }

@@ -156,26 +156,34 @@ namespace DevExpress.XtraGrid.Views.Layout.ViewInfo
                 fieldBounds.Offset(bounds.Location);
                 Rectangle valueBounds = field.ValueBounds;
                 valueBounds.Offset(bounds.Location);
-                var cardField = new LayoutViewCardField(column)
-                {
-                    Bounds = fieldBounds,
-                    ValueBounds = valueBounds,
-                    Value = view.GetRowCellValue(rowHandle, column)
-                };
+                var cardField = new LayoutViewCardField(column) { Bounds = fieldBounds, ValueBounds = valueBounds };
+                card.Fields.Add(cardField);
+            }
+            UpdateBeforePaint(card);
+            return card;
+        }
+
+        /// <summary>Reads the values, texts and appearances of a card's fields again before the card is painted.</summary>
+        internal void UpdateBeforePaint(LayoutViewCard card)
+        {
+            LayoutView view = View;
+            int rowHandle = card.RowHandle;
+            foreach (LayoutViewCardField cardField in card.Fields)
+            {
+                LayoutViewColumn column = cardField.Column;
+                cardField.Value = view.GetRowCellValue(rowHandle, column);
                 cardField.DisplayText = view.GetDisplayText(rowHandle, column, cardField.Value);
                 cardField.Appearance = view.GetFieldValueAppearance(rowHandle, column);
                 RepositoryItem item = view.GetFieldRepositoryItem(column);
                 BaseEditViewInfo editInfo = item.CreateViewInfo();
-                editInfo.Bounds = valueBounds;
+                editInfo.Bounds = cardField.ValueBounds;
                 editInfo.EditValue = cardField.Value;
                 editInfo.SetPaintAppearance(cardField.Appearance);
                 editInfo.CalcViewInfo(GridViewInfo.MeasureGraphics);
                 editInfo.SetDisplayText(cardField.DisplayText);
                 cardField.EditInfo = editInfo;
                 cardField.EditPainter = item.CreatePainter();
-                card.Fields.Add(cardField);
             }
-            return card;
         }
     }
 }
