@@ -5,6 +5,7 @@ using System;
 using System.IO;
 
 using QUAREVIA.Framework.Core.PreferencesContract;
+using QUAREVIA.Framework.Core.TextEncryptorContract;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Interop.Components;
 using QUAREVIA.Framework.Interop.Components.LaunchInfo;
@@ -40,6 +41,10 @@ namespace QUAREVIA.HostStandIn
         private const string SHORTCUTS_FILE_NAME = "KeyboardShortcuts.txt";
         private const string ARCHIVES_FOLDER_NAME = "Archives";
         private const string HOST_SECTION = "HostStandIn";
+        private const string SHARED_DOMAIN_SECTION = "SharedDomain";
+        private const string HEAT_MAP_URL_KEY = "HeatMap_Url";
+        private const string PAGES_FOLDER_NAME = "Pages";
+        private const string HEAT_MAP_PAGE_FILE_NAME = "HeatMap.html";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -110,6 +115,14 @@ namespace QUAREVIA.HostStandIn
             _iniFile = new HostIniFile(Path.Combine(PrivateDirectory, INI_FILE_NAME));
             ComponentManagerAx.RegisterExternalComponent(typeof(IIniFile), _iniFile);
             ComponentManagerAx.RegisterExternalComponent(typeof(IPreferenceManager), new HostPreferenceManager(Path.Combine(PrivateDirectory, PREFERENCES_FILE_NAME)));
+            ComponentManagerAx.RegisterExternalComponent(typeof(ITextEncryptor), new HostTextEncryptor(_iniFile.GetValue(HOST_SECTION, "TextEncryptionKey", null)));
+
+            // The heat map widget's page is the news provider's; until a setting names it, the
+            // stand-in's own page in the data folder stands in for it.
+            if (string.IsNullOrEmpty(_iniFile.GetValue(SHARED_DOMAIN_SECTION, HEAT_MAP_URL_KEY, null)))
+            {
+                _iniFile.SetValue(SHARED_DOMAIN_SECTION, HEAT_MAP_URL_KEY, new Uri(Path.Combine(_dataDirectory, PAGES_FOLDER_NAME, HEAT_MAP_PAGE_FILE_NAME)).AbsoluteUri);
+            }
 
             var componentManager = new ComponentManagerAx();
             componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);

@@ -6,5 +6,10 @@ namespace QUAREVIA.Framework.Core.TextEncryptorContract
     /// </summary>
     public interface ITextEncryptor
     {
+        /// <summary>
+        /// The encrypted form of <paramref name="text"/>, as printable text that the receiving page
+        /// decrypts with the application's key.
+        /// </summary>
+        string Encrypt(string text);
     }
 }
