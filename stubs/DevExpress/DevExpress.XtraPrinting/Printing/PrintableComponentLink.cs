@@ -1,10 +1,11 @@
 // Stands in for the DevExpress library: builds a printable document from a component, with page header and footer.
 using System;
-using System.Collections.Specialized;
+using System.Drawing;
+using System.Windows.Forms;
 
 namespace DevExpress.XtraPrinting
 {
-    /// <summary>Builds the document of a printable component in a printing system.</summary>
+    /// <summary>Builds the document of a printable component in a printing system: a picture of the component as it shows, with the page header and footer.</summary>
     public class PrintableComponentLink : IDisposable
     {
         /// <summary>The component printed.</summary>
@@ -13,50 +14,36 @@ namespace DevExpress.XtraPrinting
         /// <summary>The page header and footer.</summary>
         public PageHeaderFooter PageHeaderFooter { get; set; }
 
-        /// <summary>Builds the component's document in a printing system.</summary>
+        /// <summary>Builds the component's document in a printing system, replacing what it held.</summary>
         public void CreateDocument(PrintingSystem printingSystem)
         {
-            throw new NotImplementedException();
+            if (printingSystem == null)
+                throw new ArgumentNullException(nameof(printingSystem));
+            Document document = printingSystem.Document;
+            document.IsCreating = true;
+            try
+            {
+                document.SetContent(drawComponent(Component as System.Windows.Forms.Control), PageHeaderFooter);
+            }
+            finally
+            {
+                document.IsCreating = false;
+            }
+            printingSystem.OnDocumentChanged();
         }
 
         /// <summary>Releases the link.</summary>
         public void Dispose()
         {
         }
-    }
 
-    /// <summary>The header and footer printed on every page.</summary>
-    public class PageHeaderFooter
-    {
-        /// <summary>Creates a header and footer.</summary>
-        public PageHeaderFooter(PageHeaderArea header, PageFooterArea footer)
+        private static Image drawComponent(System.Windows.Forms.Control control)
         {
-            Header = header;
-            Footer = footer;
+            if (control == null || control.Width <= 0 || control.Height <= 0)
+                return null;
+            var bitmap = new Bitmap(control.Width, control.Height);
+            control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, control.Size));
+            return bitmap;
         }
-
-        internal PageHeaderArea Header { get; }
-
-        internal PageFooterArea Footer { get; }
-    }
-
-    /// <summary>Lines of a page header or footer; "[Page # of Pages #]" is replaced by the page numbers.</summary>
-    public class PageArea
-    {
-        /// <summary>The lines.</summary>
-        public StringCollection Content { get; } = new StringCollection();
-
-        /// <summary>The alignment of the lines.</summary>
-        public BrickAlignment LineAlignment { get; set; }
-    }
-
-    /// <summary>The page header.</summary>
-    public class PageHeaderArea : PageArea
-    {
-    }
-
-    /// <summary>The page footer.</summary>
-    public class PageFooterArea : PageArea
-    {
     }
 }

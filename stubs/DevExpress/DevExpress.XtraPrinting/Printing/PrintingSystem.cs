@@ -1,101 +1,86 @@
-// Stands in for the DevExpress library: the document a printing link builds, its page settings and printing.
+// Stands in for the DevExpress library: holds a printable document and prints it through System.Drawing.Printing.
 using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 
 namespace DevExpress.XtraPrinting
 {
-    /// <summary>A component that can be printed through a <see cref="PrintableComponentLink"/>.</summary>
-    public interface IPrintable
-    {
-    }
-
-    /// <summary>Holds the document built by a link, its page settings, and prints it.</summary>
+    /// <summary>Holds the document built by a link and its page settings, and prints it on a <see cref="PrintDocument"/>.</summary>
     public class PrintingSystem : IDisposable
     {
+        /// <summary>Creates an empty printing system.</summary>
+        public PrintingSystem()
+        {
+            Document = new Document(this);
+            PageSettings.Changed += (sender, e) => OnDocumentChanged();
+        }
+
         /// <summary>Raised when printing starts, with the print document about to print.</summary>
         public event PrintDocumentEventHandler StartPrint;
 
+        /// <summary>Raised when the document or its pages change.</summary>
+        internal event EventHandler DocumentChanged;
+
         /// <summary>The document built.</summary>
-        public Document Document { get; } = new Document();
+        public Document Document { get; }
 
         /// <summary>Printer, paper and orientation.</summary>
         public XtraPageSettings PageSettings { get; } = new XtraPageSettings();
 
-        /// <summary>Prints the document on the printer of the page settings.</summary>
+        /// <summary>
+        /// Prints the document on the printer of the page settings. <see cref="StartPrint"/>
+        /// handlers get the print document first and may change its page settings; the pages are
+        /// cut for the margins it prints with.
+        /// </summary>
         public void Print()
         {
-            throw new NotImplementedException();
+            using (var printDocument = new PrintDocument())
+            {
+                if (!string.IsNullOrEmpty(PageSettings.PrinterName))
+                    printDocument.PrinterSettings.PrinterName = PageSettings.PrinterName;
+                printDocument.DefaultPageSettings.Landscape = PageSettings.Landscape;
+                foreach (PaperSize size in printDocument.PrinterSettings.PaperSizes)
+                {
+                    if (size.Kind == PageSettings.PaperKind)
+                    {
+                        printDocument.DefaultPageSettings.PaperSize = size;
+                        break;
+                    }
+                }
+                StartPrint?.Invoke(this, new PrintDocumentEventArgs(printDocument));
+                int pageIndex = 0;
+                printDocument.PrintPage += (sender, e) =>
+                {
+                    GraphicsState state = e.Graphics.Save();
+                    try
+                    {
+                        // Draws in hundredths of an inch, whatever the printer's resolution.
+                        e.Graphics.PageUnit = GraphicsUnit.Pixel;
+                        e.Graphics.ScaleTransform(e.Graphics.DpiX / 100f, e.Graphics.DpiY / 100f);
+                        Document.DrawPage(e.Graphics, pageIndex, e.MarginBounds);
+                    }
+                    finally
+                    {
+                        e.Graphics.Restore(state);
+                    }
+                    pageIndex++;
+                    e.HasMorePages = pageIndex < Document.GetPageCount(e.MarginBounds);
+                };
+                printDocument.Print();
+            }
         }
 
         /// <summary>Releases the document.</summary>
         public void Dispose()
         {
+            Document.Clear();
         }
 
-        internal void OnStartPrint(PrintDocumentEventArgs e)
+        /// <summary>Tells the previews that the document changed.</summary>
+        internal void OnDocumentChanged()
         {
-            StartPrint?.Invoke(this, e);
+            DocumentChanged?.Invoke(this, EventArgs.Empty);
         }
     }
-
-    /// <summary>The document built by a printing link.</summary>
-    public class Document
-    {
-        /// <summary>The number of pages.</summary>
-        public int PageCount { get; internal set; }
-
-        /// <summary>Whether the document is still being built.</summary>
-        public bool IsCreating { get; internal set; }
-    }
-
-    /// <summary>Printer, paper and orientation of a printing system.</summary>
-    public class XtraPageSettings
-    {
-        /// <summary>The printer's name.</summary>
-        public string PrinterName { get; set; }
-
-        /// <summary>The paper.</summary>
-        public PaperKind PaperKind { get; set; } = PaperKind.Letter;
-
-        /// <summary>Whether pages are landscape.</summary>
-        public bool Landscape { get; set; }
-    }
-
-    /// <summary>Printing starts.</summary>
-    public class PrintDocumentEventArgs : EventArgs
-    {
-        /// <summary>Creates the data for a print document.</summary>
-        public PrintDocumentEventArgs(PrintDocument printDocument)
-        {
-            PrintDocument = printDocument;
-        }
-
-        /// <summary>The print document about to print.</summary>
-        public PrintDocument PrintDocument { get; }
-    }
-
-    /// <summary>Handles the start of printing.</summary>
-    public delegate void PrintDocumentEventHandler(object sender, PrintDocumentEventArgs e);
-
-    /// <summary>The page shown by a print preview changed.</summary>
-    public class PageEventArgs : EventArgs
-    {
-        /// <summary>Creates the data for a page.</summary>
-        public PageEventArgs(int pageIndex)
-        {
-            PageIndex = pageIndex;
-        }
-
-        /// <summary>The page's index.</summary>
-        internal int PageIndex { get; }
-    }
-
-    /// <summary>Handles a page change.</summary>
-    public delegate void PageEventHandler(object sender, PageEventArgs e);
-
-    /// <summary>Commands of a print preview.</summary>
-    public enum PrintingSystemCommand { Print, ShowNextPage, ShowPrevPage, ZoomIn, ZoomOut, ClosePreview }
-
-    /// <summary>Alignment of header and footer lines.</summary>
-    public enum BrickAlignment { None, Near, Center, Far }
 }

@@ -1,4 +1,4 @@
-// Stands in for the DevExpress library: a read-mostly rich text control.
+// Stands in for the DevExpress library: a rich text control over a Windows Forms RichTextBox.
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
@@ -6,136 +6,123 @@ using DevExpress.XtraRichEdit.API.Native;
 
 namespace DevExpress.XtraRichEdit
 {
-    /// <summary>Whether a document operation is allowed.</summary>
-    public enum DocumentCapability { Default, Disabled, Enabled, Hidden }
-
-    /// <summary>Whether a ruler shows.</summary>
-    public enum RichEditRulerVisibility { Auto, Visible, Hidden }
-
-    /// <summary>Whether a scroll bar shows.</summary>
-    public enum RichEditScrollbarVisibility { Auto, Visible, Hidden }
-
-    /// <summary>How the document is laid out.</summary>
-    public enum RichEditViewType { Simple, Draft, PrintLayout }
-
-    /// <summary>A rich text control that shows a document built from HTML and raises clicks on its links.</summary>
+    /// <summary>
+    /// A rich text control: its document lives in a <see cref="RichTextBox"/> that fills it, inside
+    /// the padding of the simple view. A click on a link raises <see cref="HyperlinkClick"/>
+    /// when the modifier keys of the link options are held.
+    /// </summary>
     public class RichEditControl : System.Windows.Forms.Control
     {
+        private readonly RichTextBox _textBox;
+        private BorderStyles _borderStyle;
+
+        /// <summary>Creates an empty control.</summary>
+        public RichEditControl()
+        {
+            _textBox = new RichTextBox
+            {
+                Dock = DockStyle.Fill,
+                BorderStyle = System.Windows.Forms.BorderStyle.None,
+                DetectUrls = false,
+                HideSelection = true
+            };
+            _textBox.MouseUp += onTextBoxMouseUp;
+            _textBox.MouseMove += onTextBoxMouseMove;
+            Controls.Add(_textBox);
+            Document = new Document(_textBox);
+            Views = new RichEditViews(this);
+        }
+
         /// <summary>Raised when a link is clicked.</summary>
         public event HyperlinkClickEventHandler HyperlinkClick;
 
         /// <summary>The document shown.</summary>
-        public Document Document { get; } = new Document();
+        public Document Document { get; }
 
         /// <summary>The options.</summary>
         public RichEditControlOptions Options { get; } = new RichEditControlOptions();
 
         /// <summary>The views and their settings.</summary>
-        public RichEditViews Views { get; } = new RichEditViews();
+        public RichEditViews Views { get; }
 
-        /// <summary>The view the document is laid out in.</summary>
+        /// <summary>The view the document is laid out in; every view shows the text without pages.</summary>
         public RichEditViewType ActiveViewType { get; set; }
 
         /// <summary>The border.</summary>
-        public BorderStyles BorderStyle { get; set; }
+        public BorderStyles BorderStyle
+        {
+            get => _borderStyle;
+            set
+            {
+                _borderStyle = value;
+                _textBox.BorderStyle = value == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None
+                    : value == BorderStyles.Style3D ? System.Windows.Forms.BorderStyle.Fixed3D : System.Windows.Forms.BorderStyle.FixedSingle;
+            }
+        }
 
         /// <summary>Whether the document can be edited.</summary>
-        public bool ReadOnly { get; set; }
-
-        internal void OnHyperlinkClick(HyperlinkClickEventArgs e)
+        public bool ReadOnly
         {
-            HyperlinkClick?.Invoke(this, e);
-        }
-    }
-
-    /// <summary>The options of a rich text control.</summary>
-    public class RichEditControlOptions
-    {
-        /// <summary>Automatic corrections while typing.</summary>
-        public AutoCorrectOptions AutoCorrect { get; } = new AutoCorrectOptions();
-
-        /// <summary>Which operations are allowed.</summary>
-        public BehaviorOptions Behavior { get; } = new BehaviorOptions();
-
-        /// <summary>The horizontal ruler.</summary>
-        public RulerOptions HorizontalRuler { get; } = new RulerOptions();
-
-        /// <summary>The vertical ruler.</summary>
-        public RulerOptions VerticalRuler { get; } = new RulerOptions();
-
-        /// <summary>The horizontal scroll bar.</summary>
-        public ScrollbarOptions HorizontalScrollbar { get; } = new ScrollbarOptions();
-
-        /// <summary>The vertical scroll bar.</summary>
-        public ScrollbarOptions VerticalScrollbar { get; } = new ScrollbarOptions();
-
-        /// <summary>How links react.</summary>
-        public HyperlinkOptions Hyperlinks { get; } = new HyperlinkOptions();
-
-        /// <summary>Automatic corrections while typing.</summary>
-        public class AutoCorrectOptions
-        {
-            /// <summary>Whether typed addresses become links.</summary>
-            public bool DetectUrls { get; set; } = true;
-
-            /// <summary>Whether text is replaced while typing.</summary>
-            public bool ReplaceTextAsYouType { get; set; } = true;
+            get => _textBox.ReadOnly;
+            set => _textBox.ReadOnly = value;
         }
 
-        /// <summary>Which operations are allowed.</summary>
-        public class BehaviorOptions
+        /// <summary>The text of the document.</summary>
+        public override string Text
         {
-            public DocumentCapability CreateNew { get; set; }
-            public DocumentCapability Drag { get; set; }
-            public DocumentCapability Drop { get; set; }
-            public DocumentCapability Open { get; set; }
-            public DocumentCapability Paste { get; set; }
-            public DocumentCapability Printing { get; set; }
-            public DocumentCapability Save { get; set; }
-            public DocumentCapability SaveAs { get; set; }
-            public DocumentCapability ShowPopupMenu { get; set; }
-            public DocumentCapability Zooming { get; set; }
+            get => _textBox.Text;
+            set => _textBox.Text = value;
         }
 
-        /// <summary>A ruler.</summary>
-        public class RulerOptions
+        /// <summary>Applies the view and options before the control shows.</summary>
+        protected override void OnHandleCreated(EventArgs e)
         {
-            /// <summary>Whether it shows.</summary>
-            public RichEditRulerVisibility Visibility { get; set; }
+            base.OnHandleCreated(e);
+            ApplyOptions();
         }
 
-        /// <summary>A scroll bar.</summary>
-        public class ScrollbarOptions
+        /// <summary>Sets the text box from the view and the options.</summary>
+        internal void ApplyOptions()
         {
-            /// <summary>Whether it shows.</summary>
-            public RichEditScrollbarVisibility Visibility { get; set; }
+            SimpleView view = Views.SimpleView;
+            _textBox.BackColor = view.BackColor;
+            Padding = view.Padding;
+            BackColor = view.BackColor;
+            bool vertical = Options.VerticalScrollbar.Visibility != RichEditScrollbarVisibility.Hidden;
+            bool horizontal = Options.HorizontalScrollbar.Visibility != RichEditScrollbarVisibility.Hidden;
+            _textBox.ScrollBars = vertical && horizontal ? RichTextBoxScrollBars.Both
+                : vertical ? RichTextBoxScrollBars.Vertical : horizontal ? RichTextBoxScrollBars.Horizontal : RichTextBoxScrollBars.None;
+            _textBox.WordWrap = !horizontal;
+            _textBox.DetectUrls = Options.AutoCorrect.DetectUrls;
+            _textBox.AllowDrop = Options.Behavior.Drop != DocumentCapability.Disabled;
+            _textBox.EnableAutoDragDrop = Options.Behavior.Drag != DocumentCapability.Disabled;
+            _textBox.Font = Document.DefaultFont;
         }
 
-        /// <summary>How links react.</summary>
-        public class HyperlinkOptions
+        private void onTextBoxMouseUp(object sender, MouseEventArgs e)
         {
-            /// <summary>The keys to hold for a click to follow a link.</summary>
-            public Keys ModifierKeys { get; set; } = Keys.Control;
-
-            /// <summary>Whether a link shows its target as a tooltip.</summary>
-            public bool ShowToolTip { get; set; } = true;
+            if (e.Button != MouseButtons.Left || ModifierKeys != Options.Hyperlinks.ModifierKeys)
+                return;
+            Hyperlink hyperlink = hyperlinkAt(e.Location);
+            if (hyperlink != null)
+                HyperlinkClick?.Invoke(this, new HyperlinkClickEventArgs(hyperlink));
         }
-    }
 
-    /// <summary>The views of a rich text control.</summary>
-    public class RichEditViews
-    {
-        /// <summary>The simple view.</summary>
-        public SimpleView SimpleView { get; } = new SimpleView();
-    }
+        private void onTextBoxMouseMove(object sender, MouseEventArgs e)
+        {
+            _textBox.Cursor = hyperlinkAt(e.Location) != null ? Cursors.Hand : Cursors.IBeam;
+        }
 
-    /// <summary>The simple view: the document without pages.</summary>
-    public class SimpleView
-    {
-        /// <summary>The background colour.</summary>
-        public System.Drawing.Color BackColor { get; set; } = System.Drawing.SystemColors.Window;
-
-        /// <summary>The space around the text.</summary>
-        public Padding Padding { get; set; }
+        private Hyperlink hyperlinkAt(System.Drawing.Point location)
+        {
+            if (Document.Hyperlinks.Count == 0 || _textBox.TextLength == 0)
+                return null;
+            int index = _textBox.GetCharIndexFromPosition(location);
+            // The index of the nearest character: the point must lie on the character itself.
+            System.Drawing.Point start = _textBox.GetPositionFromCharIndex(index);
+            if (location.X < start.X || location.Y < start.Y)
+                return null;
+            return Document.FindHyperlink(index);
+        }
     }
 }
