@@ -476,6 +476,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 return;
             RepositoryItem item = GetRowCellRepositoryItem(rowHandle, column, true);
             BaseEdit editor = item.CreateEditor();
+            editor.Properties.AutoHeight = false;
             if (column.OptionsColumn.ReadOnly)
                 editor.Properties.ReadOnly = true;
             editor.EditValue = GetRowCellValue(rowHandle, column);
@@ -664,7 +665,7 @@ namespace DevExpress.XtraGrid.Views.Base
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 Font font = GetCellFont(column);
-                int width = TextRenderer.MeasureText(g, column.HeaderText, font).Width + 20;
+                int width = BestFitIncludesHeader ? TextRenderer.MeasureText(g, column.HeaderText, font).Width + 20 : 0;
                 for (int handle = 0; handle < RowCount; handle++)
                 {
                     string text = GetRowCellDisplayText(handle, column);
@@ -674,6 +675,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 return column.MaxWidth > 0 ? Math.Min(width, column.MaxWidth) : width;
             }
         }
+
+        /// <summary>Whether the best width of a column fits its header too.</summary>
+        internal virtual bool BestFitIncludesHeader => true;
 
         /// <summary>The font cells of a column are measured with.</summary>
         internal virtual Font GetCellFont(GridColumn column)

@@ -325,13 +325,13 @@ namespace DevExpress.XtraGrid.Views.Grid
             Clipboard.SetText(text.ToString());
         }
 
-        /// <summary>Sizes every shown column to fit its header and cells.</summary>
+        /// <summary>Sizes every shown column that is not of fixed width to fit its header and cells.</summary>
         public void BestFitColumns()
         {
             BeginUpdate();
             try
             {
-                foreach (GridColumn column in GetVisibleColumnsCore())
+                foreach (GridColumn column in GetVisibleColumnsCore().Where(column => !column.OptionsColumn.FixedWidth))
                     column.BestFit();
             }
             finally
@@ -622,6 +622,9 @@ namespace DevExpress.XtraGrid.Views.Grid
             MakeRowVisible(rowHandle);
             MakeColumnVisible(column);
         }
+
+        /// <inheritdoc />
+        internal override bool BestFitIncludesHeader => OptionsView.ShowColumnHeaders;
 
         /// <inheritdoc />
         internal override Font GetCellFont(GridColumn column)

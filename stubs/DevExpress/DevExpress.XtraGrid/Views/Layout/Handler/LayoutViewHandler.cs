@@ -10,7 +10,7 @@ namespace DevExpress.XtraGrid.Views.Layout.Handler
 {
     /// <summary>
     /// Handles a layout view: a click on a card focuses it and the field clicked, and a left click
-    /// on an editable field opens its editor through the view's ShowEditorByMouse; the arrow keys
+    /// on the focused editable field opens its editor through the view's ShowEditorByMouse; the arrow keys
     /// move between cards, Tab between fields, F2 and Enter open the editor, the wheel scrolls.
     /// </summary>
     internal sealed class LayoutViewHandler : BaseViewHandler
@@ -29,10 +29,11 @@ namespace DevExpress.XtraGrid.Views.Layout.Handler
             LayoutViewHitInfo hit = view.CalcHitInfo(ev.Location);
             if (!hit.InCard)
                 return false;
+            bool wasFocused = view.FocusedRowHandle == hit.RowHandle && hit.Column != null && view.FocusedColumn == hit.Column;
             view.FocusedRowHandle = hit.RowHandle;
             if (hit.Column != null && hit.Column.OptionsColumn.AllowFocus)
                 view.FocusedColumn = hit.Column;
-            if (ev.Button == MouseButtons.Left && hit.InField && hit.Column != null && view.FocusedColumn == hit.Column && view.CanEditColumn(hit.Column))
+            if (ev.Button == MouseButtons.Left && wasFocused && hit.InField && view.CanEditColumn(hit.Column))
                 view.ShowEditorByMouse();
             return true;
         }
