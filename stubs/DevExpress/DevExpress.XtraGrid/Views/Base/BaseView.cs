@@ -138,6 +138,12 @@ namespace DevExpress.XtraGrid.Views.Base
             return viewInfo;
         }
 
+        /// <summary>Lays the view out for the grid's client area if its layout is not up to date; true when the layout is ready.</summary>
+        protected bool CheckViewInfo()
+        {
+            return GetViewInfo().IsReady;
+        }
+
         /// <summary>The view's layout as it is, laid out or not.</summary>
         internal BaseViewInfo ViewInfoCore
         {

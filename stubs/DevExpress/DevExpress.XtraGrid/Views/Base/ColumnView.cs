@@ -158,6 +158,9 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>The number of selected rows.</summary>
         public int SelectedRowsCount => GetSelectedRows().Length;
 
+        /// <summary>Whether the focused row is the last row.</summary>
+        public bool IsLastRow => RowCount > 0 && FocusedRowHandle == RowCount - 1;
+
         /// <summary>Whether the view shows no row.</summary>
         public bool IsEmpty => RowCount == 0;
 
