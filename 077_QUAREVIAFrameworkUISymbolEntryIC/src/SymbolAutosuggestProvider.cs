@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using AutomationLib;
 using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Core.Utility;
@@ -94,7 +95,7 @@ namespace QUAREVIA.Framework.UI.SymbolEntryIC.SymbolAutosuggest
             string result = path;
             foreach (var pathMacro in _pathMacros)
             {
-                result = result.Replace(pathMacro.Key, pathMacro.Value, true);
+                result = Regex.Replace(result, Regex.Escape(pathMacro.Key), m => pathMacro.Value, RegexOptions.IgnoreCase);
             }
             return result;
         }
