@@ -1,5 +1,6 @@
 // Stands in for the DevExpress grid: the appearances of the parts of a grid view.
 using System;
+using System.Collections;
 using DevExpress.Utils;
 
 namespace DevExpress.XtraGrid.Views.Grid
@@ -60,6 +61,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         /// <summary>Every appearance of the view, for change notification.</summary>
         internal virtual AppearanceObject[] All => new[] { Row, EvenRow, OddRow, FocusedRow, FocusedCell, SelectedRow, HideSelectionRow, HeaderPanel, HeaderPanelSelected, RowHeader, RowHeaderSelected, Empty };
+
+        /// <summary>Every appearance of the view.</summary>
+        public IEnumerator GetEnumerator()
+        {
+            return All.GetEnumerator();
+        }
 
         /// <summary>Holds back change notification until <see cref="EndUpdate"/>.</summary>
         public void BeginUpdate()
