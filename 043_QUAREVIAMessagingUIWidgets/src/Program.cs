@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
@@ -62,14 +61,17 @@ namespace QUAREVIA.Messaging.UI.Widgets
 			Log.Configure();
 			Log.Info("Message center started with: {0}", string.Join(" ", args));
 
+			// The server opens the controller's "remoting initialized" event, so a process that no
+			// controller started ends here, before any window is made.
+			var ipcServer = new IpcServer(ControllerConstants.IpcChannelName, ControllerConstants.RemotingInitializedName,
+				ControllerConstants.IpcPortNameTmpl, ControllerConstants.RemoteObjectName, ControllerConstants.RemoteObjectUrlTmpl);
+
 			var components = new ComponentManager(COMPONENTS, null, null);
 			components.Startup();
 
 			// The process reaches its own served object and calls the host back over IPC, so it has
 			// a client channel of its own, under a name of its own.
 			ChannelServices.RegisterChannel(new IpcClientChannel(IPC_CLIENT_CHANNEL_NAME, new BinaryClientFormatterSinkProvider()), false);
-			var ipcServer = new IpcServer(ControllerConstants.IpcChannelName, ControllerConstants.RemotingInitializedName,
-				ControllerConstants.IpcPortNameTmpl, ControllerConstants.RemoteObjectName, ControllerConstants.RemoteObjectUrlTmpl);
 			ipcServer.Start(typeof(MessageCenterClientController));
 			try
 			{
