@@ -116,7 +116,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 		/// </summary>
 		public void SetNewGroup()
 		{
-			if (validateGroupChanges() == DialogResult.Cancel)
+			if (validateGroupChanges() == Framework.UI.Controls.MessageBox.DialogResult.Cancel)
 			{
 				return;
 			}
@@ -135,7 +135,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 				throw new ArgumentNullException("groupInfo");
 			}
 
-			if (validateGroupChanges() == DialogResult.Cancel)
+			if (validateGroupChanges() == Framework.UI.Controls.MessageBox.DialogResult.Cancel)
 			{
 				return;
 			}
@@ -159,7 +159,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 				return;
 			}
 
-			if (validateGroupChanges() == DialogResult.Cancel)
+			if (validateGroupChanges() == Framework.UI.Controls.MessageBox.DialogResult.Cancel)
 			{
 				return;
 			}
@@ -278,7 +278,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 			if (e.CloseReason == CloseReason.UserClosing)
 			{
 				e.Cancel = true;
-				if (validateGroupChanges() != DialogResult.Cancel)
+				if (validateGroupChanges() != Framework.UI.Controls.MessageBox.DialogResult.Cancel)
 				{
 					discardGroupChanges();
 					Hide();
@@ -497,7 +497,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 						DUPLICATE_SYMBOL_DIALOG_CAPTION,
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Exclamation,
-						DialogResult.None
+						Framework.UI.Controls.MessageBox.DialogResult.None
 						);
 					return;
 				}
@@ -512,7 +512,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 						SYMBOLS_LIMIT_DIALOG_CAPTION,
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Exclamation,
-						DialogResult.None
+						Framework.UI.Controls.MessageBox.DialogResult.None
 						);
 					return;
 				}
@@ -592,7 +592,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 					DUPLICATE_SYMBOL_DIALOG_CAPTION,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Exclamation,
-					DialogResult.None
+					Framework.UI.Controls.MessageBox.DialogResult.None
 					);
 				_bindingSourceSymbols.RemoveAt(proposedIndex);
 				return;
@@ -656,7 +656,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 			// _groupInfo is cleared first, so saving from the prompt re-creates the group through
 			// AddGroup. Only Discard loads an empty group; Cancel leaves the grid as it is with no
 			// current group.
-			if (validateGroupChanges() == DialogResult.No)
+			if (validateGroupChanges() == Framework.UI.Controls.MessageBox.DialogResult.No)
 			{
 				setNewGroup();
 			}
@@ -697,7 +697,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 			// permission to go on.
 			if (!_groupWasChanged)
 			{
-				return DialogResult.No;
+				return Framework.UI.Controls.MessageBox.DialogResult.No;
 			}
 
 			var groupName = UNKNOWN_GROUP_NAME;
@@ -712,23 +712,23 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 				CONFIRM_CHANGES_DIALOG_CAPTION,
 				new[]
 				{
-					new MessageBoxCustomButton(DialogResult.Yes, SAVE_BUTTON_TEXT),
-					new MessageBoxCustomButton(DialogResult.No, DISCARD_BUTTON_TEXT),
-					new MessageBoxCustomButton(DialogResult.Cancel, CANCEL_BUTTON_TEXT)
+					new MessageBoxCustomButton(Framework.UI.Controls.MessageBox.DialogResult.Yes, SAVE_BUTTON_TEXT),
+					new MessageBoxCustomButton(Framework.UI.Controls.MessageBox.DialogResult.No, DISCARD_BUTTON_TEXT),
+					new MessageBoxCustomButton(Framework.UI.Controls.MessageBox.DialogResult.Cancel, CANCEL_BUTTON_TEXT)
 				},
 				MessageBoxIcon.Question,
-				DialogResult.Yes,
-				DialogResult.Cancel,
+				Framework.UI.Controls.MessageBox.DialogResult.Yes,
+				Framework.UI.Controls.MessageBox.DialogResult.Cancel,
 				false
 				);
 
-			if (dialogResult == DialogResult.Yes)
+			if (dialogResult == Framework.UI.Controls.MessageBox.DialogResult.Yes)
 			{
 				// An invalid name turns Save into Cancel, so the caller keeps the current state
 				// and the user can correct it.
 				if (!groupChangesAcceptable())
 				{
-					return DialogResult.Cancel;
+					return Framework.UI.Controls.MessageBox.DialogResult.Cancel;
 				}
 
 				acceptGroupChanges();
@@ -745,8 +745,8 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 				CONFIRM_DELETE_DIALOG_CAPTION,
 				MessageBoxButtons.YesNo,
 				MessageBoxIcon.Question,
-				DialogResult.Yes
-				) == DialogResult.Yes);
+				Framework.UI.Controls.MessageBox.DialogResult.Yes
+				) == Framework.UI.Controls.MessageBox.DialogResult.Yes);
 		}
 
 		private void deleteGroup()
@@ -857,7 +857,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 					EMPTY_GROUP_NAME_DIALOG_CAPTION,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Exclamation,
-					DialogResult.None
+					Framework.UI.Controls.MessageBox.DialogResult.None
 					);
 				return false;
 			}
@@ -873,7 +873,7 @@ namespace QUAREVIA.Market.UI.SymbolGroup.Controls
 					DUPLICATE_GROUP_DIALOG_CAPTION,
 					MessageBoxButtons.OK,
 					MessageBoxIcon.Exclamation,
-					DialogResult.None
+					Framework.UI.Controls.MessageBox.DialogResult.None
 					);
 				return false;
 			}
