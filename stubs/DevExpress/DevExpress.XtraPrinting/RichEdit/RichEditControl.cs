@@ -1,5 +1,6 @@
 // Stands in for the DevExpress library: a rich text control over a Windows Forms RichTextBox.
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraRichEdit.API.Native;
@@ -7,7 +8,7 @@ using DevExpress.XtraRichEdit.API.Native;
 namespace DevExpress.XtraRichEdit
 {
     /// <summary>
-    /// A rich text control: its document lives in a <see cref="RichTextBox"/> that fills it, inside
+    /// A rich text control: its document shows in a <see cref="RichTextBox"/> that fills it, inside
     /// the padding of the simple view. A click on a link raises <see cref="HyperlinkClick"/>
     /// when the modifier keys of the link options are held.
     /// </summary>
@@ -21,7 +22,6 @@ namespace DevExpress.XtraRichEdit
         {
             _textBox = new RichTextBox
             {
-                Dock = DockStyle.Fill,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
                 DetectUrls = false,
                 HideSelection = true
@@ -30,6 +30,9 @@ namespace DevExpress.XtraRichEdit
             _textBox.MouseMove += onTextBoxMouseMove;
             Controls.Add(_textBox);
             Document = new Document(_textBox);
+            // The text box drops the formatting of earlier text while its window is made, so the
+            // document is built again once that is done.
+            _textBox.HandleCreated += (sender, e) => _textBox.BeginInvoke(new MethodInvoker(Document.Render));
             Views = new RichEditViews(this);
         }
 
@@ -86,8 +89,8 @@ namespace DevExpress.XtraRichEdit
         {
             SimpleView view = Views.SimpleView;
             _textBox.BackColor = view.BackColor;
-            Padding = view.Padding;
             BackColor = view.BackColor;
+            PerformLayout();
             bool vertical = Options.VerticalScrollbar.Visibility != RichEditScrollbarVisibility.Hidden;
             bool horizontal = Options.HorizontalScrollbar.Visibility != RichEditScrollbarVisibility.Hidden;
             _textBox.ScrollBars = vertical && horizontal ? RichTextBoxScrollBars.Both
@@ -96,7 +99,18 @@ namespace DevExpress.XtraRichEdit
             _textBox.DetectUrls = Options.AutoCorrect.DetectUrls;
             _textBox.AllowDrop = Options.Behavior.Drop != DocumentCapability.Disabled;
             _textBox.EnableAutoDragDrop = Options.Behavior.Drag != DocumentCapability.Disabled;
-            _textBox.Font = Document.DefaultFont;
+        }
+
+        /// <summary>Places the text box inside the padding of the simple view.</summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            if (Views == null)
+                return;
+            Padding padding = Views.SimpleView.Padding;
+            Rectangle client = ClientRectangle;
+            _textBox.Bounds = new Rectangle(client.X + padding.Left, client.Y + padding.Top,
+                Math.Max(0, client.Width - padding.Horizontal), Math.Max(0, client.Height - padding.Vertical));
         }
 
         private void onTextBoxMouseUp(object sender, MouseEventArgs e)
@@ -113,13 +127,18 @@ namespace DevExpress.XtraRichEdit
             _textBox.Cursor = hyperlinkAt(e.Location) != null ? Cursors.Hand : Cursors.IBeam;
         }
 
-        private Hyperlink hyperlinkAt(System.Drawing.Point location)
+        private Hyperlink hyperlinkAt(Point location)
         {
             if (Document.Hyperlinks.Count == 0 || _textBox.TextLength == 0)
                 return null;
             int index = _textBox.GetCharIndexFromPosition(location);
-            // The index of the nearest character: the point must lie on the character itself.
-            System.Drawing.Point start = _textBox.GetPositionFromCharIndex(index);
+            Point start = _textBox.GetPositionFromCharIndex(index);
+            // The text box gives the nearest character boundary; the character under the point starts at or before it.
+            if (start.X > location.X && index > 0)
+            {
+                index--;
+                start = _textBox.GetPositionFromCharIndex(index);
+            }
             if (location.X < start.X || location.Y < start.Y)
                 return null;
             return Document.FindHyperlink(index);
