@@ -403,7 +403,6 @@ namespace DevExpress.XtraTreeList
             Rectangle rows = vi.ViewRects.Rows;
             TreeListColumn tree = treeColumn();
             Graphics g = null;
-            bool ownGraphics = vi.GInfo.Graphics == null;
             vi.GInfo.AddGraphics(null);
             try
             {
@@ -431,7 +430,7 @@ namespace DevExpress.XtraTreeList
                         var cellBounds = new Rectangle(columnInfo.Left, y, columnInfo.Right - columnInfo.Left, height);
                         if (columnInfo.Column == tree)
                             cellBounds = calcTreeParts(row, node, cellBounds);
-                        cells.Add(createCell(node, columnInfo.Column, cellBounds, g));
+                        cells.Add(createCell(node, i, columnInfo.Column, cellBounds, g));
                     }
                     cells.Sort((a, b) => a.Column.VisibleIndex.CompareTo(b.Column.VisibleIndex));
                     row.Cells.AddRange(cells);
@@ -472,11 +471,11 @@ namespace DevExpress.XtraTreeList
             return new Rectangle(x, cell.Y, Math.Max(0, cell.Right - x), cell.Height);
         }
 
-        private CellInfo createCell(TreeListNode node, TreeListColumn column, Rectangle bounds, Graphics g)
+        private CellInfo createCell(TreeListNode node, int visibleIndex, TreeListColumn column, Rectangle bounds, Graphics g)
         {
             RepositoryItem item = GetCellRepositoryItem(node, column, false);
             BaseEditViewInfo editInfo = item.CreateViewInfo();
-            editInfo.SetPaintAppearance(GetCellAppearance(node, column, false));
+            editInfo.SetPaintAppearance(getAppearance(node, visibleIndex, column, false, true));
             editInfo.EditValue = node.GetCellValue(column);
             editInfo.Bounds = bounds;
             editInfo.CalcViewInfo(g);

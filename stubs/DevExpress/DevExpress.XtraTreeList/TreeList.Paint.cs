@@ -23,17 +23,17 @@ namespace DevExpress.XtraTreeList
         /// </summary>
         internal AppearanceObject GetCellAppearance(TreeListNode node, TreeListColumn column, bool raiseStyle)
         {
-            return getAppearance(node, column, raiseStyle, true);
+            return getAppearance(node, -1, column, raiseStyle, true);
         }
 
-        private AppearanceObject getAppearance(TreeListNode node, TreeListColumn column, bool raiseStyle, bool withSelection)
+        private AppearanceObject getAppearance(TreeListNode node, int visibleIndex, TreeListColumn column, bool raiseStyle, bool withSelection)
         {
             var result = new AppearanceObject();
             result.ForeColor = ForeColor;
             result.BackColor = SystemColors.Window;
             result.Font = Font;
             combine(result, Appearance.Row);
-            int index = GetVisibleNodes().IndexOf(node);
+            int index = visibleIndex >= 0 ? visibleIndex : GetVisibleNodes().IndexOf(node);
             if (index >= 0 && index % 2 == 0 && OptionsView.EnableAppearanceEvenRow)
                 combine(result, Appearance.EvenRow);
             if (index >= 0 && index % 2 == 1 && OptionsView.EnableAppearanceOddRow)
@@ -186,11 +186,11 @@ namespace DevExpress.XtraTreeList
         {
             Graphics g = cache.Graphics;
             TreeListNode node = row.Node;
-            AppearanceObject rowAppearance = getAppearance(node, null, false, false);
+            AppearanceObject rowAppearance = getAppearance(node, row.VisibleIndex, null, false, false);
             Rectangle data = row.DataBounds;
             var cellsArea = Rectangle.FromLTRB(data.X + _viewInfo.ViewRects.IndicatorWidth, data.Y, data.Right, data.Bottom);
             rowAppearance.FillBackground(cache, cellsArea);
-            getAppearance(node, null, false, true).FillBackground(cache, Rectangle.FromLTRB(row.IndentBounds.IsEmpty ? cellsArea.X : row.IndentBounds.Right, data.Y, data.Right, data.Bottom));
+            getAppearance(node, row.VisibleIndex, null, false, true).FillBackground(cache, Rectangle.FromLTRB(row.IndentBounds.IsEmpty ? cellsArea.X : row.IndentBounds.Right, data.Y, data.Right, data.Bottom));
 
             // Cells of columns that scroll first, clipped to the right of the fixed columns; then the fixed ones.
             GraphicsState state = g.Save();
@@ -224,7 +224,7 @@ namespace DevExpress.XtraTreeList
             if (!g.IsVisible(whole))
                 return;
             TreeListNode node = row.Node;
-            AppearanceObject appearance = GetCellAppearance(node, cell.Column, true);
+            AppearanceObject appearance = getAppearance(node, row.VisibleIndex, cell.Column, true, true);
             BaseEditViewInfo editInfo = cell.EditorViewInfo;
             object value = node.GetCellValue(cell.Column);
             editInfo.SetPaintAppearance(appearance);

@@ -34,6 +34,9 @@ namespace DevExpress.XtraTreeList.Nodes
         /// <summary>The tree list of the node.</summary>
         public TreeList TreeList { get; internal set; }
 
+        /// <summary>The collection that holds the node, or null when it is in none.</summary>
+        internal TreeListNodes Owner { get; set; }
+
         /// <summary>The data record the node was made from, when the tree list is bound to a data source.</summary>
         internal object DataRecord { get; set; }
 

@@ -23,6 +23,7 @@ namespace DevExpress.XtraTreeList.Nodes
             if (owner == this && oldIndex < index)
                 index--;
             item.ParentNode = _parentNode;
+            item.Owner = this;
             setTreeList(item, _treeList);
             base.InsertItem(index, item);
             _treeList?.OnNodesChanged();
@@ -34,6 +35,7 @@ namespace DevExpress.XtraTreeList.Nodes
             TreeListNode node = this[index];
             base.RemoveItem(index);
             node.ParentNode = null;
+            node.Owner = null;
             _treeList?.OnNodeRemoved(node);
         }
 
@@ -51,7 +53,10 @@ namespace DevExpress.XtraTreeList.Nodes
             CopyTo(removed, 0);
             base.ClearItems();
             foreach (TreeListNode node in removed)
+            {
                 node.ParentNode = null;
+                node.Owner = null;
+            }
             if (_treeList != null && removed.Length > 0)
                 _treeList.OnNodesCleared(removed);
         }
@@ -71,14 +76,14 @@ namespace DevExpress.XtraTreeList.Nodes
         private static TreeListNodes detachFromOldParent(TreeListNode item, out int oldIndex)
         {
             oldIndex = -1;
-            TreeListNodes owner = item.ParentNode != null ? item.ParentNode.Nodes
-                : item.TreeList != null && item.TreeList.Nodes.Contains(item) ? item.TreeList.Nodes : null;
+            TreeListNodes owner = item.Owner;
             if (owner == null)
                 return null;
             oldIndex = owner.IndexOf(item);
             if (oldIndex >= 0)
                 owner.Items.RemoveAt(oldIndex);
             item.ParentNode = null;
+            item.Owner = null;
             return owner;
         }
 
