@@ -84,6 +84,12 @@ namespace QUAREVIA.HostStandIn
             get { return Path.Combine(_dataDirectory, "Private"); }
         }
 
+        /// <summary>The host's ini settings (quarevia.ini), once started.</summary>
+        public HostIniFile IniFile
+        {
+            get { return _iniFile; }
+        }
+
         /// <summary>
         /// Sets up the folders, the log, the brand, the host's services and the component manager.
         /// </summary>

@@ -1,5 +1,6 @@
 // Stand-in for the native host application (not part of this code and not rebuilt): its start.
 // Usage: mono QUAREVIA.HostStandIn.exe <component>   (MONO_IOMAP=all; under Xvfb: xvfb-run -a mono ...)
+//        mono QUAREVIA.HostStandIn.exe /splash [component]   (the splash screen shows the start-up first)
 
 using System;
 using System.Windows.Forms;
@@ -14,18 +15,23 @@ namespace QUAREVIA.HostStandIn
     /// </summary>
     public static class Program
     {
+        private const string SPLASH_SWITCH = "/splash";
+
         /// <summary>
-        /// Runs the component named by the only argument (a name of Config/Components.ini); returns 0,
-        /// 1 for a wrong command line, 2 when the component can't be created.
+        /// Runs the component named by the last argument (a name of Config/Components.ini), after
+        /// the splash screen when the first argument is /splash (which alone shows only the splash);
+        /// returns 0, 1 for a wrong command line, 2 when the component can't be created.
         /// </summary>
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length != 1)
+            bool splash = args.Length > 0 && string.Equals(args[0], SPLASH_SWITCH, StringComparison.OrdinalIgnoreCase);
+            if (args.Length != 1 && !(splash && args.Length == 2))
             {
-                Console.Error.WriteLine("Usage: QUAREVIA.HostStandIn.exe <component>");
+                Console.Error.WriteLine("Usage: QUAREVIA.HostStandIn.exe [/splash] <component> | /splash");
                 return 1;
             }
+            string componentName = splash ? (args.Length == 2 ? args[1] : null) : args[0];
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -36,19 +42,39 @@ namespace QUAREVIA.HostStandIn
                 try
                 {
                     host.Start();
-                    window = host.OpenComponent(args[0]);
+                    window = splash ? openWithSplash(host, componentName) : host.OpenComponent(componentName);
                 }
                 catch (Exception ex)
                 {
-                    Log.Error(ex, "[Program.Main] Component '{0}' can't be created.", args[0]);
-                    Console.Error.WriteLine("Component '{0}' can't be created: {1}", args[0], ex);
+                    Log.Error(ex, "[Program.Main] Component '{0}' can't be created.", componentName);
+                    Console.Error.WriteLine("Component '{0}' can't be created: {1}", componentName, ex);
                     return 2;
                 }
 
-                Application.Run(window);
+                if (window != null)
+                {
+                    Application.Run(window);
+                }
             }
 
             return 0;
+        }
+
+        /// <summary>
+        /// Shows the start-up steps on the splash screen, creates the component (if one is named)
+        /// in the last step, and stops the splash.
+        /// </summary>
+        private static HostWindow openWithSplash(HostApplication host, string componentName)
+        {
+            using (SplashScreenHostSide splash = SplashScreenHostSide.Start(host))
+            {
+                splash.ShowStatus("Connecting");
+                splash.ShowStatus("Logging on");
+                splash.ShowStatus("Loading workspace");
+                HostWindow window = componentName == null ? null : host.OpenComponent(componentName);
+                splash.Stop();
+                return window;
+            }
         }
     }
 }
