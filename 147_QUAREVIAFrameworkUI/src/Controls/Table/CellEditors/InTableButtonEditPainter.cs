@@ -11,6 +11,22 @@ namespace QUAREVIA.Framework.UI.Controls.Table.CellEditors
     /// </summary>
     internal class InTableButtonEditPainter : ButtonEditPainter
     {
+        /// <summary>Leaves the text area unfilled when the editor uses its parent's background.</summary>
+        protected override void DrawContent(ControlGraphicsInfoArgs info)
+        {
+            var viewInfo = info.ViewInfo as ButtonEditViewInfo;
+            var item = viewInfo == null ? null : viewInfo.Item as RepositoryItemInTableButtonEdit;
+            if (item == null || !item.UseParentBackground)
+            {
+                base.DrawContent(info);
+                return;
+            }
+            if (viewInfo.AllowDrawText)
+            {
+                DrawString(info, viewInfo.GetTextBounds(), viewInfo.DisplayText, viewInfo.Appearance);
+            }
+        }
+
         /// <inheritdoc/>
         protected override void DrawButton(ButtonEditViewInfo viewInfo, EditorButtonObjectInfoArgs info)
         {

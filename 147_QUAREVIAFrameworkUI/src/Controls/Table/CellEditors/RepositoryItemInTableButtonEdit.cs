@@ -17,6 +17,9 @@ namespace QUAREVIA.Framework.UI.Controls.Table.CellEditors
         /// <summary>The in-table options of the buttons.</summary>
         public InTableButtonProperties InTableButtonProperties { get; } = new InTableButtonProperties();
 
+        /// <summary>Whether the editor's text area leaves the cell's background showing instead of filling its own.</summary>
+        public bool UseParentBackground { get; set; }
+
         /// <inheritdoc/>
         public override BaseEditPainter CreatePainter()
         {
@@ -33,6 +36,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.CellEditors
                 return;
             }
             InTableButtonProperties.Assign(source.InTableButtonProperties);
+            UseParentBackground = source.UseParentBackground;
             CustomDrawButton = source.CustomDrawButton;
         }
 

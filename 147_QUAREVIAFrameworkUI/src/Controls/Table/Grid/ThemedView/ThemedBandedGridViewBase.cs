@@ -15,6 +15,8 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         /// <summary>The name the themed view's parts are registered under.</summary>
         public const string THEMED_VIEW_NAME = "ThemedBandedGridView";
 
+        private readonly TableScrollBarStyle _scrollBarStyle = new TableScrollBarStyle();
+
         /// <summary>Creates a view that is not yet in a grid.</summary>
         public ThemedBandedGridViewBase()
         {
@@ -26,6 +28,12 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             : base(grid)
         {
             applyTheme();
+        }
+
+        /// <summary>The look of the view's scroll bars.</summary>
+        public TableScrollBarStyle ScrollBarStyle
+        {
+            get { return _scrollBarStyle; }
         }
 
         /// <inheritdoc/>
