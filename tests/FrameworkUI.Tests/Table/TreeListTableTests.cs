@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using DevExpress.XtraTreeList.Nodes;
+using NUnit.Framework;
+using QUAREVIA.Framework.UI.Controls.Table.TreeList;
+
+namespace FrameworkUI.Tests.Table
+{
+    [TestFixture]
+    public class TreeListTableTests
+    {
+        public class Item
+        {
+            public Item(Guid id, Guid parentId, string name)
+            {
+                Id = id;
+                ParentId = parentId;
+                Name = name;
+            }
+
+            public Guid Id { get; }
+            public Guid ParentId { get; }
+            public string Name { get; }
+        }
+
+        private static readonly Guid _groupId = Guid.NewGuid();
+        private static readonly Guid _firstId = Guid.NewGuid();
+        private static readonly Guid _secondId = Guid.NewGuid();
+
+        private static TreeListTable createTable(List<Item> items)
+        {
+            var table = new TreeListTable { Size = new Size(200, 300) };
+            table.Columns.AddField("Name").Visible = true;
+            table.KeyFieldName = "Id";
+            table.ParentFieldName = "ParentId";
+            table.RootValue = Guid.Empty;
+            table.DataSource = items;
+            return table;
+        }
+
+        private static List<Item> items()
+        {
+            return new List<Item>
+            {
+                new Item(_groupId, Guid.Empty, "Group"),
+                new Item(_firstId, _groupId, "First"),
+                new Item(_secondId, _groupId, "Second"),
+            };
+        }
+
+        [Test]
+        public void EachNodesEmptyPreviewTakesTheHeightItsHandlerAsksFor()
+        {
+            using (var table = createTable(items()))
+            {
+                table.OptionsView.ShowPreview = true;
+                table.EmptyPreviewHeightRequested += (sender, e) =>
+                    e.Height = e.Node == table.FindNodeByKeyID(_firstId) ? 7 : 0;
+                table.ExpandAll();
+
+                int rowHeight = table.ViewInfo.RowsInfo[table.FindNodeByKeyID(_secondId)].Bounds.Height;
+                Assert.That(table.ViewInfo.RowsInfo[table.FindNodeByKeyID(_firstId)].Bounds.Height, Is.EqualTo(rowHeight + 7));
+                Assert.That(table.ViewInfo.RowsInfo[table.FindNodeByKeyID(_groupId)].Bounds.Height, Is.EqualTo(rowHeight));
+            }
+        }
+
+        [Test]
+        public void HighlightedHeadersTakeTheHighlightColoursAndGoBackWhenSwitchedOff()
+        {
+            var style = new TreeListTableStyle { NormalHeaderBackColor = Color.Gray, HighlightHeaderBackColor = Color.Gold };
+            int changes = 0;
+            style.Changed += (sender, e) => changes++;
+
+            style.ToHighlightHeaders = true;
+            Assert.That(style.HeaderBackColor, Is.EqualTo(Color.Gold));
+            style.ToHighlightHeaders = true;
+            style.ToHighlightHeaders = false;
+            Assert.That(style.HeaderBackColor, Is.EqualTo(Color.Gray));
+            Assert.That(changes, Is.EqualTo(2));
+        }
+
+        [Test]
+        public void ViewStateFindsTheFocusedAndCollapsedNodesAgainAfterTheNodesAreReloaded()
+        {
+            var list = items();
+            using (var table = createTable(list))
+            {
+                table.SetFocusedNode(table.FindNodeByKeyID(_groupId));
+                table.FindNodeByKeyID(_groupId).Expanded = false;
+                var state = new TreeListViewState(table, true);
+                state.SaveState();
+
+                list.Reverse();
+                table.RefreshDataSource();
+                table.ExpandAll();
+                table.SetFocusedNode(table.FindNodeByKeyID(_secondId));
+                state.RestoreState();
+
+                TreeListNode group = table.FindNodeByKeyID(_groupId);
+                Assert.That(table.FocusedNode, Is.SameAs(group));
+                Assert.That(group.Expanded, Is.False);
+            }
+        }
+    }
+}
