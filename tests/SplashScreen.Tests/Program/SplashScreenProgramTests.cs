@@ -140,6 +140,10 @@ namespace SplashScreen.Tests.Program
 
             IntPtr window = waitForSplashWindow(splash);
             Assert.AreNotEqual(IntPtr.Zero, window, "the splash window is shown; log:\n" + readLog());
+            // The window can appear a moment before the controller logs that it is ready.
+            var ready = System.Diagnostics.Stopwatch.StartNew();
+            while (!readLog().Contains("[SupervisorMessageProcessor]: SendSystemReady") && ready.Elapsed < TIMEOUT)
+                System.Threading.Thread.Sleep(100);
             StringAssert.Contains("[SupervisorMessageProcessor]: SendSystemReady", readLog());
             Assert.IsFalse(splash.HasExited, "the splash stays while its parent runs");
 
