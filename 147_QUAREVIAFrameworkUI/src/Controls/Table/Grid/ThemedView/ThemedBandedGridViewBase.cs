@@ -10,7 +10,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
     /// (<see cref="TreeListTableStyle"/> defaults). Grids that know the themed view
     /// (<see cref="GridControl"/>) give it the themed layout, painter and handler.
     /// </summary>
-    public class ThemedBandedGridViewBase : BandedGridView
+    public partial class ThemedBandedGridViewBase : BandedGridView
     {
         /// <summary>The name the themed view's parts are registered under.</summary>
         public const string THEMED_VIEW_NAME = "ThemedBandedGridView";
@@ -21,6 +21,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         public ThemedBandedGridViewBase()
         {
             applyTheme();
+            initializeTableBehaviour();
         }
 
         /// <summary>Creates a view shown by <paramref name="grid"/> (null: set GridControl later).</summary>
@@ -28,6 +29,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             : base(grid)
         {
             applyTheme();
+            initializeTableBehaviour();
         }
 
         /// <summary>The look of the view's scroll bars.</summary>
