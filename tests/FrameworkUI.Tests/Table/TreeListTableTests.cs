@@ -102,5 +102,29 @@ namespace FrameworkUI.Tests.Table
                 Assert.That(group.Expanded, Is.False);
             }
         }
+
+        [Test]
+        public void WithAPaintHelperTheFirstColumnIsPaintedAsRowHeadersInTheHeaderColour()
+        {
+            using (var table = createTable(items()))
+            {
+                table.Columns.AddField("Id").Visible = true;
+                table.TableStyle.FirstColumnAsRowHeaders = true;
+                table.TableStyle.NormalHeaderBackColor = Color.FromArgb(10, 200, 30);
+                table.TableStyle.ToDrawSelectionAroundFocusedCell = false;
+                table.SetTablePaintHelper(new TreeListTablePaintHelper(table.TableStyle));
+                table.ExpandAll();
+
+                var row = table.ViewInfo.RowsInfo[table.FindNodeByKeyID(_firstId)];
+                var headerCell = row.Cells.Find(cell => cell.Column.VisibleIndex == 0).Bounds;
+                var dataCell = row.Cells.Find(cell => cell.Column.VisibleIndex == 1).Bounds;
+                using (var bitmap = new Bitmap(table.Width, table.Height))
+                {
+                    table.DrawToBitmap(bitmap, new Rectangle(Point.Empty, table.Size));
+                    Assert.That(bitmap.GetPixel(headerCell.Right - 3, headerCell.Bottom - 3).ToArgb(), Is.EqualTo(Color.FromArgb(10, 200, 30).ToArgb()));
+                    Assert.That(bitmap.GetPixel(dataCell.Right - 3, dataCell.Bottom - 3).ToArgb(), Is.Not.EqualTo(Color.FromArgb(10, 200, 30).ToArgb()));
+                }
+            }
+        }
     }
 }
