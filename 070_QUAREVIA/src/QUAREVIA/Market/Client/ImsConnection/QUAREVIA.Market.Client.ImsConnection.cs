@@ -70,16 +70,20 @@ namespace QUAREVIA.Market.Client.ImsConnection
         public void Request(RequestType request, AsyncResponse callback, TimeSpan timeout)
         {
             Log.Debug("Sending request to IMS: {0}", request);
-            uint key = _messageProcessor.SendRequest(request, SystemTypeCode.Unspecified, null, timeout, delegate (object sender, ServerTimeoutEventArgs args)
+            // Sending and storing under the lock of responseAsyncHandler keeps a fast reply from
+            // being handled before its entry is stored.
+            lock (_syncObject)
             {
-                timeoutHandler(sender, args, callback, request);
-            }, delegate (object sender, Exception args)
-            {
-                sendErrorHandler(sender, args, callback, request);
-            });
-            // The entry is stored after SendRequest returns, so a reply, timeout or send error
-            // raised before this line finds no entry under the key.
-            _responseHandlers[key] = new RequestInfo(request, callback, Stopwatch.GetTimestamp(), timeout);
+                uint key = _messageProcessor.SendRequest(request, SystemTypeCode.Unspecified, null, timeout, delegate (object sender, ServerTimeoutEventArgs args)
+                {
+                    timeoutHandler(sender, args, callback, request);
+                }, delegate (object sender, Exception args)
+                {
+                    sendErrorHandler(sender, args, callback, request);
+                });
+                // A timeout or send error raised before this line finds no entry under the key.
+                _responseHandlers[key] = new RequestInfo(request, callback, Stopwatch.GetTimestamp(), timeout);
+            }
         }
 
         /// <summary>
