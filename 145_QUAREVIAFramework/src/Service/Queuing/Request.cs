@@ -1,7 +1,6 @@
 namespace QUAREVIA.Framework.Service.Queuing
 {
     using System;
-    using System.Threading;
 
     using QUAREVIA.Framework.Domain.DataContract;
 
@@ -11,14 +10,12 @@ namespace QUAREVIA.Framework.Service.Queuing
     /// </summary>
     public class Request<TRequestData> : IRequestMessage where TRequestData : ISerializable
     {
-        private static int _lastMessageId;
-
         /// <summary>
         /// Creates a request of a client's login session.
         /// </summary>
         public Request(int systemId, int loginSessionId, Guid loginSessionToken, TRequestData requestData)
         {
-            MessageId = (uint)Interlocked.Increment(ref _lastMessageId);
+            MessageId = MessageIdGenerator.Next();
             SystemId = systemId;
             LoginSessionId = loginSessionId;
             LoginSessionToken = loginSessionToken;
