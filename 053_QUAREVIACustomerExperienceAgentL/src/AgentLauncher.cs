@@ -75,7 +75,7 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 			string zallabexPrivateDataFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("artifacts", PrivateDataFileName));
 			// A Zallabex launch reads its configuration and private data from the IC install rather
 			// than from the launcher's own directory.
-			if (agentAccountSystem == AccountSystem.Zallabex) {
+			if (agentAccountSystem == AccountSystem.ZALLABEX) {
 				zallabexCfgPath = $@"$(ZALLABEXPathFinder.public)\CustomerExperienceAgent\{ConfigFileName}";
 				zallabexPrivateDataFilePath = Path.Combine(ICUtil.GetZallabexCustomerExperienceArtifactPath(), PrivateDataFileName);
 			}
@@ -88,9 +88,9 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 			// The launcher type follows the AccountSystem in the launch info. The command-line
 			// value above only selects the file locations.
 			switch (accountSystemType) {
-				case AccountSystem.Zallabex:
+				case AccountSystem.ZALLABEX:
 					return new ZallabexAgentLauncher(zallaBexLaunchInfo, zallabexPrivateDataFilePath);
-				case AccountSystem.Fqdn:
+				case AccountSystem.FQDN:
 					return new FqdnAgentLauncher(zallaBexLaunchInfo, zallabexPrivateDataFilePath);
 			}
 			// The null return is reached only if Verify does not throw.
@@ -364,7 +364,7 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 		/// <summary>
 		/// Specify AccountSystem.Fqdn
 		/// </summary>
-		protected override AccountSystem AccountSystemType => AccountSystem.Fqdn;
+		protected override AccountSystem AccountSystemType => AccountSystem.FQDN;
 		#endregion
 
 		#region Methods
@@ -440,7 +440,7 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 		/// <summary>
 		/// Specify AccountSystem.Zallabex
 		/// </summary>
-		protected override AccountSystem AccountSystemType => AccountSystem.Zallabex;
+		protected override AccountSystem AccountSystemType => AccountSystem.ZALLABEX;
 		#endregion
 
 		#region Methods

@@ -43,7 +43,7 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 				string logDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log");
 				// A Zallabex launch logs directly to the IC log path instead of the launcher's own
 				// log folder.
-				if (Util.GetAgentAccountSystemFromCommandLine() == AccountSystem.Zallabex) {
+				if (Util.GetAgentAccountSystemFromCommandLine() == AccountSystem.ZALLABEX) {
 					// If this is ZALLABEX account system launch on direct log path (instead of logging to service's log path)
 					logDirectory = ICUtil.GetZallabexLogPath();
 				}
