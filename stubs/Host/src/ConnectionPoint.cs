@@ -49,7 +49,8 @@ namespace QUAREVIA.HostStandIn
             InterfaceMapping mapping = sink.GetType().GetInterfaceMap(sourceInterface);
             for (int i = 0; i < mapping.InterfaceMethods.Length; i++)
             {
-                EventInfo eventInfo = sourceType.GetEvent(mapping.InterfaceMethods[i].Name);
+                // COM reaches the component's events whatever their visibility.
+                EventInfo eventInfo = sourceType.GetEvent(mapping.InterfaceMethods[i].Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (eventInfo == null)
                 {
                     // The component never raises it.
@@ -57,7 +58,7 @@ namespace QUAREVIA.HostStandIn
                 }
 
                 Delegate handler = Delegate.CreateDelegate(eventInfo.EventHandlerType, sink, mapping.TargetMethods[i]);
-                eventInfo.AddEventHandler(source, handler);
+                eventInfo.GetAddMethod(true).Invoke(source, new object[] { handler });
                 connectionPoint._handlers.Add(new KeyValuePair<EventInfo, Delegate>(eventInfo, handler));
             }
 
@@ -71,7 +72,7 @@ namespace QUAREVIA.HostStandIn
         {
             foreach (KeyValuePair<EventInfo, Delegate> handler in _handlers)
             {
-                handler.Key.RemoveEventHandler(_source, handler.Value);
+                handler.Key.GetRemoveMethod(true).Invoke(_source, new object[] { handler.Value });
             }
 
             _handlers.Clear();

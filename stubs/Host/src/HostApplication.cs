@@ -3,6 +3,7 @@
 
 using System;
 using System.IO;
+using System.Windows.Forms;
 
 using QUAREVIA.Framework.Core.PreferencesContract;
 using QUAREVIA.Framework.Core.TextEncryptorContract;
@@ -14,6 +15,7 @@ using QUAREVIA.Framework.Interop.DotNetFrameworkContract;
 using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
+using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
 
 namespace QUAREVIA.HostStandIn
@@ -143,16 +145,16 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         public HostWindow OpenComponent(string componentName)
         {
-            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(componentName, "componentName");
-            QUAREVIAUtils.Verify(_componentManager != null, "The host is not started.");
+            return openWindow(componentName, createComponent(componentName));
+        }
 
-            string typeName = new IniFile(Path.Combine(ConfigDirectory, COMPONENTS_FILE_NAME)).ReadValue(COMPONENTS_SECTION, componentName);
-            QUAREVIAUtils.Verify(!string.IsNullOrEmpty(typeName), "Component '{0}' is not listed in {1}.", componentName, COMPONENTS_FILE_NAME);
-
-            Type type = Type.GetType(typeName, true);
-            var component = Activator.CreateInstance(type, true) as IComponentAxBase;
-            QUAREVIAUtils.Verify(component != null, "Component '{0}' ({1}) is not a window of the host.", componentName, type);
-            Log.Info("[HostApplication.OpenComponent] '{0}' created ({1}).", componentName, type);
+        /// <summary>
+        /// Creates the host window of a created window component (see <see cref="OpenComponent"/>).
+        /// </summary>
+        private HostWindow openWindow(string componentName, object created)
+        {
+            var component = created as IComponentAxBase;
+            QUAREVIAUtils.Verify(component != null, "Component '{0}' ({1}) is not a window of the host.", componentName, created.GetType());
 
             string archiveFileName = Path.Combine(PrivateDirectory, ARCHIVES_FOLDER_NAME, componentName + ".archive");
             var window = new HostWindow(componentName, component, archiveFileName,
@@ -173,6 +175,18 @@ namespace QUAREVIA.HostStandIn
         }
 
         /// <summary>
+        /// Creates the component of that name: a window component as <see cref="OpenComponent"/>
+        /// does, or a COM object without a window (the colour picker) in a host window that uses it.
+        /// The window is not shown yet.
+        /// </summary>
+        public Form Open(string componentName)
+        {
+            object component = createComponent(componentName);
+            var colorPicker = component as IColorPicker;
+            return colorPicker != null ? new ColorPickerHostWindow(componentName, colorPicker) : openWindow(componentName, component);
+        }
+
+        /// <summary>
         /// Stops the component manager.
         /// </summary>
         public void Dispose()
@@ -182,6 +196,23 @@ namespace QUAREVIA.HostStandIn
                 _componentManager.Shutdown();
                 _componentManager = null;
             }
+        }
+
+        /// <summary>
+        /// Creates the component that Config/Components.ini lists under that name.
+        /// </summary>
+        private object createComponent(string componentName)
+        {
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(componentName, "componentName");
+            QUAREVIAUtils.Verify(_componentManager != null, "The host is not started.");
+
+            string typeName = new IniFile(Path.Combine(ConfigDirectory, COMPONENTS_FILE_NAME)).ReadValue(COMPONENTS_SECTION, componentName);
+            QUAREVIAUtils.Verify(!string.IsNullOrEmpty(typeName), "Component '{0}' is not listed in {1}.", componentName, COMPONENTS_FILE_NAME);
+
+            Type type = Type.GetType(typeName, true);
+            object component = Activator.CreateInstance(type, true);
+            Log.Info("[HostApplication.createComponent] '{0}' created ({1}).", componentName, type);
+            return component;
         }
 
         /// <summary>

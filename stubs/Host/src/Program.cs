@@ -38,11 +38,11 @@ namespace QUAREVIA.HostStandIn
 
             using (var host = new HostApplication(HostApplication.DefaultDataDirectory))
             {
-                HostWindow window;
+                Form window;
                 try
                 {
                     host.Start();
-                    window = splash ? openWithSplash(host, componentName) : host.OpenComponent(componentName);
+                    window = splash ? openWithSplash(host, componentName) : host.Open(componentName);
                 }
                 catch (Exception ex)
                 {
@@ -64,14 +64,14 @@ namespace QUAREVIA.HostStandIn
         /// Shows the start-up steps on the splash screen, creates the component (if one is named)
         /// in the last step, and stops the splash.
         /// </summary>
-        private static HostWindow openWithSplash(HostApplication host, string componentName)
+        private static Form openWithSplash(HostApplication host, string componentName)
         {
             using (SplashScreenHostSide splash = SplashScreenHostSide.Start(host))
             {
                 splash.ShowStatus("Connecting");
                 splash.ShowStatus("Logging on");
                 splash.ShowStatus("Loading workspace");
-                HostWindow window = componentName == null ? null : host.OpenComponent(componentName);
+                Form window = componentName == null ? null : host.Open(componentName);
                 splash.Stop();
                 return window;
             }
