@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using QUAREVIA.Framework.UI.Controls.Drawing;
+using QUAREVIA.Framework.UI.Controls.Types;
 using QUAREVIA.Framework.UI.Controls.Utility;
 
 using ButtonState = QUAREVIA.Framework.UI.Controls.Button.ButtonState;
@@ -27,6 +28,17 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid
         {
             _button = button;
             _defaultFont = button.Font;
+        }
+
+        /// <summary>The visual style of the buttons drawn; setting it drops the images drawn in the old one.</summary>
+        public AppearanceStyle AppearanceStyle
+        {
+            get { return _button.Appearance; }
+            set
+            {
+                _button.Appearance = value;
+                Clear();
+            }
         }
 
         /// <summary>
