@@ -14,9 +14,6 @@ namespace QUAREVIA.Framework.UI.DirectX
     /// </summary>
     internal sealed class GraphicsHelper : IDisposable
     {
-        /// <summary>D3DTA_TEXTURE: a texture stage argument that reads the stage's texture.</summary>
-        private const int TEXTURE_ARGUMENT = 2;
-
         private readonly List<RectangleF> _rectangles;
         private DeviceContext _deviceContext;
         private Texture _texture;
@@ -90,8 +87,8 @@ namespace QUAREVIA.Framework.UI.DirectX
                 Rectangle area = Rectangle.Round(rectangle);
                 _sprite.Draw(_texture, area, null, new Vector3(area.X, area.Y, depth), Color.White);
             }
-            _deviceContext.Device.SetTextureStageState(0, TextureStage.ColorArg1, TEXTURE_ARGUMENT);
-            _deviceContext.Device.SetTextureStageState(0, TextureStage.AlphaArg1, TEXTURE_ARGUMENT);
+            _deviceContext.Device.SetTextureStageState(0, TextureStage.ColorArg1, TextureArgument.Texture);
+            _deviceContext.Device.SetTextureStageState(0, TextureStage.AlphaArg1, TextureArgument.Texture);
             _deviceContext.Device.SetTextureStageState(0, TextureStage.ColorOperation, (int)TextureOperation.SelectArg1);
             _deviceContext.Device.SetTextureStageState(0, TextureStage.AlphaOperation, (int)TextureOperation.SelectArg1);
             _sprite.End();

@@ -14,9 +14,6 @@ namespace QUAREVIA.Framework.UI.DirectX
     /// </summary>
     internal sealed class ImageRenderer : IDisposable
     {
-        /// <summary>D3DTA_TEXTURE: a texture stage argument that reads the stage's texture.</summary>
-        private const int TEXTURE_ARGUMENT = 2;
-
         private readonly Dictionary<Image, Dictionary<Size, Texture>> _textures;
         private DeviceContext _deviceContext;
         private Sprite _sprite;
@@ -71,8 +68,8 @@ namespace QUAREVIA.Framework.UI.DirectX
 
             // The 2D renderer's rectangles take their colour from the diffuse argument, images
             // from the texture.
-            _deviceContext.Device.SetTextureStageState(0, TextureStage.ColorArg1, TEXTURE_ARGUMENT);
-            _deviceContext.Device.SetTextureStageState(0, TextureStage.AlphaArg1, TEXTURE_ARGUMENT);
+            _deviceContext.Device.SetTextureStageState(0, TextureStage.ColorArg1, TextureArgument.Texture);
+            _deviceContext.Device.SetTextureStageState(0, TextureStage.AlphaArg1, TextureArgument.Texture);
             _deviceContext.Device.SetTextureStageState(0, TextureStage.ColorOperation, (int)TextureOperation.SelectArg1);
             _deviceContext.Device.SetTextureStageState(0, TextureStage.AlphaOperation, (int)TextureOperation.SelectArg1);
 

@@ -7,6 +7,7 @@ namespace SlimDX.Direct3D9
     /// </summary>
     public enum TextureArgument
     {
-        Diffuse = 0
+        Diffuse = 0,
+        Texture = 2
     }
 }
