@@ -1,5 +1,7 @@
 using System;
 using System.Windows.Forms;
+using QUAREVIA.Framework.UI.Controls.Types;
+using QUAREVIA.Trading.ParametersContract;
 
 
 namespace QUAREVIA.Trading.Presentation.ParametersContract
@@ -11,6 +13,14 @@ namespace QUAREVIA.Trading.Presentation.ParametersContract
         /// </summary>
         Control View { get; }
         ulong HelpContext { get ; }
+        /// <summary>
+        /// Model whose parameters the panel edits; null when it has none.
+        /// </summary>
+        ISymbolModel SymbolModel { get; }
+        /// <summary>
+        /// Colours the panel in the dialog's appearance style.
+        /// </summary>
+        void ApplyAppearanceStyle(AppearanceStyle appearanceStyle);
         /// <summary>
         /// Raised when the panel has pending changes for the dialog to act on.
         /// </summary>

@@ -1,4 +1,5 @@
 using System.Drawing;
+using QUAREVIA.Trading.ParametersContract;
 
 namespace QUAREVIA.Trading.Parameters
 {
@@ -6,7 +7,7 @@ namespace QUAREVIA.Trading.Parameters
 	/// Base of the trading parameter models (<see cref="Spread.Model"/>, <see cref="Aggregation.Model"/>):
 	/// the symbol the model trades and its colour.
 	/// </summary>
-	public abstract class SymbolModel : ChangeableObject, IAcceptSymbolModelVisitor
+	public abstract class SymbolModel : ChangeableObject, ISymbolModel, IAcceptSymbolModelVisitor
 	{
 		private readonly string _symbol;
 		private readonly bool _isQFormula;
