@@ -1,6 +1,7 @@
 using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Market.Service.TradingComponentsContract.AggregatingPositionProvider
 {

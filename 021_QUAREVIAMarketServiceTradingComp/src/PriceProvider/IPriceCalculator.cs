@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using QUAREVIA.Framework.Service.CdpClientContract;
+using TickSizeInfo = QUAREVIA.Framework.Service.CdpClientContract.TickSizeInfo;
 
 namespace QUAREVIA.Market.Service.TradingComponentsContract.PriceProvider
 {

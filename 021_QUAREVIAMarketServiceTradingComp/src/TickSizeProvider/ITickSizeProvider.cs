@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.CdpClientContract;
+using TickSizeInfo = QUAREVIA.Framework.Service.CdpClientContract.TickSizeInfo;
 
 namespace QUAREVIA.Market.Service.TradingComponentsContract.TickSizeProvider
 {
