@@ -206,7 +206,7 @@ namespace QUAREVIA.Trading.UI.Parameters
 				case WM_HELPHITTEST:
 					if (SymbolModelPresenter != null)
 					{
-						m.Result = new IntPtr(SymbolModelPresenter.HelpContext);
+						m.Result = new IntPtr((long)SymbolModelPresenter.HelpContext);
 					}
 					break;
 				// Returning 1 marks the help command as handled; with no presenter the message is
