@@ -3,7 +3,9 @@ using System;
 namespace QUAREVIA.Framework.UI.Rendering
 {
 	/// <summary>
-	/// Members are ordered from lowest to highest, so they can be compared as numbers.
+	/// Members are ordered from lowest to highest, so they can be compared as numbers. A frame drawn
+	/// at a priority draws only the layers of that priority or higher: while a drag runs, a chart
+	/// draws at Maximum, which leaves out the Normal layers (grid, notches) and keeps the rest.
 	/// </summary>
 	[Serializable]
 	public enum RenderingPriority
@@ -11,7 +13,11 @@ namespace QUAREVIA.Framework.UI.Rendering
 		Lowest,
 		Low,
 		Normal,
+		Maximum,
 		High,
+		AboveText,
+		ChartElementUpperLayer,
+		Immediate,
 		Highest
 	}
 }

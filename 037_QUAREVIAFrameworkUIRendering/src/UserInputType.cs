@@ -18,6 +18,8 @@ namespace QUAREVIA.Framework.UI.Rendering
 		MouseEventsCaptured,
 		KeyDown,
 		KeyPress,
-		KeyUp
+		KeyUp,
+		MouseEnter,
+		MouseHover
 	}
 }

@@ -292,7 +292,7 @@ namespace QUAREVIA.Framework.UI.Charting
 
                 renderer.LineWidth(0);
                 renderer.LinePattern(new float[] {1.0f, 6.0f});
-                renderer.LineColor(propertiesProvider[RenderProperty.GridColor]);
+                renderer.LineColor((Color)propertiesProvider[RenderProperty.GridColor]);
 
                 foreach (double yy in gridlines)
                 {
@@ -322,7 +322,7 @@ namespace QUAREVIA.Framework.UI.Charting
                 // The dash pattern here uses a 3-unit gap, denser than the 6-unit gap of the
                 // horizontal lines.
                 renderer.LinePattern(new float[] {1.0f, 3.0f});
-                renderer.LineColor(propertiesProvider[RenderProperty.GridColor]);
+                renderer.LineColor((Color)propertiesProvider[RenderProperty.GridColor]);
 
                 foreach (double xx in gridlines)
                 {

@@ -14,7 +14,7 @@ namespace QUAREVIA.Framework.UI.Charting
     /// </summary>
     [Provider(typeof(DeferredOperationsManager), typeof(IDeferredOperationsManager))]
     [Provider(typeof(CursorProvider), typeof(ICursorProvider))]
-    public class Chart : ChartElementContainer, IChart
+    public class Chart : ChartElementContainer, IChart, IRenderableDocument
     {
         /// <summary>
         /// Services that a chart answers with itself when the parent provider has none.

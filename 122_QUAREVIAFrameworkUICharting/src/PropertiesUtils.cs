@@ -19,7 +19,7 @@ namespace QUAREVIA.Framework.UI.Charting
         /// <param name="propertiesProvider">Render properties provider. Typically this is Viewport instance.</param>
         /// <param name="property">Property name whose value needs to be retrieved.</param>
         /// <returns>Render property value for the given property.</returns>
-        public static T GetProperty<T>(IRenderPropertiesProvider propertiesProvider, RenderProperty property)
+        public static T GetProperty<T>(this IRenderPropertiesProvider propertiesProvider, RenderProperty property)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(propertiesProvider, "propertiesProvider");
 
@@ -44,7 +44,7 @@ namespace QUAREVIA.Framework.UI.Charting
         /// <param name="property">Property name whose value needs to be retrieved.</param>
         /// <param name="propertiesProvider">Render properties provider.  Typically this is Viewport instance.</param>
         /// <returns>Render property value for the given property or default(T) if the property is undefined.</returns>
-        public static T GetPropertyOrDefault<T>(IRenderPropertiesProvider propertiesProvider, RenderProperty property)
+        public static T GetPropertyOrDefault<T>(this IRenderPropertiesProvider propertiesProvider, RenderProperty property)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(propertiesProvider, "propertiesProvider");
 

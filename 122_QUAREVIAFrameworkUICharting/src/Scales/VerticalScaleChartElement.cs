@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.UI.Charting.DataRepresentations;
+using QUAREVIA.Framework.UI.Charting.Scales.Strategy;
 using QUAREVIA.Framework.UI.Charting.Services;
 using QUAREVIA.Framework.UI.Rendering;
 using Color = QUAREVIA.Framework.UI.Rendering.Color;

@@ -47,7 +47,7 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 			if (_rootElement != null)
 				throw new InvalidOperationException("Already initialized");
 
-			_rootElement = rootElement;
+			_rootElement = (ChartElement)rootElement;
 			// Only the root's events are subscribed, so ElementAdded and ElementRemoved must be
 			// raised on the root for changes anywhere in the tree.
 			_rootElement.ElementAdded += element_ElementAdded;

@@ -1,0 +1,9 @@
+namespace QUAREVIA.Framework.UI.Charting.Services
+{
+	/// <summary>
+	/// Z (active state) order service of the vertical scales.
+	/// </summary>
+	public interface IVerticalScaleZOrderService : IScaleZOrderService
+	{
+	}
+}
