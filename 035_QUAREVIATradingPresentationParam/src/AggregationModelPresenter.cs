@@ -11,7 +11,6 @@ using QUAREVIA.Trading.Parameters;
 using QUAREVIA.Trading.Parameters.Aggregation;
 using QUAREVIA.Trading.ParametersContract;
 using QUAREVIA.Trading.Presentation.Parameters.RowPresenters;
-using QUAREVIA.Trading.Presentation.Utility;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -19,6 +18,7 @@ using System.Collections.Specialized.CQGExtensions;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Aggregation = QUAREVIA.Trading.Parameters.Aggregation;
 
 namespace QUAREVIA.Trading.Presentation.Parameters
 {
@@ -395,7 +395,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
             {
                 _symbolColorRow.GetSpannedCell(1).Value = new ColorPick(_model.SymbolColor);
             }
-            else if (propertyName == nameof(Aggregation.Model.OverfillManagement))
+            else if (propertyName == "OverfillManagement")
             {
                 _overfillManagementRadioGroup[1].Value = _model.GetOverfillManagement(tradeSide);
             }
@@ -426,24 +426,24 @@ namespace QUAREVIA.Trading.Presentation.Parameters
             {
                 _sizeRow.Cells[colIndex].Value = Numeric.Format(leg.Size);
             }
-            else if (propertyName == nameof(Aggregation.Leg.PreferredOrderType))
+            else if (propertyName == "PreferredOrderType")
             {
                 _preferredOrderTypeRadioGroup[colIndex].Value = leg.GetPreferredOrderType(tradeSide);
             }
-            else if (propertyName == nameof(Aggregation.Leg.MarketTakingTradingDistribution))
+            else if (propertyName == "MarketTakingTradingDistribution")
             {
                 _marketTakingTradingDistributionRow.Cells[colIndex].Value = Numeric.Format(leg.GetMarketTakingTradingDistribution(tradeSide));
             }
-            else if (propertyName == nameof(Aggregation.Leg.MarketMakingTradingDistribution))
+            else if (propertyName == "MarketMakingTradingDistribution")
             {
                 _marketMakingTradingDistributionRow.Cells[colIndex].Value = Numeric.Format(leg.GetMarketMakingTradingDistribution(tradeSide));
                 _marketMakingTradingDistributionChangeMask[1 << legIndex] = _model.ShouldSerializeMarketMakingTradingDistribution(leg, tradeSide);
             }
-            else if (propertyName == nameof(Aggregation.Leg.Timeout))
+            else if (propertyName == "Timeout")
             {
                 _timeoutRow.Cells[colIndex].Value = _timeoutNumeric.Format(leg.GetTimeout(tradeSide));
             }
-            else if (propertyName == nameof(Aggregation.Leg.UseIcebergOrders))
+            else if (propertyName == "UseIcebergOrders")
             {
                 _useIcebergOrdersRow.Cells[colIndex].Value = leg.GetUseIcebergOrders(tradeSide);
                 _marketMakingUseIcebergOrdersChangeMask[1 << legIndex] = _model.ShouldSerializeUseIcebergOrders(leg, tradeSide);
@@ -726,7 +726,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
             _toolTip.Show(text, control, location, _toolTip.AutoPopDelay);
         }
 
-        private TradeSide UITradeSide => _buysSellsTabsRow.TabContext.SelectedIndex == TAB_INDEX_BUYS ? TradeSide.Buy : TradeSide.Sell;
+        private TradeSide UITradeSide => _buysSellsTabsRow.TabContext.SelectedIndex == TAB_INDEX_BUYS ? TradeSide.Buys : TradeSide.Sells;
 
         private void updateSeparateBuysAndSellsRepresentation()
         {

@@ -57,7 +57,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters {
 			base.OnButtonClick(sender, e);
 			// Fires after the base click handling, so the caller reverts the group only once the
 			// base policy has handled the click.
-			QUAREVIA.Framework.UI.Controls.Utility.EventsHelper.InvokeEventHandler(UndoRequested, this, System.EventArgs.Empty);
+			QUAREVIA.Framework.Core.Utility.EventsHelper.InvokeEventHandler(UndoRequested, this, System.EventArgs.Empty);
 		}
 
 		#endregion

@@ -91,7 +91,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters {
 			// Disabled at once, so the box cannot be re-checked until code turns it back on with
 			// UndoEnabled = true.
 			CheckBox.Enabled = false;
-			QUAREVIA.Framework.UI.Controls.Utility.EventsHelper.InvokeEventHandler(UndoRequested, this, System.EventArgs.Empty);
+			QUAREVIA.Framework.Core.Utility.EventsHelper.InvokeEventHandler(UndoRequested, this, System.EventArgs.Empty);
 		}
 
 		#endregion

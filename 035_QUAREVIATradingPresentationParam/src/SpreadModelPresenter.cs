@@ -381,7 +381,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 			var overfillManagementChecked = modelOverfillManagement != OverfillManagement.None;
 			// When overfill management is off, the radio choice still shows Auto Hedge, so turning
 			// the checkbox on has a sensible option already selected.
-			_overfillManagementRadioGroup[1].Value = overfillManagementChecked ? modelOverfillManagement : OverfillManagement.AutoHedgeOverfills;
+			_overfillManagementRadioGroup[1].Value = overfillManagementChecked ? modelOverfillManagement : OverfillManagement.AutoHedge;
 			_overfillManagementRow.GetSpannedCell(1).Value = overfillManagementChecked;
 
 			// The checkbox is disabled when no leg is working or when any leg uses fill-and-kill.

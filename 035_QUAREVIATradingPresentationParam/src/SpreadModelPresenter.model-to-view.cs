@@ -199,7 +199,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 			// whole feature on or off, and the two child options choose the mode.
 			_overfillManagementRow = RowBuilder.CreatePropertyGridRadioRow("Overfill Management", new CheckBoxCellFactory(), true,
 				 options: new[] { "Auto Hedge Overfills", "Avoid Overfills" },
-				 values: new object[] { OverfillManagement.AutoHedgeOverfills, OverfillManagement.AvoidOverfills },
+				 values: new object[] { OverfillManagement.AutoHedge, OverfillManagement.Avoid },
 				 ignoreFirstCheckBoxRadioButton: true);
 
 			_overfillManagementRadioGroup = new RadioButtonRowController(_overfillManagementRow);
@@ -231,7 +231,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 
 			var roundingModeGroupRow = RowBuilder.CreatePropertyGridRadioGroup("Fractional Lot Size Rounding",
 				new[] { "Round Up", "Round Down", "Round Mathematically" },
-				new[] { RoundingMode.RoundUp, RoundingMode.RoundDownFirstLeg, RoundingMode.MathematicalRounding },
+				new[] { RoundingMode.Up, RoundingMode.Down, RoundingMode.Math },
 				true);
 			roundingModeGroupRow.Name = nameof(roundingModeGroupRow);
 			roundingModeGroupRow.ChildRows[0].Tooltip = "Always round up. For example, 7.63 becomes 8.";
@@ -356,7 +356,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 			_sensitivityChannelRow.Tooltip = "Set the range of prices  from market where your order will be actively \r\nmodified and what to do with an order outside of this range. This helps minimize transaction count.";
 			_farFromMarketOrderActionRow = RowBuilder.CreatePropertyGridRadioRow("Order Action outside active range", NullCellFactory.Instance, true,
 				options: new[] { DEFAULT_VALUE, "Cancel working leg", "Work leg, periodically update", "Work leg, periodically update, and actively move away from MKT" },
-				values: new object[] { DBNull.Value, FarFromMarketMode.Remove, FarFromMarketMode.Work, FarFromMarketMode.Move });
+				values: new object[] { DBNull.Value, FarFromMarketMode.NoOrders, FarFromMarketMode.DontMove, FarFromMarketMode.MoveAwayOnly });
 			_farFromMarketOrderActionRadioGroup = new RadioButtonRowController(_farFromMarketOrderActionRow);
 			SetBackgroundColor(_farFromMarketOrderActionRow.ChildRows, Level3Color);
 			_sensivityChannelGroupRow.ChildRows.AddRange(new RowBase[]
@@ -460,9 +460,9 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 				},
 				values: new object[]
 				{
-					LegReplaceOrderType.SameSide,
-					LegReplaceOrderType.OppositeSide,
-					LegReplaceOrderType.Payup,
+					LegReplaceOrderType.TrailingLimitSameSide,
+					LegReplaceOrderType.TrailingLimitOppositeSise,
+					LegReplaceOrderType.Payups,
 				});
 			_replaceOrderSlipTicksRadioGroup = new RadioButtonRowController(_replaceOrderSlipTicksRow);
 			_replaceOrderSlipTicksRow.Tooltip = "Set the number of ticks of allowable movement for the Trailing Limit or tick slippage for the Payup Limit order.\r\nCan be a positive or negative value. Default = 1.";

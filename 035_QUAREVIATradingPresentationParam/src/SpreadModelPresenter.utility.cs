@@ -26,7 +26,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 
 		private static bool isProportionAdjustmentModeChecked(Spread.Model model)
 		{
-			return model.AlignToStrategyLots == AlignToStrategyLots.Legs;
+			return model.AlignToStrategyLots == AlignToStrategyLots.None;
 		}
 	}
 }

@@ -451,7 +451,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 				_lockProportionAdjustmentModeChange++;
 				try
 				{
-					_model.AlignToStrategyLots = value ? AlignToStrategyLots.Legs : AlignToStrategyLots.Strategy;
+					_model.AlignToStrategyLots = value ? AlignToStrategyLots.None : AlignToStrategyLots.All;
 				}
 				finally
 				{

@@ -196,7 +196,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
                 IndentHeaderCells(row.ChildRows, indent + 1);
         }
 
-        protected void IndentHeaderCells(RowCollection rows, uint indent)
+        protected void IndentHeaderCells(RowCollection rows, uint indent = 1)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(rows, "rows");
             foreach (RowBase row in rows)

@@ -28,7 +28,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters.RowPresenters
                     "Work single order based on best leaning leg price with required volume",
                     "Work single order based on average of leaning leg prices with required volume"
                 },
-                new object[] { DomUsageMode.BbaOnly, DomUsageMode.OrdersNum, DomUsageMode.BestLeaningLeg, DomUsageMode.AveragePrice },
+                new object[] { DomUsageMode.TopOnly, DomUsageMode.MultiLevels, DomUsageMode.FullSizeWorstPrice, DomUsageMode.FullSizeAveragePrice },
                 false);
             row.ChildRows[0].Tooltip = "Lean only on volume available at BBA; ignore other levels in DOM.";
             row.ChildRows[1].Tooltip = "Work one order leaning on BBA. If there is remaining size, \r\nwork another order leaning on next DOM level, and so on \r\nuntil order size is reached or maximum number of orders exceeded.\r\nCan’t be combined with Queue Holders.";

@@ -199,8 +199,8 @@ namespace QUAREVIA.Trading.Presentation.Parameters.RowPresenters {
 			                        	      	"DOM ratio between best\nbid/ask",
 			                        	      }, new[] {
 			                        	      	       	LegThresholdConditionType.DOMVolume,
-			                        	      	       	LegThresholdConditionType.DOMREL,
-			                        	      	       	LegThresholdConditionType.DOMRatio,
+			                        	      	       	LegThresholdConditionType.DOMVolumeRelative,
+			                        	      	       	LegThresholdConditionType.DOMBBARatio,
 			                        	      	},
 			                        false );
 			radioGrid.Tooltip = "Enter the volume threshold or ratio values for the DOM volume if incomplete strategies.";

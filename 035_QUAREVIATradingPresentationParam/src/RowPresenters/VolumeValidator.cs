@@ -11,6 +11,7 @@ using QUAREVIA.Trading.Presentation.Parameters.RowPresenters;
 using QUAREVIA.Framework.UI.Controls.TextBox;
 using QUAREVIA.Trading.Presentation.ParametersContract;
 using QUAREVIA.Trading.Parameters.Aggregation;
+using TextBoxValidator = QUAREVIA.Framework.UI.Controls.TextBox.TextBoxValidator;
 
 namespace QUAREVIA.Trading.Presentation.Parameters.RowPresenters {
 	/// <summary>
