@@ -102,10 +102,10 @@ namespace QUAREVIA.Market.Service.TradingComponentsContract.MarketDataProvider
         /// <param name="lastTradeVolume">Last trade volume</param>
         /// <param name="lastTradeOrSettlementVolume">Last trade or settlement volume</param>
         /// <param name="isSessionClosed">Session status</param>
-        public MarketData(double? askPrice, double? bidPrice, double? lastTrade, double? settlement,
-            double? lastTradeOrTodaySettlement, double? yesterdaySettlement, double? indicativeOpenPrice,
-            decimal? lastAskVolume, decimal? lastBidVolume, decimal? lastTradeVolume, decimal? lastTradeOrSettlementVolume,
-            bool isSessionClosed)
+        public MarketData(double? askPrice, double? bidPrice, double? lastTrade = null, double? settlement = null,
+            double? lastTradeOrTodaySettlement = null, double? yesterdaySettlement = null, double? indicativeOpenPrice = null,
+            decimal? lastAskVolume = null, decimal? lastBidVolume = null, decimal? lastTradeVolume = null, decimal? lastTradeOrSettlementVolume = null,
+            bool isSessionClosed = false)
         {
             // Values are stored as given, with no range or NaN checks; a missing price stays null
             // rather than 0.
