@@ -3,6 +3,7 @@ using System;
 using QUAREVIA.Framework.Interop.ComponentsContract;
 using QUAREVIA.Framework.Service.EnablementsContract;
 using QUAREVIA.Framework.UI.Controls.Utility;
+using EventsHelper = QUAREVIA.Framework.Core.Utility.EventsHelper;
 using QUAREVIA.Market.Service.ColumnManagerContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract;

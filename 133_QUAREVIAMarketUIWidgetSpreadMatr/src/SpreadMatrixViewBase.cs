@@ -938,7 +938,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
       // We need to display trade size only in horizontal mode since we have no space to show
       // trade size in vertical mode
       var displayTradedVolumeInNuggetSquares = 
-        _spreadNuggetStyle.NativeTradedVolumeDisplay != ENativeTradedVolumeDisplay.None 
+        _spreadNuggetStyle.NativeTradedVolumeDisplay != ETradedVolumeDisplaySettings.None 
         && _spreadNuggetStyle.LayoutOrientation == Orientation.Horizontal;
       subscriptionLevel = changeSubscription(subscriptionLevel,
         MarketDataSubscriptionLevel.TradedVolume,

@@ -8,6 +8,7 @@ using QUAREVIA.Framework.UI.Rendering;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
 using QUAREVIA.Market.UI.Widget.CurveBase.Manager;
 using Color = QUAREVIA.Framework.UI.Rendering.Color;
+using AppearanceStyle = QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle;
 
 namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
 {

@@ -31,6 +31,7 @@ using System.Windows.Forms;
 using Color = QUAREVIA.Framework.UI.Rendering.Color;
 using HorizontalScale = QUAREVIA.Market.UI.Widget.CurveBase.Scales.HorizontalScale;
 using VerticalScale = QUAREVIA.Framework.UI.Charting.Scales.VerticalScale;
+using AppearanceStyle = QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle;
 
 namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
 {

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using QUAREVIA.Framework.UI.Controls.Utility;
 using CheckBox = QUAREVIA.Framework.UI.Controls.CheckBox.CheckBox;
+using EventsHelper = QUAREVIA.Framework.Core.Utility.EventsHelper;
 
 #endregion
 

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using QUAREVIA.Framework.UI.Controls.Utility;
 using QUAREVIA.Monitor.Domain.Data;
+using EventsHelper = QUAREVIA.Framework.Core.Utility.EventsHelper;
 
 namespace QUAREVIA.Monitor.UI.Domain.Preferences
 {

@@ -452,7 +452,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
                 _priceVolumeTableElement.DisplayedElements |= PriceVolumeTable.DisplayedElements.SymbolLabelInHorizontalClickArea;
             }
 
-            if (_style.NativeTradedVolumeDisplay != LabelDisplay.None
+            if (_style.NativeTradedVolumeDisplay != ETradedVolumeDisplaySettings.None
                 && _style.LayoutOrientation == Orientation.Horizontal)
             {
                 _priceVolumeTableElement.DisplayedElements |= PriceVolumeTable.DisplayedElements.NativeTradedVolumeBarInHorizontalClickArea;
