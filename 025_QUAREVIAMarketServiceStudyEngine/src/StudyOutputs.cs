@@ -9,6 +9,7 @@ using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Framework.Service.PriceFormattingContract;
 using QUAREVIA.Market.Service.StudyEngine.Expression;
 using QUAREVIA.Market.Service.StudyEngineContract;
+using ColorConverter = QUAREVIA.Framework.Core.Utility.ColorConverter;
 
 namespace QUAREVIA.Market.Service.StudyEngine
 {

@@ -176,11 +176,11 @@ namespace QUAREVIA.Market.Service.LabelComponents
 
             // When several change bits are set, up wins over down and down over even.
             NetChangeType netChangeType = isFlagSet(optionPriceStatus.Value, OptionPriceStatus.NetUp)
-                                          ? NetChangeType.Up
+                                          ? NetChangeType.Positive
                                           : isFlagSet(optionPriceStatus.Value, OptionPriceStatus.NetDown)
-                                            ? NetChangeType.Down
+                                            ? NetChangeType.Negative
                                             : isFlagSet(optionPriceStatus.Value, OptionPriceStatus.NetEven)
-                                              ? NetChangeType.Even
+                                              ? NetChangeType.Flat
                                               : NetChangeType.None;
             bool isOld = isFlagSet(optionPriceStatus.Value, OptionPriceStatus.Old);
             bool isStale = isFlagSet(optionPriceStatus.Value, OptionPriceStatus.Stale);

@@ -177,7 +177,7 @@ namespace QUAREVIA.Market.UI.StudyEngineUtility
             else
             {
                 chartStudyManager = _studyFactory.CreateStudyManager(studyManager.BuildChartSpecification(),
-                    studyManager.Symbol);
+                    studyManager.Symbol, null);
             }
 
             // The manager created here is disposed by the overload after the view has been set up.

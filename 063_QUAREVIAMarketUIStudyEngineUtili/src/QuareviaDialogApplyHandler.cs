@@ -12,10 +12,10 @@ namespace QUAREVIA.Market.UI.StudyEngineUtility
         /// <summary>
         /// Constructor for QuareviaDialogApplyHandler.
         /// </summary>
-        /// <param name="onApplyCallback">Delegate which will be invoked on Apply.</param>
-        public QuareviaDialogApplyHandler(OnApplyDelegate onApplyCallback)
+        /// <param name="onApplyDelegate">Delegate which will be invoked on Apply.</param>
+        public QuareviaDialogApplyHandler(OnApplyDelegate onApplyDelegate)
         {
-            _onApplyCallback = onApplyCallback;
+            _onApplyCallback = onApplyDelegate;
         }
 
         #region implementation of ICQGDialogApplyHandler

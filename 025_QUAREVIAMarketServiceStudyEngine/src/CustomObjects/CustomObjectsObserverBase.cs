@@ -71,7 +71,7 @@ namespace QUAREVIA.Market.Service.StudyEngine.CustomObjects
             add
             {
                 var handler = value.EnsureArgumentNotNull("value");
-                var newValue = (DataEventHandler<Guid>)_newCustomObjectAdded.AddUniqueSubscriber(handler);
+                var newValue = (DataEventHandler<Guid>)EventsHelper.AddUniqueSubscriber(_newCustomObjectAdded, handler);
                 updateNewCustomObjectSubscription(newValue);
             }
 

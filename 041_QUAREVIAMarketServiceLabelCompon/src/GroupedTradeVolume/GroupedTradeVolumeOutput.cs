@@ -11,6 +11,7 @@ using QUAREVIA.Framework.Service.PriceFormatting;
 using QUAREVIA.Framework.Service.PriceFormattingContract;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Domain.Data.Output;
+using PriceScale = QUAREVIA.Framework.Domain.Data.TimeSeries.PriceScale;
 
 namespace QUAREVIA.Market.Service.LabelComponents.GroupedTradeVolume
 {
