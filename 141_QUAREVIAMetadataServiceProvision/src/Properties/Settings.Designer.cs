@@ -12,5 +12,15 @@ namespace QUAREVIA.Metadata.Service.Provisioning.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost/ProvisioningWS.asmx")]
+        public string ProvisioningWSUrl {
+            get {
+                return ((string)(this["ProvisioningWSUrl"]));
+            }
+        }
     }
 }

@@ -68,7 +68,7 @@ namespace QUAREVIA.Metadata.Service.Provisioning.Update
             {
                 applicationDir = applicationDir.Substring(0, applicationDir.LastIndexOf(POST_UPDATE_DIR));
             }
-            foreach (System.Xml.XmlNode node in data.AnyElement.ChildNodes)
+            foreach (global::System.Xml.XmlNode node in data.AnyElement.ChildNodes)
             {
                 // Element names are matched ignoring case. Unknown elements are ignored, and a
                 // repeated element overwrites the earlier value.
