@@ -366,8 +366,8 @@ namespace QUAREVIA.Market.UI.VisualParameters
             // This runs after base processing so it can rewrite the message result. The window
             // keeps the width last requested through SetBoundsCore, and the user cannot drag it
             // wider or narrower. Width changes only through code, such as adjustFormSize.
-            m.DisableHorizontalSizeTrackingOfWindow(_proposedWidth);
-            m.DisableHorizontalResizingOfWindow();
+            FormUtil.DisableHorizontalSizeTrackingOfWindow(ref m, _proposedWidth);
+            FormUtil.DisableHorizontalResizingOfWindow(ref m);
         }
 
         protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
@@ -426,7 +426,7 @@ namespace QUAREVIA.Market.UI.VisualParameters
             // code leave focus alone.
             if (e.CloseReason == CloseReason.UserClosing && _ownerWindow != null)
             {
-                _ownerWindow.Handle.ActivateForm();
+                FormUtil.ActivateForm(_ownerWindow.Handle);
             }
 
             base.OnFormClosed(e);

@@ -21,6 +21,8 @@ using BasicColor = QUAREVIA.Framework.UI.Controls.Types.BasicColors;
 
 namespace QUAREVIA.Market.UI.VisualParameters
 {
+    using VisualParameters = QUAREVIA.Market.Service.VisualParametersContract.VisualParameters;
+
     /// <summary>
     /// Container for all necessary grid info for creation child rows (e.g. inside new group)
     /// </summary>
@@ -506,6 +508,18 @@ namespace QUAREVIA.Market.UI.VisualParameters
                 usedColors.AddRange(childBuilder.GetUsedColors());
             }
             return usedColors;
+        }
+
+        /// <summary>
+        /// Gets the data cell of the given row at the given position counted from the first data
+        /// column of the grid; null when the row is missing or the cell is of another type.
+        /// </summary>
+        protected T GetDataCell<T>(Row row, int dataCellIndex) where T : Cell
+        {
+            if (row == null || _parentGridBulderInfo == null)
+                return null;
+
+            return row.Cells[_parentGridBulderInfo.FirstDataCellIndex + dataCellIndex] as T;
         }
 
         protected VisualParametersGridBuilder GetChildBuilder(int index)

@@ -130,7 +130,7 @@ namespace QUAREVIA.Market.UI.VisualParameters
 			{
 				return;
 			}
-			setToolTip(_filteringGroupOperatorComboBox, _gridBuilder.GetTooltip(FilteringGroupParameters.FilteringGroupOperator));
+			setToolTip(_filteringGroupOperatorComboBox, _gridBuilder.GetTooltip(FilteringGroupParameters.GroupOperator));
 			setToolTip(_plusButton, _gridBuilder.Metadata.PlusButtonMetadata.ToolTip);
 		}
 
@@ -203,8 +203,8 @@ namespace QUAREVIA.Market.UI.VisualParameters
 		private void intializeFilteringGroupOperatorPanel()
 		{
 			_filteringGroupOperatorPanel.BackColor = _gridBuilder.BackColor;
-			_filteringGroupOperatorPrefixLabel.Text = _gridBuilder.GetCaption(FilteringGroupParameters.FilteringGroupOperatorPrefix);
-			_filteringGroupOperatorPostfixLabel.Text = _gridBuilder.GetCaption(FilteringGroupParameters.FilteringGroupOperatorPostfix);
+			_filteringGroupOperatorPrefixLabel.Text = _gridBuilder.GetCaption(FilteringGroupParameters.GroupOperatorPrefix);
+			_filteringGroupOperatorPostfixLabel.Text = _gridBuilder.GetCaption(FilteringGroupParameters.GroupOperatorPostfix);
 			intializeFilteringGroupOperatorComboBox();
 			initializePlusButton();
 		}
@@ -250,7 +250,7 @@ namespace QUAREVIA.Market.UI.VisualParameters
 			_filteringGroupOperatorComboBox.TextRegionStyle = new AlgorythmicButtonStyle(_gridBuilder);
 			_filteringGroupOperatorComboBox.AutoDropDownWidth = false;
 			_filteringGroupOperatorComboBox.ForceFocusRectangle = true;
-			var filteringGroupOperators = _gridBuilder.Metadata.GroupOperatorCaptions.Keys.ListDynamicCast<string, object>().ToArray();
+			var filteringGroupOperators = CollectionsUtil.ListDynamicCast<string, object>(_gridBuilder.Metadata.GroupOperatorCaptions.Keys).ToArray();
 			_filteringGroupOperatorComboBox.Items.AddRange(filteringGroupOperators);
 		}
 

@@ -36,6 +36,13 @@ namespace QUAREVIA.Market.Service.VisualParametersContract
 		public string[] Parameters
 		{
 			get { return _parameters; }
+			set
+			{
+				// The array keeps its slots; the given values are copied in and the slots past
+				// them are cleared.
+				for (int i = 0; i < _parameters.Length; i++)
+					_parameters[i] = (value != null && i < value.Length) ? value[i] : null;
+			}
 		}
 
 		/// <summary>

@@ -227,7 +227,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
       // The first cell of each row is its caption cell, and metadata gives it its caption and
       // tooltip.
-      ApplyCellMetadata(_basicColoringRow.Cells[0], BasicFormattingGroupParameters.ShowIcon);
+      ApplyCellMetadata(_basicColoringRow.Cells[0], BasicFormattingGroupParameters.BasicColoring);
       ApplyCellMetadata(ForeColorCell, BasicFormattingGroupParameters.ForeColor);
       ApplyCellMetadata(BackColorCell, BasicFormattingGroupParameters.BackColor);
       // Both colour cells offer a "no colour" option, which maps to the Is*ColorUsed flags.
@@ -271,38 +271,38 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         Data.BackColor,
         Data.IsValueKnown(BasicFormattingGroupParameters.BackColor),
         Data.IsBackColorUsed,
-        Data.IsValueKnown(BasicFormattingGroupParameters.IsBackColorUsed));
+        Data.IsValueKnown(BasicFormattingGroupParameters.BackColorUsed));
       var colorPick = (ColorPick)BackColorCell.Value;
       if (colorPick.Color != dataColorPick.Color)
       {
         Data.BackColor = colorPick.Color;
         Data.IsBackColorUsed = true;
         Data.SetValueKnownState(BasicFormattingGroupParameters.BackColor, true);
-        Data.SetValueKnownState(BasicFormattingGroupParameters.IsBackColorUsed, true);
+        Data.SetValueKnownState(BasicFormattingGroupParameters.BackColorUsed, true);
       }
       else if (colorPick.NoColor != dataColorPick.NoColor)
       {
         Data.IsBackColorUsed = !colorPick.NoColor;
-        Data.SetValueKnownState(BasicFormattingGroupParameters.IsBackColorUsed, true);
+        Data.SetValueKnownState(BasicFormattingGroupParameters.BackColorUsed, true);
       }
 
       dataColorPick = createColorPick(
         Data.ForeColor,
         Data.IsValueKnown(BasicFormattingGroupParameters.ForeColor),
         Data.IsForeColorUsed,
-        Data.IsValueKnown(BasicFormattingGroupParameters.IsForeColorUsed));
+        Data.IsValueKnown(BasicFormattingGroupParameters.ForeColorUsed));
       colorPick = (ColorPick)ForeColorCell.Value;
       if (colorPick.Color != dataColorPick.Color)
       {
         Data.ForeColor = colorPick.Color;
         Data.IsForeColorUsed = true;
         Data.SetValueKnownState(BasicFormattingGroupParameters.ForeColor, true);
-        Data.SetValueKnownState(BasicFormattingGroupParameters.IsForeColorUsed, true);
+        Data.SetValueKnownState(BasicFormattingGroupParameters.ForeColorUsed, true);
       }
       else if (colorPick.NoColor != dataColorPick.NoColor)
       {
         Data.IsForeColorUsed = !colorPick.NoColor;
-        Data.SetValueKnownState(BasicFormattingGroupParameters.IsForeColorUsed, true);
+        Data.SetValueKnownState(BasicFormattingGroupParameters.ForeColorUsed, true);
       }
 
       string savedFontFamily = Data.FontFamily;
@@ -372,12 +372,12 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         Data.BackColor,
         Data.IsValueKnown(BasicFormattingGroupParameters.BackColor),
         Data.IsBackColorUsed,
-        Data.IsValueKnown(BasicFormattingGroupParameters.IsBackColorUsed));
+        Data.IsValueKnown(BasicFormattingGroupParameters.BackColorUsed));
       ForeColorCell.Value = createColorPick(
         Data.ForeColor,
         Data.IsValueKnown(BasicFormattingGroupParameters.ForeColor),
         Data.IsForeColorUsed,
-        Data.IsValueKnown(BasicFormattingGroupParameters.IsForeColorUsed));
+        Data.IsValueKnown(BasicFormattingGroupParameters.ForeColorUsed));
       // An inactive family shows as blank. If its value is known, it shows the none caption
       // instead, so "known but none" looks different from indeterminate.
       FontFamilyCell.Value = Data.IsFontFamilyActive ? Data.FontFamily : null;

@@ -12,6 +12,7 @@ using QUAREVIA.Framework.UI.Controls.Utility;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows;
+using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Market.Service.VisualParametersContract.Heatmap;
 
 namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders

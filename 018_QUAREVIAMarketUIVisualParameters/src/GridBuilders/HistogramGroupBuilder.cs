@@ -14,10 +14,11 @@ using QUAREVIA.Framework.UI.Controls.VerticalLayout.CellFactories;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows;
 using QUAREVIA.Market.Service.VisualParametersContract;
-using Metadata = QUAREVIA.Market.Service.VisualParametersContract.Histogram.IHistogramGroupMetadata;
 
 namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 {
+    using Metadata = QUAREVIA.Market.Service.VisualParametersContract.Histogram.IHistogramGroupMetadata;
+
     /// <summary>
     /// Edits the histogram section: positive and negative bar colours, bar thickness, axis position
     /// and the bars-only flag. It reads from and writes to VisualParameters.Histogram.
@@ -143,25 +144,25 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             coloringTitlePositiveCell.Padding = cellPadding;
             coloringTitleNegativeCell.Padding = cellPadding;
 
-            ApplyCellMetadata(coloringTitlePositiveCell, Service.VisualParametersContract.Histogram.HistogramGroupParameters.PositiveBarCaption);
-            ApplyCellMetadata(coloringTitleNegativeCell, Service.VisualParametersContract.Histogram.HistogramGroupParameters.NegativeBarCaption);
-            ApplyCellMetadata(_coloringRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.BarColoring);
-            ApplyCellMetadata(_barThicknessRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.BarThickness);
+            ApplyCellMetadata(coloringTitlePositiveCell, Service.VisualParametersContract.Histogram.HistogramGroupParameters.PositiveColor);
+            ApplyCellMetadata(coloringTitleNegativeCell, Service.VisualParametersContract.Histogram.HistogramGroupParameters.NegativeColor);
+            ApplyCellMetadata(_coloringRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.ColorLabel);
+            ApplyCellMetadata(_barThicknessRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.ThicknessOfBars);
             // Default shown until DoAttachToData loads stored values.
             BarThicknessCell.Value = Metadata.BarsThicknessCaptions[Service.VisualParametersContract.Histogram.HistogramBarsThickness.Medium];
-            ApplyCellMetadata(_axisAlignmentRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.AxisLocation);
+            ApplyCellMetadata(_axisAlignmentRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.LocationOfAxis);
             // Keeps one axis button always selected, so the int cast in DoUpdateDataFromGrid has a
             // value to read.
             AxisAlignmentCell.CanBeToggledOffByUser = false;
-            AxisAlignmentCell.Value = _axisAlignmentMap[Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.CenterLeftRight];
-            ApplyCellMetadata(_displayModeRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.Displaymode);
-            ApplyCellMetadata(_displayModeRow.Cells[1], Service.VisualParametersContract.Histogram.HistogramGroupParameters.Displaymode);
+            AxisAlignmentCell.Value = _axisAlignmentMap[Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.LeftRight];
+            ApplyCellMetadata(_displayModeRow.Cells[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.ShowBarsOnly);
+            ApplyCellMetadata(_displayModeRow.Cells[1], Service.VisualParametersContract.Histogram.HistogramGroupParameters.ShowBarsOnly);
             // Button order 0..3 is Left, Center, CenterLeftRight, Right, matching
             // _axisAlignmentMap.
-            ApplyCellMetadata(AxisAlignmentCell.Buttons[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.LeftAxisPosition);
-            ApplyCellMetadata(AxisAlignmentCell.Buttons[1], Service.VisualParametersContract.Histogram.HistogramGroupParameters.CenterAxisPosition);
-            ApplyCellMetadata(AxisAlignmentCell.Buttons[2], Service.VisualParametersContract.Histogram.HistogramGroupParameters.CenterLeftRightAxisPosition);
-            ApplyCellMetadata(AxisAlignmentCell.Buttons[3], Service.VisualParametersContract.Histogram.HistogramGroupParameters.RightAxisPosition);
+            ApplyCellMetadata(AxisAlignmentCell.Buttons[0], Service.VisualParametersContract.Histogram.HistogramGroupParameters.LocationOfAxisAllLeft);
+            ApplyCellMetadata(AxisAlignmentCell.Buttons[1], Service.VisualParametersContract.Histogram.HistogramGroupParameters.LocationOfAxisCenter);
+            ApplyCellMetadata(AxisAlignmentCell.Buttons[2], Service.VisualParametersContract.Histogram.HistogramGroupParameters.LocationOfAxisLeftRight);
+            ApplyCellMetadata(AxisAlignmentCell.Buttons[3], Service.VisualParametersContract.Histogram.HistogramGroupParameters.LocationOfAxisAllRight);
         }
 
         protected override void DoUpdateDataFromGrid()
@@ -231,10 +232,10 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         private static IReadOnlyDualMap<int, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation> createAxisAlignmentMap()
         {
             var result = new DualMap<int, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation>();
-            result.Add(0, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.Left);
+            result.Add(0, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.AllLeft);
             result.Add(1, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.Center);
-            result.Add(2, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.CenterLeftRight);
-            result.Add(3, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.Right);
+            result.Add(2, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.LeftRight);
+            result.Add(3, Market.Service.VisualParametersContract.Histogram.HistogramAxisLocation.AllRight);
             return result;
         }
     }

@@ -9,11 +9,12 @@ using QUAREVIA.Framework.UI.Controls.VerticalLayout.CellFactories;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows;
 using QUAREVIA.Market.Service.VisualParametersContract.MarketDepthColoring;
-using Metadata = QUAREVIA.Market.Service.VisualParametersContract.MarketDepthColoring.IMarketDepthColoringGroupMetadata;
 using QUAREVIA.Market.Service.VisualParametersContract;
 
 namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 {
+    using Metadata = QUAREVIA.Market.Service.VisualParametersContract.MarketDepthColoring.IMarketDepthColoringGroupMetadata;
+
     /// <summary>
     /// Edits market depth shading: start colour, an optional text colour and the gradient
     /// direction. It reads from and writes to VisualParameters.MarketDepthColoring.
@@ -95,8 +96,8 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             ForeColorCell.HasNoColorOption = true;
             ForeColorCell.ColorChipType = Framework.UI.Controls.ColorPicker.ColorChipType.ForeColor;
             // Applies metadata to the first cell of each row.
-            ApplyCellMetadata(_startColorRow.Cells[0], MarketDepthColoringParameters.Color);
-            ApplyCellMetadata(_gradientDirectionRow.Cells[0], MarketDepthColoringParameters.GradientType);
+            ApplyCellMetadata(_startColorRow.Cells[0], MarketDepthColoringParameters.StartColor);
+            ApplyCellMetadata(_gradientDirectionRow.Cells[0], MarketDepthColoringParameters.GradientDirection);
         }
 
         protected override void DoUpdateDataFromGrid()

@@ -20,6 +20,8 @@ using QUAREVIA.Market.Service.VisualParametersContract.Filtering;
 
 namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 {
+    using VisualParameters = QUAREVIA.Market.Service.VisualParametersContract.VisualParameters;
+
     internal sealed class SimpleConditionBuilder : GroupBuilderBase<SimpleCondition, ISimpleConditionMetadata, SimpleConditionParameters>
     {
         private const string CROSS_BUTTON_IMAGE_RESOURCE = @"cross_button.png";
@@ -174,8 +176,8 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         protected override void ProcessColorsConflict(ICollection<Color> duplicatedColors)
         {
             bool applied = IsDataApplied;
-            MarkConflictedCell(ForeColorCell, duplicatedColors, GetTooltip(SimpleConditionParameters.ForeColor), applied);
-            MarkConflictedCell(BackColorCell, duplicatedColors, GetTooltip(SimpleConditionParameters.BackColor), applied);
+            MarkConflictedCell(ForeColorCell, duplicatedColors, GetTooltip(SimpleConditionParameters.ForegroundColor), applied);
+            MarkConflictedCell(BackColorCell, duplicatedColors, GetTooltip(SimpleConditionParameters.BackgroundColor), applied);
 
             // The cells are marked before the base class handles the conflict.
             base.ProcessColorsConflict(duplicatedColors);
@@ -201,7 +203,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             _groupRow.ChildRows.AddRange(DataRows);
             // DataRows builds a new array on each call but always over the same two rows, so
             // subscribe and unsubscribe touch the same rows.
-            AdjustSubscriptionToCellValueChanged(subscribe: true, DataRows);
+            AdjustSubscriptionToCellValueChanged(toSubscribe: true, DataRows);
 
             _conditionOperatorRow.CellMouseWheel += conditionOperatorRowCellMouseWheel;
 
@@ -217,7 +219,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
             // Unsubscription must happen before the row fields below are cleared, because DataRows
             // reads them.
-            AdjustSubscriptionToCellValueChanged(subscribe: false, DataRows);
+            AdjustSubscriptionToCellValueChanged(toSubscribe: false, DataRows);
 
             _conditionOperatorRow.CellMouseWheel -= conditionOperatorRowCellMouseWheel;
             _conditionOperatorRow = null;
@@ -247,9 +249,9 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
             // The whole coloring row carries the combined metadata; each color cell then gets its
             // own.
-            ApplyCellMetadata(_conditionColoringRow.Cells[0], SimpleConditionParameters.ForeColor | SimpleConditionParameters.BackColor);
-            ApplyCellMetadata(ForeColorCell, SimpleConditionParameters.ForeColor);
-            ApplyCellMetadata(BackColorCell, SimpleConditionParameters.BackColor);
+            ApplyCellMetadata(_conditionColoringRow.Cells[0], SimpleConditionParameters.ForegroundColor | SimpleConditionParameters.BackgroundColor);
+            ApplyCellMetadata(ForeColorCell, SimpleConditionParameters.ForegroundColor);
+            ApplyCellMetadata(BackColorCell, SimpleConditionParameters.BackgroundColor);
             ForeColorCell.ColorChipType = ColorChipType.Text;
             // "No color" maps to the IsForeColorUsed/IsBackColorUsed flags being false.
             ForeColorCell.HasNoColorOption = true;

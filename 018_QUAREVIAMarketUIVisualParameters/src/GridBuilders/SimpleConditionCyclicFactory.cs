@@ -32,7 +32,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         public void UpdateMetadata(VisualParameters visualParameters)
         {
             var dataType = visualParameters == null || visualParameters.ConditionalColoring == null
-                ? DataType.Unspecified
+                ? DataType.None
                 : visualParameters.ConditionalColoring.DataType;
 
             // Returning early keeps the cycle position when the data type has not changed, so

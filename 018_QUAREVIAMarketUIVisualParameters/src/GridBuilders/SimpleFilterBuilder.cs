@@ -43,7 +43,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
             // Operator items start as those for an unspecified data type; attachToConditionData
             // and updateConditionDataFromGrid adjust them to the selected column's type.
-            var conditionOperatorCellItems = SimpleConditionBuilder.GetConditionOperatorCellItems(DataType.Unspecified, Metadata.ConditionOperatorCaptions);
+            var conditionOperatorCellItems = SimpleConditionBuilder.GetConditionOperatorCellItems(DataType.None, Metadata.ConditionOperatorCaptions);
             _simpleFilterRow = new Row(new SimpleFilterCellFactory(conditionOperatorCellItems, _crossButtonImageList));
             AdjustSubscriptionToCellValueChanged(true, _simpleFilterRow);
             _simpleFilterRow.CellMouseWheel += onSimpleFilterRowCellMouseWheel;
@@ -68,10 +68,10 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         protected override void InitializeGridCells(VisualParametersGridBulderInfo parentGridBulderInfo)
         {
             base.InitializeGridCells(parentGridBulderInfo);
-            ApplyCellMetadata(ColumnNameCell, SimpleFilterParameters.ColumnName);
-            ApplyCellMetadata(ColumnGroupNameCell, SimpleFilterParameters.ColumnGroupName);
-            ApplyCellMetadata(ConditionOperatorCell, SimpleFilterParameters.Operator);
-            ApplyCellMetadata(CrossButtonCell, SimpleFilterParameters.CrossButtonCell);
+            ApplyCellMetadata(ColumnNameCell, SimpleFilterParameters.ColumnTypeName);
+            ApplyCellMetadata(ColumnGroupNameCell, SimpleFilterParameters.ColumnGroupTypeName);
+            ApplyCellMetadata(ConditionOperatorCell, SimpleFilterParameters.ConditionOperatorName);
+            ApplyCellMetadata(CrossButtonCell, SimpleFilterParameters.RemoveConditionButton);
             ColumnNameCell.Control.MaxAutoDropDownWidth = MAXIMUM_AUTO_DROP_DOWN_WIDTH;
             ColumnGroupNameCell.Control.MaxAutoDropDownWidth = MAXIMUM_AUTO_DROP_DOWN_WIDTH;
             CrossButtonCell.ButtonClicked += onCrossButtonClick;
@@ -244,7 +244,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             {
                 return _simpleFilterCyclicFactory.Metadata.GetColumnDataType(columnId);
             }
-            return DataType.Unspecified;
+            return DataType.None;
         }
 
         private void initializeCrossButtonImageList()

@@ -14,6 +14,8 @@ using QUAREVIA.Framework.UI.Utility.Extensions;
 
 namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 {
+    using VisualParameters = QUAREVIA.Market.Service.VisualParametersContract.VisualParameters;
+
 	public abstract class SuperGroupBuilderBase<TData, TMetadata, TMetadaEnum> : GroupBuilderBase<TData, TMetadata, TMetadaEnum>
 		where TData : VisualParametersGroupBase, new()
 		where TMetadata : class, IVisualParametersGroupMetadata<TData, TMetadaEnum>

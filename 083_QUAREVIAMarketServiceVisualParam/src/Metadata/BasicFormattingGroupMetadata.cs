@@ -39,7 +39,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 			QUAREVIAUtils.VerifyArgumentNotNull(group, "group");
 			// Every parameter must be marked known; a group with any unknown value is never
 			// default, whatever its colours or font.
-			if (!group.IsValueKnown(BasicFormattingGroupParameters.ALL))
+			if (!group.IsValueKnown(BasicFormattingGroupParameters.All))
 				return false;
 
 			// check flags for known values
@@ -80,7 +80,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 
 			// Marking all values known must come last so that IsDefault, which checks this first,
 			// accepts the reset group.
-			group.SetValueKnownState(BasicFormattingGroupParameters.ALL, true);
+			group.SetValueKnownState(BasicFormattingGroupParameters.All, true);
 		}
 
 		/// <summary>
@@ -104,10 +104,10 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 					return new VisualParametersMetadataBase(string.Empty, Resources.BasicFormattingGroupForegroundLabelTooltip);
 				case BasicFormattingGroupParameters.BackColor:
 					return new VisualParametersMetadataBase(string.Empty, Resources.BasicFormattingGroupBackgroundLabelTooltip);
-				case BasicFormattingGroupParameters.AllColoring:
+				case BasicFormattingGroupParameters.BasicColoring:
 					return new VisualParametersMetadataBase(Resources.BasicFormattingGroupColoringLabel,
 						Resources.BasicFormattingGroupColoringLabelTooltip);
-				case BasicFormattingGroupParameters.Font:
+				case BasicFormattingGroupParameters.FontHeader:
 					return new VisualParametersMetadataBase(Resources.BasicFormattingGroupFontHeaderLabel, string.Empty);
 				case BasicFormattingGroupParameters.FontFamily:
 					return new VisualParametersMetadataBase(Resources.BasicFormattingGroupFontFamilyLabel,

@@ -72,7 +72,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 			{
 				// The group node itself has no metadata of its own, and callers must handle the
 				// null.
-				case HistogramGroupParameters.Group:
+				case HistogramGroupParameters.None:
 					return null;
 
 				case HistogramGroupParameters.PositiveColor:
@@ -81,30 +81,30 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 				case HistogramGroupParameters.NegativeColor:
 					return new VisualParametersMetadataBase(Resources.HistogramGroupNegativeColorLabel, Resources.HistogramGroupNegativeColorLabelTooltip);
 
-				case HistogramGroupParameters.Colors:
+				case HistogramGroupParameters.ColorLabel:
 					return new VisualParametersMetadataBase(Resources.HistogramGroupColorLabel, Resources.HistogramGroupColorLabelTooltip);
 
-				case HistogramGroupParameters.Thickness:
+				case HistogramGroupParameters.ThicknessOfBars:
 					return new VisualParametersMetadataBase(Resources.HistogramGroupThiknessLabel, Resources.HistogramGroupThiknessLabelTooltip);
 
-				case HistogramGroupParameters.AxisLocation:
+				case HistogramGroupParameters.LocationOfAxis:
 					return new VisualParametersMetadataBase(Resources.HistogramGroupLocationOfAxisLabel, Resources.HistogramGroupLocationOfAxisLabelTooltip);
 
-				case HistogramGroupParameters.ToShowBarsOnly:
+				case HistogramGroupParameters.ShowBarsOnly:
 					return new VisualParametersMetadataBase(Resources.HistogramGroupShowBarsOnlyLabel, Resources.HistogramGroupShowBarsOnlyLabelTooltip);
 
 				// The axis position options are shown without a caption, so only their tooltips
 				// identify them.
-				case HistogramGroupParameters.AxisLocationLeftRight:
+				case HistogramGroupParameters.LocationOfAxisLeftRight:
 					return new VisualParametersMetadataBase(string.Empty, Resources.HistogramGroupLocationOfAxisLeftRightTooltip);
 
-				case HistogramGroupParameters.AxisLocationAllLeft:
+				case HistogramGroupParameters.LocationOfAxisAllLeft:
 					return new VisualParametersMetadataBase(string.Empty, Resources.HistogramGroupLocationOfAxisAllLeftTooltip);
 
-				case HistogramGroupParameters.AxisLocationCenter:
+				case HistogramGroupParameters.LocationOfAxisCenter:
 					return new VisualParametersMetadataBase(string.Empty, Resources.HistogramGroupLocationOfAxisCenterTooltip);
 
-				case HistogramGroupParameters.AxisLocationAllRight:
+				case HistogramGroupParameters.LocationOfAxisAllRight:
 					return new VisualParametersMetadataBase(string.Empty, Resources.HistogramGroupLocationOfAxisAllRightTooltip);
 			}
 

@@ -48,12 +48,12 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
          switch (parameter)
          {
             // No metadata is given for the enable switch; callers must handle a null result.
-            case MarketDepthColoringParameters.GroupEnabled:
+            case MarketDepthColoringParameters.None:
                return null;
             case MarketDepthColoringParameters.StartColor:
                return new VisualParametersMetadataBase(
                   Resources.MarketDepthColoringGroupColorLabel, string.Empty);
-            case MarketDepthColoringParameters.Direction:
+            case MarketDepthColoringParameters.GradientDirection:
                return new VisualParametersMetadataBase(
                   Resources.MarketDepthColoringGroupGradientLabel, string.Empty);
             default:

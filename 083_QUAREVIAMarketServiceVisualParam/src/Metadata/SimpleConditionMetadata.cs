@@ -78,7 +78,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 		{
 			switch (parameter)
 			{
-				case SimpleConditionParameters.Group:
+				case SimpleConditionParameters.None:
 					return null;
 
 				case SimpleConditionParameters.Operator:
@@ -87,16 +87,16 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 					QUAREVIAUtils.VerifyArgumentNotNull(group, "group");
 					return new VisualParametersMetadataBase(formatOperator(group.Operator), Resources.SimpleConditionOperatorTooltip);
 
-				case SimpleConditionParameters.ForeColor:
+				case SimpleConditionParameters.ForegroundColor:
 					return new VisualParametersMetadataBase(string.Empty, Resources.SimpleConditionTextColorLabelTooltip);
 
-				case SimpleConditionParameters.BackColor:
+				case SimpleConditionParameters.BackgroundColor:
 					return new VisualParametersMetadataBase(string.Empty, Resources.SimpleConditionBackgroundColorLabelTooltip);
 
 				case SimpleConditionParameters.Colors:
 					return new VisualParametersMetadataBase(Resources.SimpleConditionColorLabel, Resources.SimpleConditionColorLabelTooltip);
 
-				case SimpleConditionParameters.Value:
+				case SimpleConditionParameters.Header:
 				{
 					QUAREVIAUtils.VerifyArgumentNotNull(group, "group");
 					// The header text depends on the current operator and its values, so it is

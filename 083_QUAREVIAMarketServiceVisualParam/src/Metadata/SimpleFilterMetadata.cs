@@ -66,11 +66,11 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 			{
 				case SimpleFilterParameters.ColumnTypeName:
 					return new VisualParametersMetadataBase(string.Empty, Properties.Resources.SimpleFilterColumnTypeNameTooltip);
-				case SimpleFilterParameters.GroupTypeName:
+				case SimpleFilterParameters.ColumnGroupTypeName:
 					return new VisualParametersMetadataBase(string.Empty, Properties.Resources.SimpleFilterColumnGroupTypeNameTooltip);
-				case SimpleFilterParameters.Operator:
+				case SimpleFilterParameters.ConditionOperatorName:
 					return new VisualParametersMetadataBase(string.Empty, Properties.Resources.SimpleFilterConditionOperatorTooltip);
-				case SimpleFilterParameters.RemoveButton:
+				case SimpleFilterParameters.RemoveConditionButton:
 					return new VisualParametersMetadataBase(string.Empty, Properties.Resources.SimpleFilterRemoveConditionButtonTooltip);
 				default:
 					return new VisualParametersMetadataBase(string.Empty, string.Empty);

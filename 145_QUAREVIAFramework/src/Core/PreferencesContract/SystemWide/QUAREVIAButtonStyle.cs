@@ -27,6 +27,9 @@ namespace QUAREVIA.Framework.Core.PreferencesContract.SystemWide
         Balanced,
 
         /// <summary>Subdued.</summary>
-        Subdued
+        Subdued,
+
+        /// <summary>Three-dimensional (raised) buttons.</summary>
+        _3D
     }
 }
