@@ -30,16 +30,16 @@ internal sealed class AggregationModelCOM(Trading.Parameters.Aggregation.Model a
 
 		foreach (Trading.Parameters.Aggregation.Leg leg in _aggregationModel.Legs)
 		{
-			buyLegs.Add(Converter.Convert(leg, TradeSide.Buy));
-			sellLegs.Add(Converter.Convert(leg, TradeSide.Sell));
+			buyLegs.Add(Converter.Convert(leg, TradeSide.Buys));
+			sellLegs.Add(Converter.Convert(leg, TradeSide.Sells));
 		}
 
 		// Overfill management is converted by enum member name and throws NotSupportedException if
 		// the COM enum has no matching name.
 		AggregationModelSideParametersCOM buyParameters = new(Converter.ConvertEnum<AggregationOverfillManagement>(
-			_aggregationModel.GetOverfillManagement(TradeSide.Buy)), buyLegs.ToArray());
+			_aggregationModel.GetOverfillManagement(TradeSide.Buys)), buyLegs.ToArray());
 		AggregationModelSideParametersCOM sellParameters = new(Converter.ConvertEnum<AggregationOverfillManagement>(
-			_aggregationModel.GetOverfillManagement(TradeSide.Sell)), sellLegs.ToArray());
+			_aggregationModel.GetOverfillManagement(TradeSide.Sells)), sellLegs.ToArray());
 		AggregationModelParametersCOM parametersCOM =
 			new AggregationModelParametersCOM(_aggregationModel.Symbol, _aggregationModel.IsQFormula, buyParameters, sellParameters)
 			{

@@ -10,7 +10,7 @@ namespace QUAREVIA.Trading.Parameters.COMWrappers;
 /// </summary>
 internal sealed class AggregationModelParametersCOM(string symbolName, bool isQFormula,
 	AggregationModelSideParametersCOM buyParameters, AggregationModelSideParametersCOM sellParameters)
-	: SymbolModelParametersCOM(symbolName, isQFormula), Aggregation.IAggregationModelParameters
+	: SymbolModelParametersCOM(symbolName, isQFormula), IAggregationModelParameters
 {
 	private readonly AggregationModelSideParametersCOM _buyParameters =
 		QUAREVIAUtils.EnsureArgumentNotNull(buyParameters, "buyParameters");

@@ -15,76 +15,76 @@ namespace QUAREVIA.Trading.Parameters.COMWrappers;
 
 internal static class Converter
 {
-	public static T Convert<T>(T value) => value;
+	public static T Convert<T>(this T value) => value;
 
 	/// <summary>
 	/// Maps only the three known styles; any other value throws instead of falling back to a
 	/// default.
 	/// </summary>
-	public static AppearanceStyle Convert(ChromeStyle chromeStyle)
+	public static AppearanceStyle Convert(this ChromeStyle chromeStyle)
 	{
 		switch (chromeStyle)
 		{
 			case ChromeStyle.Flat:
 				return AppearanceStyle.Flat;
-			case ChromeStyle.Office2007:
+			case ChromeStyle.SubtleGradient:
 				return AppearanceStyle.Office2007;
-			case ChromeStyle.Office2010:
+			case ChromeStyle.DoubleGradient:
 				return AppearanceStyle.Office2010;
 			default:
 				throw new NotSupportedException("Chrome style " + chromeStyle + " is not supported.");
 		}
 	}
 
-	public static ChromeStyle Convert(AppearanceStyle appearanceStyle)
+	public static ChromeStyle Convert(this AppearanceStyle appearanceStyle)
 	{
 		switch (appearanceStyle)
 		{
 			case AppearanceStyle.Flat:
 				return ChromeStyle.Flat;
 			case AppearanceStyle.Office2007:
-				return ChromeStyle.Office2007;
+				return ChromeStyle.SubtleGradient;
 			case AppearanceStyle.Office2010:
-				return ChromeStyle.Office2010;
+				return ChromeStyle.DoubleGradient;
 			default:
 				throw new NotSupportedException("Appearance style " + appearanceStyle + " is not supported.");
 		}
 	}
 
 	/// <summary>
-	/// Unknown sizes fall back to N11 rather than throwing, unlike the style conversions.
+	/// Unknown sizes fall back to ExtraSmall rather than throwing, unlike the style conversions.
 	/// </summary>
-	public static COMInterop.FontSize Convert(FontSize fontSize)
+	public static COMInterop.FontSize Convert(this FontSize fontSize)
 	{
 		switch (fontSize)
 		{
-			case FontSize.N11:
-				return COMInterop.FontSize.N11;
-			case FontSize.N12:
-				return COMInterop.FontSize.N12;
-			case FontSize.N13:
-				return COMInterop.FontSize.N13;
-			case FontSize.N14:
-				return COMInterop.FontSize.N14;
+			case FontSize.ExtraSmall:
+				return COMInterop.FontSize.ExtraSmall;
+			case FontSize.Small:
+				return COMInterop.FontSize.Small;
+			case FontSize.Medium:
+				return COMInterop.FontSize.Medium;
+			case FontSize.Large:
+				return COMInterop.FontSize.Large;
 			default:
-				return COMInterop.FontSize.N11;
+				return COMInterop.FontSize.ExtraSmall;
 		}
 	}
 
-	public static FontSize Convert(COMInterop.FontSize fontSize)
+	public static FontSize Convert(this COMInterop.FontSize fontSize)
 	{
 		switch (fontSize)
 		{
-			case COMInterop.FontSize.N11:
-				return FontSize.N11;
-			case COMInterop.FontSize.N12:
-				return FontSize.N12;
-			case COMInterop.FontSize.N13:
-				return FontSize.N13;
-			case COMInterop.FontSize.N14:
-				return FontSize.N14;
+			case COMInterop.FontSize.ExtraSmall:
+				return FontSize.ExtraSmall;
+			case COMInterop.FontSize.Small:
+				return FontSize.Small;
+			case COMInterop.FontSize.Medium:
+				return FontSize.Medium;
+			case COMInterop.FontSize.Large:
+				return FontSize.Large;
 			default:
-				return FontSize.N11;
+				return FontSize.ExtraSmall;
 		}
 	}
 
@@ -92,7 +92,7 @@ internal static class Converter
 	/// Converts between two enum types by member name, not by numeric value, so both enums must use
 	/// the same member names.
 	/// </summary>
-	public static T ConvertEnum<T>(Enum value)
+	public static T ConvertEnum<T>(this Enum value)
 	{
 		Type enumType = typeof(T);
 
@@ -122,7 +122,7 @@ internal static class Converter
 	/// Null stays null, and an empty array gives an empty array; each element is an OLE colour
 	/// value.
 	/// </summary>
-	public static System.Drawing.Color[] Convert(int[] colorRefs)
+	public static System.Drawing.Color[] Convert(this int[] colorRefs)
 	{
 		if (colorRefs == null)
 		{
@@ -142,7 +142,7 @@ internal static class Converter
 	/// <summary>
 	/// Turns colours into OLE values for COM; null stays null.
 	/// </summary>
-	public static int[] Convert(System.Drawing.Color[] colors)
+	public static int[] Convert(this System.Drawing.Color[] colors)
 	{
 		if (colors == null)
 		{
@@ -163,7 +163,7 @@ internal static class Converter
 	/// Builds the COM spread leg; nullable settings become a value plus an Override flag that is
 	/// true only when the source had a value.
 	/// </summary>
-	public static SpreadLeg Convert(Trading.Parameters.Spread.Leg leg)
+	public static SpreadLeg Convert(this Trading.Parameters.Spread.Leg leg)
 	{
 		QUAREVIAUtils.VerifyArgumentNotNull(leg, "leg");
 
@@ -180,7 +180,7 @@ internal static class Converter
 			IgnoreObservedMarkets = leg.IgnoreObservedMarkets,
 			WorkingThreshold = leg.WorkingThreshold,
 			MinSizeIncrement = new DecimalValue(leg.MinSizeIncrement,
-				leg.MinSizeIncrementIsPercent ? ValueInterpretation.Percents : ValueInterpretation.UseDefault),
+				leg.MinSizeIncrementIsPercent ? ValueInterpretation.Percent : ValueInterpretation.Absolute),
 			ProportionAdjustment = leg.ProportionAdjustment,
 			DomUsageMode = ConvertEnum<COMInterop.Spread.SpreadDomUsageMode>(leg.DomUsageMode),
 		};
@@ -230,7 +230,7 @@ internal static class Converter
 	/// Reverses the spread leg conversion; optional settings are copied only when their Override
 	/// flag is set, so the leg keeps its own defaults otherwise.
 	/// </summary>
-	public static Trading.Parameters.Spread.Leg Convert(SpreadLeg spreadLeg)
+	public static Trading.Parameters.Spread.Leg Convert(this SpreadLeg spreadLeg)
 	{
 		VolumeFormatInfo volumeFormatInfo
 		= new VolumeFormatInfo(spreadLeg.VolumeDigitsCount, spreadLeg.VolumeFractDigitsCount, spreadLeg.VolumeMinSize);
@@ -254,7 +254,7 @@ internal static class Converter
 		leg.WorkingThreshold = spreadLeg.WorkingThreshold;
 		// Percent mode is set only for Percents; any other interpretation counts as an absolute
 		// value.
-		leg.MinSizeIncrementIsPercent = spreadLeg.MinSizeIncrement.Interpretation == ValueInterpretation.Percents;
+		leg.MinSizeIncrementIsPercent = spreadLeg.MinSizeIncrement.Interpretation == ValueInterpretation.Percent;
 		leg.MinSizeIncrement = spreadLeg.MinSizeIncrement.Value;
 		leg.ProportionAdjustment = spreadLeg.ProportionAdjustment;
 		leg.DomUsageMode = ConvertEnum<Trading.Parameters.Spread.DomUsageMode>(spreadLeg.DomUsageMode);
@@ -315,7 +315,7 @@ internal static class Converter
 	/// Extracts one side of a two-sided aggregation leg, since COM keeps buy and sell legs in
 	/// separate arrays.
 	/// </summary>
-	public static AggregationLeg Convert(Trading.Parameters.Aggregation.Leg leg, TradeSide side)
+	public static AggregationLeg Convert(this Trading.Parameters.Aggregation.Leg leg, TradeSide side)
 	{
 		QUAREVIAUtils.VerifyArgumentNotNull(leg, "leg");
 
@@ -343,7 +343,7 @@ internal static class Converter
 	/// Merges matching buy and sell legs into one leg. The name, size and volume format come from
 	/// the buy leg only.
 	/// </summary>
-	public static Trading.Parameters.Aggregation.Leg Convert(AggregationLeg aggregationLegBuy, AggregationLeg aggregationLegSell)
+	public static Trading.Parameters.Aggregation.Leg Convert(this AggregationLeg aggregationLegBuy, AggregationLeg aggregationLegSell)
 	{
 		VolumeFormatInfo volumeFormatInfo = new VolumeFormatInfo(
 			aggregationLegBuy.VolumeDigitsCount, aggregationLegBuy.VolumeFractDigitsCount, aggregationLegBuy.VolumeMinSize);
@@ -351,8 +351,8 @@ internal static class Converter
 		{
 			Size = aggregationLegBuy.Size
 		};
-		convertLegSide(leg, aggregationLegBuy, TradeSide.Buy);
-		convertLegSide(leg, aggregationLegSell, TradeSide.Sell);
+		convertLegSide(leg, aggregationLegBuy, TradeSide.Buys);
+		convertLegSide(leg, aggregationLegSell, TradeSide.Sells);
 		return leg;
 	}
 

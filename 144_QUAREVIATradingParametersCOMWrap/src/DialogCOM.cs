@@ -11,6 +11,7 @@ using QUAREVIA.Trading.ParametersContract;
 using QUAREVIA.Trading.Presentation.Parameters;
 using QUAREVIA.Trading.Presentation.ParametersContract;
 using QUAREVIA.Trading.UI.ParametersContract;
+using FontSize = QUAREVIA.Trading.Parameters.COMInterop.FontSize;
 
 namespace QUAREVIA.Trading.Parameters.COMWrappers
 {

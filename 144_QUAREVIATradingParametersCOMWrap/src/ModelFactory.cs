@@ -100,9 +100,9 @@ namespace QUAREVIA.Trading.Parameters.COMWrappers
 				var model = new Aggregation.Model(modelParameters.SymbolName, modelParameters.IsQFormula, legs,
 					enablements);
 				model.SymbolColor = modelParameters.SymbolColor.Convert<System.Drawing.Color>();
-				model.SetOverfillManagement(TradeSide.Buy,
+				model.SetOverfillManagement(TradeSide.Buys,
 					buyParameters.OverfillManagement.ConvertEnum<QUAREVIA.Trading.Parameters.Aggregation.OverfillManagement>());
-				model.SetOverfillManagement(TradeSide.Sell,
+				model.SetOverfillManagement(TradeSide.Sells,
 					sellParameters.OverfillManagement.ConvertEnum<QUAREVIA.Trading.Parameters.Aggregation.OverfillManagement>());
 				model.SeparateSettingsForBuysAndSells = modelParameters.SeparateSettingsForBuysAndSells;
 				return model;
