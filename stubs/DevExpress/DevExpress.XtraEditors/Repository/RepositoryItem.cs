@@ -161,6 +161,12 @@ namespace DevExpress.XtraEditors.Repository
             return Convert.ToString(editValue);
         }
 
+        /// <summary>The width a cell needs to show <paramref name="displayText"/> of <paramref name="editValue"/> in <paramref name="font"/>.</summary>
+        protected internal virtual int CalcBestFitWidth(System.Drawing.Graphics g, object editValue, string displayText, System.Drawing.Font font)
+        {
+            return TextRenderer.MeasureText(g, displayText, font).Width + 10;
+        }
+
         /// <summary>The text of a value as it is edited: empty for no value.</summary>
         internal string GetEditText(object editValue)
         {

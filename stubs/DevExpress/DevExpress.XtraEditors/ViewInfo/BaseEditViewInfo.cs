@@ -48,6 +48,9 @@ namespace DevExpress.XtraEditors.ViewInfo
         /// <summary>The area inside the border, less any buttons.</summary>
         public Rectangle ContentRect { get; protected set; }
 
+        /// <summary>Whether <see cref="GetToolTipInfo"/> offers the display text when it is cut off.</summary>
+        public bool AllowTextToolTip { get; set; }
+
         /// <summary>The state the editor is drawn in.</summary>
         protected internal ObjectState State { get; set; }
 
@@ -80,6 +83,26 @@ namespace DevExpress.XtraEditors.ViewInfo
             Rectangle r = ContentRect;
             r.Inflate(-2, 0);
             return r;
+        }
+
+        /// <summary>
+        /// The tooltip for <paramref name="point"/>: the whole display text when <see cref="AllowTextToolTip"/>
+        /// is on, the point lies on the text and the text is wider than its bounds; otherwise null.
+        /// </summary>
+        public virtual ToolTipControlInfo GetToolTipInfo(Point point)
+        {
+            Rectangle textBounds = GetTextBounds();
+            if (!AllowTextToolTip || string.IsNullOrEmpty(DisplayText) || !textBounds.Contains(point))
+                return null;
+            using (var bitmap = new Bitmap(1, 1))
+            using (var g = Graphics.FromImage(bitmap))
+            using (var cache = new GraphicsCache(g))
+            {
+                SizeF size = Appearance.CalcTextSize(cache, DisplayText, 0);
+                if (Math.Ceiling(size.Width) <= textBounds.Width)
+                    return null;
+            }
+            return new ToolTipControlInfo(this, DisplayText);
         }
 
         /// <summary>Moves the whole layout.</summary>

@@ -1,4 +1,5 @@
 using System.Drawing;
+using DevExpress.Utils;
 using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraEditors.ViewInfo;
 
@@ -24,6 +25,48 @@ namespace QUAREVIA.Framework.UI.Controls.Table.CellEditors
             if (viewInfo.AllowDrawText)
             {
                 DrawString(info, viewInfo.GetTextBounds(), viewInfo.DisplayText, viewInfo.Appearance);
+            }
+        }
+
+        /// <summary>Cuts the start of a text too long for its bounds when the settings ask for it.</summary>
+        protected override void DrawString(ControlGraphicsInfoArgs info, Rectangle bounds, string text, AppearanceObject appearance)
+        {
+            var viewInfo = info.ViewInfo as ButtonEditViewInfo;
+            var item = viewInfo == null ? null : viewInfo.Item as RepositoryItemInTableButtonEdit;
+            if (item != null && item.UseAdvancedTruncationFromRightToLeft && !string.IsNullOrEmpty(text))
+            {
+                text = TruncateFromLeft(info.Graphics, text, appearance.GetFont(), bounds.Width);
+            }
+            base.DrawString(info, bounds, text, appearance);
+        }
+
+        /// <summary>
+        /// <paramref name="text"/> if it fits <paramref name="width"/>; otherwise its longest end
+        /// that fits after a leading ellipsis.
+        /// </summary>
+        internal static string TruncateFromLeft(Graphics g, string text, Font font, int width)
+        {
+            const string ELLIPSIS = "\u2026";
+            if (measure(g, text, font) <= width)
+            {
+                return text;
+            }
+            for (int start = 1; start < text.Length; start++)
+            {
+                string candidate = ELLIPSIS + text.Substring(start);
+                if (measure(g, candidate, font) <= width)
+                {
+                    return candidate;
+                }
+            }
+            return ELLIPSIS;
+        }
+
+        private static float measure(Graphics g, string text, Font font)
+        {
+            using (var format = new StringFormat(StringFormat.GenericTypographic) { FormatFlags = StringFormatFlags.MeasureTrailingSpaces })
+            {
+                return g.MeasureString(text, font, int.MaxValue, format).Width;
             }
         }
 

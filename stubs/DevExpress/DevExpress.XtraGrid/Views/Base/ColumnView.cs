@@ -672,7 +672,8 @@ namespace DevExpress.XtraGrid.Views.Base
                 for (int handle = 0; handle < RowCount; handle++)
                 {
                     string text = GetRowCellDisplayText(handle, column);
-                    width = Math.Max(width, TextRenderer.MeasureText(g, text, font).Width + 10);
+                    RepositoryItem item = GetRowCellRepositoryItem(handle, column, false);
+                    width = Math.Max(width, item.CalcBestFitWidth(g, GetRowCellValue(handle, column), text, font));
                 }
                 width = Math.Max(width, column.MinWidth);
                 return column.MaxWidth > 0 ? Math.Min(width, column.MaxWidth) : width;
