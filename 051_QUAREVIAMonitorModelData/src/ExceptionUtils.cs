@@ -9,7 +9,7 @@ namespace QUAREVIA.Monitor.Model.Data
         /// Returns the exception without throwing it, so callers write "throw CreateAndLog(...)".
         /// The same formatted message goes to both the log and the exception.
         /// </summary>
-        public static MonitorModelException CreateAndLog(System.Exception innerException, string className,
+        public static MonitorModelException CreateAndLog(this System.Exception innerException, string className,
             string methodName, string messageWithInsertables, params object[] args)
 
         {

@@ -66,7 +66,7 @@ namespace QUAREVIA.Monitor.Model.SymbolSupervisor
             var symbolSpecification = GetSymbolSpecification(symbolId);
 
             // A wrong starting state is logged but the switch to in progress still happens.
-            if (symbolSpecification.ResolveState != ResolveState.NotInitialized)
+            if (symbolSpecification.ResolveState != ResolveState.NotStarted)
             {
                 Log.Error(
                     "[SymbolsMap.SwitchToInProgressState] Can't change state from '{0}' to 'In Progress'.",

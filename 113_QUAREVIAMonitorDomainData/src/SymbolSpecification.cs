@@ -250,7 +250,7 @@ namespace QUAREVIA.Monitor.Domain.Data
 		/// <summary>
 		/// proposedSymbol must not be null, because StartsWith is called on it before any check.
 		/// </summary>
-		public static SymbolSpecification CreateInitial(string proposedSymbol, Guid? qFormulaId, IList<Guid> qformulaSegmentsIds)
+		public static SymbolSpecification CreateInitial(string proposedSymbol, Guid? qFormulaId = null, IList<Guid> qformulaSegmentsIds = null)
 		{
 			foreach (string prefix in UNRESOLVABLE_SYMBOL_PREFIXES)
 			{

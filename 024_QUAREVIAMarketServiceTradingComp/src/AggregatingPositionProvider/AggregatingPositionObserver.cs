@@ -5,6 +5,7 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
 {
@@ -13,7 +14,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
     /// Presents one position built from one or more underlying subscriptions whose sides and
     /// tracking days together make up the requested position.
     /// </summary>
-    internal sealed class AggregatingPositionObserver : IObserver<PositionData>
+    internal sealed class AggregatingPositionObserver : IObserver<PositionData>, IUnsubscribable
     {
         private List<IObserver<CompositePositionData>> _positionObservers;
         private CompositeObserverStateProvider _stateProvider;

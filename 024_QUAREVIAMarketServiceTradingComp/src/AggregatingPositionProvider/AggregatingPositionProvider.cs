@@ -3,6 +3,7 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 using QUAREVIA.Market.Service.TradingComponentsContract.AggregatingPositionProvider;
 
 namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider

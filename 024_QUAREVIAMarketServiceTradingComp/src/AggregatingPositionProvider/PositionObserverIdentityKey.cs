@@ -2,6 +2,7 @@ using System;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 using ToStringUtility = QUAREVIA.Framework.Domain.Data.ToStringUtility;
 
 namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider

@@ -5,6 +5,7 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
 {
@@ -14,7 +15,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
     /// today/yesterday view, plus per-leg figures. It re-publishes only while the combined state is
     /// Receiving.
     /// </summary>
-    internal sealed class PositionQuantityDataObserver : IObserver<CompositePositionQuantityData>
+    internal sealed class PositionQuantityDataObserver : IObserver<CompositePositionQuantityData>, IUnsubscribable
     {
         private List<IObserver<CompositePositionData>> _positionObservers;
         private CompositeObserverStateProvider _stateProvider;

@@ -14,7 +14,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.TickSizeProvider
     /// month-dependent, it switches to the scale feed's "TickSize" column and follows that from
     /// then on.
     /// </summary>
-    internal sealed class TickSizeObserver : IObserver<IEnumerable<TickSizeData>>
+    internal sealed class TickSizeObserver : IObserver<IEnumerable<TickSizeData>>, IUnsubscribable
     {
         private const string SCALE_PROVIDER_REQUEST_TICK_SIZE_COLUMN = "TickSize";
 
