@@ -54,11 +54,11 @@ namespace QUAREVIA.Market.Service.VisualParameters
             Log.Info("[parametersManagerProvider.GetManager] Creating {0}.", managerType);
             switch(managerType)
             {
-                case ParametersManagerType.VisualParameters:
+                case ParametersManagerType.VisualParametersManager:
                     manager = new VisualParametersManager(_aoObjectsFactory, _preferencesManager);
                     break;
 
-                case ParametersManagerType.WatchListBuilder:
+                case ParametersManagerType.FilteringParametersManager:
                     manager = new FilteringParametersManager(_aoObjectsFactory, _preferencesManager);
                     break;
 

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using QUAREVIA.Market.Service.VisualParameters.Properties;
+using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Market.Service.VisualParametersContract.Filtering;
 using QUAREVIA.Framework.Domain.Data.Collections;
 using QUAREVIA.Framework.Domain.DataContract.Collections;
@@ -107,9 +108,9 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
       {
          switch (groupOperator)
          {
-            case FilteringGroupOperator.ALL:
+            case FilteringGroupOperator.FilterWhenAllFiltersMatch:
                return Resources.FilteringGroupOperatorAll;
-            case FilteringGroupOperator.ANY:
+            case FilteringGroupOperator.FilterWhenAnyFilterMatch:
                return Resources.FilteringGroupOperatorAny;
          }
          QUAREVIAUtils.VerifyArgument(false, "Unsupported value of operator: {0}", groupOperator);
@@ -125,8 +126,8 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
          DualMap<string, FilteringGroupOperator> map = new DualMap<string, FilteringGroupOperator>();
          // Each caption becomes a key of the two-way map, so the two operators must have different
          // localized captions.
-         addGroupOperatorCaption(map, FilteringGroupOperator.ANY);
-         addGroupOperatorCaption(map, FilteringGroupOperator.ALL);
+         addGroupOperatorCaption(map, FilteringGroupOperator.FilterWhenAnyFilterMatch);
+         addGroupOperatorCaption(map, FilteringGroupOperator.FilterWhenAllFiltersMatch);
          return map;
       }
 
@@ -149,7 +150,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
       /// <summary>
       /// Must match the operator set in Reset; IsDefault compares against the same constant.
       /// </summary>
-      private const FilteringGroupOperator DEFAULT_GROUP_OPERATOR = FilteringGroupOperator.ANY;
+      private const FilteringGroupOperator DEFAULT_GROUP_OPERATOR = FilteringGroupOperator.FilterWhenAnyFilterMatch;
 
       private const int HELP_ID = 167593;
 

@@ -97,7 +97,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 					return Resources.HeatmapOperatorGreaterThan;
 				case HeatmapOperator.LessThan:
 					return Resources.HeatmapOperatorLessThan;
-				case HeatmapOperator.EqualTo:
+				case HeatmapOperator.EqualsTo:
 					return Resources.HeatmapOperatorEqualsTo;
 				default:
 					// An operator with no caption fails verification; adding an enum value
@@ -112,7 +112,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 			DualMap<string, HeatmapOperator> map = new DualMap<string, HeatmapOperator>();
 			// The insertion order sets the order in which the editor's drop-down lists the
 			// operators.
-			addHeatmapOperatorCaption(map, HeatmapOperator.EqualTo);
+			addHeatmapOperatorCaption(map, HeatmapOperator.EqualsTo);
 			addHeatmapOperatorCaption(map, HeatmapOperator.GreaterThan);
 			addHeatmapOperatorCaption(map, HeatmapOperator.LessThan);
 			return map;

@@ -1,4 +1,5 @@
 using QUAREVIA.Market.Service.VisualParameters.Properties;
+using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Market.Service.VisualParametersContract.MarketDepthColoring;
 using System.Drawing;
 using QUAREVIA.Framework.Domain.Data.Collections;
@@ -96,9 +97,9 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
          // The two captions must differ, because each one is a key that maps back to a single
          // direction.
          map.Add(Resources.MarketDepthColoringGroupGradientDirectionAsc,
-            MarketDepthColoringGradientDirection.ASC);
+            MarketDepthColoringGradientDirection.Ascending);
          map.Add(Resources.MarketDepthColoringGroupGradientDirectionDes,
-            MarketDepthColoringGradientDirection.DES);
+            MarketDepthColoringGradientDirection.Descending);
          return map;
       }
 
@@ -112,7 +113,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
       public static readonly Color DefaultStartColor = Color.White;
       public static readonly Color DefaultTextColor = DefaultColors.TEXT_GLOBAL_COLOR;
       public static readonly MarketDepthColoringGradientDirection DefaultGradientDirection =
-         MarketDepthColoringGradientDirection.ASC;
+         MarketDepthColoringGradientDirection.Ascending;
 
       #endregion
       #region Private fields

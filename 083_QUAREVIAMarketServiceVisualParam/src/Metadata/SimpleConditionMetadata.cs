@@ -151,10 +151,10 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 				case ConditionOperator.NotBetween:
 					return Resources.SimpleConditionOperatorNotBetween;
 
-				case ConditionOperator.Equals:
+				case ConditionOperator.EqualsTo:
 					return Resources.SimpleConditionOperatorEquals;
 
-				case ConditionOperator.NotEquals:
+				case ConditionOperator.NotEqualsTo:
 					return Resources.SimpleConditionOperatorNotEquals;
 
 				case ConditionOperator.HasValue:
@@ -220,14 +220,14 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 							string.Format(Resources.SimpleConditionOperatorBetweenPattern, Resources.SimpleConditionOperatorNotBetween, parameters[0], parameters[1])),
 						Resources.SimpleConditionOperatorHeaderTooltip);
 
-				case ConditionOperator.Equals:
+				case ConditionOperator.EqualsTo:
 					return new VisualParametersMetadataBase(
 						string.Format(
 							Resources.SimpleConditionOperatorHeaderPattern,
 							string.Format(Resources.SimpleConditionOperatorPattern, Resources.SimpleConditionOperatorEquals, parameters[0])),
 						Resources.SimpleConditionOperatorHeaderTooltip);
 
-				case ConditionOperator.NotEquals:
+				case ConditionOperator.NotEqualsTo:
 					return new VisualParametersMetadataBase(
 						string.Format(
 							Resources.SimpleConditionOperatorHeaderPattern,
@@ -272,8 +272,8 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 		private static IReadOnlyDualMap<string, ConditionOperator> createConditionOperatorCaptions()
 		{
 			var result = new DualMap<string, ConditionOperator>();
-			addConditionOperatorCaption(result, ConditionOperator.Equals);
-			addConditionOperatorCaption(result, ConditionOperator.NotEquals);
+			addConditionOperatorCaption(result, ConditionOperator.EqualsTo);
+			addConditionOperatorCaption(result, ConditionOperator.NotEqualsTo);
 			addConditionOperatorCaption(result, ConditionOperator.Between);
 			addConditionOperatorCaption(result, ConditionOperator.NotBetween);
 			addConditionOperatorCaption(result, ConditionOperator.GreaterThan);

@@ -91,7 +91,7 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 
 		#endregion
 
-		private const ConditionOperator DEFAULT_OPERATOR = ConditionOperator.EqualTo;
+		private const ConditionOperator DEFAULT_OPERATOR = ConditionOperator.EqualsTo;
 		/// <summary>
 		/// The default value is the text "0", not a number, and is compared by string equality, so
 		/// "0.0" or " 0" is not default.
