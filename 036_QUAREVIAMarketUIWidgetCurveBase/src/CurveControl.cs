@@ -287,7 +287,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase
         private void onCaptureGranted()
         {
             UserInputEventArgs<EventArgs> args =
-                new UserInputEventArgs<EventArgs>(UserInputType.CaptureGranted, EventArgs.Empty);
+                new UserInputEventArgs<EventArgs>(UserInputType.MouseEventsCaptured, EventArgs.Empty);
             // Goes through OnUserEvent, so trackers and the chart manager also see the
             // CaptureGranted event.
             OnUserEvent(args);
@@ -452,7 +452,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase
             {
                 // A renderer is fetched from the render manager on each access and is not cached
                 // here.
-                return _renderManager.GetRenderer(RenderTargetType.Screen);
+                return _renderManager.GetRenderer(RenderTargetType.WINFORMS);
             }
         }
 
@@ -463,7 +463,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase
 
         #region IWidgetServices Members
         
-        Cursor IWidgetServices.Cursor
+        System.Windows.Forms.Cursor IWidgetServices.Cursor
         {
             get { return this.Cursor; }
             set { this.Cursor = value; }
@@ -471,16 +471,16 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase
 
         Point IWidgetServices.CursorPosition
         {
-            get { return this.PointToClient(Cursor.Position); }
+            get { return this.PointToClient(System.Windows.Forms.Cursor.Position); }
             set {
                 // The pointer is moved only while it is already over the control and the target
                 // point is inside the client area.
-                if (ClientRectangle.Contains(PointToClient(Cursor.Position))
+                if (ClientRectangle.Contains(PointToClient(System.Windows.Forms.Cursor.Position))
                     == true)
                 {
                     if (ClientRectangle.Contains(value) == true)
                     {
-                        Cursor.Position = PointToScreen(value);
+                        System.Windows.Forms.Cursor.Position = PointToScreen(value);
                     }
                 }
             }

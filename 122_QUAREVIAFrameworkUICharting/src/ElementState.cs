@@ -19,5 +19,19 @@ namespace QUAREVIA.Framework.UI.Charting
 
         /// <summary>Element not available.</summary>
         Disabled,
+        /// <summary>The buttons' names of the normal state.</summary>
+        Plain = Normal,
+        /// <summary>The buttons' names of the hovered state.</summary>
+        HoverOn = Hovered,
+        MouseOverHot = Hovered,
+        /// <summary>The buttons' names of the pressed state.</summary>
+        Down = Pressed,
+        MouseDownHot = Pressed,
+        /// <summary>The buttons' names of the toggled-on state.</summary>
+        Selected = Toggle,
+        Select = Toggle,
+        HighlightedPressed = Toggle,
+        /// <summary>The buttons' name of the unavailable state.</summary>
+        Hidden = Disabled,
     }
 }

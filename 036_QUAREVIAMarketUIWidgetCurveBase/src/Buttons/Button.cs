@@ -106,7 +106,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
       points.Add(new PointD(extents.Left + 3, extents.Bottom - BUTTON_SHADOW_WIDTH));//7
 
       Color color = PropertiesUtils.GetProperty<Color>(propertiesProvider, RenderProperty.WidgetBackground);
-      layer.LineColor(color.SetBrightness(color.GetBrightness() * SHADOW_BRIGHTNESS));
+      layer.LineColor(ControlColor.SetBrightness(color, ControlColor.GetBrightness(color) * SHADOW_BRIGHTNESS));
       drawPolyline(layer, points);
     }
 
@@ -118,8 +118,8 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
     {
       Color borderColor = PropertiesUtils.GetProperty<Color>(propertiesProvider, RenderProperty.ButtonBorder);
       Color baseColor = this.GetBaseColor(propertiesProvider, elementState);
-      Color highColor = baseColor.SetBrightness(1, 0);
-      Color lowColor = baseColor.SetBrightness(0.6f);
+      Color highColor = ControlColor.SetBrightness(baseColor, 1, 0);
+      Color lowColor = ControlColor.SetBrightness(baseColor, 0.6f);
       Color color1;
       Color color2;
 
@@ -202,22 +202,22 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
         return baseColor;
       }
 
-      float brightness = baseColor.GetBrightness();
+      float brightness = ControlColor.GetBrightness(baseColor);
       // Near white the color can only darken: with brightness 0.95, hover gives 0.85 and Down
       // gives 0.75.
       if (brightness > HIGH_BRIGHTNESS_TRESHOLD)
       {
-        baseColor = baseColor.SetBrightness(brightness - ((elementState == ElementState.HoverOn) ? HOVER_BRIGHTNESS_CHANGE : DOWN_BRIGHTNESS_CHANGE));
+        baseColor = ControlColor.SetBrightness(baseColor, brightness - ((elementState == ElementState.HoverOn) ? HOVER_BRIGHTNESS_CHANGE : DOWN_BRIGHTNESS_CHANGE));
       }
       else if (brightness < LOW_BRIGHTNESS_TRESHOLD)
       {
-        baseColor = baseColor.SetBrightness(brightness + ((elementState == ElementState.HoverOn) ? HOVER_BRIGHTNESS_CHANGE : DOWN_BRIGHTNESS_CHANGE));
+        baseColor = ControlColor.SetBrightness(baseColor, brightness + ((elementState == ElementState.HoverOn) ? HOVER_BRIGHTNESS_CHANGE : DOWN_BRIGHTNESS_CHANGE));
       }
       else
       {
         // In the mid range hover brightens by 0.1 and Down darkens by 0.1, so both stay clear of
         // the 0 and 1 limits.
-        baseColor = baseColor.SetBrightness(brightness + ((elementState == ElementState.HoverOn) ? HOVER_BRIGHTNESS_CHANGE : -HOVER_BRIGHTNESS_CHANGE));
+        baseColor = ControlColor.SetBrightness(baseColor, brightness + ((elementState == ElementState.HoverOn) ? HOVER_BRIGHTNESS_CHANGE : -HOVER_BRIGHTNESS_CHANGE));
       }
       return baseColor;
     }
@@ -239,31 +239,31 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
       Color secondStartColor;
       Color secondEndColor;
 
-      float brightness = baseColor.GetBrightness();
+      float brightness = ControlColor.GetBrightness(baseColor);
       // These thresholds (0.85 and 0.15) are wider than the flat painter's 0.9 and 0.1, and the
       // tables keep every shift inside 0..1.
       if (brightness > HIGH_BRIGHTNESS_THRESHOLD)
       {
-        firstStartColor = baseColor.SetBrightness(brightness + HIGH_FIRST_START_BRIGHTNESS_CHANGE);
-        firstEndColor = baseColor.SetBrightness(brightness + HIGH_FIRST_END_BRIGHTNESS_CHANGE);
-        secondStartColor = baseColor.SetBrightness(brightness + HIGH_SECOND_START_BRIGHTNESS_CHANGE);
-        secondEndColor = baseColor.SetBrightness(brightness + HIGH_SECOND_END_BRIGHTNESS_CHANGE);
+        firstStartColor = ControlColor.SetBrightness(baseColor, brightness + HIGH_FIRST_START_BRIGHTNESS_CHANGE);
+        firstEndColor = ControlColor.SetBrightness(baseColor, brightness + HIGH_FIRST_END_BRIGHTNESS_CHANGE);
+        secondStartColor = ControlColor.SetBrightness(baseColor, brightness + HIGH_SECOND_START_BRIGHTNESS_CHANGE);
+        secondEndColor = ControlColor.SetBrightness(baseColor, brightness + HIGH_SECOND_END_BRIGHTNESS_CHANGE);
       }
       else if (brightness < LOW_BRIGHTNESS_THRESHOLD)
       {
-        firstStartColor = baseColor.SetBrightness(brightness + LOW_FIRST_START_BRIGHTNESS_CHANGE);
-        firstEndColor = baseColor.SetBrightness(brightness + LOW_FIRST_END_BRIGHTNESS_CHANGE);
-        secondStartColor = baseColor.SetBrightness(brightness + LOW_SECOND_START_BRIGHTNESS_CHANGE);
-        secondEndColor = baseColor.SetBrightness(brightness + LOW_SECOND_END_BRIGHTNESS_CHANGE);
+        firstStartColor = ControlColor.SetBrightness(baseColor, brightness + LOW_FIRST_START_BRIGHTNESS_CHANGE);
+        firstEndColor = ControlColor.SetBrightness(baseColor, brightness + LOW_FIRST_END_BRIGHTNESS_CHANGE);
+        secondStartColor = ControlColor.SetBrightness(baseColor, brightness + LOW_SECOND_START_BRIGHTNESS_CHANGE);
+        secondEndColor = ControlColor.SetBrightness(baseColor, brightness + LOW_SECOND_END_BRIGHTNESS_CHANGE);
       }
       else
       {
         // In the mid range the two halves mirror each other around the base brightness: +0.15 to
         // +0.05, then -0.05 to -0.15.
-        firstStartColor = baseColor.SetBrightness(brightness + START_BRIGHTNESS_CHANGE);
-        firstEndColor = baseColor.SetBrightness(brightness + END_BRIGHTNESS_CHANGE);
-        secondStartColor = baseColor.SetBrightness(brightness - END_BRIGHTNESS_CHANGE);
-        secondEndColor = baseColor.SetBrightness(brightness - START_BRIGHTNESS_CHANGE);
+        firstStartColor = ControlColor.SetBrightness(baseColor, brightness + START_BRIGHTNESS_CHANGE);
+        firstEndColor = ControlColor.SetBrightness(baseColor, brightness + END_BRIGHTNESS_CHANGE);
+        secondStartColor = ControlColor.SetBrightness(baseColor, brightness - END_BRIGHTNESS_CHANGE);
+        secondEndColor = ControlColor.SetBrightness(baseColor, brightness - START_BRIGHTNESS_CHANGE);
       }
       if (elementState != ElementState.Down && elementState != ElementState.Selected)
       {

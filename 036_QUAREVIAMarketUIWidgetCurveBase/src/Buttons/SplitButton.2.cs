@@ -66,7 +66,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
       layer.LineColor(color1);
       layer.DrawVerticalLine(arrowPoint.X, extents.Y, extents.Bottom - 1 - 1);
 
-      color2 = color2.SetBrightness(color2.GetBrightness() * 0.7f);
+      color2 = ControlColor.SetBrightness(color2, ControlColor.GetBrightness(color2) * 0.7f);
       layer.LineColor(color2);
       layer.DrawHorizontalLine(arrowPoint.X + 1, extents.Right - 4, extents.Y + 1);
       layer.DrawHorizontalLine(arrowPoint.X + 1, extents.Right - 4, extents.Bottom - BUTTON_BORDER_WIDTH - BUTTON_SHADOW_WIDTH - 1);
@@ -95,7 +95,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
     /// </summary>
     private Color correctBrightness(Color color)
     {
-      float brightness = color.GetBrightness();
+      float brightness = ControlColor.GetBrightness(color);
       switch (_owner.ArrowState)
       {
         case ElementState.HoverOn:
@@ -103,14 +103,14 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
           {
             brightness += PRESS_ARROW_BRIGHTNESS_THRESHOLD;
           }
-          color = color.SetBrightness(brightness);
+          color = ControlColor.SetBrightness(color, brightness);
           break;
         case ElementState.Down:
           if (brightness > PRESS_ARROW_BRIGHTNESS_THRESHOLD)
           {
             brightness -= PRESS_ARROW_BRIGHTNESS_THRESHOLD;
           }
-          color = color.SetBrightness(brightness);
+          color = ControlColor.SetBrightness(color, brightness);
           break;
       }
       return color;

@@ -452,7 +452,10 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
 		/// </summary>
 		public void SetAppearance(AppearanceStyle appearanceStyle)
 		{
-			_curveManager.CurveLayout.ButtonsPanel.Appearance = appearanceStyle;
+			// The host's styles name the buttons' painters; its Normal is their flat painter.
+			_curveManager.CurveLayout.ButtonsPanel.Appearance = appearanceStyle == AppearanceStyle.Normal
+				? QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle.Flat
+				: (QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle)Enum.Parse(typeof(QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle), appearanceStyle.ToString());
 		}
 
 		/// <summary>
@@ -633,7 +636,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
 					contract.CommodityName,
 					contract.Expiration,
 					contract.TickSize,
-					contract.DisplayScale,
+					(Market.Domain.Data.DisplayScale)contract.DisplayScale,
 					contract.DisplayPrecision);
 			}
 			else if (!String.IsNullOrEmpty(contract.Error))

@@ -290,7 +290,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
 
         protected override bool UpdateLayers()
         {
-            ILayer layer = DefaultCanvas.GetOrCreateLayer(ID, LAYER_VERTICAL_CURSORS, ZOrderLevel.ChartElement.CurveVerticalCursor);
+            ILayer layer = DefaultCanvas.GetOrCreateLayer(ID, LAYER_VERTICAL_CURSORS, ZOrderLevel.VerticalCursor);
             layer.RenderingPriority = RenderingPriority.Immediate;
             IRenderPropertiesProvider properties = DefaultRenderProperties;
 
@@ -349,15 +349,15 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
                 // The clip and font alignment are reset only when at least one cursor exists; with
                 // no cursors the fence clipping stays on the layer.
                 layer.Clipping();
-                layer.FontHorizontalAlignment(FontAlignment.Left);
-                layer.FontVerticalAlignment(FontAlignment.Left);
+                layer.FontHorizontalAlignment(FontAlignment.Near);
+                layer.FontVerticalAlignment(FontAlignment.Near);
             }
             return true;
         }
 
         protected override bool IsLevelValid(ZOrderLevel level)
         {
-            return level == ZOrderLevel.ChartElement.CurveVerticalCursor;
+            return level == ZOrderLevel.VerticalCursor;
         }
         #endregion
 

@@ -17,7 +17,6 @@ using QUAREVIA.Market.UI.Widget.CurveBase.Container;
 using QUAREVIA.Market.UI.Widget.CurveBase.Cursor;
 using QUAREVIA.Market.UI.Widget.CurveBase.Annotations;
 using QUAREVIA.Market.UI.Widget.CurveBase.Curve;
-using QUAREVIA.Market.UI.Widget.CurveBase.Curve.ChartTypePolicy;
 using QUAREVIA.Market.UI.Widget.CurveBase.Layout;
 using QUAREVIA.Market.UI.Widget.CurveBase.Printing;
 using QUAREVIA.Market.UI.Widget.CurveBase.Scales;
@@ -32,6 +31,7 @@ using Color = QUAREVIA.Framework.UI.Rendering.Color;
 using HorizontalScale = QUAREVIA.Market.UI.Widget.CurveBase.Scales.HorizontalScale;
 using VerticalScale = QUAREVIA.Framework.UI.Charting.Scales.VerticalScale;
 using AppearanceStyle = QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle;
+using PrintPreviewDialog = QUAREVIA.Market.UI.Widget.CurveBase.Printing.PrintPreviewDialog;
 
 namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
 {
@@ -327,7 +327,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
 
             CurveLayout layout;
             var renderManager = _control.RenderManager;
-            var renderer = renderManager.GetRenderer(RenderTargetType.Printer);
+            var renderer = renderManager.GetRenderer(RenderTargetType.PRINTER);
             using (Chart chart = BuildChartElement(renderManager.CreateCanvas(renderer), out layout))
             {
                 // LoadImpl picks horizontal cursors by the live chart's curve type, because
@@ -611,7 +611,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
             // The type starts as Undefined. Callers set the real type after building.
             chart.AttachService<ICurveTypeService>(new CurveTypeService(CurveType.Undefined, this));
             chart.AttachService(bn);
-            chart.AttachService<IProvider>(new Provider(chart));
+            chart.AttachService<ChartTypePolicy.IProvider>(new ChartTypePolicy.Provider(chart));
 
             chartAreaContainer.Elements.Add(layout.ValueBox);
             chartAreaContainer.Elements.Add(layout.Background);

@@ -96,6 +96,49 @@ namespace QUAREVIA.Framework.UI.Charting.Scales
             }
         }
 
+        #region State saving
+
+        /// <summary>
+        /// The scale's modes for an archive: whether it pans and zooms automatically or by hand
+        /// (one byte each, the <see cref="Strategy.Panning"/> and <see cref="Strategy.Zooming"/> values).
+        /// </summary>
+        public byte[] SaveState()
+        {
+            return new byte[] { (byte)PanningStrategy.Type, (byte)ZoomingStrategy.Type };
+        }
+
+        /// <summary>
+        /// Restores the modes of <see cref="SaveState"/>; a null or short archive leaves the scale
+        /// as it is.
+        /// </summary>
+        public void LoadState(byte[] state)
+        {
+            if (state == null || state.Length < 2)
+            {
+                return;
+            }
+
+            PanningStrategy = (Strategy.Panning)state[0] == Strategy.Panning.Auto
+                ? (Strategy.IPanningStrategy)Strategy.PanningAutoStrategy.Instance
+                : Strategy.PanningManualStrategy.Instance;
+            ZoomingStrategy = (Strategy.Zooming)state[1] == Strategy.Zooming.Auto
+                ? (Strategy.IZoomingStrategy)Strategy.ZoomingAutoStrategy.Instance
+                : Strategy.ZoomingManualStrategy.Instance;
+        }
+
+        /// <summary>
+        /// Calls the handler whenever the scale changes, so an owner can tell its state changed.
+        /// </summary>
+        public void SubscribeOnStateChanges(EventHandler handler)
+        {
+            if (handler != null)
+            {
+                ScaleChanged += (sender, e) => handler(sender, e);
+            }
+        }
+
+        #endregion
+
         #region Construction
 
         /// <summary>

@@ -64,7 +64,10 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 		/// <summary>Specifies the Cursors.WaitCursor.</summary>
 		WaitCursor,
 		/// <summary>Specifies the Cursors.Grab.</summary>
-		Grab
+		Grab,
+		/// <summary>The curve control's names of Cursors.SizeWE.</summary>
+		ResizeEast = SizeWE,
+		HorizontalSize = SizeWE
 	}
 
 	/// <summary>

@@ -8,7 +8,13 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 		/// <summary>Specifies close the disclosure.</summary>
 		Close,
 		/// <summary>Specifies open the disclosure.</summary>
-		Open 
+		Open,
+		/// <summary>The curve control's names of the open slider (shown, its points on).</summary>
+		Opened = Open,
+		Point = Open,
+		/// <summary>The curve control's names of the closed slider (hidden, removed).</summary>
+		Closed = Close,
+		Remove = Close
 	}
 
 	/// <summary>Defines the countractual role for service which provides disclosure capabilities.</summary>

@@ -13,7 +13,12 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 		Auto,
 		/// <summary>Specifies that the panning mode is manual.</summary>
 		[XmlEnum(Name = "manual")]
-		Manual
+		Manual,
+		/// <summary>The curve control's names: panning on (by hand), off (automatic), and an instant
+		/// pan by hand.</summary>
+		On = Manual,
+		Off = Auto,
+		Instant = Manual
 	};
 
 	/// <summary>
@@ -26,7 +31,9 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 		Auto,
 		/// <summary>Specifies that the zooming mode is manual.</summary>
 		[XmlEnum(Name = "manual")]
-		Manual
+		Manual,
+		/// <summary>The curve control's name of the automatic zoom.</summary>
+		Off = Auto
 	};
 
 	/// <summary>

@@ -12,7 +12,11 @@ namespace QUAREVIA.Framework.UI.Charting.Scales.Strategy
     /// <summary>
     /// Manual zooming causes adding or deleting of items/points etc.
     /// </summary>
-    Manual
+    Manual,
+    /// <summary>
+    /// Zoomed in by hand: the name the curve control's correction strategy uses for Manual.
+    /// </summary>
+    In = Manual
   };
 
   /// <summary>
