@@ -29,13 +29,13 @@ namespace QUAREVIA.Market.UI.SymbolGroupTS.COM
                         switch(comTrade.Side)
                         {
                             case COMContract.TradeSide.Buy:
-                                trade.Side = Controls.TradeSide.Buy;
+                                trade.Side = Controls.TradeSide.Bid;
                                 break;
                             case COMContract.TradeSide.Sell:
-                                trade.Side = Controls.TradeSide.Sell;
+                                trade.Side = Controls.TradeSide.Ask;
                                 break;
                             case COMContract.TradeSide.Undefined:
-                                trade.Side = Controls.TradeSide.Undefined;
+                                trade.Side = Controls.TradeSide.Unknown;
                                 break;
                         }
                         return trade;
@@ -67,7 +67,7 @@ namespace QUAREVIA.Market.UI.SymbolGroupTS.COM
                             properties.Fields[i] = Controls.SymbolGroupTSField.Volume;
                             break;
                         case COMContract.SymbolGroupTSField.Symbol:
-                            properties.Fields[i] = Controls.SymbolGroupTSField.Symbol;
+                            properties.Fields[i] = Controls.SymbolGroupTSField.Contract;
                             break;
                         case COMContract.SymbolGroupTSField.Time:
                             properties.Fields[i] = Controls.SymbolGroupTSField.Time;
@@ -105,7 +105,7 @@ namespace QUAREVIA.Market.UI.SymbolGroupTS.COM
                         case Controls.SymbolGroupTSField.Volume:
                             comProperties.Fields[i] = COMContract.SymbolGroupTSField.Volume;
                             break;
-                        case Controls.SymbolGroupTSField.Symbol:
+                        case Controls.SymbolGroupTSField.Contract:
                             comProperties.Fields[i] = COMContract.SymbolGroupTSField.Symbol;
                             break;
                         case Controls.SymbolGroupTSField.Time:
