@@ -63,5 +63,14 @@ namespace QUAREVIA.Framework.UI.Controls.Table.CellEditors
                 info.Graphics.DrawImage(buttonImage, info.Bounds.X, info.Bounds.Y, buttonImage.Width, buttonImage.Height);
             }
         }
+
+        /// <summary>Dims <paramref name="bounds"/> as a disabled table is painted: a half-transparent veil of the control colour.</summary>
+        public static void DrawDisabledVeil(Graphics g, Rectangle bounds)
+        {
+            using (var brush = new SolidBrush(Color.FromArgb(128, SystemColors.Control)))
+            {
+                g.FillRectangle(brush, bounds);
+            }
+        }
     }
 }

@@ -25,6 +25,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid
         private Color _selectionBackColor = TreeListTableStyle.DefaultSelectedCellBackColor;
         private Color _selectionForeColor = TreeListTableStyle.DefaultSelectedCellForeColor;
         private Color _tableBorderColor = TreeListTableStyle.DefaultTableBorderColor;
+        private Color _dragRowInsertPositionColor = TreeListTableStyle.DefaultSelectedCellBackColor;
 
         /// <summary>Raised when a colour changes.</summary>
         public event EventHandler Changed;
@@ -64,6 +65,9 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid
 
         /// <summary>The border around the table.</summary>
         public Color TableBorderColor { get { return _tableBorderColor; } set { set(ref _tableBorderColor, value); } }
+
+        /// <summary>The line that shows where dragged rows will be inserted.</summary>
+        public Color DragRowInsertPositionColor { get { return _dragRowInsertPositionColor; } set { set(ref _dragRowInsertPositionColor, value); } }
 
         private void set(ref Color field, Color value)
         {

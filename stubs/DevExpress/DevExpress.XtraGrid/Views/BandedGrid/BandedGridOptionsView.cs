@@ -9,6 +9,9 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         /// <summary>Whether the band headers show.</summary>
         public bool ShowBands { get; set; } = true;
 
+        /// <summary>The least number of band rows the band panel shows, even when the bands are not nested that deep.</summary>
+        public int MinBandPanelRowCount { get; set; }
+
         /// <summary>Whether row headers get custom buttons.</summary>
         public bool ShowRowHeaderCustomButtons { get; set; }
 

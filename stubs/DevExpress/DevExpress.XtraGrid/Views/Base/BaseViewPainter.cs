@@ -15,6 +15,9 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>The view painted.</summary>
         public BaseView View { get; }
 
+        /// <summary>Measures and draws the texts of the view.</summary>
+        public DevExpress.Utils.Paint.XPaint Paint => DevExpress.Utils.Paint.XPaint.Graphics;
+
         /// <summary>Draws the whole view.</summary>
         public virtual void Draw(ViewDrawArgs e)
         {

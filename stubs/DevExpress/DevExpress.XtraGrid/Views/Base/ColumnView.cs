@@ -158,6 +158,12 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>The number of selected rows.</summary>
         public int SelectedRowsCount => GetSelectedRows().Length;
 
+        /// <summary>The handles of the selected rows, in order (see <see cref="GetSelectedRows"/>).</summary>
+        public IList<int> SelectedRows => GetSelectedRows();
+
+        /// <summary>Whether more than one row or cell can be selected.</summary>
+        public bool IsMultiSelect => IsMultiSelectCore;
+
         /// <summary>Whether the focused row is the last row.</summary>
         public bool IsLastRow => RowCount > 0 && FocusedRowHandle == RowCount - 1;
 

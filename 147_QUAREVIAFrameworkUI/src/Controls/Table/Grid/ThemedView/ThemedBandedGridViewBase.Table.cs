@@ -12,6 +12,7 @@ using DevExpress.XtraGrid.Views.BandedGrid.Drawing;
 using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using QUAREVIA.Framework.Domain.DataContract;
+using QUAREVIA.Framework.UI.Controls.Table.CellEditors;
 
 namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
 {
@@ -30,8 +31,8 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         private GridCell _lastFocusedCell;
         private int _invalidateLockCount;
         private bool _isInvalidatePending;
-        private Point _rowDragStart = Point.Empty;
         private bool _firstColumnAsRowHeaders;
+        private TableDrawingObjects _drawingObjects;
 
         /// <summary>Raised when a click on a band header has changed the sorting.</summary>
         public event EventHandler<EventArgs> SortedBandChanged;
@@ -56,6 +57,18 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
 
         /// <summary>Raised to paint a band header; without a handler the band is painted as usual.</summary>
         public event EventHandler<ThemedBandedGridViewCustomDrawArgs<BandedGridViewDrawArgs>> CustomDrawBandPanel;
+
+        /// <summary>Asks for the captions of a band header before it is drawn.</summary>
+        public event EventHandler<CustomCaptionRequestEventArgs> CustomCaptionRequest;
+
+        /// <summary>Asks for the image of the sort direction of a band header.</summary>
+        public event EventHandler<CustomSortingShapeRequestEventArgs> CustomSortingShapeRequest;
+
+        /// <summary>Asks whether a cell is drawn by the owner (as text) rather than by its editor.</summary>
+        public event EventHandler<CustomDrawnCellRequestEventArgs> CustomDrawnCellRequest;
+
+        /// <summary>Raised when an in-place editor opens in a cell, before it shows, to set its properties and bounds.</summary>
+        public event EventHandler<CellEditorEventArgs> UpdatingEditorProperties;
 
         /// <summary>The colours the view paints with.</summary>
         public GridTableStyle TableStyle
@@ -98,6 +111,15 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         /// <summary>Whether the painter leaves out the line under the header panels.</summary>
         public bool SupressDefaultHeaderBottomLineDrawing { get; set; }
 
+        /// <summary>Whether repainting is held back (while the owner paints or changes many things); a repaint asked for meanwhile is dropped.</summary>
+        public bool IsInvalidateLocked { get; set; }
+
+        /// <summary>The images the view draws its table buttons with.</summary>
+        public TableDrawingObjects DrawingObjects
+        {
+            get { return _drawingObjects; }
+        }
+
         /// <summary>The band selected by a click on its header, or null.</summary>
         public GridBand SelectedBand
         {
@@ -108,8 +130,15 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
                 {
                     return;
                 }
+                var old = _selectedBand;
                 _selectedBand = value;
+                if (value != null)
+                {
+                    _selectedColumn = null;
+                }
                 Invalidate();
+                SelectedBandChanged?.Invoke(this, new DataChangedEventArgs<GridBand>(old, value));
+                raiseSelectedContextChanged();
             }
         }
 
@@ -226,6 +255,10 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         /// <inheritdoc/>
         public override void Invalidate()
         {
+            if (IsInvalidateLocked)
+            {
+                return;
+            }
             if (_invalidateLockCount > 0)
             {
                 _isInvalidatePending = true;
@@ -241,7 +274,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         internal TableButton RequestRowHeaderCustomButton(int rowHandle)
         {
             var handler = RowHeaderCustomButtonRequest;
-            if (handler == null || !OptionsView.ShowRowHeaderCustomButtons)
+            if (handler == null || !OptionsView.ShowRowHeaderCustomButtons || rowHeaderCustomButtonColumn() == null)
             {
                 return TableButton.None;
             }
@@ -275,6 +308,39 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             return true;
         }
 
+        /// <summary>Raises <see cref="CustomCaptionRequest"/>; false when no handler replaced the captions.</summary>
+        internal bool RaiseCustomCaptionRequest(CustomCaptionRequestEventArgs e)
+        {
+            CustomCaptionRequest?.Invoke(this, e);
+            return e.Handled;
+        }
+
+        /// <summary>Raises <see cref="CustomSortingShapeRequest"/>; the image to draw, or null for the default shape.</summary>
+        internal Image RequestSortingShapeImage(CustomSortingShapeRequestEventArgs e)
+        {
+            CustomSortingShapeRequest?.Invoke(this, e);
+            return e.Handled ? e.SortingShapeImage : null;
+        }
+
+        /// <summary>Whether the cell is drawn by the owner as text, as the <see cref="CustomDrawnCellRequest"/> handlers answer.</summary>
+        internal bool IsCellCustomDrawn(int rowHandle, GridColumn column)
+        {
+            var handler = CustomDrawnCellRequest;
+            if (handler == null || column == null)
+            {
+                return false;
+            }
+            var args = new CustomDrawnCellRequestEventArgs(new GridCell(rowHandle, column));
+            handler(this, args);
+            return args.IsCustomDrawn;
+        }
+
+        /// <summary>The column whose cells carry the row header buttons, or null.</summary>
+        internal GridColumn RowHeaderCustomButtonColumn
+        {
+            get { return rowHeaderCustomButtonColumn(); }
+        }
+
         /// <summary>The first visible column in the order the columns are shown.</summary>
         internal GridColumn firstVisibleColumn()
         {
@@ -291,6 +357,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
 
         private void initializeTableBehaviour()
         {
+            _drawingObjects = new TableDrawingObjects(_tableStyle);
             _tableStyle.Changed += (sender, e) =>
             {
                 applyTableStyle();
@@ -298,9 +365,12 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             };
             FocusedRowChanged += (sender, e) => raiseFocusedCellChangedIfMoved();
             MouseDown += onMouseDown;
-            MouseMove += onMouseMove;
-            MouseUp += (sender, e) => _rowDragStart = Point.Empty;
+            MouseMove += (sender, e) => continueMouseGesture(e.Location);
+            MouseUp += (sender, e) => endMouseGesture(e.Location);
+            KeyDown += onKeyDown;
             DoubleClick += onDoubleClick;
+            ShownEditor += onShownEditor;
+            initializeSelectionBehaviour();
         }
 
         private void applyTableStyle()
@@ -344,7 +414,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
 
         private void onMouseDown(object sender, MouseEventArgs e)
         {
-            _rowDragStart = Point.Empty;
+            cancelMouseGesture();
             if (e.Button != MouseButtons.Left)
             {
                 return;
@@ -362,7 +432,16 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
                 }
                 return;
             }
-            if (hit.HitTest == BandedGridHitTest.RowCell && hit.Column != null && hit.Column == firstVisibleColumn() &&
+            if (hit.HitTest == BandedGridHitTest.Column && hit.Column != null)
+            {
+                if (AllowSelectHeadersOnClick)
+                {
+                    SelectedBand = null;
+                    SelectedColumn = hit.Column;
+                }
+                return;
+            }
+            if (hit.HitTest == BandedGridHitTest.RowCell && hit.Column != null && hit.Column == rowHeaderCustomButtonColumn() &&
                 isOnRowHeaderButton(hit.RowHandle, hit.Column, e.Location))
             {
                 RowHeaderCustomButtonClicked?.Invoke(this, new RowEventArgs(hit.RowHandle));
@@ -371,26 +450,27 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             if (hit.HitTest == BandedGridHitTest.RowCell)
             {
                 SelectedBand = null;
-                if (AllowDragRows)
-                {
-                    _rowDragStart = e.Location;
-                }
+                SelectedColumn = null;
+                beginMouseGesture(hit);
             }
         }
 
-        private void onMouseMove(object sender, MouseEventArgs e)
+        private void onKeyDown(object sender, KeyEventArgs e)
         {
-            if (_rowDragStart == Point.Empty || e.Button != MouseButtons.Left)
+            if (e.KeyCode == Keys.Escape && _gesture != MouseGesture.None)
             {
-                return;
+                cancelMouseGesture();
+                e.Handled = true;
             }
-            var dragSize = SystemInformation.DragSize;
-            if (Math.Abs(e.X - _rowDragStart.X) < dragSize.Width && Math.Abs(e.Y - _rowDragStart.Y) < dragSize.Height)
+        }
+
+        private void onShownEditor(object sender, EventArgs e)
+        {
+            var editor = ActiveEditor;
+            if (editor != null)
             {
-                return;
+                UpdatingEditorProperties?.Invoke(this, new CellEditorEventArgs(FocusedRowHandle, FocusedColumn, editor));
             }
-            _rowDragStart = Point.Empty;
-            DragDropRowsStarting?.Invoke(this, new CancelEventArgs());
         }
 
         private void onDoubleClick(object sender, EventArgs e)
@@ -410,18 +490,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             {
                 return;
             }
-            BeginUpdate();
-            try
-            {
-                foreach (var column in hit.Band.Columns.Cast<BandedGridColumn>().Where(column => column.Visible))
-                {
-                    column.BestFit();
-                }
-            }
-            finally
-            {
-                EndUpdate();
-            }
+            BestFitBand(hit.Band);
         }
 
         private void sortByBand(GridBand band)

@@ -3,6 +3,7 @@ using System.Drawing.Drawing2D;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Drawing;
+using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.BandedGrid.Drawing;
 using DevExpress.XtraGrid.Views.Grid.Drawing;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -12,7 +13,9 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
     /// <summary>
     /// Paints a <see cref="ThemedBandedGridViewBase"/>: the first column as row headers with their
     /// custom buttons, the focused cell in the selection colours, the selected band and the sort
-    /// direction of a sorting band, and lets the view's handlers draw over rows and band headers.
+    /// direction of a sorting band, the cells the owner draws as plain text, the target of a
+    /// dragged cell and the insert line of dragged rows, and lets the view's handlers draw over
+    /// rows, replace the captions of band headers and the image of the sort direction.
     /// </summary>
     public class ThemedBandedGridViewPainter : BandedGridPainter
     {
@@ -25,6 +28,36 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
         private ThemedBandedGridViewBase ThemedView
         {
             get { return (ThemedBandedGridViewBase)View; }
+        }
+
+        /// <inheritdoc/>
+        public override void Draw(ViewDrawArgs e)
+        {
+            base.Draw(e);
+            var viewInfo = e.ViewInfo as ThemedBandedGridViewInfo;
+            if (viewInfo == null)
+            {
+                return;
+            }
+            var view = ThemedView;
+            if (!viewInfo.RowInsertRect.IsEmpty)
+            {
+                e.Cache.FillRectangle(view.TableStyle.DragRowInsertPositionColor, viewInfo.RowInsertRect);
+            }
+            var target = view.DragTargetCell;
+            var cell = target == null ? null : viewInfo.GetGridCellInfo(target.RowHandle, target.Column);
+            if (cell != null && cell.Bounds.Width > 2 && cell.Bounds.Height > 2)
+            {
+                var r = cell.Bounds;
+                e.Graphics.DrawRectangle(e.Cache.GetPen(view.TableStyle.SelectionBackColor), r.X, r.Y, r.Width - 1, r.Height - 1);
+            }
+        }
+
+        /// <summary>Draws a table button (a framed plus or minus) fitted into <paramref name="bounds"/>, in the view's header colours.</summary>
+        protected void DrawTableButton(Graphics graphics, TableButton button, Rectangle bounds)
+        {
+            var style = ThemedView.TableStyle;
+            TableDrawingObjects.DrawButton(graphics, button, bounds, style.HeaderBackColor, style.HeaderTextColor);
         }
 
         /// <inheritdoc/>
@@ -50,6 +83,11 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             {
                 cell.Appearance.BackColor = style.SelectionBackColor;
                 cell.Appearance.ForeColor = style.SelectionForeColor;
+            }
+            if (view.IsCellCustomDrawn(cell.RowHandle, cell.Column))
+            {
+                drawCellText(e, cell, view.GetRowCellDisplayText(cell.RowHandle, cell.Column));
+                return;
             }
             base.DrawRegularRowCell(e, cell);
         }
@@ -84,8 +122,27 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
 
         private void drawBand(BandedGridViewDrawArgs e, GridBandInfoArgs bi)
         {
-            base.DrawBandCore(e, bi);
             var view = ThemedView;
+            var request = bi.Band == null ? null : new CustomCaptionRequestEventArgs(bi.Band, e.Cache, bi.Appearance, bi.Caption,
+                Rectangle.Inflate(bi.Bounds, -4, -1));
+            if (request != null && view.RaiseCustomCaptionRequest(request))
+            {
+                var caption = bi.Caption;
+                bi.Caption = null;
+                try
+                {
+                    base.DrawBandCore(e, bi);
+                }
+                finally
+                {
+                    bi.Caption = caption;
+                }
+                drawCaptions(e, bi, request);
+            }
+            else
+            {
+                base.DrawBandCore(e, bi);
+            }
             var style = view.TableStyle;
             var bounds = bi.Bounds;
             if (bounds.Width <= 1 || bounds.Height <= 1)
@@ -103,9 +160,60 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
                 var column = ThemedBandedGridViewBase.GetFirstChildVisibleColumn(bi.Band);
                 if (column != null && column.SortOrder != ColumnSortOrder.None)
                 {
-                    drawSortShape(e, bounds, column.SortOrder, bi.Appearance.GetForeColor());
+                    var color = bi.Appearance.GetForeColor();
+                    var image = view.RequestSortingShapeImage(new CustomSortingShapeRequestEventArgs(bi.Band, column.SortOrder, color));
+                    if (image != null)
+                    {
+                        int x = bounds.Right - image.Width - 4;
+                        if (x > bounds.X)
+                        {
+                            e.Graphics.DrawImage(image, x, bounds.Y + (bounds.Height - image.Height) / 2, image.Width, image.Height);
+                        }
+                    }
+                    else
+                    {
+                        drawSortShape(e, bounds, column.SortOrder, color);
+                    }
                 }
             }
+        }
+
+        private static void drawCaptions(BandedGridViewDrawArgs e, GridBandInfoArgs bi, CustomCaptionRequestEventArgs request)
+        {
+            using (var format = captionFormat())
+            {
+                foreach (var caption in request.Captions)
+                {
+                    if (!string.IsNullOrEmpty(caption.Key) && caption.Value.Width > 0 && caption.Value.Height > 0)
+                    {
+                        bi.Appearance.DrawString(e.Cache, caption.Key, caption.Value, bi.Appearance.GetFont(), format);
+                    }
+                }
+            }
+        }
+
+        private static void drawCellText(GridViewDrawArgs e, GridCellInfo cell, string text)
+        {
+            var bounds = cell.Bounds;
+            var appearance = cell.Appearance;
+            var back = appearance.GetBackColor();
+            if (!back.IsEmpty && back.A > 0)
+            {
+                e.Cache.FillRectangle(back, bounds);
+            }
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+            using (var format = captionFormat())
+            {
+                appearance.DrawString(e.Cache, text, Rectangle.Inflate(bounds, -2, 0), appearance.GetFont(), format);
+            }
+        }
+
+        private static StringFormat captionFormat()
+        {
+            return new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
         }
 
         private static void drawSortShape(BandedGridViewDrawArgs e, Rectangle bounds, ColumnSortOrder order, Color color)
@@ -133,23 +241,13 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             {
                 return;
             }
-            var cell = e.ViewInfo.GetGridCellInfo(ri.RowHandle, view.firstVisibleColumn());
+            var cell = e.ViewInfo.GetGridCellInfo(ri.RowHandle, view.RowHeaderCustomButtonColumn);
             if (cell == null)
             {
                 return;
             }
             var r = ThemedBandedGridViewBase.GetRowHeaderButtonBounds(cell.Bounds);
-            var color = view.TableStyle.HeaderTextColor;
-            e.Cache.FillRectangle(view.TableStyle.HeaderBackColor, r);
-            var pen = e.Cache.GetPen(color);
-            e.Graphics.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
-            int midX = r.X + r.Width / 2;
-            int midY = r.Y + r.Height / 2;
-            e.Graphics.DrawLine(pen, r.X + 2, midY, r.Right - 3, midY);
-            if (button == TableButton.Plus)
-            {
-                e.Graphics.DrawLine(pen, midX, r.Y + 2, midX, r.Bottom - 3);
-            }
+            TableDrawingObjects.DrawButton(e.Graphics, button, r, view.TableStyle.HeaderBackColor, view.TableStyle.HeaderTextColor);
         }
     }
 }

@@ -66,6 +66,28 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
             return band != null && topBand(band).Fixed == FixedStyle.Left;
         }
 
+        /// <summary>The part of <paramref name="bounds"/> (of a scrolling band) not hidden under the fixed area; zero wide when all is hidden.</summary>
+        protected virtual Rectangle UpdateFixedRange(Rectangle bounds, GridBandInfoArgs bandInfo)
+        {
+            return ClipToScrollableArea(bounds);
+        }
+
+        /// <summary>Sets the drawn state of a band header: pressed while the left button is down on it, hot under the mouse, else normal.</summary>
+        protected void CalcBandInfoState(GridBandInfoArgs bandInfo)
+        {
+            if (bandInfo == null)
+                return;
+            var grid = View.GridControl;
+            bool underMouse = grid != null && grid.IsHandleCreated &&
+                bandInfo.Bounds.Contains(grid.PointToClient(System.Windows.Forms.Control.MousePosition));
+            if (!underMouse)
+                bandInfo.State = DevExpress.Utils.Drawing.ObjectState.Normal;
+            else if (System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.Left)
+                bandInfo.State = DevExpress.Utils.Drawing.ObjectState.Pressed;
+            else
+                bandInfo.State = DevExpress.Utils.Drawing.ObjectState.Hot;
+        }
+
         /// <summary>Whether a band stays put when the view scrolls sideways.</summary>
         internal bool IsFixedBand(GridBand band)
         {
@@ -82,7 +104,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
             int levels = 0;
             foreach (GridBand band in view.GetOrderedTopBands())
                 levels = Math.Max(levels, depth(band));
-            return levels * BandRowHeight;
+            return Math.Max(levels, view.OptionsView.MinBandPanelRowCount) * BandRowHeight;
         }
 
         /// <inheritdoc />

@@ -21,6 +21,9 @@ namespace DevExpress.XtraGrid.Views.Base.ViewInfo
         /// <summary>The grid of the view.</summary>
         public GridControl GridControl => View?.GridControl;
 
+        /// <summary>The painter of the view.</summary>
+        protected BaseViewPainter Painter => View?.Painter;
+
         /// <summary>Whether the layout is up to date.</summary>
         public bool IsReady { get; protected internal set; }
 

@@ -248,6 +248,50 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
             return false;
         }
 
+        /// <summary>The client area of the view: inside its border.</summary>
+        public Rectangle ClientBounds => ViewRects.Client;
+
+        /// <summary>Whether some columns stay put at the left while the rest scroll.</summary>
+        protected bool HasFixedColumns => !ViewRects.FixedLeft.IsEmpty;
+
+        /// <summary>Whether a column header is painted in the fixed area at the left.</summary>
+        protected bool IsFixedLeftPaint(GridColumnInfoArgs columnInfo)
+        {
+            return columnInfo?.Column != null && IsFixedColumn(columnInfo.Column);
+        }
+
+        /// <summary>The part of <paramref name="bounds"/> (of a scrolling column) not hidden under the fixed area; zero wide when all is hidden.</summary>
+        protected virtual Rectangle UpdateFixedRange(Rectangle bounds, GridColumnInfoArgs columnInfo)
+        {
+            return ClipToScrollableArea(bounds);
+        }
+
+        /// <summary>The part of <paramref name="bounds"/> right of the fixed area; zero wide when all lies under it.</summary>
+        protected Rectangle ClipToScrollableArea(Rectangle bounds)
+        {
+            Rectangle fixedLeft = ViewRects.FixedLeft;
+            if (fixedLeft.IsEmpty || bounds.Left >= fixedLeft.Right)
+                return bounds;
+            if (bounds.Right <= fixedLeft.Right)
+                return new Rectangle(bounds.X, bounds.Y, 0, bounds.Height);
+            return Rectangle.FromLTRB(fixedLeft.Right, bounds.Top, bounds.Right, bounds.Bottom);
+        }
+
+        /// <summary>The editor layout a shown cell paints with, read again from the cell's value.</summary>
+        protected BaseEditViewInfo RequestCellEditViewInfo(GridCellInfo cellInfo)
+        {
+            if (cellInfo?.RowInfo == null || cellInfo.Column == null)
+                return null;
+            UpdateCell(cellInfo);
+            return cellInfo.ViewInfo;
+        }
+
+        /// <summary>The shown row of a row handle, or null.</summary>
+        public GridRowInfo GetGridRowInfo(int rowHandle)
+        {
+            return RowsInfo.GetInfoByHandle(rowHandle);
+        }
+
         /// <summary>The height of the band panel; 0 for a plain grid view.</summary>
         internal virtual int CalcBandPanelHeight()
         {
