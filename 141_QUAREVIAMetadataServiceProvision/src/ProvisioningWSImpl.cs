@@ -26,11 +26,11 @@ namespace QUAREVIA.Metadata.Service.Provisioning
         private ProvisioningResult _provisioning;
 
         private ProvisioningWSImpl()
-            : this(new ProvisioningWS(), (BootstrapConfiguration)ConfigurationManager.GetSection(BootstrapConfiguration.SECTION_KEY))
+            : this((BootstrapConfiguration)ConfigurationManager.GetSection(BootstrapConfiguration.SECTION_KEY), new ProvisioningWS())
         {
         }
 
-        internal ProvisioningWSImpl(IProvisioningWS provisioningWS, BootstrapConfiguration bootstrapConfig)
+        internal ProvisioningWSImpl(BootstrapConfiguration bootstrapConfig, IProvisioningWS provisioningWS)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(provisioningWS, "provisioningWS");
             QUAREVIAUtils.VerifyArgumentNotNull(bootstrapConfig, "bootstrapConfig");
