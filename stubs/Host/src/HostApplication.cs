@@ -16,6 +16,7 @@ using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
+using QUAREVIA.Market.UI.Widget.CurveBase.Com;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
 
 namespace QUAREVIA.HostStandIn
@@ -47,6 +48,7 @@ namespace QUAREVIA.HostStandIn
         private const string HEAT_MAP_URL_KEY = "HeatMap_Url";
         private const string PAGES_FOLDER_NAME = "Pages";
         private const string HEAT_MAP_PAGE_FILE_NAME = "HeatMap.html";
+        private const string FORWARD_CURVE_FILE_NAME = "ForwardCurve.csv";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -182,6 +184,12 @@ namespace QUAREVIA.HostStandIn
         public Form Open(string componentName)
         {
             object component = createComponent(componentName);
+            var curveControl = component as ICurveControlAx;
+            if (curveControl != null)
+            {
+                return new CurveControlHostWindow(componentName, curveControl, Path.Combine(ConfigDirectory, FORWARD_CURVE_FILE_NAME));
+            }
+
             var colorPicker = component as IColorPicker;
             return colorPicker != null ? new ColorPickerHostWindow(componentName, colorPicker) : openWindow(componentName, component);
         }
