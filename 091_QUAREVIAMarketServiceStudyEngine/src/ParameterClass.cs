@@ -21,6 +21,10 @@ namespace QUAREVIA.Market.Service.StudyEngineContract
 		/// <summary>
 		/// Any other parameter
 		/// </summary>
-		Other
+		Other,
+		/// <summary>
+		/// An appearance parameter of a study
+		/// </summary>
+		Appearance
 	}
 }

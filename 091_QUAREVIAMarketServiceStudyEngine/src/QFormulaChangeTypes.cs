@@ -20,5 +20,17 @@ namespace QUAREVIA.Market.Service.StudyEngineContract
         /// Another q-formula attribute was changed.
         /// </summary>
 		QOtherChange,
+		/// <summary>
+		/// Plot options of a q-formula were changed.
+		/// </summary>
+		PlotOptions,
+		/// <summary>
+		/// An output evaluation of a q-formula was changed.
+		/// </summary>
+		OutputEvaluation,
+		/// <summary>
+		/// A q-formula was created.
+		/// </summary>
+		QFormulaCreated,
 	}
 }
