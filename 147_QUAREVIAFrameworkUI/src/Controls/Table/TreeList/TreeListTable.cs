@@ -3,7 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Columns;
+using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.ViewInfo;
+using QUAREVIA.Framework.Domain.DataContract;
+using QUAREVIA.Framework.UI.Controls.Table.CellEditors;
 
 namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
 {
@@ -12,13 +16,17 @@ namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
     /// and border their colours and frames the focused cell; a <see cref="TreeListTablePaintHelper"/>
     /// set with <see cref="SetTablePaintHelper"/> paints the cells and headers. The preview area under
     /// each node carries no text: its height is asked for with
-    /// <see cref="EmptyPreviewHeightRequested"/>.
+    /// <see cref="EmptyPreviewHeightRequested"/>. A click on a column header selects the column
+    /// (<see cref="SelectedColumn"/>) while the style allows it; dragging nodes over the table raises
+    /// <see cref="DragOverExtended"/> and <see cref="DragDropExtended"/> with the insert position.
     /// </summary>
     public class TreeListTable : DevExpress.XtraTreeList.TreeList
     {
         private readonly TreeListTableStyle _tableStyle = new TreeListTableStyle();
         private readonly TableScrollBarStyle _scrollBarStyle = new TableScrollBarStyle();
         private TreeListTablePaintHelper _paintHelper;
+        private TreeListColumn _selectedColumn;
+        private bool _useDisabledStatePainter;
 
         /// <summary>Creates a table with the default style.</summary>
         public TreeListTable()
@@ -30,6 +38,47 @@ namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
             MeasurePreviewHeight += onMeasurePreviewHeight;
             CustomDrawNodeCell += onCustomDrawNodeCell;
             CustomDrawColumnHeader += onCustomDrawColumnHeader;
+            FocusedNodeChanged += onFocusedCellChanged;
+            FocusedColumnChanged += onFocusedCellChanged;
+            SelectionChanged += onSelectionChanged;
+        }
+
+        /// <summary>Raised when the selected column changes, with the old and the new column.</summary>
+        public event EventHandler<DataChangedEventArgs<TreeListColumn>> SelectedColumnChanged;
+
+        /// <summary>Raised when what is selected changes: the column, the nodes or the focused node.</summary>
+        public event EventHandler SelectedContextChanged;
+
+        /// <summary>Raised while nodes are dragged over the table; a handler sets the drag effect.</summary>
+        public event EventHandler<DragDropExtendedEventArgs> DragOverExtended;
+
+        /// <summary>Raised when nodes are dropped on the table, before the table moves them; a handler that sets the effect to None keeps them in place.</summary>
+        public event EventHandler<DragDropExtendedEventArgs> DragDropExtended;
+
+        /// <summary>The column selected by a click on its header, or null.</summary>
+        public TreeListColumn SelectedColumn
+        {
+            get { return _selectedColumn; }
+        }
+
+        /// <summary>The focused node while no column is selected, otherwise null.</summary>
+        public TreeListNode SelectedNode
+        {
+            get { return _selectedColumn == null ? FocusedNode : null; }
+        }
+
+        /// <summary>Whether moving the focused cell clears the column selection; the owner turns it off while it moves the focus itself.</summary>
+        public bool ToClearSelectionOnFocusedCellChanged { get; set; } = true;
+
+        /// <summary>Whether the table is painted dimmed while it is disabled.</summary>
+        public bool UseDisabledStatePainter
+        {
+            get { return _useDisabledStatePainter; }
+            set
+            {
+                _useDisabledStatePainter = value;
+                Invalidate();
+            }
         }
 
         /// <summary>Asks for the height of a node's (textless) preview area.</summary>
@@ -60,6 +109,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
         /// <summary>Leaves the table with no focused column and no focused node.</summary>
         public void ResetColumnAndNodeSelection()
         {
+            setSelectedColumn(null);
             FocusedColumn = null;
             FocusedNode = null;
         }
@@ -79,6 +129,7 @@ namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
                 if (hitInfo.HitInfoType == HitInfoType.Column && hitInfo.Column != null && hitInfo.Column.OptionsColumn.AllowFocus)
                 {
                     FocusedColumn = hitInfo.Column;
+                    setSelectedColumn(hitInfo.Column);
                 }
             }
             base.OnMouseDown(e);
@@ -90,6 +141,31 @@ namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
             base.OnPaint(e);
             drawFocusedCellFrame(e.Graphics);
             drawTableBorder(e.Graphics);
+            if (_useDisabledStatePainter && !Enabled)
+            {
+                TablePaint.DrawDisabledVeil(e.Graphics, ClientRectangle);
+            }
+        }
+
+        /// <inheritdoc/>
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+            Invalidate();
+        }
+
+        /// <inheritdoc/>
+        protected override void OnDragOver(DragEventArgs drgevent)
+        {
+            base.OnDragOver(drgevent);
+            DragOverExtended?.Invoke(this, createDragArgs(drgevent));
+        }
+
+        /// <inheritdoc/>
+        protected override void OnDragDrop(DragEventArgs drgevent)
+        {
+            DragDropExtended?.Invoke(this, createDragArgs(drgevent));
+            base.OnDragDrop(drgevent);
         }
 
         /// <inheritdoc/>
@@ -101,8 +177,56 @@ namespace QUAREVIA.Framework.UI.Controls.Table.TreeList
                 MeasurePreviewHeight -= onMeasurePreviewHeight;
                 CustomDrawNodeCell -= onCustomDrawNodeCell;
                 CustomDrawColumnHeader -= onCustomDrawColumnHeader;
+                FocusedNodeChanged -= onFocusedCellChanged;
+                FocusedColumnChanged -= onFocusedCellChanged;
+                SelectionChanged -= onSelectionChanged;
             }
             base.Dispose(disposing);
+        }
+
+        private void setSelectedColumn(TreeListColumn column)
+        {
+            if (_selectedColumn == column)
+            {
+                return;
+            }
+            var old = _selectedColumn;
+            _selectedColumn = column;
+            Invalidate();
+            SelectedColumnChanged?.Invoke(this, new DataChangedEventArgs<TreeListColumn>(old, column));
+            SelectedContextChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void onFocusedCellChanged(object sender, EventArgs e)
+        {
+            if (ToClearSelectionOnFocusedCellChanged && _selectedColumn != null)
+            {
+                setSelectedColumn(null);
+                return;
+            }
+            SelectedContextChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void onSelectionChanged(object sender, EventArgs e)
+        {
+            SelectedContextChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private DragDropExtendedEventArgs createDragArgs(DragEventArgs e)
+        {
+            var point = PointToClient(new Point(e.X, e.Y));
+            var node = CalcHitInfo(point).Node;
+            var direction = DragInsertDirection.None;
+            if (node != null)
+            {
+                var row = ViewInfo.RowsInfo[node];
+                var bounds = row == null ? Rectangle.Empty : row.Bounds;
+                int quarter = Math.Max(1, bounds.Height / 4);
+                direction = point.Y < bounds.Y + quarter ? DragInsertDirection.DragBefore
+                    : point.Y >= bounds.Bottom - quarter ? DragInsertDirection.DragAfter
+                    : DragInsertDirection.DragInto;
+            }
+            return new DragDropExtendedEventArgs(e, node, direction);
         }
 
         private void onTableStyleChanged(object sender, EventArgs e)
