@@ -7,6 +7,7 @@ using QUAREVIA.Framework.UI.Controls.TextBox;
 using QUAREVIA.Framework.UI.Controls.Types;
 using QUAREVIA.Framework.UI.Controls.WindowFrame;
 using MessageBoxes = QUAREVIA.Framework.UI.Controls.MessageBox;
+using TextBoxValidator = QUAREVIA.Framework.UI.Controls.TextBox.TextBoxValidator;
 
 namespace QUAREVIA.Market.UI.Accessories.Preferences
 {
