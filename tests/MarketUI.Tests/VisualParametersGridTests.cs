@@ -1,9 +1,12 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using NUnit.Framework;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
+using QUAREVIA.Framework.UI.Controls.ColorPicker;
+using QUAREVIA.Framework.UI.Controls.Theming;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Cells;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows;
@@ -47,7 +50,8 @@ namespace MarketUI.Tests
                 Histogram = new HistogramGroup(),
             };
             IVisualParametersPresenter presenter;
-            IVisualParametersDialog dialog = createDialog(out presenter);
+            IMetadataProvider metadataProvider;
+            IVisualParametersDialog dialog = createDialog(out presenter, out metadataProvider);
             int appliedCount = 0;
             dialog.ParametersApplied += (sender, e) => appliedCount++;
 
@@ -75,14 +79,60 @@ namespace MarketUI.Tests
             ((Form)dialog).Dispose();
         }
 
+        [Test]
+        public void ColourUsedAsTextAndAsBackgroundIsMarkedUntilTheUserPicksAnother()
+        {
+            // Saved parameters of a column: black cell background, and a rule that writes black
+            // text on orange.
+            var basicFormatting = new BasicFormattingGroup(BasicFormattingGroupParameters.All)
+            {
+                BackColor = Color.Black, IsBackColorUsed = true, ForeColor = Color.White, IsForeColorUsed = true,
+                IsInitialized = true, ActiveState = true,
+            };
+            var condition = new SimpleCondition
+            {
+                Operator = ConditionOperator.GreaterThan, Parameters = new[] { "0" },
+                ForeColor = Color.Black, IsForeColorUsed = true, BackColor = Color.Orange, IsBackColorUsed = true,
+                IsInitialized = true, ActiveState = true,
+            };
+            var conditionalColoring = new ConditionalColoringGroup(DataType.Double) { IsInitialized = true, ActiveState = true };
+            conditionalColoring.Conditions.Add(condition);
+            var parameters = new VisualParameters { BasicFormatting = basicFormatting, ConditionalColoring = conditionalColoring };
+            IVisualParametersPresenter presenter;
+            IMetadataProvider metadataProvider;
+            IVisualParametersDialog dialog = createDialog(out presenter, out metadataProvider);
+
+            dialog.SetContext(new Context(parameters));
+
+            SuperGroupRow[] groups = ((VerticalGridControl)presenter.View).Rows.Cast<RowBase>().OfType<SuperGroupRow>().ToArray();
+            var basicColoringRow = (Row)groups[0].ChildRows[0];
+            var ruleColoringRow = (Row)((GroupRowBase)groups[3].ChildRows[0]).ChildRows[1];
+            Cell backgroundCell = basicColoringRow.Cells[2];
+            Cell ruleTextCell = ruleColoringRow.Cells[1];
+            Cell ruleBackgroundCell = ruleColoringRow.Cells[2];
+            Assert.AreEqual(DefaultColors.BACKGROUND_TOAST_URGENT, backgroundCell.BackColor);
+            Assert.AreEqual(DefaultColors.BACKGROUND_TOAST_URGENT, ruleTextCell.BackColor);
+            Assert.AreEqual(metadataProvider.ConflictedColorTooltip, ruleTextCell.Tooltip);
+            Assert.AreNotEqual(DefaultColors.BACKGROUND_TOAST_URGENT, ruleBackgroundCell.BackColor);
+
+            // The user picks navy as the cell background.
+            backgroundCell.Value = new ColorPick(Color.Navy);
+
+            Assert.AreEqual(Color.Navy, dialog.Parameters.BasicFormatting.BackColor);
+            Assert.AreNotEqual(DefaultColors.BACKGROUND_TOAST_URGENT, backgroundCell.BackColor);
+            Assert.AreNotEqual(DefaultColors.BACKGROUND_TOAST_URGENT, ruleTextCell.BackColor);
+            Assert.AreNotEqual(metadataProvider.ConflictedColorTooltip, ruleTextCell.Tooltip);
+            ((Form)dialog).Dispose();
+        }
+
         /// <summary>
         /// The dialog, presenter and builders as VisualParametersManager.CreateDialog makes them,
         /// with the metadata provider of 083.
         /// </summary>
-        private static IVisualParametersDialog createDialog(out IVisualParametersPresenter presenter)
+        private static IVisualParametersDialog createDialog(out IVisualParametersPresenter presenter, out IMetadataProvider metadataProvider)
         {
             Type metadataProviderType = Type.GetType("QUAREVIA.Market.Service.VisualParameters.Metadata.MetadataProvider, QUAREVIA.Market.Service.VisualParameters", true);
-            var metadataProvider = (IMetadataProvider)Activator.CreateInstance(metadataProviderType, true);
+            metadataProvider = (IMetadataProvider)Activator.CreateInstance(metadataProviderType, true);
 
             IVisualParametersDialog dialog = new VisualParametersDialog();
             var builders = new VisualParametersGridBuilder[]
