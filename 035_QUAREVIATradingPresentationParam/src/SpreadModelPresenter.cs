@@ -365,7 +365,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 					// VolumeFormat of 5 digits the width is at least 0.75 * 6 = 4.5; otherwise
 					// LegColumnWidth is used.
 					float legColumnWidth = Math.Max(LegColumnWidth.Value, 0.75f * (modelLeg.VolumeFormat.DigitsCount + 1));
-					viewColumns[viewIndex].UpdateWidth(new ColumnWidth(legColumnWidth, ColumnWidthUnit.Pixel));
+					viewColumns[viewIndex].UpdateWidth(new ColumnWidth(legColumnWidth, ColumnWidthUnit.Em));
 					viewColumns[viewIndex].Caption = modelLeg.DisplayName;
 				}
 				else

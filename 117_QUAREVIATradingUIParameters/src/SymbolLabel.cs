@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace QUAREVIA.Trading.UI.Parameters
 {
 	/// <summary>
-	/// Label that shows the dialog's symbol; it tells when its text is cut off by an ellipsis, so the
-	/// dialog can offer the full symbol as a tooltip.
+	/// Label that shows the dialog's symbol on one line, cut off by an ellipsis when it is too long;
+	/// it tells when that happens, so the dialog can offer the full symbol as a tooltip.
 	/// </summary>
 	public class SymbolLabel : Label
 	{
@@ -53,11 +53,21 @@ namespace QUAREVIA.Trading.UI.Parameters
 			updateEllipsis();
 		}
 
+		/// <summary>
+		/// Draws the text on one line from the top left of the padding, with an ellipsis where it is cut off.
+		/// </summary>
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			var bounds = new Rectangle(Padding.Left, Padding.Top, ClientSize.Width - Padding.Horizontal, ClientSize.Height - Padding.Top);
+			TextRenderer.DrawText(e.Graphics, Text, Font, bounds, Enabled ? ForeColor : SystemColors.GrayText,
+				TextFormatFlags.SingleLine | TextFormatFlags.NoPadding | (AutoEllipsis ? TextFormatFlags.EndEllipsis : 0));
+		}
+
 		private void updateEllipsis()
 		{
 			int availableWidth = ClientSize.Width - Padding.Horizontal;
 			bool visible = AutoEllipsis && !string.IsNullOrEmpty(Text) &&
-				TextRenderer.MeasureText(Text, Font, Size.Empty, TextFormatFlags.SingleLine).Width > availableWidth;
+				TextRenderer.MeasureText(Text, Font, Size.Empty, TextFormatFlags.SingleLine | TextFormatFlags.NoPadding).Width > availableWidth;
 			if (visible == _isEllipsisVisible)
 				return;
 

@@ -39,9 +39,11 @@ namespace QUAREVIA.HostStandIn
             var attribute = (ComSourceInterfacesAttribute)Attribute.GetCustomAttribute(sourceType, typeof(ComSourceInterfacesAttribute), true);
             QUAREVIAUtils.Verify(attribute != null, "'{0}' has no source interfaces.", sourceType);
 
-            // The attribute names the interfaces by full name, separated by NUL characters.
+            // The attribute names the interfaces by full name, separated by NUL characters; an
+            // interface of another assembly (an interop assembly) is found among the sink's own.
             Type sourceInterface = attribute.Value.Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries)
-                .Select(name => sourceType.Assembly.GetType(name, false) ?? Type.GetType(name, false))
+                .Select(name => sourceType.Assembly.GetType(name, false) ?? Type.GetType(name, false)
+                    ?? sink.GetType().GetInterfaces().FirstOrDefault(type => type.FullName == name))
                 .FirstOrDefault(type => type != null && type.IsInstanceOfType(sink));
             QUAREVIAUtils.Verify(sourceInterface != null, "'{0}' implements no source interface of '{1}'.", sink.GetType(), sourceType);
 

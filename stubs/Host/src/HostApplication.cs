@@ -17,6 +17,7 @@ using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.Trading.Parameters.COMInterop;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
 
 namespace QUAREVIA.HostStandIn
@@ -49,6 +50,7 @@ namespace QUAREVIA.HostStandIn
         private const string PAGES_FOLDER_NAME = "Pages";
         private const string HEAT_MAP_PAGE_FILE_NAME = "HeatMap.html";
         private const string FORWARD_CURVE_FILE_NAME = "ForwardCurve.csv";
+        private const string TRADING_PARAMETERS_FILE_NAME = "TradingParameters.ini";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -178,12 +180,19 @@ namespace QUAREVIA.HostStandIn
 
         /// <summary>
         /// Creates the component of that name: a window component as <see cref="OpenComponent"/>
-        /// does, or a COM object without a window (the colour picker) in a host window that uses it.
+        /// does, or a COM object without a window (the colour picker, the trading parameters dialog
+        /// manager) in a host window that uses it.
         /// The window is not shown yet.
         /// </summary>
         public Form Open(string componentName)
         {
             object component = createComponent(componentName);
+            var dialogManager = component as IDialogManager;
+            if (dialogManager != null)
+            {
+                return new TradingParametersHostWindow(componentName, dialogManager, Path.Combine(ConfigDirectory, TRADING_PARAMETERS_FILE_NAME), _iniFile);
+            }
+
             var curveControl = component as ICurveControlAx;
             if (curveControl != null)
             {
