@@ -39,10 +39,10 @@ namespace Metadata.Tests
         {
             _dataFile = Path.Combine(TestContext.CurrentContext.TestDirectory, "ProvisioningData.xml");
             startServer();
-            // Under Mono, in NUnit's test domain, the settings of an assembly are read from the
-            // console's own configuration and a section read again after a web request comes back
-            // null; so the address is set here, the section is read once, and the process-wide
-            // manager (the one the login module uses) serves every test.
+            // Under Mono, in NUnit's test domain, an assembly's settings do not come from this
+            // App.config (the address stays at its default) and reading bootstrapper.settings again
+            // later in the run gave null; so the address is set here, the section is read once, and
+            // the process-wide manager (the one the login module uses) serves every test.
             Settings.Default["ProvisioningWSUrl"] = "http://127.0.0.1:" + PORT + "/ProvisioningWS.asmx";
             _bootstrapConfig = (BootstrapConfiguration)ConfigurationManager.GetSection(BootstrapConfiguration.SECTION_KEY);
             _manager = ProvisioningManagerSingleton.Instance;
