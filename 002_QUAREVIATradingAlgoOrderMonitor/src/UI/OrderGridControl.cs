@@ -871,7 +871,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.UI
         {
             components = new Container();
             _gridTable = new GridTable();
-            _gridView = new ThemedBandedGridView((GridControl)null);
+            _gridView = new ThemedBandedGridView((DevExpress.XtraGrid.GridControl)null);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.SuspendLayout();
             _gridTable.Dock = DockStyle.Fill;
