@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.Market.UI.Widget.CurveBase.Manager;
 
 namespace QUAREVIA.HostStandIn
 {
@@ -66,17 +67,24 @@ namespace QUAREVIA.HostStandIn
         }
 
         /// <summary>
-        /// Hands the control the contracts, the two curves and their points.
+        /// Hands the control the scale type (forward prices), the labels of its buttons, the
+        /// contracts, the two curves and their points.
         /// </summary>
         public void Feed()
         {
+            _control.ScaleType = CurveType.Forward;
+            _control.SetButtonText(ButtonsState.Days, "D");
+            _control.SetButtonText(ButtonsState.Months, "M");
+            _control.SetButtonText(ButtonsState.Years, "Y");
+            _control.Buttons = ButtonsState.Months;
+
             Contract[] contracts = _contracts.ToArray();
             _control.SetContracts(contracts, contracts.Length);
 
             Curve[] curves =
             {
-                newCurve(SETTLEMENT_CURVE_ID, "Settlement", 0x00FFB000),
-                newCurve(LAST_CURVE_ID, "Last", 0x0000C0FF),
+                newCurve(SETTLEMENT_CURVE_ID, "Settlement", 0xFFFFB000),
+                newCurve(LAST_CURVE_ID, "Last", 0xFF00C0FF),
             };
             _control.SetCurves(curves, curves.Length);
 
