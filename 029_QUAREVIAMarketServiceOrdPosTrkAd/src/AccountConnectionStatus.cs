@@ -9,6 +9,16 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Offline,
         Disconnected,
         Connecting,
-        Connected
+        Connected,
+
+        /// <summary>
+        /// The account failed to connect (024 TradingStateProvider).
+        /// </summary>
+        Failed,
+
+        /// <summary>
+        /// Disconnected because of a logoff (024 TradingStateProvider).
+        /// </summary>
+        DisconnectedDueToLogoff,
     }
 }

@@ -13,6 +13,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         LoggedOn = 0x00000001,
         Connected = 0x00000002,
         NetworkOk = 0x00000004,
-        Unknown = 0x00000080
+        Unknown = 0x00000080,
+
+        /// <summary>
+        /// Same as LoggedOn (024 TradingStateProvider).
+        /// </summary>
+        LogonComplete = LoggedOn,
     }
 }

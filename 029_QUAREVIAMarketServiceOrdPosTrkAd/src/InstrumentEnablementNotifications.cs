@@ -12,6 +12,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         None = 0x00,
         AllowedInstrumentsEnablementsReceived = 0x01,
         OrderOptionsEnablementsReceived = 0x02,
-        All = 0x03
+        All = 0x03,
+
+        /// <summary>
+        /// Every enablement notification received (024 TradingStateProvider).
+        /// </summary>
+        Received = All,
     }
 }

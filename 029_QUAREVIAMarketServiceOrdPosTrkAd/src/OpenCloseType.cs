@@ -7,6 +7,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         NotUsed,
         Optional,
-        Required
+        Required,
+
+        /// <summary>
+        /// Orders open positions; the default of a root without settings (024 ContractRootSettingsProvider, 072).
+        /// </summary>
+        Open,
     }
 }

@@ -7,6 +7,26 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         Undefined,
         Buy,
-        Sell
+        Sell,
+
+        /// <summary>
+        /// Net position side: buys and sells taken together (024 PositionQuantityDataObserver).
+        /// </summary>
+        Net,
+
+        /// <summary>
+        /// Buy that covers a short sale; with Sell, one of the two sides of tracking by account and order side (024 AggregatingPositionObserver).
+        /// </summary>
+        BuyCover,
+
+        /// <summary>
+        /// Side the order manager reports as unknown (128 OrdPosTrkUtil).
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// No side given: the request covers every side (024 AggregatingPositionObserver/Provider).
+        /// </summary>
+        None = Undefined,
     }
 }

@@ -24,6 +24,31 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Contingent,
         Busted,
         ActiveAt,
-        NumberOfStatuses
+        NumberOfStatuses,
+
+        /// <summary>
+        /// Order executed (024 OrderCollectionProvider).
+        /// </summary>
+        Executed,
+
+        /// <summary>
+        /// Order denied (024 OrderCollectionProvider).
+        /// </summary>
+        Denied,
+
+        /// <summary>
+        /// Order in a final state (024 WorkingOrderObserver).
+        /// </summary>
+        Final,
+
+        /// <summary>
+        /// Order no longer reported (024 WorkingOrderObserver).
+        /// </summary>
+        Missing,
+
+        /// <summary>
+        /// Order modified (024 WorkingOrderObserver).
+        /// </summary>
+        Modified,
     }
 }

@@ -10,6 +10,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         ActionCancelled,
         InActivate,
         InModify,
-        InCancel
+        InCancel,
+
+        /// <summary>
+        /// Update caused by a cancel (024 WorkingOrderObserver).
+        /// </summary>
+        Cancel,
     }
 }

@@ -7,6 +7,31 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         Net,
         Implied,
-        Explicit
+        Explicit,
+
+        /// <summary>
+        /// One position per account (024 ContractRootSettingsProvider, AggregatingPositionObserver).
+        /// </summary>
+        ByAccount,
+
+        /// <summary>
+        /// Positions split by order side (024).
+        /// </summary>
+        ByAccountAndOrderSide,
+
+        /// <summary>
+        /// Positions split by tracking day (024).
+        /// </summary>
+        ByAccountAndPositionTrackingDay,
+
+        /// <summary>
+        /// Long and short positions apart (024 PositionQuantityDataObserver).
+        /// </summary>
+        Detailed,
+
+        /// <summary>
+        /// Long and short positions apart, per day (024 PositionQuantityDataObserver).
+        /// </summary>
+        DetailedPerDay,
     }
 }

@@ -19,6 +19,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Price = 11,
         FillTime = 12,
         Checked = 13,
-        UserAttribute = 14
+        UserAttribute = 14,
+
+        /// <summary>
+        /// Sort by the time of the last modification (024 WorkingOrderObserver).
+        /// </summary>
+        SortByModificationTime,
     }
 }

@@ -9,6 +9,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         HeadsUpDisplay,
         OrderView,
         ResponsiveDomTrader,
-        DynamicDomTrader
+        DynamicDomTrader,
+
+        /// <summary>
+        /// Trading through the API (024 TradingAccountManager).
+        /// </summary>
+        Api,
     }
 }

@@ -88,5 +88,25 @@ namespace QUAREVIA.Framework.Service.ExpressionResolutionManagerContract
         /// User-defined.
         /// </summary>
         SyntheticUds = 1 << 0x1b,
+
+        /// <summary>
+        /// Expression that could not be resolved (113 SymbolSpecification).
+        /// </summary>
+        Unresolvable = 1 << 0x06,
+
+        /// <summary>
+        /// Synthetic strategy within one exchange (113 SymbolSpecification.IsSyntheticStrategy).
+        /// </summary>
+        IntraExchangeSyntheticStrategy = 1 << 0x07,
+
+        /// <summary>
+        /// Synthetic strategy across exchanges (113 SymbolSpecification.IsSyntheticStrategy).
+        /// </summary>
+        InterExchangeSyntheticStrategy = 1 << 0x08,
+
+        /// <summary>
+        /// Same as <see cref="SyntheticUds"/> (113 SymbolSpecification.IsSyntheticUds).
+        /// </summary>
+        UserDefinedSynthetic = SyntheticUds,
     }
 }
