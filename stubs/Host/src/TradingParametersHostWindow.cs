@@ -11,14 +11,16 @@ using System.Windows.Forms;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
+using QUAREVIA.Trading.Parameters.COMInterop.Aggregation;
 using QUAREVIA.Trading.Parameters.COMInterop.Spread;
 
 namespace QUAREVIA.HostStandIn
 {
     /// <summary>
-    /// The host's window of a spread: when shown, and from its button, it asks the dialog manager
-    /// for the spread's dialog, connects to the dialog's events, applies the spread to it and shows it
-    /// over itself; when the user commits, it reads the edited spread back and shows it.
+    /// The host's window of a spread or an aggregation: when shown, and from its button, it asks the
+    /// dialog manager for the strategy's dialog, connects to the dialog's events, applies the strategy
+    /// to it and shows it over itself; when the user commits, it reads the edited strategy back and
+    /// shows it.
     /// </summary>
     public sealed class TradingParametersHostWindow : Form, IDialogEvents
     {
@@ -36,7 +38,7 @@ namespace QUAREVIA.HostStandIn
         private IDisposable _viewConnection;
 
         /// <summary>
-        /// Creates the window over a created dialog manager, the file of its spread and the host's
+        /// Creates the window over a created dialog manager, the file of its strategy and the host's
         /// ini settings, which keep the dialog's view settings.
         /// </summary>
         internal TradingParametersHostWindow(string componentName, IDialogManager dialogManager, string strategyFileName, HostIniFile iniFile)
@@ -54,29 +56,39 @@ namespace QUAREVIA.HostStandIn
             Controls.AddRange(new Control[] { openButton, _strategyLabel });
         }
 
-        /// <summary>The spread as last committed by the dialog (or as handed to it), in words.</summary>
+        /// <summary>The strategy as last committed by the dialog (or as handed to it), in words.</summary>
         public string StrategyText
         {
             get { return _strategyLabel.Text; }
         }
 
         /// <summary>
-        /// Asks the manager for the spread's dialog, applies the spread from the file and shows the
-        /// dialog over this window.
+        /// Asks the manager for the dialog of the strategy in the file ([Dialog] ModelType), applies the
+        /// strategy and shows the dialog over this window.
         /// </summary>
         public void OpenDialog()
         {
-            IDialog dialog = _dialogManager.FindOrCreate(ModelType.Spread, false);
+            var modelType = (ModelType)Enum.Parse(typeof(ModelType), new IniFile(_strategyFileName).ReadValue("Dialog", "ModelType", ModelType.Spread.ToString()), true);
+            IDialog dialog = _dialogManager.FindOrCreate(modelType, false);
             disconnect();
             _dialog = dialog;
             _dialogConnection = ConnectionPoint.Advise(dialog, this);
             _viewConnection = ConnectionPoint.Advise(dialog, _volumeEvents);
 
-            HostSpreadModelParameters parameters = HostSpreadModelParameters.Load(_strategyFileName);
             dialog.Title = "Trading Parameters";
             dialog.QFormulaButtonText = "QFormula...";
-            _model = dialog.ApplyModel(ModelType.Spread, parameters, parameters, _viewSettings);
-            showStrategy("Handed to the dialog", (ISpreadModelParameters)_model.GetParameters());
+            if (modelType == ModelType.Aggregation)
+            {
+                HostAggregationModelParameters parameters = HostAggregationModelParameters.Load(_strategyFileName);
+                _model = dialog.ApplyModel(modelType, parameters, parameters, _viewSettings);
+            }
+            else
+            {
+                HostSpreadModelParameters parameters = HostSpreadModelParameters.Load(_strategyFileName);
+                _model = dialog.ApplyModel(modelType, parameters, parameters, _viewSettings);
+            }
+
+            showStrategy("Handed to the dialog", _model.GetParameters());
             dialog.Show(Handle);
         }
 
@@ -115,7 +127,7 @@ namespace QUAREVIA.HostStandIn
         public void ModelCommitRequested()
         {
             Log.Info("[TradingParametersHostWindow.ModelCommitRequested] '{0}'.", _componentName);
-            showStrategy("Committed", (ISpreadModelParameters)_model.GetParameters());
+            showStrategy("Committed", _model.GetParameters());
         }
 
         #endregion
@@ -139,16 +151,32 @@ namespace QUAREVIA.HostStandIn
             OpenDialog();
         }
 
-        private void showStrategy(string title, ISpreadModelParameters parameters)
+        private void showStrategy(string title, IModelParameters parameters)
         {
-            var legs = new SpreadLeg[0];
-            parameters.FillLegs(ref legs);
             var text = new StringBuilder();
-            text.AppendFormat(CultureInfo.InvariantCulture, "{0}: {1}\nOverfill management: {2}\nRounding: {3}\n",
-                title, parameters.SymbolName, parameters.OverfillManagement, parameters.RoundingMode);
-            foreach (SpreadLeg leg in legs)
+            text.AppendFormat(CultureInfo.InvariantCulture, "{0}: {1}\n", title, parameters.SymbolName);
+            var spread = parameters as ISpreadModelParameters;
+            if (spread != null)
             {
-                text.AppendFormat(CultureInfo.InvariantCulture, "{0}: size {1}, {2}\n", leg.DisplayName, leg.Size, leg.Working ? "working" : "leaning");
+                var legs = new SpreadLeg[0];
+                spread.FillLegs(ref legs);
+                text.AppendFormat(CultureInfo.InvariantCulture, "Overfill management: {0}\nRounding: {1}\n", spread.OverfillManagement, spread.RoundingMode);
+                foreach (SpreadLeg leg in legs)
+                {
+                    text.AppendFormat(CultureInfo.InvariantCulture, "{0}: size {1}, {2}\n", leg.DisplayName, leg.Size, leg.Working ? "working" : "leaning");
+                }
+            }
+
+            var aggregation = parameters as IAggregationModelParameters;
+            if (aggregation != null)
+            {
+                var legs = new AggregationLeg[0];
+                aggregation.BuyParameters.FillLegs(ref legs);
+                text.AppendFormat(CultureInfo.InvariantCulture, "Buys: overfill management {0}\n", aggregation.BuyParameters.OverfillManagement);
+                foreach (AggregationLeg leg in legs)
+                {
+                    text.AppendFormat(CultureInfo.InvariantCulture, "{0}: size {1}, market taking {2}%\n", leg.DisplayName, leg.Size, leg.MarketTakingTradingDistribution);
+                }
             }
 
             _strategyLabel.Text = text.ToString();
