@@ -5,6 +5,7 @@ using NUnit.Framework;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout;
 using QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows;
 using QUAREVIA.Trading.Parameters.COMInterop;
+using QUAREVIA.Trading.Parameters.COMInterop.Aggregation;
 using QUAREVIA.Trading.Parameters.COMInterop.Spread;
 using QUAREVIA.Trading.Parameters.COMWrappers;
 using QUAREVIA.Trading.UI.Parameters;
@@ -146,6 +147,28 @@ namespace TradingParameters.Tests
             Application.DoEvents();
             Assert.IsTrue(((GroupRowBase)gridOf(openDialog()).Rows.Single(row => row.Name == "howToWorkSuperGroup")).Collapsed);
 
+        }
+    
+        [Test]
+        public void AggregationKeepsItsMarketTakingSharesAtAHundredPercent()
+        {
+            var aggregation = new HostAggregationParameters("AG ES Z6+NQ Z6",
+                new AggregationLeg("ES Z6") { MarketTakingTradingDistribution = 60 },
+                new AggregationLeg("NQ Z6") { MarketTakingTradingDistribution = 40 });
+            IDialog dialog = _manager.FindOrCreate(ModelType.Aggregation, false);
+            IModel model = dialog.ApplyModel(ModelType.Aggregation, aggregation, aggregation, new HostPropertyBag());
+            dialog.Show(IntPtr.Zero);
+            Application.DoEvents();
+
+            var marketTaking = gridOf(openDialog()).Rows.Single(row => row.Name == "marketTakingSuperGroup");
+            Row preferredMarket = marketTaking.ChildRows.OfType<Row>().First(row => "Preferred Market %".Equals(row.Cells[0].Value));
+            preferredMarket.Cells[1].Value = "70";
+
+            // The other leg gives up what the first one took, and the row shows it.
+            var legs = new AggregationLeg[0];
+            ((IAggregationModelParameters)model.GetParameters()).BuyParameters.FillLegs(ref legs);
+            CollectionAssert.AreEqual(new[] { 70.0, 30.0 }, legs.Select(leg => leg.MarketTakingTradingDistribution));
+            Assert.AreEqual("30", preferredMarket.Cells[2].Value);
         }
     }
 }
