@@ -76,7 +76,7 @@ namespace QUAREVIA.IM.Service.Client
 			// Tracking lists exist only for Available and Unavailable.
 			_trackedContactStatuses = new Dictionary<UserStatus, List<string>>();
 			_trackedContactStatuses.Add(UserStatus.Available, new List<string>());
-			_trackedContactStatuses.Add(UserStatus.Unavailable, new List<string>());
+			_trackedContactStatuses.Add(UserStatus.NotAvailable, new List<string>());
 			_session = session;
 			_session.ConnectionStatusChanged += sessionConnectionStatusChanged;
 			initialize();
@@ -502,7 +502,7 @@ namespace QUAREVIA.IM.Service.Client
 			// Tracking is cleared before the existence check, so it is also removed for ids that
 			// are not in the contact list.
 			_self.DisableContactStatusTracking(userId, UserStatus.Available);
-			_self.DisableContactStatusTracking(userId, UserStatus.Unavailable);
+			_self.DisableContactStatusTracking(userId, UserStatus.NotAvailable);
 			//
 			lock (_contactsAskingSubscription)
 				if (_contactsAskingSubscription.Contains(userId))
@@ -948,7 +948,7 @@ namespace QUAREVIA.IM.Service.Client
 		private void sessionConnectionStatusChanged(object sender, ConnectionStatusChangedEventArgs e)
 		{
 			// Any reason other than an established connection detaches the handlers.
-			if (e.StatusChangeReason == StatusChangeReason.ConnectionEstablished)
+			if (e.StatusChangeReason == StatusChangeReason.Login)
 			{
 				initialize();
 				return;
@@ -962,8 +962,8 @@ namespace QUAREVIA.IM.Service.Client
 			// unavailable locally, and coming online probes every contact for presence.
 			if (e.UserId != _session.User.UserId)
 				return;
-			if (e.UserStatus == UserStatus.Unavailable)
-				_self.ApplyStatusForAllContacts(UserStatus.Unavailable);
+			if (e.UserStatus == UserStatus.NotAvailable)
+				_self.ApplyStatusForAllContacts(UserStatus.NotAvailable);
 			else if (e.UserStatus == UserStatus.Available)
 				_self.AskStatusForAllContacts();
 		}
@@ -1087,7 +1087,7 @@ namespace QUAREVIA.IM.Service.Client
 		{
 			if ((p is UnavailableRequest) && (p.From.UserName != _session.ClientJID.UserName))
 			{
-				var args = new ContactStatusChangedEventArgs(p.From.UserName, UserStatus.Unavailable);
+				var args = new ContactStatusChangedEventArgs(p.From.UserName, UserStatus.NotAvailable);
 				onContactStatusChanged(args);
 			}
 		}
@@ -1146,7 +1146,7 @@ namespace QUAREVIA.IM.Service.Client
 			string displayname = getContactDisplayName(userId);
 			// A newly accepted contact starts without a group and as unavailable until presence
 			// arrives.
-			var newContact = new Contact(userId, displayname, String.Empty, UserStatus.Unavailable, false);
+			var newContact = new Contact(userId, displayname, String.Empty, UserStatus.NotAvailable, false);
 			_contacts[userId] = newContact;
 			var request = new SubscribeRequest(jb, _session.ClientJID.BareJID);
 			_session.Send(request);
@@ -1242,7 +1242,7 @@ namespace QUAREVIA.IM.Service.Client
 					displayName = vCardResponse.VCard.NickName;
 				}
 
-				var currentContact = new Contact(userId, displayName, item.Group, UserStatus.Unavailable, false);
+				var currentContact = new Contact(userId, displayName, item.Group, UserStatus.NotAvailable, false);
 				_contacts.Add(currentContact.UserId, currentContact);
 			}
 			// The blocked list is loaded after the contacts so the Blocked flag can be set on

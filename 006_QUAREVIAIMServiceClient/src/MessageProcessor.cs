@@ -240,7 +240,7 @@ namespace QUAREVIA.IM.Service.Client
 
         private void sessionConnectionStatusChanged(object sender, ConnectionStatusChangedEventArgs e)
         {
-            if (e.StatusChangeReason == StatusChangeReason.Success)
+            if (e.StatusChangeReason == StatusChangeReason.Login)
                 initialize();
             else
                 disconnect();
@@ -265,10 +265,10 @@ namespace QUAREVIA.IM.Service.Client
         private void decideWhichMessagesAllowed()
         {
             if (!_session.IsSessionValid() || 
-                _session.UserStatus == UserStatus.Offline ||
+                _session.UserStatus == UserStatus.NotAvailable ||
                 _session.UserRole == UserRole.Unknown)
                 ((IMessageProcessor)this).DisallowProcessAllMessages();
-            else if (_session.UserRole == UserRole.RegularUser)
+            else if (_session.UserRole == UserRole.Customer)
                 ((IMessageProcessor)this).AllowProcessOnlyCSPMessages();
             else
                 ((IMessageProcessor)this).AllowProcessAllMessages();
@@ -606,7 +606,7 @@ namespace QUAREVIA.IM.Service.Client
             {
                 // Errors reach the caller through the callback as Error at 0%, not as an
                 // exception.
-                callback(this, new FileSendingStateEventArgs(0, FileSendingState.Error));
+                callback(this, new FileSendingStateEventArgs(0, FileSendingState.ErrorOccured));
                 Log.Error(ex, "Failure sending file to {0}", message.To);
             }
         }
@@ -634,19 +634,19 @@ namespace QUAREVIA.IM.Service.Client
         }
 
         /// <summary>
-        /// Callbacks are told about the error only when the reason is Timeout; for any other reason
+        /// Callbacks are told about the error only when the reason is NetworkProblems (the connection was lost); for any other reason
         /// pending senders are dropped without being notified. All three maps are cleared in every
         /// case.
         /// </summary>
         void IMessageProcessor.CancelAllSendFileStreams(StatusChangeReason reason)
         {
-            if (reason == StatusChangeReason.Timeout)
+            if (reason == StatusChangeReason.NetworkProblems)
             {
                 foreach (FileSending item in _callbackByPacketId.Values)
                 {
                     try
                     {
-                        item(this, new FileSendingStateEventArgs(0, FileSendingState.Error));
+                        item(this, new FileSendingStateEventArgs(0, FileSendingState.ErrorOccured));
                     }
                     catch (Exception ex)
                     {
@@ -658,7 +658,7 @@ namespace QUAREVIA.IM.Service.Client
                 {
                     try
                     {
-                        item(this, new FileSendingStateEventArgs(0, FileSendingState.Error));
+                        item(this, new FileSendingStateEventArgs(0, FileSendingState.ErrorOccured));
                     }
                     catch (Exception ex)
                     {
@@ -740,9 +740,9 @@ namespace QUAREVIA.IM.Service.Client
                 if (_callbackByStreamId.TryGetValue(e.Stream.StreamID, out callback))
                 {
                     if (e.PacketStatus == BytestreamPacketStatus.Successful)
-                        callback(this, new FileSendingStateEventArgs(100, FileSendingState.Finished));
+                        callback(this, new FileSendingStateEventArgs(100, FileSendingState.Completed));
                     else if (e.PacketStatus == BytestreamPacketStatus.Failed)
-                        callback(this, new FileSendingStateEventArgs(0, FileSendingState.Error));
+                        callback(this, new FileSendingStateEventArgs(0, FileSendingState.ErrorOccured));
                     _callbackByStreamId.Remove(e.Stream.StreamID);
                 }
                 _sendFileSessions.Remove(e.Packet.To.UserName);
@@ -767,7 +767,7 @@ namespace QUAREVIA.IM.Service.Client
             if (e.Direction == BytestreamDataDirection.MessageReceived &&
                 _callbackByStreamId.TryGetValue(e.Stream.StreamID, out callback))
             {
-                callback(this, new FileSendingStateEventArgs(e.PercentComplete, FileSendingState.Sending));
+                callback(this, new FileSendingStateEventArgs(e.PercentComplete, FileSendingState.SendingData));
             }
         }
         

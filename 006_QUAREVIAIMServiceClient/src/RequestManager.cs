@@ -165,7 +165,7 @@ namespace QUAREVIA.IM.Service.Client
                 throw new ArgumentNullException(nameof(request));
             }
 
-			if (request.State == newState && request.State != Domain.Data.Protocol.RequestState.ACTIVE) 
+			if (request.State == newState && request.State != Domain.Data.Protocol.RequestState.Active) 
 			{
 				return;
 			}
@@ -275,7 +275,7 @@ namespace QUAREVIA.IM.Service.Client
         //--------------------------------------------------
         private void sessionConnectionStatusChanged(object sender, ConnectionStatusChangedEventArgs e)
         {
-            if (e.StatusChangeReason == ClientContract.Events.StatusChangeReason.ClientConnecting) // if the client is reconnecting
+            if (e.StatusChangeReason == ClientContract.Events.StatusChangeReason.Login) // if the client is reconnecting
             {
                 initialize();
             }
@@ -349,7 +349,7 @@ namespace QUAREVIA.IM.Service.Client
                 if (cmp.BodiesByCulture.Count != 0 && cmp.Subject == "RequestsListChanged") 
                 {
                     Log.Debug("RequestsListChanged packet: '{0}'", cmp.Body);
-                    ClientRequest req = Domain.Data.MessageUtility.Deserialize(cmp.Body) as ClientRequest;
+                    ClientRequest req = Domain.Data.Protocol.MessageUtility.Deserialize(cmp.Body) as ClientRequest;
                     onRequestsListChanged(new RequestsListChangedEventArgs(req));
                     return;
                 }
@@ -366,7 +366,7 @@ namespace QUAREVIA.IM.Service.Client
         //--------------------------------------------------
         private void createRequestToCsp(string cspId)
         {
-            if (_session.IsConnected && _session.UserStatus != Domain.Data.UserStatus.Offline && _session.UserRole == Domain.Data.UserRole.Client)
+            if (_session.IsConnected && _session.UserStatus != Domain.Data.UserStatus.NotAvailable && _session.UserRole == Domain.Data.UserRole.Customer)
             {
                 ClientRequest req = new ClientRequest(_session.User);
                 req.Text = string.Format("{0}{1}", Domain.Data.Protocol.Constants.CREATE_CSP_REQUEST_SUBJ, cspId);

@@ -9,6 +9,7 @@ using Coversant.SoapBox.Core.Stream;
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Security.Authentication;
 using ConversantProxyTypes = Coversant.Proxy.Client.ProxyTypes;
 using QUAREVIAProxyTypes = QUAREVIA.Framework.Service.ApplicationControllerContract.ProxyTypes;
 using QUAREVIA.Framework.Core.Components;
@@ -203,7 +204,7 @@ namespace QUAREVIA.IM.Service.Client
           _status = value;
           // Listeners are notified before presence is sent; announceUserStatus does nothing while
           // disconnected, but the local status still changes.
-          onUserStatusChanged(new UserStatusChangedEventArgs(_user.UserId, _status, UserStatusChangeSource.XMPP));
+          onUserStatusChanged(new UserStatusChangedEventArgs(_user.UserId, _status, UserStatusChangeSource.P2P));
           announceUserStatus(value);
           if (value == UserStatus.Available)
           {
@@ -264,7 +265,7 @@ namespace QUAREVIA.IM.Service.Client
             IMPreferences imPreferences = _preferencesManager.GetPreferences();
             ((IUserSession)this).UserStatus = imPreferences.AvailableStatus ? UserStatus.Available : UserStatus.NotAvailable;
           }
-          onConnectionStatusChanged(new ConnectionStatusChangedEventArgs(true, StatusChangeReason.None));
+          onConnectionStatusChanged(new ConnectionStatusChangedEventArgs(true, StatusChangeReason.Login));
         }
         catch (Coversant.SoapBox.Base.TimeoutException ex)
         {
@@ -292,7 +293,7 @@ namespace QUAREVIA.IM.Service.Client
     {
       lock (_loginLocker)
       {
-        setStateOffline(StatusChangeReason.LoggedOut);
+        setStateOffline(StatusChangeReason.Logout);
       }
     }
 
@@ -386,7 +387,7 @@ namespace QUAREVIA.IM.Service.Client
       // ignored.
       if (request != null && request.From.UserName != _user.UserId)
       {
-        onUserStatusChanged(new UserStatusChangedEventArgs(request.From.UserName, UserStatus.Available, UserStatusChangeSource.XMPP));
+        onUserStatusChanged(new UserStatusChangedEventArgs(request.From.UserName, UserStatus.Available, UserStatusChangeSource.P2P));
       }
     }
 
@@ -395,7 +396,7 @@ namespace QUAREVIA.IM.Service.Client
       var request = p as UnavailableRequest;
       if (request != null && request.From.UserName != _user.UserId)
       {
-        onUserStatusChanged(new UserStatusChangedEventArgs(request.From.UserName, UserStatus.NotAvailable, UserStatusChangeSource.XMPP));
+        onUserStatusChanged(new UserStatusChangedEventArgs(request.From.UserName, UserStatus.NotAvailable, UserStatusChangeSource.P2P));
       }
     }
 
@@ -405,7 +406,7 @@ namespace QUAREVIA.IM.Service.Client
       if (request != null && request.From.UserName != _user.UserId)
       {
         // A display name change is treated as a sign that the peer is available.
-        onUserStatusChanged(new UserStatusChangedEventArgs(request.From.UserName, UserStatus.Available, UserStatusChangeSource.XMPP));
+        onUserStatusChanged(new UserStatusChangedEventArgs(request.From.UserName, UserStatus.Available, UserStatusChangeSource.P2P));
       }
     }
 
@@ -418,7 +419,7 @@ namespace QUAREVIA.IM.Service.Client
         // session; other stream errors are ignored here.
         if (packet != null && packet.UnderlyingException is ConflictStreamException)
         {
-          setStateOffline(StatusChangeReason.Duplicate);
+          setStateOffline(StatusChangeReason.SameUserLoggedIn);
         }
       }
     }
@@ -438,7 +439,7 @@ namespace QUAREVIA.IM.Service.Client
           // A close reported while _fileReceived is set is swallowed once and the flag is cleared,
           // so a file message never takes the session offline; only one close per file message is
           // skipped this way.
-          setStateOffline(StatusChangeReason.Connection);
+          setStateOffline(StatusChangeReason.NetworkProblems);
         }
       }
     }
@@ -461,7 +462,7 @@ namespace QUAREVIA.IM.Service.Client
             currentSubject == message.PEER_AVAILABLE_STATUS
                 ? UserStatus.Available
                 : UserStatus.NotAvailable,
-            UserStatusChangeSource.Message);
+            UserStatusChangeSource.LiveChat);
 
           onUserStatusChanged(peerStatusChange);
         }

@@ -56,14 +56,15 @@ namespace QUAREVIA.Framework.Service.ApplicationControllerContract
 	}
 
 	/// <summary>
-	/// Values are implicit (None=0, Socks4=1, Socks5=2); inserting or reordering members changes
+	/// Values are implicit (None=0, Socks4=1, Socks5=2, Http=3); inserting or reordering members changes
 	/// what peers receive.
 	/// </summary>
 	public enum ProxyTypes
 	{
 		None,
 		Socks4,
-		Socks5
+		Socks5,
+		Http
 	}
 
 	[Guid(Constants.ExtAppControllerInterfaceGuid)]

@@ -139,7 +139,7 @@ namespace QUAREVIA.IM.Service.Login
         private void _session_ConnectionStatusChanged(object sender, ConnectionStatusChangedEventArgs e)
         {
             onConnectionDynamic(e.IsConnected);
-            if (!e.IsConnected && e.StatusChangeReason == StatusChangeReason.ConnectionLost)
+            if (!e.IsConnected && e.StatusChangeReason == StatusChangeReason.NetworkProblems)
                 StartAsynchRelogin();
         }
 

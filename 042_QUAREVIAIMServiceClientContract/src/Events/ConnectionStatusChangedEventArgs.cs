@@ -15,7 +15,11 @@ namespace QUAREVIA.IM.Service.ClientContract.Events
 		/// server was deactivated - some other client with the same login connected
 		/// and deactivated other clients
 		/// </summary>
-		SameUserLoggedIn
+		SameUserLoggedIn,
+		/// <summary>
+		/// No reason to report: a login that failed, whose exception reaches the caller instead.
+		/// </summary>
+		None
 	}
 
 	/// <summary>

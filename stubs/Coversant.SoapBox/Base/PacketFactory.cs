@@ -1,7 +1,8 @@
 // Stand-in for Coversant.SoapBox.Base.PacketFactory (Coversant.SoapBox): turns the stanzas a session
 // receives into packet objects and hands them to the handlers registered for their type. Each IQ
 // kind (get, set, result) has a generic packet type; packet types registered under it (see
-// AssemblyPacketScanner) take priority when the IQ's payload element has their name and namespace.
+// AssemblyPacketScanner) take priority when the IQ's payload element has their name and namespace;
+// likewise available presences with an extension element that a registered AvailableRequest claims.
 
 using System;
 using System.Collections.Generic;
@@ -28,6 +29,7 @@ namespace Coversant.SoapBox.Base
 
         private readonly object _syncRoot = new object();
         private readonly Dictionary<Type, List<IQPacket>> _priorityTrees = new Dictionary<Type, List<IQPacket>>();
+        private readonly List<AvailableRequest> _presenceTypes = new List<AvailableRequest>();
         private readonly List<KeyValuePair<Type, PacketReceivedDelegate>> _handlers = new List<KeyValuePair<Type, PacketReceivedDelegate>>();
 
         internal PacketFactory()
@@ -40,6 +42,16 @@ namespace Coversant.SoapBox.Base
         /// </summary>
         internal void Register(Type genericType, Type packetType)
         {
+            var presence = Activator.CreateInstance(packetType, true) as AvailableRequest;
+            if (presence != null && presence.ExtensionName != null)
+            {
+                lock (_syncRoot)
+                {
+                    _presenceTypes.RemoveAll(p => p.ExtensionName == presence.ExtensionName && p.ExtensionNamespace == presence.ExtensionNamespace);
+                    _presenceTypes.Add(presence);
+                }
+                return;
+            }
             var prototype = Activator.CreateInstance(packetType, true) as IQPacket;
             if (prototype == null || prototype.PayloadName == null)
                 return;
@@ -125,6 +137,23 @@ namespace Coversant.SoapBox.Base
             }
         }
 
+        /// <summary>
+        /// The registered available presence whose extension element <paramref name="stanza"/>
+        /// holds, else a plain one.
+        /// </summary>
+        private Packet createAvailable(XmlElement stanza)
+        {
+            lock (_syncRoot)
+            {
+                foreach (AvailableRequest prototype in _presenceTypes)
+                {
+                    if (stanza[prototype.ExtensionName, prototype.ExtensionNamespace] != null)
+                        return prototype.CreateInstance();
+                }
+            }
+            return new AvailableRequest();
+        }
+
         private Packet choosePacket(XmlElement stanza)
         {
             string type = stanza.GetAttribute("type");
@@ -152,7 +181,7 @@ namespace Coversant.SoapBox.Base
                     switch (type)
                     {
                         case "":
-                            return new AvailableRequest();
+                            return createAvailable(stanza);
                         case "unavailable":
                             return new UnavailableRequest();
                         case "probe":
