@@ -102,10 +102,18 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
                 return false;
             }
             var grid = Grid;
-            row.Detach();
-            _rows.RemoveAt(index);
-            row.Owner = null;
-            row.ParentRowBase = null;
+            grid?.BeginRowRemoval();
+            try
+            {
+                row.Detach();
+                _rows.RemoveAt(index);
+                row.Owner = null;
+                row.ParentRowBase = null;
+            }
+            finally
+            {
+                grid?.EndRowRemoval();
+            }
             grid?.PerformGridLayout();
             return true;
         }
@@ -114,13 +122,21 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         public void Clear()
         {
             var grid = Grid;
-            foreach (var row in _rows)
+            grid?.BeginRowRemoval();
+            try
             {
-                row.Detach();
-                row.Owner = null;
-                row.ParentRowBase = null;
+                foreach (var row in _rows)
+                {
+                    row.Detach();
+                    row.Owner = null;
+                    row.ParentRowBase = null;
+                }
+                _rows.Clear();
             }
-            _rows.Clear();
+            finally
+            {
+                grid?.EndRowRemoval();
+            }
             grid?.PerformGridLayout();
         }
 

@@ -44,6 +44,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         private int _contentWidth;
         private int _contentHeight;
         private int _layoutSuspendCount;
+        private int _rowRemovalCount;
         private bool _isLayoutPending;
         private bool _isInLayout;
         private bool _isRepeatingLayout;
@@ -240,6 +241,23 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
             {
                 PerformGridLayout();
             }
+        }
+
+        /// <summary>
+        /// Marks that rows are being taken out of the grid, until the matching
+        /// <see cref="EndRowRemoval"/>; calls nest. Hiding a hosted control makes Mono paint the
+        /// grid at once, while the rows (whose owners may already have released their images)
+        /// are only half removed, so the grid does not paint them then and repaints afterwards.
+        /// </summary>
+        internal void BeginRowRemoval()
+        {
+            _rowRemovalCount++;
+        }
+
+        /// <summary>Ends a <see cref="BeginRowRemoval"/>.</summary>
+        internal void EndRowRemoval()
+        {
+            _rowRemovalCount--;
         }
 
         /// <summary>Expands every group row of the grid.</summary>
@@ -563,6 +581,12 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout
         /// <inheritdoc />
         protected override void OnPaint(PaintEventArgs e)
         {
+            if (_rowRemovalCount > 0)
+            {
+                Invalidate();
+                return;
+            }
+
             base.OnPaint(e);
             if ((_isLayoutPending || _layoutWidth != getAvailableWidth()) && _layoutSuspendCount == 0)
             {
