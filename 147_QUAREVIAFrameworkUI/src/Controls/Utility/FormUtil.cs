@@ -24,6 +24,9 @@ namespace QUAREVIA.Framework.UI.Controls.Utility
         /// </summary>
         public const int QUAREVIA_MAGIC = 0x51564941;
 
+        private const int WM_GETMINMAXINFO = 0x0024;
+        private const int WM_NCHITTEST = 0x0084;
+
         // Hit-test codes of WM_NCHITTEST.
         private const int HTBORDER = 18;
         private const int HTLEFT = 10;
@@ -142,6 +145,11 @@ namespace QUAREVIA.Framework.UI.Controls.Utility
         /// </summary>
         public static void DisableHorizontalResizingOfWindow(ref Message message)
         {
+            if (message.Msg != WM_NCHITTEST)
+            {
+                return;
+            }
+
             switch (message.Result.ToInt32())
             {
                 case HTLEFT:
@@ -165,7 +173,7 @@ namespace QUAREVIA.Framework.UI.Controls.Utility
         /// </summary>
         public static void DisableHorizontalSizeTrackingOfWindow(ref Message message, int width)
         {
-            if (message.LParam == IntPtr.Zero)
+            if (message.Msg != WM_GETMINMAXINFO || message.LParam == IntPtr.Zero)
             {
                 return;
             }
