@@ -98,7 +98,12 @@ namespace Charting.Tests
         public void TheContractAxisMapsEachContractToItsCellAndBack()
         {
             var axis = (HorizontalScaleContractChartElement)chartOf(_control).GetService<IHorizontalNotchesService>();
+            // At first all contracts fill the axis.
+            Assert.AreEqual(axis.Extents.Left, axis.FromIndex(0), 1.0);
+            Assert.AreEqual(axis.Extents.Right, axis.FromIndex(_settlements.Length), 1.0);
             Range<int> visible = axis.VisibleIndexRange;
+            Assert.AreEqual(0, visible.Left);
+            Assert.AreEqual(_settlements.Length - 1, visible.Right);
             double width = axis.ScaledNotchWidth;
             Assert.Greater(width, 0);
 
@@ -118,10 +123,10 @@ namespace Charting.Tests
             axis.ZoomTo(axis.Scale, _settlements.Length / 2);
             width = axis.ScaledNotchWidth;
             Assert.Greater(width, (axis.Extents.Width) / (double)_settlements.Length);
-            int first = axis.VisibleIndexRange.Left;
+            int first = axis.ToIndex(axis.Extents.Left + width / 2);
             Assert.Greater(first, 0);
             axis.Pan(axis.Scale, width);
-            Assert.AreEqual(first - 1, axis.VisibleIndexRange.Left);
+            Assert.AreEqual(first - 1, axis.ToIndex(axis.Extents.Left + width / 2));
             axis.Pan(axis.Scale, 10 * width);
             Assert.AreEqual(0, axis.VisibleIndexRange.Left);
             Assert.AreEqual(axis.Extents.Left, axis.FromIndex(0), 1.0);

@@ -38,6 +38,8 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
         private readonly List<double> _subMinorNotches = new List<double>();
         private readonly List<ContractNotch> _notches = new List<ContractNotch>();
         private IDataManager _dataManager;
+        private int _fittedCount;
+        private int _fittedWidth;
         #endregion
 
         #region Constructors
@@ -364,13 +366,20 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
 
         /// <summary>
         /// The scale maps the contracts onto the axis' width, and its correction keeps the view
-        /// within the contracts.
+        /// within the contracts. When the number of contracts or the width changes, the zoom
+        /// comes back to 1, which shows all contracts.
         /// </summary>
         private void updateScale()
         {
             _scale.CorrectionStrategy = new ConstrainedCorrectionStrategy(NotchWidth, Math.Max(1, TotalNotchCount), Extents.Left, Math.Max(Extents.Left + 1, Extents.Right));
             _scale.SetChartElementPoints(ID, Extents.Left, Extents.Right);
             _scale.SetChartElementBarrels(ID, 0, Math.Max(NotchWidth, TotalNotchWidth));
+            if (TotalNotchCount > 0 && Extents.Width > 0 && (TotalNotchCount != _fittedCount || Extents.Width != _fittedWidth))
+            {
+                _fittedCount = TotalNotchCount;
+                _fittedWidth = Extents.Width;
+                _scale.SetBarrelExtent(Extents.Width / TotalNotchWidth);
+            }
             updateNotches();
         }
 
