@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.UI.Controls.CheckBox;
 using QUAREVIA.Framework.UI.Controls.RadioButton;
