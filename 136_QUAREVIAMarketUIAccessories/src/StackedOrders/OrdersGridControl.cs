@@ -283,7 +283,7 @@ namespace QUAREVIA.Market.UI.Accessories.StackedOrders
       switch ( e.KeyCode )
       {
         case Keys.Delete:
-          raiseCancelFocusedOrder( StackedOrdersUserActions.DeleteKey );
+          raiseCancelFocusedOrder( StackedOrdersUserActions.DeleteKeyPressed );
           break;
 
         case Keys.Down:
@@ -380,7 +380,7 @@ namespace QUAREVIA.Market.UI.Accessories.StackedOrders
 
     private void onCancelButtonClick( object sender, ButtonPressedEventArgs e )
     {
-      raiseCancelFocusedOrder( StackedOrdersUserActions.CancelButton );
+      raiseCancelFocusedOrder( StackedOrdersUserActions.XButtonClicked );
     }
     
     private void raiseCancelFocusedOrder( StackedOrdersUserActions cancelOrderUserAction )
