@@ -1,6 +1,8 @@
 namespace Messaging.Tests
 {
     using System;
+    using System.Collections.Concurrent;
+    using System.IO;
     using System.Net;
     using System.Net.Sockets;
     using System.Text;
@@ -13,7 +15,9 @@ namespace Messaging.Tests
     /// <summary>
     /// The other end of a messenger's XMPP connection, on the loopback interface and inside the
     /// test: it lets one session log in (SASL PLAIN, resource binding) and then reads the stanzas
-    /// the session sends and writes the stanzas the test gives it.
+    /// the session sends and writes the stanzas the test gives it. As a server (<see cref="Serve"/>)
+    /// it takes one login after the other, answers each stanza with what the test's responder
+    /// gives and keeps the stanzas for <see cref="WaitForStanza"/>.
     /// </summary>
     internal sealed class XmppPeer : IDisposable
     {
@@ -22,13 +26,92 @@ namespace Messaging.Tests
 
         private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly StringBuilder _received = new StringBuilder();
+        private readonly BlockingCollection<XmlElement> _stanzas = new BlockingCollection<XmlElement>();
+        private readonly string _userName;
+        private readonly string _password;
+        private Decoder _decoder = Encoding.UTF8.GetDecoder();
         private TcpClient _client;
         private NetworkStream _stream;
         private int _position;
+        private int _logins;
+        private volatile bool _disposed;
 
         public XmppPeer()
+            : this("alice", "secret")
         {
+        }
+
+        /// <param name="userName">The one user the peer lets log in.</param>
+        /// <param name="password">That user's password.</param>
+        public XmppPeer(string userName, string password)
+        {
+            _userName = userName;
+            _password = password;
             _listener.Start();
+        }
+
+        /// <summary>
+        /// The port the peer listens on (on 127.0.0.1).
+        /// </summary>
+        public int Port
+        {
+            get { return ((IPEndPoint)_listener.LocalEndpoint).Port; }
+        }
+
+        /// <summary>
+        /// How many sessions have logged in so far.
+        /// </summary>
+        public int Logins
+        {
+            get { return _logins; }
+        }
+
+        /// <summary>
+        /// Serves sessions on a thread of its own: each one that connects logs in (or is refused) and
+        /// then gets, for each stanza it sends, what <paramref name="respond"/> returns (nothing for
+        /// null). Every stanza is also kept for <see cref="WaitForStanza"/>.
+        /// </summary>
+        public void Serve(Func<XmlElement, string> respond)
+        {
+            new Thread(() =>
+            {
+                while (!_disposed)
+                {
+                    try
+                    {
+                        accept();
+                        Interlocked.Increment(ref _logins);
+                        serveStanzas(respond);
+                    }
+                    catch (Exception)
+                    {
+                        // A refused login or a closed connection: wait for the next session.
+                    }
+                }
+            }) { IsBackground = true, Name = "XMPP peer" }.Start();
+        }
+
+        /// <summary>
+        /// The first stanza kept since the last call that <paramref name="match"/> accepts; the ones
+        /// before it are dropped.
+        /// </summary>
+        public XmlElement WaitForStanza(Predicate<XmlElement> match)
+        {
+            XmlElement stanza;
+            while (_stanzas.TryTake(out stanza, TIMEOUT_MS))
+            {
+                if (match(stanza))
+                    return stanza;
+            }
+            throw new System.TimeoutException("The session sent no such stanza.");
+        }
+
+        /// <summary>
+        /// Closes the connection of the session, as a network failure would.
+        /// </summary>
+        public void DropConnection()
+        {
+            _client.Close();
         }
 
         /// <summary>
@@ -88,6 +171,7 @@ namespace Messaging.Tests
 
         public void Dispose()
         {
+            _disposed = true;
             if (_client != null)
                 _client.Close();
             _listener.Stop();
@@ -95,7 +179,11 @@ namespace Messaging.Tests
 
         private void accept()
         {
-            _client = _listener.AcceptTcpClient();
+            TcpClient client = _listener.AcceptTcpClient();
+            _received.Clear();
+            _position = 0;
+            _decoder = Encoding.UTF8.GetDecoder();
+            _client = client;
             _client.ReceiveTimeout = TIMEOUT_MS;
             _stream = _client.GetStream();
 
@@ -104,13 +192,58 @@ namespace Messaging.Tests
             write(STREAM_HEADER + "<stream:features><mechanisms xmlns='urn:ietf:params:xml:ns:xmpp-sasl'><mechanism>PLAIN</mechanism></mechanisms></stream:features>");
             string auth = readUntil("</auth>");
             string plain = Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(auth.IndexOf('>') + 1, auth.LastIndexOf('<') - auth.IndexOf('>') - 1)));
-            write(plain == "\0alice\0secret" ? "<success xmlns='urn:ietf:params:xml:ns:xmpp-sasl'/>" : "<failure xmlns='urn:ietf:params:xml:ns:xmpp-sasl'><not-authorized/></failure>");
+            if (plain != "\0" + _userName + "\0" + _password)
+            {
+                write("<failure xmlns='urn:ietf:params:xml:ns:xmpp-sasl'><not-authorized/></failure>");
+                throw new InvalidOperationException("Login refused.");
+            }
+            write("<success xmlns='urn:ietf:params:xml:ns:xmpp-sasl'/>");
 
             readUntil("<stream:stream");
             readUntil(">");
             write(STREAM_HEADER + "<stream:features><bind xmlns='urn:ietf:params:xml:ns:xmpp-bind'/></stream:features>");
             readUntil("</iq>");
-            write("<iq type='result' id='bind_1'><bind xmlns='urn:ietf:params:xml:ns:xmpp-bind'><jid>alice@localhost/test</jid></bind></iq>");
+            write("<iq type='result' id='bind_1'><bind xmlns='urn:ietf:params:xml:ns:xmpp-bind'><jid>" + _userName + "@localhost/test</jid></bind></iq>");
+        }
+
+        /// <summary>
+        /// Reads the session's stanzas until it closes the stream or the connection.
+        /// </summary>
+        private void serveStanzas(Func<XmlElement, string> respond)
+        {
+            _client.ReceiveTimeout = 0;
+            var settings = new XmlReaderSettings { ConformanceLevel = ConformanceLevel.Fragment };
+            using (XmlReader reader = XmlReader.Create(new ReceivedText(this), settings))
+            {
+                while (reader.Read())
+                {
+                    if (reader.NodeType != XmlNodeType.Element || reader.Depth != 0)
+                        continue;
+                    var document = new XmlDocument();
+                    using (XmlReader subtree = reader.ReadSubtree())
+                        document.Load(subtree);
+                    XmlElement stanza = document.DocumentElement;
+                    string answer = respond(stanza);
+                    if (answer != null)
+                        write(answer);
+                    _stanzas.Add(stanza);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads what the session sent next into the received text; false when the connection closed.
+        /// </summary>
+        private bool receive()
+        {
+            var buffer = new byte[4096];
+            int count = _stream.Read(buffer, 0, buffer.Length);
+            if (count == 0)
+                return false;
+            var chars = new char[_decoder.GetCharCount(buffer, 0, count)];
+            _decoder.GetChars(buffer, 0, count, chars, 0);
+            _received.Append(chars);
+            return true;
         }
 
         /// <summary>
@@ -118,14 +251,11 @@ namespace Messaging.Tests
         /// </summary>
         private string readUntil(string marker)
         {
-            var buffer = new byte[4096];
             int end;
             while ((end = _received.ToString().IndexOf(marker, _position, StringComparison.Ordinal)) < 0)
             {
-                int count = _stream.Read(buffer, 0, buffer.Length);
-                if (count == 0)
+                if (!receive())
                     throw new InvalidOperationException("The session closed the connection.");
-                _received.Append(Encoding.UTF8.GetString(buffer, 0, count));
             }
             string text = _received.ToString(_position, end + marker.Length - _position);
             _position = end + marker.Length;
@@ -135,7 +265,37 @@ namespace Messaging.Tests
         private void write(string xml)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(xml);
-            _stream.Write(bytes, 0, bytes.Length);
+            lock (_listener)
+                _stream.Write(bytes, 0, bytes.Length);
+        }
+    
+        /// <summary>
+        /// The text the session sent after its login, as it arrives.
+        /// </summary>
+        private sealed class ReceivedText : TextReader
+        {
+            private readonly XmppPeer _peer;
+
+            public ReceivedText(XmppPeer peer)
+            {
+                _peer = peer;
+            }
+
+            public override int Read(char[] buffer, int index, int count)
+            {
+                if (_peer._position >= _peer._received.Length && !_peer.receive())
+                    return 0;
+                int length = Math.Min(count, _peer._received.Length - _peer._position);
+                _peer._received.CopyTo(_peer._position, buffer, index, length);
+                _peer._position += length;
+                return length;
+            }
+
+            public override int Read()
+            {
+                var one = new char[1];
+                return Read(one, 0, 1) == 0 ? -1 : one[0];
+            }
         }
     }
 }
