@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Service.ComponentsContract;
+using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 using QUAREVIA.Market.Service.VisualParametersContract;
 
 namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource

@@ -18,6 +18,31 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         /// <summary>
         /// Expanding of formulas.
         /// </summary>
-        SymbolsForFormula
+        SymbolsForFormula,
+
+        /// <summary>
+        /// The entered symbol is taken as it is (Enter alone).
+        /// </summary>
+        NoExpanding,
+
+        /// <summary>
+        /// The entered symbol is expanded to its short chain (Ctrl+Enter).
+        /// </summary>
+        ShortExpanding,
+
+        /// <summary>
+        /// The entered symbol is expanded to its full chain (Shift+Ctrl+Alt+Enter).
+        /// </summary>
+        FullExpanding,
+
+        /// <summary>
+        /// The entered symbol replaces the row's symbol, which is removed.
+        /// </summary>
+        AddNew,
+
+        /// <summary>
+        /// The entered symbol is expanded to its futures.
+        /// </summary>
+        Futures
     }
 }
