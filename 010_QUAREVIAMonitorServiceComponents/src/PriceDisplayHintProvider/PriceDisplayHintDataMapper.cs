@@ -82,15 +82,15 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             // default value.
             if (num != 0)
             {
-                item.TickRange = TickRange.DailyTickRange;
+                item.TickRange = TickRange.NewHigh;
             }
             else if (num2 != 0)
             {
-                item.TickRange = TickRange.CoreSessionTickRange;
+                item.TickRange = TickRange.NewLow;
             }
 
             // Columns 4 and 5 exist only when GetLabels added two high/low labels. This check
-            // against 0 has to agree with NoHighLow adding none.
+            // against 0 has to agree with None adding none.
             if (this._highLowMode != 0)
             {
                 item.High = dataRow.AsNullableDouble(4);
@@ -115,7 +115,7 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             List<string> list = new List<string>();
             // Symbols with no trade quotes always take the quote-mode labels, whatever the quote
             // mode. Both arrays have four entries, so columns 0 to 3 keep their meaning.
-            if (_quoteMode == QuoteMode.QuoteModeNetChange || _hasNoTradeQuotes)
+            if (_quoteMode == QuoteMode.Quote || _hasNoTradeQuotes)
             {
                 list.AddRange(QuoteModeLabels);
             }
@@ -135,11 +135,11 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
         {
             switch (_highLowMode)
             {
-                case HighLowMode.NoHighLow:
+                case HighLowMode.None:
                     return new List<string>();
-                case HighLowMode.DayMode:
+                case HighLowMode.Day:
                     return DayModeLabels;
-                case HighLowMode.SessionMode:
+                case HighLowMode.Session:
                     return _sessionModeLabels;
             }
             // An unknown mode fails verification. The null below is returned only if Verify does
@@ -150,11 +150,11 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
 
         private static TradeSide getAggressiveTradeSide(int? lastTradeSalesConditionCode)
         {
-            // A null code means no sales condition was received. It maps to NoDirection, and so
+            // A null code means no sales condition was received. It maps to Undefined, and so
             // does any code other than 21 or 22.
             if (!lastTradeSalesConditionCode.HasValue)
             {
-                return TradeSide.NoDirection;
+                return TradeSide.Undefined;
             }
             if (lastTradeSalesConditionCode.HasValue)
             {
@@ -166,28 +166,28 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
                         return TradeSide.Sell;
                 }
             }
-            return TradeSide.NoDirection;
+            return TradeSide.Undefined;
         }
 
         /// <summary>
-        /// A null net change gives Unavailable; otherwise the sign decides. NaN compares false in
-        /// both tests, so it falls through to NoChange, like 0.0.
+        /// A null net change gives None; otherwise the sign decides. NaN compares false in
+        /// both tests, so it falls through to Flat, like 0.0.
         /// </summary>
         private static NetChangeType calculateNetChangeType(double? netChange)
         {
             if (!netChange.HasValue)
             {
-                return NetChangeType.Unavailable;
+                return NetChangeType.None;
             }
             if (netChange < 0.0)
             {
-                return NetChangeType.Decrease;
+                return NetChangeType.Negative;
             }
             if (netChange > 0.0)
             {
-                return NetChangeType.Increase;
+                return NetChangeType.Positive;
             }
-            return NetChangeType.NoChange;
+            return NetChangeType.Flat;
         }
 
     }

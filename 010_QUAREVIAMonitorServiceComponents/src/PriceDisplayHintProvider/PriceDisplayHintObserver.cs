@@ -215,7 +215,7 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
 
         private bool isSessionNumberRequired()
         {
-            return _highLowMode == HighLowMode.SessionMode;
+            return _highLowMode == HighLowMode.Session;
         }
 
         private ObserverState getState()
