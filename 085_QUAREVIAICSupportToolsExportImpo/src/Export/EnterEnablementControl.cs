@@ -11,7 +11,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
     /// <summary>
     /// A wizard page control that provides components to enter and verify IB user enablement.
     /// </summary>
-    internal partial class EnterEnablementControl : Controls.Wizard.WizardPageControl, ITextEntryControl
+    internal partial class EnterEnablementControl : ICSupportTools.Controls.Wizard.WizardPageControl, ITextEntryControl
     {
         #region Construction
 

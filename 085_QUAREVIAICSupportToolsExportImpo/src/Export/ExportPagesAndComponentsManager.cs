@@ -25,7 +25,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
         /// Returns the initial state of the wizard.
         /// </summary>
         /// <returns>The initial state of the wizard.</returns>
-        protected override Controls.Wizard.WizardState GetStartState()
+        protected override ICSupportTools.Controls.Wizard.WizardState GetStartState()
         {
             // Every run starts at the PAC information state. EnablePacReExport casts the current
             // State to SpecifyPacInformationState, so it must be called while the current state is

@@ -8,7 +8,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
     /// <summary>
     /// A wizard page control that displays the status and path of the exported PAC file.
     /// </summary>
-    internal partial class FinishPageControl : Controls.Wizard.WizardPageControl
+    internal partial class FinishPageControl : ICSupportTools.Controls.Wizard.WizardPageControl
     {
         #region Events
 
@@ -28,7 +28,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
         {
             InitializeComponent();
             // This is the last page, so only Finish is shown and there is no Back or Next.
-            VisibleControlButtons = Controls.Wizard.WizardControlButtons.Finish;
+            VisibleControlButtons = ICSupportTools.Controls.Wizard.WizardControlButtons.Finish;
         }
 
         #endregion Construction

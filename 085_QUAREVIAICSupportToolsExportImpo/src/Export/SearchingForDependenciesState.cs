@@ -136,7 +136,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
         /// Called when [initialize page control internal].
         /// </summary>
         /// <param name="pageControl">The page control.</param>
-        protected override void OnInitializePageControlInternal(Controls.Wizard.WizardPageControl pageControl)
+        protected override void OnInitializePageControlInternal(ICSupportTools.Controls.Wizard.WizardPageControl pageControl)
         {
             // Page controls of any other type are left uninitialised.
             if(pageControl is SearchingForDependenciesPageControl)

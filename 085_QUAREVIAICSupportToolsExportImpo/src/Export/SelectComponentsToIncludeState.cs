@@ -68,7 +68,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
         /// Returns the new state based on the current state controls.
         /// </summary>
         /// <returns>The new state of this wizard.</returns>
-        protected override Controls.Wizard.WizardState GetNextStateInternal()
+        protected override ICSupportTools.Controls.Wizard.WizardState GetNextStateInternal()
         {
             SelectComponentsToIncludePageControl pageControl =
                 (SelectComponentsToIncludePageControl)GetCurrentPageControl();
@@ -138,7 +138,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
         /// <summary>
         /// Updates the list of available components when the state is activated.
         /// </summary>
-        protected override void OnActivateInternal(Controls.Wizard.WizardCurrentPageChangeDirection direction)
+        protected override void OnActivateInternal(ICSupportTools.Controls.Wizard.WizardCurrentPageChangeDirection direction)
         {
             // Refreshing is skipped when the current page control is not this page's type.
             SelectComponentsToIncludePageControl pageControl = GetCurrentPageControl() as SelectComponentsToIncludePageControl;
@@ -417,7 +417,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
         /// <summary>
         /// Calls methods that set form configuration for the case open exported.
         /// </summary>
-        protected override void OnInitializePageControlInternal(Controls.Wizard.WizardPageControl pageControl)
+        protected override void OnInitializePageControlInternal(ICSupportTools.Controls.Wizard.WizardPageControl pageControl)
         {
             // Only a page control of this page's type receives the initial data.
             if (pageControl is SelectComponentsToIncludePageControl)
