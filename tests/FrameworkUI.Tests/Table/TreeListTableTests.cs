@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using NUnit.Framework;
 using QUAREVIA.Framework.UI.Controls.Table.TreeList;
@@ -28,9 +30,16 @@ namespace FrameworkUI.Tests.Table
         private static readonly Guid _firstId = Guid.NewGuid();
         private static readonly Guid _secondId = Guid.NewGuid();
 
-        private static TreeListTable createTable(List<Item> items)
+        /// <summary>A table the test drops on.</summary>
+        private sealed class DropTable : TreeListTable
         {
-            var table = new TreeListTable { Size = new Size(200, 300) };
+            public void Drop(DragEventArgs e) { OnDragDrop(e); }
+        }
+
+        private static TreeListTable createTable(List<Item> items, TreeListTable table = null)
+        {
+            table = table ?? new TreeListTable();
+            table.Size = new Size(200, 300);
             table.Columns.AddField("Name").Visible = true;
             table.KeyFieldName = "Id";
             table.ParentFieldName = "ParentId";
@@ -124,6 +133,34 @@ namespace FrameworkUI.Tests.Table
                     Assert.That(bitmap.GetPixel(headerCell.Right - 3, headerCell.Bottom - 3).ToArgb(), Is.EqualTo(Color.FromArgb(10, 200, 30).ToArgb()));
                     Assert.That(bitmap.GetPixel(dataCell.Right - 3, dataCell.Bottom - 3).ToArgb(), Is.Not.EqualTo(Color.FromArgb(10, 200, 30).ToArgb()));
                 }
+            }
+        }
+
+        [Test]
+        public void ADropTellsTheNodeAndSideItLandsOnAndAHandlerThatRefusesItKeepsTheNodes()
+        {
+            using (var table = (DropTable)createTable(items(), new DropTable()))
+            {
+                table.CreateControl();
+                table.ExpandAll();
+                TreeListNode first = table.FindNodeByKeyID(_firstId);
+                TreeListNode second = table.FindNodeByKeyID(_secondId);
+                Rectangle firstRow = table.ViewInfo.RowsInfo[first].Bounds;
+                var drops = new List<DragDropExtendedEventArgs>();
+                table.DragDropExtended += (sender, e) =>
+                {
+                    drops.Add(e);
+                    e.DragEventArgs.Effect = DragDropEffects.None;
+                };
+
+                Point screen = table.PointToScreen(new Point(firstRow.X + 20, firstRow.Top + 1));
+                var data = new DataObject(typeof(TreeListNode).FullName, second);
+                table.Drop(new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Move, DragDropEffects.Move));
+
+                Assert.That(drops.Count, Is.EqualTo(1));
+                Assert.That(drops[0].OverNode, Is.SameAs(first));
+                Assert.That(drops[0].DragInsertDirection, Is.EqualTo(DragInsertDirection.DragBefore));
+                Assert.That(first.ParentNode.Nodes.IndexOf(second), Is.EqualTo(1));
             }
         }
     }
