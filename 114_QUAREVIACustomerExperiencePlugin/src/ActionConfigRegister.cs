@@ -31,11 +31,11 @@ namespace QUAREVIA.CustomerExperience.Plugins
 			_actionComponentDescriptors.Add( new ComponentDescriptor( new ComponentDescriptionAttribute( (int)ActionComponentID.StorageAction,
 																										  "Storage Action" ) { PacConfigurationType = typeof( StorageActionConfiguration ),
 																															   IsRemote = true },
-																	  ActionSourceKind.External ) );
+																	  ActionSourceKind.ExternalComponent ) );
 			_actionComponentDescriptors.Add( new ComponentDescriptor( new ComponentDescriptionAttribute( (int)ActionComponentID.NotificationAction,
 																										  "Notification Action" ) { PacConfigurationType = typeof( NotificationActionConfiguration ),
 																																	IsRemote = true },
-																	  ActionSourceKind.External ) );
+																	  ActionSourceKind.ExternalComponent ) );
 		}
 
 		#endregion

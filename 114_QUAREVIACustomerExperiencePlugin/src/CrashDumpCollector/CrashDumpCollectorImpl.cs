@@ -92,9 +92,9 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
 							Log.Warn (exc, "Failed to capture data elements from '{0}' agent component.", Name);
 					}
 
-					// In Once mode the plug-in stops itself after the first pass, whether that
+					// In OnStartup mode the plug-in stops itself after the first pass, whether that
 					// pass succeeded or failed.
-					if (IsRunning && pluginConfig.ScanMode == CrashDumpScanMode.Once)
+					if (IsRunning && pluginConfig.ScanMode == CrashDumpScanMode.OnStartup)
 						base.Stop ();
 				}
 			}

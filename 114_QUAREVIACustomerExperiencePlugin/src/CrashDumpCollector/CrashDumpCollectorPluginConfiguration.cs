@@ -32,7 +32,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
 		{
 			// Only configurations built with IDs get these attributes; the parameterless
 			// constructor, used when deserializing, leaves them to the stored data.
-			Attributes = DataElementAttributes.AlwaysRedirect | DataElementAttributes.Mandatory;
+			Attributes = DataElementAttributes.Store | DataElementAttributes.NonInput;
 		}
 
 		#endregion

@@ -478,14 +478,14 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
         }
 
         /// <summary>
-        /// CollectFilesNoLocking lets others only read while the file is open;
+        /// CollectedWriteClosedFilesOnly lets others only read while the file is open;
         /// CollectOpenForWritingFiles also tolerates writers. Any other mode fails verification.
         /// </summary>
         private static FileShare getFileShare(FileCollectionMode mode)
         {
             switch (mode)
             {
-                case FileCollectionMode.CollectFilesNoLocking:
+                case FileCollectionMode.CollectedWriteClosedFilesOnly:
                     return FileShare.Read;
                 case FileCollectionMode.CollectOpenForWritingFiles:
                     return FileShare.ReadWrite;

@@ -65,9 +65,8 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
 		public FileManagerConfiguration(int id, int configurationSetID, int pluginID) :
 			base(id, configurationSetID, pluginID)
 		{
-			// Marks this component's data elements as important, in addition to attributes set by
-			// the base.
-			Attributes |= DataElementAttributes.Important;
+			// The collected files are binary data, never an input of conditions or studies.
+			Attributes |= DataElementAttributes.NonInput;
 			// The default entry is shared by reference, so editing it through one configuration
 			// changes it for all.
 			_iniPropertyConfigurations.AddRange(INI_PROPERTIES_DEFAULT_COLLECTION);

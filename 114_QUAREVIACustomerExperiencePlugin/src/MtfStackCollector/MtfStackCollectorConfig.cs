@@ -16,8 +16,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.MtfStackCollector
 		public MtfStackCollectorConfig(int id, int configurationSetId, int pluginId)
 			: base(id, configurationSetId, pluginId)
 		{
-			Attributes = DataElementAttributes.FileType | DataElementAttributes.PersistOnFile |
-			             DataElementAttributes.Automatic;
+			Attributes = DataElementAttributes.Store | DataElementAttributes.NonInput;
 
 			ScanPeriod = TimeSpan.FromMinutes(4);
 

@@ -11,7 +11,7 @@ using QUAREVIA.Framework.Core.Utility;
 
 namespace QUAREVIA.CustomerExperience.Plugins.MtfStackCollector
 {
-	[ComponentDescription((int) ComponentDescriptionId.MtfStackCollector,
+	[ComponentDescription((int) AgentComponentID.MtfStackCollector,
 		"MTF Stack Collector", PacConfigurationType = typeof (MtfStackCollectorConfig),
 		CommonConfigurationType = typeof (MtfStackCollectorCommonConfiguration))]
 	public class MtfStackCollectorImpl : BaseAgentPlugin

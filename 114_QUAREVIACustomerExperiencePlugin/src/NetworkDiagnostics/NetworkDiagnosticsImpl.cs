@@ -3,7 +3,7 @@ using QUAREVIA.CustomerExperience.Common.Configuration;
 
 namespace QUAREVIA.CustomerExperience.Plugins.NetworkDiagnostics
 {
-	[ComponentDescription((int)ComponentDescriptionId.NetworkDiagnostics, "Network Diagnostics", 
+	[ComponentDescription((int)AgentComponentID.NetworkDiagnostics, "Network Diagnostics", 
 		CommonConfigurationType = typeof(BaseComponentConfiguration))]
     public class NetworkDiagnosticsImpl : BaseAgentPlugin
 	{

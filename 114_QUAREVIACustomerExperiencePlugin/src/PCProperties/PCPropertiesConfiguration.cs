@@ -82,9 +82,8 @@ namespace QUAREVIA.CustomerExperience.Plugins.PCProperties
 		public PCPropertiesConfiguration(int id, int configurationSetID, int pluginID)
 			: base(id, configurationSetID, pluginID)
 		{
-			// Marked version sensitive, so that changes to this configuration count as a new
-			// version.
-			Attributes = Attributes | DataElementAttributes.VersionSensitive;
+			// The collected properties are stored.
+			Attributes = Attributes | DataElementAttributes.Store;
 			_specialProperties.Add(new PCPropertyDiskCapacity());
             _specialProperties.Add(new PCPropertyInstalledQUAREVIASoftware());
 			// The default arrays are shared statics. The lists get their own copies of the

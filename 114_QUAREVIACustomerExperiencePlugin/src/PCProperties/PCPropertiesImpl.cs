@@ -7,7 +7,7 @@ using QUAREVIA.Framework.Core.Utility;
 
 namespace QUAREVIA.CustomerExperience.Plugins.PCProperties
 {
-	[ComponentDescription(id: 1, name: ComponentName,
+	[ComponentDescription(id: 1, displayName: ComponentName,
 		PacConfigurationType = typeof(PCPropertiesConfiguration), CommonConfigurationType = typeof(PCPropertiesCommonConfiguration))]
 	public class PCPropertiesImpl : BaseAgentPlugin
 	{
@@ -45,7 +45,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.PCProperties
 					break;
 				}
 
-				string elementName = GetDataElementName(this, property.Name);
+				string elementName = Common.Configuration.PluginConfigurationBase.GetDataElementName(this, property.Name);
 				// Each property fails on its own, so one bad WMI class or INI path does not stop
 				// the others.
 				try

@@ -94,7 +94,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZALLABEXPreferencesCollector
 
                 switch (config.DataCollectionMode)
                 {
-                    case ZALLABEXPreferencesCollectorDataCollectionMode.CollectPreferencesFiles:
+                    case ZALLABEXPreferencesCollectorDataCollectionMode.CollectModifiedFilesOnly:
                         var zallabexPrivatePreferencesFilesManager = new DataManager(Path.GetDirectoryName(shutdownProcessInfo.ExecutableFileFullPath), config, this);
                         return zallabexPrivatePreferencesFilesManager.GetData();
                     case ZALLABEXPreferencesCollectorDataCollectionMode.CollectAllFiles:
@@ -122,8 +122,8 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZALLABEXPreferencesCollector
         /// </summary>
         private static ProcessInfo getMainExeProcessInfo()
         {
-            string executableFileFullPath;
-            if (!EnvironmentUtil.TryGetCommandLineArgumentValue(CommandLineArguments.QuareviaExePath, out executableFileFullPath, "="))
+            string executableFileFullPath = null;
+            if (!EnvironmentUtil.TryGetCommandLineArgumentValue(CommandLineArguments.QuareviaExePath, ref executableFileFullPath, "="))
             {
                 return null;
             }

@@ -147,7 +147,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZallabexBarUsageCollector
 		public ZallabexBarUsageCollectorConfiguration( int id, int configurationSetID, int pluginID ) :
 			base( id, configurationSetID, pluginID )
 		{
-			Attributes = DataElementAttributes.Persistent | DataElementAttributes.Transient | DataElementAttributes.Binary;
+			Attributes = DataElementAttributes.Store | DataElementAttributes.NonInput;
 			// A scan every 4 hours; the plugin loop checks this every 10 seconds.
 			ScanPeriod = TimeSpan.FromHours( 4 );
 			// The macro expands to each installed data server's log root, so several directories

@@ -19,7 +19,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZallabexEventCollector
 		public ZallabexEventCollectorConfig(int id, int configurationSetID, int pluginID)
 			: base(id, configurationSetID, pluginID)
 		{
-			Attributes = DataElementAttributes.DoStore | DataElementAttributes.DoSendToDataServer;
+			Attributes = DataElementAttributes.Store;
 			// Scans every 4 minutes, by default.
 			ScanPeriod = TimeSpan.FromMinutes(4);
 			// Default source is the etl folder under the client's appdata.

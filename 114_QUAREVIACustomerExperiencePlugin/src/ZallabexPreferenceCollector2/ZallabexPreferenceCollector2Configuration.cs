@@ -28,7 +28,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZallabexPreferenceCollector2
 		public ZallabexPreferenceCollector2Configuration(int id, int configurationSetId, int pluginId)
 			: base(id, configurationSetId, pluginId)
 		{
-			Attributes = DataElementAttributes.DoStore | DataElementAttributes.DoSendToDataServer;
+			Attributes = DataElementAttributes.Store;
 			// Once a day, by default.
 			ScanPeriod = TimeSpan.FromDays(1);
 			TargetFiles = @"$(ZALLABEXPathFinder.private)\cqg.ini";

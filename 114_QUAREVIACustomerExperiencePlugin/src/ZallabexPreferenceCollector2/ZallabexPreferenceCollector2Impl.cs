@@ -21,7 +21,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZallabexPreferenceCollector2
 		{
 			get
 			{
-				return DataIdentificationKind.Plugin;
+				return DataIdentificationKind.Pseudonymised;
 			}
 		}
 
