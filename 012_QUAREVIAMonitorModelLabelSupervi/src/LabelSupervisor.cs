@@ -17,6 +17,7 @@ using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Model.LabelSupervisorContract;
 using QUAREVIA.Monitor.Model.SymbolSupervisor;
 using QUAREVIA.Monitor.Service.ComponentsContract.MetricReporter;
+using ColumnType = QUAREVIA.Market.Service.ColumnManagerContract.Column.ColumnType;
 
 namespace QUAREVIA.Monitor.Model.LabelSupervisor
 {
@@ -97,7 +98,7 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
 
     public LabelId AddLabel(ColumnTypeId labelTypeId)
     {
-      QUAREVIAUtils.VerifyArgument(labelTypeId.ColumnType == ColumnType.Label, "Provided column type {0} is not label type.", labelTypeId.ColumnType);
+      QUAREVIAUtils.VerifyArgument(labelTypeId.ColumnType == ColumnType.DataLabelColumn, "Provided column type {0} is not label type.", labelTypeId.ColumnType);
       Log.Info("[LabelSupervisor.AddLabel] Started. Label type id is '{0}'.", labelTypeId);
 
       if (!_labelTypeIdToLabelSpecificationMap.ContainsKey(labelTypeId))
@@ -259,7 +260,7 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
       foreach (Dictionary<LabelId, ISubscribableValueOutput> labelIdToOutputMap in _symbolIdToLabelsOutputsMap.Values)
       {
         foreach (ISubscribableValueOutput output in labelIdToOutputMap.Values)
-          output.Release();
+          ((IReleasable)output).Release();
       }
       Log.Info("[LabelSupervisor.Dispose] Finished.");
     }
@@ -421,11 +422,11 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
       String cdpLabelTypeId;
       SymbolSpecification symbol = _symbolSupervisor.GetSymbolSpecification(symbolId);
 
-      // In NBBO mode a symbol without trade quotes takes the price labels' QuoteMode.None data
+      // In trade mode a symbol without trade quotes takes the price labels' quote-mode data
       // instead of the shared entry built for the current mode.
-      if (_quoteMode == QuoteMode.NBBO && symbol.HasNoTradeQuotes && isMandatoryLabel(labelTypeId))
+      if (_quoteMode == QuoteMode.Trade && symbol.HasNoTradeQuotes && isMandatoryLabel(labelTypeId))
       {
-        LabelData labelData = _columnMetaDataProvider.GetLabelData(labelTypeId, QuoteMode.None);
+        LabelData labelData = _columnMetaDataProvider.GetLabelData(labelTypeId, QuoteMode.Quote);
         labelSpecification = LabelUtility.CreateLabelSpecification(labelData);
         cdpLabelTypeId = labelData.CdpLabelTypeId;
       }
@@ -714,8 +715,8 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
     private bool isValidLabel(ColumnTypeId labelTypeId)
     {
       LabelSpecification specification;
-      // A label counts as valid only with a specification whose type is not NoType.
-      return _labelTypeIdToLabelSpecificationMap.TryGetValue(labelTypeId, out specification) && specification.Type != LabelType.NoType;
+      // A label counts as valid only with a specification whose type is not Undefined.
+      return _labelTypeIdToLabelSpecificationMap.TryGetValue(labelTypeId, out specification) && specification.Type != LabelOutputType.Undefined;
     }
 
     private void processLabelList()
