@@ -38,11 +38,13 @@ namespace Coversant.SoapBox.Base
 
         /// <summary>
         /// Files <paramref name="packetType"/> under the generic packet type <paramref name="genericType"/>.
-        /// Only IQ packets with a payload element can be told apart this way; others are skipped.
+        /// Only IQ packets with a payload element and available presences with an extension element
+        /// can be told apart this way; others are skipped.
         /// </summary>
         internal void Register(Type genericType, Type packetType)
         {
-            var presence = Activator.CreateInstance(packetType, true) as AvailableRequest;
+            object instance = Activator.CreateInstance(packetType, true);
+            var presence = instance as AvailableRequest;
             if (presence != null && presence.ExtensionName != null)
             {
                 lock (_syncRoot)
@@ -52,7 +54,7 @@ namespace Coversant.SoapBox.Base
                 }
                 return;
             }
-            var prototype = Activator.CreateInstance(packetType, true) as IQPacket;
+            var prototype = instance as IQPacket;
             if (prototype == null || prototype.PayloadName == null)
                 return;
             lock (_syncRoot)

@@ -190,6 +190,31 @@ namespace Messaging.Tests.IM
         }
 
         [Test]
+        public void DisplayNameAContactChoseArrivesWithItsPresenceAndTheUsersOwnGoesOutWithHers()
+        {
+            login(PASSWORD);
+            var contacts = _components.GetInstance<IContactManager>();
+            var renamed = new BlockingCollection<ContactDisplayNameChangedEventArgs>();
+            contacts.ContactDisplayNameChanged += (sender, e) => renamed.Add(e);
+            var preferencesManager = _components.GetInstance<IPreferencesManager>();
+            IMPreferences preferences = preferencesManager.GetPreferences();
+            preferences.DisplayName = "Alice A.";
+
+            _peer.WriteRaw("<presence from='bob@localhost/test' to='alice@localhost/test'><nick xmlns='http://jabber.org/protocol/nick'>Robert</nick></presence>");
+            preferencesManager.SetPreferences(preferences);
+
+            ContactDisplayNameChangedEventArgs change;
+            Assert.IsTrue(renamed.TryTake(out change, TIMEOUT_MS), "the new name arrives");
+            Assert.AreEqual("bob", change.UserId);
+            Assert.AreEqual("Robert", change.DisplayName);
+            Assert.AreEqual("Robert", contacts.GetContact("bob").DisplayName);
+            Assert.AreEqual(UserStatus.Available, contacts.GetContact("bob").Status);
+            XmlElement own = _peer.WaitForStanza(s => s.LocalName == "presence" && s["nick", "http://jabber.org/protocol/nick"] != null);
+            Assert.AreEqual("Alice A.", own.InnerText);
+            Assert.IsFalse(own.HasAttribute("to"), "the server hands it to the contacts");
+        }
+
+        [Test]
         public void AddedContactIsAskedForSubscriptionAndPutOnTheRosterInItsGroup()
         {
             login(PASSWORD);
