@@ -17,6 +17,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Layout
     using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View;
     using QUAREVIA.Monitor.Service.Resources;
     using QUAREVIA.Monitor.UI.PortfolioMonitor.Grid;
+    using GridControl = QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.GridControl;
 
     using DevExpress.Data;
     using DevExpress.Utils;

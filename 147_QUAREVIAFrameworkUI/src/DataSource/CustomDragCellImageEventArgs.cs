@@ -11,7 +11,7 @@ namespace QUAREVIA.Framework.UI.DataSource
     /// </summary>
     public class CustomDragCellImageEventArgs : EventArgs
     {
-        public CustomDragCellImageEventArgs(Image image, double opacity, Color transparencyKey)
+        public CustomDragCellImageEventArgs(Bitmap image, double opacity, Color transparencyKey)
         {
             Image = image;
             Opacity = opacity;
@@ -19,7 +19,7 @@ namespace QUAREVIA.Framework.UI.DataSource
         }
 
         /// <summary>Image of the drag window.</summary>
-        public Image Image { get; set; }
+        public Bitmap Image { get; set; }
 
         /// <summary>Opacity of the drag window, 0..1.</summary>
         public double Opacity { get; set; }
