@@ -257,7 +257,7 @@ namespace QUAREVIA.IM.Service.Client
         }
 
         /// <summary>
-        /// An invalid session, Offline status or Unknown role blocks everything, RegularUser
+        /// An invalid session, NotAvailable status or Unknown role blocks everything, Customer
         /// receives only CSP traffic, and every other role receives all traffic. This runs after
         /// initialize or disconnect in the connection handler, so the delayed-message request goes
         /// out only after the packet handlers are attached.
