@@ -181,25 +181,25 @@ namespace QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapper
         {
             switch (e.Command)
             {
-                case SymbolListCommand.HistoricalDataSymbols:
+                case SymbolListCommand.DisplayChart:
                     {
                         this.displayViewInZallaBexAsync(DocType.dtIntradayHistoricalChartView, e.QuareviaFullSymbolName);
                         break;
                     }
 
-                case SymbolListCommand.PriceHistorySymbols:
+                case SymbolListCommand.DisplayCSpec:
                     {
                         this.displayViewInZallaBexAsync(DocType.dtTabularIntradayHistoricalView, e.QuareviaFullSymbolName);
                         break;
                     }
 
-                case SymbolListCommand.TimeAndSalesSymbols:
+                case SymbolListCommand.DisplayTS:
                     {
                         this.displayViewInZallaBexAsync(DocType.dtTabularTimeAndSales, e.QuareviaFullSymbolName);
                         break;
                     }
 
-                case SymbolListCommand.SystemMatrixSymbols:
+                case SymbolListCommand.DisplaySpreadPyramid:
                     {
                         this.displayViewInZallaBexAsync(DocType.dtSpreadMatrix, e.QuareviaFullSymbolName);
                         break;
@@ -208,7 +208,7 @@ namespace QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapper
                 // Opens the default double-click view only for an enabled exchange, and otherwise
                 // shows a desktop alert naming the exchange. IsExchangeEnabled must carry a value
                 // for this command.
-                case SymbolListCommand.PrimarySymbol:
+                case SymbolListCommand.PreferredActionOnDblClickOnSymbol:
                     {
                         if (e.IsExchangeEnabled.Value)
                         {

@@ -25,22 +25,41 @@ namespace AutomationLib
     }
 
     /// <summary>
-    /// The host's coclass of <see cref="ICQGApplication"/>, a plain class here (no COM). Without the host
-    /// it has no views to show: every launch returns null, as the host does when it launches nothing.
+    /// The host's coclass of <see cref="ICQGApplication"/>, a plain class here (no COM). Creating it
+    /// reaches the running host's application object, as COM does: the host registers that object
+    /// with <see cref="RegisterRunningApplication"/>, and each call goes to it. Without a running
+    /// host there are no views to show: every launch returns null, as the host does when it
+    /// launches nothing.
     /// </summary>
     public class QUAREVIAApplicationClass : ICQGApplication
     {
-        public void UnlockObject(string key) { }
-        public DocType DoubleClickViewType => DocType.testTRI;
-        public DocType PreferredTRIViewType => DocType.quareviaDocTypeChart;
-        public object AddNewView(int viewType, int showCommand) => null;
-        public object ActivateOrAddNewView(DocType viewType, string symbol) => null;
-        public object ActivateOrCreateViewOnDoubleClick(string symbol) => null;
-        public object LaunchView(long sourceDocumentId, DocType viewType, int command) => null;
-        public void LaunchPreferredTRIView(long sourceDocumentId) { }
-        public void LaunchHelp(int helpId) { }
-        public void LaunchSavePageAsDialog() { }
-        public void GetDefaultDlgParent(int dialogKind, out int windowHandle) => windowHandle = 0;
+        private static ICQGApplication _runningApplication;
+
+        private readonly ICQGApplication _application = _runningApplication;
+
+        /// <summary>Registers (or, with null, removes) the running host's application object.</summary>
+        public static void RegisterRunningApplication(ICQGApplication application)
+        {
+            _runningApplication = application;
+        }
+
+        public void UnlockObject(string key) { if (_application != null) _application.UnlockObject(key); }
+        public DocType DoubleClickViewType => _application != null ? _application.DoubleClickViewType : DocType.testTRI;
+        public DocType PreferredTRIViewType => _application != null ? _application.PreferredTRIViewType : DocType.quareviaDocTypeChart;
+        public object AddNewView(int viewType, int showCommand) => _application != null ? _application.AddNewView(viewType, showCommand) : null;
+        public object ActivateOrAddNewView(DocType viewType, string symbol) => _application != null ? _application.ActivateOrAddNewView(viewType, symbol) : null;
+        public object ActivateOrCreateViewOnDoubleClick(string symbol) => _application != null ? _application.ActivateOrCreateViewOnDoubleClick(symbol) : null;
+        public object LaunchView(long sourceDocumentId, DocType viewType, int command) => _application != null ? _application.LaunchView(sourceDocumentId, viewType, command) : null;
+        public void LaunchPreferredTRIView(long sourceDocumentId) { if (_application != null) _application.LaunchPreferredTRIView(sourceDocumentId); }
+        public void LaunchHelp(int helpId) { if (_application != null) _application.LaunchHelp(helpId); }
+        public void LaunchSavePageAsDialog() { if (_application != null) _application.LaunchSavePageAsDialog(); }
+        public void GetDefaultDlgParent(int dialogKind, out int windowHandle)
+        {
+            if (_application != null)
+                _application.GetDefaultDlgParent(dialogKind, out windowHandle);
+            else
+                windowHandle = 0;
+        }
     }
 
     /// <summary>A view of the host.</summary>
