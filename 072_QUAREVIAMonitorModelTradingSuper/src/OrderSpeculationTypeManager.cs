@@ -14,6 +14,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
     using QUAREVIA.Framework.Domain.DataContract;
     using QUAREVIA.Framework.Domain.DataContract.Observers;
     using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
+    using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 
     internal sealed class OrderSpeculationTypeManager : IOrderSpeculationTypeManager, IArchiveSerializable, IDisposable
     {

@@ -45,6 +45,9 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
+    using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
+    using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
 
     /// <summary>
     /// Routes every per-symbol and per-entity trading request to the manager that owns that entity

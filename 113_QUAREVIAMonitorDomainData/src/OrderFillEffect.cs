@@ -20,5 +20,26 @@ namespace QUAREVIA.Monitor.Domain.Data
         Close = 2,
         CloseYesterday = 3,
         Auto = 4,
+
+        /// <summary>Net (072 OrderSpeculationTypeManager).</summary>
+        Net,
+
+        /// <summary>CloseOff (072 OrderSpeculationTypeManager).</summary>
+        CloseOff,
+
+        /// <summary>AddToPosition (072 OrdersUtility).</summary>
+        AddToPosition,
+
+        /// <summary>ReverseOutPosition (072 OrdersUtility).</summary>
+        ReverseOutPosition,
+
+        /// <summary>Offset (072 OrdersUtility).</summary>
+        Offset,
+
+        /// <summary>ReduceOrClosePosition (072 OrdersUtility).</summary>
+        ReduceOrClosePosition,
+
+        /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
+        Unset = Undefined,
     }
 }

@@ -10,5 +10,11 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// </summary>
         Invert = 0,
         Direct = 1,
+
+        /// <summary>Same as <see cref="Invert"/> (072 TradingControlManager).</summary>
+        Inverted = Invert,
+
+        /// <summary>Same as <see cref="Direct"/> (072 TradingControlManager).</summary>
+        Plain = Direct,
     }
 }

@@ -20,6 +20,15 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>
         /// Hedge type
         /// </summary>
-        Hedge = 3
+        Hedge = 3,
+
+        /// <summary>None (072 OrderSpeculationTypeManager).</summary>
+        None,
+
+        /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
+        Unset = Undefined,
+
+        /// <summary>Same as <see cref="Speculation"/> (072 OrdersUtility).</summary>
+        Speculative = Speculation,
     }
 }

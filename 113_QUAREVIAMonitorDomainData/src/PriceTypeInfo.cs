@@ -9,6 +9,9 @@ namespace QUAREVIA.Monitor.Domain.Data
         BestBid,
         BestAsk,
         Trade,
-        Settlement
+        Settlement,
+
+        /// <summary>Same as <see cref="Trade"/> (072 PriceOutput).</summary>
+        LastTrade = Trade,
     }
 }

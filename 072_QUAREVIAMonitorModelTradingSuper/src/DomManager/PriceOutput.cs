@@ -26,6 +26,9 @@ using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.DomManager
 {
     using QUAREVIA.Framework.Domain.DataContract.Observers;
+    using PositionTrackingType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.PositionTrackingType;
+    using IPriceFormatter = QUAREVIA.Framework.Service.PriceFormattingContract.IPriceFormatter;
+    using PriceScale = QUAREVIA.Framework.Domain.Data.TimeSeries.PriceScale;
     internal sealed class PriceOutput : IPriceOutput
     {
         /// <summary>

@@ -19,6 +19,7 @@ using QUAREVIA.Framework.Service.PriceFormatting;
 using QUAREVIA.Framework.Service.PriceFormattingContract;
 using DataEntries = QUAREVIA.Framework.Service.CdpClientContract.Dom;
 using Timeseries = QUAREVIA.Framework.Domain.Data.TimeSeries;
+using IPriceFormatter = QUAREVIA.Framework.Service.PriceFormattingContract.IPriceFormatter;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.DomManager
 {

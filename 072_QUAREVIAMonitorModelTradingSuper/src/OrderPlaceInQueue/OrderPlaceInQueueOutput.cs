@@ -14,6 +14,7 @@ using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Model.Data;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 using QUAREVIA.Market.Service.ColumnManagerContract.Column;
+using IPriceFormatter = QUAREVIA.Framework.Service.PriceFormattingContract.IPriceFormatter;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderPlaceInQueue
 {

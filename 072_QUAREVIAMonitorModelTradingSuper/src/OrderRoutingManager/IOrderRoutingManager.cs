@@ -5,6 +5,9 @@ using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
+using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
+using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderRoutingManager
 {

@@ -10,6 +10,7 @@ using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Model.Data;
 using QUAREVIA.Monitor.Model.SymbolSupervisor;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderTypeSuppressionDistance
 {

@@ -16,6 +16,8 @@ using QUAREVIA.Monitor.Model.Data;
 using QUAREVIA.Monitor.Model.SymbolSupervisor;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 using TradingEntityType = QUAREVIA.Market.Service.ColumnManagerContract.Column.TradingEntityType;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
+using PositionTrackingType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.PositionTrackingType;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.PositionManager
 {

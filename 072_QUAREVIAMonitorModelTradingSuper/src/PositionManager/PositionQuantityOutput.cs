@@ -15,6 +15,8 @@ using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.PositionManager
 {
     using QUAREVIA.Framework.Domain.DataContract.Observers;
+    using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
+    using PositionTrackingType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.PositionTrackingType;
     /// <summary>
     /// Streams the position quantity and its display text for one account, symbol, tracking type,
     /// side and day. Three observers feed it: the position, the long and short quantities, and the

@@ -20,6 +20,7 @@ using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.CellsData;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
+using VolumeData = QUAREVIA.Framework.Service.CdpClientContract.Dom.VolumeData;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager {
     /// <summary>

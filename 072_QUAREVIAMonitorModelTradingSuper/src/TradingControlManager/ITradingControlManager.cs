@@ -6,6 +6,8 @@ using QUAREVIA.Market.Service.ColumnManagerContract;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
+using Column = QUAREVIA.Market.Service.ColumnManagerContract.Column;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager;
 

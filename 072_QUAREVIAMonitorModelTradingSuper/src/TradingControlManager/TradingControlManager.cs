@@ -23,6 +23,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
     using QUAREVIA.Monitor.Model.TradingSupervisor.OrderSizeManager;
     using QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager;
     using QUAREVIA.Monitor.Model.TradingSupervisorContract;
+    using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 
     /// <summary>
     /// Trading control manager.
