@@ -7,6 +7,24 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         Undefined,
         Aggressive,
-        Passive
+        Passive,
+
+        /// <summary>No (128 OrdPosTrkUtil).</summary>
+        No,
+
+        /// <summary>Unknown (128 OrdPosTrkUtil).</summary>
+        Unknown,
+
+        /// <summary>Yes (128 OrdPosTrkUtil).</summary>
+        Yes,
+
+        /// <summary>HighAggression (072 OrdersUtility).</summary>
+        HighAggression,
+
+        /// <summary>SemiAggressive (072 OrdersUtility).</summary>
+        SemiAggressive,
+
+        /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
+        NotSet = Undefined,
     }
 }

@@ -8,6 +8,21 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Undefined,
         AllLegOrders,
         PrimaryLegOrders,
-        TakeControlOnLegOrder
+        TakeControlOnLegOrder,
+
+        /// <summary>Bracket order (128 OrdPosTrkUtil).</summary>
+        BracketOrder,
+
+        /// <summary>Normal (128 OrdPosTrkUtil).</summary>
+        Normal,
+
+        /// <summary>Primitive order (128 OrdPosTrkUtil).</summary>
+        PrimitiveOrder,
+
+        /// <summary>Smart order (128 OrdPosTrkUtil).</summary>
+        SmartOrder,
+
+        /// <summary>Cancel (072 OrderRoutingManager).</summary>
+        Cancel,
     }
 }

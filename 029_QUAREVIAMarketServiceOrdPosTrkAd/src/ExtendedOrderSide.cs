@@ -6,6 +6,15 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Default value, meaning no extended side was set.
         /// </summary>
         Undefined,
-        Short
+        Short,
+
+        /// <summary>Sell short (128 OrdPosTrkUtil).</summary>
+        SellShort,
+
+        /// <summary>Unknown (128 OrdPosTrkUtil).</summary>
+        Unknown,
+
+        /// <summary>Default (072 OrderRoutingManager).</summary>
+        Default,
     }
 }

@@ -10,6 +10,51 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Open,
         Close,
         CloseYesterday,
-        Auto
+        Auto,
+
+        /// <summary>Automatic (128 OrdPosTrkUtility).</summary>
+        Automatic,
+
+        /// <summary>Buy (128 OrdPosTrkUtility).</summary>
+        Buy,
+
+        /// <summary>Expansion (128 OrdPosTrkUtil).</summary>
+        Expansion,
+
+        /// <summary>Hedged (128 OrdPosTrkUtility).</summary>
+        Hedged,
+
+        /// <summary>Open close (128 OrdPosTrkUtility).</summary>
+        OpenClose,
+
+        /// <summary>Other (128 OrdPosTrkUtil).</summary>
+        Other,
+
+        /// <summary>Reduction (128 OrdPosTrkUtil).</summary>
+        Reduction,
+
+        /// <summary>Reversal (128 OrdPosTrkUtil).</summary>
+        Reversal,
+
+        /// <summary>Sell (128 OrdPosTrkUtility).</summary>
+        Sell,
+
+        /// <summary>Unknown (128 OrdPosTrkUtil).</summary>
+        Unknown,
+
+        /// <summary>AddToPosition (072 OrdersUtility).</summary>
+        AddToPosition,
+
+        /// <summary>ReverseOutPosition (072 OrdersUtility).</summary>
+        ReverseOutPosition,
+
+        /// <summary>Offset (072 OrdersUtility).</summary>
+        Offset,
+
+        /// <summary>ReduceOrClosePosition (072 OrdersUtility).</summary>
+        ReduceOrClosePosition,
+
+        /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
+        Unset = Undefined,
     }
 }

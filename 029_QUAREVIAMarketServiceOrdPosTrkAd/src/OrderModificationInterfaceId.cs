@@ -9,6 +9,36 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         PortfolioMonitorDragAndDrop,
         PortfolioMonitorOrderListPopupDragAndDrop,
         PortfolioMonitorOrderListPopupKeyboard,
-        SpreadMatrixStackedPopupKeyboard
+        SpreadMatrixStackedPopupKeyboard,
+
+        /// <summary>GUI_ModFromOrigMethod (128 OrderManagementProvider).</summary>
+        GUI_ModFromOrigMethod,
+
+        /// <summary>GUI_QuickModFromOrigMethod (128 OrderManagementProvider).</summary>
+        GUI_QuickModFromOrigMethod,
+
+        /// <summary>GUI_QuickModMethod (128 OrderManagementProvider).</summary>
+        GUI_QuickModMethod,
+
+        /// <summary>GUI (128 OrderManagementProvider).</summary>
+        GUI,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>WIFI (128 OrderManagementProvider).</summary>
+        WIFI,
+
+        /// <summary>ChangePrice (072 TradingSupervisor).</summary>
+        ChangePrice,
+
+        /// <summary>ChangeSize (072 TradingSupervisor).</summary>
+        ChangeSize,
+
+        /// <summary>ChangeMinDisplayedSize (072 TradingSupervisor).</summary>
+        ChangeMinDisplayedSize,
+
+        /// <summary>ChangeStopAndLimitPrices (072 TradingSupervisor).</summary>
+        ChangeStopAndLimitPrices,
     }
 }

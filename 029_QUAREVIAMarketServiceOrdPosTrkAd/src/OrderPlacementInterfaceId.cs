@@ -9,6 +9,24 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         PortfolioMonitor,
         PortfolioMonitorLiquidatePosition,
         PortfolioMonitorReversePosition,
-        FxQuoteboard
+        FxQuoteboard,
+
+        /// <summary>BRS (128 OrdPosTrkUtil).</summary>
+        BRS,
+
+        /// <summary>Instant fire (128 OrdPosTrkUtil).</summary>
+        InstantFire,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>SOI (128 OrdPosTrkUtil).</summary>
+        SOI,
+
+        /// <summary>User (128 OrdPosTrkUtil).</summary>
+        User,
+
+        /// <summary>QuareviaMonitor (072 OrderRoutingManager).</summary>
+        QuareviaMonitor,
     }
 }

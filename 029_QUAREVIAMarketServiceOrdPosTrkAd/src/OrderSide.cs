@@ -28,5 +28,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// No side given: the request covers every side (024 AggregatingPositionObserver/Provider).
         /// </summary>
         None = Undefined,
+
+        /// <summary>No side, as <see cref="None"/> (072 PositionManager).</summary>
+        Empty = Undefined,
     }
 }

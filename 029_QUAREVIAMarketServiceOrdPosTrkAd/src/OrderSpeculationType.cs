@@ -8,6 +8,18 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Undefined,
         Speculation,
         Arbitrage,
-        Hedge
+        Hedge,
+
+        /// <summary>Hedging (128 OrdPosTrkUtil).</summary>
+        Hedging,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Speculative (128 OrdPosTrkUtil).</summary>
+        Speculative,
+
+        /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
+        Unset = Undefined,
     }
 }

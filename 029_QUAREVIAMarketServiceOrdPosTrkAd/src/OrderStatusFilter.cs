@@ -12,6 +12,30 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Filled,
         Exception,
         Parked,
-        Cancelled
+        Cancelled,
+
+        /// <summary>Any (128 OrdPosTrkUtil).</summary>
+        Any,
+
+        /// <summary>Cancelled orders (128 OrdPosTrkUtil).</summary>
+        CancelledOrders,
+
+        /// <summary>Live orders (128 OrdPosTrkUtil).</summary>
+        LiveOrders,
+
+        /// <summary>Matching exact (128 OrdPosTrkUtil).</summary>
+        MatchingExact,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Open (128 OrdPosTrkUtil).</summary>
+        Open,
+
+        /// <summary>Triggered orders (128 OrdPosTrkUtil).</summary>
+        TriggeredOrders,
+
+        /// <summary>OpenOrders (072 OrderNotificationManager).</summary>
+        OpenOrders,
     }
 }

@@ -9,6 +9,12 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Market,
         Limit,
         Stop,
-        StopLimit
+        StopLimit,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Sweep (072 TradingControlManager).</summary>
+        Sweep,
     }
 }

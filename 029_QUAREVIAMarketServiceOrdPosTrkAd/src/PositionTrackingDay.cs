@@ -28,5 +28,20 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Every day taken together (024, 072).
         /// </summary>
         All,
+
+        /// <summary>Anytime (128 OrdPosTrkUtil).</summary>
+        Anytime,
+
+        /// <summary>Total (072 PositionManager).</summary>
+        Total,
+
+        /// <summary>Open (072 PositionManager).</summary>
+        Open,
+
+        /// <summary>Tradable (072 PositionManager).</summary>
+        Tradable,
+
+        /// <summary>ReducingIocOnly (072 PositionManager).</summary>
+        ReducingIocOnly,
     }
 }
