@@ -1143,7 +1143,7 @@ namespace QUAREVIA.Monitor.Model.StudyManagerSupervisor
 
 			// In multi-instrument mode, symbols that did not resolve get no manager. Single
 			// instrument mode creates one regardless of the resolve state.
-			if (symbolSpecification.ResolveState != ResolveState.Success && !_isSingleInstrumentMode)
+			if (symbolSpecification.ResolveState != ResolveState.Resolved && !_isSingleInstrumentMode)
 			{
 				return;
 			}
@@ -1423,7 +1423,7 @@ namespace QUAREVIA.Monitor.Model.StudyManagerSupervisor
 
 					// Only a resolved replacement symbol is synchronized at once. Unresolved ones
 					// stay in the queue.
-					if (toReplaceSymbol && symbolSpecification.ResolveState == ResolveState.Success)
+					if (toReplaceSymbol && symbolSpecification.ResolveState == ResolveState.Resolved)
 					{
 						_synchronizationQueue.Process(studyManager);
 					}
