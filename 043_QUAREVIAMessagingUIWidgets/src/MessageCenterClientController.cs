@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using QUAREVIA.Framework.Service.ApplicationControllerContract;
+using QUAREVIA.IM.Service.Login;
+using QUAREVIA.Metadata.Service.Login;
 using QUAREVIA.Messaging.Service.ClientContract;
 using QUAREVIA.Messaging.Service.ControllerContract;
 
@@ -28,19 +30,23 @@ namespace QUAREVIA.Messaging.UI.Widgets
 		}
 
 		/// <summary>
-		/// The message center has no session of its own; the connection settings go to the form.
+		/// The connection settings go to the form, which hands them to the session; the login module
+		/// then logs the session in on a thread of its own.
 		/// </summary>
 		void IExtAppController.Login(ConnectionSettings settings, LoginInfo loginInfo)
 		{
 			invoke(() => MessageCenterWindowManager.Instance.MessageCenterWindow.SetConnectionSettings(settings));
+			SoapLoginModule.GetInstance().AsyncLogin(new LoginInformation(loginInfo.Login, loginInfo.Password), null);
 		}
 
 		void IExtAppController.Redirect(string hostname, ushort port)
 		{
+			SoapLoginModule.GetInstance().SetRedirector(hostname, port);
 		}
 
 		void IExtAppController.Logout()
 		{
+			SoapLoginModule.GetInstance().Logout();
 		}
 
 		uint IExtAppController.GetProcessId()

@@ -47,6 +47,14 @@ namespace Messaging.Tests.MessageCenter
             "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessagePublisher, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
             "<component type=\"QUAREVIA.Messaging.UI.Widgets.MessageGridModel, MessageCenter\">" +
             "<interface type=\"QUAREVIA.Messaging.UI.Widgets.IMessageGridModel, MessageCenter\"/></component>" +
+            "<component type=\"QUAREVIA.IM.Service.Client.UserSession, QUAREVIA.IM.Service.Client\">" +
+            "<interface type=\"QUAREVIA.IM.Service.ClientContract.IUserSession, QUAREVIA.IM.Service.ClientContract\"/>" +
+            "<argument name=\"Server\" value=\"127.0.0.1\"/><argument name=\"Port\" value=\"5222\"/>" +
+            "<argument name=\"Domain\" value=\"localhost\"/><argument name=\"Resource\" value=\"MessageCenter\"/></component>" +
+            "<component type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.MessageProcessor, QUAREVIA.Messaging.Service.BroadcastMessageProvider\">" +
+            "<interface type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.Contract.IMessageProcessor, QUAREVIA.Messaging.Service.BroadcastMessageProvider\"/></component>" +
+            "<component type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.BroadcastMessageProvider, QUAREVIA.Messaging.Service.BroadcastMessageProvider\">" +
+            "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessageProvider, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
             "</configuration>";
 
         private static readonly string _id = Guid.NewGuid().ToString("N");
