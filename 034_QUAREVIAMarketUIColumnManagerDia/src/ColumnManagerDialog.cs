@@ -324,13 +324,13 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             // Each optional element is shown when its bit is clear in the requested value, and the
             // same bit is then copied into _hiddenElements so the stored flags match what is
             // visible.
-            var labelShouldBeVisible = (hiddenElements & ColumnManagerDialogOptionalElements.HideTitle) == 0;
+            var labelShouldBeVisible = (hiddenElements & ColumnManagerDialogOptionalElements.LinkedContext) == 0;
             _contextNameLabel.Visible = labelShouldBeVisible;
-            _hiddenElements = _hiddenElements.SetFlag(ColumnManagerDialogOptionalElements.HideTitle, !labelShouldBeVisible);
+            _hiddenElements = _hiddenElements.SetFlag(ColumnManagerDialogOptionalElements.LinkedContext, !labelShouldBeVisible);
 
-            var addAllButtonShouldBeVisible = (hiddenElements & ColumnManagerDialogOptionalElements.HideAddAllButton) == 0;
+            var addAllButtonShouldBeVisible = (hiddenElements & ColumnManagerDialogOptionalElements.AddAllColumns) == 0;
             _addAllButton.Visible = addAllButtonShouldBeVisible;
-            _hiddenElements = _hiddenElements.SetFlag(ColumnManagerDialogOptionalElements.HideAddAllButton, !addAllButtonShouldBeVisible);
+            _hiddenElements = _hiddenElements.SetFlag(ColumnManagerDialogOptionalElements.AddAllColumns, !addAllButtonShouldBeVisible);
 
             // The column source is hidden either by its flag or by simplified mode.
             // _hiddenElements is not updated here; applyColumnSourceVisibility compares against
@@ -350,7 +350,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
 
         private bool isColumnSourceVisible(ColumnManagerDialogOptionalElements hiddenElements)
         {
-            return ((hiddenElements & ColumnManagerDialogOptionalElements.HideColumnSource) == 0) && !_isSimplifiedMode;
+            return ((hiddenElements & ColumnManagerDialogOptionalElements.ColumnSource) == 0) && !_isSimplifiedMode;
         }
 
         private void applyMinimumSize()
@@ -425,7 +425,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
 
             // The flag is stored only after the resize, because
             // isColumnSourceVisible(_hiddenElements) above must still report the old state.
-            _hiddenElements = _hiddenElements.SetFlag(ColumnManagerDialogOptionalElements.HideColumnSource, !isVisible);
+            _hiddenElements = _hiddenElements.SetFlag(ColumnManagerDialogOptionalElements.ColumnSource, !isVisible);
 
             applyMinimumSize();
         }

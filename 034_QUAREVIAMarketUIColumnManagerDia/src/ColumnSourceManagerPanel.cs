@@ -590,13 +590,13 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             // Multi-select checkable items get a radio-style check editor cached per caption;
             // templates that are both deletable and editable get the button editor with the delete
             // glyph.
-            if (EnumUtil.ContainsAll(itemEditorFlags, DialogItemEditorFlags.Checkable | DialogItemEditorFlags.MultipleSelectEditor))
+            if (EnumUtil.ContainsAll(itemEditorFlags, DialogItemEditorFlags.Selectable | DialogItemEditorFlags.MultiSelectable))
             {
                 e.RepositoryItem = getOrCreateCheckEdit(item.SourceItem.Name);
                 return;
             }
 
-            if (EnumUtil.ContainsAll(itemEditorFlags, DialogItemEditorFlags.Deletable | DialogItemEditorFlags.Editable))
+            if (EnumUtil.ContainsAll(itemEditorFlags, DialogItemEditorFlags.Removable | DialogItemEditorFlags.Editable))
             {
                 e.RepositoryItem = _repositoryItemButtonEdit;
             }
@@ -611,7 +611,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             if (_columnSourceManager == null) return;
                     
             var item = (TreeListItem)_treeList.GetDataRecordByNode(e.Node);
-            if(EnumUtil.ContainsAll(_columnSourceManager.GetItemEditorFlags(item.SourceItem), DialogItemEditorFlags.Deletable | DialogItemEditorFlags.Editable))
+            if(EnumUtil.ContainsAll(_columnSourceManager.GetItemEditorFlags(item.SourceItem), DialogItemEditorFlags.Removable | DialogItemEditorFlags.Editable))
             {
                 e.RepositoryItem = _repositoryItemTextEdit;
             }
@@ -685,7 +685,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             var itemEditorFlags = _columnSourceManager.GetItemEditorFlags(item.SourceItem);
             // A checked item in a single-select editor is painted as selected, dimmed when the
             // tree list does not have focus.
-            if (EnumUtil.ContainsAll(itemEditorFlags, DialogItemEditorFlags.Checkable | DialogItemEditorFlags.SingleSelectEditor) &&
+            if (EnumUtil.ContainsAll(itemEditorFlags, DialogItemEditorFlags.Selectable | DialogItemEditorFlags.SingleSelectable) &&
                 EnumUtil.Contains(state, DialogItemStateFlags.Checked))
             {
                 e.Appearance.BackColor = _treeList.HasFocus ? _treeList.Appearance.SelectedRow.BackColor : _treeList.Appearance.HideSelectionRow.BackColor;
@@ -725,7 +725,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
                 var item = (TreeListItem)_treeList.GetDataRecordByNode(_treeList.FocusedNode);
                 // Enter, Space and their Ctrl variants toggle only checkable items; other keys
                 // pass through.
-                if (!EnumUtil.Contains(_columnSourceManager.GetItemEditorFlags(item.SourceItem), DialogItemEditorFlags.Checkable))
+                if (!EnumUtil.Contains(_columnSourceManager.GetItemEditorFlags(item.SourceItem), DialogItemEditorFlags.Selectable))
                     return;
 
                 e.Handled = true;
@@ -881,7 +881,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
 
                 // The name in the editor is validated before it is posted; when validation fails
                 // the editor stays open and false is returned.
-                if (!_columnSourceManager.ValidateItemName(ref valueCandidate, treeListItem.SourceItem, ref newName))
+                if (!_columnSourceManager.ValidateItemName(ref valueCandidate, treeListItem.SourceItem, out newName))
                 {
                     return false;
                 }
@@ -918,7 +918,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             string newName = null;
             // A failed validation keeps the editor open; the possibly corrected value is written
             // back and the returned text becomes the error message.
-            e.Valid = _columnSourceManager.ValidateItemName(ref valueCandidate, treeListItem.SourceItem, ref newName);
+            e.Valid = _columnSourceManager.ValidateItemName(ref valueCandidate, treeListItem.SourceItem, out newName);
             e.Value = valueCandidate;
             e.ErrorText = newName;
         }
@@ -1012,7 +1012,7 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
                 return true;
             }
 
-            return EnumUtil.ContainsAll(_columnSourceManager.GetItemEditorFlags(item.SourceItem), DialogItemEditorFlags.Checkable | DialogItemEditorFlags.MultipleSelectEditor);
+            return EnumUtil.ContainsAll(_columnSourceManager.GetItemEditorFlags(item.SourceItem), DialogItemEditorFlags.Selectable | DialogItemEditorFlags.MultiSelectable);
         }
 
         #endregion

@@ -10,8 +10,8 @@ using DevExpress.XtraTreeList.Nodes.Operations;
 namespace QUAREVIA.Market.UI.ColumnManagerDialog
 {
     /// <summary>
-    /// Best-fit width operation that leaves out nodes whose source item is flagged NonEditable, so
-    /// those rows do not affect the fitted column width.
+    /// Best-fit width operation that leaves out nodes whose source item has no editor flags (the
+    /// non-editable root items), so those rows do not affect the fitted column width.
     /// </summary>
     internal sealed
     class
@@ -50,8 +50,8 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             var
             itemEditorFlags = _sourceManager.GetItemEditorFlags( dataRecord.SourceItem );
 
-            // Only nodes whose flags lack NonEditable are passed to the base measurement.
-            if ( !itemEditorFlags.ContainsAll( DialogItemEditorFlags.NonEditable ) )
+            // Only nodes that carry some editor flag are passed to the base measurement.
+            if ( itemEditorFlags != DialogItemEditorFlags.None )
                 base.Execute( node );
         }
 
