@@ -84,8 +84,8 @@ namespace QUAREVIA.ICSupportTools.FileManager
                 "PrepareToRestore: InterTaskMessenger is uninitialized.");
             QUAREVIAUtils.Verify(
                 FileManagerContext.ZallabexInterTaskMessenger.SendWait(
-                    ZallabexInterTaskMessage.PrepareToRestore,
-                    ZallabexInterTaskMessage.ReadyToRestore,
+                    ZallabexInterTaskMessage.CQGPC_IT_PREPARE_TO_RESTORE,
+                    ZallabexInterTaskMessage.CQGPC_IT_READY_TO_RESTORE,
                     _zallabexReadyToRestoreTimeout),
                 "Response for PrepareToRestore message not received.");
 
@@ -101,7 +101,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
             if (moveSettingsFolder(settingsPath, previousSettingsPath) == false)
             {
                 QUAREVIAUtils.Verify(false, "Failed to move old private directory to a new location.");
-                FileManagerContext.ZallabexInterTaskMessenger?.Send(ZallabexInterTaskMessage.RestoreFiles);
+                FileManagerContext.ZallabexInterTaskMessenger?.Send(ZallabexInterTaskMessage.CQGPC_IT_RESTORE_ENDED);
                 return;
             }
 
@@ -120,7 +120,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
                 copyRetainedFiles(previousSettingsPath, settingsPath);
                 mergeQuareviaIni(previousSettingsPath, settingsPath, doWorkEventArgs);
 
-                FileManagerContext.ZallabexInterTaskMessenger?.Send(ZallabexInterTaskMessage.RestoreFiles);
+                FileManagerContext.ZallabexInterTaskMessenger?.Send(ZallabexInterTaskMessage.CQGPC_IT_RESTORE_ENDED);
 
                 WaitWhilePaused();
             }

@@ -1,4 +1,5 @@
 using QUAREVIA.CustomerExperience.Common;
+using QUAREVIA.CustomerExperience.Common.Metadata;
 using QUAREVIA.CustomerExperience.Common.Upload;
 using QUAREVIA.CustomerExperience.Plugins.FileManager;
 using QUAREVIA.Framework.Core.Utility;
@@ -64,13 +65,13 @@ namespace QUAREVIA.ICSupportTools.FileManager
             {
                 MaximumFileSizeLimitBytes = 1024 * 1024, // 1MB.
                 OldestCollectedFilesAgeDays = 14,
-                Mode = FileCollectionMode.IncludeOnlyFilterMatches,
+                Mode = FileCollectionMode.CollectedWriteClosedFilesOnly,
                 PreserveDirectoryStructure = false
             };
 
             var collector = new FileCollector(collectorConfiguration);
 
-            return collector.CollectAndZipFilesByMask(FileManagerContext.ZallabexLogPath + "enabstatistic_*.enblog", FilterAndZipOptions.CompressWithNoMatches);
+            return collector.CollectAndZipFilesByMask(FileManagerContext.ZallabexLogPath + "enabstatistic_*.enblog", FilterAndZipOptions.None);
         }
 
         private static IEnumerable<DataElement> createDataElements(IEnumerable<string> collectedFiles)
@@ -78,7 +79,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
             return collectedFiles.Select(
                                 collectedFile =>
                                     BaseComponent.CreateDataElement(
-                                        DataElementSourceKind.File,
+                                        DataElementSourceKind.ExternalComponent,
                                         7,
                                         "[Binary Data]",
                                         new FileReference(collectedFile))).ToList();

@@ -5,9 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Text;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Core.Utility.Zipper;
+using static QUAREVIA.Framework.Core.Utility.Zipper;
 using QUAREVIA.Framework.Domain.Data;
 using ICSharpCode.SharpZipLib.Zip;
+using ZipFile = ICSharpCode.SharpZipLib.Zip.ZipFile;
 
 namespace QUAREVIA.ICSupportTools.FileManager
 {
@@ -102,7 +103,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
                      }
                      else
                      {
-                        zipFile.Add(fsds.GetDataSource(), zipFileName);
+                        zipFile.Add(new StreamDataSource(fsds.GetDataSource().GetSource()), zipFileName);
                      }
 
                      zipFile.CommitUpdate();

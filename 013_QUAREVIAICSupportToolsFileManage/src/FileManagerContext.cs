@@ -38,7 +38,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
          {
             // The platform asks tasks to close; this process exits unless the close code is
             // NotBusy.
-            if ((int) args.WParam == (int) ZallabexInterTaskMessage.TellTaskCloseYourself && args.LParam != (int) ZallabexTaskCloseCode.NotBusy)
+            if ((int) args.WParam == (int) ZallabexInterTaskMessage.CQGPC_IT_TERMINATE && args.LParam != (int) ZallabexTaskCloseCode.NotBusy)
             {
                Application.Exit();
             }

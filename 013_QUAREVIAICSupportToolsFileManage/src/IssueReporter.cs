@@ -10,7 +10,7 @@ using QUAREVIA.CustomerExperience.Common.Metadata;
 using QUAREVIA.CustomerExperience.Common.Upload;
 using QUAREVIA.CustomerExperience.Plugins.PCProperties;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Framework.Core.Utility.Zipper;
+using static QUAREVIA.Framework.Core.Utility.Zipper;
 using QUAREVIA.Framework.Domain.Data;
 using ICSharpCode.SharpZipLib.Zip;
 
@@ -57,7 +57,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
         var pcPropertiesConfiguration =
           CEEnvironment.CenterActionHandler.GetAssignedOrDefaultAgentComponentConfiguration(
             ((AccountData) CEEnvironment.CustomerData).AccountID,
-            AgentComponentID.PCPropertiesAgent) as PCPropertiesConfiguration;
+            AgentComponentID.PCProperties) as PCPropertiesConfiguration;
 
         if (pcPropertiesConfiguration != null)
         {
@@ -74,13 +74,13 @@ namespace QUAREVIA.ICSupportTools.FileManager
               dataElements.AddRange(
                 propertyBase.GetValues(pcPropertiesConfiguration).Select(
                   propertyValue =>
-                  BaseComponent.CreateDataElement(DataElementSourceKind.PluginAgent, pcPropertiesConfiguration.ID,
+                  BaseComponent.CreateDataElement(DataElementSourceKind.AgentPluginCaptureElement, pcPropertiesConfiguration.ID,
                                                   elementName, propertyValue)));
             }
             catch (Exception x)
             {
               var dataElementSource = new DataElementSource(pcPropertiesConfiguration.ID,
-                                                            DataElementSourceKind.PluginAgent);
+                                                            DataElementSourceKind.AgentPluginCaptureElement);
               var errorMessage = string.Format("Failed to capture value with element name {0}. {1}", elementName, x);
               dataElements.Add(BaseComponent.CreateErrorDataElement(dataElementSource, errorMessage));
             }
@@ -93,13 +93,13 @@ namespace QUAREVIA.ICSupportTools.FileManager
 
         // Attached files must be in the archive before it is referenced for upload.
         addAttachedFilesToArchive(issueReportParameters);
-        breakfastDataElements.Add(BaseComponent.CreateDataElement(DataElementSourceKind.User, 1, "Binary Data",
+        breakfastDataElements.Add(BaseComponent.CreateDataElement(DataElementSourceKind.ExternalComponent, 1, "Binary Data",
           new FileReference(issueReportParameters.DataFilePath)));
 
         // An empty or null message adds no element.
         if (!string.IsNullOrEmpty(issueReportParameters.CustomerMessage))
         {
-          breakfastDataElements.Add(BaseComponent.CreateDataElement(DataElementSourceKind.User, 1, "Customer Message",
+          breakfastDataElements.Add(BaseComponent.CreateDataElement(DataElementSourceKind.ExternalComponent, 1, "Customer Message",
                                                                     issueReportParameters.CustomerMessage));
         }
 
@@ -110,7 +110,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
         using (var dataUploadManager = new DataUploadManager(CEEnvironment.FtsConfiguration))
         {
           dataUploadSchedulingResult = dataUploadManager.ScheduleUpload(breakfastDataElements,
-                                                                        FileActionOnFtsUpload.Nothing, true);
+                                                                        FileActionOnFtsUpload.Copy, true);
         }
 
         var allDataElements = new List<DataElement>();
@@ -202,7 +202,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
               zip.BeginUpdate();
               // Only the file name is kept, so every entry lands under Attached Files whatever its
               // source folder.
-              zip.Add(source.GetDataSource(), @"z:\Attached Files\" + sourceFile.Name);
+              zip.Add(new StreamDataSource(source.GetDataSource().GetSource()), @"z:\Attached Files\" + sourceFile.Name);
               zip.CommitUpdate();
               Log.Debug("File '{0}' added to zip archive '{1}'.", file, issueReportParameters.DataFilePath);
               reportContents.AppendFormat("{0} : Added", file).AppendLine();

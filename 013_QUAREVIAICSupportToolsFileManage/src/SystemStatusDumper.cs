@@ -30,7 +30,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
 
             // Waits up to 30 seconds for the reply message; a timeout is logged but does not fail
             // the operation.
-            if (!FileManagerContext.ZallabexInterTaskMessenger.SendWait(ZallabexInterTaskMessage.DoYourThing, ZallabexInterTaskMessage.DoYourThing + 1, _dumpSystemStatusTimeout))
+            if (!FileManagerContext.ZallabexInterTaskMessenger.SendWait(ZallabexInterTaskMessage.CQGPC_IT_DUMP_SYSTEM_STATUS, ZallabexInterTaskMessage.CQGPC_IT_DUMP_SYSTEM_STATUS_COMPLETE, _dumpSystemStatusTimeout))
             {
                Log.Error("Response for DumpSystemStatus message not received.");
             }
