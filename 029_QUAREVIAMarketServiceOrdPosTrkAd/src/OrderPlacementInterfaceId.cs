@@ -28,5 +28,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>QuareviaMonitor (072 OrderRoutingManager).</summary>
         QuareviaMonitor,
+
+        /// <summary>TSW7 (072 PositionModificationManager).</summary>
+        TSW7,
+
+        /// <summary>TSW8 (072 PositionModificationManager).</summary>
+        TSW8,
     }
 }

@@ -31,5 +31,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>No side, as <see cref="None"/> (072 PositionManager).</summary>
         Empty = Undefined,
+
+        /// <summary>Both sides, as <see cref="None"/> (072 PriceOutput).</summary>
+        Both = Undefined,
     }
 }

@@ -9,6 +9,7 @@ using QUAREVIA.Monitor.Model.TradingSupervisor.OrderPlaceInQueue;
 using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
 using OrderPlaceInQueueMode = QUAREVIA.Monitor.Model.TradingSupervisor.OrderPlaceInQueue.OrderPlaceInQueueMode;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor
 {

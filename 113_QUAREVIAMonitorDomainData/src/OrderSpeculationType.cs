@@ -25,6 +25,9 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>None (072 OrderSpeculationTypeManager).</summary>
         None,
 
+        /// <summary>Original (072 TradingControlManager).</summary>
+        Original,
+
         /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
         Unset = Undefined,
 

@@ -29,6 +29,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.DomManager
     using PositionTrackingType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.PositionTrackingType;
     using IPriceFormatter = QUAREVIA.Framework.Service.PriceFormattingContract.IPriceFormatter;
     using PriceScale = QUAREVIA.Framework.Domain.Data.TimeSeries.PriceScale;
+    using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
     internal sealed class PriceOutput : IPriceOutput
     {
         /// <summary>

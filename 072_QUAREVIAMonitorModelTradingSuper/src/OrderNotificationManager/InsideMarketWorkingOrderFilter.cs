@@ -1,3 +1,4 @@
+using QUAREVIA.Framework.Core.Utility;
 using System.Collections.Generic;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;

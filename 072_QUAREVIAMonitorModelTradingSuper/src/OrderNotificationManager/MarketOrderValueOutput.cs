@@ -11,6 +11,7 @@ using QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract.OrderNotificationManager;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderNotificationManager
 {

@@ -12,6 +12,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderNotificationManager
     using QUAREVIA.Monitor.Model.TradingSupervisorContract;
     using QUAREVIA.Monitor.Model.TradingSupervisorContract.OrderNotificationManager;
     using System.Drawing;
+    using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
     #endregion
 

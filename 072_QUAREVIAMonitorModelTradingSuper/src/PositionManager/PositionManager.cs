@@ -21,6 +21,8 @@ using PositionTrackingType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.Po
 
 namespace QUAREVIA.Monitor.Model.TradingSupervisor.PositionManager
 {
+    using QUAREVIA.Framework.Domain.DataContract.Observers;
+
     #region Position Manager
 
     /// <summary>

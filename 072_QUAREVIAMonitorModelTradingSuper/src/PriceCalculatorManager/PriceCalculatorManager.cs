@@ -26,7 +26,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager {
     /// <summary>
     /// Agregates calculators with custom price and provides this to price cell editors and formatters.
     /// </summary>
-    internal sealed class PriceCalculatorManager : IPriceCalculatorManager {
+    internal sealed class PriceCalculatorManager : IPriceCalculatorManager, IMonitorVolumeProvider {
         private const int DOM_DEPTH_CHANGE_STEP = 4;
         private const int MAX_DOM_DEPTH_DELTA = 12;
         private const int ADDITIONAL_DOM_DEPTH_FOR_DECREASE = 8;

@@ -24,6 +24,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
     using QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager;
     using QUAREVIA.Monitor.Model.TradingSupervisorContract;
     using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
+    using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 
     /// <summary>
     /// Trading control manager.
@@ -933,7 +934,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
         private DefaultOrderType? getOrderType(SymbolId symbolId, TradingEntityType tradingEntityType, int distance, OrderSide orderSide)
         {
             var buttonNameMode = this.getCurrentButtonNameMode(symbolId);
-            var isOrderTypeInverted = isOrderTypeInverted(buttonNameMode);
+            var isOrderTypeInverted = TradingControlManager.isOrderTypeInverted(buttonNameMode);
             switch (buttonNameMode)
             {
                 case ButtonNameMode.NotInvertedCompleteName:
