@@ -20,5 +20,14 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Disconnected because of a logoff (024 TradingStateProvider).
         /// </summary>
         DisconnectedDueToLogoff,
+
+        /// <summary>Authenticated (128 OrdPosTrkUtil).</summary>
+        Authenticated,
+
+        /// <summary>Conditional (128 OrdPosTrkUtil).</summary>
+        Conditional,
+
+        /// <summary>Degraded connection (128 OrdPosTrkUtil).</summary>
+        DegradedConnection,
     }
 }

@@ -6,6 +6,12 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Default value, held when no calling screen was recorded.
         /// </summary>
         Undefined,
-        SpreadMatrixBuySellOrdCellContextMenu
+        SpreadMatrixBuySellOrdCellContextMenu,
+
+        /// <summary>Buy sell button (128 OrderManagementProvider).</summary>
+        BuySellButton,
+
+        /// <summary>Position (128 OrderManagementProvider).</summary>
+        Position,
     }
 }

@@ -19,5 +19,20 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Same as LoggedOn (024 TradingStateProvider).
         /// </summary>
         LogonComplete = LoggedOn,
+
+        /// <summary>Real-time data link up (128 Observers).</summary>
+        Data = 0x00000010,
+
+        /// <summary>No gateway link, the empty set (128 Observers).</summary>
+        None = NotConnected,
+
+        /// <summary>Quote (read) link up (128 Observers).</summary>
+        Quotes = 0x00000008,
+
+        /// <summary>Order link up; the logged-on bit (128 Observers).</summary>
+        Trading = LoggedOn,
+
+        /// <summary>State not known yet, the empty set (128 Observers).</summary>
+        Unavailable = NotConnected,
     }
 }

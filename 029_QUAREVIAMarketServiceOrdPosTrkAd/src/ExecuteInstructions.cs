@@ -14,6 +14,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Aon = 0x0_0000_0002,
         Iceberg = 0x0_0000_0004,
         Qts = 0x0_0000_0008,
-        Trail = 0x0_0000_0010
+        Trail = 0x0_0000_0010,
+
+        /// <summary>Same as Trail (128 OrdPosTrkUtil).</summary>
+        TrailingOrder = Trail,
     }
 }

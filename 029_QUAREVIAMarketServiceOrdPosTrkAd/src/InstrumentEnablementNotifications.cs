@@ -18,5 +18,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Every enablement notification received (024 TradingStateProvider).
         /// </summary>
         Received = All,
+
+        /// <summary>Same as OrderOptionsEnablementsReceived (128 InstrumentEnablementNotificationObserver).</summary>
+        ClientTradingEnablements = OrderOptionsEnablementsReceived,
+
+        /// <summary>Same as AllowedInstrumentsEnablementsReceived (128 InstrumentEnablementNotificationObserver).</summary>
+        InstrumentsTradingEnablements = AllowedInstrumentsEnablementsReceived,
     }
 }

@@ -13,5 +13,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Orders open positions; the default of a root without settings (024 ContractRootSettingsProvider, 072).
         /// </summary>
         Open,
+
+        /// <summary>Close (128 OrdPosTrkUtility).</summary>
+        Close,
+
+        /// <summary>None (128 OrdPosTrkUtility).</summary>
+        None,
     }
 }

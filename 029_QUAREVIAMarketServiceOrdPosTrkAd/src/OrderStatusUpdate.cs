@@ -16,5 +16,23 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Update caused by a cancel (024 WorkingOrderObserver).
         /// </summary>
         Cancel,
+
+        /// <summary>Failure (128 OrdPosTrkUtil).</summary>
+        Failure,
+
+        /// <summary>Filled (128 OrdPosTrkUtil).</summary>
+        Filled,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Order routed (128 OrdPosTrkUtil).</summary>
+        OrderRouted,
+
+        /// <summary>Recovery (128 OrdPosTrkUtil).</summary>
+        Recovery,
+
+        /// <summary>Success (128 OrdPosTrkUtil).</summary>
+        Success,
     }
 }

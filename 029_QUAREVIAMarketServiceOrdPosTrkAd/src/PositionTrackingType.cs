@@ -33,5 +33,23 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Long and short positions apart, per day (024 PositionQuantityDataObserver).
         /// </summary>
         DetailedPerDay,
+
+        /// <summary>FIFO (128 OrdPosTrkUtil).</summary>
+        FIFO,
+
+        /// <summary>Gross (128 OrdPosTrkUtil).</summary>
+        Gross,
+
+        /// <summary>Hedged position (128 OrdPosTrkUtility).</summary>
+        HedgedPosition,
+
+        /// <summary>Position attachment (128 ContractRootSettingsObserver).</summary>
+        PositionAttachment,
+
+        /// <summary>Position less (128 ContractRootSettingsObserver).</summary>
+        PositionLess,
+
+        /// <summary>Position (128 ContractRootSettingsObserver).</summary>
+        Position,
     }
 }

@@ -25,5 +25,62 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Sort by the time of the last modification (024 WorkingOrderObserver).
         /// </summary>
         SortByModificationTime,
+
+        /// <summary>Account id (128 OrderQueryObserver).</summary>
+        AccountId,
+
+        /// <summary>Client id (128 OrderQueryObserver).</summary>
+        ClientId,
+
+        /// <summary>Expiration time (128 OrderQueryObserver).</summary>
+        ExpirationTime,
+
+        /// <summary>Filled quantity (128 OrdPosTrkUtil).</summary>
+        FilledQuantity,
+
+        /// <summary>Good type (128 OrderQueryObserver).</summary>
+        GoodType,
+
+        /// <summary>Latest fill time (128 OrdPosTrkUtil).</summary>
+        LatestFillTime,
+
+        /// <summary>Latest status update time (128 OrdPosTrkUtil).</summary>
+        LatestStatusUpdateTime,
+
+        /// <summary>Limit price (128 OrdPosTrkUtil).</summary>
+        LimitPrice,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Order ack time (128 OrdPosTrkUtil).</summary>
+        OrderAckTime,
+
+        /// <summary>Order id (128 OrderQueryObserver).</summary>
+        OrderId,
+
+        /// <summary>Order status (128 OrdPosTrkUtil).</summary>
+        OrderStatus,
+
+        /// <summary>Order type (128 OrdPosTrkUtil).</summary>
+        OrderType,
+
+        /// <summary>Ordered quantity (128 OrdPosTrkUtil).</summary>
+        OrderedQuantity,
+
+        /// <summary>Qsignificant change time (128 OrderQueryObserver).</summary>
+        QsignificantChangeTime,
+
+        /// <summary>Remaining quantity (128 OrdPosTrkUtil, OrderQueryObserver).</summary>
+        RemainingQuantity,
+
+        /// <summary>Start time (128 OrderQueryObserver).</summary>
+        StartTime,
+
+        /// <summary>Stop price (128 OrdPosTrkUtil, OrderQueryObserver).</summary>
+        StopPrice,
+
+        /// <summary>Transactions (128 OrderQueryObserver).</summary>
+        Transactions,
     }
 }

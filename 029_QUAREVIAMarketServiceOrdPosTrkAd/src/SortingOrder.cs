@@ -7,6 +7,15 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         Undefined,
         Ascending,
-        Descending
+        Descending,
+
+        /// <summary>Desc (128 Observers).</summary>
+        Desc,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Not defined (128 OrderQueryObserver).</summary>
+        NotDefined,
     }
 }

@@ -9,6 +9,12 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Long,
         Double,
         String,
-        Boolean
+        Boolean,
+
+        /// <summary>Bool (128 TcaMetricListObserver).</summary>
+        Bool,
+
+        /// <summary>Integer (128 TcaMetricListObserver).</summary>
+        Integer,
     }
 }

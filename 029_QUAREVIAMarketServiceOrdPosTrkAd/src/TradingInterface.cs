@@ -15,5 +15,23 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// Trading through the API (024 TradingAccountManager).
         /// </summary>
         Api,
+
+        /// <summary>Atomic (128 OrdPosTrkUtil).</summary>
+        Atomic,
+
+        /// <summary>Option (128 AstiEnablementsProvider).</summary>
+        Option,
+
+        /// <summary>Pairs trading (128 AstiEnablementsProvider).</summary>
+        PairsTrading,
+
+        /// <summary>Quote trading (128 AstiEnablementsProvider).</summary>
+        QuoteTrading,
+
+        /// <summary>Risk view (128 AstiEnablementsProvider).</summary>
+        RiskView,
+
+        /// <summary>Spot forex (128 AstiEnablementsProvider).</summary>
+        SpotForex,
     }
 }

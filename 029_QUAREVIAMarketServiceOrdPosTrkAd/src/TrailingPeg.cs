@@ -8,6 +8,18 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Undefined,
         BestBid,
         BestAsk,
-        LastTrade
+        LastTrade,
+
+        /// <summary>None (128 OrdPosTrkUtil).</summary>
+        None,
+
+        /// <summary>Price in sts (128 OrdPosTrkUtil).</summary>
+        PriceInSts,
+
+        /// <summary>Step in sts (128 OrdPosTrkUtil).</summary>
+        StepInSts,
+
+        /// <summary>Step (128 OrdPosTrkUtil).</summary>
+        Step,
     }
 }

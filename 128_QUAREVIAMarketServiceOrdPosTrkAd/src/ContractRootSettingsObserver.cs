@@ -12,7 +12,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
     ///     Provides ability to observe a contract root settings.
     /// </summary>
     internal sealed class ContractRootSettingsObserver 
-        : InstrumentEnablementConsumerBase, IObserver<IEnumerable<ContractRootSettings>>
+        : InstrumentEnablementConsumerBase, IObserver<IEnumerable<ContractRootSettings>>, IUnsubscribable
     {
         #region Public events
 
@@ -196,7 +196,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                     var allowTrading = (settings.InstrumentFlags & 1u) != 0u;
                     var adlFlag = (settings.InstrumentFlags & 2u) != 0u;
                     var allowOpenCloseOrders = (settings.InstrumentFlags & 4u) != 0u;
-                    var openCloseType = settings.OpenCloseType;
+                    var openCloseType = (OpenCloseType) settings.OpenCloseType;
 
                     var contractRootSettings = new ContractRootSettings(settings.Instrument, positionTrackingType,
                         openCloseType, allowTrading, adlFlag, allowOpenCloseOrders);

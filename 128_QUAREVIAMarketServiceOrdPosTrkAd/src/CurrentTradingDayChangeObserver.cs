@@ -12,7 +12,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
     /// <summary>
     ///     Provides ability to observe a current trading day change.
     /// </summary>
-    internal sealed class CurrentTradingDayChangeObserver : IObserver<AccountId>, ICurrentDayChangeConsumer
+    internal sealed class CurrentTradingDayChangeObserver : IObserver<AccountId>, ICurrentDayChangeConsumer, IUnsubscribable
     {
         #region Public events
 

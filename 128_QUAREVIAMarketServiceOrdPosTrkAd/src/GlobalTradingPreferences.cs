@@ -4,6 +4,7 @@ using System.Drawing;
 using QUAREVIA.Framework.Core.Utility;
 
 using ORILib;
+using ColorConverter = QUAREVIA.Framework.Core.Utility.ColorConverter;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
@@ -83,6 +84,21 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                 Log.Error(ex, EXCEPTION_MESSAGE);
                 throw new OrdPosTrkAdapterContract.OrdPosTrkException(EXCEPTION_MESSAGE, ex);
             }
+        }
+
+        private int getIntPreference(eTPSettingID preferenceId)
+        {
+            return getPreference<int>(preferenceId, _globalTradingPreferences.GetValueInt);
+        }
+
+        private bool getBooleanPreference(eTPSettingID preferenceId)
+        {
+            return getPreference<bool>(preferenceId, _globalTradingPreferences.GetValueBool);
+        }
+
+        private double getDoublePreference(eTPSettingID preferenceId)
+        {
+            return getPreference<double>(preferenceId, _globalTradingPreferences.GetValueDouble);
         }
 
         /// <summary>

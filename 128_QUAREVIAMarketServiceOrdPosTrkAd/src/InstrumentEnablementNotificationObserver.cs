@@ -14,7 +14,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
     /// StateChanged and LastChanged.
     /// </summary>
     internal sealed class InstrumentEnablementNotificationObserver : InstrumentEnablementConsumerBase,
-                                                                      QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<InstrumentEnablementNotifications>
+                                                                      QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<InstrumentEnablementNotifications>,
+                                                                      IUnsubscribable
     {
         #region Constructors
 

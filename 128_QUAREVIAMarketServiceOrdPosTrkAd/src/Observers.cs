@@ -6,6 +6,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
     using QUAREVIA.Framework.Service.OptProviderAccessorContract;
     using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
     using ORILib;
+    using IGatewayConnectionProvider = ORILib.IGatewayConnectionProvider;
 
     #region TransactionQueryObserver
 
@@ -142,7 +143,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 
             // Requests both the Order and Read connection flags, matching the bits that convert()
             // maps to Trading and Quotes in the gateway observer.
-            _provider.PlaceQueryOrders(consumer, createTransactionsQuery(orderState, account), QUERY_SOURCE, EConnectionState.Order | EConnectionState.Read);
+            _provider.PlaceQueryOrders(consumer, createTransactionsQuery(orderState, account), QUERY_SOURCE,
+                (eOMQueryRequestType) (EConnectionState.Order | EConnectionState.Read));
         }
 
         private IQueryConsumer setProvider(IQueryProvider provider)

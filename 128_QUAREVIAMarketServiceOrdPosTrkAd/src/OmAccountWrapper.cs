@@ -3,8 +3,6 @@ using System;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.DataContract;
 
-using ORILib.Extension;
-
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
     /// <remarks>

@@ -12,6 +12,8 @@ using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 using ORILib;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
+using IAccountProvider = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.IAccountProvider;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
@@ -229,7 +231,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			}
 		}
 
-		public static eOMAggressiveFlag Convert(AggressiveFlag aggressiveFlag)
+		public static eOMAggressiveFlag Convert(this AggressiveFlag aggressiveFlag)
 		{
 			switch (aggressiveFlag)
 			{
@@ -421,7 +423,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			}
 		}
 
-		public static eOMDuration Convert(OrderDuration duration)
+		public static eOMDuration Convert(this OrderDuration duration)
 		{
 			switch (duration)
 			{
@@ -570,7 +572,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			}
 		}
 
-		public static eOMOrderSide Convert(OrderSide side)
+		public static eOMOrderSide Convert(this OrderSide side)
 		{
 			switch (side)
 			{
@@ -710,7 +712,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 		/// None maps to Unknown; other values must be one of the listed interfaces, or an exception
 		/// is thrown.
 		/// </summary>
-		public static PlaceOrderInterfaceType Convert(OrderPlacementInterfaceId orderPlacementInterfaceId)
+		public static PlaceOrderInterfaceType Convert(this OrderPlacementInterfaceId orderPlacementInterfaceId)
 		{
 			switch (orderPlacementInterfaceId)
 			{
@@ -729,7 +731,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			}
 		}
 
-		public static ORILib.SmartOrderType Convert(SmartOrderType smartOrderType)
+		public static ORILib.SmartOrderType Convert(this SmartOrderType smartOrderType)
 		{
 			switch (smartOrderType)
 			{
@@ -801,6 +803,15 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 		public static OrdPosTrkException CreateException(string errorText)
 		{
 			return CreateException(null, errorText);
+		}
+
+		/// <summary>
+		/// Wraps an exception met while a subscription is built into the adapter's exception with
+		/// the given text; the caller throws the returned object.
+		/// </summary>
+		public static OrdPosTrkException CreateAndThrow(this Exception innerException, string errorText)
+		{
+			return CreateException(innerException, errorText);
 		}
 
 		/// <summary>
@@ -957,6 +968,28 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 				default:
 					throw CreateException(string.Format("Invalid order result: {0}", result));
 			}
+		}
+
+		/// <summary>
+		/// Business date range of an order query; null when neither bound is given. A missing bound
+		/// stays open and the current date is taken as today.
+		/// </summary>
+		private static IOMBusinessDateRange convertDateRange(IOMFactory omFactory, OrderDate startDate, OrderDate endDate)
+		{
+			if (startDate == null && endDate == null)
+			{
+				return null;
+			}
+			var dateRange = (IOMBusinessDateRange) omFactory.Create(typeof(IOMBusinessDateRange).GUID);
+			QUAREVIAUtils.VerifyNotNull(dateRange, "dateRange");
+			dateRange.startdt = startDate == null ? DateTime.MinValue : convertDate(startDate);
+			dateRange.enddt = endDate == null ? DateTime.MaxValue : convertDate(endDate);
+			return dateRange;
+		}
+
+		private static DateTime convertDate(OrderDate orderDate)
+		{
+			return orderDate.IsCurrentDate ? DateTime.Today : orderDate.Date;
 		}
 
 		/// <summary>

@@ -8,6 +8,8 @@ using QUAREVIA.Market.Domain.Data;
 using DotNetComponentsLib;
 using ORILib;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
+using IAccountProvider = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.IAccountProvider;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
@@ -320,12 +322,13 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 
                 // The execute instructions flags go out as ulong and come back the same way. The
                 // flag values must therefore fit in and match the native bit layout.
-                _ordPosTrkUtils.AdaptForContractAccount(contract, accountId.GatewayAccountId, orderType, (ulong) executeInstructions,
+                _ordPosTrkUtils.AdaptForContractAccount(contract, accountId.GatewayAccountId,
+                    (DotNetComponentsLib.eOMOrderType) OrdPosTrkUtil.Convert(orderType), (ulong) executeInstructions,
                     genericOrderId, out aot, out absInstructions, out adaptedGenericOrderId);
 
                 // The native order type is assigned straight across, which depends on a conversion
                 // from the native enum to OrderType.
-                adaptedOrderType = aot;
+                adaptedOrderType = (OrderType) aot;
                 adaptedExecuteInstructions = (ExecuteInstructions) absInstructions;
             }
             catch (Exception e)
@@ -365,7 +368,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                 // Here the execute instructions are narrowed to int, unlike the ulong used in
                 // AdaptForContractAccount. Flags above 32 bits do not reach this call.
                 return _ordPosTrkUtils.IsOrderAllowed(contract, accountId.GatewayAccountId,
-                    orderParameters.OrderType, (int) orderParameters.ExecuteInstructions);
+                    (DotNetComponentsLib.eOMOrderType) OrdPosTrkUtil.Convert(orderParameters.OrderType), (int) orderParameters.ExecuteInstructions);
             }
             catch (Exception e)
             {
@@ -379,7 +382,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
             try
             {
                 return _ordPosTrkUtils.IsOrderSynthetic(contract, accountId.GatewayAccountId,
-                    orderParameters.OrderType, (int) orderParameters.ExecuteInstructions);
+                    (DotNetComponentsLib.eOMOrderType) OrdPosTrkUtil.Convert(orderParameters.OrderType), (int) orderParameters.ExecuteInstructions);
             }
             catch (Exception e)
             {
@@ -396,9 +399,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
             {
                 return _ordPosTrkUtils.IsDurationAndFillPolicyAllowedForOrder(
                     contract, accountId.GatewayAccountId,
-                    orderDurationAndFillPolicy.Duration,
+                    OrdPosTrkUtil.Convert(orderDurationAndFillPolicy.Duration),
                     orderDurationAndFillPolicy.IsNativeIceberg,
-                    orderParameters.OrderType, (int) orderParameters.ExecuteInstructions);
+                    (DotNetComponentsLib.eOMOrderType) OrdPosTrkUtil.Convert(orderParameters.OrderType), (int) orderParameters.ExecuteInstructions);
             }
             catch (Exception e)
             {
@@ -424,7 +427,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         {
             try
             {
-                return _ordPosTrkUtils.GetTrailingPeg(contract, accountId.GatewayAccountId, orderSide);
+                return OrdPosTrkUtil.Convert(_ordPosTrkUtils.GetTrailingPeg(contract, accountId.GatewayAccountId,
+                    OrdPosTrkUtil.Convert(orderSide)));
             }
             catch (Exception e)
             {
@@ -438,8 +442,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         {
             try
             {
-                return _ordPosTrkUtils.GetAggressiveFlag(price, getValidPrice(bestBid), getValidPrice(bestAsk),
-                    getValidPrice(lastTrade), orderSide);
+                return OrdPosTrkUtil.Convert(_ordPosTrkUtils.GetAggressiveFlag(price, getValidPrice(bestBid), getValidPrice(bestAsk),
+                    getValidPrice(lastTrade), OrdPosTrkUtil.Convert(orderSide)));
             }
             catch (Exception e)
             {
@@ -452,7 +456,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         {
             try
             {
-                return _ordPosTrkUtils.CalculateTrailingLimitOffset(price, bestPrice, orderSide);
+                return _ordPosTrkUtils.CalculateTrailingLimitOffset(price, bestPrice, OrdPosTrkUtil.Convert(orderSide));
             }
             catch (Exception e)
             {
@@ -465,7 +469,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         {
             try
             {
-                return _ordPosTrkUtils.CalculateTrailingStopOffset(price, bestPrice, orderSide);
+                return _ordPosTrkUtils.CalculateTrailingStopOffset(price, bestPrice, OrdPosTrkUtil.Convert(orderSide));
             }
             catch (Exception e)
             {

@@ -8,6 +8,7 @@ using ORILib;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {

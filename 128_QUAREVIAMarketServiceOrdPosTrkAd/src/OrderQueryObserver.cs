@@ -13,6 +13,7 @@ using ORILib;
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {
     using QUAREVIA.Framework.Domain.DataContract.Observers;
+    using IQueryProvider = ORILib.IQueryProvider;
     /// <summary>
     /// Implements <see cref="IObserver"/> to allow DataGateway subscriptions on provider responses..
     /// </summary>

@@ -5,6 +5,7 @@ using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using ORILib;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 {

@@ -13,7 +13,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 	/// and raises StateChanged the first time data arrives.
 	/// </summary>
 	internal class PositionObserver
-		: IObserver<CompositePositionData>, IPositionConsumer
+		: IObserver<CompositePositionData>, IPositionConsumer, IUnsubscribable
 	{
 		private readonly IOptProviderAccessor _accessor;
 		private ObserverState _state;

@@ -7,6 +7,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 	using QUAREVIA.Market.Domain.Data;
 	using QUAREVIA.Market.Service.OrdPosTrkAdapter.ObserverIdentityKeys;
 	using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+	using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 	/// <summary>
 	/// Hands out shared, reference-counted position observers, one for each distinct set of

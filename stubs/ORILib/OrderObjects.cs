@@ -230,6 +230,14 @@ namespace ORILib
         bool includetrans { get; set; }
     }
 
+    /// <summary>Business date range of an order query (IOMQueryOrdersFilter.BDRange); bounds inclusive.</summary>
+    [Guid("5D0F3A62-7C1E-4B8A-9E43-2A6B8C1D4F70")]
+    public interface IOMBusinessDateRange
+    {
+        DateTime startdt { get; set; }
+        DateTime enddt { get; set; }
+    }
+
     /// <summary>One sort key of an order query.</summary>
     public interface IOMQueryOrdersSortItem
     {

@@ -73,6 +73,9 @@ namespace ORILib
     /// <summary>Connection to the trading gateway.</summary>
     public interface IGatewayConnectionProvider
     {
+        /// <summary>Links of the gateway connection that are up.</summary>
+        EConnectionState State { get; }
+        string StateText { get; }
         void Logon();
     }
 
@@ -255,6 +258,7 @@ namespace ORILib
     {
         bool GetValueBool(int settingId);
         int GetValueInt(int settingId);
+        double GetValueDouble(int settingId);
         ulong GetValueUInt64(int settingId);
         decimal GetValueDecimal(int settingId);
         string GetValueString(int settingId);
