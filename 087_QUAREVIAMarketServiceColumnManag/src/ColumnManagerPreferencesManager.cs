@@ -54,7 +54,7 @@ namespace QUAREVIA.Market.Service.ColumnManager
             // Sets or clears only the column sources panel flag, leaving other hidden elements as
             // they were.
             dialog.HiddenElements = dialog.HiddenElements.SetFlag(
-                ColumnManagerDialogOptionalElements.ColumnSourcesPanel,
+                ColumnManagerDialogOptionalElements.ColumnSource,
                 _dialogPreferences.IsColumnSourcesPanelCollapsed);
             dialog.ClientSize = new System.Drawing.Size(_dialogPreferences.DialogWidth, _dialogPreferences.DialogHeight);
             var dialogLocation = _dialogPreferences.DialogLocation;
@@ -78,7 +78,7 @@ namespace QUAREVIA.Market.Service.ColumnManager
             _dialogPreferences.DialogWidth = dialog.ClientSize.Width;
             _dialogPreferences.FontSize = dialog.FontSize;
             // Stored as a collapsed flag so ApplyDialogSettings restores the same panel state.
-            _dialogPreferences.IsColumnSourcesPanelCollapsed = dialog.HiddenElements.Contains(ColumnManagerDialogOptionalElements.ColumnSourcesPanel);
+            _dialogPreferences.IsColumnSourcesPanelCollapsed = dialog.HiddenElements.Contains(ColumnManagerDialogOptionalElements.ColumnSource);
             _dialogPreferences.DialogLocation = dialog.Location;
             _dialogPreferences.SaveDefaults();
         }

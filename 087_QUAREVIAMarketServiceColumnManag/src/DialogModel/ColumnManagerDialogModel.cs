@@ -15,7 +15,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
     /// Implements <see cref="IColumnManagerDialogModel"/> to be used by the
     /// Column Manager dialog.
     /// </summary>
-    internal sealed class ColumnManagerDialogModel : IColumnManagerDialogModel
+    internal sealed class ColumnManagerDialogModel : IColumnManagerDialogModel, IDisposable
     {
         private const int HELP_ID = 36522;
         private ColumnSourceManager _columnSourceManager;

@@ -89,8 +89,8 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
         public bool TryRemove(IColumnSourceItem sourceItem)
         {
             // Throws through the verify helper for anything but a template item, since only
-            // templates carry the Remove editor flag.
-            verifyItemFlag(sourceItem, DialogItemEditorFlags.Remove);
+            // templates carry the Removable editor flag.
+            verifyItemFlag(sourceItem, DialogItemEditorFlags.Removable);
 
             var message = string.Format(Resources.RequestToConfirmRemoveTemplateMessageFormat, sourceItem.Name);
             // Cancel starts as true so that when no handler answers the question, the removal does
@@ -120,7 +120,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
         {
             // The verify calls throw rather than return, so a non-template item or an invalid name
             // never reaches the replacement below.
-            verifyItemFlag(sourceItem, DialogItemEditorFlags.Rename);
+            verifyItemFlag(sourceItem, DialogItemEditorFlags.Editable);
 
             string errorMessage;
             QUAREVIAUtils.Verify(ValidateItemName(ref name, sourceItem, out errorMessage),
@@ -148,7 +148,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
             {
                 // A null item means a brand-new template, so there is no current name to exclude
                 // from the duplicate check.
-                verifyItemFlag(sourceItem, DialogItemEditorFlags.Rename);
+                verifyItemFlag(sourceItem, DialogItemEditorFlags.Editable);
             }
 
             var currentNames = new List<string>();
@@ -312,7 +312,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
 
         private void changeCheckedState(IColumnSourceItem sourceItem, bool isChecked, bool isMultiSelect = false)
         {
-            verifyItemFlag(sourceItem, DialogItemEditorFlags.Check);
+            verifyItemFlag(sourceItem, DialogItemEditorFlags.Selectable);
             setCheckedState(sourceItem, isChecked, isMultiSelect);
             updateEnabledStateOfSourceItems();
             updateAvailableColumnItems();
@@ -390,12 +390,12 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
         private static void autoDeselectDisabledItem(ColumnSourceItemBase item)
         {
             // Only a checked item that became disabled is unchecked, and not when its editor flags
-            // allow a disabled check, as subcategories do; those keep their check while disabled.
+            // mark a multi-select check box, as subcategories do; those keep their check while disabled.
             if (item == null ||
                 EnumUtil.ContainsAll(item.State, DialogItemStateFlags.Enabled) ||
                 !EnumUtil.ContainsAll(item.State, DialogItemStateFlags.Checked) ||
                 EnumUtil.ContainsAll(getEditorFlags(item),
-                    DialogItemEditorFlags.Check | DialogItemEditorFlags.DisabledCheck))
+                    DialogItemEditorFlags.Selectable | DialogItemEditorFlags.MultiSelectable))
             {
                 return;
             }
@@ -428,14 +428,10 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
 
             switch (categoryItem.Category.CategoryType)
             {
-                case ColumnCategoryType.Subcategory:
+                case ColumnCategoryType.DataLabelSubCategory:
                     return ColumnSourceTypes.Subcategory;
-                case ColumnCategoryType.All:
+                case ColumnCategoryType.AllCategories:
                     return ColumnSourceTypes.AllCategories;
-                // Custom categories are treated as unknown, so they get no editor flags and are
-                // hidden by updateSourcesVisibility.
-                case ColumnCategoryType.Custom:
-                    return ColumnSourceTypes.Unknown;
                 default:
                     return ColumnSourceTypes.Category;
             }
@@ -489,15 +485,15 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
             switch (sourceType)
             {
                 case ColumnSourceTypes.Template:
-                    return DialogItemEditorFlags.Remove | DialogItemEditorFlags.Rename | DialogItemEditorFlags.Check
-                        | DialogItemEditorFlags.Select;
+                    return DialogItemEditorFlags.Removable | DialogItemEditorFlags.Editable | DialogItemEditorFlags.Selectable
+                        | DialogItemEditorFlags.SingleSelectable;
                 case ColumnSourceTypes.Subcategory:
-                    // DisabledCheck lets a subcategory stay checked while disabled; see
+                    // The multi-select check box lets a subcategory stay checked while disabled; see
                     // autoDeselectDisabledItem.
-                    return DialogItemEditorFlags.Check | DialogItemEditorFlags.DisabledCheck;
+                    return DialogItemEditorFlags.Selectable | DialogItemEditorFlags.MultiSelectable;
                 case ColumnSourceTypes.AllCategories:
                 case ColumnSourceTypes.Category:
-                    return DialogItemEditorFlags.Check | DialogItemEditorFlags.Select;
+                    return DialogItemEditorFlags.Selectable | DialogItemEditorFlags.SingleSelectable;
                 default:
                     return DialogItemEditorFlags.None;
             }
@@ -817,7 +813,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
             if (neighborIndex != -1)
             {
                 var item = _sourceItems[neighborIndex];
-                if (EnumUtil.Contains(getEditorFlags(item), DialogItemEditorFlags.Remove))
+                if (EnumUtil.Contains(getEditorFlags(item), DialogItemEditorFlags.Removable))
                 {
                     setCheckedState(item, true, false);
                 }
@@ -1028,7 +1024,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
 
         private static bool isParentCategory(ColumnCategory category)
         {
-            return category.CategoryType != ColumnCategoryType.Subcategory;
+            return category.CategoryType != ColumnCategoryType.DataLabelSubCategory;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
             string longName,
             string description,
             string searchString,
-            string prefix)
+            string prefix = "")
         {
             _associatedCategories = associatedCategories.EnsureArgumentNotNull<IList<ColumnCategory>>("associatedCategories");
             _index = index;
@@ -36,7 +36,8 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
             // Upper-cased once here so IsMatch can use a plain Contains; Contains is ordinal and
             // case-sensitive, so lower-case filter words never match.
             _searchString = searchString.EnsureArgumentNotNullOrEmpty("searchString").ToUpper();
-            // Prefix may be empty, unlike the names above; only null is rejected.
+            // Prefix may be empty (order columns pass none), unlike the names above; only null is
+            // rejected.
             Prefix = prefix.EnsureArgumentNotNull<string>();
         }
 
@@ -119,13 +120,13 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
         }
 
         /// <summary>
-        /// A CategoryCollection entry matches every column, so selecting it behaves like selecting
+        /// An all-categories entry matches every column, so selecting it behaves like selecting
         /// everything on that side.
         /// </summary>
         private bool containsCategory(IEnumerable<ColumnCategory> categories)
         {
             return categories.Find(category =>
-                category.CategoryType == ColumnCategoryType.CategoryCollection
+                category.CategoryType == ColumnCategoryType.AllCategories
                 || _associatedCategories.Contains(category)) != null;
         }
     }

@@ -83,7 +83,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
         public LabelData? GetLabelData(ColumnTypeId typeId, QuoteMode quoteMode)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(typeId, "typeId");
-            QUAREVIAUtils.VerifyArgument((typeId.ColumnType == ColumnType.LabelColumn),
+            QUAREVIAUtils.VerifyArgument((typeId.ColumnType == ColumnType.DataLabelColumn),
                 "Column type id is not associated with label column.");
 
             // Static columns are answered before the ready check, so they work even before the
@@ -187,7 +187,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
 
             // The all-categories entry gets int.MinValue priority so it sorts ahead of every
             // category from the table.
-            _categories.Add(new ColumnCategory(ColumnCategoryType.Static, int.MinValue,
+            _categories.Add(new ColumnCategory(ColumnCategoryType.AllCategories, int.MinValue,
                 Resources.AllCategoriesSourceItemName));
 
             //helper list of column names
@@ -222,7 +222,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
                 }
                 else if (columnInfo.QuareviaName == COMMENT_COLUMN_NAME)
                 {
-                    columnTypeId = ColumnTypeId.CreateUserValueColumnId(UserValueType.Comment);
+                    columnTypeId = ColumnTypeId.CreateUserValueColumnId(UserValueType.SimpleText);
                 }
                 else
                 {
@@ -299,11 +299,11 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
                 }
 
                 var category =
-                    _categories.Find(c => c.Name == categoryName && (isTradingCategory ? c.CategoryType == ColumnCategoryType.Trading : c.CategoryType == ColumnCategoryType.Categories));
+                    _categories.Find(c => c.Name == categoryName && (isTradingCategory ? c.CategoryType == ColumnCategoryType.TradingColumnsCategory : c.CategoryType == ColumnCategoryType.DataLabelCategory));
 
                 if (category == null)
                 {
-                    category = new ColumnCategory(isTradingCategory ? ColumnCategoryType.Trading : ColumnCategoryType.Categories, priority, categoryName);
+                    category = new ColumnCategory(isTradingCategory ? ColumnCategoryType.TradingColumnsCategory : ColumnCategoryType.DataLabelCategory, priority, categoryName);
                     _categories.Add(category);
                 }
 
@@ -317,11 +317,11 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
                 int priority = columnInfo.SubcategoryNumbers[i];
 
                 var category =
-                    _categories.Find(c => c.Name == subCategoryName && c.CategoryType == ColumnCategoryType.SubCategories);
+                    _categories.Find(c => c.Name == subCategoryName && c.CategoryType == ColumnCategoryType.DataLabelSubCategory);
 
                 if (category == null)
                 {
-                    category = new ColumnCategory(ColumnCategoryType.SubCategories, priority, subCategoryName);
+                    category = new ColumnCategory(ColumnCategoryType.DataLabelSubCategory, priority, subCategoryName);
                     _categories.Add(category);
                 }
 
@@ -435,7 +435,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
             {
                 // Статические колонки удаляем в другом месте. 
                 // T#50198 - волуме аггрегирется на лету и такого лэйбса может не быть в данном сабнэйбле
-                if (isStaticColumn(typeId) || typeId.ColumnType != ColumnType.LabelColumn)
+                if (isStaticColumn(typeId) || typeId.ColumnType != ColumnType.DataLabelColumn)
                     continue;
 
                 _columns.Remove(typeId);
@@ -471,8 +471,8 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
             {
                 // The quote mode picks which server label backs the Price column: quote mode uses
                 // the last-quote label, any other mode the last-trade label.
-                string? cdpLabelTypeId = quoteMode == QuoteMode.QuoteMode ? PRICE_LABEL_CDP_ID_QUOTE : PRICE_LABEL_CDP_ID_TRADE;
-                string? labelName = quoteMode == QuoteMode.QuoteMode ? PRICE_LABEL_NAME_QUOTE : PRICE_LABEL_NAME_TRADE;
+                string? cdpLabelTypeId = quoteMode == QuoteMode.Quote ? PRICE_LABEL_CDP_ID_QUOTE : PRICE_LABEL_CDP_ID_TRADE;
+                string? labelName = quoteMode == QuoteMode.Quote ? PRICE_LABEL_NAME_QUOTE : PRICE_LABEL_NAME_TRADE;
                 string description = getStaticLabelDescription(typeId, labelName);
 
                 return new LabelData(cdpLabelTypeId, labelName,
@@ -483,8 +483,8 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
 
             if (typeId.Equals(ColumnTypeId.PRICE_NC_LABEL_TYPE_ID))
             {
-                string? cdpLabelTypeId = quoteMode == QuoteMode.QuoteMode ? PRICENC_LABEL_CDP_ID_QUOTE : PRICENC_LABEL_CDP_ID_TRADE;
-                string? labelName = quoteMode == QuoteMode.QuoteMode ? PRICENC_LABEL_NAME_QUOTE : PRICENC_LABEL_NAME_TRADE;
+                string? cdpLabelTypeId = quoteMode == QuoteMode.Quote ? PRICENC_LABEL_CDP_ID_QUOTE : PRICENC_LABEL_CDP_ID_TRADE;
+                string? labelName = quoteMode == QuoteMode.Quote ? PRICENC_LABEL_NAME_QUOTE : PRICENC_LABEL_NAME_TRADE;
                 string description = getStaticLabelDescription(typeId, labelName);
 
                 return new LabelData(cdpLabelTypeId, labelName

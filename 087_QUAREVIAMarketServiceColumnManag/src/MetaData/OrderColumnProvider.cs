@@ -28,8 +28,8 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
             // Int32.MinValue as the ordinal places the all-categories entry before every other
             // category.
             var allCategoriesCategory = new ColumnCategory(ColumnCategoryType.AllCategories, Int32.MinValue, Resources.AllCategoriesSourceItemName);
-            var orderCategory = new ColumnCategory(ColumnCategoryType.OrderColumn, 0, "Order");
-            var transactionCostCategory = new ColumnCategory(ColumnCategoryType.TransactionCost, 1, "Transaction Cost");
+            var orderCategory = new ColumnCategory(ColumnCategoryType.OrderCategory, 0, "Order");
+            var transactionCostCategory = new ColumnCategory(ColumnCategoryType.OrderTransactionCostCategory, 1, "Transaction Cost");
             Categories = new[] {allCategoriesCategory, orderCategory, transactionCostCategory };
 
             // Ordinals are assigned in declaration order, so reordering these statements changes
@@ -260,7 +260,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
         {
             // Metric columns share one category, ordered after the order and transaction cost
             // categories, which have ordinals 0 and 1.
-            var tcaMetricCategory = new ColumnCategory(ColumnCategoryType.TcaMetric, 2, "Transaction Cost Metric");
+            var tcaMetricCategory = new ColumnCategory(ColumnCategoryType.OrderTransactionCostMetricCategory, 2, "Transaction Cost Metric");
             // Dynamic metric columns continue the ordinal sequence after the static ones. With 38
             // static columns, the first metric gets ordinal 38, the next 39, and so on.
             var ordinal = _staticColumnsMap.Count;
