@@ -155,7 +155,7 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
         private void onQuareviaIntertaskMessageReceived(object sender, MessageArgs e)
         {
             // This message closes the dialog except while the progress page is shown.
-            if (e.WParam == MessageArgs.MessageTypes.WM_NUMZEROCQGICSCHED1
+            if (e.WParam == ZallabexInterTaskMessage.CQGPC_IT_TERMINATE
                 && !(_activePageControl is ProgressPageControl))
             {
                 Close();

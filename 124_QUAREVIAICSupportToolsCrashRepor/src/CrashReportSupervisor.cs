@@ -34,7 +34,7 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
                 {
                     MaximumFileSizeLimitBytes = _crashDumpCollectorConfig.MaximumFileSizeBytes,
                     OldestCollectedFilesAgeDays = _crashDumpCollectorConfig.OldestCollectedFilesAgeDays,
-                    Mode = FileCollectionMode.CollectOnlyNewFiles,
+                    Mode = FileCollectionMode.CollectOpenForWritingFiles,
                     ProcessedCrashDumpsListFilePath = _crashDumpCollectorConfig.ProcessedCrashDumpsListFilePath,
                 };
 
@@ -69,14 +69,14 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
         public IEnumerable<DataElement> CollectCrashDumps()
         {
             // Zips the matching dumps together with the additional files. Each zip is deleted
-            // after upload.
+            // when the context is deinitialized.
             FileCollectionResult fileCollectionResult = _crashDumpRetriever.CollectAndZipFilesByMask(
                 _crashDumpCollectorConfig.CrashReportDialogItem.CrashDumpLocationsAndMasks,
                 _crashDumpCollectorConfig.CrashReportDialogItem.AdditionalFileLocationsAndMasks,
-                FilterAndZipOptions.DeleteZipFileAfterUpload);
+                FilterAndZipOptions.None);
 
             List<DataElement> crashDumps = new List<DataElement>();
-            string dataElementName = _crashDumpCollectorConfig.GetDataElementName(_crashDumpCollectorConfig.CrashReportDialogItem.Name);
+            string dataElementName = PluginConfigurationBase.GetDataElementName(_crashDumpCollectorConfig, _crashDumpCollectorConfig.CrashReportDialogItem.Name);
             foreach (string resultFile in fileCollectionResult.ResultFiles)
             {
                 // Registered so the zip is removed at Deinitialize even if the upload never
@@ -84,7 +84,7 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
                 CrashReporterContext.RegisterTemporaryFile(resultFile);
 
                 DataElement dataElement = BaseComponent.CreateDataElement(
-                    DataElementSourceKind.PluginWithSchedulingInfo,
+                    DataElementSourceKind.AgentPluginCaptureElement,
                     _crashDumpCollectorConfig.ID,
                     dataElementName,
                     new FileReference(resultFile));
@@ -97,7 +97,7 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
             if (!string.IsNullOrEmpty(fileCollectionResult.SkippedFilesInfo))
             {
                 DataElement dataElement = BaseComponent.CreateDataElement(
-                    DataElementSourceKind.PluginWithSchedulingInfo,
+                    DataElementSourceKind.AgentPluginCaptureElement,
                     _crashDumpCollectorConfig.ID,
                     dataElementName,
                     fileCollectionResult.SkippedFilesInfo);
