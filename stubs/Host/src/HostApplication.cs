@@ -5,7 +5,10 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 
+using AutomationLib;
+
 using QUAREVIA.Framework.Core.PreferencesContract;
+using QUAREVIA.Framework.Core.SystemMessageSenderContract;
 using QUAREVIA.Framework.Core.TextEncryptorContract;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Interop.Components;
@@ -17,6 +20,7 @@ using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
 
@@ -51,10 +55,15 @@ namespace QUAREVIA.HostStandIn
         private const string HEAT_MAP_PAGE_FILE_NAME = "HeatMap.html";
         private const string FORWARD_CURVE_FILE_NAME = "ForwardCurve.csv";
         private const string TRADING_PARAMETERS_FILE_NAME = "TradingParameters.ini";
+        private const string ENABLEMENTS_FILE_NAME = "Enablements.ini";
+        private const string ENTITLEMENTS_FILE_NAME = "Entitlements.ini";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
         private HostIniFile _iniFile;
+        private HostDataProvider _dataProvider;
+        private HostAutomationApplication _automationApplication;
+        private string _applicationKey;
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -96,6 +105,12 @@ namespace QUAREVIA.HostStandIn
             get { return _iniFile; }
         }
 
+        /// <summary>The host's application object (AutomationLib), once started.</summary>
+        public HostAutomationApplication AutomationApplication
+        {
+            get { return _automationApplication; }
+        }
+
         /// <summary>
         /// Sets up the folders, the log, the brand, the host's services and the component manager.
         /// </summary>
@@ -128,6 +143,15 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IIniFile), _iniFile);
             ComponentManagerAx.RegisterExternalComponent(typeof(IPreferenceManager), new HostPreferenceManager(Path.Combine(PrivateDirectory, PREFERENCES_FILE_NAME)));
             ComponentManagerAx.RegisterExternalComponent(typeof(ITextEncryptor), new HostTextEncryptor(_iniFile.GetValue(HOST_SECTION, "TextEncryptionKey", null)));
+
+            // The logon gives the session its token, which the IMS connection reads; the host's
+            // data provider answers the CDP client; the application object opens the host's views
+            // for the components that hold the key it hands them.
+            _iniFile.SetValue("Session", "SessionGUID", Guid.NewGuid().ToString());
+            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, ENABLEMENTS_FILE_NAME));
+            _applicationKey = Guid.NewGuid().ToString("N");
+            _automationApplication = new HostAutomationApplication(_applicationKey);
+            QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);
 
             // The heat map widget's page is the news provider's; until a setting names it, the
             // stand-in's own page in the data folder stands in for it.
@@ -165,6 +189,11 @@ namespace QUAREVIA.HostStandIn
                 _iniFile.GetValue(HOST_SECTION, "UseGlobalColors", "0") == "1");
             component.SetCallback(window);
 
+            // The symbol search window asks its callback for the entitlements as it starts.
+            var symbolSearch = component as ISymbolSearchWindowAx;
+            IDisposable symbolSearchHostSide = symbolSearch == null ? null
+                : new SymbolSearchHostSide(symbolSearch, _applicationKey, Path.Combine(ConfigDirectory, ENTITLEMENTS_FILE_NAME));
+
             if (File.Exists(archiveFileName))
             {
                 component.LoadFromArchive(false, File.ReadAllBytes(archiveFileName));
@@ -174,14 +203,14 @@ namespace QUAREVIA.HostStandIn
                 component.Initialize(new LaunchInfoAx());
             }
 
-            window.HostSide = connectHostSide(component);
+            window.HostSide = symbolSearchHostSide ?? connectHostSide(component);
             return window;
         }
 
         /// <summary>
         /// Creates the component of that name: a window component as <see cref="OpenComponent"/>
         /// does, or a COM object without a window (the colour picker, the trading parameters dialog
-        /// manager) in a host window that uses it.
+        /// manager) in a host window that uses it; a preload manager preloads and gives no window (null).
         /// The window is not shown yet.
         /// </summary>
         public Form Open(string componentName)
@@ -199,6 +228,14 @@ namespace QUAREVIA.HostStandIn
                 return new CurveControlHostWindow(componentName, curveControl, Path.Combine(ConfigDirectory, FORWARD_CURVE_FILE_NAME));
             }
 
+            // A preload manager has no window: the host has it preload its component.
+            var preloadManager = component as IPreloadManagerAx;
+            if (preloadManager != null)
+            {
+                preloadManager.Preload();
+                return null;
+            }
+
             var colorPicker = component as IColorPicker;
             return colorPicker != null ? new ColorPickerHostWindow(componentName, colorPicker) : openWindow(componentName, component);
         }
@@ -212,6 +249,18 @@ namespace QUAREVIA.HostStandIn
             {
                 _componentManager.Shutdown();
                 _componentManager = null;
+            }
+
+            if (_dataProvider != null)
+            {
+                _dataProvider.Dispose();
+                _dataProvider = null;
+            }
+
+            if (_automationApplication != null)
+            {
+                QUAREVIAApplicationClass.RegisterRunningApplication(null);
+                _automationApplication = null;
             }
         }
 
