@@ -1,4 +1,4 @@
-using Excel2ICContract;
+using Excel2IC;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -277,7 +277,7 @@ namespace Excel2IC
             {
                 return value;
             }
-            double result;
+            double result = double.NaN;
             // Text cells are parsed with the invariant culture so a stamp or value typed as text
             // reads the same on any locale.
             if (value is string && double.TryParse(value.Trim(), NumberStyles.Any, CultureInfo.InvariantCulture, out result))

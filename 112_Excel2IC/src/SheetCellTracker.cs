@@ -22,9 +22,38 @@ namespace Excel2IC
             _subscriptions = new List<Subscription>();
         }
 
+        /// <summary>
+        /// The tracked worksheet, or null while no sheet of that name exists. Setting it moves the
+        /// change and selection handlers to the new sheet and hands it to every subscription.
+        /// </summary>
         public Excel.Worksheet Sheet
         {
             get { return _sheet; }
+            set
+            {
+                if (_sheet != null)
+                {
+                    _sheet.Change -= handleSheetChange;
+                    _sheet.SelectionChange -= handleSelectionChange;
+                }
+                _sheet = value;
+                if (_sheet != null)
+                {
+                    _sheet.Change += handleSheetChange;
+                    _sheet.SelectionChange += handleSelectionChange;
+                }
+                for (int i = _subscriptions.Count - 1; i >= 0; i--)
+                {
+                    try
+                    {
+                        _subscriptions[i].OnSheetChanged(_sheet);
+                    }
+                    catch (Exception ex)
+                    {
+                        onError(_subscriptions[i], ex);
+                    }
+                }
+            }
         }
 
         private void handleSheetChange(Excel.Range target)

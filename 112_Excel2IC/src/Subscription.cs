@@ -1,6 +1,6 @@
 using System;
 using Excel = Microsoft.Office.Interop.Excel;
-using Excel2ICContract;
+using Excel2IC;
 
 namespace Excel2IC
 {

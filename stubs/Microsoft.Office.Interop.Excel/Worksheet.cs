@@ -23,5 +23,9 @@ namespace Microsoft.Office.Interop.Excel
         /// returned object.)
         /// </summary>
         Range Range { get; }
+        /// <summary>Raised when cells of the sheet are changed by the user or a link; Target is the changed range.</summary>
+        event DocEvents_ChangeEventHandler Change;
+        /// <summary>Raised when the selection on the sheet changes; Target is the new selection.</summary>
+        event DocEvents_SelectionChangeEventHandler SelectionChange;
     }
 }

@@ -1,0 +1,9 @@
+// Stand-in for Excel's DocEvents_ChangeEventHandler interop delegate (Microsoft.Office.Interop.Excel).
+// Excel is a host program: only Excel raises the event.
+namespace Microsoft.Office.Interop.Excel
+{
+    /// <summary>
+    /// Handler of a worksheet's Change event; <paramref name="Target"/> is the range concerned.
+    /// </summary>
+    public delegate void DocEvents_ChangeEventHandler(Range Target);
+}
