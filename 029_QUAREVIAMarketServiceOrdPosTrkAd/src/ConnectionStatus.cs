@@ -34,5 +34,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>State not known yet, the empty set (128 Observers).</summary>
         Unavailable = NotConnected,
+
+        /// <summary>HasTradingPermission (002 OrderManager; same value as the named member).</summary>
+        HasTradingPermission = Trading,
     }
 }

@@ -37,5 +37,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>OpenOrders (072 OrderNotificationManager).</summary>
         OpenOrders,
+
+        /// <summary>Working (002 AlgoOrderMonitorUtility/ChildOrderManager; same value as the named member).</summary>
+        Working = LiveOrders,
+
+        /// <summary>AllInLookBack (002 AlgoOrderMonitorUtility/ChildOrderManager; same value as the named member).</summary>
+        AllInLookBack = All,
     }
 }

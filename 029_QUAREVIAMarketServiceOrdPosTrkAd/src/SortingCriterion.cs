@@ -82,5 +82,32 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Transactions (128 OrderQueryObserver).</summary>
         Transactions,
+
+        /// <summary>SC_GW_ACCOUNT_ID (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_GW_ACCOUNT_ID = Account,
+
+        /// <summary>SC_SYMBOL (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_SYMBOL = Symbol,
+
+        /// <summary>SC_PLACE_TIME (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_PLACE_TIME = OrderAckTime,
+
+        /// <summary>SC_STATUS (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_STATUS = OrderStatus,
+
+        /// <summary>SC_TYPE (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_TYPE = OrderType,
+
+        /// <summary>SC_SIDE (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_SIDE = Side,
+
+        /// <summary>SC_QTY (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_QTY = OrderedQuantity,
+
+        /// <summary>SC_LAST_FILL_TIME (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SC_LAST_FILL_TIME = LatestFillTime,
+
+        /// <summary>SubmitTime (002 AlgoOrderMonitorController/OrderManager; same value as the named member).</summary>
+        SubmitTime = OrderAckTime,
     }
 }

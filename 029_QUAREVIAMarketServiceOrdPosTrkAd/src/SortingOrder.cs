@@ -17,5 +17,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Not defined (128 OrderQueryObserver).</summary>
         NotDefined,
+
+        /// <summary>SO_ASCENDING (002 AlgoOrderMonitorController; same value as the named member).</summary>
+        SO_ASCENDING = Ascending,
+
+        /// <summary>SO_DESCENDING (002 AlgoOrderMonitorController; same value as the named member).</summary>
+        SO_DESCENDING = Descending,
     }
 }

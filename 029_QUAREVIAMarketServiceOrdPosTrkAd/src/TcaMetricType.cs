@@ -16,5 +16,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Integer (128 TcaMetricListObserver).</summary>
         Integer,
+
+        /// <summary>Absolute (002 AlgoOrderMonitorDataSource).</summary>
+        Absolute,
+
+        /// <summary>Percentage (002 AlgoOrderMonitorDataSource).</summary>
+        Percentage,
     }
 }

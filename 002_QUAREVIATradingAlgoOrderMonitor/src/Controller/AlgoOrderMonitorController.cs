@@ -29,6 +29,7 @@ using Domain.Exception;
 using Model;
 using ModelContract;
 using UIContract;
+using OrderFilterData = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderFilterData;
 
 public sealed class AlgoOrderMonitorController : IArchiveSerializable, IDisposable
 {

@@ -12,5 +12,8 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Domain
         Exceptions = 4,
         Parked = 8,
         All = int.MaxValue,
+
+        /// <summary>No status filter, as <see cref="All"/> (ChildOrderManager).</summary>
+        None = All,
     }
 }

@@ -8,6 +8,7 @@ using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.OrderProvider;
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain;
 using OrderFilterData = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderFilterData;
+using OrderStatus = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderStatus;
 
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Model

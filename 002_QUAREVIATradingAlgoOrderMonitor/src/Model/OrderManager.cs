@@ -541,6 +541,34 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
             EventsHelper.InvokeEventHandler(CanRequestOrderCollectionChanged, this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Drops from the filter the selected accounts that the trading account manager no longer
+        /// has; when none of them is left, the filter falls back to the default account.
+        /// </summary>
+        private void correctSelectedAccounts()
+        {
+            AccountCollection selectedAccounts = _orderFilterData.AccountCollection;
+            if (selectedAccounts.AreAllAccounts)
+            {
+                return;
+            }
+
+            var allAccountIds = getAllAccountIds();
+            List<AccountId> remainingAccountIds = selectedAccounts.AccountIds.Where(allAccountIds.Contains).ToList();
+            if (remainingAccountIds.Count == selectedAccounts.AccountIds.Count())
+            {
+                return;
+            }
+
+            AccountCollection accountCollection = remainingAccountIds.Count > 0
+                ? AccountCollection.FromAccounts(remainingAccountIds)
+                : AccountCollection.FromAccount(_tradingAccountManager.GetDefaultAccount().AccountId);
+            Log.Info("[OrderManager.correctSelectedAccounts] Selected accounts {0} corrected to {1}.", selectedAccounts, accountCollection);
+            _orderFilterData = new OrderFilterData(accountCollection, _orderFilterData.Symbol,
+                _orderFilterData.StartDate, _orderFilterData.EndDate, _orderFilterData.OrderStatus);
+            _childOrderManager.SetOrderFilterData(_orderFilterData);
+        }
+
         private void resetFilterDataToDefaultAccount()
         {
             // Never overwrites a filter the user set or one restored from an archive.

@@ -13,6 +13,10 @@ using QUAREVIA.Market.Service.TradingComponentsContract.OrderProvider;
 using QUAREVIA.Market.Service.TradingComponents.OrderProvider;
 
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain;
+using OrderFilterData = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderFilterData;
+using OrderStatus = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderStatus;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
+using ExpressionType = QUAREVIA.Framework.Service.ExpressionResolutionManagerContract.ExpressionDataType;
 
 /// <summary>
 /// Produces order collection providers and order post-processors.
@@ -161,7 +165,7 @@ internal sealed class OrderProviderFactory : IDisposable
 		private void onExpressionResolved(object sender, ResolvedExpressionArgs e)
 			{
 			var reqolvedData = e.ResolvedExpressionData;
-			bool isResolvedOK = reqolvedData.ExpressionType != ExpressionType.Unresolved;
+			bool isResolvedOK = reqolvedData.ExpressionType != ExpressionType.Unresolvable;
 			if (_dialectRequests.Contains(e.RequestId))
 				{
 				// If resolution fails, the original expression is stored, so the symbol still maps

@@ -17,6 +17,7 @@ using QUAREVIA.Trading.AlgoOrderMonitor.Domain;
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain.Exception;
 using QUAREVIA.Trading.AlgoOrderMonitor.ModelContract;
 using QUAREVIA.Trading.AlgoOrderMonitor.Model.OrderValueOutputs;
+using OrderFilterData = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderFilterData;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 {
@@ -168,7 +169,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 
 		public void AddOrderEntity(ColumnTypeId orderEntityTypeId)
 		{
-			ExceptionUtility.Verify(orderEntityTypeId.ColumnType == ColumnType.OrderEntity,
+			ExceptionUtility.Verify(orderEntityTypeId.ColumnType == ColumnType.OrderColumn,
 				"Unexpected column added. orderEntityTypeId: {0}.", orderEntityTypeId.ColumnType);
 
 			// Output managers are told about a column type only when its first entity appears;

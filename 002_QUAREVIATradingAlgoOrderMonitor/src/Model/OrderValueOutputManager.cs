@@ -110,35 +110,35 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 
             switch (orderEntityType)
             {
-                case OrderEntityType.GatewayOrderId:
+                case var _ when orderEntityType.Equals(OrderEntityType.GatewayOrderId):
                     return new GatewayOrderIdOutput(orderState);
-                case OrderEntityType.Symbol:
+                case var _ when orderEntityType.Equals(OrderEntityType.Symbol):
                     return new OrderSymbolOutput(orderState);
-                case OrderEntityType.Fcm:
+                case var _ when orderEntityType.Equals(OrderEntityType.Fcm):
                     return new OrderFcmOutput(_tradingAccountManager, orderState);
-                case OrderEntityType.Account:
+                case var _ when orderEntityType.Equals(OrderEntityType.Account):
                     return new OrderAccountOutput(_tradingAccountManager, orderState);
-                case OrderEntityType.Side:
+                case var _ when orderEntityType.Equals(OrderEntityType.Side):
                     return new OrderSideOutput(_orderGraphics, orderState);
-                case OrderEntityType.Type:
+                case var _ when orderEntityType.Equals(OrderEntityType.Type):
                     return new OrderTypeOutput(_orderGraphics, orderState);
-                case OrderEntityType.Size:
+                case var _ when orderEntityType.Equals(OrderEntityType.Size):
                     return new OrderSizeOutput(_orderGraphics, _scaleProvider, orderState);
-                case OrderEntityType.RemainingSize:
+                case var _ when orderEntityType.Equals(OrderEntityType.RemainingSize):
                     return new OrderRemainingSizeOutput(_orderGraphics, orderState);
-                case OrderEntityType.Status:
+                case var _ when orderEntityType.Equals(OrderEntityType.Status):
                     return new OrderStatusOutput(_orderGraphics, orderState);
-                case OrderEntityType.Duration:
+                case var _ when orderEntityType.Equals(OrderEntityType.Duration):
                     return new OrderDurationOutput(_orderGraphics, orderState);
-                case OrderEntityType.PlaceTime:
+                case var _ when orderEntityType.Equals(OrderEntityType.PlaceTime):
                     return new OrderPlaceTimeOutput(_orderGraphics, orderState);
-                case OrderEntityType.LastFillTime:
+                case var _ when orderEntityType.Equals(OrderEntityType.LastFillTime):
                     return new OrderLastFillTimeOutput(_orderGraphics, orderState);
-                case OrderEntityType.AlgoStrategy:
+                case var _ when orderEntityType.Equals(OrderEntityType.AlgoStrategy):
                     return new OrderAlgoStrategyOutput(orderState);
-                case OrderEntityType.SpeculationType:
+                case var _ when orderEntityType.Equals(OrderEntityType.SpeculationType):
                     return new OrderSpeculationTypeOutput(_orderGraphics, orderState);
-                case OrderEntityType.FillEffect:
+                case var _ when orderEntityType.Equals(OrderEntityType.FillEffect):
                     return new OrderFillEffectOutput(_orderGraphics, orderState);
             }
 
@@ -155,30 +155,30 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 
             switch (orderEntityType)
             {
-                case OrderEntityType.GatewayOrderId:
-                case OrderEntityType.Symbol:
-                case OrderEntityType.Fcm:
-                case OrderEntityType.AlgoStrategy:
+                case var _ when orderEntityType.Equals(OrderEntityType.GatewayOrderId):
+                case var _ when orderEntityType.Equals(OrderEntityType.Symbol):
+                case var _ when orderEntityType.Equals(OrderEntityType.Fcm):
+                case var _ when orderEntityType.Equals(OrderEntityType.AlgoStrategy):
                     return OrderEntityDataType.String;
 
-                case OrderEntityType.Side:
-                case OrderEntityType.Type:
-                case OrderEntityType.Status:
-                case OrderEntityType.Duration:
-                case OrderEntityType.SpeculationType:
-                case OrderEntityType.FillEffect:
+                case var _ when orderEntityType.Equals(OrderEntityType.Side):
+                case var _ when orderEntityType.Equals(OrderEntityType.Type):
+                case var _ when orderEntityType.Equals(OrderEntityType.Status):
+                case var _ when orderEntityType.Equals(OrderEntityType.Duration):
+                case var _ when orderEntityType.Equals(OrderEntityType.SpeculationType):
+                case var _ when orderEntityType.Equals(OrderEntityType.FillEffect):
                     return OrderEntityDataType.Enumeration;
 
-                case OrderEntityType.Account:
+                case var _ when orderEntityType.Equals(OrderEntityType.Account):
                     // Account is shown through an output object but typed as an integer here.
                     return OrderEntityDataType.Integer;
 
-                case OrderEntityType.Size:
-                case OrderEntityType.RemainingSize:
+                case var _ when orderEntityType.Equals(OrderEntityType.Size):
+                case var _ when orderEntityType.Equals(OrderEntityType.RemainingSize):
                     return OrderEntityDataType.Decimal;
 
-                case OrderEntityType.LastFillTime:
-                case OrderEntityType.PlaceTime:
+                case var _ when orderEntityType.Equals(OrderEntityType.LastFillTime):
+                case var _ when orderEntityType.Equals(OrderEntityType.PlaceTime):
                     return OrderEntityDataType.DateTime;
             }
 
@@ -214,31 +214,31 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 
             switch (orderEntityType)
             {
-                case OrderEntityType.GatewayOrderId:
+                case var _ when orderEntityType.Equals(OrderEntityType.GatewayOrderId):
                     updateOutput<GatewayOrderIdOutput, string>(orderValueOutput, orderState, orderEntityType);
                     break;
 
-                case OrderEntityType.Size:
+                case var _ when orderEntityType.Equals(OrderEntityType.Size):
                     updateOutput<OrderSizeOutput, decimal>(orderValueOutput, orderState, orderEntityType);
                     break;
 
-                case OrderEntityType.RemainingSize:
+                case var _ when orderEntityType.Equals(OrderEntityType.RemainingSize):
                     updateOutput<OrderRemainingSizeOutput, decimal>(orderValueOutput, orderState, orderEntityType);
                     break;
 
-                case OrderEntityType.Status:
+                case var _ when orderEntityType.Equals(OrderEntityType.Status):
                     // Status passes Enum rather than its concrete enum type, so OrderStatusOutput
                     // has to derive from OrderValueOutputBase<Enum>.
                     updateOutput<OrderStatusOutput, Enum>(orderValueOutput, orderState, orderEntityType);
                     break;
 
-                case OrderEntityType.PlaceTime:
+                case var _ when orderEntityType.Equals(OrderEntityType.PlaceTime):
                     updateOutput<OrderPlaceTimeOutput, DateTime>(orderValueOutput, orderState, orderEntityType);
                     break;
-                case OrderEntityType.LastFillTime:
+                case var _ when orderEntityType.Equals(OrderEntityType.LastFillTime):
                     updateOutput<OrderLastFillTimeOutput, DateTime>(orderValueOutput, orderState, orderEntityType);
                     break;
-                case OrderEntityType.Symbol:
+                case var _ when orderEntityType.Equals(OrderEntityType.Symbol):
                     updateOutput<OrderSymbolOutput, string>(orderValueOutput, orderState, orderEntityType);
                     break;
             }

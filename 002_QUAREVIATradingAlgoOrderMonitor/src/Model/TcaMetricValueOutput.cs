@@ -4,6 +4,7 @@ using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Framework.Service.CdpClientContract.Scale;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using QUAREVIA.Market.Domain.Data;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 {

@@ -1,6 +1,7 @@
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Market.Service.StudyEngineContract;
 using QUAREVIA.Trading.AlgoOrderMonitor.ModelContract;
+using QUAREVIA.Market.Domain.Data;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 {

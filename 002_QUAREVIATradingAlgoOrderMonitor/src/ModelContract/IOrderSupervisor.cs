@@ -4,6 +4,7 @@ using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain;
+using OrderFilterData = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderFilterData;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.ModelContract
 {

@@ -7,6 +7,9 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.UIContract
     {
         Default,
         Empty,
-        Cell
+        Cell,
+
+        /// <summary>No grid area, as <see cref="Default"/> (ContextMenuManager).</summary>
+        Invalid = Default,
     }
 }
