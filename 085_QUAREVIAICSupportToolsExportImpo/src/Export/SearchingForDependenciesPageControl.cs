@@ -102,7 +102,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
                     // than "All" matches nothing.
                     if (selectedComponentType.Kind == ExportedComponentKind.Custom &&
                         ((CustomExportedComponentType) selectedComponentType.ID) == CustomExportedComponentType.All ||
-                        (selectedComponentType.Kind == ExportedComponentKind.RealType &&
+                        (selectedComponentType.Kind == ExportedComponentKind.DIO &&
                          nodeDataItem.Info.Type == (DIOComponentType) selectedComponentType.ID))
                     {
                         componentDataItems.Add(nodeDataItem);

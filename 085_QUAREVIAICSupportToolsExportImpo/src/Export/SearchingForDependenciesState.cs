@@ -161,7 +161,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
             // referenced components are not followed.
             foreach (ComponentDataItem component in SelectedComponents.Values)
             {
-                Guid[] references = component.Info.References;
+                var references = component.Info.References;
                 if (references != null)
                 {
                     foreach (Guid refId in references)

@@ -141,11 +141,11 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
 				foreach (var componentInfo in _exportedComponents.Values)
 				{
 					// The synthetic "All" entry, a Custom kind that SetComponentTypes puts at
-					// index 0, matches every component. A Regular entry matches only components
+					// index 0, matches every component. A DIO entry matches only components
 					// whose Info.Type equals its ID.
 					if ((selectedComponentType.Kind == ExportedComponentKind.Custom &&
 						(CustomExportedComponentType)selectedComponentType.ID == CustomExportedComponentType.All) ||
-						(selectedComponentType.Kind == ExportedComponentKind.Regular &&
+						(selectedComponentType.Kind == ExportedComponentKind.DIO &&
 						(DIOComponentType)selectedComponentType.ID == componentInfo.Info.Type))
 					{
 						items.Add(componentInfo);
