@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using QUAREVIA.CustomerExperience.Common;
 using QUAREVIA.Framework.Domain.Data;
 
 namespace QUAREVIA.ICSupportTools.PacUpdater
