@@ -55,7 +55,7 @@ namespace QUAREVIA.HostStandIn
         private const string HEAT_MAP_PAGE_FILE_NAME = "HeatMap.html";
         private const string FORWARD_CURVE_FILE_NAME = "ForwardCurve.csv";
         private const string TRADING_PARAMETERS_FILE_NAME = "TradingParameters.ini";
-        private const string ENABLEMENTS_FILE_NAME = "Enablements.ini";
+        private const string CDP_DATA_FILE_NAME = "CdpData.ini";
         private const string ENTITLEMENTS_FILE_NAME = "Entitlements.ini";
 
         private readonly string _dataDirectory;
@@ -148,7 +148,7 @@ namespace QUAREVIA.HostStandIn
             // data provider answers the CDP client; the application object opens the host's views
             // for the components that hold the key it hands them.
             _iniFile.SetValue("Session", "SessionGUID", Guid.NewGuid().ToString());
-            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, ENABLEMENTS_FILE_NAME));
+            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME));
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
             QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);

@@ -16,9 +16,11 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The data provider the CDP client (017) opens by name: "Request Enablement group G bit B, ..."
-    /// is answered with one row holding one flag per enablement, read from Config/Enablements.ini
+    /// is answered with one row holding one flag per enablement, read from Config/CdpData.ini
     /// (section [Enablements], key "group G bit B", 1 or 0; a missing key is 0); the enablement
-    /// "change_timestamp" is the time the file was last changed. Any other request ends in an error.
+    /// "change_timestamp" is the time the file was last changed. "request sysinfo NAME ..." is
+    /// answered with one row holding the integer of each name the section [SysInfo] holds. Any
+    /// other request ends in an error.
     /// </summary>
     public sealed class HostDataProvider : IDisposable
     {
@@ -26,22 +28,24 @@ namespace QUAREVIA.HostStandIn
         public const string PROVIDER_NAME = "QUAREVIAOleDBProvider.QUAREVIAOleDBProvider";
 
         private const string ENABLEMENTS_SECTION = "Enablements";
+        private const string SYS_INFO_SECTION = "SysInfo";
         private const int NOT_SERVED_ERROR_CODE = 1;
 
+        private static readonly Regex SysInfoRequest = new Regex(@"^\s*request\s+sysinfo\s+(.*)$", RegexOptions.IgnoreCase);
         private static readonly Regex EnablementRequest = new Regex(@"^\s*Request\s+Enablement\s", RegexOptions.IgnoreCase);
         private static readonly Regex EnablementId = new Regex(@"group\s+(\d+)\s+bit\s+(\d+)|change_timestamp", RegexOptions.IgnoreCase);
         private const string CHANGE_TIMESTAMP_ID = "change_timestamp";
 
-        private readonly IniFile _enablements;
-        private readonly string _enablementsFileName;
+        private readonly IniFile _data;
+        private readonly string _dataFileName;
 
         /// <summary>
-        /// Registers the provider over the enablements of the file at <paramref name="enablementsFileName"/>.
+        /// Registers the provider over the data of the file at <paramref name="dataFileName"/>.
         /// </summary>
-        public HostDataProvider(string enablementsFileName)
+        public HostDataProvider(string dataFileName)
         {
-            _enablementsFileName = enablementsFileName;
-            _enablements = new IniFile(enablementsFileName);
+            _dataFileName = dataFileName;
+            _data = new IniFile(dataFileName);
             ConnectionClass.RegisterProvider(PROVIDER_NAME, answer);
         }
 
@@ -55,6 +59,12 @@ namespace QUAREVIA.HostStandIn
 
         private Error answer(string commandText, Recordset recordset)
         {
+            Match sysInfo = SysInfoRequest.Match(commandText);
+            if (sysInfo.Success)
+            {
+                return answerSysInfo(commandText, sysInfo.Groups[1].Value, recordset);
+            }
+
             if (!EnablementRequest.IsMatch(commandText))
             {
                 Log.Warn("[HostDataProvider.answer] Not served by the stand-in: '{0}'.", commandText);
@@ -67,13 +77,36 @@ namespace QUAREVIA.HostStandIn
                 if (!id.Groups[1].Success)
                 {
                     recordset.Fields.Append(CHANGE_TIMESTAMP_ID);
-                    values.Add(File.GetLastWriteTime(_enablementsFileName));
+                    values.Add(File.GetLastWriteTime(_dataFileName));
                     continue;
                 }
 
                 string key = string.Format(CultureInfo.InvariantCulture, "group {0} bit {1}", id.Groups[1].Value, id.Groups[2].Value);
                 recordset.Fields.Append(key);
-                values.Add(_enablements.ReadValue(ENABLEMENTS_SECTION, key, "0") == "1");
+                values.Add(_data.ReadValue(ENABLEMENTS_SECTION, key, "0") == "1");
+            }
+
+            recordset.AddNew(values.ToArray());
+            return null;
+        }
+
+        private Error answerSysInfo(string commandText, string names, Recordset recordset)
+        {
+            var values = new List<object>();
+            foreach (string name in names.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string value = _data.ReadValue(SYS_INFO_SECTION, name, null);
+                if (value != null)
+                {
+                    recordset.Fields.Append(name);
+                    values.Add(int.Parse(value, CultureInfo.InvariantCulture));
+                }
+            }
+
+            if (values.Count == 0)
+            {
+                Log.Warn("[HostDataProvider.answerSysInfo] Not served by the stand-in: '{0}'.", commandText);
+                return new Error(string.Format("The request '{0}' is not served.", commandText), NOT_SERVED_ERROR_CODE);
             }
 
             recordset.AddNew(values.ToArray());
