@@ -23,6 +23,22 @@ namespace Excel2IC
         private ServiceHost _host;
         private EventWaitHandle _waitHandle;
         Dictionary<IBookServiceCallback, string> _logFolders;
+
+        /// <summary>
+        /// Serves <paramref name="book"/>: follows its sheets and their recalculation, and opens the
+        /// book's pipe.
+        /// </summary>
+        public BookService(Excel.Workbook book)
+        {
+            _book = book;
+            _cellTrackers = new Dictionary<string, SheetCellTracker>();
+            _sheetsTracker = new WorksheetsTracker(book);
+            _sheetsTracker.SheetsChanged += handleSheetsChanged;
+            _sheetsTracker.ErrorOccurred += handleSheetTrackerError;
+            _book.SheetCalculate += handleSheetCalculate;
+            startServer();
+        }
+
         private void startServer()
         {
             try

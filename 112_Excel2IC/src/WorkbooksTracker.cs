@@ -14,6 +14,23 @@ namespace Excel2IC
     {
         private HashSet<string> _bookNames;
 
+        /// <summary>
+        /// Follows Excel's workbooks, starting from those open now.
+        /// </summary>
+        public WorkbooksTracker()
+        {
+            var application = Globals.ThisAddIn.Application;
+            _bookNames = new HashSet<string>();
+            foreach (Excel.Workbook book in application.Workbooks)
+            {
+                _bookNames.Add(book.Name);
+            }
+            application.WorkbookOpen += handleBookAdded;
+            application.NewWorkbook += handleBookAdded;
+            application.WorkbookAfterSave += handleBookAfterSave;
+            application.WorkbookDeactivate += handleBookDeactivate;
+        }
+
         public event EventHandler<CollectionChangeEventArgs> BooksChanged;
         private void onBookAddedRemoved(string bookName, CollectionChangeAction action)
         {

@@ -16,6 +16,23 @@ namespace Excel2IC
         private List<string> _sheetNames;
         private string _activeSheetName;
 
+        /// <summary>
+        /// Follows the sheets of <paramref name="book"/>, starting from those it has now.
+        /// </summary>
+        public WorksheetsTracker(Excel.Workbook book)
+        {
+            _book = book;
+            _sheetNames = getActualSheetNames();
+            var activeSheet = _book.ActiveSheet;
+            _activeSheetName = activeSheet != null ? activeSheet.Name : "";
+            _book.NewSheet += handleNewSheet;
+            _book.SheetBeforeDelete += handleSheetBeforeDelete;
+            _book.SheetCalculate += handleSheetCalculate;
+            _book.SheetActivate += handleSheetActivate;
+            _book.SheetDeactivate += handleSheetDeactivate;
+            _book.SheetSelectionChange += handleSheetSelectionChange;
+        }
+
         public event EventHandler<CollectionChangeEventArgs> SheetsChanged;
         private void onSheetAddedRemoved(string sheetName, CollectionChangeAction action)
         {

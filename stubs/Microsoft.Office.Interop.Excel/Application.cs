@@ -25,5 +25,13 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>The thousands separator Excel uses.</summary>
         string ThousandsSeparator { get; }
+        /// <summary>Raised when a workbook is opened.</summary>
+        event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
+        /// <summary>Raised when a new workbook is created.</summary>
+        event AppEvents_NewWorkbookEventHandler NewWorkbook;
+        /// <summary>Raised after a workbook is saved.</summary>
+        event AppEvents_WorkbookAfterSaveEventHandler WorkbookAfterSave;
+        /// <summary>Raised when a workbook is deactivated (also as it closes).</summary>
+        event AppEvents_WorkbookDeactivateEventHandler WorkbookDeactivate;
     }
 }

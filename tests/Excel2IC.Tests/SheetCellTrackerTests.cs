@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using Excel2IC;
 using NUnit.Framework;
@@ -24,12 +25,16 @@ namespace Excel2IC.Tests
         public void SetUp()
         {
             var excel = new ExcelApplication();
-            ExcelWorkbook book = excel.AddWorkbook("Book2", "Prices");
+            ExcelWorkbook book = excel.AddWorkbook("Book1", "Prices");
             _sheet = book["Prices"];
             Globals.ThisAddIn = new ThisAddIn(excel);
             _sheet.Select("A1");
 
-            _tracker = new SheetCellTracker(new BookService(), "Prices");
+            // The book service the tracker reports its errors to. The service's own start (over
+            // Excel's COM objects, which it releases with Marshal.ReleaseComObject) does not run on
+            // Mono, which releases COM objects only.
+            var bookService = (BookService)FormatterServices.GetUninitializedObject(typeof(BookService));
+            _tracker = new SheetCellTracker(bookService, "Prices");
             _tracker.Sheet = _sheet;
             _client = new RecordingBookServiceCallback();
         }

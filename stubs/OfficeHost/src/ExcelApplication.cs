@@ -14,13 +14,47 @@ namespace OfficeHostStandIn
     {
         private readonly List<ExcelWorkbook> _workbooks = new List<ExcelWorkbook>();
 
-        /// <summary>Opens a new workbook of that name with worksheets of the given names.</summary>
+        /// <summary>
+        /// The user creates a new workbook of that name with worksheets of the given names; Excel
+        /// raises <see cref="NewWorkbook"/>.
+        /// </summary>
         public ExcelWorkbook AddWorkbook(string name, params string[] sheetNames)
         {
             var book = new ExcelWorkbook(this, name, sheetNames);
             _workbooks.Add(book);
+            var handler = NewWorkbook;
+            if (handler != null)
+            {
+                handler(book);
+            }
             return book;
         }
+
+        /// <summary>
+        /// The user closes the workbook; Excel raises <see cref="WorkbookDeactivate"/> while the
+        /// book is still open, then the book leaves <see cref="Workbooks"/>.
+        /// </summary>
+        public void CloseWorkbook(ExcelWorkbook book)
+        {
+            var handler = WorkbookDeactivate;
+            if (handler != null)
+            {
+                handler(book);
+            }
+            _workbooks.Remove(book);
+        }
+
+        /// <inheritdoc />
+        public event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
+
+        /// <inheritdoc />
+        public event AppEvents_NewWorkbookEventHandler NewWorkbook;
+
+        /// <inheritdoc />
+        public event AppEvents_WorkbookAfterSaveEventHandler WorkbookAfterSave;
+
+        /// <inheritdoc />
+        public event AppEvents_WorkbookDeactivateEventHandler WorkbookDeactivate;
 
         /// <inheritdoc />
         public Application Application

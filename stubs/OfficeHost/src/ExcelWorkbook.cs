@@ -37,6 +37,24 @@ namespace OfficeHostStandIn
         }
 
         /// <inheritdoc />
+        public event WorkbookEvents_NewSheetEventHandler NewSheet;
+
+        /// <inheritdoc />
+        public event WorkbookEvents_SheetBeforeDeleteEventHandler SheetBeforeDelete;
+
+        /// <inheritdoc />
+        public event WorkbookEvents_SheetCalculateEventHandler SheetCalculate;
+
+        /// <inheritdoc />
+        public event WorkbookEvents_SheetActivateEventHandler SheetActivate;
+
+        /// <inheritdoc />
+        public event WorkbookEvents_SheetDeactivateEventHandler SheetDeactivate;
+
+        /// <inheritdoc />
+        public event WorkbookEvents_SheetSelectionChangeEventHandler SheetSelectionChange;
+
+        /// <inheritdoc />
         public int Count
         {
             get { return _sheets.Count; }
