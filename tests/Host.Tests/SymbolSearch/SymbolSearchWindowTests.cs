@@ -71,6 +71,7 @@ namespace Host.Tests.SymbolSearch
         [SetUp]
         public void OpenWindow()
         {
+            _window = null;
             _window = _host.OpenComponent("SymbolSearchWindowAx");
             _window.Show();
             Application.DoEvents();
@@ -79,7 +80,7 @@ namespace Host.Tests.SymbolSearch
         [TearDown]
         public void CloseWindow()
         {
-            if (!_window.IsDisposed)
+            if (_window != null && !_window.IsDisposed)
             {
                 _window.Close();
                 try
