@@ -26,29 +26,29 @@ namespace QUAREVIA.Monitor.Service.Resources
       {
          switch (status)
          {
-            case MonitorCellStatus.NotAvailable:
+            case MonitorCellStatus.ContractUnavailable:
                return new MonitorCellState(status, Resource.DataRequestFailedShort, Resource.InformationUnvailable, Resource.ContractUnavailable);
-            case MonitorCellStatus.Resolving:
+            case MonitorCellStatus.ContractResolutionInProgress:
                return new MonitorCellState(status, Resource.DataRequestInProgressShort, Resource.InformationUnvailable, Resource.ContractResolutionInProgress);
             case MonitorCellStatus.Available:
-               // Available and DataReady produce identical texts: empty short and detail, with
+               // Available and HasData produce identical texts: empty short and detail, with
                // only the available information text.
                return new MonitorCellState(status, string.Empty, Resource.InformationAvailable, string.Empty);
             // Undefined is treated the same as DataRequestNotConfigured.
             case MonitorCellStatus.DataRequestNotConfigured:
             case MonitorCellStatus.Undefined:
                return new MonitorCellState(status, Resource.DataRequestNotConfiguredShort, Resource.InformationUnvailable, Resource.DataRequestNotConfigured);
-            case MonitorCellStatus.DataEmptyRequestDisabled:
+            case MonitorCellStatus.NotEnabled:
                return new MonitorCellState(status, Resource.NotEnabledShort, Resource.InformationUnvailable, Resource.NotEnabled);
             case MonitorCellStatus.DataRequestInProgress:
                return new MonitorCellState(status, Resource.DataRequestInProgressShort, Resource.InformationProcessingInProgress, Resource.DataRequestInProgress);
             case MonitorCellStatus.DataRequestFailed:
                return new MonitorCellState(status, Resource.DataRequestFailedShort, Resource.InformationNotRetrieved, Resource.DataRequestFailed);
-            // DataEmpty reuses the not-configured short text but uses the NoData detail, so the
+            // NoData reuses the not-configured short text but uses the NoData detail, so the
             // short text alone cannot tell the two apart.
-            case MonitorCellStatus.DataEmpty:
+            case MonitorCellStatus.NoData:
                return new MonitorCellState(status, Resource.DataRequestNotConfiguredShort, Resource.InformationUnvailable, Resource.NoData);
-            case MonitorCellStatus.DataReady:
+            case MonitorCellStatus.HasData:
                return new MonitorCellState(status, string.Empty, Resource.InformationAvailable, string.Empty);
             default:
                // FormulaEvalProcessing gets all-empty texts; every other status without a case
