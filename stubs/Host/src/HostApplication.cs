@@ -143,6 +143,7 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IIniFile), _iniFile);
             ComponentManagerAx.RegisterExternalComponent(typeof(IPreferenceManager), new HostPreferenceManager(Path.Combine(PrivateDirectory, PREFERENCES_FILE_NAME)));
             ComponentManagerAx.RegisterExternalComponent(typeof(ITextEncryptor), new HostTextEncryptor(_iniFile.GetValue(HOST_SECTION, "TextEncryptionKey", null)));
+            ComponentManagerAx.RegisterExternalComponent(typeof(ISystemMessageSender), new HostSystemMessageSender());
 
             // The logon gives the session its token, which the IMS connection reads; the host's
             // data provider answers the CDP client; the application object opens the host's views

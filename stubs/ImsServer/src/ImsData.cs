@@ -3,10 +3,12 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Xml;
 
 using QUAREVIA.Market.Domain.Metadata.Instrument;
+using QUAREVIA.Market.Domain.Metadata.SymbolSearch;
 using QUAREVIA.Metadata.Domain.Metadata.Instrument.Enums;
 
 namespace QUAREVIA.ImsServer
@@ -56,7 +58,28 @@ namespace QUAREVIA.ImsServer
                 CanTransmit = true,
                 ExpirationDateTime = DateTime.SpecifyKind(DateTime.Parse(element.GetAttribute("expiration"), CultureInfo.InvariantCulture), DateTimeKind.Utc),
             }).ToList();
+            ModificationTime = File.GetLastWriteTimeUtc(fileName);
+            ExchangeNames = document.GetElementsByTagName("exchange").Cast<XmlElement>()
+                .ToDictionary(element => integer(element, "id"), element => element.GetAttribute("name"));
+            Categories = document.GetElementsByTagName("category").Cast<XmlElement>()
+                .Select(element => new CategoryMetadata(integer(element, "id"), null, element.GetAttribute("name"), element.GetAttribute("searchable") == "1"))
+                .ToList();
+            Filters = document.GetElementsByTagName("filter").Cast<XmlElement>()
+                .Select(element => new FilterMetadata(integer(element, "id"), element.GetAttribute("name")))
+                .ToList();
         }
+
+        /// <summary>When the data file was last changed (UTC).</summary>
+        public DateTime ModificationTime { get; private set; }
+
+        /// <summary>The names of the exchanges by their ids (elements <c>exchange</c>).</summary>
+        public IDictionary<int, string> ExchangeNames { get; private set; }
+
+        /// <summary>The symbol search categories (elements <c>category</c>).</summary>
+        public IList<CategoryMetadata> Categories { get; private set; }
+
+        /// <summary>The symbol search filters (elements <c>filter</c>).</summary>
+        public IList<FilterMetadata> Filters { get; private set; }
 
         /// <summary>The symbol prefixes.</summary>
         public IList<PrefixMetadata> Prefixes { get; private set; }

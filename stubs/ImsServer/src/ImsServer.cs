@@ -150,6 +150,12 @@ namespace QUAREVIA.ImsServer
                 return MessageEnvelope.FromResponse(new Response<SymbolSearchResponse>(request, searchSymbols(search)));
             }
 
+            var conditions = request.Data as SearchConditionsRequest;
+            if (conditions != null)
+            {
+                return MessageEnvelope.FromResponse(new Response<SearchConditionsResponse>(request, searchConditions(conditions)));
+            }
+
             Log.Warn("[ImsServer.answerRequest] {0} is not served.", request.Data.GetType().Name);
             return null;
         }
@@ -204,17 +210,31 @@ namespace QUAREVIA.ImsServer
             {
                 new SymbolPropertyMetadata("Symbol", FieldType.String, "Symbol", 80, true, true),
                 new SymbolPropertyMetadata("Description", FieldType.String, "Description", 200, true, false),
+                new SymbolPropertyMetadata("ExchangeName", FieldType.String, "Exchange", 80, true, false),
+                new SymbolPropertyMetadata("QUAREVIASymbolName", FieldType.String, "Full Symbol", 100, false, false),
                 new SymbolPropertyMetadata("ExchangeKey", FieldType.Integer, "Exchange", 40, false, false),
             };
             IEnumerable<object[]> rows = _data.Instruments
                 .Where(instrument => instrument.DisplayName.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0
                     || instrument.Description.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
-                .Select(instrument => new object[]
+                .Select(instrument =>
                 {
-                    instrument.DisplayName, instrument.Description,
-                    _data.Commodities.Single(commodity => commodity.CommodityId == instrument.CommodityId).ExchangeId,
+                    int exchangeId = _data.Commodities.Single(commodity => commodity.CommodityId == instrument.CommodityId).ExchangeId;
+                    string exchangeName;
+                    _data.ExchangeNames.TryGetValue(exchangeId, out exchangeName);
+                    return new object[] { instrument.DisplayName, instrument.Description, exchangeName ?? string.Empty, instrument.FullName, exchangeId };
                 });
             return new SymbolSearchResponse(SymbolSearchStatus.Success, null, columns, rows.ToList(), new int[0]);
+        }
+
+        /// <summary>
+        /// The categories (unless the client's are as new as the data file), the filters, and the
+        /// search rules: at least one character, no special characters.
+        /// </summary>
+        private SearchConditionsResponse searchConditions(SearchConditionsRequest request)
+        {
+            bool upToDate = request.CategoriesModificationUtcTimestamp >= _data.ModificationTime;
+            return new SearchConditionsResponse(_data.ModificationTime, upToDate ? null : _data.Categories, _data.Filters, 1, string.Empty);
         }
 
         private void addInstrument(MetadataContainer metadata, FutureInstrumentMetadata instrument)
