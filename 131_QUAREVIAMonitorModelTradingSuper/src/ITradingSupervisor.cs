@@ -9,7 +9,7 @@ using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.CellsData;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Market.Domain.Data;
-using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
 

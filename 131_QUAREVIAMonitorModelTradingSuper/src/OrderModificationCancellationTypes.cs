@@ -11,6 +11,18 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
 		PortfolioMonitorOrderListPopupDelKey,
 		PortfolioMonitorOrderListPopupXButton,
 		PortfolioMonitorOrderListPopupDragAndDrop,
+		/// <summary>Mapped to a cancellation interface id by 072's TradingSupervisor.</summary>
+		CancelTop,
+		/// <summary>Mapped to a cancellation interface id by 072's TradingSupervisor.</summary>
+		CancelAll,
+		/// <summary>Mapped to a cancellation interface id by 072's TradingSupervisor.</summary>
+		Cleaning,
+		/// <summary>Mapped to a cancellation interface id by 072's TradingSupervisor.</summary>
+		ReplaceTop,
+		/// <summary>Mapped to a cancellation interface id by 072's TradingSupervisor.</summary>
+		ReplaceAll,
+		/// <summary>Mapped to a cancellation interface id by 072's TradingSupervisor.</summary>
+		CancelPending,
 	} // enum OrderCancellationType
 
 	public enum OrderModificationType
@@ -19,5 +31,13 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
 		PortfolioMonitorDragAndDrop,
 		PortfolioMonitorOrderListPopupDragAndDrop,
 		PortfolioMonitorOrderListPopupKeyboard,
+		/// <summary>Mapped to a modification interface id by 072's TradingSupervisor.</summary>
+		ChangePrice,
+		/// <summary>Mapped to a modification interface id by 072's TradingSupervisor.</summary>
+		ChangeSize,
+		/// <summary>Mapped to a modification interface id by 072's TradingSupervisor.</summary>
+		ChangeMinDisplayedSize,
+		/// <summary>Mapped to a modification interface id by 072's TradingSupervisor.</summary>
+		ChangeStopAndLimitPrices,
 	} // enum OrderModificationType
 } // namespace QUAREVIA.Monitor.Model.TradingSupervisorContract

@@ -61,7 +61,37 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
 		/// Inverted ask mode: Sell buttons are used to place market orders to increase/decrease ask order size.
 		/// Set/cancel ask if it is absent on the Buy buttons.
 		/// </summary>
-		ActiveAskVolumeInverted
+		ActiveAskVolumeInverted,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		NotInvertedCompleteName,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		NotInvertedAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		NotInvertedMarketAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		NotInvertedLimitStopAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		NotInvertedLimitStopMarketAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		InvertedCompleteName,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		InvertedAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		InvertedMarketAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		InvertedLimitStopAction,
+
+		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
+		InvertedLimitStopMarketAction
 	} // enum ButtonNameMode
 
 	/// <summary>
@@ -75,6 +105,9 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
 		/// Inserting a member shifts the number of every member after it.
 		/// </summary>
 		Truncated = 1,
-		Full = 2
+		Full = 2,
+
+		/// <summary>Depth set by the user; read by 072's OrderNotificationManager.</summary>
+		CustomDepth = 3
 	}
 } // namespace QUAREVIA.Monitor.Model.TradingSupervisorContract

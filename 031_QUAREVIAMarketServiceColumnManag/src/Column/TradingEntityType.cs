@@ -71,7 +71,186 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		
 		OrderFillEffect = 47,
 		OrderPlaceInQueueBuy = 48,
-		OrderPlaceInQueueSell = 49
+		OrderPlaceInQueueSell = 49,
+
+		/// <summary>Same column as TradingBid; named so by 072's DomManager.</summary>
+		BidPrice = TradingBid,
+		/// <summary>Same column as TradingAsk; named so by 072's DomManager.</summary>
+		AskPrice = TradingAsk,
+		/// <summary>Same column as BidCumulativeVolume; named so by 072's DomManager.</summary>
+		CumulativeBidVolume = BidCumulativeVolume,
+		/// <summary>Same column as AskCumulativeVolume; named so by 072's DomManager.</summary>
+		CumulativeAskVolume = AskCumulativeVolume,
+		/// <summary>Same column as ProfitLoss; named so by 072's PositionManager.</summary>
+		ProfitLost = ProfitLoss,
+		/// <summary>Same column as Buy; named so by 072's TradingControlManager.</summary>
+		BuyButton = Buy,
+		/// <summary>Same column as Sell; named so by 072's TradingControlManager.</summary>
+		SellButton = Sell,
+		/// <summary>Same column as BuyMarket; named so by 072's TradingControlManager.</summary>
+		BuyMarketOrderButton = BuyMarket,
+		/// <summary>Same column as SellMarket; named so by 072's TradingControlManager.</summary>
+		SellMarketOrderButton = SellMarket,
+		/// <summary>Same column as Rfq; named so by 072's TradingControlManager.</summary>
+		RequestForQuoteButton = Rfq,
+		/// <summary>Same column as OrderSpeculationType; named so by 072's TradingControlManager.</summary>
+		OrderSpeculationTypeButton = OrderSpeculationType,
+		/// <summary>Same column as OrderFillEffect; named so by 072's TradingControlManager.</summary>
+		OrderFillEffectButton = OrderFillEffect,
+		/// <summary>Same column as BuySize; named so by 072's TradingControlManager.</summary>
+		ManualBuySize = BuySize,
+		/// <summary>Same column as SellSize; named so by 072's TradingControlManager.</summary>
+		ManualSellSize = SellSize,
+		/// <summary>Used by 072's OrderSizeManager.</summary>
+		Ask = 50,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BaseOrderSizeLabel = 51,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BestAskImpliedVolumeLabel = 52,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BestAskPriceLabel = 53,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BestAskVolumeLabel = 54,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BestBidImpliedVolumeLabel = 55,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BestBidPriceLabel = 56,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BestBidVolumeLabel = 57,
+		/// <summary>Used by 072's OrderSizeManager.</summary>
+		Bid = 58,
+		/// <summary>Used by 072's TradingControlManager.</summary>
+		BuyCell = 59,
+		/// <summary>Used by 072's TradingControlManager.</summary>
+		BuyDefaultOrderButton = 60,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BuyMarketLabel = 61,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		BuyMarketSingleClickLabel = 62,
+		/// <summary>Used by 072's PositionManager.</summary>
+		ConsolidatedInstrProfitLost = 63,
+		/// <summary>Used by 072's OrderPlaceInQueueManager.</summary>
+		DomAsk = 64,
+		/// <summary>Used by 072's OrderPlaceInQueueManager.</summary>
+		DomBid = 65,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongOpenPosition = 66,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongOpenPositionAvgPrice = 67,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongOpenProfitLost = 68,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongReducingIocOnlyPosition = 69,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongReducingIocOnlyPositionAvgPrice = 70,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongReducingIocOnlyProfitLost = 71,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongTradablePosition = 72,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongTradablePositionAvgPrice = 73,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrLongTradableProfitLost = 74,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrPosition = 75,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrPositionAvgPrice = 76,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortOpenPosition = 77,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortOpenPositionAvgPrice = 78,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortOpenProfitLost = 79,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortReducingIocOnlyPosition = 80,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortReducingIocOnlyPositionAvgPrice = 81,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortReducingIocOnlyProfitLost = 82,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortTradablePosition = 83,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortTradablePositionAvgPrice = 84,
+		/// <summary>Used by 072's PositionManager.</summary>
+		InstrShortTradableProfitLost = 85,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		InvertedLabel = 86,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		LastBuy = 87,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		LastSell = 88,
+		/// <summary>Used by 072's TradingControlManager.</summary>
+		NA = 89,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionBoughtAmountText = 90,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionBoughtAveragePrice = 91,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionBoughtLargeOrderText = 92,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionComparedToPrevDayClosePnL = 93,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionLabel = 94,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionLiquidationFlattenString = 95,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionNetAmountText = 96,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionNetAveragePrice = 97,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionNetPositionText = 98,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionOpenPnlText = 99,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionPnlAsPercentageText = 100,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionPnlLabel = 101,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionRealizedPnlText = 102,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionRiskMarginText = 103,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionSignedTickText = 104,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionSoldAmountText = 105,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionSoldAveragePrice = 106,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionSoldLargeOrderText = 107,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionTickValueText = 108,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PositionUnrealizedPnlText = 109,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		PostOnlyImpactedOrdersText = 110,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		QuoteOrderSizeLabel = 111,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		ReversePositionLabel = 112,
+		/// <summary>Used by 072's TradingControlManager.</summary>
+		SellCell = 113,
+		/// <summary>Used by 072's TradingControlManager.</summary>
+		SellDefaultOrderButton = 114,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		SellMarketLabel = 115,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		SellMarketSingleClickLabel = 116,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		WorkingBuyEstFillPosition = 117,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		WorkingBuyOrdersQtyText = 118,
+		/// <summary>Used by 072's OrderNotificationManager.</summary>
+		WorkingOrderDomAskPrice = 119,
+		/// <summary>Used by 072's OrderNotificationManager.</summary>
+		WorkingOrderDomBidPrice = 120,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		WorkingSellEstFillPosition = 121,
+		/// <summary>Used by 072's TradingSupervisor.</summary>
+		WorkingSellOrdersQtyText = 122,
+		/// <summary>Used by 072's OrderNotificationManager.</summary>
+		WorkingWithFilledDomAskPrice = 123,
+		/// <summary>Used by 072's OrderNotificationManager.</summary>
+		WorkingWithFilledDomBidPrice = 124
 	}
 
 	#endregion

@@ -21,7 +21,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.DomManager
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(dataRow, "dataRow");
 			// The trade status is read from the first column of the row, which may be null.
-			return dataRow.AsNullableDouble(0).GetTradeStatus();
+			return CdpTradeStatusUtility.GetTradeStatus(dataRow.AsNullableDouble(0));
 		}
 	}
 }

@@ -322,7 +322,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderTypeSuppressionDistance
 				return;
 			}
 
-			var priceKey = priceCalculator.GetLastPrice();
+			var priceKey = priceCalculator.GetLastPrice(0);
 			if (priceKey == null)
 			{
 				Log.Error("[OrderTypeSuppressionDistanceManager.onCustomPriceChanged] Can't get price from calculator.");

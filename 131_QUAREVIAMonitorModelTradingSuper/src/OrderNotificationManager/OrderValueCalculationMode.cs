@@ -25,5 +25,45 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract.OrderNotificationMana
 		/// OutOfViewMiddlePrice and forward orders will be applied to all orders.
 		/// </summary>
 		InsideMarket = 4,
+
+		/// <summary>
+		/// Used by 072's OrderNotificationManager.
+		/// </summary>
+		NearestOutput = 5,
+
+		/// <summary>
+		/// Used by 072's OrderNotificationManager.
+		/// </summary>
+		NearestOutOfView = 6,
+
+		/// <summary>
+		/// Used by 072's OrderNotificationManager.
+		/// </summary>
+		InfiniteDepth = 7,
+
+		/// <summary>
+		/// Used by 072's OrderNotificationManager.
+		/// </summary>
+		OutputCustomPrice = 8,
+
+		/// <summary>
+		/// Used by 072's OrderFilterFactory.
+		/// </summary>
+		TotalWorkingOrdersSizeAtPriceLadder = 9,
+
+		/// <summary>
+		/// Used by 072's OrderFilterFactory.
+		/// </summary>
+		TotalWorkingOrdersSizeCalculatedWithinDistanceFromCursor = 10,
+
+		/// <summary>
+		/// Used by 072's OrderFilterFactory.
+		/// </summary>
+		NearestOutOfViewWorkingOrder = 11,
+
+		/// <summary>
+		/// Used by 072's OrderFilterFactory.
+		/// </summary>
+		InsideMarketWorkingOrders = 12,
 	}
 }

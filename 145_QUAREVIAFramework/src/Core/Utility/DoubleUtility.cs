@@ -66,6 +66,15 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>
+        /// Compares a price with a value that may be missing, like
+        /// <see cref="Compare(double?, double?)"/> (PriceOutput of the trading supervisor).
+        /// </summary>
+        public static int Compare(this double first, double? second)
+        {
+            return Compare((double?)first, second);
+        }
+
+        /// <summary>
         /// Formats <paramref name="value"/> in the invariant culture without exponent notation
         /// (0.5 gives "0.5", never "5E-01").
         /// </summary>
