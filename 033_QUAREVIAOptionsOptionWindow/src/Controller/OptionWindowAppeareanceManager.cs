@@ -153,11 +153,11 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 				return Color.Empty;
 			switch (netChangeType)
 			{
-				case NetChangeType.Up:
+				case NetChangeType.Positive:
 					return positiveColor;
-				case NetChangeType.Down:
+				case NetChangeType.Negative:
 					return negativeColor;
-				case NetChangeType.Zero:
+				case NetChangeType.Flat:
 					return zeroColor;
 				default:
 					return Color.Empty;

@@ -569,8 +569,7 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 				monthSpecification.MonthCode,
 				OptionType.Put);
 			_optionValueCalculationContextManager.MergeOptionValueCalculationContextIds(
-				calcContextIdCall,
-				calcContextIdPut);
+				new[] { calcContextIdCall, calcContextIdPut });
 
 			CommodityChanged?.Invoke(this, new DataEventArgs<string>(e.Data.QuareviaOptionCommodityWithCountryCode));
 			_optionMetadataManager.SubscribeToOptionData(
@@ -1254,7 +1253,7 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 				else
 				{
 					var columnType = _optionSupervisor.GetOptionEntityTypeId(column.OptionEntityId);
-					if (columnType.ColumnType != ColumnType.DataLabel)
+					if (columnType.ColumnType != ColumnType.DataLabelColumn)
 					{
 						Log.Error(
 							"[OptionWindowController.writeColumnLayoutToIni] " +

@@ -500,7 +500,7 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 				{
 					//creates column
 					LabelSpecification optionSpecification = _optionSupervisor.GetOptionEntityTypeSpecification(optionEntityId);
-					OptionWindowColumn newColumn = new OptionWindowColumn(optionEntityId, bandKey, optionSpecification.FullName, optionSpecification.ShortName);
+					OptionWindowColumn newColumn = new OptionWindowColumn(optionEntityId, bandKey, optionSpecification.FullName, optionSpecification.ShortName, false);
 					_columns.Add(newColumn);
 					newDataColumns.Add(new DataColumn(newColumn.Key, typeof(IOptionWindowCell)));
 				}

@@ -207,7 +207,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
 			// Row count comes from the view info just refreshed by LayoutChanged above; with 20
 			// visible rows and target visible index 35 the top row becomes 25, so the target sits
 			// mid-screen.
-			var visibleRowCount = _gridView.GetViewInfo().RowsInfo.Count;
+			var visibleRowCount = ((GridViewInfo)_gridView.GetViewInfo()).RowsInfo.Count;
 			var topRowIndex = visibleRowIndex - visibleRowCount / 2;
 			// Rows near the start cannot be centred; clamping to 0 keeps the top row index from
 			// going negative.
@@ -257,7 +257,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
 			}
 			switch (position)
 			{
-				case ItemRelativePosition.Start:
+				case ItemRelativePosition.Begin:
 					_gridView.Bands.MoveTo(0, strikeBand);
 					break;
 				case ItemRelativePosition.End:
@@ -459,7 +459,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
 
 		private void onContextMenuCommandSelected(object sender, ContextMenuCommandSelectedEventArgs e)
 		{
-			if (e.Command == OptionWindowCommand.None) { return; }
+			if (e.Command == OptionWindowCommand.Unknown) { return; }
 
 			if (e.Command == OptionWindowCommand.CopyAll)
 			{

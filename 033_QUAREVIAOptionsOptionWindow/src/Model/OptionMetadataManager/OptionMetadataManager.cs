@@ -17,6 +17,7 @@ using QUAREVIA.Options.OptionWindow.Domain;
 using QUAREVIA.Options.OptionWindow.Model.Contract;
 using QUAREVIA.Options.OptionWindow.Model.OptionMetadataManagerContract;
 using OptionType = QUAREVIA.Options.Domain.Data.OptionType;
+using InstrumentGroup = QUAREVIA.Framework.Service.CdpClientContract.InstrumentGroup;
 
 namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 {

@@ -57,7 +57,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
             if (_lastOptionPriceStatus != optionCalculateStatus)
             {
                 _lastOptionPriceStatus = optionCalculateStatus;
-                _lastData = optionCalculateStatus.ConvertCdpOptionPriceStatus();
+                _lastData = LabelUtility.ConvertCdpOptionPriceStatus(optionCalculateStatus);
             }
 
             return _lastData;

@@ -24,6 +24,8 @@ using QUAREVIA.Options.OptionWindow.Model.Contract;
 using QUAREVIA.Options.OptionWindow.Model.OptionMetadataManagerContract;
 using QUAREVIA.Options.OptionWindow.Model.OptionSupervisorContract;
 
+using DomainParameterData = QUAREVIA.Options.OptionWindow.Domain.OptionCalculationParameterData;
+
 namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
 {
   internal sealed class OptionSupervisor : IOptionSupervisor, IReleasable, IArchiveSerializable
@@ -46,8 +48,8 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
     private readonly IDictionary<StrikeId, IOptionValueOutput<bool>> _isAtTheMoneyStrikeOutputs;
     private readonly IDictionary<Tuple<OptionType, StrikeId>, IOptionValueOutput<OptionPriceStatusData>> _optionPriceStatusOutputs;
     private readonly IDictionary<Tuple<OptionEntityId, StrikeId>, IOptionValueOutput<string>> _optionValueOutputs;
-    private IOptionValueOutput<OptionCalculationParameterData> _callCalculationParametersOutput;
-    private IOptionValueOutput<OptionCalculationParameterData> _putCalculationParametersOutput;
+    private IOptionValueOutput<DomainParameterData> _callCalculationParametersOutput;
+    private IOptionValueOutput<DomainParameterData> _putCalculationParametersOutput;
 
     public OptionSupervisor(ICdpAdapter cdpAdapter,
                             IColumnMetaDataProvider columnMetaDataProvider,
@@ -124,7 +126,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
     /// </summary>
     public void AddOptionEntity(OptionType optionType, ColumnTypeId optionEntityTypeId)
     {
-      QUAREVIAUtils.VerifyArgument(optionEntityTypeId.ColumnType == ColumnType.Label, "Provided option entity type {0} is not label type.", optionEntityTypeId.ColumnType);
+      QUAREVIAUtils.VerifyArgument(optionEntityTypeId.ColumnType == ColumnType.DataLabelColumn, "Provided option entity type {0} is not label type.", optionEntityTypeId.ColumnType);
 
       var optionEntityId = new OptionEntityId();
 
@@ -232,7 +234,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
     /// Any option type other than Call maps to the put output. Either output is null until metadata
     /// is ready.
     /// </summary>
-    public IOptionValueOutput<OptionCalculationParameterData> GetOptionCalculationParameterOutput(OptionType optionType)
+    public IOptionValueOutput<DomainParameterData> GetOptionCalculationParameterOutput(OptionType optionType)
     {
       return optionType != OptionType.Call
                ? _putCalculationParametersOutput
@@ -376,7 +378,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
 
     /// <summary>
     /// Before metadata is ready, a specification can be built only from raw column data. After it
-    /// is ready, the specification comes from the label data for QuoteMode.Last. Returns null when
+    /// is ready, the specification comes from the label data for QuoteMode.Trade. Returns null when
     /// neither source knows the type.
     /// </summary>
     private LabelSpecification createOptionEntityTypeSpecification(ColumnTypeId optionEntityTypeId)
@@ -389,7 +391,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
                  : new LabelSpecification(rawColumnData.Name, rawColumnData.LongName, rawColumnData.ShortName, rawColumnData.Description);
       }
 
-      LabelData labelData = _columnMetaDataProvider.GetLabelData(optionEntityTypeId, QuoteMode.Last);
+      LabelData labelData = _columnMetaDataProvider.GetLabelData(optionEntityTypeId, QuoteMode.Trade);
 
       return labelData == null
                ? null
@@ -407,7 +409,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
         return null;
       }
 
-      LabelData labelData = _columnMetaDataProvider.GetLabelData(optionEntityTypeId, QuoteMode.Last);
+      LabelData labelData = _columnMetaDataProvider.GetLabelData(optionEntityTypeId, QuoteMode.Trade);
       return labelData == null ? null : labelData.CdpLabelTypeId;
     }
 
@@ -647,7 +649,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
           return new OptionValueOutputAdapter<DateTime>((ISubscribableValueOutput<DateTime>)output);
         case LabelOutputType.Double:
           return new OptionValueOutputAdapter<double>((ISubscribableValueOutput<double>)output);
-        case LabelOutputType.Int32:
+        case LabelOutputType.Int:
           return new OptionValueOutputAdapter<int>((ISubscribableValueOutput<int>)output);
         case LabelOutputType.String:
           return new OptionValueOutputAdapter<String>((ISubscribableValueOutput<String>)output);

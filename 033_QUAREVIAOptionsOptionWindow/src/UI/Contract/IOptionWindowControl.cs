@@ -6,7 +6,6 @@ using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Framework.Service.ExpressionResolutionManagerContract;
 
 using QUAREVIA.Options.OptionWindow.Controller.Contract;
-using QUAREVIA.Options.OptionWindow.UI.Controls;
 
 namespace QUAREVIA.Options.OptionWindow.UI.Contract {
 

@@ -4,7 +4,7 @@ namespace QUAREVIA.Options.OptionWindow.UI.Contract
 {
 	public sealed class SymbolEnteredEventArgs : EventArgs
 	{
-		public SymbolEnteredEventArgs(string symbol, int? adjacentStrikesCount)
+		public SymbolEnteredEventArgs(string symbol, int? adjacentStrikesCount = null)
 		{
 			Symbol = symbol;
 			// Null when no adjacent-strikes count was given.
