@@ -451,6 +451,17 @@ namespace DevExpress.XtraGrid.Views.Base
                 RefreshData();
         }
 
+        /// <summary>
+        /// Ends a <see cref="BaseView.BeginUpdate"/>; the last one also reads the rows of the data
+        /// source again, so a list refilled in between is shown.
+        /// </summary>
+        public override void EndUpdate()
+        {
+            base.EndUpdate();
+            if (!IsLockUpdate)
+                RefreshData();
+        }
+
         /// <summary>Re-reads, filters and sorts the rows of the data source and repaints.</summary>
         public void RefreshData()
         {
