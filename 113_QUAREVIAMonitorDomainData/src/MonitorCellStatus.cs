@@ -15,6 +15,9 @@ namespace QUAREVIA.Monitor.Domain.Data
         DataRequestFailed,
         NoData,
         HasData,
-        NotEnabled
+        NotEnabled,
+        Available,
+        Undefined,
+        FormulaEvalProcessing
     }
 }
