@@ -15,7 +15,9 @@ using QUAREVIA.HostStandIn;
 using QUAREVIA.Market.Service.ColumnManagerContract;
 using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 using QUAREVIA.Market.UI.ColumnManagerDialog;
+using QUAREVIA.Market.UI.ColumnManagerDialogContract;
 using QUAREVIA.Market.UI.ColumnManagerDialogContract.ColumnSelector;
+using QUAREVIA.Market.UI.ColumnManagerDialogContract.ColumnSource;
 using QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView;
 
 namespace ColumnManager.Tests
@@ -102,15 +104,12 @@ namespace ColumnManager.Tests
         public void ColumnPickedInTheDialogIsAddedToTheMonitorWindow()
         {
             var window = new MonitorWindow("Portfolio 1");
-            _columnManager.AttachToDialog(window);
+            ColumnManagerDialog dialog = openDialog(window);
 
-            _columnManager.ShowDialog();
-
-            ColumnManagerDialog dialog = Application.OpenForms.OfType<ColumnManagerDialog>().Single();
-            Application.DoEvents();
             Assert.IsTrue(dialog.Visible);
+            Assert.AreEqual("Portfolio 1: Portfolio 1", dialog.Controls.Find("_contextNameLabel", true).Single().Text, "the window and its tab");
             ThemedBandedGridViewBase gridView = columnGrid(dialog);
-            string[] available = Enumerable.Range(0, gridView.RowCount).Select(row => columnItem(gridView, row).Name).ToArray();
+            string[] available = shownColumns(dialog);
             CollectionAssert.IsSubsetOf(new[] { "Price", "Open", "High", "TotalVolume", "Position", "Comments", "Settlement" }, available);
             CollectionAssert.DoesNotContain(available, "Low", "a table column the label list lacks is left out");
             CollectionAssert.DoesNotContain(available, "TickCount", "a label of another consumer is left out");
@@ -124,6 +123,71 @@ namespace ColumnManager.Tests
             Assert.AreEqual(new[] { ColumnTypeId.CreateDataLabelId("High") }, window.Columns.Select(c => c.TypeId).ToArray());
             CollectionAssert.IsEmpty(gridView.GetSelectedRows(), "the selection is cleared once the columns are added");
             dialog.Close();
+        }
+
+        [Test]
+        public void CheckedSubcategoryNarrowsTheColumnsToIt()
+        {
+            ColumnManagerDialog dialog = openDialog(new MonitorWindow("Portfolio 1"));
+            IColumnSourceManager sources = model(dialog).ColumnSourceManager;
+
+            // The user checks the Orders subcategory in the source tree.
+            sources.SetCheckedState(sources.SourceItems.Single(item => item.Name == "Orders"), true);
+            Application.DoEvents();
+
+            CollectionAssert.AreEquivalent(new[] { "Position", "WorkingBuy", "WorkingSell" }, shownColumns(dialog));
+            Assert.IsTrue(sources.HasSelectedSource);
+            dialog.Close();
+        }
+
+        [Test]
+        public void FilterKeepsTheColumnsWhoseTextsHoldEveryWordInAnyCase()
+        {
+            ColumnManagerDialog dialog = openDialog(new MonitorWindow("Portfolio 1"));
+
+            dialog.Controls.Find("_filterTextBox", true).Single().Text = "session pRICE";
+            Application.DoEvents();
+
+            CollectionAssert.AreEquivalent(new[] { "Open", "High" }, shownColumns(dialog));
+            dialog.Close();
+        }
+
+        [Test]
+        public void OpenedSourcePanelIsOpenAgainTheNextTime()
+        {
+            ColumnManagerDialog dialog = openDialog(new MonitorWindow("Portfolio 1"));
+            Assert.IsTrue(dialog.HiddenElements.HasFlag(ColumnManagerDialogOptionalElements.ColumnSource), "the source panel starts collapsed");
+
+            // The user opens the source panel with the drawer button and closes the dialog.
+            button(dialog, "_filterDrawerButton").PerformClick();
+            Assert.IsFalse(dialog.HiddenElements.HasFlag(ColumnManagerDialogOptionalElements.ColumnSource));
+            dialog.Close();
+            Application.DoEvents();
+
+            ColumnManagerDialog reopened = openDialog(new MonitorWindow("Portfolio 1"));
+            Assert.AreNotSame(dialog, reopened);
+            Assert.IsFalse(reopened.HiddenElements.HasFlag(ColumnManagerDialogOptionalElements.ColumnSource));
+            reopened.Close();
+        }
+
+        /// <summary>Attaches the window and opens the dialog, as the monitor's column manager context does.</summary>
+        private ColumnManagerDialog openDialog(MonitorWindow window)
+        {
+            _columnManager.AttachToDialog(window);
+            _columnManager.ShowDialog();
+            Application.DoEvents();
+            return Application.OpenForms.OfType<ColumnManagerDialog>().Single();
+        }
+
+        private static IColumnManagerDialogModel model(ColumnManagerDialog dialog)
+        {
+            return (IColumnManagerDialogModel)typeof(ColumnManagerDialog).GetField("_model", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+        }
+
+        private static string[] shownColumns(ColumnManagerDialog dialog)
+        {
+            ThemedBandedGridViewBase gridView = columnGrid(dialog);
+            return Enumerable.Range(0, gridView.RowCount).Select(row => columnItem(gridView, row).Name).ToArray();
         }
 
         private static object[] labelRow(string id, string name, string shortName, uint consumerClass)
