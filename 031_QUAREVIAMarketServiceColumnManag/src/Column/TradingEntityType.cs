@@ -101,156 +101,156 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		ManualBuySize = BuySize,
 		/// <summary>Same column as SellSize; named so by 072's TradingControlManager.</summary>
 		ManualSellSize = SellSize,
-		/// <summary>Used by 072's OrderSizeManager.</summary>
-		Ask = 50,
+		/// <summary>Buy order size; 072's OrderSizeManager keeps the buy size under this name.</summary>
+		Bid = BuySize,
+		/// <summary>Sell order size; 072's OrderSizeManager keeps the sell size under this name.</summary>
+		Ask = SellSize,
+		/// <summary>Buy order size label; 072's TradingSupervisor reads the buy size under this name.</summary>
+		BaseOrderSizeLabel = BuySize,
+		/// <summary>Sell order size label; 072's TradingSupervisor reads the sell size under this name.</summary>
+		QuoteOrderSizeLabel = SellSize,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BaseOrderSizeLabel = 51,
+		BestAskImpliedVolumeLabel = 50,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BestAskImpliedVolumeLabel = 52,
+		BestAskPriceLabel = 51,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BestAskPriceLabel = 53,
+		BestAskVolumeLabel = 52,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BestAskVolumeLabel = 54,
+		BestBidImpliedVolumeLabel = 53,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BestBidImpliedVolumeLabel = 55,
+		BestBidPriceLabel = 54,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BestBidPriceLabel = 56,
-		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BestBidVolumeLabel = 57,
-		/// <summary>Used by 072's OrderSizeManager.</summary>
-		Bid = 58,
+		BestBidVolumeLabel = 55,
 		/// <summary>Used by 072's TradingControlManager.</summary>
-		BuyCell = 59,
+		BuyCell = 56,
 		/// <summary>Used by 072's TradingControlManager.</summary>
-		BuyDefaultOrderButton = 60,
+		BuyDefaultOrderButton = 57,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BuyMarketLabel = 61,
+		BuyMarketLabel = 58,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BuyMarketSingleClickLabel = 62,
+		BuyMarketSingleClickLabel = 59,
 		/// <summary>Used by 072's PositionManager.</summary>
-		ConsolidatedInstrProfitLost = 63,
+		ConsolidatedInstrProfitLost = 60,
 		/// <summary>Used by 072's OrderPlaceInQueueManager.</summary>
-		DomAsk = 64,
+		DomAsk = 61,
 		/// <summary>Used by 072's OrderPlaceInQueueManager.</summary>
-		DomBid = 65,
+		DomBid = 62,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongOpenPosition = 66,
+		InstrLongOpenPosition = 63,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongOpenPositionAvgPrice = 67,
+		InstrLongOpenPositionAvgPrice = 64,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongOpenProfitLost = 68,
+		InstrLongOpenProfitLost = 65,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongReducingIocOnlyPosition = 69,
+		InstrLongReducingIocOnlyPosition = 66,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongReducingIocOnlyPositionAvgPrice = 70,
+		InstrLongReducingIocOnlyPositionAvgPrice = 67,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongReducingIocOnlyProfitLost = 71,
+		InstrLongReducingIocOnlyProfitLost = 68,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongTradablePosition = 72,
+		InstrLongTradablePosition = 69,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongTradablePositionAvgPrice = 73,
+		InstrLongTradablePositionAvgPrice = 70,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrLongTradableProfitLost = 74,
+		InstrLongTradableProfitLost = 71,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrPosition = 75,
+		InstrPosition = 72,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrPositionAvgPrice = 76,
+		InstrPositionAvgPrice = 73,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortOpenPosition = 77,
+		InstrShortOpenPosition = 74,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortOpenPositionAvgPrice = 78,
+		InstrShortOpenPositionAvgPrice = 75,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortOpenProfitLost = 79,
+		InstrShortOpenProfitLost = 76,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortReducingIocOnlyPosition = 80,
+		InstrShortReducingIocOnlyPosition = 77,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortReducingIocOnlyPositionAvgPrice = 81,
+		InstrShortReducingIocOnlyPositionAvgPrice = 78,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortReducingIocOnlyProfitLost = 82,
+		InstrShortReducingIocOnlyProfitLost = 79,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortTradablePosition = 83,
+		InstrShortTradablePosition = 80,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortTradablePositionAvgPrice = 84,
+		InstrShortTradablePositionAvgPrice = 81,
 		/// <summary>Used by 072's PositionManager.</summary>
-		InstrShortTradableProfitLost = 85,
+		InstrShortTradableProfitLost = 82,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		InvertedLabel = 86,
+		InvertedLabel = 83,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		LastBuy = 87,
+		LastBuy = 84,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		LastSell = 88,
+		LastSell = 85,
 		/// <summary>Used by 072's TradingControlManager.</summary>
-		NA = 89,
+		NA = 86,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionBoughtAmountText = 90,
+		PositionBoughtAmountText = 87,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionBoughtAveragePrice = 91,
+		PositionBoughtAveragePrice = 88,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionBoughtLargeOrderText = 92,
+		PositionBoughtLargeOrderText = 89,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionComparedToPrevDayClosePnL = 93,
+		PositionComparedToPrevDayClosePnL = 90,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionLabel = 94,
+		PositionLabel = 91,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionLiquidationFlattenString = 95,
+		PositionLiquidationFlattenString = 92,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionNetAmountText = 96,
+		PositionNetAmountText = 93,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionNetAveragePrice = 97,
+		PositionNetAveragePrice = 94,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionNetPositionText = 98,
+		PositionNetPositionText = 95,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionOpenPnlText = 99,
+		PositionOpenPnlText = 96,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionPnlAsPercentageText = 100,
+		PositionPnlAsPercentageText = 97,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionPnlLabel = 101,
+		PositionPnlLabel = 98,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionRealizedPnlText = 102,
+		PositionRealizedPnlText = 99,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionRiskMarginText = 103,
+		PositionRiskMarginText = 100,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionSignedTickText = 104,
+		PositionSignedTickText = 101,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionSoldAmountText = 105,
+		PositionSoldAmountText = 102,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionSoldAveragePrice = 106,
+		PositionSoldAveragePrice = 103,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionSoldLargeOrderText = 107,
+		PositionSoldLargeOrderText = 104,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionTickValueText = 108,
+		PositionTickValueText = 105,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PositionUnrealizedPnlText = 109,
+		PositionUnrealizedPnlText = 106,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		PostOnlyImpactedOrdersText = 110,
+		PostOnlyImpactedOrdersText = 107,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		QuoteOrderSizeLabel = 111,
-		/// <summary>Used by 072's TradingSupervisor.</summary>
-		ReversePositionLabel = 112,
+		ReversePositionLabel = 108,
 		/// <summary>Used by 072's TradingControlManager.</summary>
-		SellCell = 113,
+		SellCell = 109,
 		/// <summary>Used by 072's TradingControlManager.</summary>
-		SellDefaultOrderButton = 114,
+		SellDefaultOrderButton = 110,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		SellMarketLabel = 115,
+		SellMarketLabel = 111,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		SellMarketSingleClickLabel = 116,
+		SellMarketSingleClickLabel = 112,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		WorkingBuyEstFillPosition = 117,
+		WorkingBuyEstFillPosition = 113,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		WorkingBuyOrdersQtyText = 118,
+		WorkingBuyOrdersQtyText = 114,
 		/// <summary>Used by 072's OrderNotificationManager.</summary>
-		WorkingOrderDomAskPrice = 119,
+		WorkingOrderDomAskPrice = 115,
 		/// <summary>Used by 072's OrderNotificationManager.</summary>
-		WorkingOrderDomBidPrice = 120,
+		WorkingOrderDomBidPrice = 116,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		WorkingSellEstFillPosition = 121,
+		WorkingSellEstFillPosition = 117,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
-		WorkingSellOrdersQtyText = 122,
+		WorkingSellOrdersQtyText = 118,
 		/// <summary>Used by 072's OrderNotificationManager.</summary>
-		WorkingWithFilledDomAskPrice = 123,
+		WorkingWithFilledDomAskPrice = 119,
 		/// <summary>Used by 072's OrderNotificationManager.</summary>
-		WorkingWithFilledDomBidPrice = 124
+		WorkingWithFilledDomBidPrice = 120
 	}
 
 	#endregion
