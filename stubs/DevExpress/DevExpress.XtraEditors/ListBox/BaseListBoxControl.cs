@@ -17,7 +17,7 @@ namespace DevExpress.XtraEditors
     /// out the shown items, the painter draws them and the handler turns mouse and keys into
     /// focus and selection changes.
     /// </summary>
-    public class BaseListBoxControl : BaseStyleControl
+    public class BaseListBoxControl : BaseStyleControl, ISupportInitialize
     {
         private readonly List<int> _selectedIndices = new List<int>();
         private readonly System.Windows.Forms.VScrollBar _scrollBar = new System.Windows.Forms.VScrollBar();
@@ -165,6 +165,18 @@ namespace DevExpress.XtraEditors
                 updateScrollBar();
                 Invalidate();
             }
+        }
+
+        /// <summary>Begins initialization by a designer: no repainting until <see cref="EndInit"/>.</summary>
+        public void BeginInit()
+        {
+            BeginUpdate();
+        }
+
+        /// <summary>Ends initialization by a designer and repaints.</summary>
+        public void EndInit()
+        {
+            EndUpdate();
         }
 
         /// <summary>The item at an index.</summary>
