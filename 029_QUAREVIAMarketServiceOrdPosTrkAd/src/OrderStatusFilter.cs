@@ -14,8 +14,6 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Parked,
         Cancelled,
 
-        /// <summary>Any (128 OrdPosTrkUtil).</summary>
-        Any,
 
         /// <summary>Cancelled orders (128 OrdPosTrkUtil).</summary>
         CancelledOrders,
@@ -43,5 +41,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>AllInLookBack (002 AlgoOrderMonitorUtility/ChildOrderManager; same value as the named member).</summary>
         AllInLookBack = All,
+
+        /// <summary>Same as All: every status (128 OrdPosTrkUtil).</summary>
+        Any = All,
     }
 }
