@@ -16,7 +16,7 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
   /// <summary>
   /// Represents an editable column storage of the Option View.
   /// </summary>
-  internal sealed class OptionWindowColumnStorage : IEditableColumnStorage
+  internal sealed class OptionWindowColumnStorage : IEditableColumnStorage, IArchiveSerializable
   {
     /// <summary>
     /// The version byte leads every archive; Deserialize accepts only values it has a case for, so
@@ -62,8 +62,8 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
       get
       {
         // Call columns come first, then puts, matching the order used by serialization.
-        var callColumns = getColumns(OptionType.CALL);
-        var putColumns = getColumns(OptionType.PUT);
+        var callColumns = getColumns(OptionType.Call);
+        var putColumns = getColumns(OptionType.Put);
         return callColumns.Concat(putColumns);
       }
     }
@@ -98,8 +98,8 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
     /// <inheritdoc/>
     public bool CanAddColumn(ColumnTypeId columnTypeId)
     {
-      var currentCallColumns = getColumns(OptionType.CALL);
-      var currentPutColumns = getColumns(OptionType.PUT);
+      var currentCallColumns = getColumns(OptionType.Call);
+      var currentPutColumns = getColumns(OptionType.Put);
       // A type can be added while it is missing from either the call or the put side, but never
       // while it is already pending in _addedColumns.
       return (currentCallColumns.All(columnData => columnData.TypeId != columnTypeId)
@@ -188,7 +188,7 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
       if(_controller == null)
       {
         // Returns the live list, not a copy, so callers see later changes to the snapshot.
-        return optionType == OptionType.CALL ? _currentCallColumns : _currentPutColumns;
+        return optionType == OptionType.Call ? _currentCallColumns : _currentPutColumns;
       }
 
       return _controller.GetColumns(optionType);
@@ -200,8 +200,8 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
       // with no controller.
       if(newController == null && oldController != null)
       {
-        _currentCallColumns = new List<ColumnData>(oldController.GetColumns(OptionType.CALL));
-        _currentPutColumns = new List<ColumnData>(oldController.GetColumns(OptionType.PUT));
+        _currentCallColumns = new List<ColumnData>(oldController.GetColumns(OptionType.Call));
+        _currentPutColumns = new List<ColumnData>(oldController.GetColumns(OptionType.Put));
       }
 
       if(newController == null)
@@ -240,7 +240,7 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
 
     private void serializeRecentVersion(IBitWriter archive)
     {
-      var columns = getColumns(OptionType.CALL);
+      var columns = getColumns(OptionType.Call);
       // Each group is written as an Int32 count followed by that many columns: calls, then puts,
       // then pending additions.
       archive.WriteInt32(columns.Count());
@@ -249,7 +249,7 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper
         callColumn.Serialize(archive);
       }
 
-      columns = getColumns(OptionType.PUT);
+      columns = getColumns(OptionType.Put);
       archive.WriteInt32(columns.Count());
       foreach(var putColumn in columns)
       {

@@ -131,7 +131,7 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper.Preferences
 			subscribeToControls();
 
 			_preferencesTargetSelector.SetViewName( Resources.OptionsViewName );
-			_preferencesTargetSelector.PreferencesTarget.Value = QUAREVIA.Market.UI.Accessories.Preferences.PreferencesTarget.ViewInstance;
+			_preferencesTargetSelector.PreferencesTarget.Value = QUAREVIA.Market.UI.Accessories.Preferences.PreferencesTarget.ThisTabOnly;
 
 			_colorListBoxHeader.Text = Resources.ColorListBoxHeader;
 			_useForePriceColoringCheckBox.Text = Resources.UseForePriceColoring;

@@ -75,21 +75,21 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper.Preferences
 
 			switch ( HostedControl.PreferencesTarget.Value )
 			{
-				case PreferencesTarget.ViewInstance:
+				case PreferencesTarget.ThisTabOnly:
 					_instancePreferences.Save();
 					return;
 
-				case PreferencesTarget.Group:
+				case PreferencesTarget.ThisWindow:
 					_instancePreferences.Save( PreferenceApplyingStyle.ForGroup, GroupName );
 					return;
 
-				case PreferencesTarget.ViewType:
+				case PreferencesTarget.AllWindowsOfTypeOnThisPage:
 					_instancePreferences.Save( PreferenceApplyingStyle.ForClass );
 					return;
 
 				// Application scope also overwrites the global preferences so colors shared by all
 				// view instances follow the same values.
-				case PreferencesTarget.Application:
+				case PreferencesTarget.AllWindowsOfTypeOnAllPages:
 					_instancePreferences.Save( PreferenceApplyingStyle.Application );
 					_globalPreferences.CopyFrom( _instancePreferences );
 					_globalPreferences.Save();
