@@ -33,7 +33,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 
 		public bool IsActivityListened
 		{
-			get { return _filter != DataActivityFilters.Nothing; }
+			get { return _filter != DataActivityFilters.EmptyFilter; }
 		}
 
 		public DataActivityFilters Filter

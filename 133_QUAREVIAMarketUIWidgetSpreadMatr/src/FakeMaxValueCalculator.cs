@@ -1,5 +1,5 @@
 using System;
-using QUAREVIA.Market.UI.Widget.SpreadMatrix;
+using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 {

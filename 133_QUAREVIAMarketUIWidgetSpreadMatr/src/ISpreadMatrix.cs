@@ -7,6 +7,7 @@ using QUAREVIA.Framework.UI.Nugget;
 using QUAREVIA.Market.Model.SpreadMatrixContract;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Model.SpreadMatrixContract.OrderSide;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 {
@@ -89,7 +90,19 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
     /// 96 = NativeWorkingOrdersState (32) | SyntheticWorkingOrdersState (64).
     /// </summary>
     BothWorkingOrderStates = 96,
-    NetChangeBidAskPrice = 128
+    NetChangeBidAskPrice = 128,
+    /// <summary>
+    /// Tick data of the native contract (SpreadNugget subscription).
+    /// </summary>
+    Ticks = 256,
+    /// <summary>
+    /// Tick data of the leg-built prices (SpreadNugget subscription).
+    /// </summary>
+    ImpliedTicks = 512,
+    /// <summary>
+    /// Net change of a custom type (SpreadNuggetNetChangePriceData).
+    /// </summary>
+    CustomTypeNetChange = 1024
   }
 
   /// <summary>
@@ -102,7 +115,23 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
     Archive = 2,
     EmptyViewArchive = 3,
     Preview = 4,
-    ForcedResolve = 5
+    ForcedResolve = 5,
+    /// <summary>
+    /// The trading session changed; the table view keeps the user's pivot (SpreadMatrixTableView).
+    /// </summary>
+    SessionChanged = 6,
+    /// <summary>
+    /// The lock state changed; the table view keeps the user's pivot (SpreadMatrixTableView).
+    /// </summary>
+    LockChanged = 7,
+    /// <summary>
+    /// The pre-sample changed; the table view keeps the user's pivot (SpreadMatrixTableView).
+    /// </summary>
+    PreSampleChanged = 8,
+    /// <summary>
+    /// The default spread expression changed; the table view keeps the user's pivot (SpreadMatrixTableView).
+    /// </summary>
+    DefaultSpreadExpressionChanged = 9
   }
 
   /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using QUAREVIA.Framework.Core.Utility;
-using QUAREVIA.Market.UI.Widget.SpreadMatrix;
+using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 {

@@ -17,7 +17,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 		/// <summary>
 		/// The chained constructor already sets Model; the reason defaults to Init.
 		/// </summary>
-		public ModelChangedEventArgs(ISpreadMatrixModel newModel) : this(newModel, ModelChangeReason.Init)
+		public ModelChangedEventArgs(ISpreadMatrixModel newModel) : this(newModel, ModelChangeReason.Other)
 		{
 			Model = newModel;
 		}

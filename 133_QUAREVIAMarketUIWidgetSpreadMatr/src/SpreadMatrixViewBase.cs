@@ -597,7 +597,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 
     protected void SetMonthsFilter(IDictionary<string, IList<int>> monthsFilter)
     {
-      SetMonthsFilter(monthsFilter, DataActivityFilters.None);
+      SetMonthsFilter(monthsFilter, DataActivityFilters.EmptyFilter);
     }
 
     protected virtual void SetMonthsFilter(IDictionary<string, IList<int>> monthsFilter,
@@ -1401,7 +1401,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
             && spreadNugget.IsWorkingOrderDisplayedInHighlightedMouseOverRegion(_spreadNuggetStyle))
         {
           _spreadMatrix.CancelOrders(spreadNugget.ActiveSymbolPriceInfo.Symbol, spreadNugget.ActiveSymbolPriceInfo.OrderSide,
-            AllOrdersCancellationInterfaceId.WidgetMenu);
+            AllOrdersCancellationInterfaceId.SpreadMatrixBuySellOrdCellContextMenu);
         }
         else
         {
@@ -2292,7 +2292,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
       e.OrderInfoIconData.OrderInfoIcon = _orderGraphics.GetOrderInfoIcon(new List<IOrderState> {e.Order});
       e.OrderInfoIconData.IsOrderHang = _spreadMatrix.IsOrderHang(e.Order);
 
-      e.OrderTypeIcon = _orderGraphics.GetOrderTypeIconsAccessor(e.Order, isWcp: false, isSet: false).GetIconBySize(e.IconSize);
+      e.OrderTypeIcon = _orderGraphics.GetOrderTypeIconsAccessor(e.Order, isStacked: false, isDisabled: false).GetIconBySize(e.IconSize);
       e.Price = _stackedOrdersPopupSpreadNugget.GetOrderPrice(e.Order);
       e.Size = _stackedOrdersPopupSpreadNugget.FormatOrderSize(e.Order.RemainSize, ORDER_SIZE_MAX_LENGTH);
       // The filled size is shown only when something has filled; otherwise it is left blank.
@@ -2600,7 +2600,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
     {
       _spreadMatrix.CancelOrders(_symbolPriceInfoForMenuCommands.Symbol,
         _symbolPriceInfoForMenuCommands.OrderSide,
-        AllOrdersCancellationInterfaceId.WidgetMenu);
+        AllOrdersCancellationInterfaceId.SpreadMatrixBuySellOrdCellContextMenu);
     }
 
     private void nuggetStyleChanged(object sender, NuggetStyleChangedEventArgs e)

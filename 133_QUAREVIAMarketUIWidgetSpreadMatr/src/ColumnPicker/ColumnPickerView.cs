@@ -41,7 +41,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.ColumnPicker
 
 			// Works on a copy so edits stay local until published through
 			// GetSelectedIndicesChangedArgs.
-			_selectedIndices = selectedIndices.CopyCollection();
+			_selectedIndices = PaintingUtils.CopyCollection(selectedIndices);
 			// Kept by reference; every commodity in the selection must have an entry here or
 			// IsFilterConsistent throws.
 			_limits = limits;
@@ -72,7 +72,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.ColumnPicker
 		protected override SelectedIndicesChangedEventArgs GetSelectedIndicesChangedArgs()
 		{
 			// Hands out a copy so listeners cannot alter the view's state.
-			return new SelectedIndicesChangedEventArgs(_dataActivityFilter, _selectedIndices.CopyCollection());
+			return new SelectedIndicesChangedEventArgs(_dataActivityFilter, PaintingUtils.CopyCollection(_selectedIndices));
 		}
 
 		/// <summary>

@@ -106,7 +106,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
         /// Maps a concrete region to its operation: MKT for button regions, LMT for price cells.
         /// Ask cells map to sells and bid cells to buys.
         /// </summary>
-        private static TradeOperation getTradeOperation(SpreadNuggetRegion concretePriceRegion)
+        internal static TradeOperation getTradeOperation(SpreadNuggetRegion concretePriceRegion)
         {
             switch (concretePriceRegion)
             {

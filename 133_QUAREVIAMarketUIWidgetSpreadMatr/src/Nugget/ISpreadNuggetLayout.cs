@@ -33,6 +33,10 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
     Outright,
     Spread,
     CornerOutright,
+    /// <summary>
+    /// An inner cell of the table that holds no instrument (TableCellStorage).
+    /// </summary>
+    Empty,
   }
 
   internal interface ISpreadNuggetPriceData

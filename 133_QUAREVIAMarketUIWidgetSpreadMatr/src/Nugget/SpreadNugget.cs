@@ -15,10 +15,10 @@ using QUAREVIA.Framework.UI.SymbolEntryIC;
 using QUAREVIA.Market.Model.SpreadMatrixContract;
 using QUAREVIA.Market.Service.TradingComponentsContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
-using QUAREVIA.Market.UI.SpreadMatrixAccessories;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
 using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 using SymbolOrderSide = QUAREVIA.Market.Model.SpreadMatrixContract.OrderSide;
+using OrderType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderType;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 {
@@ -489,6 +489,23 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
                     }
             }
         }
+        /// <summary>
+        /// The operation a click in the region places; best-price regions resolve to the best side.
+        /// </summary>
+        internal TradeOperation GetTradeOperation(SpreadNuggetRegion region)
+        {
+            return ButtonRegionInfo.getTradeOperation(ConvertFromBestToConcrete(region));
+        }
+
+        /// <summary>
+        /// True when the region places an operation whose button is visible.
+        /// </summary>
+        internal bool IsTradeOperationAvailable(SpreadNuggetRegion region)
+        {
+            TradeOperation operation = GetTradeOperation(region);
+            return operation != TradeOperation.None && IsButtonVisible(operation);
+        }
+
         /// <summary>
         /// A group that was never set reads as hidden.
         /// </summary>

@@ -10,7 +10,7 @@ using QUAREVIA.Framework.UI.Controls.Thermometer;
 using QUAREVIA.Framework.UI.Nugget;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget.PriceVolumeTable;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
-using DataContract;
+using QUAREVIA.Framework.Domain.DataContract;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 {
@@ -467,12 +467,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
                 _priceVolumeTableElement.DisplayedElements |= clickAreaSymbol;
             }
 
-            if (_style.ShouldLayoutTypeDisplayOrdersPosition(_layoutType, isQuotes: true))
+            if (_style.ShouldLayoutTypeDisplayOrdersPosition(_layoutType, toAccountTradeMode: true))
             {
                 _priceVolumeTableElement.DisplayedElements |= DisplayedElements.OrdersPositionQuote;
             }
 
-            if (_style.DisplayNetChange && _style.ShouldLayoutTypeDisplayOrdersPosition(_layoutType, isQuotes: false))
+            if (_style.DisplayNetChange && _style.ShouldLayoutTypeDisplayOrdersPosition(_layoutType, toAccountTradeMode: false))
             {
                 _priceVolumeTableElement.DisplayedElements |= DisplayedElements.NetChangeSymbol;
             }

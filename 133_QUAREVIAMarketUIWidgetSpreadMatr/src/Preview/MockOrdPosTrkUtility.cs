@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Preview
 {

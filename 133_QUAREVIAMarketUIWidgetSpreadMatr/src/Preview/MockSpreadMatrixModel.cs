@@ -44,7 +44,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Preview
             {
                 TradingPermissionsChanged = null;
             }
-            PositionTrackingType = PositionTrackingType.None;
+            PositionTrackingType = PositionTrackingType.PositionLess;
             // Restarts the shared quote generator so each new model starts from fresh prices.
             MockQuoteDispatcher.ResetPriceGenerator();
         }

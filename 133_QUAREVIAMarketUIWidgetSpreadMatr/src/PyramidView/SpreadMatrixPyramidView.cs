@@ -89,7 +89,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.PyramidView
 				dialogWrapper.ShowFixedDialog(_spreadMatrixPanel.TopLevelControl);
 				_spreadMatrix.PreferencesTable.SetPreference(PreferencesKey.ShowWarningOnRemove, !dialogWrapper.View.DoNotWarnAgain);
 				
-				if (dialogWrapper.View.DialogResult == ConfirmDialogResult.LaunchSpreadMatrix)
+				if (dialogWrapper.View.DialogResult == ConfirmDialogResult.OpenFullListConfigurator)
 				{
 					ErrorHandlingUtils.Assert(
 						Model != null,

@@ -66,7 +66,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView {
             : base(spreadMatrixPanel, spreadMatrix, dialogLauncher, orderGraphics, accountProvider, tradingStateProvider) {
 
             _symbolPaintingHelper = new SymbolPaintHelper(_paintingUtils, spreadMatrix.Style.HeaderFontData, spreadMatrix.Style.HeaderTextColor, spreadMatrix.Style.ContractSuffixColor);
-            _intersectionPainter = new HeadersIntersectionPainter(allowText: true, allowFocusing: true, style: _spreadMatrix.Style);
+            _intersectionPainter = new HeadersIntersectionPainter(areHorizontalOutrightsVisible: true, areVerticalOutrightsVisible: true, style: _spreadMatrix.Style);
 
             _horizontalHeadersPainter = new HorizontalHeadersPainter(true, _spreadMatrix.Style, _symbolPaintingHelper);
             _verticalHeadersPainter = new VerticalHeadersPainter(true, _spreadMatrix.Style, _symbolPaintingHelper);

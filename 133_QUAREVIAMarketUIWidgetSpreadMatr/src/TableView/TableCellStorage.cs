@@ -233,7 +233,10 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
             bool result = base.FindNugget(nugget, out location);
             // The base storage reports unswapped coordinates, so the location is converted back to
             // displayed coordinates.
-            trySwap(ref location.Column, ref location.Row);
+            int column = location.Column;
+            int row = location.Row;
+            trySwap(ref column, ref row);
+            location = new GridIndex(column, row);
             return result;
         }
 
@@ -455,8 +458,10 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
 
             // The empty-nugget layouts are refreshed through the factory so that edge cells
             // created later match the new orientation.
-            GridIndex gridIndex = new GridIndex(0, 1);
-            trySwap(ref gridIndex.Column, ref gridIndex.Row);
+            int firstRowColumn = 0;
+            int firstRowRow = 1;
+            trySwap(ref firstRowColumn, ref firstRowRow);
+            GridIndex gridIndex = new GridIndex(firstRowColumn, firstRowRow);
 
             SpreadNuggetLayoutType firstRowLayout = getLayoutType(gridIndex.Column, gridIndex.Row);
             SpreadNuggetLayoutType firstColumnLayout = getLayoutType(gridIndex.Row, gridIndex.Column);

@@ -26,7 +26,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
             _orderGraphics = orderGraphics;
             _ordPosTrkUtility = ordPosTrkUtility;
             _showAutomaticOrderFillEffect = false;
-            _positionTrackingType = PositionTrackingType.NONE;
+            _positionTrackingType = PositionTrackingType.PositionLess;
             updateComboBox();
         }
 
@@ -35,7 +35,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
             // With nothing selected this reports unspecified rather than failing on a null item.
             if (SelectedIndex < 0)
             {
-                return OrderFillEffect.ofe_UNSPECIFIED;
+                return OrderFillEffect.Undefined;
             }
             return (OrderFillEffect)((ComboBoxItem)base.SelectedItem).Tag;
         }
@@ -67,9 +67,9 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
                 _positionTrackingType = positionTrackingType;
                 // Turning on position tracking with no open/close setting picks custom
                 // open-or-close, so the control becomes visible.
-                if (_openCloseType == OpenCloseType.oct_UNSPECIFIED && positionTrackingType != PositionTrackingType.NONE)
+                if (_openCloseType == OpenCloseType.None && positionTrackingType != PositionTrackingType.PositionLess)
                 {
-                    _openCloseType = OpenCloseType.oct_OPEN_OR_CLOSE_CUSTOM;
+                    _openCloseType = OpenCloseType.Open;
                 }
                 updateComboBox();
             }
@@ -97,10 +97,10 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
         {
             // Default choice: automatic when it is shown, otherwise no automatic fills; close-only
             // orders default to unspecified.
-            OrderFillEffect orderFillEffect = (_showAutomaticOrderFillEffect ? OrderFillEffect.ofe_AUTOMATIC : OrderFillEffect.ofe_DO_NOT_AUTOMATICALLY_CREATE_ORDER_FILLS);
-            if (_openCloseType == OpenCloseType.oct_CLOSE_ONLY)
+            OrderFillEffect orderFillEffect = (_showAutomaticOrderFillEffect ? OrderFillEffect.Automatic : OrderFillEffect.Undefined);
+            if (_openCloseType == OpenCloseType.Close)
             {
-                orderFillEffect = OrderFillEffect.ofe_UNSPECIFIED;
+                orderFillEffect = OrderFillEffect.Undefined;
             }
             // The current choice is captured before the list is cleared, since clearing resets the
             // selection; with nothing selected the default is used instead.
@@ -108,7 +108,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
             base.Items.Clear();
             // The control is hidden while open/close is unspecified, but its items are still
             // rebuilt.
-            base.Visible = _openCloseType != OpenCloseType.oct_UNSPECIFIED;
+            base.Visible = _openCloseType != OpenCloseType.None;
             // With no utility, or a null result, the list stays empty and nothing gets selected.
             IEnumerable<OrderFillEffect> availableValues = _ordPosTrkUtility?.GetAvailableOrderFillEffectValues(_positionTrackingType, _openCloseType, _showAutomaticOrderFillEffect);
             if (availableValues != null)
@@ -124,7 +124,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
             }
             // A kept choice of automatic is dropped when automatic is hidden, and unspecified is
             // dropped unless open/close is close-only, so both fall back to the default.
-            if ((orderFillEffect2 == OrderFillEffect.ofe_AUTOMATIC && !_showAutomaticOrderFillEffect) || (orderFillEffect2 == OrderFillEffect.ofe_UNSPECIFIED && _openCloseType != OpenCloseType.oct_CLOSE_ONLY))
+            if ((orderFillEffect2 == OrderFillEffect.Automatic && !_showAutomaticOrderFillEffect) || (orderFillEffect2 == OrderFillEffect.Undefined && _openCloseType != OpenCloseType.Close))
             {
                 orderFillEffect2 = orderFillEffect;
             }

@@ -13,6 +13,7 @@ using QUAREVIA.Market.Model.SpreadMatrixContract;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
 using Button = QUAREVIA.Framework.UI.Controls.Button.Button;
 using TextBox = QUAREVIA.Framework.UI.Controls.TextBox.TextBox;
+using OrderType = QUAREVIA.Market.Model.SpreadMatrixContract.OrderType;
 
 namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
 {
@@ -382,7 +383,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
         {
             // Right clicks are handled on MouseDown, and only in Accumulate mode. In Replace mode
             // a right click does nothing.
-            if (e.Button == MouseButtons.Right && _behavior == EOrderSizeButtonsBehavior.Accumulate)
+            if (e.Button == MouseButtons.Right && _behavior == EOrderSizeButtonsBehavior.IncrementDecrement)
             {
                 Button qtyButton = (Button)sender;
                 int index = getAndVerifyButtonIndex(qtyButton);

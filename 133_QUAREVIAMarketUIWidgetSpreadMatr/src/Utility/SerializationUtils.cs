@@ -39,7 +39,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="list">The list of GridIndexes.</param>
-		public static void SerializeGridIndexList(IBitWriter archive, IList<GridIndex> list)
+		public static void SerializeGridIndexList(this IBitWriter archive, IList<GridIndex> list)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			serializeList(archive, list, serializeGridIndex);
@@ -50,7 +50,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized list of GridIndex.</returns>
-		public static IList<GridIndex> DeserializeGridIndexList(IBitReader archive)
+		public static IList<GridIndex> DeserializeGridIndexList(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return deserializeList(archive, deserializeGridIndex);
@@ -61,7 +61,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="array">The array of SpreadStrategies.</param>
-		public static void SerializeSpreadStrategyList(IBitWriter archive, SpreadStrategy[] array)
+		public static void SerializeSpreadStrategyList(this IBitWriter archive, SpreadStrategy[] array)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			serializeArray(archive, array, serializeSpreadStrategy);
@@ -72,7 +72,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized array of SpreadStrategy.</returns>
-		public static SpreadStrategy[] DeserializeSpreadStrategyList(IBitReader archive)
+		public static SpreadStrategy[] DeserializeSpreadStrategyList(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return deserializeArray(archive, deserializeSpreadStrategy);
@@ -83,7 +83,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="gridIndex">Serializing GridIndex.</param>
-		public static void SerializeGridIndex(IBitWriter archive, GridIndex gridIndex)
+		public static void SerializeGridIndex(this IBitWriter archive, GridIndex gridIndex)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			serializeGridIndex(archive, gridIndex);
@@ -94,7 +94,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized GridIndex.</returns>
-		public static GridIndex DeserializeGridIndex(IBitReader archive)
+		public static GridIndex DeserializeGridIndex(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return deserializeGridIndex(archive);
@@ -105,7 +105,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="value">Int32 value to serialize.</param>
-		public static void SerializeInt32(IBitWriter archive, int value)
+		public static void SerializeInt32(this IBitWriter archive, int value)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			serializeInt32(archive, value);
@@ -116,7 +116,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized int32 value.</returns>
-		public static int DeserializeInt32(IBitReader archive)
+		public static int DeserializeInt32(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return deserializeInt32(archive);
@@ -127,7 +127,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Bit Writer for serialized data.</param>
 		/// <param name="value">ushort value to serialize.</param>
-		public static void SerializeUInt16(IBitWriter archive, ushort value)
+		public static void SerializeUInt16(this IBitWriter archive, ushort value)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			// A ushort takes 16 bits, half the width used for an Int32.
@@ -139,7 +139,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Bit Reader stored serialized data.</param>
 		/// <returns>Returns deserialized ushort value.</returns>
-		public static ushort DeserializeUInt16(IBitReader archive)
+		public static ushort DeserializeUInt16(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return (ushort)archive.ReadUInt(BITS_IN_UINT16);
@@ -150,7 +150,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="pair">Pair of int32 value and GridIndex object to serialize.</param>
-		public static void SerializeInt32ToGridIndexPair(IBitWriter archive, KeyValuePair<int, GridIndex> pair)
+		public static void SerializeInt32ToGridIndexPair(this IBitWriter archive, KeyValuePair<int, GridIndex> pair)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			// KeyValuePair is a struct, so this check can never fail.
@@ -164,7 +164,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized pair of int32 and GridIndex object.</returns>
-		public static KeyValuePair<int, GridIndex> DeserializeInt32ToGridIndexPair(IBitReader archive)
+		public static KeyValuePair<int, GridIndex> DeserializeInt32ToGridIndexPair(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			int key = deserializeInt32(archive);
@@ -177,7 +177,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="dictionary">Dictionary of string to list of int32 objects to serialize.</param>
-		public static void SerializeStringToListOfInt32Dictionary(IBitWriter archive,
+		public static void SerializeStringToListOfInt32Dictionary(this IBitWriter archive,
 			IDictionary<string, IList<int>> dictionary)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
@@ -197,7 +197,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns Dictionary of string to list of int32 objects.</returns>
-		public static IDictionary<string, IList<int>> DeserializeStringToListOfInt32Dictionary(IBitReader archive)
+		public static IDictionary<string, IList<int>> DeserializeStringToListOfInt32Dictionary(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			int count = deserializeInt32(archive);
@@ -218,7 +218,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="pair">Pair of list of int32 and list of SpreadStrategies objects to serialize.</param>
-		public static void SerializeListOfInt32AndListOfSpreadStrategy(IBitWriter archive,
+		public static void SerializeListOfInt32AndListOfSpreadStrategy(this IBitWriter archive,
 			KeyValuePair<IList<int>, IList<SpreadStrategy>> pair)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
@@ -233,7 +233,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns non-empty pair of list of int32 and list of SpreadStrategies.</returns>
 		public static KeyValuePair<IList<int>, IList<SpreadStrategy>> DeserializeListOfInt32AndListOfSpreadStrategy(
-			IBitReader archive)
+			this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			IList<int> first = deserializeList(archive, deserializeInt32);
@@ -246,7 +246,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="value">X and Y data of Point.</param>
-		public static void SerializePoint(IBitWriter archive, Point value)
+		public static void SerializePoint(this IBitWriter archive, Point value)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			serializeInt32(archive, value.X);
@@ -258,7 +258,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized Point.</returns>
-		public static Point DeserializePoint(IBitReader archive)
+		public static Point DeserializePoint(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			int x = deserializeInt32(archive);
@@ -271,7 +271,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="value">Decimal value to serialize.</param>
-		public static void SerializeDecimal(IBitWriter archive, decimal value)
+		public static void SerializeDecimal(this IBitWriter archive, decimal value)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			archive.WriteDecimal(value);
@@ -282,7 +282,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized decimal value.</returns>
-		public static decimal DeserializeDecimal(IBitReader archive)
+		public static decimal DeserializeDecimal(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return archive.ReadDecimal();
@@ -293,7 +293,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive for serialized data.</param>
 		/// <param name="array">The array of decimal objects to serialize.</param>
-		public static void SerializeDecimalArray(IBitWriter archive, decimal[] array)
+		public static void SerializeDecimalArray(this IBitWriter archive, decimal[] array)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			serializeArray(archive, array, SerializeDecimal);
@@ -304,7 +304,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// </summary>
 		/// <param name="archive">Archive stored serialized data.</param>
 		/// <returns>Returns deserialized array of decimal objects.</returns>
-		public static decimal[] DeserializeDecimalArray(IBitReader archive)
+		public static decimal[] DeserializeDecimalArray(this IBitReader archive)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");
 			return deserializeArray(archive, DeserializeDecimal);
@@ -353,7 +353,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// The layout is the dictionary first and then one filter byte. DeserializeMonths reads in
 		/// that same order, so the two methods must change together.
 		/// </summary>
-		internal static byte[] SerializeMonths(IDictionary<string, IList<int>> filter,
+		internal static byte[] SerializeMonths(this IDictionary<string, IList<int>> filter,
 			DataActivityFilters dataActivityFilter)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(filter, "filter");
@@ -363,7 +363,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 			return archive.Bytes;
 		}
 
-		internal static IDictionary<string, IList<int>> DeserializeMonths(byte[] archive,
+		internal static IDictionary<string, IList<int>> DeserializeMonths(this byte[] archive,
 			out DataActivityFilters dataActivityFilter)
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(archive, "archive");

@@ -10,7 +10,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
 		/// <param name="level">Level for checking.</param>
 		/// <param name="levelToCheck">Checked filter.</param>
 		/// <returns>True if subscribed, false in other cases.</returns>
-		public static bool IsSubscribedToLevel(MarketDataSubscriptionLevel level, MarketDataSubscriptionLevel levelToCheck)
+		public static bool IsSubscribedToLevel(this MarketDataSubscriptionLevel level, MarketDataSubscriptionLevel levelToCheck)
 		{
 			// This returns true if any bit of levelToCheck is set in level, not only if all of
 			// them are. A zero levelToCheck always gives false.

@@ -56,23 +56,23 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget.PriceVolumeTable
 
             List<PriceVolumeCellLayoutElement> verticalCells = new List<PriceVolumeCellLayoutElement>();
             verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.EmptyAsk));
-            verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.ImpliedAsk));
+            verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.SyntheticAsk));
             verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.BestAsk));
             verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.NativeAsk));
             verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.NativeBid));
             verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.BestBid));
-            verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.ImpliedBid));
+            verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.SyntheticBid));
             verticalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.EmptyBid));
             _allCells[Orientation.Vertical] = verticalCells;
 
             List<PriceVolumeCellLayoutElement> horizontalCells = new List<PriceVolumeCellLayoutElement>();
             horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.EmptyBid));
-            horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.ImpliedBid));
+            horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.SyntheticBid));
             horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.BestBid));
             horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.NativeBid));
             horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.NativeAsk));
             horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.BestAsk));
-            horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.ImpliedAsk));
+            horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.SyntheticAsk));
             horizontalCells.Add(new PriceVolumeCellLayoutElement(parentLayout, DisplayedPrices.EmptyAsk));
             _allCells[Orientation.Horizontal] = horizontalCells;
 

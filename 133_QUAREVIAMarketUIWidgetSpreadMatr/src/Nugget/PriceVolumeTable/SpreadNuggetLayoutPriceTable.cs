@@ -35,6 +35,14 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget.PriceVolumeTable {
     /// </summary>
     OrdersPositionQuoteInHorizontalClickArea = OrdersPositionQuote | SymbolLabelInHorizontalClickArea,
     NetChangeSymbol = 0x80,
+    /// <summary>
+    /// Click area text of a spread layout (SpreadNuggetLayout).
+    /// </summary>
+    ClickAreaTextForSpreadLayout = 0x100,
+    /// <summary>
+    /// Click area text of an outright layout (SpreadNuggetLayout).
+    /// </summary>
+    ClickAreaTextForOutrightLayout = 0x200,
   }
 
   /// <summary>
@@ -67,6 +75,10 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget.PriceVolumeTable {
   internal enum EmptyCellsPosition {
     AlongTheEdges,
     AtTheBeginning,
-    AtTheEnd
+    AtTheEnd,
+    /// <summary>
+    /// Outright layouts that show the symbol (SpreadNuggetLayout); the table lists no empty cell for it.
+    /// </summary>
+    EmptyTopCell
   }
 }
