@@ -8,21 +8,35 @@ namespace SupportTools.Tests.Common
     using QUAREVIA.ICSupportTools.Common;
 
     /// <summary>
-    /// Paths and quarevia.ini of the support tools. The folders and the ini file are found through
-    /// the host's PathFinder (its native PFDll.dll, from the installation beside quarevia.exe), which
-    /// this machine does not have; what runs here is the macro expansion of the customer-experience
-    /// paths and the refusal when no installation is found.
+    /// Paths and quarevia.ini of the support tools. bin/ is the client's bin folder here (the
+    /// quarevia.exe placeholder beside the programs); the folders are found through the host's
+    /// PathFinder (PFDll.dll, the stand-in stubs/PathFinder, which reads bin/roaming.ini), and they
+    /// are the host stand-in's (bin/HostStandIn/).
     /// </summary>
     [TestFixture]
     public class SupportToolsPathsTests
     {
         [Test]
-        public void PathMacroOfAClientThatIsNotRunningExpandsToNothing()
+        public void ClientFoldersAndSettingsAreFoundThroughThePathFinder()
         {
-            CustExpMacroInterpreter interpreter = new CustExpMacroInterpreter();
+            string hostFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HostStandIn");
 
-            Assert.AreEqual("/logs/*.log", interpreter.EvaluateString("$(ZallabexPathFinder.log)/logs/*.log"));
-            Assert.AreEqual("$(Unknown.log)", interpreter.EvaluateString("$(Unknown.log)"));
+            Assert.AreEqual(Path.GetFullPath(Path.Combine(hostFolder, "Log")), Path.GetFullPath(ICUtil.GetZallabexLogPath()).TrimEnd(Path.DirectorySeparatorChar));
+            Assert.AreEqual(Path.GetFullPath(Path.Combine(hostFolder, "Private")), Path.GetFullPath(ICUtil.GetZallabexPrivatePath()).TrimEnd(Path.DirectorySeparatorChar));
+            // quarevia.ini comes from the private folder the path finder names.
+            Assert.AreEqual("4711", ICUtil.GetSerialNumber());
+            Assert.AreEqual(Path.Combine(ICUtil.GetZallabexLogPath(), "x.log"),
+                            new CustExpMacroInterpreter().EvaluateString("$(ZallabexPathFinder.log)x.log"));
+        }
+
+        [Test]
+        public void UnknownPathValueIsAnErrorButExpandsToNothingInMacros()
+        {
+            ICUtil.GetZallabexBinPath();
+
+            Assert.Throws<FindZallabexPathException>(() => ZallabexPathFinder.GetRegistryValue("nosuchfolder"));
+            CollectionAssert.IsEmpty(new ZallabexPathFinder().GetMacroValues("nosuchfolder"));
+            Assert.AreEqual("$(Unknown.log)", new CustExpMacroInterpreter().EvaluateString("$(Unknown.log)"));
         }
 
         [Test]
@@ -31,20 +45,6 @@ namespace SupportTools.Tests.Common
             Assert.Throws<ArgumentException>(() => new ZallabexPropMacroInterpreter().GetMacroValues("QuareviaDataServerPort"));
             Assert.Throws<InvalidOperationException>(() => new QuareviaDataServerPathFinder().GetMacroValues("binroot"));
             Assert.Throws<ArgumentException>(() => new QuareviaDataServerPathFinder().GetMacroValues(string.Empty));
-        }
-
-        [Test]
-        public void IniValueCannotBeReadWithoutAnInstallation()
-        {
-            string programFolder = AppDomain.CurrentDomain.BaseDirectory;
-            Assume.That(!File.Exists(Path.Combine(programFolder, "quarevia.exe"))
-                        && !File.Exists(Path.Combine(Path.GetDirectoryName(programFolder.TrimEnd(Path.DirectorySeparatorChar)), "quarevia.exe"))
-                        && ICUtil.GetListOfKnownZallabexBinPaths().Count == 0,
-                        "An installation is found on this machine.");
-
-            InvalidOperationException exception = Assert.Throws<InvalidOperationException>(
-                () => ICUtil.GetQuareviaIniValue("PacUpdater", "LocationCount", "0"));
-            StringAssert.Contains("No known ZALLABEX", exception.Message);
         }
     }
 }
