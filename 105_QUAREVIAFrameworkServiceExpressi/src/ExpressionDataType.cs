@@ -108,5 +108,25 @@ namespace QUAREVIA.Framework.Service.ExpressionResolutionManagerContract
         /// Same as <see cref="SyntheticUds"/> (113 SymbolSpecification.IsSyntheticUds).
         /// </summary>
         UserDefinedSynthetic = SyntheticUds,
+
+        /// <summary>
+        /// Same as <see cref="Unresolvable"/> (032 SymbolSpecification, 040 TradingEntity).
+        /// </summary>
+        Unknown = Unresolvable,
+
+        /// <summary>
+        /// Exchange-listed spread (040 QuoteDispatcher description).
+        /// </summary>
+        Spread = 1 << 0x09,
+
+        /// <summary>
+        /// Spread of monthly options (032 TradingStateManager).
+        /// </summary>
+        OptionsMonthlySpreadExpression = 1 << 0x0a,
+
+        /// <summary>
+        /// Spread of weekly options (032 TradingStateManager).
+        /// </summary>
+        OptionsWeeklySpreadExpression = 1 << 0x0b,
     }
 }
