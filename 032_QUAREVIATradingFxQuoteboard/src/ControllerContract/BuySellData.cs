@@ -1,4 +1,5 @@
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract;
+using BuySellButton = QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton;
 
 namespace QUAREVIA.Trading.FxQuoteboard.ControllerContract
 {

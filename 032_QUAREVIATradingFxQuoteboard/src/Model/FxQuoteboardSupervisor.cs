@@ -17,6 +17,7 @@ using QUAREVIA.Market.Service.TradingComponentsContract.TradingStateProvider;
 using QUAREVIA.Trading.FxQuoteboard.Domain;
 using QUAREVIA.Trading.FxQuoteboard.Domain.Exception;
 using QUAREVIA.Trading.FxQuoteboard.ModelContract;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 
 namespace QUAREVIA.Trading.FxQuoteboard.Model
 {
