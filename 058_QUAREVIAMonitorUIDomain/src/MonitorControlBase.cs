@@ -403,16 +403,16 @@ namespace QUAREVIA.Monitor.UI.Domain {
 				case MonitorCommand.SizeColumnsToFit:
 					// These act on the whole control, so the request carries the MonitorControl
 					// context rather than a cell or header.
-					requestCommandExecution(command, MonitorContext.MonitorControl);
+					requestCommandExecution(command, MonitorContext.None);
 					return true;
 				case MonitorCommand.ColumnGroupButton:
-					requestCommandExecution(command, MonitorContext.ColumnHeader);
+					requestCommandExecution(command, MonitorContext.Header);
 					return true;
 				case MonitorCommand.AddCell:
-					requestCommandExecution(command, MonitorContext.MonitorCell);
+					requestCommandExecution(command, MonitorContext.Cell);
 					return true;
 				case MonitorCommand.MonitorCellProperties:
-					requestCommandExecution(command, MonitorContext.MonitorCell);
+					requestCommandExecution(command, MonitorContext.Cell);
 					return true;
 				case MonitorCommand.SwitchInstrument:
 					requestCommandExecution(command, MonitorContext.None);

@@ -35,7 +35,7 @@ namespace QUAREVIA.Monitor.UI.Domain {
 		/// These defaults match the values Reset restores; a change here needs the same change in
 		/// Reset.
 		/// </summary>
-		private FontSize _fontSize = FontSize.Average;
+		private FontSize _fontSize = FontSize.Medium;
 		/// <summary>
 		/// Left at the enum default until Reset or Assign sets it; Reset uses DEFAULT_BUTTON_STYLE.
 		/// </summary>
@@ -163,7 +163,7 @@ namespace QUAREVIA.Monitor.UI.Domain {
 			_watchListStyle.Reset();
 			_colorPickerStyle.Reset();
 
-			FontSize = FontSize.Average;
+			FontSize = FontSize.Medium;
 			ButtonStyle = DEFAULT_BUTTON_STYLE;
 			UseHighContrastTextColoring = true;
 			EndEdit(true);

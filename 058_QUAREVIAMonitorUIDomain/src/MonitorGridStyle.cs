@@ -608,7 +608,7 @@ namespace QUAREVIA.Monitor.UI.Domain
 			// Checks run in priority order: a failed resolve wins over delayed, delayed over
 			// end-of-day, end-of-day over synthetic. A symbol matching none of them gets default
 			// colors.
-			if (symbolSpecification.ResolveState == ResolveState.Failed)
+			if (symbolSpecification.ResolveState == ResolveState.Unresolved)
 			{
 				result.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorSymbolUnknownBackColor);
 				result.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorSymbolUnknownForeColor);
@@ -648,22 +648,22 @@ namespace QUAREVIA.Monitor.UI.Domain
 
 			// Sign-based coloring is also the fallback when the aggressive side is Unknown, so
 			// ByAggressiveSide mode still colors trades whose side could not be determined.
-			if (TradeColoringMode == TradeColoringMode.BySign || priceDisplayHint.AggressiveTradeSide == TradeSide.Unknown)
+			if (TradeColoringMode == TradeColoringMode.BySign || priceDisplayHint.AggressiveTradeSide == TradeSide.Undefined)
 			{
 				// Coloring by sign.
 				switch (priceDisplayHint.TradeChangeType)
 				{
-					case TradeChangeType.TickDown:
+					case TradeChangeType.Down:
 						basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorTickDownBackColor);
 						basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorTickDownForeColor);
 						break;
 
-					case TradeChangeType.TickUp:
+					case TradeChangeType.Up:
 						basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorTickUpBackColor);
 						basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorTickUpForeColor);
 						break;
 
-					case TradeChangeType.TickUnchanged:
+					case TradeChangeType.Flat:
 						basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorTickUnchBackColor);
 						basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorTickUnchForeColor);
 						break;
@@ -674,12 +674,12 @@ namespace QUAREVIA.Monitor.UI.Domain
 				// Coloring by aggressive side.
 				switch (priceDisplayHint.AggressiveTradeSide)
 				{
-					case TradeSide.Bid:
+					case TradeSide.Buy:
 						basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorAggressiveBidBackColor);
 						basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorAggressiveBidForeColor);
 						break;
 
-					case TradeSide.Ask:
+					case TradeSide.Sell:
 						basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorAggressiveAskBackColor);
 						basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorAggressiveAskForeColor);
 						break;
@@ -700,17 +700,17 @@ namespace QUAREVIA.Monitor.UI.Domain
 
 			switch (netChangeType)
 			{
-				case NetChangeType.Down:
+				case NetChangeType.Negative:
 					basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorPriceDownBackColor);
 					basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorPriceDownForeColor);
 					break;
 
-				case NetChangeType.Up:
+				case NetChangeType.Positive:
 					basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorPriceUpBackColor);
 					basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorPriceUpForeColor);
 					break;
 
-				case NetChangeType.Unchanged:
+				case NetChangeType.Flat:
 					basicColors.BackColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorPriceUnchBackColor);
 					basicColors.ForeColor = _systemWideColorsStyle.GetValue(SystemWideColors.MonitorPriceUnchForeColor);
 					break;

@@ -46,7 +46,7 @@ namespace QUAREVIA.Monitor.UI.Domain
 		/// Kept in step with the divider colour; the HeaderDividerColor setter recalculates it, so
 		/// it has no setter of its own.
 		/// </summary>
-		private Color _headerDividerShadowColor = DefaultHeaderDividerColor.GetShadowColor();
+		private Color _headerDividerShadowColor = ColorUtilities.GetShadowColor(DefaultHeaderDividerColor);
 		private Color _headerDividerColor = DefaultHeaderDividerColor;
 
 		private Color _textColor = DefaultTextColor;
@@ -115,7 +115,7 @@ namespace QUAREVIA.Monitor.UI.Domain
 			{
 				// The shadow colour is set before UpdateProperty so any change notification sees a
 				// matching pair.
-				_headerDividerShadowColor = value.GetShadowColor();
+				_headerDividerShadowColor = ColorUtilities.GetShadowColor(value);
 				UpdateProperty(ref _headerDividerColor, value);
 			}
 		}

@@ -7,6 +7,7 @@ namespace QUAREVIA.Monitor.Domain.Data
     {
         None,
         Day,
-        Session
+        Session,
+        Current
     }
 }

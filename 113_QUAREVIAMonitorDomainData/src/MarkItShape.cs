@@ -43,6 +43,16 @@ namespace QUAREVIA.Monitor.Domain.Data
         Line,
         LetterR,
         Text,
-        Null
+        Null,
+        UpArrowTop,
+        DownArrowTop,
+        LeftArrowTop,
+        RightArrowTop,
+        UpRightArrowTop,
+        DownRightArrowTop,
+        LeftTgtMktBack,
+        LeftTgtMktFront,
+        RightTgtMktFront,
+        RightTgtMktFrontBack
     }
 }

@@ -18,6 +18,13 @@ namespace QUAREVIA.Monitor.Domain.Data
         NotEnabled,
         Available,
         Undefined,
-        FormulaEvalProcessing
+        FormulaEvalProcessing,
+        DataInProgress,
+        NewCellWithUnavailableData,
+        NewCellWithUnavailableDataClearOldDataValue,
+        CellWithUnavailableData,
+        CellHolderSymbolDoesNotExist,
+        CellHolderConfigurationIsIncompleteOrInvalid,
+        CellHolderFilterFailed
     }
 }

@@ -6,6 +6,7 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.BasicFormatting
   public enum FontSize : byte
   {
     ExtraSmall = 0,    
+    Smaller,
     Small,
     Medium,
     Large,

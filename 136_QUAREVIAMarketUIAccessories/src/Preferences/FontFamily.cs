@@ -6,6 +6,8 @@ namespace QUAREVIA.Market.UI.Accessories.Preferences
 	public enum FontFamily
 	{
 		Arial,
-		QuareviaSwiss
+		QuareviaSwiss,
+		Segoe,
+		Tabular
 	}
 }

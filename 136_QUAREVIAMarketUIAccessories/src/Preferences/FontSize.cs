@@ -6,6 +6,7 @@ namespace QUAREVIA.Market.UI.Accessories.Preferences
 	public enum FontSize : byte
 	{
 		ExtraSmall,
+		Smaller,
 		Small,
 		Medium,
 		Large,
