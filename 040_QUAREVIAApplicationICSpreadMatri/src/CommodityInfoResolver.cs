@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using SpreadMatrixLib;
+using QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers;
 
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
@@ -11,7 +12,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 	/// Resolves a commodity's tradable contracts asynchronously; pending requests are keyed by
 	/// provider request ID in two maps kept under one lock.
 	/// </summary>
-	internal sealed class CommodityInfoResolver : ICommodityInfoResolver, ICommodityInfoConsumer
+	internal sealed class CommodityInfoResolver : ICommodityInfoResolver, ICommodityInfoConsumer, System.IDisposable
 	{
 		private readonly IDictionary<int, CommodityInfo> _commodityInfos = new Dictionary<int, CommodityInfo>();
 		private readonly IDictionary<int, System.EventHandler<AsyncResolveEventArgs<CommodityInfo>>> _callbacks =

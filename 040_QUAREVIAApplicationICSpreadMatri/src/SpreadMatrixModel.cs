@@ -59,7 +59,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 
             verifyCalendarStrategyType(calendarStrategyType);
 
-            PositionTrackingType = PositionTrackingType.PositionTrackingByDefault;
+            PositionTrackingType = PositionTrackingType.PositionLess;
 
             // HandleError reports the problem, and construction then continues. Later description
             // calls guard against the count on their own.
@@ -116,22 +116,22 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             // Both settings are reset and then rebuilt from all legs. The strongest setting wins:
             // by-position over by-fill over default, and open/close over close-spread over
             // default. With one leg by-fill and another by-position, the result is by-position.
-            this.PositionTrackingType = PositionTrackingType.PositionTrackingByDefault;
-            OpenCloseType = OpenCloseType.OpenCloseByDefault;
+            this.PositionTrackingType = PositionTrackingType.PositionLess;
+            OpenCloseType = OpenCloseType.None;
 
             foreach (var legInfo in _legInfos.Values)
             {
                 var rootSymbol = legInfo.RootSymbol;
                 var type = contractRootSettingsProvider.GetPositionTrackingType(rootSymbol);
-                if ((type == PositionTrackingType.PositionTrackingByFill && PositionTrackingType == PositionTrackingType.PositionTrackingByDefault)
-                    || type == PositionTrackingType.PositionTrackingByPosition)
+                if ((type == PositionTrackingType.Detailed && PositionTrackingType == PositionTrackingType.PositionLess)
+                    || type == PositionTrackingType.Position)
                 {
                     PositionTrackingType = type;
                 }
 
                 var openCloseType = contractRootSettingsProvider.GetOpenCloseType(rootSymbol);
-                if ((openCloseType == OpenCloseType.OpenCloseByCloseSpread && OpenCloseType == OpenCloseType.OpenCloseByDefault)
-                    || openCloseType == OpenCloseType.OpenCloseByOpenClose)
+                if ((openCloseType == OpenCloseType.Close && OpenCloseType == OpenCloseType.None)
+                    || openCloseType == OpenCloseType.Open)
                 {
                     OpenCloseType = openCloseType;
                 }
@@ -421,8 +421,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 Log.Info("[SpreadMatrixModel] New spread is created for '{0}': native name '{1}', synthetic formula '{2}', mixed name '{3}'.",
                               spreadIdentity, spreadDescription, syntheticSpreadDescription, mixedDescription);
 
-                spread.SyntheticQuoteDispatcher.TradingPermissions = _syntheticTradingPermissions;
-                var nativeSpreadQuote = spread.NativeQuoteDispatcher;
+                ((ITradingEntity)spread).SyntheticQuoteDispatcher.TradingPermissions = _syntheticTradingPermissions;
+                var nativeSpreadQuote = ((ITradingEntity)spread).NativeQuoteDispatcher;
                 // This uses the provider directly, so it assumes a trading enablements provider
                 // was injected before the first spread is requested.
                 nativeSpreadQuote.TradingPermissions = _tradingEnablementsProvider.GetTradingPermissions(nativeSpreadQuote.Symbol);
@@ -1180,7 +1180,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                     ISpreadFormulaConvention sfcData = createSFC(spreadLegs);
                     if (sfcData != null)
                     {
-                        description = sfcData.GetFormula(SpreadFormulaType.ShortCommonNotation, customFormatterStudyStr: null);
+                        description = sfcData.GetFormula(SpreadFormulaType.ShortCommonNotation, applyOperatorFunction: null);
                         return true;
                     }
                     break;

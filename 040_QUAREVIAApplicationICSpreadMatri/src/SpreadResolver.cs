@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -284,7 +285,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             if (_commodityInfos.Count != 1)
                 return SpreadStrategyType.Calendar;
 
-            string[] allStrategies = _commodityInfos.Values.GetTheFirstComeAcrossElement().AllNativeStrategiesSuffixes;
+            string[] allStrategies = _commodityInfos.Values.GetTheFirstComeAcrossElement().AllNativeStrategiesSuffixes.ToArray();
 
             foreach (string strategySuffix in allStrategies)
             {

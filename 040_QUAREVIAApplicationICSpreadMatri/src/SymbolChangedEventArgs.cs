@@ -19,6 +19,14 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
         public readonly Guid   QFormulaGuid;
 
         /// <summary>
+        /// Descriptions and proposed symbol only, while the resolution is still pending.
+        /// </summary>
+        public SymbolChangedEventArgs(String longDescription, String shortDescription, String proposedSymbol)
+            : this(longDescription, shortDescription, proposedSymbol, null, null, null, Guid.Empty, null)
+        {
+        }
+
+        /// <summary>
         /// Each null string is replaced with String.Empty, so handlers can read the fields without
         /// null checks.
         /// </summary>

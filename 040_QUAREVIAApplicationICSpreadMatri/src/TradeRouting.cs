@@ -8,6 +8,8 @@ using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using SpreadMatrixLib;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
 using OrderSide = QUAREVIA.Market.Model.SpreadMatrixContract.OrderSide;
+using ILimitExecutionPattern = QUAREVIA.Market.Model.SpreadMatrixContract.ILimitExecutionPattern;
+using OrderType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderType;
 
 namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 {
@@ -234,7 +236,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 if (newOrderSize == null && newOrderPrice == null)
                     throw new InvalidOperationException("Neither order's size nor price are requested to be modified.");
 
-                var modificationData = new OrderModificationData(newOrderSize, newOrderPrice, OrderModificationInterfaceId.ExternalApiApplication1);
+                var modificationData = new OrderModificationData(newOrderSize, newOrderPrice, OrderModificationInterfaceId.SpreadMatrixStackedPopupKeyboard);
 
                 _ordPosTrkAdapter.OrderManagementProvider.ModifyOrder(order.Symbol, modificationData, order, positionSizes);
             }
@@ -283,7 +285,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 if (_ordPosTrkUtility.CanOrderBeCancelled(order))
                 {
                     var cancelOrderInstruction = _ordPosTrkUtility.GetCancelOrderInstruction(order, invertCancellationInstruction);
-                    _ordPosTrkAdapter.OrderManagementProvider.CancelOrder(order, cancelOrderInstruction, OrderCancellationInterfaceId.ExternalApiApplication1);
+                    _ordPosTrkAdapter.OrderManagementProvider.CancelOrder(order, cancelOrderInstruction, OrderCancellationInterfaceId.SpreadMatrixStackedPopupXButton);
                 }
             }
             catch (OrdPosTrkException exc)
@@ -369,13 +371,13 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 case OrderFillEffect.Close:
                     return SpreadMatrixLib.eOMPositionAction.emClose;
 
-                case OrderFillEffect.CloseOpen:
+                case OrderFillEffect.Reversal:
                     return SpreadMatrixLib.eOMPositionAction.emCloseOpen;
 
                 case OrderFillEffect.OpenClose:
                     return SpreadMatrixLib.eOMPositionAction.emOpenClose;
 
-                case OrderFillEffect.AutoDetect:
+                case OrderFillEffect.Automatic:
                     return SpreadMatrixLib.eOMPositionAction.emAutoDetect;
             }
 

@@ -21,6 +21,7 @@ using QUAREVIA.Market.Service.TradingComponentsContract.OrderProvider;
 using QUAREVIA.Market.Service.TradingComponentsContract.PriceProvider;
 using QUAREVIA.Market.Service.TradingComponentsContract.TickSizeProvider;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility;
+using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 {

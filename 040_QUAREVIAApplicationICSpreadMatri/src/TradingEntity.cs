@@ -7,6 +7,7 @@ using QUAREVIA.Framework.Service.ExpressionResolutionManagerContract;
 using QUAREVIA.Market.Model.SpreadMatrixContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using ITradingAccountProvider = QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ITradingAccountProvider;
+using ResolvedExpressionDataExpressionType = QUAREVIA.Framework.Service.ExpressionResolutionManagerContract.ExpressionDataType;
 
 namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 {
@@ -77,7 +78,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             }
             // Only outrights track positions; a spread's trading data dispatchers always get None,
             // whatever was passed in.
-            PositionTrackingType positionTrackingParam = _type == TradingEntityType.Outright ? positionTrackingType : PositionTrackingType.None;
+            PositionTrackingType positionTrackingParam = _type == TradingEntityType.Outright ? positionTrackingType : PositionTrackingType.PositionLess;
             _nativeTradingDataDispatcher = createTradingDataDispatcher(injector, positionTrackingParam, synchInvoke);
             _syntheticTradingDataDispatcher = createTradingDataDispatcher(injector, positionTrackingParam, synchInvoke);
 

@@ -16,6 +16,7 @@ using SpreadMatrixLib;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using ILimitExecutionPattern = QUAREVIA.Market.Model.SpreadMatrixContract.ILimitExecutionPattern;
 
 namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers
 {

@@ -36,6 +36,14 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.InstrumentDescriptionContr
         /// <summary>
         /// Value of the node is string, containing suffixes for Option and IL strategies located at the end of the strategy name.
         /// </summary>
-        StrategySuffix = 8
+        StrategySuffix = 8,
+        /// <summary>
+        /// Native spread name with dollar and coin parts (SpreadMatrixModel).
+        /// </summary>
+        SncWithDollarsAndCoins = 9,
+        /// <summary>
+        /// Full native spread name with dollar and coin parts (SpreadMatrixModel).
+        /// </summary>
+        FullSncWithDollarsAndCoins = 10
     }
 }

@@ -6,6 +6,10 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.InstrumentDescriptionContr
     public enum SpreadFormulaType
     {
         ExtendedNotation,
-        ShortCommonNotation
+        ShortCommonNotation,
+        /// <summary>
+        /// Common notation with every contract in full (SpreadMatrixModel).
+        /// </summary>
+        FullCommonNotation
     }
 }

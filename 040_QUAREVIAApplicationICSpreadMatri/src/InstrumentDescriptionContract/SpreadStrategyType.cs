@@ -17,6 +17,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.InstrumentDescriptionContr
         // Butterfly strategy type
         Butterfly,
         // Condor strategy type
-        Condor
+        Condor,
+        // Calendar of legs in the same currency (SpreadMatrixModel)
+        CalendarSameCurrency
     }
 }
