@@ -72,6 +72,14 @@ namespace QUAREVIA.ICSupportTools.Common
         CQGPC_IT_IMPORT_PACS_FROM_QUEUE_DIR = 0x11F8,
 
         /// <summary>
+        /// Asks the support process (cqgsp) to start the file manager's export/import module with
+        /// the command line in the data; sent by the export/import manager (085
+        /// ExportImportManager.startFileManager). The header that numbers the messages is not
+        /// here: the value is the next free one after the PAC import messages.
+        /// </summary>
+        StartExportImportModule = 0x11F9,
+
+        /// <summary>
         /// Message for ZALLABEXHelper. It is used to create new QUAREVIA Live Chat session.
         /// </summary>
         CQGPC_IT_IM_LIVE_CHAT = 0x11DB

@@ -450,6 +450,16 @@ namespace QUAREVIA.ICSupportTools.ExportImport
             _dioFacadeProxy.RemoveOldPacVersions(pacName);
         }
 
+        /// <summary>
+        /// Opens a page in QUAREVIA IC: the call is posted to the application's thread and not
+        /// waited for.
+        /// </summary>
+        /// <param name="pageId">Id of the page component.</param>
+        public void OpenPageInZallabexAsync(Guid pageId)
+        {
+            _synchronizeInvoke.BeginInvoke(new Action<Guid>(_dioFacadeProxy.OpenPage), new object[] { pageId });
+        }
+
         #endregion //Methods
     }
 }

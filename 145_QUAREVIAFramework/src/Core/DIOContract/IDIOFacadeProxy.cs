@@ -70,5 +70,8 @@ namespace QUAREVIA.Framework.Core.DIOContract
 
         /// <summary>Removes the older imported versions of a PAC.</summary>
         void RemoveOldPacVersions(string pacName);
+
+        /// <summary>Opens a page (a saved page component) in the application.</summary>
+        void OpenPage(Guid pageId);
     }
 }
