@@ -53,6 +53,7 @@ namespace QUAREVIA.Monitor.Domain.Data
         LeftTgtMktBack,
         LeftTgtMktFront,
         RightTgtMktFront,
-        RightTgtMktFrontBack
+        RightTgtMktFrontBack,
+        Rectangle
     }
 }

@@ -25,6 +25,15 @@ namespace QUAREVIA.Monitor.Domain.Data
         CellWithUnavailableData,
         CellHolderSymbolDoesNotExist,
         CellHolderConfigurationIsIncompleteOrInvalid,
-        CellHolderFilterFailed
+        CellHolderFilterFailed,
+        None,
+        OK,
+        ErrorAlerted,
+        Acknowledged,
+        ActiveOutput,
+        DataWaitRequest,
+        DataWaitSuccess,
+        DataWaitError,
+        DataWarningNoData
     }
 }

@@ -8,6 +8,10 @@ namespace QUAREVIA.Monitor.Domain.Data
         InRange,
         NewHigh,
         NewLow,
-        Open
+        Open,
+        Undefined,
+        Upward,
+        Downward,
+        Unchanged
     }
 }

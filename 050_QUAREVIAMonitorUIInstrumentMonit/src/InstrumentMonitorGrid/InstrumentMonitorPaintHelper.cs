@@ -6,7 +6,6 @@ using QUAREVIA.Framework.UI.Controls;
 using QUAREVIA.Framework.UI.Controls.Table.TreeList;
 using QUAREVIA.Framework.UI.Controls.Utility;
 using QUAREVIA.Framework.UI.Controls.Utility.Thermometer;
-using QUAREVIA.Market.Service.VisualParametersContract.Processor;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.InstrumentMonitor.VirtualTable;
 using QUAREVIA.Monitor.UI.Domain;

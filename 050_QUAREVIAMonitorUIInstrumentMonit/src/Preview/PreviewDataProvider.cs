@@ -12,15 +12,15 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.Preview {
     /// previews.
     /// </summary>
     public static VirtualTable CreatePreviewVirtualTable() {
-      var vt = new VirtualTable { SymbolSpecification = SymbolSpecification.CreateInState("EP", ResolveState.Resolved) };
-      vt.ThermometerQuote = new ThermometerQuote { Current = 108400, Low = 108000, High = 109000, Open = 108000, NetChange = 1500, TickRange = TickRange.Down };
+      var vt = new VirtualTable { SymbolSpecification = SymbolSpecification.CreateInState("EP", ResolveState.Resolved, null, new System.Guid[0], 0, false) };
+      vt.ThermometerQuote = new ThermometerQuote { Current = 108400, Low = 108000, High = 109000, Open = 108000, NetChange = 1500, TickRange = TickRange.Downward };
       vt.AddColumns(3);
       initializeColumnHeader(vt.GetColumn(0), "Bar, 1 Min");
       initializeColumnHeader(vt.GetColumn(1), "Bar, 5 Min");
       initializeColumnHeader(vt.GetColumn(2), "Bar, 30 Min");
       // The row added here is fetched back as row 0, so the study row must be added before any
       // other rows.
-      vt.AddRootWithChildRows();
+      vt.AddRootWithChildRows(0, false);
       var x = vt.GetRow(0);
       initializeRowHeader(x, "RSI:RSI(9)", "RSI:RSI", Color.Red);
       // The 1 Min cell gets empty text but keeps the active-output status, so the preview shows an

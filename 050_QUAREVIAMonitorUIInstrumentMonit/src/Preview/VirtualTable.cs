@@ -489,7 +489,7 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.Preview
                     sessionOpenTime = _random.Next(1, 60);
 
                 SymbolSpecification = SymbolSpecification.CreateInState(SYMBOL,
-                    ResolveState.Resolving, null, null, sessionOpenTime, false);
+                    ResolveState.InProgress, null, null, sessionOpenTime, false);
             }
         }
         #endregion
@@ -632,9 +632,9 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.Preview
             // A single draw picks one of the four tick ranges, each with a one-in-four chance.
             var nextDouble = _random.NextDouble();
             if (nextDouble < 0.25)
-                _thermometerQuote.TickRange = TickRange.Up;
+                _thermometerQuote.TickRange = TickRange.Upward;
             else if (nextDouble < 0.5)
-                _thermometerQuote.TickRange = TickRange.Down;
+                _thermometerQuote.TickRange = TickRange.Downward;
             else if (nextDouble < 0.75)
                 _thermometerQuote.TickRange = TickRange.Unchanged;
             else

@@ -10,7 +10,6 @@ using QUAREVIA.Framework.UI.Controls.ToolTip.CustomControls;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.InstrumentMonitor.VirtualTable;
 using QUAREVIA.Monitor.Service.Resources;
 using QUAREVIA.Monitor.UI.Domain;
-using QUAREVIA.Monitor.UI.InstrumentMonitor.VirtualTable;
 
 namespace QUAREVIA.Monitor.UI.InstrumentMonitor.ToolTip
 {
