@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QUAREVIA.Framework.Core.Utility;
 
 using QUAREVIA.Market.Model.SpreadMatrixContract;
@@ -66,7 +67,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
             }
             // Both is skipped, so this never yields a key with Both, although the constructor
             // accepts one. With N states, each non-Common scheme yields N - 1 keys.
-            foreach (WorkingOrdersState state in Enum.GetValues(typeof(WorkingOrdersState)))
+            // Aliased members (None, Empty, ...) share a value with another member, so each value is taken once.
+            foreach (WorkingOrdersState state in Enum.GetValues(typeof(WorkingOrdersState)).Cast<WorkingOrdersState>().Distinct())
             {
                 if (state != WorkingOrdersState.Both)
                 {

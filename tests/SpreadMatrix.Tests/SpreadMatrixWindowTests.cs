@@ -1,0 +1,91 @@
+using System;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using NUnit.Framework;
+using QUAREVIA.Market.Model.SpreadMatrixContract;
+using QUAREVIA.Market.UI.Widget.SpreadMatrix;
+using QUAREVIA.Market.UI.Widget.SpreadMatrix.Preview;
+
+namespace SpreadMatrix.Tests
+{
+    /// <summary>
+    /// The spread matrix window (133) shows the calendar spreads of a symbol in a table, fed
+    /// through its own model interfaces.
+    /// </summary>
+    [TestFixture, Apartment(ApartmentState.STA)]
+    public class SpreadMatrixWindowTests
+    {
+        [Test]
+        public void WindowShowsTheCalendarSpreadsOfTheSymbol()
+        {
+            // Windows-only calls (Win32.GetKeyState on focus) have no entry point under Mono; any
+            // other exception raised while the window runs fails the test.
+            var errors = new System.Collections.Generic.List<Exception>();
+            ThreadExceptionEventHandler onError = (sender, e) =>
+            {
+                if (!(e.Exception is EntryPointNotFoundException))
+                {
+                    errors.Add(e.Exception);
+                }
+            };
+            Application.ThreadException += onError;
+            ISpreadMatrixModel model = MockSpreadResolver.CreateSampleModel(SpreadMatrixViewType.Table);
+            using (var form = new Form { Text = "Spread Matrix", ClientSize = new Size(640, 420), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) })
+            using (var control = new SpreadMatrixControl(SpreadMatrixViewType.Table, null, null, null, null, null, new MockTradingStateProvider()))
+            {
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                control.InitializePreview(SpreadMatrixViewType.Table, model);
+                form.Show();
+                pump(TimeSpan.FromSeconds(2));
+
+                string shot = Environment.GetEnvironmentVariable("SPREADMATRIX_SCREENSHOT_CMD");
+                if (!string.IsNullOrEmpty(shot))
+                {
+                    System.Diagnostics.Process.Start("/bin/sh", "-c \"" + shot + "\"").WaitForExit();
+                }
+                using (var bitmap = new Bitmap(form.ClientSize.Width, form.ClientSize.Height))
+                {
+                    using (Graphics g = Graphics.FromImage(bitmap))
+                    {
+                        control.Draw(new PaintEventArgs(g, new Rectangle(Point.Empty, bitmap.Size)));
+                    }
+                    string path = Environment.GetEnvironmentVariable("SPREADMATRIX_SCREENSHOT");
+                    if (!string.IsNullOrEmpty(path))
+                    {
+                        bitmap.Save(path);
+                    }
+                    Assert.Greater(countColours(bitmap), 3, "the table draws headers and cells");
+                }
+                Assert.AreEqual(SpreadMatrixViewType.Table, control.ViewType);
+                Assert.AreEqual("CLE", model.CommoditySymbols[0]);
+            }
+            Application.ThreadException -= onError;
+            Assert.IsEmpty(errors, string.Join("\n", errors));
+        }
+
+        private static void pump(TimeSpan time)
+        {
+            DateTime end = DateTime.Now + time;
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        private static int countColours(Bitmap bitmap)
+        {
+            var colours = new System.Collections.Generic.HashSet<int>();
+            for (int x = 0; x < bitmap.Width; x += 3)
+            {
+                for (int y = 0; y < bitmap.Height; y += 3)
+                {
+                    colours.Add(bitmap.GetPixel(x, y).ToArgb());
+                }
+            }
+            return colours.Count;
+        }
+    }
+}
