@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.TimeContract;
+using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Framework.Service.CdpClientContract.LabelList;
 using QUAREVIA.Framework.Service.MetricsContract;
@@ -134,6 +135,28 @@ namespace Monitor.Tests
 
             Assert.AreEqual(4321.5, output.Value.Value);
             CollectionAssert.Contains(_cdp.Labels.DataRequests.Last(), "LASTTRADE");
+        }
+
+        [Test]
+        public void SavedLabels_AreRestoredWithTheirOutputs()
+        {
+            _metaData.IsMetaDataReady = true;
+            LabelSupervisor saved = createSupervisor();
+            LabelId labelId = saved.AddLabel(VolumeLabel);
+            var writer = new BitWriter();
+            saved.Serialize(writer);
+
+            LabelSupervisor restored = createSupervisor();
+            restored.SetLabelsEnablement(true);
+            SymbolId symbolId = _symbols.Add("EP", ResolveState.Resolved);
+            restored.Deserialize(new BitReader(writer.Bytes));
+            restored.AddSymbol(symbolId);
+
+            CollectionAssert.AreEqual(new[] { labelId }, restored.GetLabelIds());
+            Assert.AreEqual(VolumeLabel, restored.GetLabelTypeId(labelId));
+            ISubscribableValueOutput<double> output = restored.GetLabelOutput<double>(symbolId, labelId);
+            output.Subscribe();
+            Assert.AreEqual(1200.0, output.Value.Value);
         }
 
         /// <summary>Column metadata: one label per label type and quote mode.</summary>
