@@ -9,14 +9,14 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Ascending,
         Descending,
 
-        /// <summary>Desc (128 Observers).</summary>
-        Desc,
+        /// <summary>Same as Descending (128 Observers).</summary>
+        Desc = Descending,
 
-        /// <summary>None (128 OrdPosTrkUtil).</summary>
-        None,
+        /// <summary>Same as Undefined (128 OrdPosTrkUtil).</summary>
+        None = Undefined,
 
-        /// <summary>Not defined (128 OrderQueryObserver).</summary>
-        NotDefined,
+        /// <summary>Same as Undefined (128 OrderQueryObserver).</summary>
+        NotDefined = Undefined,
 
         /// <summary>SO_ASCENDING (002 AlgoOrderMonitorController; same value as the named member).</summary>
         SO_ASCENDING = Ascending,
