@@ -31,7 +31,7 @@ using DevExpress.XtraGrid.Drawing;
 using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using GridControl=QUAREVIA.Monitor.UI.PortfolioMonitor.GridControl;
+using GridControl=QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.GridControl;
 using GridView=QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.CustomPaint.GridView;
 using ButtonState=QUAREVIA.Framework.UI.Controls.Button.ButtonState;
 
@@ -418,7 +418,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 			{
 				var detailedDomButtonImage = GridControl.GetOrCreateDetailedDomButtonImage(helperAppearanceObject.GetForeColor());
 				var isButtonPressed = GridControl.IsDetailedDomButtonPressed(e.EditorButtonObjectInfoArgs.Button, e.CellValue);
-				DrawButtonImage(editorButtonObjectInfoArgs, helperAppearanceObject, properties, isButtonPressed, detailedDomButtonImage);
+				DrawButtonImage(editorButtonObjectInfoArgs, helperAppearanceObject, properties, isButtonPressed, detailedDomButtonImage, true);
 				e.ToDrawButton = false;
 			}
 			else if (GridControl.IsDomCompressionModeButton(e.EditorButtonObjectInfoArgs.Button))

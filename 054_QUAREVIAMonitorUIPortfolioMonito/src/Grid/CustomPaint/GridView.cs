@@ -16,7 +16,7 @@ public class GridView : ThemedBandedGridView
 		/// Initializes an instance of the <see cref="GridView"/> class
 		/// </summary>
 		/// <param name="grid">The grid, containing new view</param>
-		public GridView(GridControl grid)
+		public GridView(DevExpress.XtraGrid.GridControl grid)
 			: base(grid)
 		{
 		}
