@@ -24,7 +24,6 @@ using QUAREVIA.Framework.UI.SymbolEntryIC.SymbolAutosuggest;
 using QUAREVIA.Market.Service.ColumnManagerContract;
 using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 using QUAREVIA.Market.Service.LabelComponents;
-using QUAREVIA.Market.Service.LabelComponents.LabelSpecification;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.StudyEngineContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.AggregatingPositionProvider;
