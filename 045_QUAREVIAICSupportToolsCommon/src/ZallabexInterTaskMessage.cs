@@ -80,6 +80,13 @@ namespace QUAREVIA.ICSupportTools.Common
         StartExportImportModule = 0x11F9,
 
         /// <summary>
+        /// Tells ZALLABEX that the PAC updater replaced PAC files with newer ones; broadcast by
+        /// the PAC updater (007 PacUpdater) after an update. The value, like the one above, is
+        /// the next free one.
+        /// </summary>
+        PacWasUpdated = 0x11FA,
+
+        /// <summary>
         /// Message for ZALLABEXHelper. It is used to create new QUAREVIA Live Chat session.
         /// </summary>
         CQGPC_IT_IM_LIVE_CHAT = 0x11DB

@@ -12,6 +12,14 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Import
 		{
 		}
 
+		/// <summary>
+		/// Shows the given package file on the first page; called while the wizard is on it.
+		/// </summary>
+		public void SetPacFilePath(string pacFilePath)
+		{
+			((SpecifyPacFileState)State).SetPacFilePath(pacFilePath);
+		}
+
 		protected override WizardState GetStartState()
 		{
 			return new SpecifyPacFileState(this);

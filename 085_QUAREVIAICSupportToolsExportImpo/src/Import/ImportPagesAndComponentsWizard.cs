@@ -31,6 +31,14 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Import
 		}
 
 		/// <summary>
+		/// Sets the package file to import.
+		/// </summary>
+		public void SetPacFilePath(string pacFilePath)
+		{
+			_manager.SetPacFilePath(pacFilePath);
+		}
+
+		/// <summary>
 		/// Moves the manager with the page; a refused move cancels the page change.
 		/// </summary>
 		protected override void OnCurrentPageChanging(WizardCurrentPageChangingEventArgs args)

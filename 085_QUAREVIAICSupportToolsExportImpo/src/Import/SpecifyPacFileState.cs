@@ -85,6 +85,15 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Import
 		}
 
 		/// <summary>
+		/// Shows the given package file on the page instead of the folder of the last imported
+		/// package.
+		/// </summary>
+		public void SetPacFilePath(string pacFilePath)
+		{
+			((SpecifyPacFilePageControl)GetCurrentPageControl()).PacFilePath = pacFilePath;
+		}
+
+		/// <summary>
 		/// The page starts at the folder of the last imported package.
 		/// </summary>
 		protected override void OnInitializePageControlInternal(WizardPageControl pageControl)
