@@ -52,6 +52,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
             Controls.Add(_toolBar);
             ResumeLayout(false);
 
+            _style.ApplyColorTheme(_preferencesTable.GetPreference<EColorTheme>(PreferencesKey.ColorTheme));
             _preferencesTable.Changed += preferencesTable_Changed;
             createView(viewType);
             updateToolBarVisibility();
@@ -379,6 +380,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 
         private void preferencesTable_Changed(object sender, CumulativeEventArgs<PreferencesKey> e)
         {
+            // The matrix style (grid, headers, focus) follows the colour theme preference; the
+            // views apply the nugget part of it themselves.
+            if (e.ChangedKeys.Contains(PreferencesKey.ColorTheme))
+            {
+                _style.ApplyColorTheme(_preferencesTable.GetPreference<EColorTheme>(PreferencesKey.ColorTheme));
+            }
             updateToolBarVisibility();
         }
 

@@ -119,23 +119,31 @@ namespace QUAREVIA.Market.UI.Accessories.Contract
                     : (isNative ? ButtonFaceColorScheme.NativeBuy : ButtonFaceColorScheme.SyntheticBuy);
             }
             WorkingOrdersState ordersState = args.Nugget.GetWorkingOrdersState(concreteRegion);
-            Brush backBrush = drawingObjects.GetCellBackgroundBrush(scheme, ordersState);
-            Color backColor = backBrush is SolidBrush ? ((SolidBrush)backBrush).Color : Color.Empty;
-            Brush textBrush = drawingObjects.GetButtonTextBrush(backColor, false, isColored);
-            return new PriceCellDrawInfo(priceText, labelText, backBrush, textBrush);
+            // Orders not known yet paint like no orders.
+            if (ordersState == WorkingOrdersState.Unknown)
+            {
+                ordersState = WorkingOrdersState.NoOrders;
+            }
+            Color backColor = ((SolidBrush)drawingObjects.GetCellBackgroundBrush(scheme, ordersState)).Color;
+            Brush textBrush = isColored ? drawingObjects.GetButtonTextBrush(backColor, false, true) : drawingObjects.PriceBrush;
+            return new PriceCellDrawInfo(priceText, labelText, backColor, ((SolidBrush)textBrush).Color);
         }
 
         public void DrawPriceCellBackground(PriceVolumeTableDrawArgs args, PriceCellDrawInfo drawInfo)
         {
             UpdateLayout();
-            args.Graphics.FillRectangle(drawInfo.BackgroundBrush, _priceElement.LayoutRect);
+            Brush backBrush = args.NuggetStyle.DrawingObjects.GetBrush(drawInfo.BackColor);
+            if (backBrush != null)
+            {
+                args.Graphics.FillRectangle(backBrush, _priceElement.LayoutRect);
+            }
         }
 
         public void DrawPriceCell(PriceVolumeTableDrawArgs args, PriceCellDrawInfo drawInfo)
         {
             UpdateLayout();
             SpreadNuggetDrawingObjects drawingObjects = args.NuggetStyle.DrawingObjects;
-            _priceElement.DrawPrice(args.Graphics, drawingObjects.PriceFont, drawInfo.TextBrush, drawInfo.PriceText);
+            _priceElement.DrawPrice(args.Graphics, drawingObjects.PriceFont, drawingObjects.GetBrush(drawInfo.TextColor), drawInfo.PriceText);
             _priceElement.DrawLabel(args.Graphics, drawingObjects.PriceTypeLabelFont, drawingObjects.PriceTypeLabelBrush, drawInfo.LabelText);
         }
 
