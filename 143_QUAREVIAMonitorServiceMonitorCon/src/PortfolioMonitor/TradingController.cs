@@ -43,6 +43,8 @@ using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop;
 using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.StackedOrders;
 using QUAREVIA.Market.UI.AccessoriesContract;
 using QUAREVIA.Monitor.Domain.Data;
+using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
+using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 {

@@ -12,6 +12,7 @@ using QUAREVIA.Market.Service.VisualParametersContract.Filtering;
 using QUAREVIA.Market.Service.VisualParametersContract.MarketDepthColoring;
 
 using QUAREVIA.Monitor.Domain.Data;
+using Column = QUAREVIA.Market.Service.ColumnManagerContract.Column;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 {

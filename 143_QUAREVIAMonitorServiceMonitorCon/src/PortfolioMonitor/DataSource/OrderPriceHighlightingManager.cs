@@ -6,6 +6,7 @@ using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Model.TradingSupervisor;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
+using QUAREVIA.Monitor.Service.MonitorControllerContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.DragDrop;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View;

@@ -21,6 +21,7 @@ using QUAREVIA.Monitor.Service.MonitorControllerContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Filters;
+using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 {

@@ -11,6 +11,7 @@ using QUAREVIA.Monitor.Domain.Data.Services;
 using QUAREVIA.Monitor.Model.SymbolSupervisor;
 using QUAREVIA.Monitor.Model.TradingSupervisor;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
+using QUAREVIA.Monitor.Model.TradingSupervisor.Data;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource.NotificationStates;
 using NotificationType = QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource.NotificationType;

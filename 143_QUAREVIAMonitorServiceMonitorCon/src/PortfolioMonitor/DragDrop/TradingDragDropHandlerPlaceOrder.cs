@@ -19,6 +19,9 @@ using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.Resources;
 using TradingDragDropType = QUAREVIA.Market.Service.ColumnManagerContract.Column.TradingEntityType;
+using IPriceFormatter = QUAREVIA.Monitor.Model.Data.IPriceFormatter;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
+using PriceType = QUAREVIA.Framework.Domain.Data.PriceType;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
 {

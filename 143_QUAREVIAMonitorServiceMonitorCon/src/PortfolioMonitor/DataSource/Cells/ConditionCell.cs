@@ -8,6 +8,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 
     using QUAREVIA.Framework.Core.Utility;
 
+    using QUAREVIA.Market.Domain.Data;
     using QUAREVIA.Market.Service.StudyEngineContract;
     using QUAREVIA.Market.UI.StudyEngineUtility.ConditionImageProvider;
 

@@ -12,6 +12,7 @@ using QUAREVIA.Monitor.Service.Components;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View.ToolTip;
+using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource.Cells
 {

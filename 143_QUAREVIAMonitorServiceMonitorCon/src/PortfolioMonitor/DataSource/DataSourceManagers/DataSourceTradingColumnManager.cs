@@ -4,6 +4,7 @@ using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
+using ColumnType = QUAREVIA.Monitor.Domain.Data.ColumnType;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource.DataSourceManagers
 {

@@ -1,4 +1,4 @@
-namespace QUAREVIA.Monitor.Domain.Data.Alerts
+namespace QUAREVIA.Framework.UI.Utility
 {
     /// <summary>
     /// Holds nothing. Files import this namespace though it has no types; a namespace exists in
