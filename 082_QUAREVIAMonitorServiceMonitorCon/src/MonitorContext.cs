@@ -56,6 +56,54 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         EmptyInstrumentHeader = EmptyHeader | Instrument,
         EmptyIndicatorHeader = EmptyHeader | Indicator,
         EmptyChartHeader = EmptyHeader | Chart,
-        EmptyCell = Empty | Cell
+        EmptyCell = Empty | Cell,
+
+        // The instrument monitor's areas: a header or cell of a row (output or condition
+        // parameters), of a column, or of the whole table.
+        Row = 1 << 11,
+        Column = 1 << 12,
+        Parameters = 1 << 13,
+        Table = 1 << 14,
+        LayoutIsLocked = 1 << 15,
+        Undefined = None,
+        RegularRow = Row,
+        ConditionRow = Parameters,
+        RowHeader = Header | Row,
+        RowHeaderIndicator = RowHeader,
+        RowConditionHeader = Header | Parameters,
+        RowHeaderCondition = RowConditionHeader,
+        ColumnHeader = Header | Column,
+        ColumnHeaderIntersection = Header | Column | Row,
+        HeadersIntersection = Header | Column | Row | Parameters,
+        ColumnPanelHeader = Header | Table,
+        BlankColumnHeader = EmptyHeader | Column,
+        BlankArea = Empty | Table,
+        CellWithPeriodicOutput = Cell | Row,
+        CellWithCondition = Cell | Parameters,
+
+        // The instrument monitor's row selection: one or several rows, of outputs, conditions or both.
+        SelectedSingle = 1 << 16,
+        SelectedMultiple = 1 << 17,
+        SelectedOutput = 1 << 18,
+        SelectedCondition = 1 << 19,
+        SelectedMultipleOutput = SelectedSingle | SelectedMultiple | SelectedOutput,
+        SelectedMultipleCondition = SelectedSingle | SelectedMultiple | SelectedCondition,
+        SelectedMultipleIndicator = SelectedMultipleOutput | SelectedMultipleCondition,
+
+        // The instrument monitor's menu kinds, one for each area its menu is opened over.
+        MenuArea = 1 << 20,
+        InChartArea = MenuArea | (1u << 21),
+        HeaderArea = MenuArea | (2u << 21),
+        OutputLineSelected = MenuArea | (3u << 21),
+        ConditionLineSelected = MenuArea | (4u << 21),
+        OutputCellSelected = MenuArea | (5u << 21),
+        ConditionCellSelected = MenuArea | (6u << 21),
+        HeadersIntersectionArea = MenuArea | (7u << 21),
+        EditArea = MenuArea | (8u << 21),
+        AddAlertsHeaderArea = MenuArea | (9u << 21),
+        MultipleSelectionStudyColumnHeaderArea = MenuArea | (10u << 21),
+        MultipleSelectionConditionsHeaderArea = MenuArea | (11u << 21),
+        MultipleSelectionIndicatorHeaderArea = MenuArea | (12u << 21),
+        ColumnSizingSelected = MenuArea | (13u << 21)
     }
 }

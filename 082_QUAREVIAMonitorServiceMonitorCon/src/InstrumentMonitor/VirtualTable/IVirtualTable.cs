@@ -210,6 +210,24 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.InstrumentMonitor.V
         MenuIndicatorName,
         MenuIndicatorFullTitle,
         ChartCaption,
-        Symbol
+        Symbol,
+        ColumnBaseStudyName,
+        ColumnTitle,
+        ConditionFullRowName,
+        CurveNameOutput,
+        ImporterColumnName,
+        Indicator,
+        IndicatorFullTitle,
+        IndicatorName,
+        IndicatorTitle,
+        OutputFullRowName,
+        RowChildrenNamesList,
+        RowType,
+        StudyLineHeader,
+        StudyNameAndParameters,
+        StudyOutputName,
+        StudyTitle,
+        SymbolDisplaySymbol,
+        SymbolFullSymbol
     }
 }
