@@ -1102,7 +1102,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                                                                         ? new Func<string, string>(_legInfos[spreadLegs[0].Commodity].GetStudyString)
                                                                         : null;
                         description = sfcData.GetFormula(descriptionType == InstrumentDescriptionType.SpreadExpression
-                                                            ? SpreadFormulaType.FullCommonNotation
+                                                            ? SpreadFormulaType.ExtendedNotation
                                                             : SpreadFormulaType.ShortCommonNotation, customFormatterStudyStr);
                         return true;
                     }

@@ -6,10 +6,6 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.InstrumentDescriptionContr
     public enum SpreadFormulaType
     {
         ExtendedNotation,
-        ShortCommonNotation,
-        /// <summary>
-        /// Common notation with every contract in full (SpreadMatrixModel).
-        /// </summary>
-        FullCommonNotation
+        ShortCommonNotation
     }
 }
