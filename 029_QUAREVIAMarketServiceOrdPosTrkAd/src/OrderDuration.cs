@@ -28,41 +28,17 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// <summary>DTC (128 OrdPosTrkUtil).</summary>
         DTC,
 
-        /// <summary>Day (128 ContractAccountTradingPreferences, OrdPosTrkUtil).</summary>
-        Day,
-
         /// <summary>EO sess (128 OrdPosTrkUtil).</summary>
         EOSess,
-
-        /// <summary>FOK (128 OrdPosTrkUtil).</summary>
-        FOK,
-
-        /// <summary>Fill or kill (128 ContractAccountTradingPreferences).</summary>
-        FillOrKill,
 
         /// <summary>GTC_Futures (128 OrdPosTrkUtil).</summary>
         GTC_Futures,
 
-        /// <summary>GTC (128 OrdPosTrkUtil).</summary>
-        GTC,
-
         /// <summary>Good through crossing (128 ContractAccountTradingPreferences).</summary>
         GoodThroughCrossing,
 
-        /// <summary>Good till cancel (128 ContractAccountTradingPreferences).</summary>
-        GoodTillCancel,
-
-        /// <summary>Good till date (128 ContractAccountTradingPreferences).</summary>
-        GoodTillDate,
-
         /// <summary>Good till session (128 ContractAccountTradingPreferences).</summary>
         GoodTillSession,
-
-        /// <summary>IOC (128 OrdPosTrkUtil).</summary>
-        IOC,
-
-        /// <summary>Immediate or cancel (128 ContractAccountTradingPreferences).</summary>
-        ImmediateOrCancel,
 
         /// <summary>Opg (128 OrdPosTrkUtil).</summary>
         Opg,
@@ -72,5 +48,29 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Simple good till cancel (128 ContractAccountTradingPreferences).</summary>
         SimpleGoodTillCancel,
+
+        /// <summary>Same as DurationDay (128 ContractAccountTradingPreferences, OrdPosTrkUtil).</summary>
+        Day = DurationDay,
+
+        /// <summary>Same as DurationGtc (128 OrdPosTrkUtil).</summary>
+        GTC = DurationGtc,
+
+        /// <summary>Same as DurationGtc (128 ContractAccountTradingPreferences).</summary>
+        GoodTillCancel = DurationGtc,
+
+        /// <summary>Same as DurationFok (128 OrdPosTrkUtil).</summary>
+        FOK = DurationFok,
+
+        /// <summary>Same as DurationFok (128 ContractAccountTradingPreferences).</summary>
+        FillOrKill = DurationFok,
+
+        /// <summary>Same as DurationFak, immediate or cancel (128 OrdPosTrkUtil).</summary>
+        IOC = DurationFak,
+
+        /// <summary>Same as DurationFak (128 ContractAccountTradingPreferences).</summary>
+        ImmediateOrCancel = DurationFak,
+
+        /// <summary>Same as DurationGtd (128 ContractAccountTradingPreferences).</summary>
+        GoodTillDate = DurationGtd,
     }
 }
