@@ -35,7 +35,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         /// <summary>
         /// One calculator for each symbol and PriceType pair.
         /// </summary>
-        IContractCustomPriceCalculator GetPriceCalculator(SymbolId symbolId, Monitor.Service.MonitorController.PortfolioMonitor.DataSource.PriceType priceType);
+        IContractCustomPriceCalculator GetPriceCalculator(SymbolId symbolId, PriceType priceType);
         #endregion
 
         #region Assignment

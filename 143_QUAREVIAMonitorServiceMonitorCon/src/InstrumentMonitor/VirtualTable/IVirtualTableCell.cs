@@ -13,7 +13,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
     {
         IVirtualTableCellUI CellAsUI { get; }
 
-        IndicatorData? Indicator { get; set; }
+        IndicatorData Indicator { get; set; }
         bool IsCustomModified { get; set; }
 
         void UpdateCellData();

@@ -12,7 +12,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
         IVirtualTableRowUI RowAsUI { get; }
 
         bool IsCollapsed { get; }
-        IndicatorData? Indicator { get; }
+        IndicatorData Indicator { get; }
 
         int Index { get; }
         bool IsVisible { get; }

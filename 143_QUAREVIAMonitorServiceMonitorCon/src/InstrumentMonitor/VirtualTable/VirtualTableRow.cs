@@ -17,7 +17,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
     /// holding one cell per column. Equality and hashing go by the indicator, so two rows for equal
     /// indicators count as the same row.
     /// </summary>
-    internal sealed class VirtualTableRow : IVirtualTableRow
+    internal sealed class VirtualTableRow : IVirtualTableRow, IVirtualTableRowUI
     {
         #region Constants
 
