@@ -131,7 +131,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
         /// Runs the delegate through the grid's synchronizing object. Returns null, without running
         /// the delegate, when inactive or when the grid offers no synchronizing object.
         /// </summary>
-        internal IAsyncResult BeginInvoke(Delegate func, object[] args)
+        internal IAsyncResult BeginInvoke(Delegate func, params object[] args)
         {
             if ((_cellDragDrop != null) && (_cellDragDrop.SynchronizeInvoke != null))
                 return _cellDragDrop.SynchronizeInvoke.BeginInvoke(func, args);

@@ -119,7 +119,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
         {
             // The target is remembered so that the drop-target cell and the drag window can be
             // drawn.
-            _dropTarget = isValidDropTarget(dropTarget) ? dropTarget : null;
+            _dropTarget = this.isValidDropTarget(dropTarget) ? dropTarget : null;
 
             bool isValidDropTarget = true;
             if (_dropTarget != null && !canDropOrder(_dropTarget))

@@ -19,7 +19,7 @@ using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 using QUAREVIA.Monitor.Service.Resources;
 using TradingDragDropType = QUAREVIA.Market.Service.ColumnManagerContract.Column.TradingEntityType;
-using IPriceFormatter = QUAREVIA.Monitor.Model.Data.IPriceFormatter;
+using IPriceFormatter = QUAREVIA.Framework.Service.PriceFormattingContract.IPriceFormatter;
 using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 using PriceType = QUAREVIA.Framework.Domain.Data.PriceType;
 
@@ -34,7 +34,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
         private TradingDragDropPositionInfo _dropTarget;
         private IObserver<ISeries<VolumeData>> _volumeObserver;
         private IObserver<ScaleData> _scaleDataObserver;
-        private static readonly IPriceFormatter _priceFormatter = new PriceFormatter();
+        private static readonly IPriceFormatter _priceFormatter = new QUAREVIA.Framework.Service.PriceFormatting.PriceFormatter();
 
         public TradingDragDropHandlerPlaceOrder(TradingDragDropController dragDropController, TradingDragDropPositionInfo dragSource) : base(dragDropController, dragSource)
         {
