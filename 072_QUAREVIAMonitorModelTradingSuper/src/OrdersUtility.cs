@@ -210,10 +210,13 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
                     return QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSpeculationType.Hedge;
                 case OrderSpeculationType.Arbitrage:
                     return QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSpeculationType.Arbitrage;
+                case OrderSpeculationType.None:
+                    // Roots that need no speculation type place their orders with None.
+                    return QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSpeculationType.None;
             }
 
-            // Any value outside the four known members, such as an undefined cast integer, is
-            // logged and thrown rather than mapped to Unset.
+            // Any other value, such as an undefined cast integer, is logged and thrown rather
+            // than mapped to Unset.
             throw ExceptionUtils.CreateAndLog("OrdersUtility", "Convert", "Failed to convert order speculation type: {0}.", orderSpeculationType);
         }
 
@@ -258,6 +261,9 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
                     return QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderFillEffect.Offset;
                 case OrderFillEffect.ReduceOrClosePosition:
                     return QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderFillEffect.ReduceOrClosePosition;
+                case OrderFillEffect.Auto:
+                    // Roots without an open/close type place their orders with Auto.
+                    return QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderFillEffect.Auto;
             }
 
             // Unknown values throw instead of defaulting, so adding a member to either enum

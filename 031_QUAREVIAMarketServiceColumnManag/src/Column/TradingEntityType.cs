@@ -91,6 +91,10 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		BuyMarketOrderButton = BuyMarket,
 		/// <summary>Same column as SellMarket; named so by 072's TradingControlManager.</summary>
 		SellMarketOrderButton = SellMarket,
+		/// <summary>Market buy column; 072's TradingSupervisor places market buys from it and hands it to the TradingControlManager, whose market order outputs are BuyMarketOrderButton.</summary>
+		BuyMarketLabel = BuyMarket,
+		/// <summary>Market sell column; 072's TradingSupervisor places market sells from it and hands it to the TradingControlManager, whose market order outputs are SellMarketOrderButton.</summary>
+		SellMarketLabel = SellMarket,
 		/// <summary>Same column as Rfq; named so by 072's TradingControlManager.</summary>
 		RequestForQuoteButton = Rfq,
 		/// <summary>Same column as OrderSpeculationType; named so by 072's TradingControlManager.</summary>
@@ -125,8 +129,6 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		BuyCell = 56,
 		/// <summary>Used by 072's TradingControlManager.</summary>
 		BuyDefaultOrderButton = 57,
-		/// <summary>Used by 072's TradingSupervisor.</summary>
-		BuyMarketLabel = 58,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
 		BuyMarketSingleClickLabel = 59,
 		/// <summary>Used by 072's PositionManager.</summary>
@@ -231,8 +233,6 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		SellCell = 109,
 		/// <summary>Used by 072's TradingControlManager.</summary>
 		SellDefaultOrderButton = 110,
-		/// <summary>Used by 072's TradingSupervisor.</summary>
-		SellMarketLabel = 111,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
 		SellMarketSingleClickLabel = 112,
 		/// <summary>Used by 072's TradingSupervisor.</summary>
