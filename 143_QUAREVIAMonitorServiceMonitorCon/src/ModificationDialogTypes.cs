@@ -7,6 +7,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController
     {
         MarkItConditionsDialog,
         MarkItShapePicker,
-        ModifyStudyDialog
+        ModifyStudyDialog,
+        /// <summary>Conditions dialog of a condition cell; MonitorControllerBase opens it.</summary>
+        ModifyConditionDialog
     }
 }
