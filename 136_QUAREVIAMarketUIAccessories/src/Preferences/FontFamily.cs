@@ -8,6 +8,8 @@ namespace QUAREVIA.Market.UI.Accessories.Preferences
 		Arial,
 		QuareviaSwiss,
 		Segoe,
-		Tabular
+		Tabular,
+		/// <summary>Verdana (033's option window).</summary>
+		Verdana
 	}
 }

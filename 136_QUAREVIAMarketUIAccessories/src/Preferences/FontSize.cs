@@ -6,11 +6,14 @@ namespace QUAREVIA.Market.UI.Accessories.Preferences
 	public enum FontSize : byte
 	{
 		ExtraSmall,
-		Smaller,
 		Small,
 		Medium,
 		Large,
 		ExtraLarge,
-		Wallboard
+		Wallboard,
+		/// <summary>The step between extra small and small (058's monitor fonts).</summary>
+		Smaller,
+		/// <summary>The option window's own font size, unscaled (033).</summary>
+		Original
 	}
 }
