@@ -6,11 +6,11 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.BasicFormatting
   public enum FontSize : byte
   {
     ExtraSmall = 0,    
-    Smaller,
     Small,
     Medium,
     Large,
     ExtraLarge,    
-    Wallboard
+    Wallboard,
+    Smaller
   }
 }
