@@ -3,6 +3,7 @@ using QUAREVIA.Framework.Domain.DataContract.Observers;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using OrderSide = QUAREVIA.Market.Domain.Data.OrderSide;
 using QUAREVIA.Market.Service.TradingComponentsContract.TradingStateProvider;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Model.SymbolSupervisor;

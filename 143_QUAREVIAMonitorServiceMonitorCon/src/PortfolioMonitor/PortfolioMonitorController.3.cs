@@ -16,6 +16,7 @@ using QUAREVIA.Market.Service.StudyEngineContract.AnalysisRequest;
 using QUAREVIA.Market.Service.StudyEngineContract.StudyLayout;
 using QUAREVIA.Market.UI.Accessories;
 using QUAREVIA.Monitor.Domain.Data;
+using ColumnType = QUAREVIA.Market.Service.ColumnManagerContract.Column.ColumnType;
 using QUAREVIA.Monitor.Domain.Data.Cell;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Model.Data.TradingEntity;
@@ -532,14 +533,14 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 
                 switch (columnData.TypeId.ColumnType)
                 {
-                    case ColumnType.Label:
+                    case ColumnType.DataLabelColumn:
 
                         startLabelController();
 
                         entityId = _labelController.AddLabel(columnData.TypeId);
                         break;
 
-                    case ColumnType.TradingEntity:
+                    case ColumnType.TradingColumn:
 
                         startTradingController();
 
@@ -561,7 +562,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                         needUpdatePositionEditing = true;
                         break;
 
-                    case ColumnType.UserValue:
+                    case ColumnType.UserValueColumn:
 
                         UserValueType userValueType = columnData.TypeId.GetColumnKey<UserValueType>();
 

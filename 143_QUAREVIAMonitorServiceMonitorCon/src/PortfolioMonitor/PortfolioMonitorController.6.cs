@@ -11,6 +11,8 @@ using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Market.Service.VisualParametersContract.DataContract;
 using QUAREVIA.Market.UI.AccessoriesContract;
 using QUAREVIA.Monitor.Domain.Data;
+using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
+using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 using QUAREVIA.Monitor.Model.Data;
 using QUAREVIA.Monitor.Model.TradingSupervisorContract;
 using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource;

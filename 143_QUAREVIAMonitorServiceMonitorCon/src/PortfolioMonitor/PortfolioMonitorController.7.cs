@@ -32,6 +32,7 @@ using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSo
 using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource.Cells;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View;
 using QUAREVIA.Framework.Core.ComponentsContract.Diagnostics;
+using QUAREVIA.Framework.Core.ComponentsContract.Diagnostics.DataflowTracker;
 using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Enablements;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.SessionData;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.StudyRenderManagerContract;
@@ -340,11 +341,11 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
          // nothing.
          if (!wasDataInRequest && isDataInRequest)
          {
-            DataflowTracker.ReportCheckpoint(this, DataflowTracker.DataflowCheckpoint.AsyncRequestsStarted);
+            DataflowTracker.ReportCheckpoint(this, DataflowCheckpoint.AsyncRequestsStarted);
          }
          if (wasDataInRequest && !isDataInRequest)
          {
-            DataflowTracker.ReportCheckpoint(this, DataflowTracker.DataflowCheckpoint.AsyncRequestsCompleted);
+            DataflowTracker.ReportCheckpoint(this, DataflowCheckpoint.AsyncRequestsCompleted);
          }
       }
 

@@ -3,6 +3,7 @@ using QUAREVIA.Market.Service.ColumnManagerContract.Column;
 using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Market.Service.VisualParametersContract.BasicFormatting;
 using QUAREVIA.Monitor.Domain.Data;
+using ColumnType = QUAREVIA.Monitor.Domain.Data.ColumnType;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
