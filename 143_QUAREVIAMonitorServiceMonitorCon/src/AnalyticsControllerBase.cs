@@ -27,7 +27,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController
     /// and do nothing, or force a start through CheckAndStartIfNecessary. The session observers and
     /// the view launcher exist from construction onwards.
     /// </summary>
-    internal abstract class AnalyticsControllerBase : IAnalyticsController
+    internal abstract class AnalyticsControllerBase : IAnalyticsController, IArchiveSerializable
     {
         /// <summary>
         /// Written as the first byte of every Serialize call. Deserialize accepts only this value,

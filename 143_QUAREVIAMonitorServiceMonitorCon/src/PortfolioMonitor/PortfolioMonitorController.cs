@@ -36,6 +36,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
   using QUAREVIA.Monitor.Domain.Data.Identifiers;
   using QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider;
   using QUAREVIA.Monitor.Service.ComponentsContract.MetricReporter;
+  using QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
+  using QUAREVIA.Monitor.Model.TradingSupervisorContract;
   using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource;
   using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters;
   using QUAREVIA.Monitor.Service.MonitorControllerContract;
@@ -257,8 +259,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       this._dataSourceManager = new PortfolioMonitorDataSourceManager(this.SymbolSupervisor, this.AnalyticsController, (ILabelController) this._labelController, (ITradingController) this._tradingController, (IDomDepthManager) this._domDepthManager, (IUserValueEntityManager) this._userValueEntityManager, (IPriceDisplayHintProvider) this._priceDisplayHintProvider, conditionImageProvider, enablementProvider, orderGraphics);
       this._layoutItemsCalculator = new PortfolioMonitorLayoutItemsCalculator(this.SymbolSupervisor, this._dataSourceManager.ColumnsFilterManager);
       this._controlDialogs = new PortfolioMonitorControlDialogs(this._portfolioMonitorControl);
-      this.AnalyticsLayout = (IAnalyticsLayout) new PortfolioMonitorAnalyticsLayout(this.SymbolSupervisor, this._monitorPerformanceNotifier, (IPortfolioMonitorLayoutDialogs) this._controlDialogs, this._dataSourceManager.ColumnsFilterManager);
-      this._visualParametersContextHolder = new VisualParametersContextHolder(this._portfolioMonitorControl, (IReadOnlyPortfolioDataSource) this._dataSourceManager.DataSource, this._visualParametersMetadataProvider);
+      this.AnalyticsLayout = (IAnalyticsLayout) new PortfolioMonitorAnalyticsLayout(this.SymbolSupervisor, this._monitorPerformanceNotifier, this._controlDialogs, this._dataSourceManager.ColumnsFilterManager);
+      this._visualParametersContextHolder = new VisualParametersContextHolder(this._portfolioMonitorControl, (IMonitorDataSource) this._dataSourceManager.DataSource, this._visualParametersMetadataProvider);
       this._filteringParametersContextHolder = new FilteringParametersContextHolder(this._portfolioMonitorControl.WatchListControl, this._dataSourceManager);
       // Starts with every trading preference switched off. The value is replaced elsewhere in the
       // partial class, since the field is not readonly.
@@ -266,7 +268,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       this._resolutionSleepingManager = new ResolutionSleepingManager(this._dataSourceManager.DataSource, this.SymbolResolver);
       this._metricsCollector = new MetricsCollector(this._portfolioMonitorAnalyticsController, this._dataSourceManager.DataSource, this.SymbolSupervisor);
       this._launchInfoProvider = new LaunchInfoProvider(this.SymbolSupervisor, this.AnalyticsController, (ITradingController) this._tradingController, this._portfolioMonitorControl, this._iniFile);
-      this.AlertManager = (IAlertManager) new IcAlertManager(aoFactory, this.AnalyticsController, this.SymbolSupervisor, systemMessageSender);
+      this.AlertManager = new IcAlertManager(aoFactory, this.AnalyticsController, this.SymbolSupervisor, systemMessageSender);
       this._titleProvider = new TitleProvider(this._portfolioMonitorAnalyticsController, this._tradingController, this._dataSourceManager.DataSource, this._portfolioMonitorControl);
       this._columnCustomNameManager = new ColumnCustomNameManager(this._dataSourceManager.DataSource);
       this._copyingToClipboardManager = new CopyingToClipboardManager(rtdLinkBuilder, portfolioMonitorControl, this._dataSourceManager.DataSource);

@@ -49,7 +49,7 @@ using OrderSpeculationType = QUAREVIA.Monitor.Domain.Data.OrderSpeculationType;
 namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 {
     internal sealed class TradingController
-        : ITradingController
+        : ITradingController, IArchiveSerializable
     {
         #region Public types and constants
 

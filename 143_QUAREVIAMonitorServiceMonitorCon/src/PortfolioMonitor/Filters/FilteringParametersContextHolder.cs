@@ -25,7 +25,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
     /// <summary>
     /// Holds filtering context and visual parameters.
     /// </summary>
-    internal sealed class FilteringParametersContextHolder : IMonitorVisualParametersContextHolder
+    internal sealed class FilteringParametersContextHolder : IMonitorVisualParametersContextHolder, IArchiveSerializable
     {
         // ReSharper disable UnusedMember.Local
         private const byte SERIALIZATION_VERSION = 0;
