@@ -156,7 +156,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController
 			_suspendCount++;
 		}
 
-		public void ResumeDataLayoutChanged(bool toNotifyUI)
+		public void ResumeDataLayoutChanged(bool toNotifyUI = true)
 		{
 			// Resuming more times than suspending fails here rather than letting the count go
 			// negative, which would make ProcessDataLayoutChanged run while a suspend is still

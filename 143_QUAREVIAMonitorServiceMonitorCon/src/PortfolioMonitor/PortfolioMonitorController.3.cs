@@ -102,12 +102,12 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 
                 case MonitorCommand.InsOnChart:
 
-                    pasteSymbols(affectedContexts, isAdd: true);
+                    pasteSymbols(affectedContexts, toReplaceSelected: false);
                     break;
 
                 case MonitorCommand.ReplaceOnChart:
 
-                    pasteSymbols(affectedContexts, isAdd: false);
+                    pasteSymbols(affectedContexts, toReplaceSelected: true);
                     break;
 
                 case MonitorCommand.ConvertSymbolChartsToChartView:

@@ -249,7 +249,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       this._portfolioMonitorAnalyticsController = new PortfolioMonitorAnalyticsController(aoFactory, studyFactory, this.SymbolSupervisor, metricReporter, this.DefaultBarBuildSpecification);
       // AnalyticsController must be assigned before the data source manager, launch info provider
       // and alert manager are built, because they receive this property, not the local field.
-      this.AnalyticsController = (IAnalyticsController) this._portfolioMonitorAnalyticsController;
+      this.AnalyticsController = this._portfolioMonitorAnalyticsController;
       this._labelController = new LabelController(cdpAdapter.LabelProvider, cdpAdapter.ScaleProvider, timeZoneManager, this.SymbolSupervisor, columnManager.ColumnMetaDataProvider, metricReporter, optionContextId);
       this._priceDisplayHintProvider = new PriceDisplayHintProvider(cdpAdapter);
       this._tradingController = new TradingController(this.SymbolSupervisor, ordPosTrkAdapter, tradingStateProviderFactory, workingOrderProvider, this._priceDisplayHintProvider, this._domDepthManager, orderGraphics, cdpAdapter.ScaleProvider, cdpAdapter.LabelProvider, synchronizeInvoke, volumeProvider, ordPosTrkUtility, portfolioMonitorControl, marketDataProvider, tickSizeProvider, priceCalculatorFactory, contractRootSettingsProvider, this._viewLauncher, tradingContextManager, columnManager.ColumnMetaDataProvider, aggregatingPositionProvider, enablementProvider, iniFile, metricReporter, resolutionManager, zallaBexDocumentId);
@@ -295,7 +295,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       // SetupDefaultLayout may return null, for example when no symbol row was added. In that case
       // there is nothing to resolve.
       if (symbolId != (EntityId) null)
-        this.resolveSymbols(symbolId);
+        this.resolveSymbols(new[] { symbolId });
       this._titleProvider.UpdateCurrentTitleAndNotify();
       this._portfolioMonitorControl.GridControl.MoveFocusToFirst();
       // Reorders only the label columns, using the order returned by AddDefaultLabels. Columns of
@@ -347,7 +347,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       // symbol-updated notification happen only for a real row.
       if (symbolId != (EntityId) null)
       {
-        this.resolveSymbols(symbolId);
+        this.resolveSymbols(new[] { symbolId });
         string proposedSymbol = this.SymbolSupervisor.GetSymbolSpecification(symbolId).ProposedSymbol;
         this.OnSymbolUpdated(proposedSymbol);
       }
@@ -414,7 +414,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     void IPortfolioMonitorController.AddSymbols(params string[] symbols)
     {
       QUAREVIAUtils.VerifyArgumentNotNull((object) symbols, nameof (symbols));
-      ICollection<string> source = this.substituteEmptySymbols(symbols);
+      ICollection<string> source = substituteEmptySymbols(symbols);
       this.addSymbols(source, true);
     }
 

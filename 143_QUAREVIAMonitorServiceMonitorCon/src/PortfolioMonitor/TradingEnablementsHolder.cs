@@ -1,4 +1,5 @@
 using System;
+using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.TradingComponentsContract.OrderEntry;
 using QUAREVIA.Market.Service.TradingComponentsContract.TradingStateProvider;

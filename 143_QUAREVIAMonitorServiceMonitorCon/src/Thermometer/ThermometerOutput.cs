@@ -30,7 +30,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.Thermometer
 		private bool _isSubscribed;
 
 		public ThermometerOutput(Label.ILabelProvider cdpLabelProvider,IScaleProvider cdpScaleProvider)
-			: this(cdpLabelProvider, cdpScaleProvider, new PriceFormatter())
+			: this(cdpLabelProvider, cdpScaleProvider, new QUAREVIA.Framework.Service.PriceFormatting.PriceFormatter())
 		{
 		}
 

@@ -6,6 +6,7 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Framework.Service.EnablementsContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.OrderGraphics;
+using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Domain.Data.Identifiers;
 using QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 using QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource.Cells;
