@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract;
 

@@ -125,7 +125,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         {
             Log.Info("[PortfolioMonitorAx.CreateMonitorController] Option context id: {0}.", _monitorOptionContextId);
 
-            var visParams = monitorComponents.VisualParametersManagerProvider.GetManager(ParametersManagerType.Default);
+            var visParams = monitorComponents.VisualParametersManagerProvider.GetManager(ParametersManagerType.VisualParametersManager);
             var metricReporter = new Service.Components.MetricReporter.PortfolioMonitorMetricReporter(
                 monitorComponents.MetricReporter,
                 LongName);
