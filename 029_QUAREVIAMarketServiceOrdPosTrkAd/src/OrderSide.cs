@@ -20,9 +20,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         BuyCover,
 
         /// <summary>
-        /// Side the order manager reports as unknown (128 OrdPosTrkUtil).
+        /// Side the order manager reports as unknown, the same as Undefined: no side (128 OrdPosTrkUtil).
         /// </summary>
-        Unknown,
+        Unknown = Undefined,
 
         /// <summary>
         /// No side given: the request covers every side (024 AggregatingPositionObserver/Provider).

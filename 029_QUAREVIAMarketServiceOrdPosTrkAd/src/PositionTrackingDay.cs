@@ -29,9 +29,6 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         All,
 
-        /// <summary>Anytime (128 OrdPosTrkUtil).</summary>
-        Anytime,
-
         /// <summary>Total (072 PositionManager).</summary>
         Total,
 
@@ -43,5 +40,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>ReducingIocOnly (072 PositionManager).</summary>
         ReducingIocOnly,
+
+        /// <summary>Same as All: every day (128 OrdPosTrkUtil).</summary>
+        Anytime = All,
     }
 }
