@@ -75,6 +75,42 @@ namespace QUAREVIA.Monitor.Domain.Data
         Ask = 0x100028,
         AskSize = 0x100029,
         BidOrderPlaceInQueue = 0x10002A,
-        AskOrderPlaceInQueue = 0x10002B
+        AskOrderPlaceInQueue = 0x10002B,
+        /// <summary>No column type; named so by 143's DataSourceTradingColumnManager.</summary>
+        Undefined = Unknown,
+        /// <summary>Indicator column of a boolean/numeric output; used by 143's DataSourceIndicatorColumnManager.</summary>
+        BooleanIndicatorColumn = 0x10002C,
+        /// <summary>Indicator column of a boolean/numeric output; used by 143's DataSourceIndicatorColumnManager.</summary>
+        NumericIndicatorColumn = 0x10002D,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingAveragePositionProfitPercent = 0x10002E,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingAveragePositionProfitTicks = 0x10002F,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingAveragePositionStopPercent = 0x100030,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingAveragePositionStopTicks = 0x100031,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingBidAsk = 0x100032,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingCancelAllOrders = 0x100033,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingDecimal = 0x100034,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingDecimalColumn = 0x100035,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingFlattenPosition = 0x100036,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingPositionsCount = 0x100037,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingQuantity = 0x100038,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingReversePosition = 0x100039,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingVolume = 0x10003A,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingWorkingEntryBuyOrders = 0x10003B,
+        /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
+        TradingWorkingEntrySellOrders = 0x10003C
     }
 }

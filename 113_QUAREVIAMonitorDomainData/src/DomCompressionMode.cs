@@ -6,6 +6,12 @@ namespace QUAREVIA.Monitor.Domain.Data
     public enum DomCompressionMode
     {
         None,
-        Compressed
+        Compressed,
+        /// <summary>Compression off; named so by 143's DomCompressionModeManager.</summary>
+        Disabled = None,
+        /// <summary>Compression on; named so by 143's DomCompressionModeManager.</summary>
+        Enabled = Compressed,
+        /// <summary>The symbol's DOM can't be compressed; used by 143's PortfolioMonitorDataSource.</summary>
+        Unsupported
     }
 }

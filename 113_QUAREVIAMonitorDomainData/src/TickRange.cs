@@ -12,6 +12,10 @@ namespace QUAREVIA.Monitor.Domain.Data
         Undefined,
         Upward,
         Downward,
-        Unchanged
+        Unchanged,
+        /// <summary>Price at a new high of the day; used by 143's PortfolioMonitorDataSource.</summary>
+        HighAtTheDayExtend,
+        /// <summary>Price at a new low of the day; used by 143's PortfolioMonitorDataSource.</summary>
+        LowAtTheDayExtend
     }
 }

@@ -22,7 +22,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController
         /// <param name="conditionData">Source of the data for the condition.</param>
         /// <param name="indicatorCustomName">Custom name for indicator.</param>
         /// <returns>Newly created caption.</returns>
-        public static string CreateConditionCaption(IndicatorData conditionData, bool includeParameters, string indicatorCustomName)
+        public static string CreateConditionCaption(IndicatorData conditionData, bool includeParameters, string indicatorCustomName = null)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(conditionData, nameof(conditionData));
 
@@ -38,7 +38,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController
         /// <param name="includeParameters">True if the caption should include condition inputs. </param>
         /// <param name="indicatorCustomName">Custom name for indicator.</param>
         /// <returns>Newly created output caption. </returns>
-        public static string CreateConditionCaption(ICondition condition, bool includeParameters, string indicatorCustomName)
+        public static string CreateConditionCaption(ICondition condition, bool includeParameters, string indicatorCustomName = null)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(condition, nameof(condition));
 
@@ -62,7 +62,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController
         /// <param name="indicatorData">Source of the data for the output.</param>
         /// <param name="indicatorCustomName">Custom name for indicator.</param>
         /// <returns>Newly created caption.</returns>
-        public static string CreateOutputCaption(IndicatorData indicatorData, bool isShortCaption, bool includeParameters, string indicatorCustomName)
+        public static string CreateOutputCaption(IndicatorData indicatorData, bool isShortCaption, bool includeParameters, string indicatorCustomName = null)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(indicatorData, "IndicatorData");
             IStudy study = indicatorData.Study;

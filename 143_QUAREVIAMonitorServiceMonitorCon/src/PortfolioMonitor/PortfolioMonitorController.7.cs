@@ -206,7 +206,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 
             foreach (var indicatorCondition in indicatorData.Curve.Conditions)
             {
-               addIndicatorForAlerts(new IndicatorData(indicatorData.StudyManager, indicatorData.Study, indicatorData.Curve, indicatorCondition), row.SymbolId,
+               addIndicatorForAlerts(new IndicatorData(indicatorData.StudyManager, indicatorData.Study, indicatorData.Curve, indicatorCondition, null), row.SymbolId,
                                      column.ChartId, indicatorsToAddAlertsFor);
             }
          }
