@@ -403,10 +403,10 @@ namespace QUAREVIA.Monitor.UI.Domain {
 				case MonitorCommand.SizeColumnsToFit:
 					// These act on the whole control, so the request carries the MonitorControl
 					// context rather than a cell or header.
-					requestCommandExecution(command, MonitorContext.None);
+					requestCommandExecution(command, MonitorContext.Table);
 					return true;
 				case MonitorCommand.ColumnGroupButton:
-					requestCommandExecution(command, MonitorContext.Header);
+					requestCommandExecution(command, MonitorContext.ColumnHeader);
 					return true;
 				case MonitorCommand.AddCell:
 					requestCommandExecution(command, MonitorContext.Cell);
