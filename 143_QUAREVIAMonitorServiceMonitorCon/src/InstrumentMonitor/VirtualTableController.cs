@@ -739,7 +739,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
                     IndicatorData templateIndicatorData = getTemplateIndicatorData(templateStudyManager, cell.Indicator.IndicatorKey,
                         cell.Indicator.IsCondition);
 
-                    bool isCustomModified = isCustomModified(templateIndicatorData, indicatorData);
+                    bool isCustomModified = VirtualTableController.isCustomModified(templateIndicatorData, indicatorData);
                     cell.IsCustomModified = isCustomModified;
                 }
             }

@@ -234,13 +234,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                     notificationMapKey = createSymbolPriceKey(orderState.Symbol, price);
                     AddNotification(notificationMapKey,
                         new HighlightNotificationState(NotificationType.Checkmark,
-                            CHECKMARK_NOTIFICATION_PERIOD));
+                            CHECKMARK_NOTIFICATION_PERIOD, null));
                     break;
                 case NotificationType.ChangeRejectedExpired:
                     notificationMapKey = createSymbolPriceKey(orderState.Symbol, price);
                     AddNotification(notificationMapKey,
                         new BlinkingNotificationState(NotificationType.ChangeRejectedExpired,
-                            REJECTED_EXPIRED_NOTIFICATION_PERIOD));
+                            REJECTED_EXPIRED_NOTIFICATION_PERIOD, null));
                     break;
                 default:
                     // Unknown notification types throw. The exception escapes
