@@ -624,6 +624,12 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             if (disposing)
             {
                 releaseResources();
+                foreach (var holder in _contextHolders.Values)
+                {
+                    holder.ParametersModified -= OnVisualParametersChanged;
+                    holder.Dispose();
+                }
+                _contextHolders.Clear();
                 _preferencesComponent.MonitorPreferencesManagerRegister.Release(_preferenceInstanceId);
             }
             base.Dispose(disposing);
@@ -680,7 +686,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             Log.Info("[{0}.releaseResources] Finish.", InheritorName);
         }
 
-        private void showContextHolderDialog(ContextHolderType contextHolderType)
+        /// <summary>
+        /// Holder of the given context type, created on first use; null when the monitor has none
+        /// of that type.
+        /// </summary>
+        protected AxContextHolderBase<TController> GetContextHolder(ContextHolderType contextHolderType)
         {
             AxContextHolderBase<TController> holder;
             if (!_contextHolders.TryGetValue(contextHolderType, out holder))
@@ -688,12 +698,22 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                 holder = CreateContextHolder(contextHolderType, true);
                 if (holder == null)
                 {
-                    Log.Warn("[{0}.showContextHolderDialog] No context holder of type {1}.", InheritorName, contextHolderType);
-                    return;
+                    return null;
                 }
                 holder.SetController(MonitorController);
                 holder.ParametersModified += OnVisualParametersChanged;
                 _contextHolders.Add(contextHolderType, holder);
+            }
+            return holder;
+        }
+
+        private void showContextHolderDialog(ContextHolderType contextHolderType)
+        {
+            AxContextHolderBase<TController> holder = GetContextHolder(contextHolderType);
+            if (holder == null)
+            {
+                Log.Warn("[{0}.showContextHolderDialog] No context holder of type {1}.", InheritorName, contextHolderType);
+                return;
             }
             holder.ShowDialog();
         }
