@@ -19,11 +19,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             // falls back to no updates rather than failing.
             switch (recalcInfo.Mode)
             {
-                case RecalculationModeAx.EveryTick: return RecalculationMode.EveryTick();
-                case RecalculationModeAx.EndOfBar: return RecalculationMode.EndOfBar();
+                case RecalculationModeAx.OnEveryTick: return RecalculationMode.EveryTick();
+                case RecalculationModeAx.AtEndOfBar: return RecalculationMode.EndOfBar();
                 // TimeInterval is cast unchecked, so a negative interval wraps to a large unsigned
                 // period, e.g. -1 becomes 4294967295.
-                case RecalculationModeAx.EndOfBarAndPeriod: return RecalculationMode.EndOfBarAndPeriod((uint)recalcInfo.TimeInterval);
+                case RecalculationModeAx.EveryNSeconds: return RecalculationMode.EndOfBarAndPeriod((uint)recalcInfo.TimeInterval);
                 default: return RecalculationMode.NoUpdates();
             }
         }
