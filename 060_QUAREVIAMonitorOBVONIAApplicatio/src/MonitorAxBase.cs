@@ -7,6 +7,7 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Framework.Interop.Components;
+using QUAREVIA.Framework.Interop.Components.Preferences;
 using QUAREVIA.Framework.Interop.ComponentsContract;
 using QUAREVIA.Framework.Interop.ComponentsContract.LaunchInfo;
 using QUAREVIA.Market.Service.StudyEngineContract;
@@ -34,8 +35,6 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         where TControl : MonitorControlBase, new()
     {
         private readonly ExternalCommandContainer _commands;
-        private readonly MonitorPreferencesManagerComponent _preferencesComponent;
-        private readonly Guid _preferenceInstanceId = Guid.NewGuid();
         private readonly Dictionary<ContextHolderType, AxContextHolderBase<TController>> _contextHolders =
             new Dictionary<ContextHolderType, AxContextHolderBase<TController>>();
         private IMonitorAxCallback _monitorAxCallback;
@@ -49,9 +48,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         protected MonitorAxBase()
         {
             MonitorComponents = ComponentManagerAx.ComponentManagerInstance.CreateObject<TComponents>();
-            _preferencesComponent = ComponentManagerAx.ComponentManagerInstance.CreateObject<MonitorPreferencesManagerComponent>();
+            var preferencesComponent = ComponentManagerAx.ComponentManagerInstance.CreateObject<PreferencesManagerComponent>();
             _commands = new ExternalCommandContainer(PreProcessCommandCollection, MonitorComponents);
-            MonitorPreferencesManager = _preferencesComponent.MonitorPreferencesManagerRegister.Get(_preferenceInstanceId);
+            // A new monitor starts from the global style; a restored one reads its own preferences
+            // from the deferred archive.
+            MonitorPreferencesManager = new MonitorPreferencesManager(preferencesComponent.PreferenceManager, true);
             AreResourcesReleased = true;
             ToNotifyAboutViewModification = true;
             Size = DefaultSize;
@@ -326,7 +327,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         /// </summary>
         public Guid PreferenceInstanceId
         {
-            get { return _preferenceInstanceId; }
+            get { return MonitorPreferencesManager.InstancePreferences.InstanceId; }
         }
 
         /// <summary>
@@ -630,7 +631,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                     holder.Dispose();
                 }
                 _contextHolders.Clear();
-                _preferencesComponent.MonitorPreferencesManagerRegister.Release(_preferenceInstanceId);
+                MonitorPreferencesManager.Dispose();
             }
             base.Dispose(disposing);
         }
