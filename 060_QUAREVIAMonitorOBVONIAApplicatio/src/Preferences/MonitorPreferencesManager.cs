@@ -245,11 +245,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
         /// </summary>
         public void SynchronizeSystemWidePreferencesToStyle(MonitorControlStyle monitorControlStyle)
         {
-            using (monitorControlStyle.Edit())
+            using (monitorControlStyle.Edit(true))
             {
                 SystemWideColorsStyle systemWideColorsStyle = monitorControlStyle.GridStyle.SystemWideColorsStyle;
 
-                using (systemWideColorsStyle.Edit())
+                using (systemWideColorsStyle.Edit(true))
                 {
                     //sync delayed quotes colors
                     systemWideColorsStyle.SetValue(SystemWideColors.DelayedQuotesBkColor, _systemWidePreferences.DelayedQuoteBkColor);
@@ -310,7 +310,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
                 monitorControlStyle.GridStyle.TradeColoringMode = _systemWidePreferences.TradeColoringMode;
 
                 ColorPickerStyle cps = monitorControlStyle.ColorPickerStyle;
-                using (cps.Edit())
+                using (cps.Edit(true))
                 {
                     cps.CustomColors = _systemWidePreferences.ColorPickerCustomColors;
                     cps.PredefinedColors = _systemWidePreferences.ColorPickerPredefinedColors;
@@ -332,7 +332,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
 
                 IGlobalTradingPreferences globalTradingPreferences = tradingPreferencesProvider.GlobalTradingPreferences;
 
-                using (monitorControlStyle.Edit())
+                using (monitorControlStyle.Edit(true))
                 {
                     GlobalTradingPreferencesStyle gts = monitorControlStyle.GridStyle.GlobalTradingPreferencesStyle;
 
@@ -362,7 +362,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
         {
             QUAREVIAUtils.VerifyArgumentNotNull(monitorControlStyle, "monitorControlStyle");
 
-            using (monitorControlStyle.Edit())
+            using (monitorControlStyle.Edit(true))
             {
                 GlobalTradingPreferencesStyle gts = monitorControlStyle.GridStyle.GlobalTradingPreferencesStyle;
                 switch (tradingColorAx)
