@@ -11,7 +11,7 @@ namespace QUAREVIA.ICSupportTools.Common
 		/// <summary>
 		/// Defines a window message that is unique throughout the system for the given string.
 		/// </summary>
-		[DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+		[DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 		public static extern int RegisterWindowMessage(string lpString);
 
 		/// <summary>

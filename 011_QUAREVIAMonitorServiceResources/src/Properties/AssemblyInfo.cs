@@ -4,3 +4,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("QUAREVIA.Monitor.UI.Domain")]
 [assembly: InternalsVisibleTo("QUAREVIA.Monitor.UI.PortfolioMonitor")]
 [assembly: InternalsVisibleTo("QUAREVIA.Monitor.UI.InstrumentMonitor")]
+// The monitor controller (143) reads the internal resource classes too.
+[assembly: InternalsVisibleTo("QUAREVIA.Monitor.Service.MonitorController")]
