@@ -367,19 +367,19 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
                 GlobalTradingPreferencesStyle gts = monitorControlStyle.GridStyle.GlobalTradingPreferencesStyle;
                 switch (tradingColorAx)
                 {
-                    case GlobalTradingColorAx.BuyCellsColor:
+                    case GlobalTradingColorAx.BackgroundBuy:
                         gts.BuyCellColor = color;
                         break;
 
-                    case GlobalTradingColorAx.SellCellsColor:
+                    case GlobalTradingColorAx.BackgroundSell:
                         gts.SellCellColor = color;
                         break;
 
-                    case GlobalTradingColorAx.WorkingBuyAtBestBidColor:
+                    case GlobalTradingColorAx.BackgroundWorkingBuyAtBestBid:
                         gts.WorkingBuyAtBestBidColor = color;
                         break;
 
-                    case GlobalTradingColorAx.WorkingSellAtBestAskColor:
+                    case GlobalTradingColorAx.BackgroundWorkingSellAtBestAsk:
                         gts.WorkingSellAtBestAskColor = color;
                         break;
                 }
