@@ -11,6 +11,8 @@ using QUAREVIA.Options.Domain.Data;
 using QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager;
 using QUAREVIA.Options.OptionWindow.Model.OptionMetadataManagerContract;
 
+using CdpClient.Tests;
+
 namespace OptionWindow.Tests
 {
     /// <summary>

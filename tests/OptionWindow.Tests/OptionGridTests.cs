@@ -21,6 +21,9 @@ using QUAREVIA.Options.OptionWindow.Model.OptionSupervisor;
 
 using OptionCalculationParameterData = QUAREVIA.Options.OptionWindow.Domain.OptionCalculationParameterData;
 
+using CdpClient.Tests;
+using HostDataProvider = CdpClient.Tests.HostDataProvider;
+
 namespace OptionWindow.Tests
 {
     /// <summary>
