@@ -2,6 +2,7 @@
 // sets up before it creates a .NET component, and the creation itself.
 
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 
@@ -15,6 +16,7 @@ using QUAREVIA.Framework.Interop.Components;
 using QUAREVIA.Framework.Interop.Components.LaunchInfo;
 using QUAREVIA.Framework.Interop.ComponentsContract;
 using QUAREVIA.Framework.Interop.DotNetFrameworkContract;
+using QUAREVIA.Framework.Service.AoObjectsFactory;
 using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
@@ -64,6 +66,7 @@ namespace QUAREVIA.HostStandIn
         private HostDataProvider _dataProvider;
         private HostAutomationApplication _automationApplication;
         private string _applicationKey;
+        private Control _applicationThread;
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -153,6 +156,12 @@ namespace QUAREVIA.HostStandIn
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
             QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication));
+
+            // Calls the components post to the application's thread run on the thread that starts the host.
+            _applicationThread = new Control();
+            _applicationThread.CreateControl();
+            ComponentManagerAx.RegisterExternalComponent(typeof(ISynchronizeInvoke), _applicationThread);
 
             // The heat map widget's page is the news provider's; until a setting names it, the
             // stand-in's own page in the data folder stands in for it.
@@ -256,6 +265,12 @@ namespace QUAREVIA.HostStandIn
             {
                 _dataProvider.Dispose();
                 _dataProvider = null;
+            }
+
+            if (_applicationThread != null)
+            {
+                _applicationThread.Dispose();
+                _applicationThread = null;
             }
 
             if (_automationApplication != null)
