@@ -76,6 +76,14 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         /// <summary>A Graphics to measure with outside a paint pass.</summary>
         internal static Graphics MeasureGraphics { get; } = Graphics.FromImage(MeasureBitmap);
 
+        /// <summary>
+        /// Invalidates the parts of the view that the selection covers. The stand-in repaints the
+        /// whole view when the selection changes, so it has no separate rectangles to invalidate.
+        /// </summary>
+        protected virtual void InvalidateSelectionRectangles()
+        {
+        }
+
         /// <summary>Lays the view out in its bounds.</summary>
         public override void Calc(Graphics g, Rectangle bounds)
         {
