@@ -499,6 +499,12 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         VisualParametersPaste,
         VolumeCellClicked,
         VolumeMove,
-        VolumeSetTypedValue
+        VolumeSetTypedValue,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus1 = 486,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus2 = 487,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus3 = 488
     }
 }

@@ -104,6 +104,24 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         MultipleSelectionStudyColumnHeaderArea = MenuArea | (10u << 21),
         MultipleSelectionConditionsHeaderArea = MenuArea | (11u << 21),
         MultipleSelectionIndicatorHeaderArea = MenuArea | (12u << 21),
-        ColumnSizingSelected = MenuArea | (13u << 21)
+        ColumnSizingSelected = MenuArea | (13u << 21),
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Default = 1u << 25,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        BandHeader = 1u << 26,
+        /// <summary>Used by 143's ColumnCustomNameManager.</summary>
+        QuoteBoard = 1u << 27,
+        /// <summary>Used by 143's ColumnCustomNameManager.</summary>
+        TradeSignals = 1u << 28,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        IndicatorChart = 1u << 29,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        IndicatorStudy = 1u << 30,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        ColumnHeaderContextMenu = 1u << 31,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        ChartHeaderContextMenu = MenuArea | (14u << 21),
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Body = MenuArea | (15u << 21)
     }
 }

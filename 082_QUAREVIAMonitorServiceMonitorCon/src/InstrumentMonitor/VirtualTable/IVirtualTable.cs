@@ -228,6 +228,18 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.InstrumentMonitor.V
         StudyOutputName,
         StudyTitle,
         SymbolDisplaySymbol,
-        SymbolFullSymbol
+        SymbolFullSymbol,
+        /// <summary>Used by 143's VirtualTableColumn.</summary>
+        ShortCaption = 26,
+        /// <summary>Used by 143's VirtualTableRow.</summary>
+        CurveNameAndAbr = 27,
+        /// <summary>Used by 143's VirtualTableRow.</summary>
+        IndicatorType = 28,
+        /// <summary>Used by 143's VirtualTableRow.</summary>
+        IndicatorNameAndAbr = 29,
+        /// <summary>Used by 143's VirtualTableRow.</summary>
+        StudyNameAndAbr = 30,
+        /// <summary>Used by 143's VirtualTableRow.</summary>
+        Abbreviation = 31
     }
 }

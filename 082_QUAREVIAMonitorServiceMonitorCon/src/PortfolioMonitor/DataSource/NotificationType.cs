@@ -15,6 +15,16 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
         None = 0,
         Background = 0x01,
         CheckmarkIcon = 0x02,
-        RejectedOrExpired = 0x04
+        RejectedOrExpired = 0x04,
+        /// <summary>Used by 143's AddedColumnNotificationsManager.</summary>
+        InformationNotification = 8,
+        /// <summary>Used by 143's WorkingOrderTradingCell.</summary>
+        DrawCheckmark = CheckmarkIcon,
+        /// <summary>Used by 143's WorkingOrderTradingCell.</summary>
+        DrawText = 16,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Checkmark = CheckmarkIcon,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        ChangeRejectedExpired = RejectedOrExpired
     }
 }

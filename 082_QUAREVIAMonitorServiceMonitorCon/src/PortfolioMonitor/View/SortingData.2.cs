@@ -44,5 +44,17 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         /// As it is in monitor.
         /// </summary>
         Default,
+        /// <summary>Used by 143's CellComparisonManager.</summary>
+        Column = 3,
+        /// <summary>Used by 143's DataSourceRowManager.</summary>
+        SortOnNever = 4,
+        /// <summary>Used by 143's DataSourceRowManager.</summary>
+        SortOnAll = 5,
+        /// <summary>Used by 143's DataSourceRowManager.</summary>
+        SortOnDemand = 6,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        TableSetting = 7,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        ManualSort = 8
     }
 }

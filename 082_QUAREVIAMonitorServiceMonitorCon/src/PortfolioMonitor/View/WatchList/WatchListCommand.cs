@@ -39,5 +39,13 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         /// Duplicate watch list command.
         /// </summary>
         Duplicate,
+        /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
+        NewWatchList = 7,
+        /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
+        DeleteWatchList = 8,
+        /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
+        ActivateWatchList = 9,
+        /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
+        CopyWatchList = 10
     }
 }
