@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 using AutomationLib;
 
+using QUAREVIA.Framework.Core.DIOContract;
 using QUAREVIA.Framework.Core.PreferencesContract;
 using QUAREVIA.Framework.Core.SystemMessageSenderContract;
 using QUAREVIA.Framework.Core.TextEncryptorContract;
@@ -18,6 +19,7 @@ using QUAREVIA.Framework.Interop.ComponentsContract;
 using QUAREVIA.Framework.Interop.DotNetFrameworkContract;
 using QUAREVIA.Framework.Service.AoObjectsFactory;
 using QUAREVIA.Framework.Service.IniFileContract;
+using QUAREVIA.Framework.Service.MailManagerContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
@@ -59,6 +61,8 @@ namespace QUAREVIA.HostStandIn
         private const string TRADING_PARAMETERS_FILE_NAME = "TradingParameters.ini";
         private const string CDP_DATA_FILE_NAME = "CdpData.ini";
         private const string ENTITLEMENTS_FILE_NAME = "Entitlements.ini";
+        private const string WORKSPACE_FILE_NAME = "Workspace.ini";
+        private const string OUTBOX_FOLDER_NAME = "Outbox";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -67,6 +71,7 @@ namespace QUAREVIA.HostStandIn
         private HostAutomationApplication _automationApplication;
         private string _applicationKey;
         private Control _applicationThread;
+        private HostDIOFacade _dioFacade;
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -114,6 +119,12 @@ namespace QUAREVIA.HostStandIn
             get { return _automationApplication; }
         }
 
+        /// <summary>The host's store of the user's pages and components, once started.</summary>
+        public HostDIOFacade DIOFacade
+        {
+            get { return _dioFacade; }
+        }
+
         /// <summary>
         /// Sets up the folders, the log, the brand, the host's services and the component manager.
         /// </summary>
@@ -156,12 +167,6 @@ namespace QUAREVIA.HostStandIn
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
             QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);
-            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication));
-
-            // Calls the components post to the application's thread run on the thread that starts the host.
-            _applicationThread = new Control();
-            _applicationThread.CreateControl();
-            ComponentManagerAx.RegisterExternalComponent(typeof(ISynchronizeInvoke), _applicationThread);
 
             // The heat map widget's page is the news provider's; until a setting names it, the
             // stand-in's own page in the data folder stands in for it.
@@ -174,6 +179,23 @@ namespace QUAREVIA.HostStandIn
             componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
             componentManager.Startup();
             _componentManager = componentManager;
+
+            // Registered after the start, the host's objects reach the components' bundles but not the
+            // configured services that would want more of the host than the stand-in has (the study
+            // factory takes the host's study definitions from the AO objects factory).
+            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication));
+
+            // Calls the components post to the application's thread run on the thread that starts the host.
+            _applicationThread = new Control();
+            _applicationThread.CreateControl();
+            ComponentManagerAx.RegisterExternalComponent(typeof(ISynchronizeInvoke), _applicationThread);
+
+            // The user's pages and components, their export to PAC files and import, and the mail
+            // the components send through the host.
+            _dioFacade = new HostDIOFacade(Path.Combine(PrivateDirectory, WORKSPACE_FILE_NAME));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IDIOFacadeProxy), _dioFacade);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IDIODialogsUtility), new HostDIODialogsUtility(_dioFacade));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IMailManager), new HostMailManager(Path.Combine(PrivateDirectory, OUTBOX_FOLDER_NAME)));
         }
 
         /// <summary>
@@ -244,6 +266,13 @@ namespace QUAREVIA.HostStandIn
             {
                 preloadManager.Preload();
                 return null;
+            }
+
+            // A dialog is shown modally over the host's window.
+            var dialog = component as IDialogBaseAx;
+            if (dialog != null)
+            {
+                return new DialogHostWindow(componentName, dialog, _dioFacade);
             }
 
             var colorPicker = component as IColorPicker;
