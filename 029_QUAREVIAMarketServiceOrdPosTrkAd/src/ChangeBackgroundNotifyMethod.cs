@@ -7,6 +7,12 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// </summary>
         HighlightBackground = 0,
         BlinkBackground = 1,
-        BlinkAndHighlight = 2
+        BlinkAndHighlight = 2,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Highlight = HighlightBackground,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Blinking = BlinkBackground,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Composite = BlinkAndHighlight
     }
 }

@@ -18,5 +18,17 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Same as Trail (128 OrdPosTrkUtil).</summary>
         TrailingOrder = Trail,
+
+        /// <summary>Same as Iceberg: the native-iceberg fill policy (032 OrderPlacementManager).</summary>
+        NativeIceberg = Iceberg,
+
+        /// <summary>Same as Trail (032 OrderPlacementManager).</summary>
+        NativeTrailing = Trail,
+
+        /// <summary>Same as Trail (032 OrderPropertiesManager).</summary>
+        TrailAction = Trail,
+
+        /// <summary>Same as Qts, the quantity-triggered stop (032 OrderPropertiesManager).</summary>
+        QuantityTriggered = Qts,
     }
 }

@@ -16,5 +16,17 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Default (072 OrderRoutingManager).</summary>
         Default,
+
+        /// <summary>Long, undisclosed (032 OrderPropertiesManager).</summary>
+        LongUndisclosed,
+
+        /// <summary>Long, actual (032 OrderPropertiesManager).</summary>
+        LongActual,
+
+        /// <summary>Short, actual (032 OrderPropertiesManager).</summary>
+        ShortActual,
+
+        /// <summary>Short, exempt (032 OrderPropertiesManager).</summary>
+        ShortExempt,
     }
 }

@@ -19,5 +19,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>None (128 OrdPosTrkUtility).</summary>
         None,
+
+        /// <summary>Average-cost open/close tracking (032 OrderPropertiesManager.GetPreferredOrderFillEffect).</summary>
+        AverageCost,
     }
 }

@@ -72,5 +72,26 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Same as DurationGtd (128 ContractAccountTradingPreferences).</summary>
         GoodTillDate = DurationGtd,
+
+        /// <summary>Same as DurationGtc (032 OrderPlacementManager).</summary>
+        DurationGTC = DurationGtc,
+
+        /// <summary>Same as DurationDay (032 OrderPlacementManager).</summary>
+        DURATIONDAY = DurationDay,
+
+        /// <summary>Good till a date and time (032 OrderPropertiesManager).</summary>
+        GoodTillDateTime,
+
+        /// <summary>Good for a period of time (032 OrderPropertiesManager).</summary>
+        GoodForTimePeriod,
+
+        /// <summary>All normal settlement sessions (032 OrderPropertiesManager).</summary>
+        AllNormalSettlementSessions,
+
+        /// <summary>The next normal settlement session (032 OrderPropertiesManager).</summary>
+        NextNormalSettlementSession,
+
+        /// <summary>The next market-wide trading session (032 OrderPropertiesManager).</summary>
+        NextMarketWideTradingSession,
     }
 }

@@ -56,5 +56,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
         Unset = Undefined,
+
+        /// <summary>The account default fill effect (032 OrderPropertiesManager.GetPreferredOrderFillEffect).</summary>
+        Default,
+
+        /// <summary>No fill effect, for roots without open/close type (032 OrderPropertiesManager.GetPreferredOrderFillEffect).</summary>
+        None,
     }
 }

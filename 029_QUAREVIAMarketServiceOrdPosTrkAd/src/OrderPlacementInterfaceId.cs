@@ -34,5 +34,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>TSW8 (072 PositionModificationManager).</summary>
         TSW8,
+
+        /// <summary>Same as Undefined (032 OrderPlacementManager).</summary>
+        Unknown = Undefined,
     }
 }

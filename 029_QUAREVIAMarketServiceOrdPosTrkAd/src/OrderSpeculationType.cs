@@ -21,5 +21,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
         Unset = Undefined,
+
+        /// <summary>Regular (not speculative, not hedge) order (032 OrderPropertiesManager).</summary>
+        Regular,
+
+        /// <summary>Non-speculative hedge order (032 OrderPropertiesManager).</summary>
+        NonSpeculativeHedge,
     }
 }

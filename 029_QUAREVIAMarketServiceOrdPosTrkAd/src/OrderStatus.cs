@@ -134,5 +134,15 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Working (128 OrdPosTrkUtil, OrdPosTrkUtility).</summary>
         Working,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        SimulatedFilledApproved = 52,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        PartiallyFilled = PartFill,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Rejected = 53,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Canceled = Cancelled,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        RejectedByServer = 54
     }
 }

@@ -44,5 +44,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Same as All: every status (128 OrdPosTrkUtil).</summary>
         Any = All,
+        /// <summary>Used by 143's StackedOrdersController.</summary>
+        HangOnly = 15
     }
 }

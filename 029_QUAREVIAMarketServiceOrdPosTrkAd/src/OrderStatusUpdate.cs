@@ -34,5 +34,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Success (128 OrdPosTrkUtil).</summary>
         Success,
+        /// <summary>Used by 143's TradingNotificationsManager.</summary>
+        Changed = 13
     }
 }

@@ -16,5 +16,10 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Sweep (072 TradingControlManager).</summary>
         Sweep,
+        /// <summary>Used by 143's OrderPriceHighlightingManager.</summary>
+        StopLimitMarket = 7,
+
+        /// <summary>Same as Undefined (032 OrderPlacementManager).</summary>
+        Unknown = Undefined,
     }
 }

@@ -21,5 +21,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Step (128 OrdPosTrkUtil).</summary>
         Step,
+
+        /// <summary>Same as BestBid (032 OrderPlacementManager.getBestPrice).</summary>
+        Bid = BestBid,
+
+        /// <summary>Same as BestAsk (032 OrderPlacementManager.getBestPrice).</summary>
+        Ask = BestAsk,
     }
 }

@@ -14,6 +14,28 @@ namespace QUAREVIA.Market.Service.LabelComponents
         TimeSpan,
         Decimal,
         Int64,
-        GroupedTradeVolume
+        GroupedTradeVolume,
+        /// <summary>Used by 143's DataSourceLabelCellManager.</summary>
+        Int32 = Int,
+        /// <summary>Used by 143's DataSourceLabelCellManager.</summary>
+        Boolean = Bool,
+        /// <summary>Used by 143's DataSourceLabelCellManager.</summary>
+        Long = Int64,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        Numeric = 10,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        AggregationOnBoolean = 11,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        AggregationOnInt = 12,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        Histogram = 13,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        HalfstepHeatmap = 14,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        Enum = 15,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        Integer = 16,
+        /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+        DateAndTime = 17
     }
 }

@@ -8,6 +8,12 @@ namespace QUAREVIA.Monitor.Model.SymbolSupervisor
         Undefined,
         Added,
         Modified,
-        Removed
+        Removed,
+        /// <summary>Used by 143's AnalyticsControllerBase.</summary>
+        AddingAssociation = Added,
+        /// <summary>Used by 143's AnalyticsControllerBase.</summary>
+        ChangingAssociation = Modified,
+        /// <summary>Used by 143's AnalyticsControllerBase.</summary>
+        DeletingAssociation = Removed
     }
 }

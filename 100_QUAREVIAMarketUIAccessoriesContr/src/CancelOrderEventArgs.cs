@@ -16,7 +16,11 @@ namespace QUAREVIA.Market.UI.AccessoriesContract
 		/// <summary>
 		/// 'X' button is clicked in top-right corner of stacked orders
 		/// </summary>
-		XButtonClicked
+		XButtonClicked,
+		/// <summary>Used by 143's StackedOrdersController.</summary>
+		CancelAllOrders = 2,
+		/// <summary>Used by 143's StackedOrdersController.</summary>
+		CancelAllOrdersOfSameSideOnly = 3
 	}
 
 	/// <summary>

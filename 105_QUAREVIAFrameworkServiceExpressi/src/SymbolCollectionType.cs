@@ -18,6 +18,10 @@ namespace QUAREVIA.Framework.Service.ExpressionResolutionManagerContract
         /// <summary>
         /// Represents symbols referenced by a formula.
         /// </summary>
-        FormulaSymbols
+        FormulaSymbols,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Futures = 3,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Options = 4
     }
 }

@@ -41,5 +41,15 @@ namespace QUAREVIA.Monitor.Domain.Data
 
         /// <summary>Not set, as <see cref="Undefined"/> (072 OrdersUtility).</summary>
         Unset = Undefined,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        MidPoint = 11,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        PlusOne = 12,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus1 = 13,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus2 = 14,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus3 = 15
     }
 }

@@ -16,5 +16,9 @@ namespace QUAREVIA.Monitor.Domain.Data
 
         /// <summary>Same as <see cref="Direct"/> (072 TradingControlManager).</summary>
         Plain = Direct,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        PlaceBuyOrder = 2,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        PlaceSellOrder = 3
     }
 }

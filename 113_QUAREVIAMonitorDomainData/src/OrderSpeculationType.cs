@@ -33,5 +33,11 @@ namespace QUAREVIA.Monitor.Domain.Data
 
         /// <summary>Same as <see cref="Speculation"/> (072 OrdersUtility).</summary>
         Speculative = Speculation,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        BidAsk = 6,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        BidAskMidpoint = 7,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        SpokenBidAsk = 8
     }
 }

@@ -7,6 +7,12 @@ namespace QUAREVIA.Monitor.Domain.Data
     {
         Undefined,
         Buy,
-        Sell
+        Sell,
+        /// <summary>Used by 143's HideColumnsDialogController.</summary>
+        SideUnspecified = Undefined,
+        /// <summary>Used by 143's HideColumnsDialogController.</summary>
+        BuySide = Buy,
+        /// <summary>Used by 143's HideColumnsDialogController.</summary>
+        SellSide = Sell
     }
 }

@@ -91,7 +91,29 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
 		InvertedLimitStopAction,
 
 		/// <summary>Button caption mode read by 072's TradingControlManager (isOrderTypeInverted, default order type).</summary>
-		InvertedLimitStopMarketAction
+		InvertedLimitStopMarketAction,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		ChartTradeMode = 20,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingSellLimitOrdersDragSourceChartTradeMode = 21,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingSellLimitOrdersDragSourceMode = 22,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingBuyLimitOrdersDragSourceChartTradeMode = 23,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingBuyLimitOrdersDragSourceMode = 24,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingSellStopOrdersDragSourceChartTradeMode = 25,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingSellStopOrdersDragSourceMode = 26,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingBuyStopOrdersDragSourceChartTradeMode = 27,
+		/// <summary>Used by 143's TradingDragDropHandlerBase.</summary>
+		WorkingBuyStopOrdersDragSourceMode = 28,
+		/// <summary>Used by 143's PortfolioMonitorController.</summary>
+		DefaultValues = 29,
+		/// <summary>Used by 143's PortfolioMonitorController.</summary>
+		DeltaValues = 30
 	} // enum ButtonNameMode
 
 	/// <summary>
@@ -108,6 +130,10 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract
 		Full = 2,
 
 		/// <summary>Depth set by the user; read by 072's OrderNotificationManager.</summary>
-		CustomDepth = 3
+		CustomDepth = 3,
+		/// <summary>Used by 143's DataSourceRowManager.</summary>
+		DomMiddle = 4,
+		/// <summary>Used by 143's StackedOrdersController.</summary>
+		Collapsed = 5
 	}
 } // namespace QUAREVIA.Monitor.Model.TradingSupervisorContract

@@ -9,6 +9,20 @@ namespace QUAREVIA.Market.Service.VisualParametersContract
     Double,
     Bool,
     String,
-    DateTime
+    DateTime,
+    /// <summary>Used by 143's PortfolioMonitorDataSource.</summary>
+    Unknown = 5,
+    /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+    Enum = 6,
+    /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+    Numeric = Double,
+    /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+    Text = String,
+    /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
+    QuantityDistribution = 7,
+    /// <summary>Used by 143's FiltersManager.</summary>
+    Number = Double,
+    /// <summary>Used by 143's VisualParametersContextHolder.</summary>
+    Undefined = 8
   }
 }

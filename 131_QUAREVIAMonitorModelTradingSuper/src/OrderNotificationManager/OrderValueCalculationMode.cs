@@ -65,5 +65,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisorContract.OrderNotificationMana
 		/// Used by 072's OrderFilterFactory.
 		/// </summary>
 		InsideMarketWorkingOrders = 12,
+		/// <summary>Used by 143's StackedOrdersController.</summary>
+		All = 13
 	}
 }

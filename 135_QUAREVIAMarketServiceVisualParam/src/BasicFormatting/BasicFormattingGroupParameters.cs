@@ -35,5 +35,13 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.BasicFormatting
     /// Every bit is set, so the mask covers flags added later as well.
     /// </summary>
     All = uint.MaxValue,
+    /// <summary>Used by 143's SymbolCell.</summary>
+    BusinessBackground = 4096,
+    /// <summary>Used by 143's PortfolioMonitorIndicatorColumn.</summary>
+    Alignment = 8192,
+    /// <summary>Used by 143's PortfolioMonitorIndicatorColumn.</summary>
+    ConditionShape = 16384,
+    /// <summary>Used by 143's VisualParametersProvider.</summary>
+    TextAlignment = 32768
   }
 }

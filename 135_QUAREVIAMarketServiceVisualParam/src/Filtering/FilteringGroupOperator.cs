@@ -7,5 +7,9 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.Filtering
         /// </summary>
         FilterWhenAllFiltersMatch,
         FilterWhenAnyFilterMatch,
+        /// <summary>Used by 143's CompositeFilter.</summary>
+        Or = FilterWhenAnyFilterMatch,
+        /// <summary>Used by 143's CompositeFilter.</summary>
+        And = FilterWhenAllFiltersMatch
     }
 }

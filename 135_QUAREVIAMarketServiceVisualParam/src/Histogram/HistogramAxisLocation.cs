@@ -5,6 +5,8 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.Histogram
         /// <summary>
         /// Values count from zero in this order, so adding one in between renumbers the rest.
         /// </summary>
-        LeftRight, AllLeft, Center, AllRight
+        LeftRight, AllLeft, Center, AllRight,
+        /// <summary>Used by 143's VisualParametersProvider.</summary>
+        Off = 4
     }
 }

@@ -6,6 +6,10 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.MarketDepthColoring
     public enum MarketDepthColoringGradientDirection : byte
     {
         Ascending,
-        Descending
+        Descending,
+        /// <summary>Used by 143's VisualParametersProvider.</summary>
+        LeftToRight = 2,
+        /// <summary>Used by 143's VisualParametersProvider.</summary>
+        RightToLeft = 3
     }
 }
