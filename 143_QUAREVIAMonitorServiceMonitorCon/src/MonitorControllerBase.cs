@@ -336,13 +336,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController
 				// The MRU entry is added only when the symbol was typed into the symbol entry and
 				// is still pending. Remove both tests and clears membership, so a second
 				// successful resolution of the same id adds no duplicate MRU item.
-				case ResolveState.Successful when _symbolAutosuggestManager.Available && _symbolsEnteredInSymbolEntryPendingResolve.Remove(e.SymbolId):
+				case ResolveState.Resolved when _symbolAutosuggestManager.Available && _symbolsEnteredInSymbolEntryPendingResolve.Remove(e.SymbolId):
 					_symbolAutosuggestManager.AddMruItem(symbolSpecification.ProposedSymbol);
 					break;
 				// A symbol that could not be found is dropped from the pending set so it never
 				// reaches the MRU list. Other resolve states leave the entry pending until a later
 				// resolution decides it.
-				case ResolveState.NotFound:
+				case ResolveState.Unresolved:
 					_symbolsEnteredInSymbolEntryPendingResolve.Remove(e.SymbolId);
 					break;
 			}

@@ -129,7 +129,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController
             foreach (SymbolId symbolId in symbols)
             {
                 SymbolSpecification specification = _symbolSupervisor.GetSymbolSpecification(symbolId);
-                if ((specification.ResolveState == ResolveState.NotResolved) && specification.QFormulaSegmentsIds.Contains(e.Data.First))
+                if ((specification.ResolveState == ResolveState.NotStarted) && specification.QFormulaSegmentsIds.Contains(e.Data.First))
                 {
                     // On creation, a non-empty ExpressionQNumber is resolved. Otherwise, and for
                     // every other change type, the commodity symbol is used.

@@ -112,7 +112,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 				}
 
 				// A symbol that failed to resolve gets no link and copies as empty.
-				if (portfolioMonitorRow.SymbolSpecification.ResolveState == ResolveState.Failed)
+				if (portfolioMonitorRow.SymbolSpecification.ResolveState == ResolveState.Unresolved)
 				{
 					return string.Empty;
 				}

@@ -284,7 +284,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 		{
 			// An unresolved or failed symbol still produces launch data, but with empty symbol
 			// strings.
-			if (symbolSpecification == null || symbolSpecification.ResolveState == ResolveState.InternalError)
+			if (symbolSpecification == null || symbolSpecification.ResolveState == ResolveState.Unresolved)
 				return new LaunchInfoData(string.Empty, string.Empty, chartSpecification, gatewayAccountId, price, tradeSide, detailedDomLaunchInfoHints);
 
 			return new LaunchInfoData(symbolSpecification.ProposedSymbol,
@@ -330,7 +330,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 			SymbolSpecification symbolSpecification = _symbolSupervisor.GetSymbolSpecification(_lastFocusedRow.SymbolId);
 			// Linked windows are not updated while the symbol is still resolving. Any other state,
 			// including errors, raises the event.
-			if (symbolSpecification.ResolveState != QUAREVIA.Monitor.Domain.Data.ResolveState.Pending)
+			if (symbolSpecification.ResolveState != QUAREVIA.Monitor.Domain.Data.ResolveState.InProgress)
 			{
 				raiseUpdateLinkedWindow();
 			}

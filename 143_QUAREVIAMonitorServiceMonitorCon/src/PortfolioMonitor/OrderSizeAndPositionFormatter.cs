@@ -168,7 +168,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         {
             var symbolSpecification = _symbolSupervisor.GetSymbolSpecification(symbolId);
             ScaleData scaleData = getScaleData(symbolId);
-            if (scaleData == null || symbolSpecification.ResolveState != ResolveState.Ok)
+            if (scaleData == null || symbolSpecification.ResolveState != ResolveState.Resolved)
                 return 0;
 
             int fractionalPartLength = getFractionalPartLength(symbolId);
@@ -183,7 +183,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
             var symbolSpecification = _symbolSupervisor.GetSymbolSpecification(symbolId);
             ScaleData scaleData = getScaleData(symbolId);
             // An unresolved specification or missing scale data gives whole-number sizes.
-            if (scaleData == null || symbolSpecification.ResolveState != ResolveState.Ok)
+            if (scaleData == null || symbolSpecification.ResolveState != ResolveState.Resolved)
                 return 0;
 
             if (!symbolSpecification.IsFractionalVolumeSupported)

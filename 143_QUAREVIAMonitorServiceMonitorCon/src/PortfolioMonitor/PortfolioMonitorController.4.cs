@@ -138,7 +138,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         /// </summary>
         private void resolveSymbolIfNeeded(SymbolId symbolId, SymbolSpecification symbolSpecification)
         {
-            if (symbolSpecification.ResolveState == ResolveState.Fresh)
+            if (symbolSpecification.ResolveState == ResolveState.NotStarted)
             {
                 collapseRow(symbolId);
                 _resolutionSleepingManager.CancelResolve(symbolId);
@@ -436,7 +436,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                 symbolId = e.Row.SymbolId;
 
                 var isSameProposedSymbol = string.Equals(e.Row.SymbolSpecification.ProposedSymbol, e.EnteredSymbol, StringComparison.InvariantCulture);
-                var resolveStateIsFailed = e.Row.SymbolSpecification.ResolveState == ResolveState.Failed;
+                var resolveStateIsFailed = e.Row.SymbolSpecification.ResolveState == ResolveState.Unresolved;
                 // The row is replaced when the text changed, when the last resolve failed, or when
                 // a chain expansion was asked for even on the same text. Entering the same symbol
                 // again with AddNew on a row that did not fail leaves it alone.

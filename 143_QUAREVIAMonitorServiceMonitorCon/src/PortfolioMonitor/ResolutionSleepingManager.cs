@@ -60,7 +60,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                 // Only rows still in ResolveState.None start resolving; a row already resolving or
                 // resolved is left queued.
                 if (_symbolsToResolve.Contains(row.SymbolId) &&
-                    row.SymbolSpecification.ResolveState == ResolveState.None)
+                    row.SymbolSpecification.ResolveState == ResolveState.NotStarted)
                 {
                     // Dequeued before Resolve so the symbol is not started again by a later
                     // wake-up.
@@ -79,7 +79,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     var row = _dataSource.Rows[rowIndex];
 
                     if (startedSymbols.Contains(row.SymbolId) &&
-                        row.SymbolSpecification.ResolveState !=  ResolveState.None)
+                        row.SymbolSpecification.ResolveState !=  ResolveState.NotStarted)
                     {
                         startedSymbols.Remove(row.SymbolId);
                     }

@@ -27,7 +27,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
 	/// </summary>
 	internal sealed class VirtualTable : IVirtualTable, ICellSleepingSource, IVirtualTableUI, IVirtualTableCellOwner
 	{
-		private SymbolSpecification _symbolSpecification = SymbolSpecification.CreateInState(string.Empty, ResolveState.NotFound);
+		private SymbolSpecification _symbolSpecification = SymbolSpecification.CreateInState(string.Empty, ResolveState.Unresolved);
 
 		private readonly List<VirtualTableRow> _flatRowsList;
 		private readonly IList<IVirtualTableColumnUI> _columns;

@@ -88,19 +88,19 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
             bool isCondition = indicatorData.IsCondition;
             if (cellOwner == null)
             {
-                return MonitorUtils.GetMonitorCellState(MonitorCellStatus.Unknown);
+                return MonitorUtils.GetMonitorCellState(MonitorCellStatus.Undefined);
             }
 
             // Check status of symbol
             if (cellOwner.SymbolSpecification.ResolveState != ResolveState.Resolved)
             {
-                return MonitorUtils.GetMonitorCellState(MonitorCellStatus.Resolving);
+                return MonitorUtils.GetMonitorCellState(MonitorCellStatus.ContractResolutionInProgress);
             }
 
             if ((isCondition && indicatorData.Condition == null) ||
                 (!isCondition && (indicatorData.Output == null || !indicatorData.Output.IsVisible)))
             {
-                return MonitorUtils.GetMonitorCellState(MonitorCellStatus.Unknown);
+                return MonitorUtils.GetMonitorCellState(MonitorCellStatus.Undefined);
             }
 
             ValueRequestState valueRequestState;
@@ -124,7 +124,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
         {
             cell.VerifyArgumentNotNull("cell");
 
-            return cell.State.Status != MonitorCellStatus.NotCompatible;
+            return cell.State.Status != MonitorCellStatus.DataNotApplicable;
         }
     }
 }

@@ -531,7 +531,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             if (_symbolIdToDetailedDomViewMap.TryGetValue(symbolId, out detailedDomView))
             {
                 // Symbol still resolving: the view stays open but is blanked until resolution.
-                if (symbol.ResolveState == ResolveState.Preliminary || symbol.ResolveState == ResolveState.Waiting)
+                if (symbol.ResolveState == ResolveState.NotStarted || symbol.ResolveState == ResolveState.InProgress)
                 {
                     detailedDomView.SetSymbol(string.Empty);
                 }

@@ -1272,7 +1272,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 				var row = _rows[rowIndex];
 				// Each group starts at a parent row and follows with its child rows; parent rows
 				// whose symbol failed to resolve are left out with their children.
-				if( row.ParentRow != null || row.SymbolSpecification.ResolveState == ResolveState.Error )
+				if( row.ParentRow != null || row.SymbolSpecification.ResolveState == ResolveState.Unresolved )
 					continue;
 
 				var rowCellsList = new List<T>();
@@ -1315,7 +1315,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			if( !cell.IsSubscribed )
 				return;
 
-			if( cell.IsCellDataInRequest || cell.CellState.Status == MonitorCellStatus.NotTimeBound )
+			if( cell.IsCellDataInRequest || cell.CellState.Status == MonitorCellStatus.DataWaitRequest )
 				++cellsInProgressCount;
 
 			++cellsTotalCount;
@@ -1339,7 +1339,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			var cell = getCell( rowIndex, columnIndex ) as IPortfolioMonitorCell;
 			// Cells whose status is NotValidForState or NotTriggered are left out of visual
 			// styling.
-			if( null == cell || cell.CellState.Status == MonitorCellStatus.NotValidForState || cell.CellState.Status == MonitorCellStatus.NotTriggered )
+			if( null == cell || cell.CellState.Status == MonitorCellStatus.DataNotApplicable || cell.CellState.Status == MonitorCellStatus.DataWarningNoData )
 				return;
 
 			var visualizableCell = cell as IVisualParametersCell;

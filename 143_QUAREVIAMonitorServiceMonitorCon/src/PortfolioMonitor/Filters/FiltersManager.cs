@@ -50,7 +50,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
 
       // Failed-load rows are removed here because the filtered path keeps them, and the
       // all-instruments path includes them too.
-      return getParentRowsDisplaySymbol(rows.Where(row => row.SymbolSpecification.ResolveState != ResolveState.LoadFailed));
+      return getParentRowsDisplaySymbol(rows.Where(row => row.SymbolSpecification.ResolveState != ResolveState.Unresolved));
     }
 
     public IList<IPortfolioMonitorRow> CollectRowsWithActiveConditions(bool forRowsMatchedFilters, IPortfolioMonitorColumn column)
@@ -172,7 +172,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
       // so FilteredRows returns all rows and UnfilteredRows returns none.
       var isMatchInvalidSymbol = isMatch && activeFilters.Count != 0;
       foreach(var row in _dataSource.Rows)
-        if (row.SymbolSpecification.ResolveState != ResolveState.LoadFailed ? row.ParentRow == null && isMatch == matchFilterForRow(activeFilters, row) : !isMatchInvalidSymbol)
+        if (row.SymbolSpecification.ResolveState != ResolveState.Unresolved ? row.ParentRow == null && isMatch == matchFilterForRow(activeFilters, row) : !isMatchInvalidSymbol)
         {
           rows.Add(row);
           rows.AddRange(row.ChildRows);

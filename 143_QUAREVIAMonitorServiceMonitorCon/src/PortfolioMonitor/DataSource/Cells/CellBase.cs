@@ -71,7 +71,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
         protected CellBase(ICellComparisonManager cellComparisonManager)
         {
             CellComparisonManager         = cellComparisonManager.EnsureArgumentNotNull("cellComparisonManager");
-            this._cellState = MonitorUtils.GetMonitorCellState(MonitorCellStatus.NotReady);
+            this._cellState = MonitorUtils.GetMonitorCellState(MonitorCellStatus.DataNotRequested);
             this.IsTradeStatusHighlighted = false;
         }
 
@@ -147,7 +147,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             {
                 // An EmptyCell status always copies as an empty string, and a state without data
                 // copies as N/A. Only otherwise is the stored clipboard text returned.
-                return _cellState.Status == MonitorCellStatus.EmptyCell
+                return _cellState.Status == MonitorCellStatus.Available
                            ? String.Empty
                            : !_cellState.HasData
                                  ? LARGE_NA_TEXT
@@ -394,17 +394,17 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             switch (valueRequestState)
             {
                 case ValueRequestState.InError:
-                    return MonitorCellStatus.SubscriptionFailed;
+                    return MonitorCellStatus.DataRequestFailed;
                 case ValueRequestState.FailedAccessDenied:
-                    return MonitorCellStatus.AccessDenied;
+                    return MonitorCellStatus.NotEnabled;
                 case ValueRequestState.Complete:
                     // A completed request without a value shows NoData rather than Ready.
-                    return hasData ? MonitorCellStatus.Ready : MonitorCellStatus.NoData;
+                    return hasData ? MonitorCellStatus.HasData : MonitorCellStatus.NoData;
                 case ValueRequestState.Unsubscribed:
-                    return MonitorCellStatus.Unsubscribed;
+                    return MonitorCellStatus.DataNotRequested;
                 // Every request state not listed here shows NotReady.
                 default:
-                    return MonitorCellStatus.NotReady;
+                    return MonitorCellStatus.DataRequestInProgress;
             }
         }
 
@@ -463,21 +463,21 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             // when a row is present.
             if (this.Row == null)
             {
-                return MonitorCellStatus.NotReady;
+                return MonitorCellStatus.DataNotRequested;
             }
 
             // Symbol resolution takes precedence over the data request. Only resolve states not
             // listed here fall through to the request state.
             switch (Row.SymbolSpecification.ResolveState)
             {
-                case ResolveState.NotResolved:
-                    return MonitorCellStatus.NotReady;
-                case ResolveState.Never:
+                case ResolveState.NotStarted:
+                    return MonitorCellStatus.DataNotRequested;
+                case ResolveState.Unresolvable:
                     return MonitorCellStatus.None;
-                case ResolveState.Pending:
-                    return MonitorCellStatus.SymbolResolvingState;
-                case ResolveState.Failed:
-                    return MonitorCellStatus.SymbolResolvingErrorState;
+                case ResolveState.InProgress:
+                    return MonitorCellStatus.ContractResolutionInProgress;
+                case ResolveState.Unresolved:
+                    return MonitorCellStatus.ContractUnavailable;
             }
 
             return this.GetMonitorCellStatus();

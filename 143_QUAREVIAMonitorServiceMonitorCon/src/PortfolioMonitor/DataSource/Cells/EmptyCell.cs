@@ -90,14 +90,14 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             // The constructor that takes only a comparison manager leaves Row and Column null.
             if (Row == null || Column == null)
             {
-                return MonitorCellStatus.NotReady;
+                return MonitorCellStatus.DataNotRequested;
             }
 
             // A disabled column is Blank, whatever the row. The cast requires the column to derive
             // from PortfolioMonitorColumnBase.
             if (!((PortfolioMonitorColumnBase)Column).IsEnabled)
             {
-                return MonitorCellStatus.Blank;
+                return MonitorCellStatus.NotEnabled;
             }
 
             var isBlankRow = Row.ParentRow == null;
@@ -107,8 +107,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 
             // The EmptyCell status makes the base clipboard text an empty string instead of N/A.
             return (isBlankRow || isSymbolDisabled)
-                       ? MonitorCellStatus.NotReady
-                       : MonitorCellStatus.EmptyCell;
+                       ? MonitorCellStatus.DataNotRequested
+                       : MonitorCellStatus.Available;
         }
     }
 }

@@ -107,7 +107,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             // leaves the text null and reports it through Verify.
             switch (Row.SymbolSpecification.ResolveState)
             {
-                case ResolveState.Resolving:
+                case ResolveState.InProgress:
                     toolTipText = string.Format(QUAREVIA.Monitor.Service.Resources.PortfolioMonitor.SymbolResolveInProcessTemplate,
                         Row.SymbolSpecification.Description);
                     break;
@@ -120,8 +120,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                         ? Row.SymbolSpecification.DisplaySymbol
                         : Row.SymbolSpecification.Description;
                     break;
-                case ResolveState.Connecting:
-                case ResolveState.OffLine:
+                case ResolveState.NotStarted:
+                case ResolveState.Unresolvable:
                     toolTipText = Row.SymbolSpecification.DisplaySymbol;
                     break;
                 default:

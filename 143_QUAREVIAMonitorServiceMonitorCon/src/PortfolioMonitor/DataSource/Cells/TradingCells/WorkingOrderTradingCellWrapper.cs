@@ -172,7 +172,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             {
                 return _order == null
                     ? _wrappedCell.CellState
-                    : MonitorUtils.GetMonitorCellState(MonitorCellStatus.WorkingOrder);
+                    : MonitorUtils.GetMonitorCellState(MonitorCellStatus.ActiveOutput);
             } 
         }
 
@@ -185,7 +185,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                 // OriginalCellState.
                 return _order == null
                     ? _wrappedCell.CellState
-                    : MonitorUtils.GetMonitorCellState(MonitorCellStatus.WorkingOrder);
+                    : MonitorUtils.GetMonitorCellState(MonitorCellStatus.ActiveOutput);
             } 
         }
         
