@@ -80,18 +80,18 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         DURATIONDAY = DurationDay,
 
         /// <summary>Good till a date and time (032 OrderPropertiesManager).</summary>
-        GoodTillDateTime,
+        GoodTillDateTime = SimpleGoodTillCancel + 1,
 
         /// <summary>Good for a period of time (032 OrderPropertiesManager).</summary>
-        GoodForTimePeriod,
+        GoodForTimePeriod = SimpleGoodTillCancel + 2,
 
         /// <summary>All normal settlement sessions (032 OrderPropertiesManager).</summary>
-        AllNormalSettlementSessions,
+        AllNormalSettlementSessions = SimpleGoodTillCancel + 3,
 
         /// <summary>The next normal settlement session (032 OrderPropertiesManager).</summary>
-        NextNormalSettlementSession,
+        NextNormalSettlementSession = SimpleGoodTillCancel + 4,
 
         /// <summary>The next market-wide trading session (032 OrderPropertiesManager).</summary>
-        NextMarketWideTradingSession,
+        NextMarketWideTradingSession = SimpleGoodTillCancel + 5,
     }
 }

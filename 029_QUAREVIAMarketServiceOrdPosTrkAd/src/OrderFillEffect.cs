@@ -58,9 +58,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Unset = Undefined,
 
         /// <summary>The account default fill effect (032 OrderPropertiesManager.GetPreferredOrderFillEffect).</summary>
-        Default,
+        Default = ReduceOrClosePosition + 1,
 
         /// <summary>No fill effect, for roots without open/close type (032 OrderPropertiesManager.GetPreferredOrderFillEffect).</summary>
-        None,
+        None = ReduceOrClosePosition + 2,
     }
 }

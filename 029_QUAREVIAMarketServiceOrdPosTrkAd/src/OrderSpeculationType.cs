@@ -23,9 +23,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Unset = Undefined,
 
         /// <summary>Regular (not speculative, not hedge) order (032 OrderPropertiesManager).</summary>
-        Regular,
+        Regular = Speculative + 1,
 
         /// <summary>Non-speculative hedge order (032 OrderPropertiesManager).</summary>
-        NonSpeculativeHedge,
+        NonSpeculativeHedge = Speculative + 2,
     }
 }

@@ -9,6 +9,8 @@ namespace QUAREVIA.Trading.FxQuoteboard.Domain
 		NotStarted,
 		InProgress,
 		Resolved,
-		Unresolved
+		Unresolved,
+		/// <summary>Same as <see cref="NotStarted"/> (no lookup yet); the name SymbolField's colouring uses.</summary>
+		Empty = NotStarted
 	}
 }

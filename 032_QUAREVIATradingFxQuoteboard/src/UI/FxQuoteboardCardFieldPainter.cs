@@ -204,7 +204,7 @@ internal sealed class FxQuoteboardCardFieldPainter {
         Color spreadForeColor = symbol.NetChangeForeColor == Color.Empty ?
             e.Appearance.ForeColor :
                 symbol.NetChangeForeColor;
-        spreadForeColor = spreadForeColor.CalculateAutoContrastTextColor(backColor);
+        spreadForeColor = ColorUtilities.CalculateAutoContrastTextColor(spreadForeColor, backColor);
 
         Brush spreadBrush = e.Cache.GetSolidBrush(spreadForeColor);
 
@@ -218,7 +218,7 @@ internal sealed class FxQuoteboardCardFieldPainter {
         // names are swapped compared with what each brush draws.
         e.Graphics.DrawString(change, majorFont, spreadBrush, changeBounds, rightFormat);
 
-        Color borderColor = SYMBOL_FIELD_FORE_COLOR.CalculateAutoContrastTextColor(backColor);
+        Color borderColor = ColorUtilities.CalculateAutoContrastTextColor(SYMBOL_FIELD_FORE_COLOR, backColor);
         Brush netChangeBrush = e.Cache.GetSolidBrush(borderColor);
 
         Font minorFont = CardPaintMetrics.MinorFont;
@@ -234,7 +234,7 @@ internal sealed class FxQuoteboardCardFieldPainter {
         Color topLeftForeColor = symbol.ForeColor.IsEmpty ?
             e.Appearance.ForeColor :
                 symbol.ForeColor;
-        topLeftForeColor = topLeftForeColor.CalculateAutoContrastTextColor(backColor);
+        topLeftForeColor = ColorUtilities.CalculateAutoContrastTextColor(topLeftForeColor, backColor);
 
         Brush topLeftBrush = e.Cache.GetSolidBrush(topLeftForeColor);
         Font topLeftFont = e.Cache.GetFont(majorFont, symbol.FontStyle);

@@ -9,19 +9,19 @@ namespace QUAREVIA.Trading.FxQuoteboard.Domain.Exception
     /// </summary>
     internal static class ExceptionUtility
     {
-        public static FxQuoteboardException CreateAndLog(System.Exception innerException, string className, string methodName, string messageFormat, params object[] args)
+        public static FxQuoteboardException CreateAndLog(System.Exception inner, string componentType, string methodName, string message, params object[] args)
         {
             // The message is formatted once and used for both the log entry and the exception.
-            string message = SafeFormatter.SafeFormat(messageFormat, args);
-            Log.Error(innerException, "[{0}.{1}] {2}", className, methodName, message);
-            return new FxQuoteboardException(message, innerException);
+            string text = SafeFormatter.SafeFormat(message, args);
+            Log.Error(inner, "[{0}.{1}] {2}", componentType, methodName, text);
+            return new FxQuoteboardException(text, inner);
         }
 
-        public static FxQuoteboardException CreateAndLog(string className, string methodName, string messageFormat, params object[] args)
+        public static FxQuoteboardException CreateAndLog(string componentType, string methodName, string message, params object[] args)
         {
-            string message = SafeFormatter.SafeFormat(messageFormat, args);
-            Log.Error("[{0}.{1}] {2}", className, methodName, message);
-            return new FxQuoteboardException(message);
+            string text = SafeFormatter.SafeFormat(message, args);
+            Log.Error("[{0}.{1}] {2}", componentType, methodName, text);
+            return new FxQuoteboardException(text);
         }
 
         [DebuggerStepThrough]
