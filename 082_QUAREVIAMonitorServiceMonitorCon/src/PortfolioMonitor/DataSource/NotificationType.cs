@@ -25,6 +25,8 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
         /// <summary>Used by 143's TradingNotificationsManager.</summary>
         Checkmark = CheckmarkIcon,
         /// <summary>Used by 143's TradingNotificationsManager.</summary>
-        ChangeRejectedExpired = RejectedOrExpired
+        ChangeRejectedExpired = RejectedOrExpired,
+        /// <summary>Used by 143's TradeStatusNotificationState.</summary>
+        RecentlyTraded = 32
     }
 }
