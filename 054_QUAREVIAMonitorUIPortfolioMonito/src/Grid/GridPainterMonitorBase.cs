@@ -34,6 +34,7 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using GridControl=QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.GridControl;
 using GridView=QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.CustomPaint.GridView;
 using ButtonState=QUAREVIA.Framework.UI.Controls.Button.ButtonState;
+using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 
 namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 {

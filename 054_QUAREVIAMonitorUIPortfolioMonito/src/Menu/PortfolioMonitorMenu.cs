@@ -16,6 +16,7 @@ using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 
 using OrderFillEffect = QUAREVIA.Monitor.Domain.Data.OrderFillEffect;
 using TradingOrderFillEffect = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderFillEffect;
+using OrderSpeculationType = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSpeculationType;
 using ToolStripMenuItem = QUAREVIA.Framework.UI.Controls.Menu.ToolStripMenuItem;
 
 namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu

@@ -16,6 +16,7 @@ using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSo
 using QUAREVIA.Monitor.UI.Domain;
 using QUAREVIA.Monitor.UI.Domain.Preferences;
 using QUAREVIA.Monitor.UI.PortfolioMonitor.Preview.Cells;
+using ColumnType = QUAREVIA.Monitor.Domain.Data.ColumnType;
 
 namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Preview
 {
