@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using QUAREVIA.CustomerExperience.Common;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.ICSupportTools.Common;
 
 namespace QUAREVIA.ICSupportTools.CrashReporter
 {
@@ -20,6 +21,9 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
 			{
 				CrashReporterContext.Initialize();
 				CEEnvironment.Initialize(CrashReporterContext.SerialNumber, CrashReporterContext.TempPath);
+				// The crash dump retriever collects under the agent context's work directory.
+				AgentContext.Initialize(CrashReporterContext.ZallabexLogPath, CrashReporterContext.TempPath,
+					ICUtil.GetZallabexCustomerExperienceArtifactPath(), AgentDataOperationMode.Full);
 				CrashReporterContext.Supervisor = new CrashReportSupervisor();
 
 				CrashReportDialogPermission permission = CrashReporterContext.Supervisor.GetCrashReportDialogPermission();

@@ -1,20 +1,27 @@
 // Stand-in for the customer experience center's action handler: implements the calls the
 // customer experience agent makes, over plain files in a data folder:
 //   accounts.txt               one account a line: system <TAB> login <TAB> account ID <TAB>
-//                              CE enablement (true/false) <TAB> configuration set ID; a client not
-//                              yet known is registered (appended) on its first FindCustomer.
+//                              CE enablement (true/false) <TAB> configuration set ID [<TAB> crash
+//                              report dialog allowed (true/false), false when left out]; a client
+//                              not yet known is registered (appended) on its first FindCustomer.
 //   agent-configuration.txt    name=value lines of the center configuration given to agents:
 //                              AgentProcessingInterval, AgentDataRequestPollingInterval,
 //                              AgentConfigurationRenewalInterval (hh:mm:ss).
 //   configuration-set-<ID>.xml a configuration set (ID "default" for the default set):
 //                              <configurationSet name= operationMode= schedule= uploadMode=> with
 //                              <plugin id= pluginID=>plug-in configuration XML</plugin> children.
+//   plugin-<component ID>.xml  the default configuration of an agent component (AgentComponentID
+//                              number): <plugin id="configuration ID">plug-in configuration XML</plugin>;
+//   plugin-<component ID>-<account ID>.xml  the same, assigned to one account (it overrides the
+//                              default; GetAssignedOrDefaultAgentComponentConfiguration).
 //   data-requests.txt          one data request a line: ID <TAB> account ID <TAB> plug-in ID <TAB>
 //                              request ID <TAB> status <TAB> configuration XML; reported results
 //                              rewrite the status.
 //   agents.txt                 the agent version each account reported last.
 //   data/<account ID>.txt      the data elements stored, one a line; binary values go to
 //                              data/<account ID>/<n>.bin.
+//   uploads/<account ID>/<file name>  the files uploaded in chunks (GetFileUploadState,
+//                              UploadFileChunk): each chunk is appended.
 // Every call reads the files again. The calls no agent makes throw NotSupportedException.
 
 using System;
@@ -44,6 +51,7 @@ namespace CECenter
         private const string DATA_REQUESTS_FILE = "data-requests.txt";
         private const string AGENTS_FILE = "agents.txt";
         private const string DATA_DIRECTORY = "data";
+        private const string UPLOADS_DIRECTORY = "uploads";
 
         private readonly object _syncRoot = new object();
         private readonly string _dataDirectory;
@@ -95,6 +103,7 @@ namespace CECenter
                     AccountID = int.Parse(account[2], CultureInfo.InvariantCulture),
                     HasCeEnablement = bool.Parse(account[3]),
                     ConfigurationSetID = int.Parse(account[4], CultureInfo.InvariantCulture),
+                    CrashReportDialogAllowed = account.Length > 5 && bool.Parse(account[5]),
                 };
                 trace("FindCustomer({0}, {1}) -> {2}", login, system, customer);
                 return customer;
@@ -279,19 +288,76 @@ namespace CECenter
             throw new NotSupportedException();
         }
 
+        /// <summary>
+        /// Gives how much of an uploaded file the center holds: not found before its first chunk,
+        /// else in progress with the bytes received so far.
+        /// </summary>
         public FileUploadState GetFileUploadState(int accountId, string fileName)
         {
-            throw new NotSupportedException();
+            lock (_syncRoot)
+            {
+                var file = new FileInfo(uploadPath(accountId, fileName));
+                FileUploadState state = file.Exists ? new FileUploadState(FileUploadStatus.InProgress, file.Length) : new FileUploadState(FileUploadStatus.NotFound, 0);
+                trace("GetFileUploadState({0}, {1}) -> {2}", accountId, fileName, state);
+                return state;
+            }
         }
 
+        /// <summary>
+        /// Appends a chunk to an uploaded file in uploads/&lt;account ID&gt;/.
+        /// </summary>
         public FileUploadState UploadFileChunk(int accountId, string fileName, byte[] chunk)
         {
-            throw new NotSupportedException();
+            lock (_syncRoot)
+            {
+                string file = uploadPath(accountId, fileName);
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                using (var stream = new FileStream(file, FileMode.Append, FileAccess.Write))
+                {
+                    stream.Write(chunk, 0, chunk.Length);
+                }
+
+                var state = new FileUploadState(FileUploadStatus.InProgress, new FileInfo(file).Length);
+                trace("UploadFileChunk({0}, {1}, {2} bytes) -> {3}", accountId, fileName, chunk.Length, state);
+                return state;
+            }
         }
 
+        /// <summary>
+        /// Gives the configuration of an agent component assigned to the account
+        /// (plugin-&lt;component&gt;-&lt;account&gt;.xml, configured) or else the default one
+        /// (plugin-&lt;component&gt;.xml, not configured); null when there is neither.
+        /// </summary>
         public IAgentPluginConfiguration GetAssignedOrDefaultAgentComponentConfiguration(int accountID, AgentComponentID agentComponentID)
         {
-            throw new NotSupportedException();
+            int componentID = (int)agentComponentID;
+            string assigned = path(string.Format(CultureInfo.InvariantCulture, "plugin-{0}-{1}.xml", componentID, accountID));
+            bool isAssigned = File.Exists(assigned);
+            string file = isAssigned ? assigned : path(string.Format(CultureInfo.InvariantCulture, "plugin-{0}.xml", componentID));
+            trace("GetAssignedOrDefaultAgentComponentConfiguration({0}, {1}) -> {2}", accountID, agentComponentID, File.Exists(file) ? Path.GetFileName(file) : "none");
+            if (!File.Exists(file))
+            {
+                return null;
+            }
+
+            int configurationSetID = ConfigurationSetData.DefaultID;
+            if (isAssigned)
+            {
+                string[] account = readLines(ACCOUNTS_FILE).FirstOrDefault(fields => fields.Length >= 5
+                    && int.Parse(fields[2], CultureInfo.InvariantCulture) == accountID);
+                if (account != null)
+                {
+                    configurationSetID = int.Parse(account[4], CultureInfo.InvariantCulture);
+                }
+            }
+
+            var document = new XmlDocument { XmlResolver = null };
+            document.Load(file);
+            var raw = new AgentPluginConfigurationRaw(int.Parse(document.DocumentElement.GetAttribute("id"), CultureInfo.InvariantCulture),
+                configurationSetID, componentID, document.DocumentElement.InnerText.Trim());
+            IAgentPluginConfiguration configuration = raw.GetConfigurationInstance();
+            ((PluginConfigurationBase)configuration).IsConfigured = isAssigned;
+            return configuration;
         }
 
         public void ReportUserPermissionToRunCeAgent(int accountId, bool permission)
@@ -328,6 +394,11 @@ namespace CECenter
         private string path(string name)
         {
             return Path.Combine(_dataDirectory, name);
+        }
+
+        private string uploadPath(int accountId, string fileName)
+        {
+            return Path.Combine(path(UPLOADS_DIRECTORY), accountId.ToString(CultureInfo.InvariantCulture), fileName);
         }
 
         /// <summary>

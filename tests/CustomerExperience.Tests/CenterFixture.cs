@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -27,8 +28,9 @@ namespace CustomerExperience.Tests
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
+            // The shipped data without its accounts: the agents here register their clients.
             string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CECenterData");
-            foreach (string file in Directory.GetFiles(shipped))
+            foreach (string file in Directory.GetFiles(shipped).Where(file => Path.GetFileName(file) != "accounts.txt"))
             {
                 File.Copy(file, Path.Combine(CenterDirectory, Path.GetFileName(file)));
             }
