@@ -23,6 +23,8 @@ namespace QUAREVIA.Market.Service.VisualParametersContract
     /// <summary>Used by 143's FiltersManager.</summary>
     Number = Double,
     /// <summary>Used by 143's VisualParametersContextHolder.</summary>
-    Undefined = 8
+    Undefined = 8,
+    /// <summary>Used by 143's PortfolioMonitorIndicatorColumn.</summary>
+    Boolean = Bool
   }
 }

@@ -18,7 +18,7 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 	{
 		#region Public members
 
-		public ColumnData(ColumnTypeId typeId, VisualParameters visualParameters, string customName)
+		public ColumnData(ColumnTypeId typeId, VisualParameters visualParameters, string customName = null)
 		{
 			TypeId = QUAREVIAUtils.EnsureArgumentNotNull(typeId, "typeId");
 			VisualParameters = visualParameters;

@@ -1122,7 +1122,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
             // The new specification is always created InProgress; if it equals the current one the
             // symbol is not replaced, but the table, title and columns are still updated and
             // resolution is still started.
-            SymbolSpecification newSymbolSpecification = SymbolSpecification.CreateInState(symbolToResolve, ResolveState.InProgress, qFormulaId, qformulaSegmentsIds);
+            SymbolSpecification newSymbolSpecification = SymbolSpecification.CreateInState(symbolToResolve, ResolveState.InProgress, qFormulaId, qformulaSegmentsIds, 0, false);
             if (!_symbolSupervisorAdapter.SymbolSpecification.Equals(newSymbolSpecification))
             {
                 ReplaceSymbol(symbolId, newSymbolSpecification);

@@ -27,7 +27,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
 	/// </summary>
 	internal sealed class VirtualTable : IVirtualTable, ICellSleepingSource, IVirtualTableUI, IVirtualTableCellOwner
 	{
-		private SymbolSpecification _symbolSpecification = SymbolSpecification.CreateInState(string.Empty, ResolveState.Unresolved);
+		private SymbolSpecification _symbolSpecification = SymbolSpecification.CreateInState(string.Empty, ResolveState.Unresolved, null, new Guid[0], 0, false);
 
 		private readonly List<VirtualTableRow> _flatRowsList;
 		private readonly IList<IVirtualTableColumnUI> _columns;

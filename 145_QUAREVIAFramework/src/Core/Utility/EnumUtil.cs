@@ -25,7 +25,7 @@ namespace QUAREVIA.Framework.Core.Utility
         }
 
         /// <summary>Returns <paramref name="value"/> with the bits of <paramref name="flags"/> set or cleared.</summary>
-        public static T SetFlag<T>(this T value, T flags, bool set) where T : struct, Enum
+        public static T SetFlag<T>(this T value, T flags, bool set = true) where T : struct, Enum
         {
             ulong bits = set ? ToBits(value) | ToBits(flags) : ToBits(value) & ~ToBits(flags);
             return (T)Enum.ToObject(typeof(T), bits);

@@ -130,7 +130,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             }
 
             // An empty or null text yields no tooltip at all, rather than an empty one.
-            return string.IsNullOrEmpty(toolTipText) ? null : new ToolTipData(toolTipText);
+            return string.IsNullOrEmpty(toolTipText) ? null : new ToolTipData(toolTipText, null);
         }
 
         #endregion

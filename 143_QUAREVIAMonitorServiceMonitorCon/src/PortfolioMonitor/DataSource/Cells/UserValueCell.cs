@@ -38,7 +38,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			// No tooltip for null or empty text.
 			if (!string.IsNullOrEmpty(Text))
 			{
-				return new ToolTipData(Text);
+				return new ToolTipData(Text, null);
 			}
 			return null;
 		}
