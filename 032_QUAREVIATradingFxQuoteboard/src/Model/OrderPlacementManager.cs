@@ -161,8 +161,8 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
             ExtendedOrderSide extendedOrderSide = _orderPropertiesManager.GetExtendedOrderSide(symbolId);
 
             // A default locate id is only looked up for a Sell whose extended side is SellShort.
-            // In every other case it is the empty string. The per-order locateId passed below is
-            // always empty.
+            // In every other case it is the empty string. It is the locate id the order carries;
+            // the board places no algo orders, so their strategy is empty.
             string defaultLocateId = orderSide == OrderSide.Sell && extendedOrderSide == ExtendedOrderSide.SellShort ?
                 _orderPropertiesManager.GetDefaultLocateID(symbolId) :
                 string.Empty;
@@ -222,11 +222,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                         orderDuration,
                         orderParameters.ExecuteInstructions,
                         orderParameters.AggressiveFlag,
-                        locateId: string.Empty,
-                        speculationType: orderSpeculationType,
-                        fillEffect: orderFillEffect,
+                        algoStrategy: string.Empty,
+                        orderSpeculationType: orderSpeculationType,
+                        orderFillEffect: orderFillEffect,
                         extendedOrderSide: extendedOrderSide,
-                        defaultLocateId: defaultLocateId);
+                        orderLocateId: defaultLocateId);
                 case OrderType.Limit:
                     // The visible size follows the duration and fill preference even for Gtc and
                     // Day actions. For those actions NativeIceberg is cleared from the execute
@@ -269,11 +269,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                             orderDuration,
                             orderParameters.ExecuteInstructions,
                             orderParameters.AggressiveFlag,
-                            locateId: string.Empty,
-                            speculationType: orderSpeculationType,
-                            fillEffect: orderFillEffect,
+                            algoStrategy: string.Empty,
+                            orderSpeculationType: orderSpeculationType,
+                            orderFillEffect: orderFillEffect,
                             extendedOrderSide: extendedOrderSide,
-                            defaultLocateId: defaultLocateId);
+                            orderLocateId: defaultLocateId);
                     }
                     return new LimitOrderPlacementData(
                         orderId,
@@ -287,11 +287,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                         orderDuration,
                         orderParameters.ExecuteInstructions,
                         orderParameters.AggressiveFlag,
-                        locateId: string.Empty,
-                        speculationType: orderSpeculationType,
-                        fillEffect: orderFillEffect,
+                        algoStrategy: string.Empty,
+                        orderSpeculationType: orderSpeculationType,
+                        orderFillEffect: orderFillEffect,
                         extendedOrderSide: extendedOrderSide,
-                        defaultLocateId: defaultLocateId);
+                        orderLocateId: defaultLocateId);
                 case OrderType.Stop:
                     if (EnumUtil.Contains(orderParameters.ExecuteInstructions, ExecuteInstructions.NativeTrailing))
                     {
@@ -322,11 +322,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                             orderDuration,
                             orderParameters.ExecuteInstructions,
                             orderParameters.AggressiveFlag,
-                            locateId: string.Empty,
-                            speculationType: orderSpeculationType,
-                            fillEffect: orderFillEffect,
+                            algoStrategy: string.Empty,
+                            orderSpeculationType: orderSpeculationType,
+                            orderFillEffect: orderFillEffect,
                             extendedOrderSide: extendedOrderSide,
-                            defaultLocateId: defaultLocateId);
+                            orderLocateId: defaultLocateId);
                     }
                     return new StopOrderPlacementData(
                         orderId,
@@ -339,11 +339,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                         orderDuration,
                         orderParameters.ExecuteInstructions,
                         orderParameters.AggressiveFlag,
-                        locateId: string.Empty,
-                        speculationType: orderSpeculationType,
-                        fillEffect: orderFillEffect,
+                        algoStrategy: string.Empty,
+                        orderSpeculationType: orderSpeculationType,
+                        orderFillEffect: orderFillEffect,
                         extendedOrderSide: extendedOrderSide,
-                        defaultLocateId: defaultLocateId);
+                        orderLocateId: defaultLocateId);
                 case OrderType.StopLimit:
                     string tradingPreferenceSymbol = symbolSpecification.TradingPreferenceSymbol;
                     // The tick offset comes from the account's trading preferences for the
@@ -392,11 +392,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                             orderDuration,
                             orderParameters.ExecuteInstructions,
                             orderParameters.AggressiveFlag,
-                            locateId: string.Empty,
-                            speculationType: orderSpeculationType,
-                            fillEffect: orderFillEffect,
+                            algoStrategy: string.Empty,
+                            orderSpeculationType: orderSpeculationType,
+                            orderFillEffect: orderFillEffect,
                             extendedOrderSide: extendedOrderSide,
-                            defaultLocateId: defaultLocateId);
+                            orderLocateId: defaultLocateId);
                     }
                     return new StopLimitOrderPlacementData(
                         orderId,
@@ -410,11 +410,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                         orderDuration,
                         orderParameters.ExecuteInstructions,
                         orderParameters.AggressiveFlag,
-                        locateId: string.Empty,
-                        speculationType: orderSpeculationType,
-                        fillEffect: orderFillEffect,
+                        algoStrategy: string.Empty,
+                        orderSpeculationType: orderSpeculationType,
+                        orderFillEffect: orderFillEffect,
                         extendedOrderSide: extendedOrderSide,
-                        defaultLocateId: defaultLocateId);
+                        orderLocateId: defaultLocateId);
                 default:
                     throw ExceptionUtility.CreateAndLog(
                         nameof(OrderPlacementManager),
