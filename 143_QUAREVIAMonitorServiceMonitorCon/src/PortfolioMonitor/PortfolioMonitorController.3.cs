@@ -629,7 +629,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     yield return
                         new ColumnData(
                             labelTypeId,
-                            column.Context.GetParameters(createCopy: false),
+                            column.Context.GetParameters(isPreviewMode: false),
                             labelColumn.CustomName);
                 }
 
@@ -643,7 +643,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     yield return
                         new ColumnData(
                             tradingColumnTypeId,
-                            column.Context.GetParameters(createCopy: false),
+                            column.Context.GetParameters(isPreviewMode: false),
                             tradingColumn.CustomName);
                 }
 
@@ -656,7 +656,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     yield return
                         new ColumnData(
                             colmnTypeId,
-                            column.Context.GetParameters(createCopy: false),
+                            column.Context.GetParameters(isPreviewMode: false),
                             userValueColumn.CustomName);
                 }
             }
@@ -750,7 +750,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                 {
                     // Visibility is not taken from the saved parameters here, so the column's
                     // current visibility is kept.
-                    addedColumn.Context.Apply(columnData.VisualParameters, updateVisibility: false);
+                    addedColumn.Context.Apply(columnData.VisualParameters, isPreviewMode: false);
 
                     _portfolioMonitorControl.ApplyBasicFormattingToColumn(addedColumn);
 

@@ -472,7 +472,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
             QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(portfolioName, "portfolioName");
 
             var symbols = _portfolioManager.GetPortfolioSymbols(portfolioName);
-            addSymbols(symbols, showMessageBox: true);
+            addSymbols(symbols, needToResolve: true);
         }
 
         private void openCreatePortfolioDialog()

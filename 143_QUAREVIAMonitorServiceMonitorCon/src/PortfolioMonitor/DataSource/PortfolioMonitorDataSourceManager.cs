@@ -84,7 +84,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             _dataSource.SetCellComparisonManager(cellComparisonManager);
             // The symbol column is added once here and is not owned by any column manager, so
             // removeLostColumns never takes it away.
-            _dataSource.AddColumns(new PortfolioMonitorSymbolColumn("Symbol"));
+            _dataSource.AddColumns(new IPortfolioMonitorColumn[] { new PortfolioMonitorSymbolColumn("Symbol") });
             _filtersManager = new FiltersManager(_dataSource);
             _columnsFilterManager = new ColumnsFilterManager(_dataSource);
             _dataSource.SetFiltersManager(_filtersManager);
