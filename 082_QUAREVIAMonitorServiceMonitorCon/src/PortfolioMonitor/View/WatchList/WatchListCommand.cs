@@ -46,6 +46,24 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
         ActivateWatchList = 9,
         /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
-        CopyWatchList = 10
+        CopyWatchList = 10,
+        /// <summary>Used by 054's WatchListMenu as the menu's no-command value.</summary>
+        Empty = Unknown,
+        /// <summary>Used by 054's WatchListMenu.</summary>
+        RenameWatchList = Rename,
+        /// <summary>Used by 054's WatchListMenu.</summary>
+        EditWatchList = Edit,
+        /// <summary>Used by 054's WatchListMenu; its shortcut is Duplicate's.</summary>
+        DuplicateWatchList = Duplicate,
+        /// <summary>Used by 054's WatchListControl for the Delete key, handled as DeleteWatchList by 143.</summary>
+        RemoveWatchList = DeleteWatchList,
+        /// <summary>Used by 054's WatchListControl plus button, handled as NewWatchList by 143.</summary>
+        AddWatchList = NewWatchList,
+        /// <summary>Used by 054's WatchListControl when the selected lists change, handled as ActivateWatchList by 143.</summary>
+        ChangeActiveWatchListItems = ActivateWatchList,
+        /// <summary>Used by 054's WatchListControl, which opens the watch list dialog for it.</summary>
+        AssignSelection = 11,
+        /// <summary>Used by 054's WatchListControl, which opens the watch list dialog for it.</summary>
+        Configure = 12
     }
 }
