@@ -55,6 +55,14 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         /// <summary>Used by 143's PortfolioMonitorController.</summary>
         TableSetting = 7,
         /// <summary>Used by 143's PortfolioMonitorController.</summary>
-        ManualSort = 8
+        ManualSort = 8,
+        /// <summary>Used by 054's ColumnGroupManager for a layout stored as sorted by a column.</summary>
+        ByColumn = Dynamic,
+        /// <summary>Used by 054's ColumnGroupManager for a layout stored as kept in the monitor's row order.</summary>
+        ByRowHeader = Default,
+        /// <summary>Used by 054's GridControl, which reports changed rows for the sorting that follows the data.</summary>
+        SortBySelectedRow = Dynamic,
+        /// <summary>Used by 054's PortfolioMonitorMenuManager, which then disables the default sorting commands.</summary>
+        DoublePass = 9
     }
 }
