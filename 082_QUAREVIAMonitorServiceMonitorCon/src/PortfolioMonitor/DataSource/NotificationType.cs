@@ -27,6 +27,10 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
         /// <summary>Used by 143's TradingNotificationsManager.</summary>
         ChangeRejectedExpired = RejectedOrExpired,
         /// <summary>Used by 143's TradeStatusNotificationState.</summary>
-        RecentlyTraded = 32
+        RecentlyTraded = 32,
+        /// <summary>Used by 054's GridPainterMonitorBase, which fills the cell with the filled-order colour.</summary>
+        OrderTicketSubmission = Background,
+        /// <summary>Used by 054's GridPainterMonitorBase, which draws the rejection on an order cell.</summary>
+        OrderRejection = RejectedOrExpired
     }
 }
