@@ -226,7 +226,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.Controller
 			synchronize();
 		}
 
-		public void AddSymbol(string symbol, double? price)
+		public void AddSymbol(string symbol, double? price = null)
 		{
 			addSymbol(symbol, price);
 			synchronize();

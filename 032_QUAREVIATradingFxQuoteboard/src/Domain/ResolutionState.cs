@@ -11,6 +11,8 @@ namespace QUAREVIA.Trading.FxQuoteboard.Domain
 		Resolved,
 		Unresolved,
 		/// <summary>Same as <see cref="NotStarted"/> (no lookup yet); the name SymbolField's colouring uses.</summary>
-		Empty = NotStarted
+		Empty = NotStarted,
+		/// <summary>Same as <see cref="Unresolved"/>: the symbol does not resolve (134 FxQuoteboardAx.onSymbolResolved).</summary>
+		None = Unresolved
 	}
 }

@@ -7,5 +7,8 @@ namespace QUAREVIA.Trading.FxQuoteboard.ControllerContract.Preferences
     {
         Small = 0,
         Large = 1,
+
+        /// <summary>Same as Large, the size the board starts with (134 GlobalFxQuoteboardViewPreferences default).</summary>
+        Regular = Large,
     }
 }

@@ -7,5 +7,8 @@ namespace QUAREVIA.Trading.FxQuoteboard.ControllerContract.Preferences
     {
         NetChange = 0,
         NetChangePercent = 1,
+
+        /// <summary>Same as NetChange, the absolute value (134 GlobalFxQuoteboardViewPreferences default).</summary>
+        Value = NetChange,
     }
 }

@@ -8,5 +8,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.ControllerContract.Preferences
         Symbol = 0,
         Description = 1,
         Both = 2,
+
+        /// <summary>Same as Both (134 FxQuoteboardViewPreferenceControl).</summary>
+        SymbolAndDescription = Both,
+
+        /// <summary>Same as Description (134 FxQuoteboardViewPreferenceControl).</summary>
+        SymbolDescription = Description,
     }
 }
