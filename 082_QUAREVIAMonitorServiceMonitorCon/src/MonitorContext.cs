@@ -122,6 +122,22 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         /// <summary>Used by 143's PortfolioMonitorController.</summary>
         ChartHeaderContextMenu = MenuArea | (14u << 21),
         /// <summary>Used by 143's PortfolioMonitorController.</summary>
-        Body = MenuArea | (15u << 21)
+        Body = MenuArea | (15u << 21),
+        /// <summary>Used by 054's ViewAreaInfoProvider for the band panel.</summary>
+        GridHeader = BandHeader,
+        /// <summary>Used by 054's ViewAreaInfoProvider for the symbol header, a band header as 143 copies it.</summary>
+        SymbolColumnHeader = BandHeader | InstrumentHeader,
+        /// <summary>Used by 054's ViewAreaInfoProvider for label, trading and user value headers; 143 reads Default as their label or trading context.</summary>
+        LabelOrTradingHeader = BandHeader | Default,
+        /// <summary>Used by 054's ViewAreaInfoProvider for symbol and row header cells.</summary>
+        Symbol = Instrument | Cell,
+        /// <summary>Used by 054's ViewAreaInfoProvider for label and indicator cells, handled as Cell by 143.</summary>
+        NonTradingCell = Cell,
+        /// <summary>Used by 054's ViewAreaInfoProvider for the symbol cell of the new row.</summary>
+        NewRowHeaderOrSymbolCell = EmptyCell | Instrument,
+        /// <summary>Used by 054's ViewAreaInfoProvider for the other cells of the new row.</summary>
+        NewRowEmptyCell = EmptyCell,
+        /// <summary>Used by 054's ViewAreaInfoProvider for trading and user value cells.</summary>
+        TradingCell = Cell | Default
     }
 }
