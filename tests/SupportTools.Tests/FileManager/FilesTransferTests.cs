@@ -5,8 +5,10 @@ namespace SupportTools.Tests.FileManager
     using System.ComponentModel;
     using System.IO;
     using System.Linq;
-    using System.Runtime.Remoting.Messaging;
-    using System.Runtime.Remoting.Proxies;
+    using System.Net;
+    using System.Net.Sockets;
+
+    using CECenter;
 
     using NUnit.Framework;
 
@@ -20,7 +22,7 @@ namespace SupportTools.Tests.FileManager
     /// <summary>
     /// The upload of a report's files to the center as the issue reporter does it: the files are
     /// scheduled, the stored element names the scheduled file, and the transfer monitor waits
-    /// while the transmitter sends them in chunks.
+    /// while the transmitter sends them in chunks to the center (the stand-in stubs/CECenter).
     /// </summary>
     [TestFixture]
     public class FilesTransferTests
@@ -35,7 +37,6 @@ namespace SupportTools.Tests.FileManager
                 string report = Path.Combine(root, "report.zip");
                 byte[] content = Enumerable.Range(0, 200000).Select(i => (byte)i).ToArray();
                 File.WriteAllBytes(report, content);
-                var center = new UploadingCenter();
                 var configuration = new AgentFtsConfiguration(BinaryDataUploadMode.CeFTS, 0, Path.Combine(root, "FtsJobsFiles"), TimeSpan.FromDays(1));
 
                 DataUploadSchedulingResult scheduled;
@@ -54,14 +55,22 @@ namespace SupportTools.Tests.FileManager
                 List<object> jobs = scheduled.SchedulingInfo.ToList();
                 Assert.AreEqual(1, jobs.Count, "all files of one report go in one job");
 
+                string centerDirectory = Path.Combine(root, "center");
+                int port = freePort();
                 var worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
-                using (BaseFileTransmitter transmitter = DataUploadManager.CreateFileTransmitter(5, BinaryDataUploadMode.CeFTS,
-                    (ICenterActionHandler)center.GetTransparentProxy(), DataTransferRate.FromKilobytesPerSecond(100000)))
+                using (var server = new CenterServer(centerDirectory))
                 {
-                    new FilesTransferMonitor(worker).Execute(new FilesTransferParameters(transmitter, jobs[0]), new DoWorkEventArgs(null));
+                    server.Start(port);
+                    AgentRemoting.RegisterTcpChannel();
+                    using (BaseFileTransmitter transmitter = DataUploadManager.CreateFileTransmitter(5, BinaryDataUploadMode.CeFTS,
+                        AgentRemoting.GetRemoteActionHandler("127.0.0.1", port), DataTransferRate.FromKilobytesPerSecond(100000)))
+                    {
+                        new FilesTransferMonitor(worker).Execute(new FilesTransferParameters(transmitter, jobs[0]), new DoWorkEventArgs(null));
+                    }
                 }
 
-                CollectionAssert.AreEqual(content, center.Uploaded[reference.BitsTransferInfo.FileName].ToArray());
+                // The center stand-in keeps the account's uploads in its data folder.
+                CollectionAssert.AreEqual(content, File.ReadAllBytes(Path.Combine(centerDirectory, "uploads", "5", reference.BitsTransferInfo.FileName)));
                 Assert.AreEqual(reference.BitsTransferInfo.BytesTotal, content.Length);
             }
             finally
@@ -70,45 +79,13 @@ namespace SupportTools.Tests.FileManager
             }
         }
 
-        /// <summary>
-        /// The center's file transfer calls: chunks of a file are appended under its name for the
-        /// account 5.
-        /// </summary>
-        private sealed class UploadingCenter : RealProxy
+        private static int freePort()
         {
-            public readonly Dictionary<string, List<byte>> Uploaded = new Dictionary<string, List<byte>>();
-
-            public UploadingCenter()
-                : base(typeof(ICenterActionHandler))
-            {
-            }
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                Assert.AreEqual(5, call.Args[0], "the account of the transmitter");
-                string fileName = (string)call.Args[1];
-                List<byte> data;
-                Uploaded.TryGetValue(fileName, out data);
-                switch (call.MethodName)
-                {
-                    case "GetFileUploadState":
-                        break;
-                    case "UploadFileChunk":
-                        if (data == null)
-                        {
-                            Uploaded[fileName] = data = new List<byte>();
-                        }
-
-                        data.AddRange((byte[])call.Args[2]);
-                        break;
-                    default:
-                        throw new NotSupportedException(call.MethodName);
-                }
-
-                var state = data == null ? new FileUploadState(FileUploadStatus.NotFound, 0) : new FileUploadState(FileUploadStatus.InProgress, data.Count);
-                return new ReturnMessage(state, null, 0, call.LogicalCallContext, call);
-            }
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 }
