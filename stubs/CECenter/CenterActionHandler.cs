@@ -1,5 +1,6 @@
 // Stand-in for the customer experience center's action handler: implements the calls the
-// customer experience agent makes, over plain files in a data folder:
+// customer experience agent and the support tools (file manager 013, crash reporter 124) make,
+// over plain files in a data folder:
 //   accounts.txt               one account a line: system <TAB> login <TAB> account ID <TAB>
 //                              CE enablement (true/false) <TAB> configuration set ID [<TAB> crash
 //                              report dialog allowed (true/false), false when left out]; a client
@@ -11,7 +12,7 @@
 //                              <configurationSet name= operationMode= schedule= uploadMode=> with
 //                              <plugin id= pluginID=>plug-in configuration XML</plugin> children.
 //   plugin-<component ID>.xml  the default configuration of an agent component (AgentComponentID
-//                              number): <plugin id="configuration ID">plug-in configuration XML</plugin>;
+//                              number): <plugin id="configuration ID">plug-in configuration XML</plugin>.
 //   plugin-<component ID>-<account ID>.xml  the same, assigned to one account (it overrides the
 //                              default; GetAssignedOrDefaultAgentComponentConfiguration).
 //   data-requests.txt          one data request a line: ID <TAB> account ID <TAB> plug-in ID <TAB>
@@ -22,7 +23,7 @@
 //                              data/<account ID>/<n>.bin.
 //   uploads/<account ID>/<file name>  the files uploaded in chunks (GetFileUploadState,
 //                              UploadFileChunk): each chunk is appended.
-// Every call reads the files again. The calls no agent makes throw NotSupportedException.
+// Every call reads the files again. The calls neither makes throw NotSupportedException.
 
 using System;
 using System.Collections.Generic;
