@@ -103,6 +103,18 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             _orderGraphics = orderGraphics;
         }
 
+        /// <summary>
+        /// Disables the items of the commands, as the menu manager does after enabling the
+        /// commands of the clicked area when one of them does not apply.
+        /// </summary>
+        public void DisableCommands(params MonitorCommand[] commands)
+        {
+            foreach (MonitorCommand command in commands)
+            {
+                GetOrCreateItemWithSubItems(command).Enabled = false;
+            }
+        }
+
         public void SetOrderFillEffectValues(IEnumerable<OrderFillEffect> orderFillEffects)
         {
             _orderFillEffects = orderFillEffects;

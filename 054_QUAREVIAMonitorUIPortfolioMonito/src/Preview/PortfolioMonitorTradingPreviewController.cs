@@ -17,6 +17,7 @@ using QUAREVIA.Monitor.UI.Domain;
 using QUAREVIA.Monitor.UI.Domain.Preferences;
 using QUAREVIA.Monitor.UI.PortfolioMonitor.Preview.Cells;
 using ColumnType = QUAREVIA.Monitor.Domain.Data.ColumnType;
+using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 
 namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Preview
 {

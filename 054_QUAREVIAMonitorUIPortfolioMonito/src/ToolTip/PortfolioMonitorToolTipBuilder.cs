@@ -26,6 +26,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.ToolTip
    using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 
    using IPortfolioMonitorDataSource = Service.MonitorControllerContract.PortfolioMonitor.DataSource.IPortfolioMonitorDataSource;
+   using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
 
    /// <summary>
    /// Provides functionality to fill tool tip's content.

@@ -16,6 +16,8 @@ using QUAREVIA.Monitor.Service.ComponentsContract;
 using System.Drawing;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View;
+using PriceDisplayHintProvider = QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
+using FontSize = QUAREVIA.Market.UI.Accessories.Preferences.FontSize;
 
 namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Utility
 {
