@@ -25,6 +25,12 @@ namespace QUAREVIA.Framework.UI.DirectX
         AboveNormal,
         Overlay,
         TopMost,
+        /// <summary>Used by 054's GridPainterDirectX for the content drawn over the cells.</summary>
+        AdditionalContent = AboveNormal,
+        /// <summary>Used by 054's GridPainterDirectX for drag frames and fixed columns, nearer than AdditionalContent.</summary>
+        DropTarget = Overlay,
+        /// <summary>Used by 054's GridPainterDirectX for the fixed line and the drop target border, on top of the grid.</summary>
+        GridAdditionalLines = TopMost,
     }
 
     /// <summary>
