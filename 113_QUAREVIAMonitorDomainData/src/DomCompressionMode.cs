@@ -12,6 +12,8 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>Compression on; named so by 143's DomCompressionModeManager.</summary>
         Enabled = Compressed,
         /// <summary>The symbol's DOM can't be compressed; used by 143's PortfolioMonitorDataSource.</summary>
-        Unsupported
+        Unsupported,
+        /// <summary>Used by 054's GridControl, which gives it the compressed DOM colour.</summary>
+        Detailed = Compressed
     }
 }

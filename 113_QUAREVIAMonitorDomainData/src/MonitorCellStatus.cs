@@ -34,6 +34,18 @@ namespace QUAREVIA.Monitor.Domain.Data
         DataWaitRequest,
         DataWaitSuccess,
         DataWaitError,
-        DataWarningNoData
+        DataWarningNoData,
+        /// <summary>Used by 054's ViewAreaInfoProvider, which shows no tooltip over a blocked cell.</summary>
+        Blocked,
+        /// <summary>Used by 054's ViewAreaInfoProvider, which shows no tooltip for a price cell in this state.</summary>
+        NotAllowHiddenPriceLine,
+        /// <summary>Used by 054's GridControl, which allows no cell action in this state.</summary>
+        MarketNotRunningOrNotResolved,
+        /// <summary>Used by 054's PortfolioMonitorMenuManager: a long position cell is not converted to a chart.</summary>
+        Long,
+        /// <summary>Used by 054's PortfolioMonitorMenuManager: a short position cell is not converted to a chart.</summary>
+        Short,
+        /// <summary>Used by 054's PortfolioMonitorMenuManager: a flat position cell is not converted to a chart.</summary>
+        Flat
     }
 }

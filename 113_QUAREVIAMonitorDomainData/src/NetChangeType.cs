@@ -8,6 +8,8 @@ namespace QUAREVIA.Monitor.Domain.Data
         None = 0,
         Flat = 1,
         Negative = 2,
-        Positive = 3
+        Positive = 3,
+        /// <summary>Used by 054's preview sample price hint.</summary>
+        LimitUp = 4
     }
 }

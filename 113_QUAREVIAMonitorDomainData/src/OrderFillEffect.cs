@@ -50,6 +50,16 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>Used by 143's PortfolioMonitorController.</summary>
         Minus2 = 14,
         /// <summary>Used by 143's PortfolioMonitorController.</summary>
-        Minus3 = 15
+        Minus3 = 15,
+        /// <summary>Used by 054's PortfolioMonitorMenu for SetToNoCoverage.</summary>
+        NoCoverage = 16,
+        /// <summary>Used by 054's PortfolioMonitorMenu for SetToPartialCoverage.</summary>
+        Opening = Open,
+        /// <summary>Used by 054's PortfolioMonitorMenu for SetToFullCoverage.</summary>
+        Closing = Close,
+        /// <summary>Used by 054's PortfolioMonitorMenu for SetToOverHedged.</summary>
+        ClosingAndOpening = ReverseOutPosition,
+        /// <summary>Used by 054's PortfolioMonitorMenu for SetToBeforeOfPosition.</summary>
+        Unknown = Undefined
     }
 }

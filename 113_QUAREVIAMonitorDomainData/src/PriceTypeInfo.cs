@@ -13,5 +13,11 @@ namespace QUAREVIA.Monitor.Domain.Data
 
         /// <summary>Same as <see cref="Trade"/> (072 PriceOutput).</summary>
         LastTrade = Trade,
+        /// <summary>Used by 054's GridViewInfoMonitor and preview price cells.</summary>
+        Ask = BestAsk,
+        /// <summary>Used by 054's GridViewInfoMonitor and preview price cells.</summary>
+        Bid = BestBid,
+        /// <summary>Used by 054's GridViewInfoMonitor and preview price cells.</summary>
+        NA = Undefined
     }
 }

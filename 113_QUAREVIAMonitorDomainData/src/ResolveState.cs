@@ -9,6 +9,12 @@ namespace QUAREVIA.Monitor.Domain.Data
         InProgress,
         Resolved,
         Unresolved,
-        Unresolvable
+        Unresolvable,
+        /// <summary>Used by 054's GridPainterMonitorBase, which draws a symbol without security definition in italic.</summary>
+        NoSecDef = 5,
+        /// <summary>Used by 054's GridControl and menu manager for a symbol that failed to resolve.</summary>
+        NotFound = Unresolved,
+        /// <summary>Used by 054's ClipboardUtility for a symbol still resolving.</summary>
+        Resolving = InProgress
     }
 }

@@ -16,6 +16,8 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>Price at a new high of the day; used by 143's PortfolioMonitorDataSource.</summary>
         HighAtTheDayExtend,
         /// <summary>Price at a new low of the day; used by 143's PortfolioMonitorDataSource.</summary>
-        LowAtTheDayExtend
+        LowAtTheDayExtend,
+        /// <summary>Used by 054's preview sample price hint.</summary>
+        Up = Upward
     }
 }
