@@ -163,13 +163,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                 case MonitorCommand.AddAlertLess:
                 case MonitorCommand.AddAlertLessOrEqual:
 
-                    processCommandAddAlerts(affectedContexts, isLess: true);
+                    processCommandAddAlerts(affectedContexts, toUseOutputs: true);
                     break;
 
                 case MonitorCommand.AddAlertMore:
                 case MonitorCommand.AddAlertMoreOrEqual:
 
-                    processCommandAddAlerts(affectedContexts, isLess: false);
+                    processCommandAddAlerts(affectedContexts, toUseOutputs: true);
                     break;
 
                 case MonitorCommand.Sorting:

@@ -20,7 +20,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
         /// its indicator is visible and compatible. With toUseOutputs false only condition cells
         /// qualify; with it true only outputs that are not child study outputs.
         /// </summary>
-        public static bool IsCellEnabledForAlerts(IVirtualTableRow row, int columnIndex, bool toUseOutputs)
+        public static bool IsCellEnabledForAlerts(this IVirtualTableRow row, int columnIndex, bool toUseOutputs)
         {
             if (!row.IsVisible)
             {

@@ -12,7 +12,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
     /// </summary>
     internal sealed class AddedColumnNotificationsManager : 
         NotificationsManagerBase<string, BlinkingColumnNotificationState>, 
-        IColumnNotificationsManager
+        IColumnNotificationsManager,
+        IVisualColumnNotificationsManager
     {
         /// <summary>
         /// Blink duration, in milliseconds if the notification state treats it as such.

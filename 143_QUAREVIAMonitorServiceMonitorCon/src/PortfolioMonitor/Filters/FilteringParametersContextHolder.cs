@@ -407,7 +407,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
                 return new ColumnId(indicatorColumn.IndicatorKey.ToString(), indicatorColumn.ChartId.ToString());
             }
 
-            return new ColumnId(column.UniqueName);
+            return new ColumnId(column.UniqueName, null);
         }
 
         private void cleanContexts()
@@ -514,7 +514,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
         {
             switch (conditionMatcher.Condition.Operator)
             {
-                case ConditionOperator.Equals:
+                case ConditionOperator.EqualsTo:
                     // Between and NotBetween need two parameters, the other formatted operators
                     // one; the remaining operators use a fixed text.
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateEquals, conditionMatcher.Condition.Parameters[0]);
