@@ -111,6 +111,18 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
         TradingWorkingEntryBuyOrders = 0x10003B,
         /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
-        TradingWorkingEntrySellOrders = 0x10003C
+        TradingWorkingEntrySellOrders = 0x10003C,
+        /// <summary>Used by 054's preview for its Symbol column.</summary>
+        SymbolFullNameOrSpecification = Symbol,
+        /// <summary>Used by 054's preview for its buy and sell size columns.</summary>
+        Size = TradingSpin,
+        /// <summary>Used by 054's preview for its Sell button column.</summary>
+        Sell = SellButton,
+        /// <summary>Used by 054's preview for its Buy button column.</summary>
+        Buy = BuyButton,
+        /// <summary>Used by 054's preview for its working above market column.</summary>
+        WorkingOrders = WorkingAboveMarketOrders,
+        /// <summary>Used by 054's preview for its working below market column.</summary>
+        WorkingOrdersBid = WorkingBelowMarketOrders
     }
 }
