@@ -586,7 +586,11 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		/// <summary>Used by 143's VisualParametersProvider.</summary>
 		LiveOrderDepthAheadBidAskVolumeAtPrice = 287,
 		/// <summary>Used by 143's VisualParametersProvider.</summary>
-		LiveOrderDepthBehindBidAskVolumeAtPrice = 288
+		LiveOrderDepthBehindBidAskVolumeAtPrice = 288,
+		/// <summary>Used by 054's preview for its working sell orders column.</summary>
+		WorkingOrderIcAsk = WorkingSell,
+		/// <summary>Used by 054's preview for its working buy orders column.</summary>
+		WorkingOrderIcBid = WorkingBuy
 	}
 
 	#endregion
