@@ -12,15 +12,15 @@ namespace QUAREVIA.Framework.Core.Utility
     /// </summary>
     public static class PathUtil
     {
-        private const char PATTERN_SEPARATOR = ';';
+        private static readonly char[] PATTERN_SEPARATORS = { ';', '\r', '\n' };
         private const string ANY_DEPTH = "**";
         private static readonly char[] WILDCARDS = { '*', '?' };
         private static readonly char[] FOLDER_SEPARATORS = { '\\', '/' };
 
         /// <summary>
-        /// The existing files matched by <paramref name="pathsWithMasks"/>, a ';'-separated list of
-        /// patterns, each without duplicates (compared case-insensitively). Folders that cannot be
-        /// read are skipped.
+        /// The existing files matched by <paramref name="pathsWithMasks"/>, a list of patterns separated
+        /// by ';' or line breaks (114's defaults join them with new lines), each without duplicates
+        /// (compared case-insensitively). Folders that cannot be read are skipped.
         /// </summary>
         public static string[] GetFilesByPathsWithMask(string pathsWithMasks, MacroInterpreter interpreter)
         {
@@ -31,7 +31,7 @@ namespace QUAREVIA.Framework.Core.Utility
                 return result.ToArray();
             }
 
-            foreach (string pattern in pathsWithMasks.Split(PATTERN_SEPARATOR))
+            foreach (string pattern in pathsWithMasks.Split(PATTERN_SEPARATORS))
             {
                 if (pattern.Trim().Length == 0)
                 {
