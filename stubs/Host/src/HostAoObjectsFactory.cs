@@ -13,12 +13,15 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's automation objects as the components reach them through the component manager:
-    /// the application object is the host's own (<see cref="HostAutomationApplication"/>); the
-    /// study engine's objects and dialogs are the host's native ones, which the stand-in doesn't have.
+    /// the application object is the host's own (<see cref="HostAutomationApplication"/>), its study
+    /// definitions are none (<see cref="HostStudyDefinitions"/>), its mark-it shapes are plain
+    /// (<see cref="HostMarkItShapeDrawer"/>); the study engine's other objects and dialogs are the
+    /// host's native ones, which the stand-in doesn't have.
     /// </summary>
     public sealed class HostAoObjectsFactory : IAoObjectsFactory
     {
         private readonly ICQGApplication _application;
+        private readonly HostStudyDefinitions _studyDefinitions = new HostStudyDefinitions();
 
         /// <summary>
         /// Creates the factory of the host's application object.
@@ -43,7 +46,7 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public ICQGStudyDefinitionManager GetQuareviaStudyDefenitionManager()
         {
-            throw notInStandIn("study definitions");
+            return _studyDefinitions;
         }
 
         /// <inheritdoc />
@@ -121,7 +124,7 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public ICQGMarkItShapeDrawer CreateQuareviaMarkItShapeDrawer()
         {
-            throw notInStandIn("mark-it shape drawer");
+            return new HostMarkItShapeDrawer();
         }
 
         private static NotSupportedException notInStandIn(string what)

@@ -175,14 +175,6 @@ namespace QUAREVIA.HostStandIn
                 _iniFile.SetValue(SHARED_DOMAIN_SECTION, HEAT_MAP_URL_KEY, new Uri(Path.Combine(_dataDirectory, PAGES_FOLDER_NAME, HEAT_MAP_PAGE_FILE_NAME)).AbsoluteUri);
             }
 
-            var componentManager = new ComponentManagerAx();
-            componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
-            componentManager.Startup();
-            _componentManager = componentManager;
-
-            // Registered after the start, the host's objects reach the components' bundles but not the
-            // configured services that would want more of the host than the stand-in has (the study
-            // factory takes the host's study definitions from the AO objects factory).
             ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication));
 
             // Calls the components post to the application's thread run on the thread that starts the host.
@@ -196,6 +188,11 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IDIOFacadeProxy), _dioFacade);
             ComponentManagerAx.RegisterExternalComponent(typeof(IDIODialogsUtility), new HostDIODialogsUtility(_dioFacade));
             ComponentManagerAx.RegisterExternalComponent(typeof(IMailManager), new HostMailManager(Path.Combine(PrivateDirectory, OUTBOX_FOLDER_NAME)));
+
+            var componentManager = new ComponentManagerAx();
+            componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
+            componentManager.Startup();
+            _componentManager = componentManager;
         }
 
         /// <summary>
