@@ -2,7 +2,6 @@ using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Market.Service.VisualParametersContract.BasicFormatting;
 using QUAREVIA.Monitor.Service.MonitorControllerContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor;
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
