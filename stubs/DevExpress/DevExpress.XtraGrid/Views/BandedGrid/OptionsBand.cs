@@ -9,5 +9,8 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 
         /// <summary>Whether the band may be sized by its header's edge.</summary>
         public bool AllowSize { get; set; } = true;
+
+        /// <summary>Whether the band's columns keep their widths when the view sizes its columns to fill it.</summary>
+        public bool FixedWidth { get; set; }
     }
 }

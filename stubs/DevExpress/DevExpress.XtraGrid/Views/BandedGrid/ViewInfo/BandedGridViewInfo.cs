@@ -66,6 +66,13 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
             return band != null && topBand(band).Fixed == FixedStyle.Left;
         }
 
+        /// <inheritdoc />
+        internal override bool IsFixedWidthColumn(GridColumn column)
+        {
+            GridBand band = (column as BandedGridColumn)?.OwnerBand;
+            return base.IsFixedWidthColumn(column) || (band != null && topBand(band).OptionsBand.FixedWidth);
+        }
+
         /// <summary>The part of <paramref name="bounds"/> (of a scrolling band) not hidden under the fixed area; zero wide when all is hidden.</summary>
         protected virtual Rectangle UpdateFixedRange(Rectangle bounds, GridBandInfoArgs bandInfo)
         {

@@ -251,6 +251,12 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         }
 
         /// <summary>Whether a column stays put when the view scrolls sideways.</summary>
+        /// <summary>Whether the column keeps its width when the columns are sized to fill the view.</summary>
+        internal virtual bool IsFixedWidthColumn(GridColumn column)
+        {
+            return column.OptionsColumn.FixedWidth;
+        }
+
         internal virtual bool IsFixedColumn(GridColumn column)
         {
             return false;
@@ -386,7 +392,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
             int flexibleWidth = 0;
             for (int i = 0; i < columns.Count; i++)
             {
-                if (columns[i].OptionsColumn.FixedWidth)
+                if (IsFixedWidthColumn(columns[i]))
                     fixedWidth += widths[i];
                 else
                     flexibleWidth += widths[i];
@@ -398,7 +404,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
             int used = 0;
             for (int i = 0; i < columns.Count; i++)
             {
-                if (columns[i].OptionsColumn.FixedWidth)
+                if (IsFixedWidthColumn(columns[i]))
                     continue;
                 widths[i] = Math.Max(columns[i].MinWidth, (int)((long)widths[i] * space / flexibleWidth));
                 used += widths[i];
