@@ -242,7 +242,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 		/// <returns>Return true if no need for further processing.</returns>
 		private bool tryEditWithOrdersPopup(char key)
 		{
-			const ColumnTypeFilter filter = ColumnTypeFilter.WorkingOrdersColumnFilter;
+			var filter = ColumnTypeFilter.WorkingOrdersColumnFilter;
 
 			// Only digits typed on a working orders column open the orders popup; any other key
 			// falls through to the normal key handling.

@@ -271,13 +271,13 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             // handlers below are set up, so their constructors cannot rely on those.
             _gridControlExtensions = new List<GridControlExtension>
             {
-                _layoutManager = new LayoutManager(this),
-                _toolTipManager = new PortfolioMonitorToolTipManager(this),
-                _menuManager = new PortfolioMonitorMenuManager(this),
-                _viewAreaInfoProvider = new ViewAreaInfoProvider(this),
-                _clipboardUtility = new ClipboardUtility(this),
-                _titleManager = new ColumnsTitleManager(this),
-                _gridCellDragDrop = new GridCellDragDrop(this)
+                (_layoutManager = new LayoutManager(this)),
+                (_toolTipManager = new PortfolioMonitorToolTipManager(this)),
+                (_menuManager = new PortfolioMonitorMenuManager(this)),
+                (_viewAreaInfoProvider = new ViewAreaInfoProvider(this)),
+                (_clipboardUtility = new ClipboardUtility(this)),
+                (_titleManager = new ColumnsTitleManager(this)),
+                (_gridCellDragDrop = new GridCellDragDrop(this))
             };
 
             _customRendererManager = new CustomRendererManager(this);

@@ -848,13 +848,21 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 
 			if (cell.ToDrawModificationMarker)
 			{
-				Image modificationMarkerImage = GridStyle.GetModificationMarkerImage();
+				Image modificationMarkerImage;
+				using (var graphics = GridControl.CreateGraphics())
+				{
+					modificationMarkerImage = GridStyle.GetModificationMarkerImage(graphics);
+				}
 				DrawImage(modificationMarkerImage, realBounds.X, realBounds.Y);
 			}
 
 			if (cell.ToDrawAsterisk)
 			{
-				Image asteriskImage = GridStyle.GetAsteriskImage();
+				Image asteriskImage;
+				using (var graphics = GridControl.CreateGraphics())
+				{
+					asteriskImage = GridStyle.GetAsteriskImage(graphics);
+				}
 				var rightTopCorner = new Point(realBounds.Right, realBounds.Top);
 				// The asterisk is right-aligned at the top-right corner of the cell.
 				rightTopCorner.Offset(-asteriskImage.Width, 0);

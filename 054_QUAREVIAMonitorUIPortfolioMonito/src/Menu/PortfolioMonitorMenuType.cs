@@ -36,6 +36,8 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         OrderFillEffectCell,
         UserValueHeader,
         EditUserValueColumn,
-        UserValueCell
+        UserValueCell,
+        /// <summary>Used by GridControl, which opens no menu for an area whose menu type is Empty.</summary>
+        Undefined = Empty
     }
 }

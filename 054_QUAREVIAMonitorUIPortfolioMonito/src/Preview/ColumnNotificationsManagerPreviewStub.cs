@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
 
 namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Preview {
-    internal sealed class ColumnNotificationsManagerPreviewStub : IColumnNotificationsManager {
+    internal sealed class ColumnNotificationsManagerPreviewStub : IColumnNotificationsManager, IVisualColumnNotificationsManager {
         public void UpdateNotifications() { }
         public void AddColumns(IEnumerable<IPortfolioMonitorColumn> columns) { }
 

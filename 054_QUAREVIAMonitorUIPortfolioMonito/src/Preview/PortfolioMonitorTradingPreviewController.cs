@@ -31,7 +31,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Preview
 
 		private readonly IMonitorVisualParametersContextHolder _visualParametersContextHolder;
 		private readonly IMonitorControllerFactory _controllerFactory;
-		private readonly PortfolioMonitorControl _previewControl = new PortfolioMonitorControl(createControllerForStudyTabLabel: false, isPreview: false);
+		private readonly PortfolioMonitorControl _previewControl = new PortfolioMonitorControl();
 		private readonly DataSourceMock _previewDataSource = new DataSourceMock();
 
 		#endregion
@@ -109,9 +109,9 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Preview
 		{
 			// Only the first and third specifications are turned into rows here. The three of them
 			// supply the captions for rows 0, 1 and 7.
-			SymbolSpecification symbolSpecification1 = SymbolSpecification.CreateInState("CLEG2");
-			SymbolSpecification symbolSpecification2 = SymbolSpecification.CreateInState("CLEH2");
-			SymbolSpecification symbolSpecification3 = SymbolSpecification.CreateInState("CLEJ2");
+			SymbolSpecification symbolSpecification1 = SymbolSpecification.CreateInState("CLEG2", ResolveState.Resolved, null, new Guid[0], 0, false);
+			SymbolSpecification symbolSpecification2 = SymbolSpecification.CreateInState("CLEH2", ResolveState.Resolved, null, new Guid[0], 0, false);
+			SymbolSpecification symbolSpecification3 = SymbolSpecification.CreateInState("CLEJ2", ResolveState.Resolved, null, new Guid[0], 0, false);
 			var priceDisplayHint = new PriceDisplayHintProvider.PriceDisplayHint
 			{
 				TickRange = TickRange.Up,
@@ -355,7 +355,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Preview
 	/// A no-op notification manager. Every notification query returns None, so no trading alert is
 	/// drawn over the sample cells.
 	/// </summary>
-	internal sealed class TradingNotificationsManagerPreviewStub : ITradingNotificationsManager
+	internal sealed class TradingNotificationsManagerPreviewStub : ITradingNotificationsManager, IVisualTradingNotificationsManager
 
 	{
 		#region Instance constructor
