@@ -318,9 +318,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 				case eOMPositionAction.eOM_PA_Unknown:
 					return OrderFillEffect.Unknown;
 				case eOMPositionAction.eOM_PA_Expansion:
-					return OrderFillEffect.Expansion;
+					return OrderFillEffect.Open;
 				case eOMPositionAction.eOM_PA_Reduction:
-					return OrderFillEffect.Reduction;
+					return OrderFillEffect.Close;
 				case eOMPositionAction.eOM_PA_Reversal:
 					return OrderFillEffect.Reversal;
 				case eOMPositionAction.eOM_PA_Other:
@@ -336,8 +336,10 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			{
 				case OrderFillEffect.Unknown:
 					return eOMPositionAction.eOM_PA_Unknown;
+				case OrderFillEffect.Open:
 				case OrderFillEffect.Expansion:
 					return eOMPositionAction.eOM_PA_Expansion;
+				case OrderFillEffect.Close:
 				case OrderFillEffect.Reduction:
 					return eOMPositionAction.eOM_PA_Reduction;
 				case OrderFillEffect.Reversal:
@@ -354,10 +356,13 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			switch (positionTrackingType)
 			{
 				case PositionTrackingType.Net:
+				case PositionTrackingType.ByAccount:
 					return EPositionTracking.ePT_Net;
 				case PositionTrackingType.FIFO:
 					return EPositionTracking.ePT_FIFO;
 				case PositionTrackingType.Gross:
+				case PositionTrackingType.Detailed:
+				case PositionTrackingType.DetailedPerDay:
 					return EPositionTracking.ePT_Gross;
 				default:
 					throw CreateException(string.Format("Unknown position tracking type: {0}.", positionTrackingType));
@@ -924,6 +929,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 				case SortingCriterion.LatestFillTime:
 					return eOMSortCriteria.eOM_SC_LatestFillTime;
 				case SortingCriterion.LatestStatusUpdateTime:
+				case SortingCriterion.Time:
 					return eOMSortCriteria.eOM_SC_LatestStatusUpdateTime;
 				default:
 					throw new ArgumentOutOfRangeException("sortingCriterion");

@@ -596,7 +596,19 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
             OrderStatus.PendingTriggeredOrder,
             OrderStatus.TriggeredOrderPending,
             OrderStatus.Modifying,
-            OrderStatus.InMarket
+            OrderStatus.InMarket,
+            // The statuses the host's order manager reports for an order it still works.
+            OrderStatus.Opened,
+            OrderStatus.Acked,
+            OrderStatus.Routed,
+            OrderStatus.PartFill,
+            OrderStatus.ModReq,
+            OrderStatus.ModPend,
+            OrderStatus.Mod,
+            OrderStatus.CxlReq,
+            OrderStatus.CxlPend,
+            OrderStatus.CxlFail,
+            OrderStatus.Triggered
         };
     }
 }

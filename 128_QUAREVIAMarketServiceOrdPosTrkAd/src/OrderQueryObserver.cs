@@ -383,6 +383,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                 case SortingCriterion.Transactions:
                     return eOMSortCriteria.sortCriteriaNumberTransactions;
                 case SortingCriterion.QsignificantChangeTime:
+                case SortingCriterion.SortByModificationTime:
                     return eOMSortCriteria.sortCriteriaSignificantChangeTime;
                 case SortingCriterion.OrderId:
                     return eOMSortCriteria.sortCriteriaOrderID;

@@ -125,7 +125,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
             switch (positionTrackingType)
             {
             case PositionTrackingType.Net:
-                yield return positionProvider.Subscribe(symbol, accountId, PositionTrackingType.Net, OrderSide.Net, PositionTrackingDay.All, isPreferredSymbol, needQuoteUpdates, needOutrightClearingPositions);
+                yield return positionProvider.Subscribe(symbol, accountId, PositionTrackingType.Net, OrderSide.None, PositionTrackingDay.All, isPreferredSymbol, needQuoteUpdates, needOutrightClearingPositions);
                 break;
             case PositionTrackingType.Detailed:
                 yield return positionProvider.Subscribe(symbol, accountId, PositionTrackingType.Detailed, OrderSide.Buy, PositionTrackingDay.All, isPreferredSymbol, needQuoteUpdates, needOutrightClearingPositions);
@@ -225,7 +225,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider
 
                 // A net entry replaces every field for that symbol, discarding any side-specific
                 // values already collected.
-                if (position.OrderSide == OrderSide.Net && position.PositionTrackingDay == PositionTrackingDay.All)
+                if (position.OrderSide == OrderSide.None && position.PositionTrackingDay == PositionTrackingDay.All)
                 {
                     // The sign selects the side, and the short value keeps its negative sign; for
                     // example, -4 gives (0, -4, 0, 0).

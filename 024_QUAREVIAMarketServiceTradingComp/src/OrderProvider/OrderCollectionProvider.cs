@@ -413,7 +413,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 				{
 					// The copy is done before the recency check so the merged state carries
 					// modification data whichever state wins.
-					if (newOrderState.Status == OrderStatus.Executed)
+					if (newOrderState.Status == OrderStatus.Filled)
 					{
 						// GW server can send order state with empty modification data for a modified order.
 						// It can be caused by race conditions.

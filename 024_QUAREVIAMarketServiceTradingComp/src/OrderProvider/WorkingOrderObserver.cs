@@ -241,7 +241,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 
                 // Covers a delayed acknowledgement that ends as Final, or as Missing because of a
                 // Cancel; such an order is dropped from the cache and never added to it.
-                var rejectCancelUpdate = newOrderState.IsAcknowledgeDelayed && (newOrderState.Status == OrderStatus.Final || (newOrderState.Status == OrderStatus.Missing && newOrderStatusUpdate == OrderStatusUpdate.Cancel));
+                var rejectCancelUpdate = newOrderState.IsAcknowledgeDelayed && (_ordPosTrkUtility.IsFinalState(newOrderState) || (newOrderState.Status == OrderStatus.Missing && newOrderStatusUpdate == OrderStatusUpdate.Cancel));
                 var key = new UniqueOrderId(newOrderState.AccountId.GatewayAccountId, newOrderState.PlacedOrder.ClientId);
 
                 TypedPair<IOrderState, OrderStatusUpdate?> orderInCache;
@@ -262,7 +262,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 
                     // A Modified state that arrives without modification data takes it from the
                     // cached state, so the details are not lost when the newer state replaces it.
-                    if (newOrderState.Status == OrderStatus.Modified && newOrderState.ModificationData == null)
+                    if (newOrderState.Status == OrderStatus.Mod && newOrderState.ModificationData == null)
                     {
                         if (orderInCache.First.ModificationData != null)
                         {
