@@ -63,6 +63,41 @@ namespace OrdPosTrk.Tests
             public bool includetrans { get; set; }
         }
 
+        internal sealed class QueryOrders : IOMC2SQueryOrders
+        {
+            public IOMQueryOrdersFilter Filter { get; set; }
+            public IOMQueryOrdersSort Sort { get; set; }
+        }
+
+        internal sealed class QueryOrdersSortItem : IOMQueryOrdersSortItem
+        {
+            public eOMSortCriteria criteria { get; set; }
+            public eOMSortOrder order { get; set; }
+        }
+
+        internal sealed class QueryOrdersSortItemList : IOMQueryOrdersSortItemList
+        {
+            private readonly List<IOMQueryOrdersSortItem> _items = new List<IOMQueryOrdersSortItem>();
+
+            public QueryOrdersSortItemList(int size)
+            {
+                for (var i = 0; i < size; i++)
+                    _items.Add(new QueryOrdersSortItem());
+            }
+
+            public IOMQueryOrdersSortItem this[int index] => _items[index];
+        }
+
+        internal sealed class QueryOrdersSort : IOMQueryOrdersSort
+        {
+            public IOMQueryOrdersSortItemList list { get; set; }
+        }
+
+        /// <summary>The host's answer to a query that matched no order.</summary>
+        internal sealed class EmptyQueryResponse : IOMS2CQueryResponse
+        {
+        }
+
         internal sealed class Duration : IOMDuration
         {
             public eOMDuration duration { get; set; }

@@ -17,7 +17,7 @@ namespace OrdPosTrk.Tests
     /// </summary>
     internal sealed class HostOrderManager : IOptProviderAccessor, IComponentsFactory, ORILib.IAccountProvider,
         ORILib.IPositionProvider, IOrderEventProvider, ORILib.IGatewayConnectionProvider, IASTIEnablementsProvider,
-        IAccountStructCollection, IOMFactory
+        IAccountStructCollection, IOMFactory, ORILib.IQueryProvider
     {
         private readonly List<object> _consumers = new List<object>();
         private readonly List<KeyValuePair<OPAccountStruct, GWAccountStruct>> _accounts =
@@ -27,6 +27,8 @@ namespace OrdPosTrk.Tests
         public string StateText { get; set; } = string.Empty;
         public List<PositionInfoContext> PositionFilters { get; } = new List<PositionInfoContext>();
         public List<IOMQueryOrdersFilter> OrderFilters { get; } = new List<IOMQueryOrdersFilter>();
+        public List<KeyValuePair<IQueryConsumer, IOMC2SQueryOrders>> Queries { get; } =
+            new List<KeyValuePair<IQueryConsumer, IOMC2SQueryOrders>>();
 
         public void AddAccount(int opAccountId, int gatewayAccountId, string name)
         {
@@ -86,6 +88,10 @@ namespace OrdPosTrk.Tests
 
         public void SetFilter(IOMQueryOrdersFilter filter, bool statisticsOnly, int vintage) => OrderFilters.Add(filter);
 
+        /// <summary>Keeps the query; the test answers it through the consumer.</summary>
+        public void PlaceQueryOrders(IQueryConsumer consumer, IOMC2SQueryOrders query, string source, eOMQueryRequestType requestType) =>
+            Queries.Add(new KeyValuePair<IQueryConsumer, IOMC2SQueryOrders>(consumer, query));
+
         public void Logon()
         {
         }
@@ -102,6 +108,10 @@ namespace OrdPosTrk.Tests
                 return new HostObjects.QueryOrdersFilter();
             if (iid == typeof(IOMBusinessDateRange).GUID)
                 return new HostObjects.BusinessDateRange();
+            if (iid == typeof(IOMC2SQueryOrders).GUID)
+                return new HostObjects.QueryOrders();
+            if (iid == typeof(IOMQueryOrdersSort).GUID)
+                return new HostObjects.QueryOrdersSort();
             throw new NotSupportedException(iid.ToString());
         }
 
@@ -109,6 +119,8 @@ namespace OrdPosTrk.Tests
         {
             if (iid == typeof(IOMAccountList).GUID)
                 return new HostObjects.AccountList(Convert.ToInt32(size));
+            if (iid == typeof(IOMQueryOrdersSortItemList).GUID)
+                return new HostObjects.QueryOrdersSortItemList(Convert.ToInt32(size));
             throw new NotSupportedException(iid.ToString());
         }
 

@@ -5,10 +5,13 @@ using NUnit.Framework;
 using ORILib;
 using QUAREVIA.Framework.Core.Components;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Service.ComponentsFactoryContract;
 using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
+using QUAREVIA.Market.Service.TradingComponentsContract.AggregatingPositionProvider;
+using QUAREVIA.Market.Service.TradingComponentsContract.OrderProvider;
 using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 using OrderStatus = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderStatus;
 
@@ -29,6 +32,8 @@ namespace OrdPosTrk.Tests
             "  <component name=\"TradingLogger\" type=\"QUAREVIA.Market.Service.TradingComponents.TradingLogger.TradingLogger, QUAREVIA.Market.Service.TradingComponents\" />" +
             "  <component name=\"OrdPosTrkUtility\" type=\"QUAREVIA.Market.Service.OrdPosTrkAdapter.OrdPosTrkUtility, QUAREVIA.Market.Service.OrdPosTrkAdapter\" />" +
             "  <component name=\"OrdPosTrkAdapter\" type=\"QUAREVIA.Market.Service.OrdPosTrkAdapter.OrdPosTrkAdapter, QUAREVIA.Market.Service.OrdPosTrkAdapter\" />" +
+            "  <component name=\"AggregatingPositionProvider\" type=\"QUAREVIA.Market.Service.TradingComponents.AggregatingPositionProvider.AggregatingPositionProvider, QUAREVIA.Market.Service.TradingComponents\" />" +
+            "  <component name=\"WorkingOrderProvider\" type=\"QUAREVIA.Market.Service.TradingComponents.OrderProvider.WorkingOrderProvider, QUAREVIA.Market.Service.TradingComponents\" />" +
             "</configuration>";
 
         private const string Symbol = "F.US.EPZ6";
@@ -146,6 +151,85 @@ namespace OrdPosTrk.Tests
             Assert.AreEqual(4510.5, changed.PositionData.AveragePrice);
             Assert.IsNull(changed.PositionData.Ote);
             CollectionAssert.AreEqual(new[] { 4m, 2m }, changed.LegsPositionData.Select(l => l.Quantity));
+        }
+
+        [Test]
+        public void OrderWorkedByTheHost_IsAWorkingOrderOfTheTradingComponentsUntilTheHostReportsItFilled()
+        {
+            var observer = _manager.GetInstance<IWorkingOrderProvider>().Subscribe(
+                new OrderFilterData(Symbol, new AccountId(7), OrderStatusFilter.Working));
+
+            // The working orders query goes to the host newest change first, and finds no order yet.
+            var query = _host.Queries.Single();
+            var sortItem = query.Value.Sort.list[0];
+            Assert.AreEqual(eOMSortCriteria.sortCriteriaSignificantChangeTime, sortItem.criteria);
+            Assert.AreEqual(eOMSortOrder.eOM_SO_Descending, sortItem.order);
+            query.Key.ProcessQueryResponse(new HostObjects.EmptyQueryResponse());
+
+            var order = new HostObjects.OrderStatus
+            {
+                OrderID = "G-2",
+                ostat = eOMOrderStat.eOM_OS_Acked,
+                remainsz = 5m,
+                PlaceOrder = new HostObjects.PlaceLimitOrder
+                {
+                    Account = new HostObjects.Account { AcctID = new HostObjects.AcctId { gwacctid = 7 } },
+                    Symbol = Symbol,
+                    poguid = "C-2",
+                    side = eOMOrderSide.eOM_OS_Buy,
+                    size = 5m,
+                    limitprice = 4500.0
+                }
+            };
+            var orderEvents = _host.Consumers<IOrderEventConsumer>().Single();
+            orderEvents.NotifyOrderStatusUpdate(1,
+                new HostObjects.OrderStatusBatch().Add(order, EOrderStatusUpdate.eOM_StatusUpdate_Success));
+
+            Assert.AreEqual(ObserverStatus.Ready, observer.GetState().Status);
+            var working = observer.GetLast().Single().First;
+            Assert.AreEqual("G-2", working.GatewayOrderId);
+            Assert.AreEqual(OrderStatus.Acked, working.Status);
+
+            order.ostat = eOMOrderStat.eOM_OS_Filled;
+            order.fillSize = 5m;
+            order.remainsz = 0m;
+            IEnumerable<TypedPair<IOrderState, OrderStatusUpdate?>> changed = null;
+            observer.LastChanged += (s, e) => changed = e.Data;
+            orderEvents.NotifyOrderStatusUpdate(2,
+                new HostObjects.OrderStatusBatch().Add(order, EOrderStatusUpdate.eOM_StatusUpdate_Filled));
+
+            // Filled is final: the order leaves the working orders.
+            Assert.IsNotNull(changed);
+            CollectionAssert.IsEmpty(observer.GetLast());
+        }
+
+        [Test]
+        public void DetailedPositionOfTheTradingComponents_IsServedFromTheHostsGrossPositions()
+        {
+            var observer = _manager.GetInstance<IAggregatingPositionProvider>().Subscribe(Symbol, new AccountId(7),
+                PositionTrackingType.Detailed, true, false, false);
+
+            // One gross position of each side, of any day.
+            CollectionAssert.AreEqual(new[] { eOMOrderSide.eOM_OS_Buy, eOMOrderSide.eOM_OS_Sell },
+                _host.PositionFilters.Select(f => f.PositionSide));
+            Assert.IsTrue(_host.PositionFilters.All(f => f.TrackingType == EPositionTracking.ePT_Gross &&
+                f.PositionDay == EPositionTrackingDay.ePT_Day_Anytime));
+            Assert.AreNotEqual(ObserverStatus.Unavailable, observer.GetState().Status);
+
+            var consumers = _host.Consumers<ORILib.IPositionConsumer>().ToList();
+            consumers[0].UpdatePosition(1, new HostObjects.NetPosition
+            {
+                Summary = new sNetOpenPosition { Quantity = 6m, AveragePrice = 4510.5, OTE = int.MinValue }
+            }, 1u);
+            consumers[1].UpdatePosition(1, new HostObjects.NetPosition
+            {
+                Summary = new sNetOpenPosition { Quantity = -2m, AveragePrice = 4512.0, OTE = int.MinValue }
+            }, 1u);
+
+            Assert.AreEqual(ObserverStatus.Receiving, observer.GetState().Status);
+            var quantity = observer.GetLast().PositionQuantityData;
+            Assert.AreEqual(6m, quantity.Long);
+            Assert.AreEqual(-2m, quantity.Short);
         }
 
         [Test]
