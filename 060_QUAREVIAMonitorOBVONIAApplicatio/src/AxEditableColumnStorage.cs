@@ -115,7 +115,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                 case ColumnType.Custom:
                     return true;
 
-                case ColumnType.Trading:
+                case ColumnType.TradingColumn:
                     return canAddTradingColumn(columnTypeId);
 
                 default:

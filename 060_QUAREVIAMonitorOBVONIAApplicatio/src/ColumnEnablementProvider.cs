@@ -54,7 +54,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             ColumnType columnType = typeId.ColumnType;
             switch (columnType)
             {
-                case ColumnType.PRICE_LABEL:
+                case ColumnType.DataLabelColumn:
                 {
                     // The plain and NC price labels are always allowed; any other price label
                     // needs the label-in-monitor enablement.
@@ -62,7 +62,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                            typeId.Equals(ColumnTypeId.PRICE_NC_LABEL_TYPE_ID) ||
                            isEnabled(_labelInMonitorEnablementObserver);
                 }
-                case ColumnType.TRADING_ENTITY:
+                case ColumnType.TradingColumn:
                 {
                     TradingEntityType entityType = typeId.GetColumnKey<TradingEntityType>();
                     // All three terms must hold: trading-action columns need spreadsheet-trader

@@ -13,5 +13,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract
 		Flat,
 		Gradient,
 		Glass,
+		/// <summary>Classic button style; used by 060's PortfolioMonitorTradingPreviewPage.</summary>
+		None,
+		/// <summary>Balanced button style; used by 060's PortfolioMonitorTradingPreviewPage.</summary>
+		Frost,
+		/// <summary>Subdued button style; used by 060's PortfolioMonitorTradingPreviewPage.</summary>
+		Classic,
 	}
 }

@@ -12,5 +12,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract
 		Trading,
 		Labels,
 		Empty,
+		/// <summary>Spreadsheet trader layout; used by 060's TabbedPortfolioMonitorAx.</summary>
+		Column,
+		/// <summary>Matrix layout, not kept across restore; used by 060's TabbedPortfolioMonitorAx.</summary>
+		Matrix,
+		/// <summary>Tab layout, Matrix's fallback; used by 060's TabbedPortfolioMonitorAx.</summary>
+		Tab,
 	}
 }

@@ -8,6 +8,10 @@ namespace QUAREVIA.Monitor.Domain.Data
         None,
         Day,
         Session,
-        Current
+        Current,
+        /// <summary>No high/low shown; 060's MonitorsSharedPreferences.</summary>
+        Hidden = None,
+        /// <summary>High/low shown, no mode chosen; 060's MonitorsSharedPreferences default.</summary>
+        Visible
     }
 }

@@ -590,7 +590,41 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		/// <summary>Used by 054's preview for its working sell orders column.</summary>
 		WorkingOrderIcAsk = WorkingSell,
 		/// <summary>Used by 054's preview for its working buy orders column.</summary>
-		WorkingOrderIcBid = WorkingBuy
+		WorkingOrderIcBid = WorkingBuy,
+		/// <summary>Used by 060's AxEditableColumnStorage.</summary>
+		Strategy = 289,
+		/// <summary>Used by 060's AxEditableColumnStorage.</summary>
+		StrategyStudy = 290,
+		/// <summary>Used by 060's AxEditableColumnStorage.</summary>
+		GroupLastOrd = 291,
+		/// <summary>Used by 060's AxEditableColumnStorage.</summary>
+		GroupLastRol = 292,
+		/// <summary>Used by 060's AxEditableColumnStorage.</summary>
+		Study = 293,
+		/// <summary>Used by 060's AxEditableColumnStorage.</summary>
+		StudyValue = 294,
+		/// <summary>Used by 060's ColumnEnablementProvider.</summary>
+		OrderPlaceInQueue = 295,
+		/// <summary>Used by 060's ColumnEnablementProvider.</summary>
+		OrderReadyToPlaceInQueue = 296,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryLodSlOrdAggOrderVisual = 297,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryLodSlOrdAggOrderActions = 298,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimarySlOrdLodAggOrderVisual = 299,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimarySlOrdLodAggOrderActions = 300,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryOrdAggOrderVisual = 301,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryOrdAggOrderActions = 302,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryOrdPlOrdTpOrdAggOrderVisual = 303,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryOrdPlOrdTpOrdAggOrderActions = 304,
+		/// <summary>Used by 060's ColumnEnablementProvider (trading action columns).</summary>
+		OcoPrimaryOrdPlOrdTpOrdSlOrdAggOrderVisual = 305
 	}
 
 	#endregion

@@ -14,6 +14,10 @@ namespace QUAREVIA.Market.UI.Accessories.Preferences
 		/// <summary>The step between extra small and small (058's monitor fonts).</summary>
 		Smaller,
 		/// <summary>The option window's own font size, unscaled (033).</summary>
-		Original
+		Original,
+		/// <summary>The monitor's default size (058's MonitorControlStyle default); 060's MonitorPreferences default.</summary>
+		Regular = Medium,
+		/// <summary>The one size the three smaller old sizes become (060's FontSizeVersionConverter); the monitor's default.</summary>
+		Normal = Medium
 	}
 }
