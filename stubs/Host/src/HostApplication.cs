@@ -24,6 +24,7 @@ using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
@@ -335,6 +336,13 @@ namespace QUAREVIA.HostStandIn
                 var shortcuts = new ShortcutsFile(Path.Combine(PrivateDirectory, SHORTCUTS_FILE_NAME));
                 var defaults = new ShortcutsFile(Path.Combine(ConfigDirectory, SHORTCUTS_FILE_NAME));
                 return new ShortcutEditorHostSide(shortcutEditor, shortcuts, defaults, layout);
+            }
+
+            var portfolioMonitor = component as IPortfolioMonitorAx;
+            if (portfolioMonitor != null)
+            {
+                var monitorLayout = (PortfolioMonitorLayoutAx)Enum.Parse(typeof(PortfolioMonitorLayoutAx), _iniFile.GetValue(HOST_SECTION, "PortfolioMonitorLayout", PortfolioMonitorLayoutAx.Analytics.ToString()), true);
+                return new PortfolioMonitorHostSide(portfolioMonitor, monitorLayout);
             }
 
             return null;
