@@ -21,6 +21,14 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 			IsNativeIceberg = isNativeIceberg;
 		}
 
+		public OrderDurationAndFillPolicy(OrderDuration duration, OrderFillPolicy fillPolicy) : this(duration, false)
+		{
+			_fillPolicy = fillPolicy;
+		}
+
+		/// <summary>Fill policy besides the duration; part of equality (032's menu tells Day from Day fill-or-kill).</summary>
+		private readonly OrderFillPolicy _fillPolicy;
+
 		public OrderDuration Duration { get; private set; }
 
 		public bool IsNativeIceberg { get; private set; }
@@ -30,8 +38,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 			if (other == null)
 				return false;
 
-			// Both fields take part, matching the hash below.
-			return Duration == other.Duration && IsNativeIceberg == other.IsNativeIceberg;
+			// Every field takes part, matching the hash below.
+			return Duration == other.Duration && IsNativeIceberg == other.IsNativeIceberg && _fillPolicy == other._fillPolicy;
 		}
 
 		public override bool Equals(object obj)
@@ -46,6 +54,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 			int hash = HashCodeUtility.SEED;
 			hash = HashCodeUtility.hash(hash, Duration);
 			hash = HashCodeUtility.hash(hash, IsNativeIceberg);
+			hash = HashCodeUtility.hash(hash, _fillPolicy);
 			return hash;
 		}
 	}

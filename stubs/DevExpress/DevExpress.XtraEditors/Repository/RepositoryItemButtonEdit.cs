@@ -14,6 +14,7 @@ namespace DevExpress.XtraEditors.Repository
         /// <summary>Creates the settings with no buttons.</summary>
         public RepositoryItemButtonEdit()
         {
+            Buttons.Add(new EditorButton());
             Buttons.Changed += onButtonsChanged;
         }
 

@@ -6,7 +6,16 @@ namespace QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton
   public enum ButtonMode
   {
     Market,
-    PriceSelection
+    PriceSelection,
+
+    /// <summary>Same as Market: the button shows the market price (032 BuySellField).</summary>
+    Default = Market,
+
+    /// <summary>Same as PriceSelection: the button shows a price the user set (032 BuySellField).</summary>
+    Custom = PriceSelection,
+
+    /// <summary>No price to trade at (032 BuySellData.Empty).</summary>
+    Disabled,
   }
 
   public enum ButtonType
@@ -29,14 +38,23 @@ namespace QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton
   {
     None,
     Down,
-    Up
+    Up,
+
+    /// <summary>Same as None (032 BuySellData.Empty).</summary>
+    Flat = None,
   }
 
   public enum LastTradeType
   {
     None,
     Bid,
-    Ask
+    Ask,
+
+    /// <summary>Same as Ask: last trade above the market price (032 BuySellField).</summary>
+    Up = Ask,
+
+    /// <summary>Same as Bid: last trade below the market price (032 BuySellField).</summary>
+    Down = Bid,
   }
 
   public enum PlaceOrderAction
@@ -59,7 +77,40 @@ namespace QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton
     /// <summary>
     /// None is last, so default(PlaceOrderAction) is Market, not None.
     /// </summary>
-    None
+    None,
+
+    /// <summary>Same as Market (032 FxQuoteboardControl).</summary>
+    OpenAtMarket = Market,
+
+    /// <summary>Same as AtBidPrice (032 FxQuoteboardControl).</summary>
+    OpenAtBid = AtBidPrice,
+
+    /// <summary>Same as AtAskPrice (032 FxQuoteboardControl).</summary>
+    OpenAtAsk = AtAskPrice,
+
+    /// <summary>Same as LmtPrice (032 FxQuoteboardControl).</summary>
+    OpenAtLimit = LmtPrice,
+
+    /// <summary>Same as LmtPriceGtc (032 FxQuoteboardControl).</summary>
+    OpenAtLimitGTC = LmtPriceGtc,
+
+    /// <summary>Same as LmtPriceDay (032 FxQuoteboardControl).</summary>
+    OpenAtLimitDay = LmtPriceDay,
+
+    /// <summary>Same as StpPrice (032 FxQuoteboardControl).</summary>
+    OpenAtStop = StpPrice,
+
+    /// <summary>Same as StpPriceGtc (032 FxQuoteboardControl).</summary>
+    OpenAtStopGTC = StpPriceGtc,
+
+    /// <summary>Same as StpPriceDay (032 FxQuoteboardControl).</summary>
+    OpenAtStopDAY = StpPriceDay,
+
+    /// <summary>Same as PriceExactlyStp (032 FxQuoteboardControl).</summary>
+    OpenAtStop2At = PriceExactlyStp,
+
+    /// <summary>Same as PriceExactlyStl (032 FxQuoteboardControl).</summary>
+    OpenAtStopLimit2At = PriceExactlyStl,
   }
 
   /// <summary>
