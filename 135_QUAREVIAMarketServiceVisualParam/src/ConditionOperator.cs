@@ -17,21 +17,9 @@ namespace QUAREVIA.Market.Service.VisualParametersContract
     HasNoValue,
     Contains,
     NotContains,
-    /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
-    NotEquals = NotEqualsTo,
-    /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
-    Greater = GreaterThan,
-    /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
-    Less = LessThan,
-    /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
-    On = IsTrue,
-    /// <summary>Used by 143's FilteringParametersContextHolder.</summary>
-    Off = IsFalse,
     /// <summary>Used by 143's FiltersManager.</summary>
     LessThanOrEqual = 12,
     /// <summary>Used by 143's FiltersManager.</summary>
-    GreaterThanOrEqual = 13,
-    /// <summary>Used by 143's VisualParametersProvider.</summary>
-    NotEqual = NotEqualsTo
+    GreaterThanOrEqual = 13
   }
 }

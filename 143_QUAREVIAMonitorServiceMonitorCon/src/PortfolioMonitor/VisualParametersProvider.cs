@@ -307,13 +307,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
             conditionalColoringParams.IsInitialized = true;
 
             conditionalColoringParams.Conditions.Add(
-                createCondition(Color.White, positiveColor, ConditionOperator.Greater, dataType));
+                createCondition(Color.White, positiveColor, ConditionOperator.GreaterThan, dataType));
             conditionalColoringParams.Conditions.Add(
-                createCondition(Color.White, negativeColor, ConditionOperator.Less, dataType));
+                createCondition(Color.White, negativeColor, ConditionOperator.LessThan, dataType));
             // This condition sets neither fore nor back color. It is active and initialized like
             // the two colored ones, but only the operator and parameters are filled in.
             conditionalColoringParams.Conditions.Add(
-                createActiveCondition(ConditionOperator.NotEqual, dataType));
+                createActiveCondition(ConditionOperator.NotEqualsTo, dataType));
 
             return conditionalColoringParams;
         }

@@ -518,11 +518,11 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
                     // Between and NotBetween need two parameters, the other formatted operators
                     // one; the remaining operators use a fixed text.
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateEquals, conditionMatcher.Condition.Parameters[0]);
-                case ConditionOperator.NotEquals:
+                case ConditionOperator.NotEqualsTo:
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateNotEquals, conditionMatcher.Condition.Parameters[0]);
-                case ConditionOperator.Greater:
+                case ConditionOperator.GreaterThan:
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateGreater, conditionMatcher.Condition.Parameters[0]);
-                case ConditionOperator.Less:
+                case ConditionOperator.LessThan:
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateLess, conditionMatcher.Condition.Parameters[0]);
                 case ConditionOperator.Between:
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateBetween, conditionMatcher.Condition.Parameters[0],
@@ -534,9 +534,9 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
                     return Resources.PortfolioMonitor.HasValueTemplate;
                 case ConditionOperator.HasNoValue:
                     return Resources.PortfolioMonitor.HasNoValueTemplate;
-                case ConditionOperator.On:
+                case ConditionOperator.IsTrue:
                     return Resources.PortfolioMonitor.ConditionOnValue;
-                case ConditionOperator.Off:
+                case ConditionOperator.IsFalse:
                     return Resources.PortfolioMonitor.ConditionOffValue;
                 case ConditionOperator.Contains:
                     return string.Format(Resources.PortfolioMonitor.FilterTemplateContains, conditionMatcher.Condition.Parameters[0]);
@@ -819,7 +819,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
                 var filter = new SimpleFilter
                 {
                     IsInitialized = true,
-                    Operator = ConditionOperator.NotEquals,
+                    Operator = ConditionOperator.NotEqualsTo,
                     Parameters = new[] { "0" },
                     ColumnId = CreateColumnId(column),
                 };
