@@ -97,8 +97,14 @@ namespace DevExpress.XtraGrid.Columns
 
         private void renumber()
         {
+            Renumber();
+        }
+
+        /// <summary>Gives each column its handle: the index of its field in the view's data source, else a number after the fields.</summary>
+        internal void Renumber()
+        {
             for (int i = 0; i < Count; i++)
-                this[i].ColumnHandle = i;
+                this[i].ColumnHandle = View.CalcColumnHandle(this[i], i);
         }
     }
 }

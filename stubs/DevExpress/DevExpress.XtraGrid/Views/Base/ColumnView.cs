@@ -843,7 +843,23 @@ namespace DevExpress.XtraGrid.Views.Base
             EnsureList();
             if (AutoPopulateColumnsCore && _columns.Count == 0)
                 PopulateColumns();
+            _columns.Renumber();
             LayoutChanged();
+        }
+
+        /// <summary>
+        /// The handle of a column: the index of its field among the fields of the data source, as
+        /// the data source's own column index; a column with no such field (unbound, or no data
+        /// source yet) gets the field count plus its place in the collection.
+        /// </summary>
+        internal int CalcColumnHandle(GridColumn column, int position)
+        {
+            IList list = ListSource;
+            PropertyDescriptorCollection fields = list is ITypedList typed
+                ? typed.GetItemProperties(null)
+                : list != null && list.Count > 0 && list[0] != null ? TypeDescriptor.GetProperties(list[0]) : null;
+            int index = fields == null || string.IsNullOrEmpty(column.FieldName) ? -1 : fields.IndexOf(fields.Find(column.FieldName, false));
+            return index >= 0 ? index : (fields?.Count ?? 0) + position;
         }
 
         /// <summary>Makes a shown column for each field of the data source.</summary>

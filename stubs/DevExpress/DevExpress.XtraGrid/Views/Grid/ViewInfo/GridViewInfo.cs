@@ -291,12 +291,17 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
             return Rectangle.FromLTRB(fixedLeft.Right, bounds.Top, bounds.Right, bounds.Bottom);
         }
 
-        /// <summary>The editor layout a shown cell paints with, read again from the cell's value.</summary>
+        /// <summary>
+        /// The editor layout a shown cell paints with, read again from the cell's value. Its
+        /// coordinates are relative to the cell's value rectangle: the caller offsets it to where
+        /// it paints. The cell's next layout lays it out anew.
+        /// </summary>
         protected BaseEditViewInfo RequestCellEditViewInfo(GridCellInfo cellInfo)
         {
             if (cellInfo?.RowInfo == null || cellInfo.Column == null)
                 return null;
             UpdateCell(cellInfo);
+            cellInfo.ViewInfo?.Offset(-cellInfo.CellValueRect.X, -cellInfo.CellValueRect.Y);
             return cellInfo.ViewInfo;
         }
 
