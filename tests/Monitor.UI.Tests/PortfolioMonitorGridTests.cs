@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraGrid.Views.BandedGrid;
+using NUnit.Framework;
+using QUAREVIA.Framework.Core.Components.Diagnostics.DataflowTracker;
+using QUAREVIA.Framework.UI.DirectX;
+using QUAREVIA.Monitor.Domain.Data;
+using QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
+using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
+using QUAREVIA.Monitor.UI.PortfolioMonitor;
+using QUAREVIA.Monitor.UI.PortfolioMonitor.Grid;
+using QUAREVIA.Monitor.UI.PortfolioMonitor.Layout;
+using QUAREVIA.Monitor.UI.PortfolioMonitor.Preview;
+using QUAREVIA.Monitor.UI.PortfolioMonitor.Preview.Cells;
+
+namespace Monitor.UI.Tests
+{
+    /// <summary>
+    /// The portfolio monitor grid over the trading preview's sample data source, in a form on screen.
+    /// </summary>
+    [TestFixture, Apartment(System.Threading.ApartmentState.STA)]
+    public class PortfolioMonitorGridTests
+    {
+        [Test]
+        public void Grid_ShowsEachSampleRowWithItsSymbolCell()
+        {
+            var dataSource = new DataSourceMock();
+            var hint = new PriceDisplayHint();
+            foreach (var symbol in new[] { "CLEG2", "CLEH2", "CLEJ2" })
+                dataSource.AddRow(dataSource.CreateRow(SymbolSpecification.CreateInState(symbol, ResolveState.Resolved, null, new Guid[0], 0, false), hint, null, true));
+            dataSource.AddColumn("Symbol", ColumnType.SymbolFullNameOrSpecification);
+            for (int i = 0; i < 3; i++)
+                dataSource.GetOrCreateCell<CellMock>(i, 0).Text = dataSource.Rows[i].SymbolSpecification.ProposedSymbol;
+
+            var control = new PortfolioMonitorControl();
+            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
+                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
+            using (var form = new Form { Width = 640, Height = 240, Text = "Portfolio monitor" })
+            {
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                form.Show();
+                control.UpdateData();
+                for (int i = 0; i < 20; i++)
+                    Application.DoEvents();
+
+                var grid = (GridControl)control.GridControl;
+                BandedGridColumn symbolColumn = grid.GetSymbolColumn();
+                Assert.AreEqual(3, grid.View.RowCount);
+                for (int handle = 0; handle < 3; handle++)
+                {
+                    IPortfolioMonitorRow row = grid.GetDataSourceRow(handle);
+                    var cell = (IPortfolioMonitorCell)grid.View.GetRowCellValue(handle, symbolColumn);
+                    Assert.AreEqual(row.SymbolSpecification.ProposedSymbol, cell.Text);
+                    Assert.AreSame(cell, dataSource.GetCell(grid.GetDataSourceColumn(symbolColumn), row));
+                }
+            }
+        }
+
+        [Test]
+        public void FixedBandGroup_KeepsItsOrderWhileADraggableGroupMovesItsBand()
+        {
+            var bands = new BandedGridView().Bands;
+            var fixedGroup = new FirstLevelBandGroupManager(bands, ColumnTypeFilter.MandatoryColumnFilter, true);
+            var draggableGroup = new FirstLevelBandGroupManager(bands, ColumnTypeFilter.LabelColumnFilter, false);
+            fixedGroup.SetBandOrder(new[] { "A", "B" });
+            draggableGroup.SetBandOrder(new[] { "C", "D" });
+
+            Assert.IsFalse(fixedGroup.UpdateBandPosition("B", 0));
+            Assert.IsTrue(draggableGroup.UpdateBandPosition("D", 0));
+
+            CollectionAssert.AreEqual(new[] { "A", "B" }, fixedGroup.BandsOrder.ToArray());
+            CollectionAssert.AreEqual(new[] { "D", "C" }, draggableGroup.BandsOrder.ToArray());
+        }
+    }
+}
