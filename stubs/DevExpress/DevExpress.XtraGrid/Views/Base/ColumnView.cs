@@ -850,7 +850,7 @@ namespace DevExpress.XtraGrid.Views.Base
         /// <summary>
         /// The handle of a column: the index of its field among the fields of the data source, as
         /// the data source's own column index; a column with no such field (unbound, or no data
-        /// source yet) gets the field count plus its place in the collection.
+        /// source yet) keeps its place in the collection, which is the index 002's data source uses.
         /// </summary>
         internal int CalcColumnHandle(GridColumn column, int position)
         {
@@ -859,7 +859,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 ? typed.GetItemProperties(null)
                 : list != null && list.Count > 0 && list[0] != null ? TypeDescriptor.GetProperties(list[0]) : null;
             int index = fields == null || string.IsNullOrEmpty(column.FieldName) ? -1 : fields.IndexOf(fields.Find(column.FieldName, false));
-            return index >= 0 ? index : (fields?.Count ?? 0) + position;
+            return index >= 0 ? index : position;
         }
 
         /// <summary>Makes a shown column for each field of the data source.</summary>
