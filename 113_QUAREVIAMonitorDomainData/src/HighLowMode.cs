@@ -11,7 +11,7 @@ namespace QUAREVIA.Monitor.Domain.Data
         Current,
         /// <summary>No high/low shown; 060's MonitorsSharedPreferences.</summary>
         Hidden = None,
-        /// <summary>High/low shown, no mode chosen; 060's MonitorsSharedPreferences default.</summary>
-        Visible
+        /// <summary>High/low shown (the day's): 060's MonitorsSharedPreferences default; a mode 010's hint mapper serves.</summary>
+        Visible = Day
     }
 }
