@@ -62,5 +62,17 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>No fill effect, for roots without open/close type (032 OrderPropertiesManager.GetPreferredOrderFillEffect).</summary>
         None = ReduceOrClosePosition + 2,
+
+        /// <summary>Same as None (054's PortfolioMonitorMenu).</summary>
+        NoCoverage = None,
+
+        /// <summary>Same as Open (054's PortfolioMonitorMenu).</summary>
+        Opening = Open,
+
+        /// <summary>Same as Close (054's PortfolioMonitorMenu).</summary>
+        Closing = Close,
+
+        /// <summary>Same as OpenClose (054's PortfolioMonitorMenu).</summary>
+        ClosingAndOpening = OpenClose,
     }
 }

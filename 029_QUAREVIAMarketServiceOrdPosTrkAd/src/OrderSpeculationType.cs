@@ -27,5 +27,14 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Non-speculative hedge order (032 OrderPropertiesManager).</summary>
         NonSpeculativeHedge = Speculative + 2,
+
+        /// <summary>Same as Speculation (054's PortfolioMonitorMenu).</summary>
+        OnlySpeculationOrder = Speculation,
+
+        /// <summary>Same as Hedge (054's PortfolioMonitorMenu).</summary>
+        OnlyHedgeOrder = Hedge,
+
+        /// <summary>Same as Hedging (054's PortfolioMonitorMenu).</summary>
+        PossibleHedgeOrder = Hedging,
     }
 }

@@ -25,6 +25,8 @@ namespace QUAREVIA.Market.Service.VisualParametersContract
     /// <summary>Used by 143's VisualParametersContextHolder.</summary>
     Undefined = 8,
     /// <summary>Used by 143's PortfolioMonitorIndicatorColumn.</summary>
-    Boolean = Bool
+    Boolean = Bool,
+    /// <summary>Same as DateTime (054's PortfolioMonitorMenuManager).</summary>
+    Time = DateTime
   }
 }

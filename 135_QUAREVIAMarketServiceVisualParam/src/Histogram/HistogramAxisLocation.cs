@@ -7,6 +7,12 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.Histogram
         /// </summary>
         LeftRight, AllLeft, Center, AllRight,
         /// <summary>Used by 143's VisualParametersProvider.</summary>
-        Off = 4
+        Off = 4,
+        /// <summary>Same as AllLeft (054's GridPainterMonitorBase).</summary>
+        Left = AllLeft,
+        /// <summary>Same as AllRight (054's GridPainterMonitorBase).</summary>
+        Right = AllRight,
+        /// <summary>Same as LeftRight (054's GridPainterMonitorBase).</summary>
+        Automatic = LeftRight
     }
 }
