@@ -35,7 +35,7 @@ namespace QUAREVIA.Monitor.Domain.Data
         Group = 0x100000,
         Row = 0x100001,
         Indicator = 0x100002,
-        ConditionIndicator = 0x100003,
+        ConditionIndicator = Condition,
         LoadStatus = 0x100004,
         TradingControl = 0x100005,
         BuySpin = 0x100006,
@@ -79,9 +79,9 @@ namespace QUAREVIA.Monitor.Domain.Data
         /// <summary>No column type; named so by 143's DataSourceTradingColumnManager.</summary>
         Undefined = Unknown,
         /// <summary>Indicator column of a boolean/numeric output; used by 143's DataSourceIndicatorColumnManager.</summary>
-        BooleanIndicatorColumn = 0x10002C,
+        BooleanIndicatorColumn = Condition,
         /// <summary>Indicator column of a boolean/numeric output; used by 143's DataSourceIndicatorColumnManager.</summary>
-        NumericIndicatorColumn = 0x10002D,
+        NumericIndicatorColumn = Indicator,
         /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>
         TradingAveragePositionProfitPercent = 0x10002E,
         /// <summary>Trading column kind; used by 143's DataSourceTradingColumnManager.</summary>

@@ -23,7 +23,6 @@ namespace Monitor.UI.Tests
     public class PortfolioMonitorGridTests
     {
         [Test]
-        [Ignore("082's ColumnTypeFilter names column kinds (LoadStatus...) that 113's ColumnType and 143's symbol column don't join yet; the grid stops on 'should always have symbol column'.")]
         public void Grid_ShowsEachSampleRowWithItsSymbolCell()
         {
             var dataSource = new DataSourceMock();

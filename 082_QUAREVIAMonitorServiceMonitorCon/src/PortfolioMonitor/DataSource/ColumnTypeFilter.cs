@@ -34,7 +34,7 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
             ColumnType.Label);
 
         public static readonly ColumnTypeFilter SymbolColumnFilter = new ColumnTypeFilter(
-             ColumnType.Label,
+             ColumnType.Symbol,
              ColumnType.LoadStatus
              );
 
@@ -43,6 +43,7 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
             ColumnType.UserValue);
 
         public static readonly ColumnTypeFilter MandatoryColumnFilter = new ColumnTypeFilter(
+            ColumnType.Symbol,
             ColumnType.LoadStatus,
             ColumnType.Indicator,
             ColumnType.ConditionIndicator,

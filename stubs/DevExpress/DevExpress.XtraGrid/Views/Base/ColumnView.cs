@@ -792,6 +792,7 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void OnColumnBindingChanged(GridColumn column)
         {
             _propertyCache.Clear();
+            _columns.Renumber();
             RefreshData();
         }
 
@@ -849,8 +850,10 @@ namespace DevExpress.XtraGrid.Views.Base
 
         /// <summary>
         /// The handle of a column: the index of its field among the fields of the data source, as
-        /// the data source's own column index; a column with no such field (unbound, or no data
-        /// source yet) keeps its place in the collection, which is the index 002's data source uses.
+        /// the data source's own column index; an unbound column comes after the data source's
+        /// fields (054 indexes its data source columns by the handle, with its unbound row headers
+        /// column first in the collection); a column with no such field yet (or no data source yet)
+        /// keeps its place in the collection, which is the index 002's data source uses.
         /// </summary>
         internal int CalcColumnHandle(GridColumn column, int position)
         {
@@ -858,6 +861,8 @@ namespace DevExpress.XtraGrid.Views.Base
             PropertyDescriptorCollection fields = list is ITypedList typed
                 ? typed.GetItemProperties(null)
                 : list != null && list.Count > 0 && list[0] != null ? TypeDescriptor.GetProperties(list[0]) : null;
+            if (fields != null && !column.IsBound)
+                return fields.Count + position;
             int index = fields == null || string.IsNullOrEmpty(column.FieldName) ? -1 : fields.IndexOf(fields.Find(column.FieldName, false));
             return index >= 0 ? index : position;
         }
