@@ -33,6 +33,8 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.Drawing
             BandedGridViewInfo viewInfo = args.ViewInfo;
             if (viewInfo != null && viewInfo.ViewRects.BandPanel.Height > 0)
             {
+                if (viewInfo.BandIndicatorInfo != null)
+                    drawBand(args, viewInfo, viewInfo.BandIndicatorInfo);
                 foreach (GridBandInfoArgs band in viewInfo.BandsInfo)
                     drawBand(args, viewInfo, band);
             }

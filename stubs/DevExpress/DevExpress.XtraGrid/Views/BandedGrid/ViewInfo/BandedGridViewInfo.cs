@@ -25,8 +25,11 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
         /// <summary>The view laid out.</summary>
         public new BandedGridView View => (BandedGridView)base.View;
 
-        /// <summary>The band headers: the indicator's, then the top bands with their children.</summary>
+        /// <summary>The band headers: the top bands with their children; each has its band.</summary>
         public GridBandInfoCollection BandsInfo { get; } = new GridBandInfoCollection();
+
+        /// <summary>The band panel's cell above the indicator, kept apart from the band headers (it has no band); null without the indicator.</summary>
+        internal GridBandInfoArgs BandIndicatorInfo { get; private set; }
 
         /// <summary>The line between the fixed columns and those that scroll; empty without fixed columns.</summary>
         internal Rectangle FixedLineBounds { get; private set; }
@@ -125,18 +128,19 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
         {
             BandedGridView view = View;
             BandsInfo.Clear();
+            BandIndicatorInfo = null;
             Rectangle client = ViewRects.Client;
             Rectangle bandPanel = ViewRects.BandPanel;
             Rectangle columnPanel = ViewRects.ColumnPanel;
             int indicator = ViewRects.IndicatorWidth;
             if (indicator > 0 && bandPanel.Height > 0)
             {
-                BandsInfo.Add(new GridBandInfoArgs(null)
+                BandIndicatorInfo = new GridBandInfoArgs(null)
                 {
                     Type = GridColumnInfoType.Indicator,
                     Bounds = new Rectangle(client.X, bandPanel.Y, indicator, bandPanel.Height),
                     Appearance = view.GetBandAppearance(null)
-                });
+                };
             }
             AddIndicatorHeader(new Rectangle(client.X, columnPanel.Y, indicator, columnPanel.Height));
             int left = client.X + indicator;
