@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
@@ -14,6 +15,9 @@ using QUAREVIA.Framework.UI.Controls.WindowFrame;
 using ControllerConstants = QUAREVIA.Messaging.Service.ControllerContract.Constants;
 using PathTags = QUAREVIA.Framework.Service.ApplicationControllerContract.Constants;
 
+// The message-center tests start the process's components as Main does.
+[assembly: InternalsVisibleTo("Messaging.Tests")]
+
 namespace QUAREVIA.Messaging.UI.Widgets
 {
 	/// <summary>
@@ -26,7 +30,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 		/// The process's components: the window manager first, as the model already asks it for
 		/// paths and pictures.
 		/// </summary>
-		private const string COMPONENTS =
+		internal const string COMPONENTS =
 			"<configuration xmlns=\"http://www.quarevia.com/ComponentManager/FrameworkConfiguration\">" +
 			"<component type=\"QUAREVIA.Messaging.UI.Widgets.MessageCenterWindowManager, MessageCenter\">" +
 			"<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessagePublisherContainer, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +

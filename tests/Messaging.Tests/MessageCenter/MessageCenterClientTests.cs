@@ -34,29 +34,6 @@ namespace Messaging.Tests.MessageCenter
     [TestFixture]
     public class MessageCenterClientTests
     {
-        /// <summary>The components of MessageCenter.exe's Main.</summary>
-        private const string COMPONENTS =
-            "<configuration xmlns=\"http://www.quarevia.com/ComponentManager/FrameworkConfiguration\">" +
-            "<component type=\"QUAREVIA.Messaging.UI.Widgets.MessageCenterWindowManager, MessageCenter\">" +
-            "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessagePublisherContainer, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
-            "<component type=\"QUAREVIA.Messaging.Service.MessageCenter.MessageCenter, QUAREVIA.Messaging.Service.MessageCenter\">" +
-            "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessageCenter, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
-            "<component type=\"QUAREVIA.Messaging.Service.MessageCenter.PreferencesManager, QUAREVIA.Messaging.Service.MessageCenter\">" +
-            "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IPreferencesManager, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
-            "<component type=\"QUAREVIA.Messaging.Service.SystemLogMessageProvider.SystemLogMessageProvider, QUAREVIA.Messaging.Service.SystemLogMessageProvider\">" +
-            "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessagePublisher, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
-            "<component type=\"QUAREVIA.Messaging.UI.Widgets.MessageGridModel, MessageCenter\">" +
-            "<interface type=\"QUAREVIA.Messaging.UI.Widgets.IMessageGridModel, MessageCenter\"/></component>" +
-            "<component type=\"QUAREVIA.IM.Service.Client.UserSession, QUAREVIA.IM.Service.Client\">" +
-            "<interface type=\"QUAREVIA.IM.Service.ClientContract.IUserSession, QUAREVIA.IM.Service.ClientContract\"/>" +
-            "<argument name=\"Server\" value=\"127.0.0.1\"/><argument name=\"Port\" value=\"5222\"/>" +
-            "<argument name=\"Domain\" value=\"localhost\"/><argument name=\"Resource\" value=\"MessageCenter\"/></component>" +
-            "<component type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.MessageProcessor, QUAREVIA.Messaging.Service.BroadcastMessageProvider\">" +
-            "<interface type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.Contract.IMessageProcessor, QUAREVIA.Messaging.Service.BroadcastMessageProvider\"/></component>" +
-            "<component type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.BroadcastMessageProvider, QUAREVIA.Messaging.Service.BroadcastMessageProvider\">" +
-            "<interface type=\"QUAREVIA.Messaging.Service.ClientContract.IMessageProvider, QUAREVIA.Messaging.Service.ClientContract\"/></component>" +
-            "</configuration>";
-
         private static readonly string _id = Guid.NewGuid().ToString("N");
         private static readonly string _remotingInitialized = "msg-tests-init-" + _id;
         private static readonly string _portTmpl = "msg-tests-" + _id + "-{0}";
@@ -114,7 +91,7 @@ namespace Messaging.Tests.MessageCenter
                 {
                     if (!BrandingHelper.Instance.Initialized)
                         BrandingHelper.Instance.Initialize(new OBVONIABrandInfo());
-                    _components = new ComponentManager(COMPONENTS, null, null);
+                    _components = new ComponentManager(Program.COMPONENTS, null, null);
                     _components.Startup();
                     _model = _components.GetInstance<IMessageGridModel>();
                     _linked = new LinkedMessages();
