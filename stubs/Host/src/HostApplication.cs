@@ -61,6 +61,7 @@ namespace QUAREVIA.HostStandIn
         private const string FORWARD_CURVE_FILE_NAME = "ForwardCurve.csv";
         private const string TRADING_PARAMETERS_FILE_NAME = "TradingParameters.ini";
         private const string CDP_DATA_FILE_NAME = "CdpData.ini";
+        private const string MARKET_DATA_FILE_NAME = "MarketData.csv";
         private const string ENTITLEMENTS_FILE_NAME = "Entitlements.ini";
         private const string WORKSPACE_FILE_NAME = "Workspace.ini";
         private const string OUTBOX_FOLDER_NAME = "Outbox";
@@ -69,6 +70,7 @@ namespace QUAREVIA.HostStandIn
         private ComponentManagerAx _componentManager;
         private HostIniFile _iniFile;
         private HostDataProvider _dataProvider;
+        private HostMarketData _marketData;
         private HostAutomationApplication _automationApplication;
         private string _applicationKey;
         private Control _applicationThread;
@@ -120,6 +122,12 @@ namespace QUAREVIA.HostStandIn
             get { return _automationApplication; }
         }
 
+        /// <summary>The host's market data (Config/MarketData.csv), moving once started.</summary>
+        public HostMarketData MarketData
+        {
+            get { return _marketData; }
+        }
+
         /// <summary>The host's store of the user's pages and components, once started.</summary>
         public HostDIOFacade DIOFacade
         {
@@ -164,6 +172,8 @@ namespace QUAREVIA.HostStandIn
             // data provider answers the CDP client; the application object opens the host's views
             // for the components that hold the key it hands them.
             _iniFile.SetValue("Session", "SessionGUID", Guid.NewGuid().ToString());
+            _marketData = new HostMarketData(Path.Combine(ConfigDirectory, MARKET_DATA_FILE_NAME));
+            _marketData.Start(int.Parse(_iniFile.GetValue(HOST_SECTION, "QuoteIntervalMilliseconds", "1000")));
             _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME));
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
@@ -286,6 +296,12 @@ namespace QUAREVIA.HostStandIn
             {
                 _componentManager.Shutdown();
                 _componentManager = null;
+            }
+
+            if (_marketData != null)
+            {
+                _marketData.Dispose();
+                _marketData = null;
             }
 
             if (_dataProvider != null)
