@@ -8,9 +8,7 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract
 	 public enum QuoteMode
 	 {
 		 Quote = 0,
-		 Trade = 1,
-		/// <summary>Quote mode, whose thermometer shows the last price; named so by 143's ThermometerDataMapper.</summary>
-		LastPrice = Quote
+		 Trade = 1
 	 }
 
 	#endregion

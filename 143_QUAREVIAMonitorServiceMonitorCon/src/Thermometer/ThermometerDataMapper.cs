@@ -73,7 +73,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.Thermometer
 			
 			// LastPrice is also used when the instrument has no trade quotes, whatever the quote
 			// mode, because LastTradeToday would have no data.
-			if (_quoteMode == QuoteMode.LastPrice || _hasNoTradeQuotes)
+			if (_quoteMode == QuoteMode.Quote || _hasNoTradeQuotes)
 			{
 				dataLabels.AddRange(new[] { currentLast, openLabel });
 			}
