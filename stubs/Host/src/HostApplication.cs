@@ -65,6 +65,8 @@ namespace QUAREVIA.HostStandIn
         private const string ENTITLEMENTS_FILE_NAME = "Entitlements.ini";
         private const string WORKSPACE_FILE_NAME = "Workspace.ini";
         private const string OUTBOX_FOLDER_NAME = "Outbox";
+        private const string IMS_ADDRESS_PROVIDER_NAME = "ImsAddressProviderAx";
+        private const string METADATA_PROVIDER_INTERFACE = "DotNetComponentsLib.IMetadataProvider";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -75,6 +77,7 @@ namespace QUAREVIA.HostStandIn
         private string _applicationKey;
         private Control _applicationThread;
         private HostDIOFacade _dioFacade;
+        private ImsAddressProviderHostSide _imsAddressProvider;
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -200,10 +203,16 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IDIODialogsUtility), new HostDIODialogsUtility(_dioFacade));
             ComponentManagerAx.RegisterExternalComponent(typeof(IMailManager), new HostMailManager(Path.Combine(PrivateDirectory, OUTBOX_FOLDER_NAME)));
 
+            startImsAddressProvider();
+
             var componentManager = new ComponentManagerAx();
             componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
             componentManager.Startup();
             _componentManager = componentManager;
+            if (_imsAddressProvider != null)
+            {
+                _imsAddressProvider.ConnectIms();
+            }
         }
 
         /// <summary>
@@ -283,6 +292,12 @@ namespace QUAREVIA.HostStandIn
                 return new DialogHostWindow(componentName, dialog, _dioFacade);
             }
 
+            // The metadata provider has no window: the host asks it in a window of its own.
+            if (component.GetType().GetInterface(METADATA_PROVIDER_INTERFACE) != null)
+            {
+                return new MetadataProviderHostWindow(componentName, component);
+            }
+
             var colorPicker = component as IColorPicker;
             return colorPicker != null ? new ColorPickerHostWindow(componentName, colorPicker) : openWindow(componentName, component);
         }
@@ -296,6 +311,12 @@ namespace QUAREVIA.HostStandIn
             {
                 _componentManager.Shutdown();
                 _componentManager = null;
+            }
+
+            if (_imsAddressProvider != null)
+            {
+                _imsAddressProvider.Dispose();
+                _imsAddressProvider = null;
             }
 
             if (_marketData != null)
@@ -338,6 +359,19 @@ namespace QUAREVIA.HostStandIn
             object component = Activator.CreateInstance(type, true);
             Log.Info("[HostApplication.createComponent] '{0}' created ({1}).", componentName, type);
             return component;
+        }
+
+        /// <summary>
+        /// Creates the IMS address provider that Config/Components.ini lists, if it lists one: it
+        /// registers itself as the components' IImsAddressProvider, so this comes before the start.
+        /// </summary>
+        private void startImsAddressProvider()
+        {
+            string typeName = new IniFile(Path.Combine(ConfigDirectory, COMPONENTS_FILE_NAME)).ReadValue(COMPONENTS_SECTION, IMS_ADDRESS_PROVIDER_NAME);
+            if (!string.IsNullOrEmpty(typeName))
+            {
+                _imsAddressProvider = new ImsAddressProviderHostSide(Type.GetType(typeName, true), _iniFile);
+            }
         }
 
         /// <summary>

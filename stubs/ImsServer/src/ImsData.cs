@@ -52,6 +52,7 @@ namespace QUAREVIA.ImsServer
                 CommodityId = integer(element, "commodity"),
                 QUAREVIASymbolPrefix = Prefixes.Single(prefix => prefix.SymbolPrefixKey == integer(element, "prefix")).SymbolPrefix,
                 CSpecType = CSpecType.Futures,
+                CSpecTypeCode = "F",
                 InstrumentType = InstrumentType.Futures,
                 CalculatedTickSize = number(element, "tickSize"),
                 ContractScale = (byte)integer(element, "scale"),

@@ -18,13 +18,16 @@ using QUAREVIA.Market.Domain.Metadata.Instrument;
 using QUAREVIA.Market.Domain.Metadata.Protocol;
 using QUAREVIA.Market.Domain.Metadata.Protocol.Enums;
 using QUAREVIA.Market.Domain.Metadata.SymbolSearch;
+using QUAREVIA.Metadata.Domain.Metadata.Instrument;
+using QUAREVIA.Metadata.Domain.Metadata.Instrument.Enums;
 
 namespace QUAREVIA.ImsServer
 {
     /// <summary>
     /// Listens on 127.0.0.1 and answers, from its <see cref="ImsData"/>, instrument resolution
-    /// (by symbol or full name), instrument lists by symbol prefix and symbol searches (symbol or
-    /// description containing the search text). Other requests get no answer. Messages are framed
+    /// (by symbol or full name), instrument lists by symbol prefix, symbol searches (symbol or
+    /// description containing the search text) and the exchange list (metadata requests without
+    /// items). Other requests get no answer. Messages are framed
     /// as the client's unicast channel frames them and carried in <see cref="MessageEnvelope"/>s.
     /// </summary>
     public sealed class ImsServer : IDisposable
@@ -156,6 +159,12 @@ namespace QUAREVIA.ImsServer
                 return MessageEnvelope.FromResponse(new Response<SearchConditionsResponse>(request, searchConditions(conditions)));
             }
 
+            var metadata = request.Data as MetadataRequest;
+            if (metadata != null && metadata.MetadataType == MetadataType.NoMetadata)
+            {
+                return MessageEnvelope.FromResponse(new Response<MetadataResponse>(request, exchanges(metadata)));
+            }
+
             Log.Warn("[ImsServer.answerRequest] {0} is not served.", request.Data.GetType().Name);
             return null;
         }
@@ -235,6 +244,28 @@ namespace QUAREVIA.ImsServer
         {
             bool upToDate = request.CategoriesModificationUtcTimestamp >= _data.ModificationTime;
             return new SearchConditionsResponse(_data.ModificationTime, upToDate ? null : _data.Categories, _data.Filters, 1, string.Empty);
+        }
+
+        /// <summary>
+        /// The exchanges (all, or the one the request names), each supporting futures when the data
+        /// file has futures on it, in one chunk.
+        /// </summary>
+        private MetadataResponse exchanges(MetadataRequest request)
+        {
+            var metadata = new MetadataContainer();
+            foreach (KeyValuePair<int, string> exchange in _data.ExchangeNames.Where(candidate => request.ExchangeId == 0 || candidate.Key == request.ExchangeId))
+            {
+                bool hasFutures = _data.Instruments.Any(instrument =>
+                    _data.Commodities.Single(commodity => commodity.CommodityId == instrument.CommodityId).ExchangeId == exchange.Key);
+                metadata.Exchanges[exchange.Key] = new ExchangeMetadata
+                {
+                    ExchangeId = exchange.Key,
+                    Name = exchange.Value,
+                    SupportedCSpecTypes = hasFutures ? SupportedCSpecType.Futures : SupportedCSpecType.None,
+                };
+            }
+
+            return new MetadataResponse(metadata, 1, 1, new MetadataRequestProcessingResult(MetadataRequestProcessingResultCode.Success, null));
         }
 
         private void addInstrument(MetadataContainer metadata, FutureInstrumentMetadata instrument)
