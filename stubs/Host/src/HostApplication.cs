@@ -2,6 +2,7 @@
 // sets up before it creates a .NET component, and the creation itself.
 
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
@@ -9,17 +10,26 @@ using System.Windows.Forms;
 using AutomationLib;
 
 using QUAREVIA.Framework.Core.DIOContract;
+using QUAREVIA.Framework.Core.PortfolioContract;
 using QUAREVIA.Framework.Core.PreferencesContract;
 using QUAREVIA.Framework.Core.SystemMessageSenderContract;
 using QUAREVIA.Framework.Core.TextEncryptorContract;
+using QUAREVIA.Framework.Core.TimeContract;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Interop.Components;
 using QUAREVIA.Framework.Interop.Components.LaunchInfo;
 using QUAREVIA.Framework.Interop.ComponentsContract;
+using QUAREVIA.Framework.Interop.ComponentsContract.Preferences;
+using QUAREVIA.Framework.Interop.ComponentsContract.TradingContextManager;
 using QUAREVIA.Framework.Interop.DotNetFrameworkContract;
 using QUAREVIA.Framework.Service.AoObjectsFactory;
+using QUAREVIA.Framework.Service.ComponentsFactoryContract;
+using QUAREVIA.Framework.Service.EnablementsContract;
+using QUAREVIA.Framework.Service.ExpressionResolutionManagerContract;
 using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Framework.Service.MailManagerContract;
+using QUAREVIA.Framework.Service.MetricsContract;
+using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
@@ -65,6 +75,10 @@ namespace QUAREVIA.HostStandIn
         private const string ENTITLEMENTS_FILE_NAME = "Entitlements.ini";
         private const string WORKSPACE_FILE_NAME = "Workspace.ini";
         private const string OUTBOX_FOLDER_NAME = "Outbox";
+        private const string ORDER_MANAGER_FILE_NAME = "OrderManager.ini";
+        private const string PORTFOLIOS_FILE_NAME = "Portfolios.ini";
+        private const string TRADING_LOG_FILE_NAME = "Trading.log";
+        private const string METRICS_FILE_NAME = "Metrics.log";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -75,6 +89,10 @@ namespace QUAREVIA.HostStandIn
         private string _applicationKey;
         private Control _applicationThread;
         private HostDIOFacade _dioFacade;
+        private HostOrderManager _orderManager;
+        private HostExpressionResolutionManager _expressionResolutionManager;
+        private HostTradingContextManager _tradingContextManager;
+        private readonly List<object> _hostedComponents = new List<object>();
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -126,6 +144,24 @@ namespace QUAREVIA.HostStandIn
         public HostMarketData MarketData
         {
             get { return _marketData; }
+        }
+
+        /// <summary>The host's order manager (Config/OrderManager.ini), once started.</summary>
+        public HostOrderManager OrderManager
+        {
+            get { return _orderManager; }
+        }
+
+        /// <summary>The host's expression resolution over its market data, once started.</summary>
+        public HostExpressionResolutionManager ExpressionResolutionManager
+        {
+            get { return _expressionResolutionManager; }
+        }
+
+        /// <summary>The trading context the host hands its trading windows, once started.</summary>
+        public HostTradingContextManager TradingContextManager
+        {
+            get { return _tradingContextManager; }
         }
 
         /// <summary>The host's store of the user's pages and components, once started.</summary>
@@ -200,6 +236,21 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IDIODialogsUtility), new HostDIODialogsUtility(_dioFacade));
             ComponentManagerAx.RegisterExternalComponent(typeof(IMailManager), new HostMailManager(Path.Combine(PrivateDirectory, OUTBOX_FOLDER_NAME)));
 
+            // The host's order manager behind the ORILib providers, the components it creates for
+            // the .NET side, its expression resolution over its market data, its enablements,
+            // usage metrics, display time zone, the user's portfolios and the trading context.
+            _orderManager = new HostOrderManager(Path.Combine(ConfigDirectory, ORDER_MANAGER_FILE_NAME), _marketData, _applicationThread);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IOptProviderAccessor), _orderManager);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IComponentsFactory), new HostComponentsFactory(_orderManager, _marketData,
+                Path.Combine(LogDirectory, TRADING_LOG_FILE_NAME), _iniFile.GetValue(HOST_SECTION, "RtdServerProgId", "OBVONIA.RTD")));
+            _expressionResolutionManager = new HostExpressionResolutionManager(_marketData, _applicationThread);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IExpressionResolutionManager), _expressionResolutionManager);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IEnablementProvider), new HostEnablementProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME)));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IMetricReporter), new HostMetricReporter(Path.Combine(LogDirectory, METRICS_FILE_NAME)));
+            ComponentManagerAx.RegisterExternalComponent(typeof(ITimeZoneManager), new HostTimeZoneManager(_iniFile));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IPortfolioManager), new HostPortfolioManager(Path.Combine(PrivateDirectory, PORTFOLIOS_FILE_NAME)));
+            _tradingContextManager = new HostTradingContextManager(int.Parse(_iniFile.GetValue(HOST_SECTION, "TradingAccount", "0")));
+
             var componentManager = new ComponentManagerAx();
             componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
             componentManager.Startup();
@@ -217,7 +268,9 @@ namespace QUAREVIA.HostStandIn
         }
 
         /// <summary>
-        /// Creates the host window of a created window component (see <see cref="OpenComponent"/>).
+        /// Creates the host window of a created window component (see <see cref="OpenComponent"/>):
+        /// the component gets its callbacks, init context and trading context before it is
+        /// initialized (a tabbed window copies them into each tab), and a new window its name.
         /// </summary>
         private HostWindow openWindow(string componentName, object created)
         {
@@ -231,8 +284,14 @@ namespace QUAREVIA.HostStandIn
 
             // The symbol search window asks its callback for the entitlements as it starts.
             var symbolSearch = component as ISymbolSearchWindowAx;
-            IDisposable symbolSearchHostSide = symbolSearch == null ? null
+            window.HostSide = symbolSearch == null ? connectHostSide(component)
                 : new SymbolSearchHostSide(symbolSearch, _applicationKey, Path.Combine(ConfigDirectory, ENTITLEMENTS_FILE_NAME));
+
+            var tradingWindow = component as ITradingWindowAx;
+            if (tradingWindow != null)
+            {
+                tradingWindow.SetTradingContextManager(_tradingContextManager);
+            }
 
             if (File.Exists(archiveFileName))
             {
@@ -240,18 +299,45 @@ namespace QUAREVIA.HostStandIn
             }
             else
             {
+                component.SetCustomName(componentName);
                 component.Initialize(new LaunchInfoAx());
             }
 
-            window.HostSide = symbolSearchHostSide ?? connectHostSide(component);
             return window;
+        }
+
+        /// <summary>
+        /// Hosts a component that is not a window as the host uses it: a preference page in the
+        /// host's preferences window, another control in a frame of its own; a provider or
+        /// controller gives no window (null) and stays created while the host runs.
+        /// </summary>
+        private Form hostComponent(string componentName, object created)
+        {
+            var preferencePage = created as IPreferencePageAx;
+            if (preferencePage != null)
+            {
+                return new PreferencePageHostWindow(componentName, preferencePage);
+            }
+
+            var control = created as Control;
+            if (control != null)
+            {
+                var frame = new Form { Text = string.Format("{0} - {1}", BrandingHelper.Instance.ProductName, componentName), ClientSize = control.Size };
+                control.Dock = DockStyle.Fill;
+                frame.Controls.Add(control);
+                return frame;
+            }
+
+            _hostedComponents.Add(created);
+            Log.Info("[HostApplication.hostComponent] '{0}' ({1}) is hosted without a window.", componentName, created.GetType());
+            return null;
         }
 
         /// <summary>
         /// Creates the component of that name: a window component as <see cref="OpenComponent"/>
         /// does, or a COM object without a window (the colour picker, the trading parameters dialog
-        /// manager) in a host window that uses it; a preload manager preloads and gives no window (null).
-        /// The window is not shown yet.
+        /// manager) in a host window that uses it; a preload manager preloads and gives no window (null);
+        /// another component that is not a window is hosted as the host uses it. The window is not shown yet.
         /// </summary>
         public Form Open(string componentName)
         {
@@ -284,7 +370,12 @@ namespace QUAREVIA.HostStandIn
             }
 
             var colorPicker = component as IColorPicker;
-            return colorPicker != null ? new ColorPickerHostWindow(componentName, colorPicker) : openWindow(componentName, component);
+            if (colorPicker != null)
+            {
+                return new ColorPickerHostWindow(componentName, colorPicker);
+            }
+
+            return component is IComponentAxBase ? openWindow(componentName, component) : hostComponent(componentName, component);
         }
 
         /// <summary>
@@ -302,6 +393,12 @@ namespace QUAREVIA.HostStandIn
             {
                 _marketData.Dispose();
                 _marketData = null;
+            }
+
+            if (_orderManager != null)
+            {
+                _orderManager.Dispose();
+                _orderManager = null;
             }
 
             if (_dataProvider != null)
