@@ -217,10 +217,10 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
 			{
 				// The current button is toggled before its own OnClick runs, and this element then
 				// mirrors the resulting state.
-				if (_currentButton.ElementState == ElementState.Pressed)
+				if (_currentButton.ElementState == ElementState.Selected)
 					_currentButton.ElementState = ElementState.Plain;
 				else
-					_currentButton.ElementState = ElementState.Pressed;
+					_currentButton.ElementState = ElementState.Selected;
 				_currentButton.OnClick();
 				ElementState = _currentButton.ElementState;
 				RedrawAll();
@@ -236,7 +236,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
 				{
 					ToggleButton button = _buttons[i];
 					items[i] = new ToolStripMenuItem(button.Label);
-					items[i].Checked = (button.ElementState == ElementState.Pressed);
+					items[i].Checked = (button.ElementState == ElementState.Selected);
 					items[i].Click += delegate
 					{
 						// The field is written directly, skipping the redraw, because OnClick

@@ -685,11 +685,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
 			// pressed gives 3.
 			return (
 				       // Enum.HasFlag() is not possible due to old framework version.
-			       	(_curveManager.GetButton(ButtonsState.Days).ElementState == ElementState.Pressed
+			       	(_curveManager.GetButton(ButtonsState.Days).ElementState == ElementState.Selected
 			       		? ButtonsState.Days : 0) |
-			       	(_curveManager.GetButton(ButtonsState.Months).ElementState == ElementState.Pressed
+			       	(_curveManager.GetButton(ButtonsState.Months).ElementState == ElementState.Selected
 			       		? ButtonsState.Months : 0) |
-			       	(_curveManager.GetButton(ButtonsState.Years).ElementState == ElementState.Pressed
+			       	(_curveManager.GetButton(ButtonsState.Years).ElementState == ElementState.Selected
 			       		? ButtonsState.Years : 0));
 		}
 

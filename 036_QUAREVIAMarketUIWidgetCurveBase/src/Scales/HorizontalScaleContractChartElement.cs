@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Windows.Forms;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.UI.Charting;
 using QUAREVIA.Framework.UI.Charting.Scales;
 using QUAREVIA.Framework.UI.Charting.Utility;
 using QUAREVIA.Framework.UI.Charting.Services;
+using QUAREVIA.Framework.UI.Controls.Menu;
 using QUAREVIA.Framework.UI.Rendering;
 using QUAREVIA.Market.UI.Widget.CurveBase.Annotations;
 using QUAREVIA.Market.UI.Widget.CurveBase.Manager;
 using Color = QUAREVIA.Framework.UI.Rendering.Color;
+using ToolStripMenuItem = QUAREVIA.Framework.UI.Controls.Menu.ToolStripMenuItem;
 
 namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
 {
@@ -355,9 +358,73 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
 
             return true;
         }
+
+        /// <summary>
+        /// A right click on a contract selects it and offers the host's actions on it.
+        /// </summary>
+        protected override void OnMouseClick(object sender, UserInputEventArgs e)
+        {
+            base.OnMouseClick(sender, e);
+
+            MouseEventArgs mouseEventArgs = (MouseEventArgs)e.OriginalArgs;
+            if (mouseEventArgs.Button == MouseButtons.Right && selectContractAt(mouseEventArgs.Location))
+            {
+                showContextMenu(mouseEventArgs.Location);
+                e.HandledBy = this;
+            }
+        }
+
+        /// <summary>
+        /// A left double click on a contract selects it and raises the host's default action.
+        /// </summary>
+        protected override void OnMouseDoubleClick(object sender, UserInputEventArgs e)
+        {
+            base.OnMouseDoubleClick(sender, e);
+
+            MouseEventArgs mouseEventArgs = (MouseEventArgs)e.OriginalArgs;
+            IHostUIServices uiServices = GetService<IHostUIServices>();
+            if (mouseEventArgs.Button == MouseButtons.Left && uiServices != null && selectContractAt(mouseEventArgs.Location))
+            {
+                uiServices.DefaultContractAction();
+                e.HandledBy = this;
+            }
+        }
         #endregion
 
         #region Private methods
+        /// <summary>
+        /// Makes the contract under the point the only selected one, as the host's actions take
+        /// the selected contracts; false when the point is on no contract.
+        /// </summary>
+        private bool selectContractAt(Point location)
+        {
+            int index = ToIndex(location.X);
+            if (_dataManager == null || !Extents.Contains(location) || index < 0 || index >= TotalNotchCount)
+            {
+                return false;
+            }
+            _dataManager.SelectContract(index, false);
+            return true;
+        }
+
+        private void showContextMenu(Point location)
+        {
+            IStandardContextMenuProvider contextMenuProvider = GetService<IStandardContextMenuProvider>();
+            IHostUIServices uiServices = GetService<IHostUIServices>();
+            if (contextMenuProvider != null && uiServices != null)
+            {
+                ToolStripMenuItem[] items =
+                {
+                    new ToolStripMenuItem("Display Chart", null, (menuSender, menuArgs) => uiServices.DisplayChart()),
+                    new ToolStripMenuItem("Place Order", null, (menuSender, menuArgs) => uiServices.PlaceOrder()),
+                    new ToolStripMenuItem("Add to Portfolio", null, (menuSender, menuArgs) => uiServices.AddToPortfolio()),
+                    new ToolStripMenuItem("Save as Portfolio", null, (menuSender, menuArgs) => uiServices.SaveAsPortfolio()),
+                    new ToolStripMenuItem("Open Portfolio", null, (menuSender, menuArgs) => uiServices.OpenPortfolio()),
+                };
+                contextMenuProvider.Show(items, location);
+            }
+        }
+
         private void verifyScale(Framework.UI.Charting.Scales.Scale scale)
         {
             QUAREVIAUtils.VerifyArgumentNotNull(scale, "scale");

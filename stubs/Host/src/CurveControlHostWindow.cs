@@ -20,7 +20,8 @@ namespace QUAREVIA.HostStandIn
     /// The host's window of a curve control: hands it the contracts of a data file (resolved, as
     /// the host resolves them), a settlement curve and a last curve with their points, and answers
     /// its events through its source interface: contracts the user adds are resolved from the same
-    /// file, prices are formatted with their contract's tick size, the other requests are logged.
+    /// file, prices are formatted with their contract's tick size, the other requests are logged
+    /// and listed under the control with their contracts.
     /// </summary>
     public sealed class CurveControlHostWindow : Form, ICurveControlAxEventSource
     {
@@ -35,6 +36,7 @@ namespace QUAREVIA.HostStandIn
         private readonly Dictionary<string, string[]> _rows = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Contract> _contracts = new List<Contract>();
         private readonly IDisposable _connection;
+        private readonly ListBox _events = new ListBox { Dock = DockStyle.Bottom, Height = 90, IntegralHeight = false };
 
         /// <summary>
         /// Creates the window over a created curve control and feeds it the data file's contracts
@@ -50,6 +52,7 @@ namespace QUAREVIA.HostStandIn
             var view = (Control)control;
             view.Dock = DockStyle.Fill;
             Controls.Add(view);
+            Controls.Add(_events);
 
             foreach (string line in File.ReadAllLines(dataFileName))
             {
@@ -132,7 +135,7 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public void ButtonsStateChanged(ButtonsState state)
         {
-            Log.Info("[CurveControlHostWindow.ButtonsStateChanged] '{0}': was {1}, now {2}.", _componentName, state, _control.Buttons);
+            show("ButtonsStateChanged", string.Format("was {0}, now {1}", state, _control.Buttons));
         }
 
         /// <inheritdoc />
@@ -162,7 +165,7 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public void OpenPortfolio()
         {
-            Log.Info("[CurveControlHostWindow.OpenPortfolio] '{0}'.", _componentName);
+            show("OpenPortfolio", string.Empty);
         }
 
         /// <summary>
@@ -250,7 +253,16 @@ namespace QUAREVIA.HostStandIn
 
         private void logContracts(string request, Contract[] contracts, int cb)
         {
-            Log.Info("[CurveControlHostWindow.{0}] '{1}': {2}.", request, _componentName, string.Join(", ", contracts.Take(cb).Select(contract => contract.RawName)));
+            show(request, string.Join(", ", contracts.Take(cb).Select(contract => contract.RawName)));
+        }
+
+        /// <summary>
+        /// Logs a request of the control and lists it, newest first, under the control.
+        /// </summary>
+        private void show(string request, string details)
+        {
+            Log.Info("[CurveControlHostWindow.{0}] '{1}': {2}.", request, _componentName, details);
+            _events.Items.Insert(0, string.Format("{0}: {1}", request, details));
         }
     }
 }
