@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using NUnit.Framework;
 using QUAREVIA.Framework.UI.Charting;
@@ -155,6 +156,61 @@ namespace Charting.Tests
             ICurveControlAx host = _control;
             host.SetCurvePoint(new[] { new CurvePoint { CurveId = 1, ContractId = 1, ValueOpen = 90, ValueHigh = 90, ValueLow = 90, ValueLast = 90 } }, 1);
             Assert.AreEqual(moved, prices.ConvertBarrelsToPoints(70.5), 1e-6);
+        }
+
+        [Test]
+        public void ToggledButtonsAreReportedToTheHostAsShown()
+        {
+            ICurveControlAx host = _control;
+            host.Buttons = ButtonsState.Months;
+            ButtonsState reported = ButtonsState.None;
+            _control.ButtonsStateChanged += previous => reported = host.Buttons;
+            CurveControl curveControl = _control.Controls.OfType<CurveControl>().Single();
+            var manager = (CurveManager)curveControl.ChartManager;
+
+            click(curveControl, MouseButtons.Left, centerOf(manager.GetButton(ButtonsState.Days).Extents));
+            Assert.AreEqual(ElementState.Toggle, manager.GetButton(ButtonsState.Days).ElementState);
+            Assert.AreEqual(ButtonsState.Days | ButtonsState.Months, reported);
+
+            click(curveControl, MouseButtons.Left, centerOf(manager.GetButton(ButtonsState.Months).Extents));
+            Assert.AreEqual(ButtonsState.Days, reported);
+        }
+
+        [Test]
+        public void ADoubleClickOnTheContractAxisRaisesTheDefaultActionForThatContract()
+        {
+            CurveControl curveControl = _control.Controls.OfType<CurveControl>().Single();
+            var axis = (HorizontalScaleContractChartElement)chartOf(_control).GetService<IHorizontalNotchesService>();
+            Contract[] received = null;
+            _control.DefaultContractAction += (contracts, count) => received = contracts.Take(count).ToArray();
+
+            var onContract = new Point((int)axis.GetMajorNotch(2), centerOf(axis.Extents).Y);
+            mouse(curveControl, "OnMouseDoubleClick", MouseButtons.Left, onContract, 2);
+
+            Assert.IsNotNull(received);
+            Assert.AreEqual(new[] { 3 }, received.Select(contract => contract.ContractId).ToArray());
+        }
+
+        private static Point centerOf(Rectangle extents)
+        {
+            return new Point(extents.Left + extents.Width / 2, extents.Top + extents.Height / 2);
+        }
+
+        /// <summary>
+        /// A click as Windows Forms reports it to the control: down, up, click.
+        /// </summary>
+        private static void click(Control control, MouseButtons button, Point location)
+        {
+            mouse(control, "OnMouseMove", MouseButtons.None, location, 0);
+            mouse(control, "OnMouseDown", button, location, 1);
+            mouse(control, "OnMouseUp", button, location, 1);
+            mouse(control, "OnMouseClick", button, location, 1);
+        }
+
+        private static void mouse(Control control, string handler, MouseButtons button, Point location, int clicks)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(control, new object[] { new MouseEventArgs(button, clicks, location.X, location.Y, 0) });
         }
 
         private static Chart chartOf(CurveControlAx control)
