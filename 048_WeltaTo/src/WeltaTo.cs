@@ -46,6 +46,16 @@ namespace WeltaTo
         }
 
         public bool UseAbsoluteRange { get; set; }
+
+        /// <summary>
+        /// get or set the running Excel, which the add-in showing the form hands on; the typed
+        /// text is a range when Excel can select it
+        /// </summary>
+        public Excel.Application ExcelApplication
+        {
+            get { return m_excel; }
+            set { m_excel = value; }
+        }
         #endregion
 
         #region Private members

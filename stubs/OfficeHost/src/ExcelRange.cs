@@ -114,6 +114,12 @@ namespace OfficeHostStandIn
             }
         }
 
+        /// <summary>Excel selects these cells, as the user selects them (<see cref="ExcelWorksheet.Select(string)"/>).</summary>
+        public void Select()
+        {
+            _sheet.Select(this);
+        }
+
         /// <summary>The cells of an address of <paramref name="sheet"/>; a wrong address throws.</summary>
         public static ExcelRange Parse(ExcelWorksheet sheet, string address)
         {

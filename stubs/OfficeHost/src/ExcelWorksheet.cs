@@ -90,7 +90,12 @@ namespace OfficeHostStandIn
         /// <summary>The user selects the cells of <paramref name="address"/>; Excel raises <see cref="SelectionChange"/>.</summary>
         public void Select(string address)
         {
-            ExcelRange range = ExcelRange.Parse(this, address);
+            Select(ExcelRange.Parse(this, address));
+        }
+
+        /// <summary>Excel selects the cells of <paramref name="range"/>; it raises <see cref="SelectionChange"/>.</summary>
+        internal void Select(ExcelRange range)
+        {
             _application.Selection = range;
             var handler = SelectionChange;
             if (handler != null)
