@@ -12,6 +12,7 @@ using QUAREVIA.Market.UI.Preferences.COMConvertors;
 using QUAREVIA.Market.UI.Preferences.COMContract;
 using QUAREVIA.Market.UI.SymbolGroup.Controls;
 using QUAREVIA.Market.UI.SymbolGroup.COMContract;
+using AppearanceStyle = QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle;
 
 namespace QUAREVIA.Market.UI.SymbolGroup.COM
 {

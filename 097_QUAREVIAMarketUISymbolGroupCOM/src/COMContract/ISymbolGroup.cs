@@ -1,6 +1,7 @@
 using System.Runtime.InteropServices;
 
 using QUAREVIA.Market.UI.Preferences.COMContract;
+using AppearanceStyle = QUAREVIA.Framework.UI.Controls.Types.AppearanceStyle;
 
 namespace QUAREVIA.Market.UI.SymbolGroup.COMContract
 {
