@@ -26,6 +26,7 @@ namespace QUAREVIA.Framework.Interop.Components
         private const byte SERIALIZATION_VERSION = 0;
 
         private IWindowAxCallback _callback;
+        private string _longName;
 
         /// <summary>
         /// Creates the window; it stays empty until the host initializes it.
@@ -67,9 +68,14 @@ namespace QUAREVIA.Framework.Interop.Components
         protected string ShortName { get; private set; }
 
         /// <summary>
-        /// The full title last passed to <see cref="ChangeTitle"/>.
+        /// The full title last passed to <see cref="ChangeTitle"/>; before the window has a title,
+        /// the name the host gave it (<see cref="CustomName"/>).
         /// </summary>
-        protected string LongName { get; private set; }
+        protected string LongName
+        {
+            get { return string.IsNullOrEmpty(_longName) ? CustomName ?? string.Empty : _longName; }
+            private set { _longName = value; }
+        }
 
         /// <summary>
         /// Id of the host document (page) the window belongs to.
