@@ -29,13 +29,18 @@ namespace QUAREVIA.HostStandIn
             Text = string.Format("{0} - Preferences - {1}", BrandingHelper.Instance.ProductName, componentName);
 
             var control = (Control)page;
-            ClientSize = new Size(Math.Max(control.Width, 360), control.Height + 40);
+            ClientSize = new Size(Math.Max(control.Width, 480), Math.Max(control.Height, 320) + 40);
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
             _apply = new Button { Text = "Apply", Enabled = false };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             _apply.Click += (sender, e) => apply();
-            ok.Click += (sender, e) => apply();
+            ok.Click += (sender, e) =>
+            {
+                apply();
+                Close();
+            };
+            cancel.Click += (sender, e) => Close();
             buttons.Controls.AddRange(new Control[] { _apply, cancel, ok });
             control.Dock = DockStyle.Fill;
             Controls.Add(control);
