@@ -299,8 +299,9 @@ namespace QUAREVIA.HostStandIn
             }
             else
             {
+                // A new window trades in the account of the host's trading context.
                 component.SetCustomName(componentName);
-                component.Initialize(new LaunchInfoAx());
+                component.Initialize(new LaunchInfoAx { GatewayAccountId = _tradingContextManager.AccountId });
             }
 
             return window;
