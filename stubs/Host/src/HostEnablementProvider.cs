@@ -29,13 +29,13 @@ namespace QUAREVIA.HostStandIn
             _data = new IniFile(QUAREVIAUtils.EnsureArgumentNotNullOrEmpty(dataFileName, "dataFileName"));
         }
 
-        /// <summary>Raised by <see cref="OnEnablementChanged"/> when the user's enablements changed.</summary>
-        public event EventHandler<EventArgs> EnablementChanged;
-
-        /// <summary>Tells the subscribers that the enablements in the data file changed.</summary>
-        public void OnEnablementChanged()
+        /// <summary>
+        /// Not raised: each check reads the data file, so a changed enablement holds from the next check.
+        /// </summary>
+        public event EventHandler<EventArgs> EnablementChanged
         {
-            EventsHelper.SafeInvoke(EnablementChanged, this, EventArgs.Empty);
+            add { }
+            remove { }
         }
 
         /// <summary>Viewing alerts is always allowed; phone and email and FX price triggers need (1, 90) first.</summary>

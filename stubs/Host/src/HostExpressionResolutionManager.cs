@@ -47,19 +47,14 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public event EventHandler<ResolvedOptionDataArgs> OptionSymbolResolved;
 
-        /// <inheritdoc />
-        public event EventHandler<ExpressionRemovedEventArgs> ExpressionRemoved;
-
-        /// <summary>The number of requests placed and not released.</summary>
-        public int OpenRequestCount
+        /// <summary>
+        /// Not raised: the host's market data keeps its instruments while it runs, so no resolved
+        /// expression is removed.
+        /// </summary>
+        public event EventHandler<ExpressionRemovedEventArgs> ExpressionRemoved
         {
-            get
-            {
-                lock (_sync)
-                {
-                    return _requests.Count;
-                }
-            }
+            add { }
+            remove { }
         }
 
         /// <summary>Resolves the expression; <see cref="ExpressionResolved"/> answers with the request id.</summary>
@@ -123,25 +118,6 @@ namespace QUAREVIA.HostStandIn
         public void PrepareTradingOnSymbol(string expression)
         {
             Log.Debug("[HostExpressionResolutionManager.PrepareTradingOnSymbol] '{0}'.", expression);
-        }
-
-        /// <summary>
-        /// Removes the instrument from the resolved expressions: every open request of that symbol
-        /// is told through <see cref="ExpressionRemoved"/> (the host does so when an instrument expires).
-        /// </summary>
-        public void RemoveSymbol(string symbol)
-        {
-            List<KeyValuePair<uint, string>> removed;
-            lock (_sync)
-            {
-                removed = _requests.Where(r => string.Equals(r.Value.Trim(), symbol, StringComparison.OrdinalIgnoreCase)).ToList();
-            }
-
-            foreach (KeyValuePair<uint, string> request in removed)
-            {
-                KeyValuePair<uint, string> current = request;
-                post(() => EventsHelper.SafeInvoke(ExpressionRemoved, this, new ExpressionRemovedEventArgs(current.Key, current.Value)));
-            }
         }
 
         private uint addRequest(string expression)
