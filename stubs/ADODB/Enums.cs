@@ -28,4 +28,11 @@ namespace ADODB
         adStatusErrorsOccurred,
         adStatusUnwantedEvent
     }
+
+    /// <summary>Whether an object is open or closed.</summary>
+    public enum ObjectStateEnum
+    {
+        adStateClosed = 0,
+        adStateOpen = 1
+    }
 }

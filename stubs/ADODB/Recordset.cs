@@ -21,6 +21,7 @@ namespace ADODB
         private readonly List<object[]> _rows = new List<object[]>();
         private bool _isOpen;
         private bool _isFilling;
+        private bool _isClosed;
         private bool _fetchCompleteUnwanted;
         private bool _recordChangeCompleteUnwanted;
 
@@ -39,6 +40,12 @@ namespace ADODB
         public event RecordChangeCompleteEventHandler RecordChangeComplete;
 
         public Fields Fields { get; }
+
+        /// <summary>Open from a successful <see cref="Open"/> until <see cref="Close"/>.</summary>
+        public ObjectStateEnum State
+        {
+            get { lock (_syncRoot) return _isOpen ? ObjectStateEnum.adStateOpen : ObjectStateEnum.adStateClosed; }
+        }
 
         /// <summary>The cursor is before the first row (always so when there are no rows).</summary>
         public bool BOF
@@ -110,6 +117,7 @@ namespace ADODB
             {
                 verifyOpen();
                 _isOpen = false;
+                _isClosed = true;
                 _rows.Clear();
                 _position = -1;
             }
@@ -202,6 +210,31 @@ namespace ADODB
                 _rows.RemoveAt(_position);
             }
             raiseRecordChangeComplete(EventReasonEnum.adRsnDelete);
+        }
+
+        /// <summary>
+        /// The provider's side: replaces the values of a row it gave (fields in order) when its data
+        /// changes, and reports it as <see cref="Update"/> does (<see cref="RecordChangeComplete"/>,
+        /// adRsnUpdate) once the recordset is open. Returns false once the recordset was closed, when
+        /// the provider no longer needs to keep it up to date.
+        /// </summary>
+        public bool UpdateRow(int row, object[] values)
+        {
+            bool raise;
+            lock (_syncRoot)
+            {
+                if (_isClosed)
+                    return false;
+                if (row < 0 || row >= _rows.Count)
+                    throw new ArgumentOutOfRangeException(nameof(row));
+                if (values == null || values.Length != Fields.Count)
+                    throw new ArgumentException("One value is needed for each field.", nameof(values));
+                _rows[row] = (object[])values.Clone();
+                raise = _isOpen;
+            }
+            if (raise)
+                raiseRecordChangeComplete(EventReasonEnum.adRsnUpdate);
+            return true;
         }
 
         internal void VerifyNoRows()

@@ -174,7 +174,7 @@ namespace QUAREVIA.HostStandIn
             _iniFile.SetValue("Session", "SessionGUID", Guid.NewGuid().ToString());
             _marketData = new HostMarketData(Path.Combine(ConfigDirectory, MARKET_DATA_FILE_NAME));
             _marketData.Start(int.Parse(_iniFile.GetValue(HOST_SECTION, "QuoteIntervalMilliseconds", "1000")));
-            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME));
+            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME), _marketData);
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
             QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);

@@ -1,11 +1,14 @@
 // Stand-in for the native host application (not part of this code and not rebuilt): the host's data
 // provider behind ADODB, which answers the CDP requests of the client. The stand-in answers the
-// enablement requests from a data file and no other request.
+// enablement and system information requests from a data file, and the label list, current values
+// and option chains from its label list and market data; values it was asked to notify follow the
+// quotes as they move.
 
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 using ADODB;
@@ -19,8 +22,17 @@ namespace QUAREVIA.HostStandIn
     /// is answered with one row holding one flag per enablement, read from Config/CdpData.ini
     /// (section [Enablements], key "group G bit B", 1 or 0; a missing key is 0); the enablement
     /// "change_timestamp" is the time the file was last changed. "request sysinfo NAME ..." is
-    /// answered with one row holding the integer of each name the section [SysInfo] holds. Any
-    /// other request ends in an error.
+    /// answered with one row holding the integer of each name the section [SysInfo] holds.
+    /// "request LabelList A, B, ..." is answered with one row per label of Config/Labels.csv and one
+    /// column per attribute asked. "Request Current L1, L2:1, ... for 'SYMBOL' Scale:1 ..." is
+    /// answered with one row holding one column per label asked, each the value of that label for
+    /// the instrument of that symbol in the market data (options priced by the option engine), as
+    /// text where its scale names a string format (Cdp, FormatBate, FormatFraction, FormatQss).
+    /// "request InstrumentsGroup A, B, ... for commodity 'UNDERLYING' filter options ..." is answered
+    /// with one row per option of that underlying the filter (option_type, series_months) keeps and
+    /// one column per attribute, in the host's column order (see <see cref="InstrumentColumns"/>).
+    /// A request that says "Notify" gets each later change of its rows as the quotes move. Any other
+    /// request, an unknown label, symbol or commodity ends in an error.
     /// </summary>
     public sealed class HostDataProvider : IDisposable
     {
@@ -36,17 +48,63 @@ namespace QUAREVIA.HostStandIn
         private static readonly Regex EnablementId = new Regex(@"group\s+(\d+)\s+bit\s+(\d+)|change_timestamp", RegexOptions.IgnoreCase);
         private const string CHANGE_TIMESTAMP_ID = "change_timestamp";
 
-        private readonly IniFile _data;
-        private readonly string _dataFileName;
+        private static readonly Regex LabelListRequest = new Regex(@"^\s*request\s+LabelList\s+(.*)$", RegexOptions.IgnoreCase);
+        private static readonly Regex CurrentRequest = new Regex(@"^\s*Request\s+Current\s+(.+?)\s+for\s+'([^']*)'(.*)$", RegexOptions.IgnoreCase);
+        private static readonly Regex InstrumentsGroupRequest = new Regex(
+            @"^\s*request\s+InstrumentsGroup\s+(.+?)\s+for\s+commodity\s+'([^']*)'\s+filter\s+options(.*)$", RegexOptions.IgnoreCase);
+        private static readonly Regex OptionTypeFilter = new Regex(@"option_type\s+'([CP])'", RegexOptions.IgnoreCase);
+        private static readonly Regex SeriesMonthsFilter = new Regex(@"series_months\s+(\d+)/(\d+)\s+(\d+)/(\d+)", RegexOptions.IgnoreCase);
+        private static readonly Regex NotifyStatement = new Regex(@"\bnotify\b", RegexOptions.IgnoreCase);
+        private static readonly string[] StringFormats = { "Cdp", "FormatBate", "FormatFraction", "FormatQss" };
+        private static readonly string[] ScaleEnds = { "notify", "session", "noerrors", "contextguid" };
+        private const string MONTH_CODES = "FGHJKMNQUVXZ";
+
+        private const string LABELS_FILE_NAME = "Labels.csv";
+        private const string OPTION_ENGINE_SECTION = "OptionEngine";
 
         /// <summary>
-        /// Registers the provider over the data of the file at <paramref name="dataFileName"/>.
+        /// The columns of an instrument group row in the host's order; AdditionalProperties adds the
+        /// prefix, year, strike and long symbol of each option, around the month.
         /// </summary>
-        public HostDataProvider(string dataFileName)
+        public static readonly string[] InstrumentColumns =
+        {
+            "ExpirationDate", "Prefix", "OptionType", "Country", "Commodity", "Month", "Year", "Strike", "InvariantId",
+            "CommodityInvariantId", "CommodityDescription", "ExchangeAbbr", "LongSymbol", "ShortSymbol", "ExchangeId",
+            "OptionDaysToExp", "OptionUndSymbol", "InitialMargin", "MaintenanceMargin", "Currency", "IsAtTheMoney",
+            "QuareviaLongSymbol", "DialectSymbol", "AtTheMoneyStrike"
+        };
+
+        private static readonly string[] AdditionalPropertiesColumns = { "Prefix", "Year", "Strike", "QuareviaLongSymbol" };
+
+        private readonly IniFile _data;
+        private readonly string _dataFileName;
+        private readonly HostMarketData _marketData;
+        private readonly HostOptionEngine _optionEngine;
+        private readonly List<HostLabel> _labels;
+        private readonly List<LiveRows> _liveRows = new List<LiveRows>();
+
+        /// <summary>
+        /// Registers the provider over the data of the file at <paramref name="dataFileName"/>, the
+        /// label list beside it (Labels.csv) and the market data.
+        /// </summary>
+        public HostDataProvider(string dataFileName, HostMarketData marketData)
         {
             _dataFileName = dataFileName;
             _data = new IniFile(dataFileName);
+            _marketData = QUAREVIAUtils.EnsureArgumentNotNull(marketData, "marketData");
+            _optionEngine = new HostOptionEngine(
+                double.Parse(_data.ReadValue(OPTION_ENGINE_SECTION, "Volatility", "0.2"), CultureInfo.InvariantCulture),
+                double.Parse(_data.ReadValue(OPTION_ENGINE_SECTION, "InterestRate", "0"), CultureInfo.InvariantCulture));
+            _labels = HostLabel.Read(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFileName)), LABELS_FILE_NAME));
+            Log.Info("[HostDataProvider] Label list loaded: {0} labels ({1}).", _labels.Count, string.Join(", ", _labels.Select(l => l.Id).ToArray()));
+            _marketData.QuotesChanged += onQuotesChanged;
             ConnectionClass.RegisterProvider(PROVIDER_NAME, answer);
+        }
+
+        /// <summary>The host's option engine, which prices the options of the market data.</summary>
+        public HostOptionEngine OptionEngine
+        {
+            get { return _optionEngine; }
         }
 
         /// <summary>
@@ -54,6 +112,7 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         public void Dispose()
         {
+            _marketData.QuotesChanged -= onQuotesChanged;
             ConnectionClass.RegisterProvider(PROVIDER_NAME, null);
         }
 
@@ -63,6 +122,24 @@ namespace QUAREVIA.HostStandIn
             if (sysInfo.Success)
             {
                 return answerSysInfo(commandText, sysInfo.Groups[1].Value, recordset);
+            }
+
+            Match labelList = LabelListRequest.Match(commandText);
+            if (labelList.Success)
+            {
+                return answerLabelList(labelList.Groups[1].Value, recordset);
+            }
+
+            Match current = CurrentRequest.Match(commandText);
+            if (current.Success)
+            {
+                return answerCurrent(commandText, current.Groups[1].Value, current.Groups[2].Value, current.Groups[3].Value, recordset);
+            }
+
+            Match group = InstrumentsGroupRequest.Match(commandText);
+            if (group.Success)
+            {
+                return answerInstrumentsGroup(commandText, group.Groups[1].Value, group.Groups[2].Value, group.Groups[3].Value, recordset);
             }
 
             if (!EnablementRequest.IsMatch(commandText))
@@ -111,6 +188,296 @@ namespace QUAREVIA.HostStandIn
 
             recordset.AddNew(values.ToArray());
             return null;
+        }
+
+        /// <summary>One row per label, one column per attribute asked (in the order asked).</summary>
+        private Error answerLabelList(string attributeList, Recordset recordset)
+        {
+            string[] attributes = splitList(attributeList);
+            foreach (string attribute in attributes)
+            {
+                recordset.Fields.Append(attribute);
+            }
+
+            foreach (HostLabel label in _labels)
+            {
+                recordset.AddNew(attributes.Select(label.GetAttribute).ToArray());
+            }
+
+            Log.Info("[HostDataProvider.answerLabelList] {0} labels with {1} attributes served.", _labels.Count, attributes.Length);
+            return null;
+        }
+
+        /// <summary>One row with the value of each label asked for the instrument.</summary>
+        private Error answerCurrent(string commandText, string labelList, string symbol, string statements, Recordset recordset)
+        {
+            HostInstrument instrument = _marketData.Find(symbol);
+            if (instrument == null)
+            {
+                Log.Warn("[HostDataProvider.answerCurrent] Unknown symbol: '{0}'.", commandText);
+                return new Error(string.Format("The symbol '{0}' is unknown.", symbol), NOT_SERVED_ERROR_CODE);
+            }
+
+            ICollection<int> textTags = getTextScaleTags(statements);
+            var labels = new List<HostLabel>();
+            var asText = new List<bool>();
+            foreach (string item in splitList(labelList))
+            {
+                int colon = item.IndexOf(':');
+                string id = colon < 0 ? item : item.Substring(0, colon);
+                int tag = colon < 0 ? 0 : int.Parse(item.Substring(colon + 1), CultureInfo.InvariantCulture);
+                HostLabel label = _labels.FirstOrDefault(l => string.Equals(l.Id, id.Trim(), StringComparison.OrdinalIgnoreCase));
+                if (label == null)
+                {
+                    Log.Warn("[HostDataProvider.answerCurrent] Unknown label '{0}': '{1}'.", id, commandText);
+                    return new Error(string.Format("The label '{0}' is unknown.", id), NOT_SERVED_ERROR_CODE);
+                }
+
+                recordset.Fields.Append(item);
+                labels.Add(label);
+                asText.Add(textTags.Contains(tag));
+            }
+
+            Func<List<object[]>> rows = () =>
+            {
+                var values = new object[labels.Count];
+                HostOptionValues option = priceOption(instrument);
+                for (int i = 0; i < labels.Count; i++)
+                {
+                    object value = labels[i].GetValue(instrument, option);
+                    values[i] = asText[i] ? labels[i].Format(value, instrument) : value;
+                }
+                return new List<object[]> { values };
+            };
+            return fill(commandText, statements, rows, recordset);
+        }
+
+        /// <summary>One row per option of the underlying the filter keeps, one column per attribute.</summary>
+        private Error answerInstrumentsGroup(string commandText, string attributeList, string commodity, string filter, Recordset recordset)
+        {
+            HostInstrument underlying = _marketData.Find(commodity);
+            if (underlying == null || underlying.IsOption)
+            {
+                Log.Warn("[HostDataProvider.answerInstrumentsGroup] Unknown commodity: '{0}'.", commandText);
+                return new Error(string.Format("The commodity '{0}' is unknown.", commodity), NOT_SERVED_ERROR_CODE);
+            }
+
+            var asked = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string attribute in splitList(attributeList))
+            {
+                if (string.Equals(attribute, "AdditionalProperties", StringComparison.OrdinalIgnoreCase))
+                {
+                    asked.UnionWith(AdditionalPropertiesColumns);
+                }
+                else
+                {
+                    asked.Add(attribute);
+                }
+            }
+
+            string[] columns = InstrumentColumns.Where(asked.Contains).ToArray();
+            foreach (string column in columns)
+            {
+                recordset.Fields.Append(column);
+            }
+
+            IEnumerable<HostInstrument> options = _marketData.GetOptions(underlying.Symbol);
+            Match optionType = OptionTypeFilter.Match(filter);
+            if (optionType.Success)
+            {
+                bool calls = optionType.Groups[1].Value.ToUpperInvariant() == "C";
+                options = options.Where(o => o.IsCall == calls);
+            }
+
+            Match months = SeriesMonthsFilter.Match(filter);
+            if (months.Success)
+            {
+                int first = monthNumber(months.Groups[2].Value, months.Groups[1].Value);
+                int last = monthNumber(months.Groups[4].Value, months.Groups[3].Value);
+                options = options.Where(o => monthNumber(o.Expiry) >= first && monthNumber(o.Expiry) <= last);
+            }
+
+            List<HostInstrument> kept = options.ToList();
+            Func<List<object[]>> rows = () =>
+            {
+                double atTheMoney = kept.Select(o => o.Strike).OrderBy(strike => Math.Abs(strike - underlying.Last)).FirstOrDefault();
+                return kept.Select(o => columns.Select(c => instrumentValue(c, o, underlying, atTheMoney)).ToArray()).ToList();
+            };
+            return fill(commandText, filter, rows, recordset);
+        }
+
+        /// <summary>
+        /// Adds the rows to the recordset; a request that says "Notify" keeps them up to date.
+        /// </summary>
+        private Error fill(string commandText, string statements, Func<List<object[]>> rows, Recordset recordset)
+        {
+            List<object[]> first = rows();
+            foreach (object[] row in first)
+            {
+                recordset.AddNew(row);
+            }
+
+            if (NotifyStatement.IsMatch(statements))
+            {
+                lock (_liveRows)
+                {
+                    _liveRows.Add(new LiveRows(recordset, rows, first));
+                }
+            }
+
+            Log.Debug("[HostDataProvider.fill] {0} rows: '{1}'.", first.Count, commandText);
+            return null;
+        }
+
+        /// <summary>Gives each open recordset that asked for updates the rows that changed.</summary>
+        private void onQuotesChanged(object sender, HostQuotesChangedEventArgs e)
+        {
+            LiveRows[] live;
+            lock (_liveRows)
+            {
+                live = _liveRows.ToArray();
+            }
+
+            foreach (LiveRows rows in live)
+            {
+                try
+                {
+                    if (!rows.Update())
+                    {
+                        lock (_liveRows)
+                        {
+                            _liveRows.Remove(rows);
+                        }
+                    }
+                }
+                catch (Exception exception)
+                {
+                    Log.Error(exception, "[HostDataProvider.onQuotesChanged] The rows of a request could not be updated.");
+                }
+            }
+        }
+
+        private HostOptionValues priceOption(HostInstrument instrument)
+        {
+            HostInstrument underlying = instrument.IsOption ? _marketData.Find(instrument.Underlying) : null;
+            return underlying == null ? null : _optionEngine.Price(instrument, underlying, DateTime.Today);
+        }
+
+        private static object instrumentValue(string column, HostInstrument option, HostInstrument underlying, double atTheMoneyStrike)
+        {
+            switch (column)
+            {
+                case "ExpirationDate":
+                    return option.Expiry;
+                case "Prefix":
+                case "OptionType":
+                    return option.IsCall ? "C" : "P";
+                case "Commodity":
+                case "OptionUndSymbol":
+                    return underlying.Symbol;
+                case "Month":
+                    return MONTH_CODES[option.Expiry.Month - 1].ToString();
+                case "Year":
+                    return option.Expiry.Year.ToString(CultureInfo.InvariantCulture);
+                case "Strike":
+                    return option.Strike == Math.Floor(option.Strike) ? (object)(int)option.Strike : option.Strike;
+                case "CommodityDescription":
+                    return underlying.Description;
+                case "ExchangeAbbr":
+                    return option.Exchange;
+                case "LongSymbol":
+                case "ShortSymbol":
+                case "QuareviaLongSymbol":
+                case "DialectSymbol":
+                    return option.Symbol;
+                case "OptionDaysToExp":
+                    return Math.Max(0, (int)(option.Expiry.Date - DateTime.Today).TotalDays);
+                case "IsAtTheMoney":
+                case "AtTheMoneyStrike":
+                    return option.Strike == atTheMoneyStrike;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The tags of the scale definitions ("Scale:N ..." or, with no tag, "Scale ...") that name a
+        /// string format; tag 0 is the scale of the labels written without a tag.
+        /// </summary>
+        private static ICollection<int> getTextScaleTags(string statements)
+        {
+            var tags = new HashSet<int>();
+            int? tag = null;
+            foreach (string word in statements.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (word.StartsWith("Scale", StringComparison.OrdinalIgnoreCase))
+                {
+                    tag = word.Length > 6 && word[5] == ':' ? int.Parse(word.Substring(6), CultureInfo.InvariantCulture) : 0;
+                }
+                else if (ScaleEnds.Any(end => string.Equals(word, end, StringComparison.OrdinalIgnoreCase)))
+                {
+                    tag = null;
+                }
+                else if (tag.HasValue && StringFormats.Any(format => string.Equals(word, format, StringComparison.OrdinalIgnoreCase)))
+                {
+                    tags.Add(tag.Value);
+                }
+            }
+            return tags;
+        }
+
+        private static string[] splitList(string list)
+        {
+            return list.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(item => item.Trim())
+                .Where(item => item.Length > 0).ToArray();
+        }
+
+        private static int monthNumber(string year, string month)
+        {
+            return int.Parse(year, CultureInfo.InvariantCulture) * 12 + int.Parse(month, CultureInfo.InvariantCulture);
+        }
+
+        private static int monthNumber(DateTime date)
+        {
+            return date.Year * 12 + date.Month;
+        }
+
+        /// <summary>The rows of a request that asked for updates, and the recordset that holds them.</summary>
+        private sealed class LiveRows
+        {
+            private readonly Recordset _recordset;
+            private readonly Func<List<object[]>> _rows;
+            private List<object[]> _last;
+            private bool _wasOpen;
+
+            public LiveRows(Recordset recordset, Func<List<object[]>> rows, List<object[]> first)
+            {
+                _recordset = recordset;
+                _rows = rows;
+                _last = first;
+            }
+
+            /// <summary>Gives the recordset the rows that changed; false once it is closed.</summary>
+            public bool Update()
+            {
+                if (_recordset.State != ObjectStateEnum.adStateOpen)
+                {
+                    // Not open yet while its request is being answered.
+                    return !_wasOpen;
+                }
+
+                _wasOpen = true;
+                List<object[]> rows = _rows();
+                for (int i = 0; i < rows.Count && i < _last.Count; i++)
+                {
+                    if (!rows[i].SequenceEqual(_last[i]) && !_recordset.UpdateRow(i, rows[i]))
+                    {
+                        return false;
+                    }
+                }
+                _last = rows;
+                return true;
+            }
         }
     }
 }
