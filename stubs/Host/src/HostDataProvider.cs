@@ -22,7 +22,8 @@ namespace QUAREVIA.HostStandIn
     /// is answered with one row holding one flag per enablement, read from Config/CdpData.ini
     /// (section [Enablements], key "group G bit B", 1 or 0; a missing key is 0); the enablement
     /// "change_timestamp" is the time the file was last changed. "request sysinfo NAME ..." is
-    /// answered with one row holding the integer of each name the section [SysInfo] holds.
+    /// answered with one row holding the integer of each name the section [SysInfo] holds; asked
+    /// with "Notify", its ConsolidationState follows the host's cycles of sending the moved quotes.
     /// "request LabelList A, B, ..." is answered with one row per label of Config/Labels.csv and one
     /// column per attribute asked. "Request Current L1, L2:1, ... for 'SYMBOL' Scale:1 ..." is
     /// answered with one row holding one column per label asked, each the value of that label for
@@ -59,6 +60,9 @@ namespace QUAREVIA.HostStandIn
         private static readonly string[] ScaleEnds = { "notify", "session", "noerrors", "contextguid" };
         private const string MONTH_CODES = "FGHJKMNQUVXZ";
 
+        private const string CONSOLIDATION_STATE_ID = "ConsolidationState";
+        private const int CONSOLIDATION_STATE_PREPARING = 0;
+        private const int CONSOLIDATION_STATE_SENDING = 1;
         private const string LABELS_FILE_NAME = "Labels.csv";
         private const string OPTION_ENGINE_SECTION = "OptionEngine";
 
@@ -82,6 +86,9 @@ namespace QUAREVIA.HostStandIn
         private readonly HostOptionEngine _optionEngine;
         private readonly List<HostLabel> _labels;
         private readonly List<LiveRows> _liveRows = new List<LiveRows>();
+        private readonly List<LiveRows> _liveSysInfo = new List<LiveRows>();
+        /// <summary>The host's consolidation state once the quotes moved, -1 before (the file's).</summary>
+        private volatile int _consolidationState = -1;
 
         /// <summary>
         /// Registers the provider over the data of the file at <paramref name="dataFileName"/>, the
@@ -169,25 +176,46 @@ namespace QUAREVIA.HostStandIn
 
         private Error answerSysInfo(string commandText, string names, Recordset recordset)
         {
-            var values = new List<object>();
+            var known = new List<string>();
             foreach (string name in names.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string value = _data.ReadValue(SYS_INFO_SECTION, name, null);
-                if (value != null)
+                if (_data.ReadValue(SYS_INFO_SECTION, name, null) != null)
                 {
                     recordset.Fields.Append(name);
-                    values.Add(int.Parse(value, CultureInfo.InvariantCulture));
+                    known.Add(name);
                 }
             }
 
-            if (values.Count == 0)
+            if (known.Count == 0)
             {
                 Log.Warn("[HostDataProvider.answerSysInfo] Not served by the stand-in: '{0}'.", commandText);
                 return new Error(string.Format("The request '{0}' is not served.", commandText), NOT_SERVED_ERROR_CODE);
             }
 
-            recordset.AddNew(values.ToArray());
+            Func<List<object[]>> rows = () => new List<object[]> { known.Select(sysInfoValue).ToArray() };
+            recordset.AddNew(rows()[0]);
+            if (NotifyStatement.IsMatch(names))
+            {
+                lock (_liveRows)
+                {
+                    _liveSysInfo.Add(new LiveRows(recordset, rows, rows()));
+                }
+            }
             return null;
+        }
+
+        /// <summary>
+        /// The integer of the system information of that name: the file's, but the consolidation
+        /// state is the host's own while it sends the moved quotes (see <see cref="onQuotesChanged"/>).
+        /// </summary>
+        private object sysInfoValue(string name)
+        {
+            int consolidationState = _consolidationState;
+            if (consolidationState >= 0 && string.Equals(name, CONSOLIDATION_STATE_ID, StringComparison.OrdinalIgnoreCase))
+            {
+                return consolidationState;
+            }
+            return int.Parse(_data.ReadValue(SYS_INFO_SECTION, name, null), CultureInfo.InvariantCulture);
         }
 
         /// <summary>One row per label, one column per attribute asked (in the order asked).</summary>
@@ -329,13 +357,26 @@ namespace QUAREVIA.HostStandIn
             return null;
         }
 
-        /// <summary>Gives each open recordset that asked for updates the rows that changed.</summary>
+        /// <summary>
+        /// Sends the moved quotes as one cycle: the consolidation state goes to sending, each open
+        /// recordset that asked for updates gets the rows that changed, and the state goes back to
+        /// preparing, which tells the client that the cycle's data is complete.
+        /// </summary>
         private void onQuotesChanged(object sender, HostQuotesChangedEventArgs e)
+        {
+            _consolidationState = CONSOLIDATION_STATE_SENDING;
+            update(_liveSysInfo);
+            update(_liveRows);
+            _consolidationState = CONSOLIDATION_STATE_PREPARING;
+            update(_liveSysInfo);
+        }
+
+        private void update(List<LiveRows> liveRows)
         {
             LiveRows[] live;
             lock (_liveRows)
             {
-                live = _liveRows.ToArray();
+                live = liveRows.ToArray();
             }
 
             foreach (LiveRows rows in live)
@@ -346,13 +387,13 @@ namespace QUAREVIA.HostStandIn
                     {
                         lock (_liveRows)
                         {
-                            _liveRows.Remove(rows);
+                            liveRows.Remove(rows);
                         }
                     }
                 }
                 catch (Exception exception)
                 {
-                    Log.Error(exception, "[HostDataProvider.onQuotesChanged] The rows of a request could not be updated.");
+                    Log.Error(exception, "[HostDataProvider.update] The rows of a request could not be updated.");
                 }
             }
         }
