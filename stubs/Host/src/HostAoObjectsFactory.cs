@@ -1,8 +1,10 @@
 // Stand-in for the native host application (not part of this code and not rebuilt): the host's
 // factory of its automation objects (IAoObjectsFactory), which hands the components the host's
-// application object. The stand-in has no studies, alerts or study dialogs of its own.
+// application object and its study objects (study managers, studies, bar build specifications, study
+// definitions, symbol/session associations). The stand-in has no alerts or study dialogs of its own.
 
 using System;
+using System.IO;
 
 using AutomationLib;
 
@@ -14,21 +16,31 @@ namespace QUAREVIA.HostStandIn
     /// <summary>
     /// The host's automation objects as the components reach them through the component manager:
     /// the application object is the host's own (<see cref="HostAutomationApplication"/>), its study
-    /// definitions are none (<see cref="HostStudyDefinitions"/>), its mark-it shapes are plain
-    /// (<see cref="HostMarkItShapeDrawer"/>); the study engine's other objects and dialogs are the
-    /// host's native ones, which the stand-in doesn't have.
+    /// definitions are those of Config/Studies.csv (<see cref="HostStudyDefinitions"/>), its study
+    /// objects hold what the client sets (<see cref="HostStudyManager"/>, <see cref="HostStudy"/>,
+    /// <see cref="HostBarBuildSpec"/>), its symbol/session associations are those of
+    /// Config/SymbolSessions.csv, its mark-it shapes are plain (<see cref="HostMarkItShapeDrawer"/>);
+    /// the alerts, subscriptions and dialogs are the host's native ones, which the stand-in doesn't have.
     /// </summary>
     public sealed class HostAoObjectsFactory : IAoObjectsFactory
     {
+        private const string STUDIES_FILE_NAME = "Studies.csv";
+        private const string SYMBOL_SESSIONS_FILE_NAME = "SymbolSessions.csv";
+
         private readonly ICQGApplication _application;
-        private readonly HostStudyDefinitions _studyDefinitions = new HostStudyDefinitions();
+        private readonly HostStudyDefinitions _studyDefinitions;
+        private readonly HostSymbolSessionAssociations _symbolSessionAssociations;
 
         /// <summary>
-        /// Creates the factory of the host's application object.
+        /// Creates the factory of the host's application object, with the study definitions and
+        /// symbol/session associations of the host's configuration folder.
         /// </summary>
-        public HostAoObjectsFactory(ICQGApplication application)
+        public HostAoObjectsFactory(ICQGApplication application, string configDirectory)
         {
             _application = QUAREVIAUtils.EnsureArgumentNotNull(application, "application");
+            QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(configDirectory, "configDirectory");
+            _studyDefinitions = new HostStudyDefinitions(Path.Combine(configDirectory, STUDIES_FILE_NAME));
+            _symbolSessionAssociations = new HostSymbolSessionAssociations(Path.Combine(configDirectory, SYMBOL_SESSIONS_FILE_NAME));
         }
 
         /// <inheritdoc />
@@ -52,25 +64,25 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public ICQGSymbolSessionAssociationManager GetSymbolSessionAssociationManager()
         {
-            throw notInStandIn("symbol session associations");
+            return _symbolSessionAssociations;
         }
 
         /// <inheritdoc />
         public ICQGStudyManager CreateQuareviaStudyManager()
         {
-            throw notInStandIn("study manager");
+            return new HostStudyManager(_studyDefinitions);
         }
 
         /// <inheritdoc />
         public ICQGStudy CreateQuareviaStudy(Guid studyTypeId)
         {
-            throw notInStandIn("study " + studyTypeId);
+            return new HostStudy(_studyDefinitions.Get(studyTypeId));
         }
 
         /// <inheritdoc />
         public ICQGBarBuildSpec CreateQuareviaBarBuildSpec()
         {
-            throw notInStandIn("bar building specification");
+            return new HostBarBuildSpec();
         }
 
         /// <inheritdoc />

@@ -186,7 +186,7 @@ namespace QUAREVIA.HostStandIn
                 _iniFile.SetValue(SHARED_DOMAIN_SECTION, HEAT_MAP_URL_KEY, new Uri(Path.Combine(_dataDirectory, PAGES_FOLDER_NAME, HEAT_MAP_PAGE_FILE_NAME)).AbsoluteUri);
             }
 
-            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication, ConfigDirectory));
 
             // Calls the components post to the application's thread run on the thread that starts the host.
             _applicationThread = new Control();
