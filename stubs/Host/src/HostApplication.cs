@@ -213,7 +213,7 @@ namespace QUAREVIA.HostStandIn
             _iniFile.SetValue("Session", "SessionGUID", Guid.NewGuid().ToString());
             _marketData = new HostMarketData(Path.Combine(ConfigDirectory, MARKET_DATA_FILE_NAME));
             _marketData.Start(int.Parse(_iniFile.GetValue(HOST_SECTION, "QuoteIntervalMilliseconds", "1000")));
-            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME));
+            _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME), _marketData);
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
             QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);
@@ -225,7 +225,7 @@ namespace QUAREVIA.HostStandIn
                 _iniFile.SetValue(SHARED_DOMAIN_SECTION, HEAT_MAP_URL_KEY, new Uri(Path.Combine(_dataDirectory, PAGES_FOLDER_NAME, HEAT_MAP_PAGE_FILE_NAME)).AbsoluteUri);
             }
 
-            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IAoObjectsFactory), new HostAoObjectsFactory(_automationApplication, ConfigDirectory));
 
             // Calls the components post to the application's thread run on the thread that starts the host.
             _applicationThread = new Control();
