@@ -294,8 +294,13 @@ namespace QUAREVIA.Market.UI.SymbolGroup.COM
 			{
 				get
 				{
-					// The handle is read each time it is requested rather than cached.
-					return Process.GetCurrentProcess().MainWindowHandle;
+					// The handle is read each time it is requested rather than cached. Mono reports
+					// none; there the process's first visible form is its main window.
+					IntPtr handle = Process.GetCurrentProcess().MainWindowHandle;
+					foreach (Form form in Application.OpenForms)
+						if (handle == IntPtr.Zero && form.Visible)
+							return form.Handle;
+					return handle;
 				}
 			}
 

@@ -97,7 +97,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.ColumnPicker
       {
         get
         {
-          return Process.GetCurrentProcess().MainWindowHandle;
+          // Mono reports no main window handle; there the process's first visible form is its main window.
+          IntPtr handle = Process.GetCurrentProcess().MainWindowHandle;
+          foreach(Form form in Application.OpenForms)
+            if(handle == IntPtr.Zero && form.Visible)
+              return form.Handle;
+          return handle;
         }
       }
     }

@@ -33,6 +33,9 @@ using QUAREVIA.Framework.Service.OptProviderAccessorContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
+using QUAREVIA.Market.UI.ActiveRfq;
+using QUAREVIA.Market.UI.SymbolGroup.COMContract;
+using QUAREVIA.Market.UI.SymbolGroupTS.COMContract;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
@@ -390,7 +393,32 @@ namespace QUAREVIA.HostStandIn
                 return new ColorPickerHostWindow(componentName, colorPicker);
             }
 
+            Form marketWindow = openMarketWindow(componentName, component);
+            if (marketWindow != null)
+            {
+                return marketWindow;
+            }
+
             return component is IComponentAxBase ? openWindow(componentName, component) : hostComponent(componentName, component);
+        }
+
+        /// <summary>
+        /// The host's windows that use the symbol-group editor, the symbol-group time and sales and
+        /// the active RFQ list, over the groups it keeps (Private/SymbolGroups.ini), its market data,
+        /// its RFQs (Config/Rfqs.csv) and its display time zone; null for another component.
+        /// </summary>
+        private Form openMarketWindow(string componentName, object component)
+        {
+            var symbolGroups = new HostSymbolGroups(Path.Combine(PrivateDirectory, "SymbolGroups.ini"), _marketData);
+            TimeSpan timeZoneOffset = new HostTimeZoneManager(_iniFile).GetTimeZoneOffset();
+            var symbolGroupEditor = component as ISymbolGroup;
+            var timeAndSales = component as ISymbolGroupTSAxControl;
+            var rfqList = component as ActiveRfqListControl;
+            return symbolGroupEditor != null ? new SymbolGroupHostWindow(componentName, symbolGroupEditor, symbolGroups)
+                : timeAndSales != null ? new SymbolGroupTSHostWindow(componentName, timeAndSales, symbolGroups, _marketData,
+                    (TimeResolution)Enum.Parse(typeof(TimeResolution), _iniFile.GetValue(HOST_SECTION, "SymbolGroupTSTimeResolution", TimeResolution.Second.ToString()), true), timeZoneOffset)
+                : rfqList != null ? (Form)new ActiveRfqHostWindow(componentName, rfqList, Path.Combine(ConfigDirectory, "Rfqs.csv"), _marketData, timeZoneOffset)
+                : null;
         }
 
         /// <summary>
