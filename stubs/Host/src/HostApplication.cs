@@ -409,16 +409,20 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         private Form openMarketWindow(string componentName, object component)
         {
-            var symbolGroups = new HostSymbolGroups(Path.Combine(PrivateDirectory, "SymbolGroups.ini"), _marketData);
-            TimeSpan timeZoneOffset = new HostTimeZoneManager(_iniFile).GetTimeZoneOffset();
             var symbolGroupEditor = component as ISymbolGroup;
             var timeAndSales = component as ISymbolGroupTSAxControl;
             var rfqList = component as ActiveRfqListControl;
+            if (symbolGroupEditor == null && timeAndSales == null && rfqList == null)
+            {
+                return null;
+            }
+
+            var symbolGroups = new HostSymbolGroups(Path.Combine(PrivateDirectory, "SymbolGroups.ini"), _marketData);
+            TimeSpan timeZoneOffset = new HostTimeZoneManager(_iniFile).GetTimeZoneOffset();
+            var timeResolution = (TimeResolution)Enum.Parse(typeof(TimeResolution), _iniFile.GetValue(HOST_SECTION, "SymbolGroupTSTimeResolution", TimeResolution.Second.ToString()), true);
             return symbolGroupEditor != null ? new SymbolGroupHostWindow(componentName, symbolGroupEditor, symbolGroups)
-                : timeAndSales != null ? new SymbolGroupTSHostWindow(componentName, timeAndSales, symbolGroups, _marketData,
-                    (TimeResolution)Enum.Parse(typeof(TimeResolution), _iniFile.GetValue(HOST_SECTION, "SymbolGroupTSTimeResolution", TimeResolution.Second.ToString()), true), timeZoneOffset)
-                : rfqList != null ? (Form)new ActiveRfqHostWindow(componentName, rfqList, Path.Combine(ConfigDirectory, "Rfqs.csv"), _marketData, timeZoneOffset)
-                : null;
+                : timeAndSales != null ? new SymbolGroupTSHostWindow(componentName, timeAndSales, symbolGroups, _marketData, timeResolution, timeZoneOffset)
+                : (Form)new ActiveRfqHostWindow(componentName, rfqList, Path.Combine(ConfigDirectory, "Rfqs.csv"), _marketData, timeZoneOffset);
         }
 
         /// <summary>
