@@ -5,9 +5,11 @@ using System.Threading;
 using QUAREVIA.CustomerExperience.Common;
 using QUAREVIA.CustomerExperience.Common.Configuration;
 using QUAREVIA.CustomerExperience.Common.Metadata;
+using QUAREVIA.CustomerExperience.Common.Upload;
 using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Core.Utility.Shell;
+using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.ICSupportTools.Common;
 
 namespace QUAREVIA.CustomerExperience.Agent
@@ -25,9 +27,15 @@ namespace QUAREVIA.CustomerExperience.Agent
 	/// </summary>
 	public class CustomerExperienceAgent : IRunnableComponent, IDisposable
 	{
+		/// <summary>
+		/// How long stopping waits for each plug-in's run to end.
+		/// </summary>
+		private static readonly TimeSpan PluginStopTimeout = TimeSpan.FromSeconds(5);
+
 		private readonly object _syncRoot = new object();
 		private readonly List<DataElement> _collectedData = new List<DataElement>();
 		private readonly List<BaseAgentPlugin> _runningPlugins = new List<BaseAgentPlugin>();
+		private readonly List<Thread> _pluginThreads = new List<Thread>();
 		private readonly AgentLocalConfiguration _configuration;
 		private readonly NonOverlappingTimer _startAttemptsTimer;
 		private readonly NonOverlappingTimer _processingTimer;
@@ -268,7 +276,11 @@ namespace QUAREVIA.CustomerExperience.Agent
 					}
 
 					plugin.DataCaptured += onPluginDataCaptured;
-					plugin.Start(pluginConfiguration);
+					// A plug-in's Start collects until the plug-in is stopped (or once, as PC
+					// Properties does), so each runs on its own thread.
+					var thread = new Thread(() => runPlugin(plugin, pluginConfiguration)) { IsBackground = true, Name = plugin.Name };
+					thread.Start();
+					_pluginThreads.Add(thread);
 					_runningPlugins.Add(plugin);
 					Log.Info("[CustomerExperienceAgent] Plug-in '{0}' started.", plugin.Name);
 				}
@@ -294,7 +306,45 @@ namespace QUAREVIA.CustomerExperience.Agent
 				}
 			}
 
+			// A plug-in restarted before its last run has ended would run twice.
+			foreach (Thread thread in _pluginThreads)
+			{
+				thread.Join(PluginStopTimeout);
+			}
+
+			_pluginThreads.Clear();
 			_runningPlugins.Clear();
+		}
+
+		private static void runPlugin(BaseAgentPlugin plugin, IAgentPluginConfiguration configuration)
+		{
+			try
+			{
+				plugin.Start(configuration);
+			}
+			catch (Exception ex)
+			{
+				Log.Error(ex, "[CustomerExperienceAgent] Plug-in '{0}' failed.", plugin.Name);
+			}
+		}
+
+		/// <summary>
+		/// Hands the collected data elements to the running plug-ins, which react to other
+		/// plug-ins' data (such as Trace Route's trigger rules).
+		/// </summary>
+		private void feedBackToPlugins(DataElement[] elements)
+		{
+			foreach (BaseAgentPlugin plugin in _runningPlugins)
+			{
+				try
+				{
+					plugin.FeedBackDataElementsAsync(elements);
+				}
+				catch (Exception ex)
+				{
+					Log.Error(ex, "[CustomerExperienceAgent] Plug-in '{0}' failed to take the collected data.", plugin.Name);
+				}
+			}
 		}
 
 		private void onPluginDataCaptured(object sender, AgentPluginEventArgs e)
@@ -319,24 +369,35 @@ namespace QUAREVIA.CustomerExperience.Agent
 		}
 
 		/// <summary>
-		/// Stores the collected data elements marked <see cref="DataElementAttributes.Store"/> in
-		/// the center in one container; the others only feed conditions and studies and are
-		/// dropped. When the center can't take them they are kept for the next time.
+		/// Hands the collected data elements to the running plug-ins and stores those marked
+		/// <see cref="DataElementAttributes.Store"/> in the center in one container; the others
+		/// only feed conditions and studies and are dropped. Files they refer to are uploaded to
+		/// the center by its file transfer. When the center can't take them they are kept for the
+		/// next time.
 		/// </summary>
 		private void storeCollectedData()
 		{
 			DataElement[] data;
 			lock (_collectedData)
 			{
-				data = _collectedData.Where(element => element.Attributes.Contains(DataElementAttributes.Store)).ToArray();
+				data = _collectedData.ToArray();
 				_collectedData.Clear();
 			}
 
+			feedBackToPlugins(data);
+			data = data.Where(element => element.Attributes.Contains(DataElementAttributes.Store)).ToArray();
 			if (data.Length == 0)
 			{
 				return;
 			}
 
+			DataUploadSchedulingResult upload;
+			using (var uploadManager = new DataUploadManager(_configuration.AgentFtsConfiguration))
+			{
+				upload = uploadManager.ScheduleUpload(data, FileActionOnFtsUpload.Move, true);
+			}
+
+			data = upload.DataElements.ToArray();
 			var container = new DataTransportContainer(_customerData.AccountID, new List<DataElement>(data)) { LocalDispatchTime = DateTime.Now };
 			try
 			{
@@ -351,6 +412,22 @@ namespace QUAREVIA.CustomerExperience.Agent
 				}
 
 				throw;
+			}
+
+			foreach (object job in upload.SchedulingInfo)
+			{
+				BaseFileTransmitter transmitter = DataUploadManager.CreateFileTransmitter(_customerData.AccountID,
+					_configuration.AgentFtsConfiguration.UploadMode, _centerActionHandler, default(DataTransferRate));
+				transmitter.TransmissionCompleted += (sender, e) =>
+				{
+					if (e.Error != null)
+					{
+						Log.Error(e.Error, "[CustomerExperienceAgent] Upload of collected files failed.");
+					}
+
+					transmitter.Dispose();
+				};
+				transmitter.TransmitAsync(job);
 			}
 		}
 
