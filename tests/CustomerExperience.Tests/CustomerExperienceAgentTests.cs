@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 
 using NUnit.Framework;
 
@@ -99,6 +101,62 @@ namespace CustomerExperience.Tests
                         System.Threading.Thread.Sleep(1500);
                         Assert.IsFalse(manager.GetInstance<CustomerExperienceAgent>().IsCollecting);
                         Assert.AreEqual(string.Empty, fixture.ReadCenterFile("agents.txt"), "no version is reported without a configuration set");
+                    }
+                    finally
+                    {
+                        manager.Shutdown();
+                    }
+                }
+            }
+        }
+
+        [Test]
+        public void AssignedPluginsRunSideBySideAndStopWithTheAgent()
+        {
+            using (var fixture = new CenterFixture())
+            using (fixture.StartCenter())
+            {
+                File.WriteAllText(Path.Combine(fixture.CenterDirectory, "agent-configuration.txt"),
+                    "AgentProcessingInterval=00:00:01\nAgentDataRequestPollingInterval=00:01:00\nAgentConfigurationRenewalInterval=00:01:00\n");
+                ComponentManager manager = startAgent(fixture);
+                Func<string> stored = () => fixture.ReadCenterFile(Path.Combine("data", "1.txt"));
+                Stopwatch stopping;
+                try
+                {
+                    Assert.IsTrue(CenterFixture.WaitFor(() => Regex.Matches(stored(), @"\[Performance Monitor\]\.\[TotalCPU\]").Count >= 2, TimeSpan.FromSeconds(20)),
+                        "Performance Monitor's sampling passes reach the center");
+                    StringAssert.Contains("[PC Properties].[ClientSerialNumber]", stored(), "PC Properties ran beside it");
+                }
+                finally
+                {
+                    stopping = Stopwatch.StartNew();
+                    manager.Shutdown();
+                }
+
+                Assert.Less(stopping.Elapsed, TimeSpan.FromSeconds(5), "the looping plug-in stops with the agent");
+            }
+        }
+
+        [Test]
+        public void CollectedDataTriggersTheTraceRouteRulesOfAnotherPlugin()
+        {
+            using (var fixture = new CenterFixture())
+            {
+                File.WriteAllText(Path.Combine(fixture.CenterDirectory, "agent-configuration.txt"),
+                    "AgentProcessingInterval=00:00:01\nAgentDataRequestPollingInterval=00:01:00\nAgentConfigurationRenewalInterval=00:01:00\n");
+                string set = Path.Combine(fixture.CenterDirectory, "configuration-set-default.xml");
+                File.WriteAllText(set, File.ReadAllText(set).Replace("</configurationSet>",
+                    "<plugin id=\"115\" pluginID=\"15\"><![CDATA[<TraceRoutePacConfig><Attributes>Store</Attributes><Rules><TraceRouteTriggerRule>"
+                    + "<TriggerEvent>[PC Properties].[ClientSerialNumber]</TriggerEvent><OutputElementName>Route</OutputElementName>"
+                    + "<Timeout>PT5S</Timeout><TargetHost>127.0.0.1</TargetHost></TraceRouteTriggerRule></Rules></TraceRoutePacConfig>]]></plugin></configurationSet>"));
+                using (fixture.StartCenter())
+                {
+                    ComponentManager manager = startAgent(fixture);
+                    try
+                    {
+                        // The trace's output, or its error where tracert can't run, comes from Trace Route's
+                        // configuration (115).
+                        Assert.IsTrue(CenterFixture.WaitFor(() => fixture.ReadCenterFile(Path.Combine("data", "1.txt")).Contains("\t115\t"), TimeSpan.FromSeconds(20)));
                     }
                     finally
                     {

@@ -52,9 +52,11 @@ namespace CustomerExperience.Tests
                         StringAssert.Contains("\tSuccess\t", fixture.ReadCenterFile("data-requests.txt"));
 
                         string stored = fixture.ReadCenterFile(Path.Combine("data", "1.txt"));
-                        StringAssert.Contains("[Collect Files].[File Manager].[Collect Files]\tFlRef[", stored, "the zip travels as a file reference");
+                        StringAssert.Contains("[Collect Files].[File Manager].[Collect Files]\tFlRef[", stored, "the element names the uploaded zip");
                         int start = stored.IndexOf("FlRef[", StringComparison.Ordinal) + "FlRef[".Length;
-                        string zip = stored.Substring(start, stored.IndexOf(']', start) - start);
+                        string zip = Path.Combine(fixture.CenterDirectory, "uploads", "1",
+                            Path.GetFileName(stored.Substring(start, stored.IndexOf(']', start) - start)));
+                        Assert.IsTrue(CenterFixture.WaitFor(() => File.Exists(zip), TimeSpan.FromSeconds(10)), "the zip is uploaded to the center");
                         using (var file = new ZipFile(zip))
                         {
                             var names = file.Cast<ZipEntry>().Select(entry => Path.GetFileName(entry.Name)).ToArray();

@@ -48,6 +48,8 @@ namespace CustomerExperience.Tests.Launcher
                         Assert.IsTrue(CenterFixture.WaitFor(() => fixture.ReadCenterFile("agents.txt").Length > 0, TimeSpan.FromSeconds(30)),
                             "the launched agent reports its version to the center");
                         StringAssert.StartsWith("FQDN\t", fixture.ReadCenterFile("accounts.txt"));
+                        Assert.IsTrue(CenterFixture.WaitFor(() => fixture.ReadCenterFile(Path.Combine("data", "1.txt")).Contains("[Performance Monitor]."), TimeSpan.FromSeconds(30)),
+                            "the agent runs the plug-ins of its folder");
 
                         // The agent runs in console mode on the launcher's console: Enter stops both.
                         launcher.StandardInput.WriteLine();
