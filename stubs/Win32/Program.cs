@@ -1,8 +1,10 @@
 // Stand-in for what Windows gives a starting process and Mono does not. Under Mono a named mutex
 // is seen only inside the process that made it, and a window message another process sends is
 // received on the receiving thread of libquarevia_win32.so (win32.c). This starts a program so
-// that, as on Windows, the named mutexes other processes hold (CreateMutexW of win32.c) exist in it,
-// and the window messages other processes send to its windows run on the thread of the window.
+// that, as on Windows, the named mutexes other processes hold (CreateMutexW of win32.c) and the
+// named events they share (NamedEvents) exist in it, and the window messages other processes send
+// to its windows run on the thread of the window. A program that a .NET program starts is run
+// through it when libquarevia_win32.so is preloaded (start.c).
 // The program runs in an application domain named after it, with its own .config file.
 // Usage: mono Win32Start.exe <program.exe> [arguments of the program]
 
@@ -17,8 +19,8 @@ using System.Threading;
 namespace Win32Start
 {
     /// <summary>
-    /// Starts a program with the named mutexes of the other processes and the dispatch of sent
-    /// window messages.
+    /// Starts a program with the named mutexes and events of the other processes and the dispatch
+    /// of sent window messages.
     /// </summary>
     public static class Program
     {
@@ -47,6 +49,7 @@ namespace Win32Start
             {
                 mutexes.Add(new Mutex(false, name));
             }
+            NamedEvents.JoinAll();
 
             var setup = new AppDomainSetup
             {

@@ -16,6 +16,10 @@
  *   keeps it (a shared lock on a file, given up by CloseHandle or the end of the process);
  *   quarevia_win32_existing_mutexes lists the names that some live process holds, so that a
  *   process can see another's named mutex, as on Windows.
+ * - Named events: a manual-reset event that a process shares (quarevia_win32_event_open) is a file
+ *   in the shared folder holding its state ('0' or '1'), kept by a shared lock for as long as some
+ *   process shares it; quarevia_win32_existing_events lists them. The managed side (Win32Start's
+ *   NamedEvents) keeps each process's own event of that name in step with the file.
  *
  * The shared folder is $QUAREVIA_WIN32_DIR, or /tmp/quarevia-win32-<uid>.
  * Build: gcc -shared -fPIC -O2 -o libquarevia_win32.so win32.c -lpthread
@@ -93,6 +97,12 @@ static const char *shared_dir(void)
         mkdir(dir, 0700);
     }
     return dir;
+}
+
+/* The shared folder, for the other files of the stand-in. */
+const char *quarevia_win32_shared_dir(void)
+{
+    return shared_dir();
 }
 
 static void socket_path(pid_t pid, struct sockaddr_un *addr)
@@ -465,17 +475,19 @@ int CloseHandle(void *handle)
     return fd >= 0 && close((int)fd) == 0;
 }
 
-int quarevia_win32_existing_mutexes(char *buffer, int size)
+/* Names of the shared objects of one kind ("mutex-", "event-") that some live process holds,
+   each ended by '\n'; returns the length. */
+static int existing_names(const char *prefix, char *buffer, int size)
 {
-    /* Names of the mutexes some live process holds, each ended by '\n'; returns the length. */
     DIR *dir = opendir(shared_dir());
     int length = 0;
+    size_t prefix_length = strlen(prefix);
     if (!dir || size <= 0)
         return 0;
     buffer[0] = 0;
     struct dirent *entry;
     while ((entry = readdir(dir)) != NULL) {
-        if (strncmp(entry->d_name, "mutex-", 6) != 0)
+        if (strncmp(entry->d_name, prefix, prefix_length) != 0)
             continue;
         char path[1024], name[256];
         snprintf(path, sizeof path, "%s/%s", shared_dir(), entry->d_name);
@@ -484,7 +496,7 @@ int quarevia_win32_existing_mutexes(char *buffer, int size)
             continue;
         int held = flock(fd, LOCK_EX | LOCK_NB) != 0 && errno == EWOULDBLOCK;
         close(fd);
-        const char *hex = entry->d_name + 6;
+        const char *hex = entry->d_name + prefix_length;
         size_t n = 0;
         unsigned int byte;
         while (held && n + 1 < sizeof name && sscanf(hex, "%2x", &byte) == 1) {
@@ -501,6 +513,46 @@ int quarevia_win32_existing_mutexes(char *buffer, int size)
     }
     closedir(dir);
     return length;
+}
+
+int quarevia_win32_existing_mutexes(char *buffer, int size)
+{
+    return existing_names("mutex-", buffer, size);
+}
+
+int quarevia_win32_existing_events(char *buffer, int size)
+{
+    return existing_names("event-", buffer, size);
+}
+
+/* Shares the named event (UTF-8 name): returns the descriptor of its state file, held by a shared
+   lock until the process ends, or -1. A new event starts reset. */
+int quarevia_win32_event_open(const char *name)
+{
+    char path[1024];
+    int n = snprintf(path, sizeof path, "%s/event-", shared_dir());
+    for (const unsigned char *p = (const unsigned char *)name; *p && (size_t)n + 3 < sizeof path; p++)
+        n += snprintf(path + n, sizeof path - (size_t)n, "%02x", *p);
+    int fd = open(path, O_RDWR | O_CREAT | O_CLOEXEC, 0600);
+    if (fd < 0 || flock(fd, LOCK_SH) != 0)
+        return -1;
+    char state;
+    if (pread(fd, &state, 1, 0) != 1 && pwrite(fd, "0", 1, 0) != 1)
+        return -1;
+    return fd;
+}
+
+/* The shared state of an event: 1 set, 0 reset. */
+int quarevia_win32_event_get(int fd)
+{
+    char state = '0';
+    return pread(fd, &state, 1, 0) == 1 && state == '1';
+}
+
+void quarevia_win32_event_put(int fd, int set)
+{
+    if (pwrite(fd, set ? "1" : "0", 1, 0) != 1)
+        perror("quarevia_win32_event_put");
 }
 
 void quarevia_win32_set_dispatcher(dispatcher_t value)

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Management;
+using System.Runtime.InteropServices;
+using System.Text;
 
 namespace QUAREVIA.Framework.Core.Utility.Shell
 {
@@ -18,6 +20,7 @@ namespace QUAREVIA.Framework.Core.Utility.Shell
 
         private const string SERVICE_CONTROL_MANAGER_PROCESS_NAME = "services";
         private const string EXE_EXTENSION = ".exe";
+        private const string MONO_RUNTIME_NAME = "mono";
 
         /// <summary>
         /// The id of a running process started from <paramref name="executableFileFullPath"/>, or
@@ -28,7 +31,12 @@ namespace QUAREVIA.Framework.Core.Utility.Shell
             QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(executableFileFullPath, "executableFileFullPath");
 
             string name = Path.GetFileName(executableFileFullPath);
-            foreach (Process process in Process.GetProcessesByName(stripExe(name)))
+            // Under Mono a .NET program runs in a process of the runtime, named after the first
+            // program of its command line (which may be a program that runs it), so every process is looked at.
+            Process[] processes = Environment.OSVersion.Platform == PlatformID.Unix
+                ? Process.GetProcesses()
+                : Process.GetProcessesByName(stripExe(name));
+            foreach (Process process in processes)
             {
                 using (process)
                 {
@@ -166,7 +174,10 @@ namespace QUAREVIA.Framework.Core.Utility.Shell
         {
             try
             {
-                return process.MainModule == null ? null : process.MainModule.FileName;
+                string path = process.MainModule == null ? null : process.MainModule.FileName;
+                return path != null && Environment.OSVersion.Platform == PlatformID.Unix && Path.GetFileName(path).StartsWith(MONO_RUNTIME_NAME, StringComparison.Ordinal)
+                    ? getMonoProgramPath(process.Id) ?? path
+                    : path;
             }
             catch (Exception ex)
             {
@@ -174,6 +185,41 @@ namespace QUAREVIA.Framework.Core.Utility.Shell
                 return null;
             }
         }
+
+        /// <summary>
+        /// The .NET program a Mono process runs: after the runtime's options, the last of the
+        /// programs its command line names in a row (a program that runs another in its own process
+        /// names it next), full path; null when it runs none.
+        /// </summary>
+        private static string getMonoProgramPath(int processId)
+        {
+            string[] args = File.ReadAllText("/proc/" + processId + "/cmdline").Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
+            string program = null;
+            for (int i = 1; i < args.Length; i++)
+            {
+                if (program == null && args[i].StartsWith("-", StringComparison.Ordinal))
+                {
+                    continue;
+                }
+                if (!args[i].EndsWith(EXE_EXTENSION, StringComparison.OrdinalIgnoreCase))
+                {
+                    break;
+                }
+                program = args[i];
+            }
+            if (program == null || Path.IsPathRooted(program))
+            {
+                return program;
+            }
+
+            // A relative path is relative to the process's folder.
+            var folder = new byte[4096];
+            int length = readlink("/proc/" + processId + "/cwd", folder, folder.Length);
+            return length <= 0 ? null : Path.Combine(Encoding.UTF8.GetString(folder, 0, length), program);
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int readlink(string path, byte[] buffer, int size);
 
         private static string stripExe(string name)
         {
