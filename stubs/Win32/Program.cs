@@ -3,7 +3,8 @@
 // received on the receiving thread of libquarevia_win32.so (win32.c). This starts a program so
 // that, as on Windows, the named mutexes other processes hold (CreateMutexW of win32.c) and the
 // named events they share (NamedEvents) exist in it, and the window messages other processes send
-// to its windows run on the thread of the window. A program that a .NET program starts is run
+// to its windows run on the thread of the window; the Windows API's calls that show, hide or restore
+// a window run on its form (WindowCalls). A program that a .NET program starts is run
 // through it when libquarevia_win32.so is preloaded (start.c).
 // The program runs in an application domain named after it, with its own .config file.
 // Usage: mono Win32Start.exe <program.exe> [arguments of the program]
@@ -58,6 +59,7 @@ namespace Win32Start
             };
             AppDomain domain = AppDomain.CreateDomain(Path.GetFileName(program), null, setup);
             domain.DoCallBack(MessageDispatcher.Install);
+            domain.DoCallBack(WindowCalls.Install);
             int exitCode = domain.ExecuteAssembly(program, args.Skip(1).ToArray());
             GC.KeepAlive(mutexes);
             return exitCode;
