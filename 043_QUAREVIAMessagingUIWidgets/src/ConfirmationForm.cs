@@ -19,6 +19,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
         private Button _btnOK;
         private PictureBox _warningIcon;
         private CheckBox _applyToAll;
+        private int _viewHeight;
 
         public bool IsToApplyToAll
         {
@@ -46,7 +47,8 @@ namespace QUAREVIA.Messaging.UI.Widgets
                 y = _applyToAll.Bottom;
             }
             // The bottom padding of 10 leaves space under the last visible control.
-            ViewClientSize = new Size(ViewClientSize.Width, y + Padding.Bottom);
+            _viewHeight = y + Padding.Bottom;
+            ViewClientSize = new Size(ViewClientSize.Width, _viewHeight);
 
             // Returns OK for Delete and Cancel for Do Not Delete, as set on the buttons.
             CenterToParent();
@@ -58,6 +60,9 @@ namespace QUAREVIA.Messaging.UI.Widgets
         public ConfirmationForm()
         {
             InitializeComponent();
+            // Only a shown frame counts its caption and grab bar in ViewClientSize, so the view
+            // takes its height again each time the dialog shows.
+            VisibleChanged += (sender, e) => { if (Visible) ViewClientSize = new Size(ViewClientSize.Width, _viewHeight); };
         }
         #region Designer generated code
 

@@ -55,11 +55,17 @@ namespace QUAREVIA.Messaging.UI.Widgets
 		}
 
 		/// <summary>
-		/// Ends the process: the message loop stops and the forms close.
+		/// Ends the process: the session logs out while the window is still there (the window saves
+		/// its preferences on the disconnect, and a session that logged out is not logged in
+		/// again), then the message loop stops and the forms close.
 		/// </summary>
 		void IExtAppController.Stop()
 		{
-			invoke(Application.Exit);
+			invoke(() =>
+			{
+				SoapLoginModule.GetInstance().Logout();
+				Application.Exit();
+			});
 		}
 
 		void IExtAppController.Show()

@@ -805,11 +805,11 @@ namespace QUAREVIA.Messaging.UI.Widgets
 				// freeWidth -40 with Received at 150: Received stops at 125, freeWidth becomes -40
 				// + 150 - 125 = -15, and Subject shrinks by 15.
 				int receivedWidthDelta = msgGrid.Columns[2].Width;
-				msgGrid.Columns[2].Width += freeWidth;
+				msgGrid.Columns[2].Width = Math.Max(msgGrid.Columns[2].MinimumWidth, msgGrid.Columns[2].Width + freeWidth);
 				freeWidth += receivedWidthDelta - msgGrid.Columns[2].Width;
 
 				if (freeWidth < 0)
-					msgGrid.Columns[1].Width += freeWidth;
+					msgGrid.Columns[1].Width = Math.Max(msgGrid.Columns[1].MinimumWidth, msgGrid.Columns[1].Width + freeWidth);
 			}
 
 			_resizingGrid = false;

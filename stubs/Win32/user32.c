@@ -9,7 +9,9 @@
  *   Mono's Windows Forms is its X window); libX11 is loaded when first needed.
  * - ShowWindow, ShowWindowAsync, AnimateWindow, IsIconic: run by the window's own process through
  *   the handler that Win32Start registers (quarevia_win32_set_window_handler), which shows, hides,
- *   restores or minimizes the form as Windows Forms does; without one they do nothing.
+ *   restores or minimizes the form as Windows Forms does; without one they do nothing. A shown
+ *   top-level window with the child style (a toast) is on the desktop, as on Windows: Mono keeps such
+ *   a window under a hidden window of its own, so it is moved to the root window where it is.
  * - SetForegroundWindow raises the window on the X server and records it as the foreground window,
  *   which GetForegroundWindow returns while that window's process lives; FlashWindowEx tells whether
  *   the window is the foreground one (there is no task bar to flash); AttachThreadInput succeeds,
@@ -70,6 +72,7 @@ static Status (*x_get_window_attributes)(Display *, Window, XWindowAttributes *)
 static Bool (*x_translate_coordinates)(Display *, Window, Window, int, int, int *, int *, Window *);
 static Status (*x_query_tree)(Display *, Window, Window *, Window *, Window **, unsigned int *);
 static int (*x_raise_window)(Display *, Window);
+static int (*x_reparent_window)(Display *, Window, Window, int, int);
 static int (*x_free)(void *);
 static int (*x_sync)(Display *, Bool);
 
@@ -86,10 +89,11 @@ static int open_display(void)
     x_translate_coordinates = (Bool (*)(Display *, Window, Window, int, int, int *, int *, Window *))dlsym(x11, "XTranslateCoordinates");
     x_query_tree = (Status (*)(Display *, Window, Window *, Window *, Window **, unsigned int *))dlsym(x11, "XQueryTree");
     x_raise_window = (int (*)(Display *, Window))dlsym(x11, "XRaiseWindow");
+    x_reparent_window = (int (*)(Display *, Window, Window, int, int))dlsym(x11, "XReparentWindow");
     x_free = (int (*)(void *))dlsym(x11, "XFree");
     x_sync = (int (*)(Display *, Bool))dlsym(x11, "XSync");
     if (!x_open_display || !x_get_window_attributes || !x_translate_coordinates || !x_query_tree
-        || !x_raise_window || !x_free || !x_sync)
+        || !x_raise_window || !x_reparent_window || !x_free || !x_sync)
         return 0;
     display = x_open_display(NULL);
     return display != NULL;
@@ -199,22 +203,33 @@ intptr_t FindWindowEx(intptr_t parent, intptr_t after, const void *class_name, c
     return (intptr_t)next;
 }
 
-int GetWindowInfo(intptr_t hwnd, windowinfo_t *info)
+/* Reads a window's rectangle on the screen. Called with x_lock held and the display open. */
+static int screen_rect(Window window, rect_t *rect, int *viewable)
 {
-    int ok = 0;
-    pthread_mutex_lock(&x_lock);
     XWindowAttributes attributes;
     int x, y;
     Window child;
-    if (info && open_display() && x_get_window_attributes(display, (Window)hwnd, &attributes)
-        && x_translate_coordinates(display, (Window)hwnd, attributes.root, 0, 0, &x, &y, &child)) {
+    if (!x_get_window_attributes(display, window, &attributes)
+        || !x_translate_coordinates(display, window, attributes.root, 0, 0, &x, &y, &child))
+        return 0;
+    rect->left = x;
+    rect->top = y;
+    rect->right = x + attributes.width;
+    rect->bottom = y + attributes.height;
+    *viewable = attributes.map_state == IsViewable;
+    return 1;
+}
+
+int GetWindowInfo(intptr_t hwnd, windowinfo_t *info)
+{
+    /* The window's rectangle is that of its frame (the window below the root), as on Windows. */
+    int ok = 0, viewable;
+    pthread_mutex_lock(&x_lock);
+    if (info && open_display()) {
         memset(&info->rcWindow, 0, sizeof *info - sizeof info->cbSize);
-        info->rcWindow.left = info->rcClient.left = x;
-        info->rcWindow.top = info->rcClient.top = y;
-        info->rcWindow.right = info->rcClient.right = x + attributes.width;
-        info->rcWindow.bottom = info->rcClient.bottom = y + attributes.height;
-        info->dwStyle = attributes.map_state == IsViewable ? 0x10000000 /* WS_VISIBLE */ : 0;
-        ok = 1;
+        ok = screen_rect((Window)hwnd, &info->rcClient, &viewable)
+            && screen_rect(top_level((Window)hwnd), &info->rcWindow, &viewable);
+        info->dwStyle = viewable ? 0x10000000 /* WS_VISIBLE */ : 0;
     }
     pthread_mutex_unlock(&x_lock);
     return ok;
@@ -225,9 +240,42 @@ void quarevia_win32_set_window_handler(window_handler_t handler)
     window_handler = handler;
 }
 
+/* Moves a window that lies under a hidden (unmapped) window other than the root to the root
+   window, at the same place on the screen. */
+static void put_on_desktop(Window window)
+{
+    pthread_mutex_lock(&x_lock);
+    Window root, parent, *children;
+    unsigned int count;
+    XWindowAttributes attributes;
+    while (open_display() && x_query_tree(display, window, &root, &parent, &children, &count)) {
+        if (children)
+            x_free(children);
+        if (parent == root || parent == 0)
+            break;
+        if (x_get_window_attributes(display, parent, &attributes) && attributes.map_state == IsUnmapped) {
+            int x, y;
+            Window child;
+            if (x_translate_coordinates(display, window, root, 0, 0, &x, &y, &child)
+                && x_get_window_attributes(display, window, &attributes)) {
+                x_reparent_window(display, window, root, x - attributes.border_width, y - attributes.border_width);
+                x_sync(display, False);
+            }
+            break;
+        }
+        window = parent;
+    }
+    pthread_mutex_unlock(&x_lock);
+}
+
 int ShowWindow(intptr_t hwnd, int command)
 {
-    return window_handler ? window_handler(hwnd, WINDOW_SHOW, command) : 0;
+    if (!window_handler)
+        return 0;
+    int was_visible = window_handler(hwnd, WINDOW_SHOW, command);
+    if (command != SW_HIDE)
+        put_on_desktop((Window)hwnd);
+    return was_visible;
 }
 
 int ShowWindowAsync(intptr_t hwnd, int command)

@@ -18,12 +18,14 @@ using QUAREVIA.Framework.Interop.Components.LaunchInfo;
 using QUAREVIA.Framework.Interop.ComponentsContract;
 using QUAREVIA.Framework.Interop.DotNetFrameworkContract;
 using QUAREVIA.Framework.Service.AoObjectsFactory;
+using QUAREVIA.Framework.Service.ApplicationControllerContract;
 using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Framework.Service.MailManagerContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.Messaging.Service.ControllerContract;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
@@ -281,6 +283,13 @@ namespace QUAREVIA.HostStandIn
             if (dialog != null)
             {
                 return new DialogHostWindow(componentName, dialog, _dioFacade);
+            }
+
+            // The message center controller (044) starts its own process; the host drives it from a window.
+            var messageCenter = component as IMessageCenterController;
+            if (messageCenter != null)
+            {
+                return new MessageCenterHostWindow(componentName, (IExtAppController)component, _iniFile, PrivateDirectory, LogDirectory);
             }
 
             var colorPicker = component as IColorPicker;
