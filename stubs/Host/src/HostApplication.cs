@@ -26,6 +26,7 @@ using QUAREVIA.Framework.Service.AoObjectsFactory;
 using QUAREVIA.Framework.Service.ComponentsFactoryContract;
 using QUAREVIA.Framework.Service.EnablementsContract;
 using QUAREVIA.Framework.Service.ExpressionResolutionManagerContract;
+using QUAREVIA.Framework.Service.ApplicationControllerContract;
 using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Framework.Service.MailManagerContract;
 using QUAREVIA.Framework.Service.MetricsContract;
@@ -37,6 +38,7 @@ using QUAREVIA.Market.UI.ActiveRfq;
 using QUAREVIA.Market.UI.SymbolGroup.COMContract;
 using QUAREVIA.Market.UI.SymbolGroupTS.COMContract;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.Messaging.Service.ControllerContract;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
@@ -386,6 +388,13 @@ namespace QUAREVIA.HostStandIn
             if (component.GetType().GetInterface(METADATA_PROVIDER_INTERFACE) != null)
             {
                 return new MetadataProviderHostWindow(componentName, component);
+            }
+
+            // The message center controller (044) starts its own process; the host drives it from a window.
+            var messageCenter = component as IMessageCenterController;
+            if (messageCenter != null)
+            {
+                return new MessageCenterHostWindow(componentName, (IExtAppController)component, _iniFile, PrivateDirectory, LogDirectory);
             }
 
             var colorPicker = component as IColorPicker;
