@@ -142,6 +142,21 @@ namespace Host.Tests.DataProvider
             }
         }
 
+        [Test]
+        public void CurrentValue_OfASymbolTheHostDoesNotKnow_Fails()
+        {
+            IObserver<LabelObserverData<double>> observer = subscribe("XYZ99", "bid", LabelClass.Price);
+            try
+            {
+                waitFor(() => observer.GetState().Status != ObserverStatus.Pending, "the answer");
+                Assert.AreEqual(ObserverStatus.Failed, observer.GetState().Status);
+            }
+            finally
+            {
+                observer.Release();
+            }
+        }
+
         /// <summary>A label of a symbol as the label outputs (041) ask for it: raw, and as the host's text.</summary>
         private IObserver<LabelObserverData<double>> subscribe(string symbol, string label, LabelClass labelClass)
         {
