@@ -99,6 +99,7 @@ namespace QUAREVIA.HostStandIn
                     case "Last": return instrument.Last;
                     case "Bid": return instrument.Bid;
                     case "Ask": return instrument.Ask;
+                    case "Open": return instrument.Open;
                     case "High": return instrument.High;
                     case "Low": return instrument.Low;
                     case "Volume": return instrument.Volume;

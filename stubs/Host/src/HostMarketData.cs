@@ -30,6 +30,8 @@ namespace QUAREVIA.HostStandIn
         public long Volume { get; internal set; }
         public double High { get; internal set; }
         public double Low { get; internal set; }
+        /// <summary>The session's opening price (futures and FX pairs).</summary>
+        public double Open { get; internal set; }
         /// <summary>The underlying's symbol of an option, else null.</summary>
         public string Underlying { get; internal set; }
         /// <summary>The expiry, or DateTime.MinValue where there is none.</summary>
@@ -77,7 +79,7 @@ namespace QUAREVIA.HostStandIn
                     Volume = (long)number(f[8]), High = number(f[9]), Low = number(f[10]),
                     Underlying = f[11].Trim().Length == 0 ? null : f[11].Trim(),
                     Expiry = f[12].Trim().Length == 0 ? DateTime.MinValue : DateTime.ParseExact(f[12].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture),
-                    Strike = number(f[13]), IsCall = f[14].Trim() == "C",
+                    Strike = number(f[13]), IsCall = f[14].Trim() == "C", Open = number(f[15]),
                 };
                 _instruments[instrument.Symbol] = instrument;
                 _ordered.Add(instrument);
