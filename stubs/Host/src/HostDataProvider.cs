@@ -103,15 +103,9 @@ namespace QUAREVIA.HostStandIn
                 double.Parse(_data.ReadValue(OPTION_ENGINE_SECTION, "Volatility", "0.2"), CultureInfo.InvariantCulture),
                 double.Parse(_data.ReadValue(OPTION_ENGINE_SECTION, "InterestRate", "0"), CultureInfo.InvariantCulture));
             _labels = HostLabel.Read(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFileName)), LABELS_FILE_NAME));
-            Log.Info("[HostDataProvider] Label list loaded: {0} labels ({1}).", _labels.Count, string.Join(", ", _labels.Select(l => l.Id).ToArray()));
+            Log.Info("[HostDataProvider.HostDataProvider] Label list loaded: {0} labels ({1}).", _labels.Count, string.Join(", ", _labels.Select(l => l.Id).ToArray()));
             _marketData.QuotesChanged += onQuotesChanged;
             ConnectionClass.RegisterProvider(PROVIDER_NAME, answer);
-        }
-
-        /// <summary>The host's option engine, which prices the options of the market data.</summary>
-        public HostOptionEngine OptionEngine
-        {
-            get { return _optionEngine; }
         }
 
         /// <summary>

@@ -160,7 +160,6 @@ namespace QUAREVIA.HostStandIn
         private readonly HostStudy _study;
         private readonly int[] _colors;
         private readonly List<object> _conditions = new List<object>();
-        private ICQGObjectEvents _eventsHandler;
 
         internal HostCurve(HostStudy study)
         {
@@ -310,9 +309,9 @@ namespace QUAREVIA.HostStandIn
             return _study;
         }
 
+        /// <summary>The stand-in calculates no study, so its curves have no events to report.</summary>
         public void SetEventsHandler(ICQGObjectEvents handler)
         {
-            _eventsHandler = handler;
         }
 
         internal void SetColors(int[] colors)
