@@ -51,7 +51,7 @@ namespace QUAREVIA.HostStandIn
         /// <paramref name="logDirectory"/>; the login is the host's (<c>[HostStandIn] MessageCenterLogin</c>,
         /// <c>MessageCenterPassword</c> of quarevia.ini).
         /// </summary>
-        internal MessageCenterHostWindow(string componentName, IExtAppController controller, HostIniFile iniFile, string configDirectory, string logDirectory)
+        public MessageCenterHostWindow(string componentName, IExtAppController controller, HostIniFile iniFile, string configDirectory, string logDirectory)
         {
             _componentName = componentName;
             _controller = controller;

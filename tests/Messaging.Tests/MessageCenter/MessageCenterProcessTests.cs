@@ -1,61 +1,67 @@
 namespace Messaging.Tests.MessageCenter
 {
     using System;
-    using System.Collections;
-    using System.Diagnostics;
+    using System.Collections.Generic;
     using System.IO;
-    using System.Runtime.Remoting.Channels;
-    using System.Runtime.Remoting.Channels.Ipc;
     using System.Threading;
 
     using NUnit.Framework;
 
     using QUAREVIA.Framework.Core.Utility.Shell;
     using QUAREVIA.Framework.Service.ApplicationControllerContract;
+    using QUAREVIA.Framework.UI.Branding;
+    using QUAREVIA.Framework.UI.BrandingContract;
+    using QUAREVIA.HostStandIn;
     using QUAREVIA.Messaging.Service.ClientContract;
     using QUAREVIA.Messaging.Service.Controller;
-    using QUAREVIA.Messaging.Service.ControllerContract;
 
     using Constants = QUAREVIA.Messaging.Service.ControllerContract.Constants;
 
     /// <summary>
-    /// The host's message center controller (044 over 057) starts MessageCenter.exe (043) beside its
-    /// assembly, reaches it over IPC and stops it.
+    /// The host (its stand-in's window for the message center) has the message center controller
+    /// (044 over 057) start MessageCenter.exe (043) beside its assembly, reaches it over IPC with a
+    /// notice, gets the unread statistic back and stops it.
     /// </summary>
     [TestFixture]
     public class MessageCenterProcessTests
     {
         [Test]
-        [Platform(Exclude = "Mono", Reason = "Under Mono a named event is seen only in its own process, so the started process cannot signal "
-            + "that its IPC server is up, and a started .NET program's process is the Mono runtime's, so ProcessUtil does not find it by its path.")]
-        public void ControllerStartsTheMessageCenterReachesItOverIpcAndStopsIt()
+        public void HostStartsTheMessageCenterSendsANoticeAndStopsIt()
         {
             string folder = Path.Combine(Path.GetTempPath(), "msg-process-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string exe = Path.Combine(Path.GetDirectoryName(typeof(IExtAppController).Assembly.Location), Constants.ClientProcessName + ".exe");
-            var client = new IpcClientChannel(new Hashtable { { "name", "msg-process-client" } }, new BinaryClientFormatterSinkProvider());
-            ChannelServices.RegisterChannel(client, false);
-            var host = new RecordingHost();
+            if (!BrandingHelper.Instance.Initialized)
+                BrandingHelper.Instance.Initialize(new OBVONIABrandInfo());
             var controller = new MessageCenterController();
-            var app = (IExtAppController)controller;
-            try
+            var statistics = new List<MessageStatistic>();
+            using (var host = new MessageCenterHostWindow("MessageCenter", controller, new HostIniFile(Path.Combine(folder, "quarevia.ini")), folder, folder))
             {
-                app.SetPath(new PathInfo { ConfigPath = folder, LogPath = folder });
-                app.Start(host);
-                ((IMessageCenterController)controller).NewMessage(MessagePriority.Urgent, "Data server", "Connection lost.");
+                host.Callback.StatisticUpdated += statistic => { lock (statistics) statistics.Add(statistic); };
+                try
+                {
+                    // NUnit's test context (a remote object) stays in this process: the host's
+                    // IPC channel takes no remote objects from the message center.
+                    using (ExecutionContext.SuppressFlow())
+                    {
+                        host.StartMessageCenter();
+                        host.SendNotice(MessagePriority.Urgent, "Data server", "Connection lost.");
+                    }
 
-                var watch = Stopwatch.StartNew();
-                while (host.Statistics.Count == 0 && watch.Elapsed < TimeSpan.FromSeconds(60))
-                    Thread.Sleep(100);
+                    for (int i = 0; i < 600 && statistics.Count == 0; i++)
+                        Thread.Sleep(100);
 
-                Assert.AreNotEqual(0u, app.GetProcessId(), "the message center runs");
-                Assert.AreEqual(1, host.Last.UnreadCount, "the notice reached the centre, which reported it to the host");
-                Assert.AreEqual("Data server", host.Last.LastMessage.Subject);
-            }
-            finally
-            {
-                app.Stop();
-                ChannelServices.UnregisterChannel(client);
+                    Assert.AreNotEqual(0u, ((IExtAppController)controller).GetProcessId(), "the message center runs");
+                    lock (statistics)
+                    {
+                        Assert.AreEqual(1, statistics[statistics.Count - 1].UrgentUnreadCount, "the notice reached the centre, which reported it to the host");
+                        Assert.AreEqual("Data server", statistics[statistics.Count - 1].LastMessage.Subject);
+                    }
+                }
+                finally
+                {
+                    host.StopMessageCenter();
+                }
             }
 
             Assert.IsFalse(ProcessUtil.IsExeRunning(exe), "the message center ends on Stop");
