@@ -27,7 +27,7 @@ namespace QUAREVIA.HostStandIn
     /// </summary>
     public sealed class MessageCenterHostWindow : Form
     {
-        private const string HOST_SECTION = "HostStandIn";
+        private const string LOGIN_SECTION = "MessageCenter";
         private const string WIN32_LIBRARY = "libquarevia_win32.so";
         private const string IPC_CLIENT_CHANNEL_NAME = "QUAREVIA.HostStandIn.IpcClient";
 
@@ -48,8 +48,8 @@ namespace QUAREVIA.HostStandIn
         /// <summary>
         /// Creates the window over a created message center controller; the message center's
         /// configuration (its preferences) goes to <paramref name="configDirectory"/>, its log to
-        /// <paramref name="logDirectory"/>; the login is the host's (<c>[HostStandIn] MessageCenterLogin</c>,
-        /// <c>MessageCenterPassword</c> of quarevia.ini).
+        /// <paramref name="logDirectory"/>; the login is the host's user (<c>[MessageCenter] Login</c>,
+        /// <c>Password</c> of quarevia.ini; by default the system user without password).
         /// </summary>
         public MessageCenterHostWindow(string componentName, IExtAppController controller, HostIniFile iniFile, string configDirectory, string logDirectory)
         {
@@ -104,8 +104,8 @@ namespace QUAREVIA.HostStandIn
             _controller.Login(new ConnectionSettings { ProxyType = ProxyTypes.None },
                 new LoginInfo
                 {
-                    Login = _iniFile.GetValue(HOST_SECTION, "MessageCenterLogin", Environment.UserName),
-                    Password = _iniFile.GetValue(HOST_SECTION, "MessageCenterPassword", string.Empty)
+                    Login = _iniFile.GetValue(LOGIN_SECTION, "Login", Environment.UserName),
+                    Password = _iniFile.GetValue(LOGIN_SECTION, "Password", string.Empty)
                 });
             _controller.Show();
             _started = true;
