@@ -108,6 +108,8 @@ namespace QUAREVIA.HostStandIn
                     Password = _iniFile.GetValue(LOGIN_SECTION, "Password", string.Empty)
                 });
             _controller.Show();
+            // The message center reports its unread messages as they change; the host asks for them once at the start.
+            ((IMessageCenterController)_controller).UpdateStatistics();
             _started = true;
             _loginLabel.Text = "Message center: started";
         }
