@@ -491,14 +491,16 @@ namespace QUAREVIA.ICSupportTools.Controls.Wizard
         #region Implementation - Managing buttons
 
         /// <summary>
-        /// Next and Finish are never both set; the choice depends on whether a next page exists.
+        /// Next and Finish are never both set; the choice depends on whether a next page exists,
+        /// and in a wizard driven by states (no page list) the state decides, so Next is set.
         /// Back is set when a back target exists. Example: on the last of three pages reached
         /// forward, this gives Finish | Back.
         /// </summary>
         internal WizardControlButtons GetDefaultVisibleControlButtons()
         {
             WizardControlButtons visibleButtons = WizardControlButtons.None;
-            if (getDefaultNextPageControlType(WizardCurrentPageChangeDirection.Forward) != null)
+            if (_pageControlTypes.Count == 0 ||
+                getDefaultNextPageControlType(WizardCurrentPageChangeDirection.Forward) != null)
             {
                 visibleButtons |= WizardControlButtons.Next;
             }
@@ -609,9 +611,10 @@ namespace QUAREVIA.ICSupportTools.Controls.Wizard
             nextButtonToRight = updateControlButton(_finishButton,
                 EnumUtil.Contains(_visibleControlButtons, WizardControlButtons.Finish), nextButtonToRight);
             nextButtonToRight = updateControlButton(_nextPageButton,
-                EnumUtil.Contains(_visibleControlButtons, WizardControlButtons.Next), nextButtonToRight);
+                EnumUtil.Contains(_visibleControlButtons, WizardControlButtons.Next) &&
+                !EnumUtil.Contains(_visibleControlButtons, WizardControlButtons.Finish), nextButtonToRight);
             updateControlButton(_previousPageButton,
-                EnumUtil.Contains(_visibleControlButtons, WizardControlButtons.Back), nextButtonToRight);
+                EnumUtil.ContainsAll(_visibleControlButtons, WizardControlButtons.Back), nextButtonToRight);
         }
 
         #endregion

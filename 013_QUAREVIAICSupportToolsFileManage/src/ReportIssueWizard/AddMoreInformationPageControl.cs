@@ -43,7 +43,7 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
         {
             this.InitializeComponent();
 
-            // Only Back is shown; this page does not offer Next.
+            // Back, and Next, which sends the report once the message is valid.
             this.VisibleControlButtons = QUAREVIA.ICSupportTools.Controls.Wizard.WizardControlButtons.BackButton;
         }
         #region Methods

@@ -22,8 +22,8 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Import
         #region Public Functions
 
         /// <summary>
-        /// An empty list shows the info panel and leaves only Back and Cancel, so the wizard cannot
-        /// continue; otherwise the list, the warning and Continue are shown.
+        /// An empty list shows the info panel with Back, Next and Cancel; otherwise the list, the
+        /// warning and Continue are shown.
         /// </summary>
         public void SetComponents(IList<ImportDependentComponentDataItem> components)
         {
