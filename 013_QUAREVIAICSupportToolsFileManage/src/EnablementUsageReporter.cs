@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace QUAREVIA.ICSupportTools.FileManager
 {
@@ -51,7 +52,9 @@ namespace QUAREVIA.ICSupportTools.FileManager
                 throw new SendDataToCeCenterException("Failed to send data to CE Center.", e);
             }
 
-            transmitBinaryData(schedulingResult.SchedulingInfo.ToList());
+            // Sent from a pool thread: the transmitter raises its completion through the calling
+            // thread's context, which would wait on it here.
+            Task.Run(() => transmitBinaryData(schedulingResult.SchedulingInfo.ToList())).GetAwaiter().GetResult();
 
             // Source files are deleted only after every transmission has finished, so an exception
             // earlier keeps them for the next report.
