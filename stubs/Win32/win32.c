@@ -382,12 +382,26 @@ intptr_t SendMessage(intptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam)
     return transmit(hwnd, (uint32_t)msg, wparam, lparam, 0, &result) == 0 ? result : 0;
 }
 
+int EnumWindows(enumproc_t callback, intptr_t lparam);
+
+/* HWND_BROADCAST: posted to every recorded window. */
+static int post_to_window(intptr_t hwnd, intptr_t message)
+{
+    intptr_t result, *m = (intptr_t *)message;
+    transmit(hwnd, (uint32_t)m[0], m[1], m[2], 1, &result);
+    return 1;
+}
+
 int PostMessage(intptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam)
 {
     intptr_t result;
     /* WM_COPYDATA can't be posted (its data would be gone by the time it arrives). */
     if (msg == WM_COPYDATA)
         return 0;
+    if (hwnd == 0xFFFF) {
+        intptr_t message[3] = { msg, wparam, lparam };
+        return EnumWindows(post_to_window, (intptr_t)message);
+    }
     return transmit(hwnd, (uint32_t)msg, wparam, lparam, 1, &result) == 0;
 }
 
