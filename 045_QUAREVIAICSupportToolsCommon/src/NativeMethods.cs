@@ -21,6 +21,19 @@ namespace QUAREVIA.ICSupportTools.Common
 		[DllImport("user32.dll", SetLastError = true)]
 		public static extern int PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
+		/// <summary>Index of the window procedure for <see cref="SetWindowLong"/>.</summary>
+		public const int GWL_WNDPROC = -4;
+
+		/// <summary>A window procedure.</summary>
+		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+		public delegate IntPtr WindowProcedure(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		/// <summary>
+		/// Replaces the window procedure (GWL_WNDPROC) of a window; returns the previous one.
+		/// </summary>
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern IntPtr SetWindowLong(IntPtr hWnd, int nIndex, IntPtr dwNewLong);
+
 		/// <summary>
 		/// Creates a mailslot with the given name and returns its read handle.
 		/// </summary>

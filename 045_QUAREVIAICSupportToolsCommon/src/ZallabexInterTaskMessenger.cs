@@ -41,12 +41,13 @@ namespace QUAREVIA.ICSupportTools.Common
 		/// Posting to HWND_BROADCAST delivers the message to every top-level window. That is why
 		/// the constructor makes this control top-level.
 		/// </summary>
-		const int HWND_BROADCAST	= -1; // broadcasts messages to top-level windows
+		const int HWND_BROADCAST	= 0xFFFF; // broadcasts messages to top-level windows
 		const int MAPPING_OBJECT_MAX_SIZE = 1024;
 		const int INVALID_HANDLE_VALUE = -1;
 
 		private static int _quareviaIntertaskMessage = 0;
 		private SafeMailslotHandle _mailslot = null;
+		private NativeMethods.WindowProcedure _windowProcedure;
 
 		/// <summary>
 		/// Notifies a subscriber when a inter-task ZALLABEX message is received (commonly, with <see cref="Send(ZallabexInterTaskMessage)"/> method).
@@ -64,6 +65,28 @@ namespace QUAREVIA.ICSupportTools.Common
 			// address.
 			CreateHandle();
 			SetTopLevel(true);
+			// Off Windows no window messages pass between processes: the window is handed to the
+			// Windows API stand-in, which calls this procedure for the messages posted to it.
+			if (Environment.OSVersion.Platform == PlatformID.Unix) {
+				_windowProcedure = receivePostedMessage;
+				NativeMethods.SetWindowLong(Handle, NativeMethods.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(_windowProcedure));
+			}
+		}
+
+		/// <summary>
+		/// Takes a message that another process posted to this window to the window's thread.
+		/// </summary>
+		private IntPtr receivePostedMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam) {
+			try {
+				BeginInvoke(new MethodInvoker(() => {
+					Message m = Message.Create(hwnd, msg, wParam, lParam);
+					WndProc(ref m);
+				}));
+			}
+			catch (InvalidOperationException) {
+				// The messenger has been disposed: the message has no receiver.
+			}
+			return IntPtr.Zero;
 		}
 
 		/// <summary>

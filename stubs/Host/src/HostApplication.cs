@@ -75,6 +75,7 @@ namespace QUAREVIA.HostStandIn
         private string _applicationKey;
         private Control _applicationThread;
         private HostDIOFacade _dioFacade;
+        private InterTaskHostSide _interTaskHostSide;
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -204,6 +205,8 @@ namespace QUAREVIA.HostStandIn
             componentManager.SetUpConfigurationFileName(COMPONENT_CONFIGURATION_FILE_NAME);
             componentManager.Startup();
             _componentManager = componentManager;
+            // The support tools' messages: restore of the settings, PAC queue, the PAC updater.
+            _interTaskHostSide = new InterTaskHostSide(this);
         }
 
         /// <summary>
@@ -292,6 +295,11 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         public void Dispose()
         {
+            if (_interTaskHostSide != null)
+            {
+                _interTaskHostSide.Dispose();
+                _interTaskHostSide = null;
+            }
             if (_componentManager != null)
             {
                 _componentManager.Shutdown();
@@ -326,7 +334,7 @@ namespace QUAREVIA.HostStandIn
         /// <summary>
         /// Creates the component that Config/Components.ini lists under that name.
         /// </summary>
-        private object createComponent(string componentName)
+        internal object createComponent(string componentName)
         {
             QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(componentName, "componentName");
             QUAREVIAUtils.Verify(_componentManager != null, "The host is not started.");

@@ -9,7 +9,8 @@ using System.Runtime.InteropServices;
 namespace QUAREVIA.HostStandIn
 {
     /// <summary>
-    /// The host's Windows API calls: the named mutex, the search of a window and WM_COPYDATA.
+    /// The host's Windows API calls: the named mutex, the search of a window, WM_COPYDATA and the
+    /// registered inter-task message.
     /// </summary>
     internal static class HostNativeMethods
     {
@@ -44,5 +45,21 @@ namespace QUAREVIA.HostStandIn
 
         [DllImport("user32.dll")]
         public static extern IntPtr SendMessage(IntPtr hwnd, int msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
+
+        public const int GWL_WNDPROC = -4;
+        public static readonly IntPtr HWND_BROADCAST = new IntPtr(0xFFFF);
+
+        /// <summary>A window procedure, as installed with SetWindowLong(GWL_WNDPROC).</summary>
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        public delegate IntPtr WindowProcedure(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll", CharSet = CharSet.Ansi)]
+        public static extern int RegisterWindowMessage(string name);
+
+        [DllImport("user32.dll")]
+        public static extern int PostMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr SetWindowLong(IntPtr hwnd, int index, IntPtr value);
     }
 }
