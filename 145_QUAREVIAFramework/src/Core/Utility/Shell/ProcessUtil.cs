@@ -94,7 +94,8 @@ namespace QUAREVIA.Framework.Core.Utility.Shell
             QUAREVIAUtils.VerifyArgumentNotNull(process, "process");
 
             int parentId = getParentProcessId(process.Id);
-            if (parentId <= 0)
+            // An orphan is handed to init (process 1): its parent no longer runs.
+            if (parentId <= 1)
             {
                 return null;
             }
