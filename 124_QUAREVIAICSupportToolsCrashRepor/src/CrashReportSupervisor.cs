@@ -69,11 +69,12 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
         public IEnumerable<DataElement> CollectCrashDumps()
         {
             // Zips the matching dumps together with the additional files. Each zip is deleted
-            // when the context is deinitialized.
+            // when the context is deinitialized. The dumps join the processed list, which
+            // NotifyCrashReportSuccess saves once they are sent.
             FileCollectionResult fileCollectionResult = _crashDumpRetriever.CollectAndZipFilesByMask(
                 _crashDumpCollectorConfig.CrashReportDialogItem.CrashDumpLocationsAndMasks,
                 _crashDumpCollectorConfig.CrashReportDialogItem.AdditionalFileLocationsAndMasks,
-                FilterAndZipOptions.None);
+                FilterAndZipOptions.AddFileNamesToProcessedHistory);
 
             List<DataElement> crashDumps = new List<DataElement>();
             string dataElementName = PluginConfigurationBase.GetDataElementName(_crashDumpCollectorConfig, _crashDumpCollectorConfig.CrashReportDialogItem.Name);
@@ -121,7 +122,7 @@ namespace QUAREVIA.ICSupportTools.CrashReporter
 
         public void NotifyCrashReportSuccess()
         {
-            // After a successful upload only the processed list is saved; nothing is marked here.
+            // After a successful upload the processed list, with the dumps just sent, is saved.
             _crashDumpRetriever.SaveProcessedCrashDumpList();
         }
     }
