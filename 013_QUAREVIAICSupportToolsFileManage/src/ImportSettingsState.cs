@@ -22,7 +22,8 @@ namespace QUAREVIA.ICSupportTools.FileManager
 		/// </summary>
 		protected override WizardState GetNextStateInternal()
 		{
-			return new FinalState(this, Operation.ImportSettings, null);
+			return new FinalState(this, Operation.ImportSettings,
+				new DeliveryInfo(DeliveryMethod.SaveOnLocalDisk, ((BackupWizardManager)Manager).Parameters.BackupFilePath));
 		}
 		#endregion
 	}

@@ -59,7 +59,7 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
                     }
                     else
                     {
-                        _filePathCaptionLabel.Text = Properties.Resource.FileSavedAt;
+                        _filePathCaptionLabel.Text = string.Format(Properties.Resource.FileSavedAt, System.IO.Path.GetFileName(path), System.IO.Path.GetDirectoryName(path));
                         _localFilePathLabel.Text = path;
                         _fileDetailsPanel.Visible = true;
                     }
@@ -75,7 +75,7 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
                     }
                     else
                     {
-                        _filePathCaptionLabel.Text = Properties.Resource.SettingsExportedSuccessfully;
+                        _filePathCaptionLabel.Text = string.Format(Properties.Resource.SettingsExportedSuccessfully, path);
                         _localFilePathLabel.Text = path;
                         _fileDetailsPanel.Visible = true;
                     }
@@ -83,8 +83,8 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
                 }
                 case Operation.ImportSettings:
                 {
-                    // Import never shows a path, whatever value is passed.
-                    _filePathCaptionLabel.Text = Properties.Resource.SettingsImportedSuccessfully;
+                    // Import names the file in its caption and hides the file details block.
+                    _filePathCaptionLabel.Text = string.Format(Properties.Resource.SettingsImportedSuccessfully, path);
                     _fileDetailsPanel.Visible = false;
                     break;
                 }
