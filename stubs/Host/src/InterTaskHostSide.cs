@@ -2,7 +2,7 @@
 // inter-task messages that the support tools post to every window (registered message
 // [QUAREVIAInfo] WM_QUAREVIA_INTERTASK of quarevia.ini): it gets ready for the file manager's restore
 // of the settings and takes the restored main frame back, imports the PAC queue when the PAC updater
-// reports new PACs, starts the PAC updater as its child and tells its tasks to close when it ends.
+// reports new PACs, starts the PAC updater as its child and then tells its tasks to close when it ends.
 
 using System;
 using System.Diagnostics;
@@ -65,14 +65,14 @@ namespace QUAREVIA.HostStandIn
         }
 
         /// <summary>
-        /// Saves the main frame and tells the tasks (the PAC updater among them) to close.
+        /// Saves the main frame and, when it started the PAC updater, tells its tasks to close.
         /// </summary>
         public void Dispose()
         {
             saveMainFrame();
-            post(CQGPC_IT_TERMINATE);
             if (_pacUpdater != null)
             {
+                post(CQGPC_IT_TERMINATE);
                 _pacUpdater.Dispose();
                 _pacUpdater = null;
             }

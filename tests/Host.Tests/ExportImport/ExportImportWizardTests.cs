@@ -105,6 +105,57 @@ namespace Host.Tests.ExportImport
                 _host.DIOFacade.GetImportPacComponents(pacFile).Select(component => component.Name).ToArray());
         }
 
+        [Test]
+        public void PackageInformationPageOffersNextBackAndCancel()
+        {
+            var window = (DialogHostWindow)_host.Open("ImpExpWizardDialogAx");
+            string[] buttons = null;
+            EventHandler step = (sender, e) =>
+            {
+                Form wizard = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.GetType().Name == "ExportImportEntryForm");
+                object page = wizard == null ? null : wizard.GetType().GetProperty("CurrentPageControl").GetValue(wizard, null);
+                if (page == null || buttons != null)
+                {
+                    return;
+                }
+                if (page.GetType().Name != "SpecifyPacInformationPageControl")
+                {
+                    forward(wizard, page, page.GetType().Name, null);
+                    return;
+                }
+                var names = new[] { "_previousPageButton", "_nextPageButton", "_finishButton", "_cancelButton" };
+                buttons = names.Where(name => ((Control)fieldOf(wizard, name)).Visible).ToArray();
+                wizard.Close();
+            };
+
+            Application.Idle += step;
+            try
+            {
+                window.ShowDialogComponent();
+            }
+            finally
+            {
+                Application.Idle -= step;
+                window.Close();
+                window.Dispose();
+            }
+
+            CollectionAssert.AreEqual(new[] { "_previousPageButton", "_nextPageButton", "_cancelButton" }, buttons);
+        }
+
+        private static object fieldOf(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo found = type.GetField(name, ANY_INSTANCE | BindingFlags.DeclaredOnly);
+                if (found != null)
+                {
+                    return found.GetValue(target);
+                }
+            }
+            return null;
+        }
+
         /// <summary>
         /// Fills the page as the user does and goes on (closes the wizard on its last page).
         /// </summary>

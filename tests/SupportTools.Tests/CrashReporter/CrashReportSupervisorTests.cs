@@ -2,6 +2,7 @@ namespace SupportTools.Tests.CrashReporter
 {
     using System;
     using System.IO;
+    using System.Linq;
 
     using CECenter;
 
@@ -21,43 +22,61 @@ namespace SupportTools.Tests.CrashReporter
     [TestFixture]
     public class CrashReportSupervisorTests
     {
+        private string _centerDirectory;
+        private string _dump;
+        private bool? _permission;
+        private CenterServer _server;
+
+        [SetUp]
+        public void SetUp()
+        {
+            _centerDirectory = Path.Combine(Path.GetTempPath(), "crash-center-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_centerDirectory);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CECenterData")))
+            {
+                File.Copy(file, Path.Combine(_centerDirectory, Path.GetFileName(file)));
+            }
+
+            _dump = Path.Combine(ICUtil.GetZallabexLogPath(), "strc_quarevia_" + Guid.NewGuid().ToString("N") + ".dmp");
+            File.WriteAllBytes(_dump, new byte[] { 1, 2, 3 });
+            _permission = ICUtil.GetUserPermissionToRunCeAgent();
+            ICUtil.SetUserPermissionToRunCeAgent(false);
+            _server = new CenterServer(_centerDirectory);
+            _server.Start(ICUtil.GetCeAgentLaunchInfo(@"$(ZALLABEXPathFinder.public)\CustomerExperienceAgent\ComponentConfiguration.xml").CenterPort);
+            CrashReporterContext.Initialize();
+            CEEnvironment.Initialize(CrashReporterContext.SerialNumber, CrashReporterContext.TempPath);
+            AgentContext.Initialize(CrashReporterContext.ZallabexLogPath, CrashReporterContext.TempPath,
+                ICUtil.GetZallabexCustomerExperienceArtifactPath(), AgentDataOperationMode.Full);
+        }
+
+        [TearDown]
+        public void TearDown()
+        {
+            _server.Dispose();
+            ICUtil.SetUserPermissionToRunCeAgent(_permission);
+            File.Delete(_dump);
+            CrashReporterContext.Deinitialize();
+            Directory.Delete(_centerDirectory, true);
+        }
+
         [Test]
         public void UserWhoDeclinedCeIsOfferedTheCrashDumpInTheLogFolder()
         {
-            string centerDirectory = Path.Combine(Path.GetTempPath(), "crash-center-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(centerDirectory);
-            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CECenterData")))
-            {
-                File.Copy(file, Path.Combine(centerDirectory, Path.GetFileName(file)));
-            }
+            var supervisor = new CrashReportSupervisor();
 
-            string dump = Path.Combine(ICUtil.GetZallabexLogPath(), "strc_quarevia_" + Guid.NewGuid().ToString("N") + ".dmp");
-            File.WriteAllBytes(dump, new byte[] { 1, 2, 3 });
-            bool? permission = ICUtil.GetUserPermissionToRunCeAgent();
-            ICUtil.SetUserPermissionToRunCeAgent(false);
-            try
-            {
-                using (var server = new CenterServer(centerDirectory))
-                {
-                    server.Start(ICUtil.GetCeAgentLaunchInfo(@"$(ZALLABEXPathFinder.public)\CustomerExperienceAgent\ComponentConfiguration.xml").CenterPort);
-                    CrashReporterContext.Initialize();
-                    CEEnvironment.Initialize(CrashReporterContext.SerialNumber, CrashReporterContext.TempPath);
-                    AgentContext.Initialize(CrashReporterContext.ZallabexLogPath, CrashReporterContext.TempPath,
-                        ICUtil.GetZallabexCustomerExperienceArtifactPath(), AgentDataOperationMode.Full);
-                    var supervisor = new CrashReportSupervisor();
+            CrashReportDialogPermission dialogPermission = supervisor.GetCrashReportDialogPermission();
+            Assert.IsTrue(dialogPermission.Allowed, dialogPermission.ToString());
+            CollectionAssert.Contains(supervisor.DetectCrashDumps(), Path.GetFullPath(_dump));
+        }
 
-                    CrashReportDialogPermission dialogPermission = supervisor.GetCrashReportDialogPermission();
-                    Assert.IsTrue(dialogPermission.Allowed, dialogPermission.ToString());
-                    CollectionAssert.Contains(supervisor.DetectCrashDumps(), Path.GetFullPath(dump));
-                }
-            }
-            finally
-            {
-                ICUtil.SetUserPermissionToRunCeAgent(permission);
-                File.Delete(dump);
-                CrashReporterContext.Deinitialize();
-                Directory.Delete(centerDirectory, true);
-            }
+        [Test]
+        public void SentCrashDumpIsNotOfferedAgain()
+        {
+            var supervisor = new CrashReportSupervisor();
+            Assert.IsTrue(supervisor.CollectCrashDumps().Any());
+            supervisor.NotifyCrashReportSuccess();
+
+            CollectionAssert.DoesNotContain(new CrashReportSupervisor().DetectCrashDumps(), Path.GetFullPath(_dump));
         }
     }
 }
