@@ -48,6 +48,7 @@ namespace QUAREVIA.ICSupportTools.Common
 		private static int _quareviaIntertaskMessage = 0;
 		private SafeMailslotHandle _mailslot = null;
 		private NativeMethods.WindowProcedure _windowProcedure;
+		private IntPtr _previousWindowProcedure;
 
 		/// <summary>
 		/// Notifies a subscriber when a inter-task ZALLABEX message is received (commonly, with <see cref="Send(ZallabexInterTaskMessage)"/> method).
@@ -69,7 +70,7 @@ namespace QUAREVIA.ICSupportTools.Common
 			// Windows API stand-in, which calls this procedure for the messages posted to it.
 			if (Environment.OSVersion.Platform == PlatformID.Unix) {
 				_windowProcedure = receivePostedMessage;
-				NativeMethods.SetWindowLong(Handle, NativeMethods.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(_windowProcedure));
+				_previousWindowProcedure = NativeMethods.SetWindowLong(Handle, NativeMethods.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(_windowProcedure));
 			}
 		}
 
@@ -96,6 +97,11 @@ namespace QUAREVIA.ICSupportTools.Common
 		protected override void Dispose(bool disposing) {
 			if (disposing && _mailslot != null) {
 				_mailslot.Close();
+			}
+			// The stand-in stops calling the procedure before it goes.
+			if (disposing && _windowProcedure != null && IsHandleCreated) {
+				NativeMethods.SetWindowLong(Handle, NativeMethods.GWL_WNDPROC, _previousWindowProcedure);
+				_windowProcedure = null;
 			}
 			_mailslot = null;
 			base.Dispose(disposing);

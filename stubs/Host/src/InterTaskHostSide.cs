@@ -43,6 +43,7 @@ namespace QUAREVIA.HostStandIn
         private readonly int _message;
         private readonly Control _window;
         private readonly HostNativeMethods.WindowProcedure _windowProcedure;
+        private readonly IntPtr _previousWindowProcedure;
         private Process _pacUpdater;
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace QUAREVIA.HostStandIn
             _window = new Control();
             _window.CreateControl();
             _windowProcedure = receive;
-            HostNativeMethods.SetWindowLong(_window.Handle, HostNativeMethods.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(_windowProcedure));
+            _previousWindowProcedure = HostNativeMethods.SetWindowLong(_window.Handle, HostNativeMethods.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(_windowProcedure));
             if (host.IniFile.GetValue("HostStandIn", "StartPacUpdater", "0") == "1")
             {
                 startPacUpdater();
@@ -76,6 +77,8 @@ namespace QUAREVIA.HostStandIn
                 _pacUpdater.Dispose();
                 _pacUpdater = null;
             }
+            // The Windows API stand-in stops calling the procedure before the window goes.
+            HostNativeMethods.SetWindowLong(_window.Handle, HostNativeMethods.GWL_WNDPROC, _previousWindowProcedure);
             _window.Dispose();
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using NUnit.Framework;
 using QUAREVIA.HostStandIn;
@@ -20,33 +19,28 @@ namespace Host.Tests.InterTask
         public void HostAnswersPrepareToRestoreWithReadyToRestore()
         {
             string dataDirectory = Path.Combine(Path.GetTempPath(), "Host.Tests." + Guid.NewGuid().ToString("N"));
-            HostApplication host = null;
-            ZallabexInterTaskMessenger messenger = null;
-            var ready = new ManualResetEvent(false);
-            // The host and the messenger live on a thread with a message loop, as in their processes.
-            var thread = new Thread(() =>
-            {
-                host = new HostApplication(dataDirectory);
-                host.Start();
-                messenger = new ZallabexInterTaskMessenger();
-                ready.Set();
-                Application.Run();
-                messenger.Dispose();
-                host.Dispose();
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
-            Assert.IsTrue(ready.WaitOne(TimeSpan.FromSeconds(60)), "host started");
+            var host = new HostApplication(dataDirectory);
+            var messenger = new ZallabexInterTaskMessenger();
+            bool ready = false;
+            messenger.QuareviaIntertaskMessageRecieved += (sender, args) => ready |= args.WParam == ZallabexInterTaskMessage.CQGPC_IT_READY_TO_RESTORE;
             try
             {
-                Assert.IsTrue(messenger.SendWait(ZallabexInterTaskMessage.CQGPC_IT_PREPARE_TO_RESTORE,
-                    ZallabexInterTaskMessage.CQGPC_IT_READY_TO_RESTORE, TimeSpan.FromSeconds(20)));
+                host.Start();
+                messenger.Send(ZallabexInterTaskMessage.CQGPC_IT_PREPARE_TO_RESTORE);
+                // The messages come through this thread's message loop, as in both processes.
+                DateTime deadline = DateTime.Now.AddSeconds(20);
+                while (!ready && DateTime.Now < deadline)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+
+                Assert.IsTrue(ready);
             }
             finally
             {
-                messenger.BeginInvoke(new MethodInvoker(Application.ExitThread));
-                thread.Join(TimeSpan.FromSeconds(30));
+                messenger.Dispose();
+                host.Dispose();
                 Directory.Delete(dataDirectory, true);
             }
         }
