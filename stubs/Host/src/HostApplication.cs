@@ -101,6 +101,7 @@ namespace QUAREVIA.HostStandIn
         private HostExpressionResolutionManager _expressionResolutionManager;
         private HostTradingContextManager _tradingContextManager;
         private readonly List<object> _hostedComponents = new List<object>();
+        private InterTaskHostSide _interTaskHostSide;
 
         /// <summary>
         /// Creates the host over a data folder; nothing is set up before <see cref="Start"/>.
@@ -269,6 +270,9 @@ namespace QUAREVIA.HostStandIn
             {
                 _imsAddressProvider.ConnectIms();
             }
+
+            // The support tools' messages: restore of the settings, PAC queue, the PAC updater.
+            _interTaskHostSide = new InterTaskHostSide(this);
         }
 
         /// <summary>
@@ -440,6 +444,11 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         public void Dispose()
         {
+            if (_interTaskHostSide != null)
+            {
+                _interTaskHostSide.Dispose();
+                _interTaskHostSide = null;
+            }
             if (_componentManager != null)
             {
                 _componentManager.Shutdown();
@@ -486,7 +495,7 @@ namespace QUAREVIA.HostStandIn
         /// <summary>
         /// Creates the component that Config/Components.ini lists under that name.
         /// </summary>
-        private object createComponent(string componentName)
+        internal object createComponent(string componentName)
         {
             QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(componentName, "componentName");
             QUAREVIAUtils.Verify(_componentManager != null, "The host is not started.");
