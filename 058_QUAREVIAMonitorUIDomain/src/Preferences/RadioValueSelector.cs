@@ -18,6 +18,9 @@ namespace QUAREVIA.Monitor.UI.Domain.Preferences
             var top = 0;
             foreach (T value in Enum.GetValues(typeof(T)))
             {
+                // An alias (a second name of the same value) gets no button of its own.
+                if (_buttons.ContainsKey(value))
+                    continue;
                 var item = value;
                 var button = new RadioButton { Text = item.ToString(), Left = 0, Top = top, AutoSize = true };
                 button.CheckedChanged += (sender, e) =>

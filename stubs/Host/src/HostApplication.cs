@@ -35,6 +35,8 @@ using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.COM.ColorPicker;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
+using QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapperContract;
+using QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapperContract.OptionPricingContextHolderManager;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
@@ -81,6 +83,8 @@ namespace QUAREVIA.HostStandIn
         private const string PORTFOLIOS_FILE_NAME = "Portfolios.ini";
         private const string TRADING_LOG_FILE_NAME = "Trading.log";
         private const string METRICS_FILE_NAME = "Metrics.log";
+        private const string OPTION_PRICING_CONTEXT_HOLDER_MANAGER_NAME = "OptionPricingContextHolderManagerAx";
+        private const string OPTION_PREFERENCES_NAME = "OptionViewPreferencePage";
 
         private readonly string _dataDirectory;
         private ComponentManagerAx _componentManager;
@@ -95,6 +99,9 @@ namespace QUAREVIA.HostStandIn
         private HostOrderManager _orderManager;
         private HostExpressionResolutionManager _expressionResolutionManager;
         private HostTradingContextManager _tradingContextManager;
+        private HostOptionPricingContexts _optionPricingContexts;
+        private HostOptionPricingContextHolder _optionPricingContextHolder;
+        private IOptionPricingContextHolderManagerAx _optionPricingContextHolderManager;
         private readonly List<object> _hostedComponents = new List<object>();
 
         /// <summary>
@@ -214,6 +221,9 @@ namespace QUAREVIA.HostStandIn
             _marketData = new HostMarketData(Path.Combine(ConfigDirectory, MARKET_DATA_FILE_NAME));
             _marketData.Start(int.Parse(_iniFile.GetValue(HOST_SECTION, "QuoteIntervalMilliseconds", "1000")));
             _dataProvider = new HostDataProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME), _marketData);
+            _optionPricingContexts = new HostOptionPricingContexts(_dataProvider.OptionEngine);
+            _dataProvider.PricingContexts = _optionPricingContexts;
+            _optionPricingContextHolder = new HostOptionPricingContextHolder(_iniFile);
             _applicationKey = Guid.NewGuid().ToString("N");
             _automationApplication = new HostAutomationApplication(_applicationKey);
             QUAREVIAApplicationClass.RegisterRunningApplication(_automationApplication);
@@ -300,6 +310,12 @@ namespace QUAREVIA.HostStandIn
             if (tradingWindow != null)
             {
                 tradingWindow.SetTradingContextManager(_tradingContextManager);
+            }
+
+            var optionWindow = component as IOptionWindowAx;
+            if (optionWindow != null)
+            {
+                connectOptionWindow(optionWindow);
             }
 
             if (File.Exists(archiveFileName))
@@ -494,6 +510,33 @@ namespace QUAREVIA.HostStandIn
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Hands an option window the host's callback, the pricing context holder manager the option
+        /// windows share (created at the first, called back by the host's pricing contexts) and the
+        /// host's pricing context holder.
+        /// </summary>
+        private void connectOptionWindow(IOptionWindowAx optionWindow)
+        {
+            if (_optionPricingContextHolderManager == null)
+            {
+                var manager = (IOptionPricingContextHolderManagerAx)createComponent(OPTION_PRICING_CONTEXT_HOLDER_MANAGER_NAME);
+                manager.SetCallback(_optionPricingContexts);
+                _optionPricingContexts.Manager = manager;
+                _optionPricingContextHolderManager = manager;
+            }
+
+            optionWindow.SetCallback(new HostOptionWindowCallback(_optionPricingContexts, () =>
+            {
+                Form preferences = Open(OPTION_PREFERENCES_NAME);
+                if (preferences != null)
+                {
+                    preferences.Show();
+                }
+            }));
+            optionWindow.SetOptionPricingContextHolderManager(_optionPricingContextHolderManager);
+            optionWindow.SetOptionPricingContextHolder(_optionPricingContextHolder);
         }
 
         /// <summary>

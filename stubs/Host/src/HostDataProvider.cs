@@ -56,6 +56,7 @@ namespace QUAREVIA.HostStandIn
         private static readonly Regex OptionTypeFilter = new Regex(@"option_type\s+'([CP])'", RegexOptions.IgnoreCase);
         private static readonly Regex SeriesMonthsFilter = new Regex(@"series_months\s+(\d+)/(\d+)\s+(\d+)/(\d+)", RegexOptions.IgnoreCase);
         private static readonly Regex NotifyStatement = new Regex(@"\bnotify\b", RegexOptions.IgnoreCase);
+        private static readonly Regex ContextGuidStatement = new Regex(@"\bcontextguid\s+'([^']*)'", RegexOptions.IgnoreCase);
         private static readonly string[] StringFormats = { "Cdp", "FormatBate", "FormatFraction", "FormatQss" };
         private static readonly string[] ScaleEnds = { "notify", "session", "noerrors", "contextguid" };
         private const string MONTH_CODES = "FGHJKMNQUVXZ";
@@ -113,6 +114,12 @@ namespace QUAREVIA.HostStandIn
         {
             get { return _optionEngine; }
         }
+
+        /// <summary>
+        /// The host's option pricing contexts: a request with "contextguid 'ID'" prices its options in
+        /// the context of that holder (what-if values of its group); null: as the option engine does.
+        /// </summary>
+        public HostOptionPricingContexts PricingContexts { get; set; }
 
         /// <summary>
         /// Removes the provider.
@@ -247,6 +254,8 @@ namespace QUAREVIA.HostStandIn
             }
 
             ICollection<int> textTags = getTextScaleTags(statements);
+            Match contextGuid = ContextGuidStatement.Match(statements);
+            Guid contextId = contextGuid.Success ? new Guid(contextGuid.Groups[1].Value) : Guid.Empty;
             var labels = new List<HostLabel>();
             var asText = new List<bool>();
             foreach (string item in splitList(labelList))
@@ -269,7 +278,7 @@ namespace QUAREVIA.HostStandIn
             Func<List<object[]>> rows = () =>
             {
                 var values = new object[labels.Count];
-                HostOptionValues option = priceOption(instrument);
+                HostOptionValues option = priceOption(instrument, contextId);
                 for (int i = 0; i < labels.Count; i++)
                 {
                     object value = labels[i].GetValue(instrument, option);
@@ -398,9 +407,14 @@ namespace QUAREVIA.HostStandIn
             }
         }
 
-        private HostOptionValues priceOption(HostInstrument instrument)
+        private HostOptionValues priceOption(HostInstrument instrument, Guid contextId)
         {
             HostInstrument underlying = instrument.IsOption ? _marketData.Find(instrument.Underlying) : null;
+            HostOptionPricingContexts pricingContexts = PricingContexts;
+            if (underlying != null && pricingContexts != null)
+            {
+                return pricingContexts.Price(contextId, instrument, underlying, DateTime.Today);
+            }
             return underlying == null ? null : _optionEngine.Price(instrument, underlying, DateTime.Today);
         }
 

@@ -185,7 +185,7 @@ namespace QUAREVIA.HostStandIn
                 DisplaySymbol = underlying + " " + g.Key.ToString("MMM yy", CultureInfo.InvariantCulture),
                 Description = g.First().Description,
                 MonthCode = monthCode(g.Key),
-                Year = (g.Key.Year % 10).ToString(CultureInfo.InvariantCulture),
+                Year = g.Key.Year.ToString(CultureInfo.InvariantCulture),
                 QuareviaOptionCommodityWithCountryCode = underlying,
             }).ToList();
 

@@ -1,6 +1,11 @@
 // Stands in for the DevExpress grid: the painter of a banded grid view, which adds the band headers.
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Text.RegularExpressions;
+using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
 using DevExpress.Data;
 using DevExpress.XtraGrid.Drawing;
 using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
@@ -20,10 +25,50 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.Drawing
         /// <summary>The view painted.</summary>
         public new BandedGridView View => (BandedGridView)base.View;
 
-        /// <summary>Draws one band header: background, raised edges and caption.</summary>
+        private static readonly Regex HtmlTag = new Regex(@"(<[^>]*>)");
+
+        /// <summary>
+        /// Draws one band header: background, raised edges and caption; with
+        /// <see cref="BandedGridOptionsView.AllowHtmlDrawHeaders"/> the caption's &lt;b&gt; parts are bold and its other tags are left out.
+        /// </summary>
         protected virtual void DrawBandCore(BandedGridViewDrawArgs e, GridBandInfoArgs bi)
         {
-            DrawHeaderBox(e.Cache, bi.Bounds, bi.Appearance, bi.Type == GridColumnInfoType.ColumnBody ? bi.Caption : null, ColumnSortOrder.None);
+            string caption = bi.Type == GridColumnInfoType.ColumnBody ? bi.Caption : null;
+            bool html = caption != null && View.OptionsView.AllowHtmlDrawHeaders && caption.IndexOf('<') >= 0;
+            DrawHeaderBox(e.Cache, bi.Bounds, bi.Appearance, html ? null : caption, ColumnSortOrder.None);
+            if (html)
+                drawHtmlCaption(e.Cache, Rectangle.Inflate(bi.Bounds, -4, -1), bi.Appearance, caption);
+        }
+
+        private static void drawHtmlCaption(GraphicsCache cache, Rectangle bounds, AppearanceObject appearance, string caption)
+        {
+            Font font = appearance.GetFont();
+            using (var bold = new Font(font, font.Style | FontStyle.Bold))
+            using (StringFormat format = (StringFormat)StringFormat.GenericTypographic.Clone())
+            {
+                format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
+                var runs = new List<Tuple<string, Font>>();
+                int boldDepth = 0;
+                foreach (string part in HtmlTag.Split(caption))
+                {
+                    if (part.StartsWith("<"))
+                        boldDepth += part.Equals("<b>", StringComparison.OrdinalIgnoreCase) ? 1 : part.Equals("</b>", StringComparison.OrdinalIgnoreCase) && boldDepth > 0 ? -1 : 0;
+                    else if (part.Length > 0)
+                        runs.Add(Tuple.Create(part, boldDepth > 0 ? bold : font));
+                }
+                float width = 0;
+                foreach (var run in runs)
+                    width += cache.Graphics.MeasureString(run.Item1, run.Item2, PointF.Empty, format).Width;
+                HorzAlignment alignment = appearance.GetTextOptions().HAlignment;
+                float x = alignment == HorzAlignment.Center ? bounds.Left + (bounds.Width - width) / 2
+                    : alignment == HorzAlignment.Far ? bounds.Right - width : bounds.Left;
+                foreach (var run in runs)
+                {
+                    float y = bounds.Top + (bounds.Height - run.Item2.GetHeight(cache.Graphics)) / 2;
+                    appearance.DrawString(cache, run.Item1, Rectangle.Round(new RectangleF(x, y, bounds.Right - x, bounds.Height)), run.Item2, format);
+                    x += cache.Graphics.MeasureString(run.Item1, run.Item2, PointF.Empty, format).Width;
+                }
+            }
         }
 
         /// <inheritdoc />
