@@ -204,8 +204,9 @@ namespace QUAREVIA.HostStandIn
 
         /// <summary>
         /// Prices the option in the context of the holder: the what-if values of its group replace
-        /// the underlying's price, the volatility, the interest rate and the days to expiration; an
-        /// unknown holder (or Guid.Empty) prices as the host's option engine does.
+        /// the underlying's price, the volatility, the interest rate and the days to expiration in
+        /// the prices and Greeks, while the inputs reported are the market's; an unknown holder (or
+        /// Guid.Empty) prices as the host's option engine does.
         /// </summary>
         public HostOptionValues Price(Guid contextId, HostInstrument option, HostInstrument underlying, DateTime today)
         {
@@ -228,7 +229,15 @@ namespace QUAREVIA.HostStandIn
             var engine = new HostOptionEngine(whatIf.Volatility ?? _optionEngine.Volatility, whatIf.InterestRate ?? _optionEngine.InterestRate);
             var priced = new HostInstrument { Symbol = underlying.Symbol, TickSize = underlying.TickSize, Last = whatIf.UnderlyingPrice ?? underlying.Last };
             DateTime pricingDay = whatIf.DaysToExpiration.HasValue ? option.Expiry.Date.AddDays(-whatIf.DaysToExpiration.Value) : today;
-            return engine.Price(option, priced, pricingDay);
+            HostOptionValues values = engine.Price(option, priced, pricingDay);
+
+            // The inputs stay the market's: the option window shows the what-if values beside them.
+            HostOptionValues market = _optionEngine.Price(option, underlying, today);
+            values.UnderlyingPrice = market.UnderlyingPrice;
+            values.Volatility = market.Volatility;
+            values.InterestRate = market.InterestRate;
+            values.DaysToExpiration = market.DaysToExpiration;
+            return values;
         }
 
         private static string format(double? value)

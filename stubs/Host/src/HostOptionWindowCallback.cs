@@ -88,18 +88,21 @@ namespace QUAREVIA.HostStandIn
                 return;
             }
 
-            using (var dialog = new WhatIfDialog(_pricingContexts.GetCommodity(groupId), _pricingContexts.GetWhatIf(groupId)))
+            // The host's what-if window is not modal: the option window stays live while it is open.
+            var dialog = new WhatIfDialog(_pricingContexts.GetCommodity(groupId), _pricingContexts.GetWhatIf(groupId));
+            dialog.FormClosed += (sender, e) =>
             {
-                DialogResult result = dialog.ShowDialog();
-                if (result == DialogResult.OK)
+                if (dialog.DialogResult == DialogResult.OK)
                 {
                     _pricingContexts.SetWhatIf(groupId, dialog.Values);
                 }
-                else if (result == DialogResult.Abort)
+                else if (dialog.DialogResult == DialogResult.Abort)
                 {
                     _pricingContexts.SetWhatIf(groupId, null);
                 }
-            }
+                dialog.Dispose();
+            };
+            dialog.Show();
         }
 
         /// <inheritdoc />
@@ -112,7 +115,7 @@ namespace QUAREVIA.HostStandIn
         }
 
         /// <summary>
-        /// The host's what-if dialog: underlying price, volatility and interest rate (in percent) and
+        /// The host's what-if window: underlying price, volatility and interest rate (in percent) and
         /// days to expiration; an empty field keeps the market's value. OK sets them, Reset drops them.
         /// </summary>
         private sealed class WhatIfDialog : Form
@@ -134,9 +137,12 @@ namespace QUAREVIA.HostStandIn
                 _interestRate = addField("Interest rate, %", 2, values.InterestRate * 100);
                 _daysToExpiration = addField("Days to expiration", 3, values.DaysToExpiration);
 
-                var ok = new Button { Text = "OK", Location = new Point(30, 132), DialogResult = DialogResult.OK };
-                var reset = new Button { Text = "Reset", Location = new Point(112, 132), DialogResult = DialogResult.Abort };
-                var cancel = new Button { Text = "Cancel", Location = new Point(194, 132), DialogResult = DialogResult.Cancel };
+                var ok = new Button { Text = "OK", Location = new Point(30, 132) };
+                var reset = new Button { Text = "Reset", Location = new Point(112, 132) };
+                var cancel = new Button { Text = "Cancel", Location = new Point(194, 132) };
+                ok.Click += (sender, e) => close(DialogResult.OK);
+                reset.Click += (sender, e) => close(DialogResult.Abort);
+                cancel.Click += (sender, e) => close(DialogResult.Cancel);
                 Controls.AddRange(new Control[] { ok, reset, cancel });
                 AcceptButton = ok;
                 CancelButton = cancel;
@@ -158,6 +164,12 @@ namespace QUAREVIA.HostStandIn
                         DaysToExpiration = days.HasValue ? (int?)Math.Max(0, (int)days.Value) : null,
                     };
                 }
+            }
+
+            private void close(DialogResult result)
+            {
+                DialogResult = result;
+                Close();
             }
 
             private TextBox addField(string caption, int row, double? value)
