@@ -1102,6 +1102,11 @@ namespace QUAREVIA.Options.OptionWindow.UI
 			{
 				column.AppearanceHeader.Font = _font;
 				column.AppearanceCell.Font = _font;
+				// The child band of a column (its second caption row) is not among the view's root bands.
+				if (column.OwnerBand != null)
+				{
+					column.OwnerBand.AppearanceHeader.Font = _font;
+				}
 			}
 			foreach (GridBand gridBand in _gridView.Bands)
 			{

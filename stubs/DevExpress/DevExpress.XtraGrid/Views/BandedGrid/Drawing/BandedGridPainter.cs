@@ -64,6 +64,8 @@ namespace DevExpress.XtraGrid.Views.BandedGrid.Drawing
                     : alignment == HorzAlignment.Far ? bounds.Right - width : bounds.Left;
                 foreach (var run in runs)
                 {
+                    if (x >= bounds.Right)
+                        break;
                     float y = bounds.Top + (bounds.Height - run.Item2.GetHeight(cache.Graphics)) / 2;
                     appearance.DrawString(cache, run.Item1, Rectangle.Round(new RectangleF(x, y, bounds.Right - x, bounds.Height)), run.Item2, format);
                     x += cache.Graphics.MeasureString(run.Item1, run.Item2, PointF.Empty, format).Width;
