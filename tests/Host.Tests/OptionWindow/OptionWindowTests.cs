@@ -8,6 +8,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using NUnit.Framework;
+using QUAREVIA.Market.UI.Accessories.Preferences;
 using QUAREVIA.HostStandIn;
 
 namespace Host.Tests.OptionWindow
@@ -16,7 +17,7 @@ namespace Host.Tests.OptionWindow
     /// The option window (120 over 033) as the host opens it: with the host's callback, pricing
     /// context holder manager and holder handed in before Initialize, a new window shows the chain of
     /// the stand-in's underlying (EPZ26) from the host's data provider, and its archive brings its
-    /// layout back when it is opened again.
+    /// layout back when it is opened again; its option preferences open in the host.
     /// </summary>
     [TestFixture]
     public class OptionWindowTests
@@ -86,6 +87,19 @@ namespace Host.Tests.OptionWindow
             finally
             {
                 reopened.Close();
+            }
+        }
+
+        [Test]
+        public void OptionPreferences_OpenWithOneFontSizeButtonPerSize()
+        {
+            // What the host's callback opens when the window asks for its option preferences.
+            using (Form preferences = _host.Open("OptionViewPreferencePage"))
+            {
+                FontSizeSelector selector = find<FontSizeSelector>(preferences);
+
+                int sizes = Enum.GetValues(typeof(FontSize)).Cast<FontSize>().Distinct().Count();
+                Assert.AreEqual(sizes, selector.Controls.OfType<RadioButton>().Count());
             }
         }
 
