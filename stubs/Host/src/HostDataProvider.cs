@@ -109,6 +109,12 @@ namespace QUAREVIA.HostStandIn
             ConnectionClass.RegisterProvider(PROVIDER_NAME, answer);
         }
 
+        /// <summary>The host's option engine, which prices the options of the market data.</summary>
+        public HostOptionEngine OptionEngine
+        {
+            get { return _optionEngine; }
+        }
+
         /// <summary>
         /// The host's option pricing contexts: a request with "contextguid 'ID'" prices its options in
         /// the context of that holder (what-if values of its group); null: as the option engine does.
