@@ -23,6 +23,8 @@ modules_enabled = {
 	"presence";
 	"offline";    -- messages to a user who is not logged in wait for the next login
 	"ping";
+	"private";    -- private XML storage: the messenger's preferences (006 PreferencesManager)
+	"vcard";      -- vCards: the names of the messenger's contacts (006 ContactManager)
 	"posix";      -- pid file
 }
 

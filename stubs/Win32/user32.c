@@ -241,10 +241,13 @@ void quarevia_win32_set_window_handler(window_handler_t handler)
 }
 
 /* Moves a window that lies under a hidden (unmapped) window other than the root to the root
-   window, at the same place on the screen. */
+   window, at the same place on the screen. The handle is Mono's client window, whose parent (the
+   form's whole window) may not be mapped yet when Mono has not flushed its requests: the search
+   starts above it. */
 static void put_on_desktop(Window window)
 {
     pthread_mutex_lock(&x_lock);
+    Window start = window;
     Window root, parent, *children;
     unsigned int count;
     XWindowAttributes attributes;
@@ -253,7 +256,7 @@ static void put_on_desktop(Window window)
             x_free(children);
         if (parent == root || parent == 0)
             break;
-        if (x_get_window_attributes(display, parent, &attributes) && attributes.map_state == IsUnmapped) {
+        if (window != start && x_get_window_attributes(display, parent, &attributes) && attributes.map_state == IsUnmapped) {
             int x, y;
             Window child;
             if (x_translate_coordinates(display, window, root, 0, 0, &x, &y, &child)

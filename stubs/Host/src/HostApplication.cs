@@ -38,6 +38,7 @@ using QUAREVIA.Market.UI.ActiveRfq;
 using QUAREVIA.Market.UI.SymbolGroup.COMContract;
 using QUAREVIA.Market.UI.SymbolGroupTS.COMContract;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
+using QUAREVIA.IM.Service.ControllerContract;
 using QUAREVIA.Messaging.Service.ControllerContract;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
@@ -395,6 +396,13 @@ namespace QUAREVIA.HostStandIn
             if (messageCenter != null)
             {
                 return new MessageCenterHostWindow(componentName, (IExtAppController)component, _iniFile, PrivateDirectory, LogDirectory);
+            }
+
+            // The IM controller (057) starts the messenger's process; the host drives it from a window.
+            var messenger = component as IIMController;
+            if (messenger != null)
+            {
+                return new IMHostWindow(componentName, (IExtAppController)component, _iniFile, PrivateDirectory, LogDirectory);
             }
 
             var colorPicker = component as IColorPicker;
