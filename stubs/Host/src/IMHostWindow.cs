@@ -51,7 +51,7 @@ namespace QUAREVIA.HostStandIn
         /// 127.0.0.1:5222), <c>Login</c>, <c>Password</c> (by default the system user without password)
         /// and <c>AccessMode</c> (by default Full) of quarevia.ini).
         /// </summary>
-        internal IMHostWindow(string componentName, IExtAppController controller, HostIniFile iniFile, string configDirectory, string logDirectory)
+        public IMHostWindow(string componentName, IExtAppController controller, HostIniFile iniFile, string configDirectory, string logDirectory)
         {
             _controller = controller;
             _messenger = (IIMController)controller;
