@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
@@ -14,9 +13,6 @@ using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Framework.UI.Controls.WindowFrame;
 using ControllerConstants = QUAREVIA.IM.Service.ControllerContract.Constants;
 using PathTags = QUAREVIA.Framework.Service.ApplicationControllerContract.Constants;
-
-// The messenger tests start the process's components as Main does.
-[assembly: InternalsVisibleTo("Messaging.Tests")]
 
 namespace QUAREVIA.IM.Client
 {

@@ -3,8 +3,9 @@
 // given, then for WAIT seconds prints the chats it receives and saves the files sent to it in
 // FILES. It stands in for whoever chats with the client's users; it is run by Mono's C# shell:
 //   FROM=peer PASSWORD='<its password as stored, see README>' TO=trader TEXT="..." [WAIT=30] [FILES=/tmp] \
-//   csharp -r:bin/Coversant.SoapBox.dll stubs/Prosody/chat.cs < /dev/null
-// Server 127.0.0.1:5222, domain localhost, resource CQGIMClient (SERVER, PORT, DOMAIN, RESOURCE change them).
+//   csharp -r:bin/Coversant.SoapBox.dll -r:bin/QUAREVIA.IM.Service.ControllerContract.dll stubs/Prosody/chat.cs < /dev/null
+// Server 127.0.0.1:5222, domain localhost, the messenger's resource (047 Constants.IM_RESOURCE_NAME);
+// SERVER, PORT, DOMAIN, RESOURCE change them.
 
 using System.IO;
 using System.Net;
@@ -22,7 +23,7 @@ var options = new ConnectionOptions
     XMPPDomain = Setting("DOMAIN", "localhost"),
     EndPoint = new IPEndPoint(IPAddress.Parse(Setting("SERVER", "127.0.0.1")), int.Parse(Setting("PORT", "5222")))
 };
-var resource = Setting("RESOURCE", "CQGIMClient");
+var resource = Setting("RESOURCE", QUAREVIA.IM.Service.ControllerContract.Constants.IM_RESOURCE_NAME);
 var folder = Setting("FILES", Path.GetTempPath());
 var user = Session.Login(Setting("FROM", "peer"), Setting("PASSWORD", "peer"), resource, false, options);
 user.AddHandler(typeof(ChatMessagePacket), new PacketFactory.PacketReceivedDelegate(packet =>

@@ -58,13 +58,13 @@ namespace Messaging.Tests.IM
 
                         // With full access the messenger takes every chat; it confirms the one that arrives.
                         peer.WaitForStanza(s => isRequest(s, typeof(GetDelayedMessagesRequest)));
-                        peer.WriteRaw("<message type='chat' from='bob@localhost/CQGIMClient' to='trader@localhost/CQGIMClient' id='c1'><body>Fill on 42?</body></message>");
+                        peer.WriteRaw(string.Format("<message type='chat' from='bob@localhost/{0}' to='trader@localhost/{0}' id='c1'><body>Fill on 42?</body></message>", Constants.IM_RESOURCE_NAME));
                         peer.WaitForStanza(s => isRequest(s, typeof(RemoveMessageFromCacheRequest)));
                         using (ExecutionContext.SuppressFlow())
                             host.PushMessage("Filled at 101.5");
 
                         XmlElement pushed = peer.WaitForStanza(s => s.LocalName == "message" && s["body"] != null);
-                        Assert.AreEqual("bob@localhost/CQGIMClient", pushed.GetAttribute("to"));
+                        Assert.AreEqual("bob@localhost/" + Constants.IM_RESOURCE_NAME, pushed.GetAttribute("to"));
                         Assert.AreEqual("Filled at 101.5", pushed["body"].InnerText);
                     }
                     finally
