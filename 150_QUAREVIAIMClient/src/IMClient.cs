@@ -55,14 +55,6 @@ namespace QUAREVIA.IM.Client
 		}
 
 		/// <summary>
-		/// The user of the conversation, or null before any chat arrived.
-		/// </summary>
-		public string Conversation
-		{
-			get { return _conversation; }
-		}
-
-		/// <summary>
 		/// Takes the components of the started component manager; the local preferences are kept in
 		/// <paramref name="configDirectory"/>. Runs on the UI thread.
 		/// </summary>
