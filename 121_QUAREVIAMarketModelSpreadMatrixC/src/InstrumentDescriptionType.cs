@@ -20,7 +20,6 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         SpreadExpression,
         DotNetSpreadExpression,
         ShortCalendarSpreadDescription,
-        ExpressionDisplayWithStrategyName,
         Custom,
         Breadcrumb,
         Best,
@@ -29,6 +28,10 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         Native,
         NativeSpread = NativeSpreadName,
         NativeSuffix = NativeSpreadNameSuffix,
-        MixedDescription = MixedSyntheticSpreadFormula
+        MixedDescription = MixedSyntheticSpreadFormula,
+        /// <summary>
+        /// A spread cell's name (133's nugget factory): the native strategy name, else the spread formula.
+        /// </summary>
+        ExpressionDisplayWithStrategyName = NativeOrSpreadFormula
     }
 }

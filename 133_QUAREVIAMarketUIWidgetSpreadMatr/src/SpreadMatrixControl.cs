@@ -104,6 +104,14 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
         }
 
         /// <summary>
+        /// Shows the model the spread resolver built for the window's expression.
+        /// </summary>
+        public void ShowModel(ISpreadMatrixModel model)
+        {
+            setModel(model, ModelChangeReason.Other);
+        }
+
+        /// <summary>
         /// Draws the current view onto the given surface.
         /// </summary>
         public void Draw(PaintEventArgs e)

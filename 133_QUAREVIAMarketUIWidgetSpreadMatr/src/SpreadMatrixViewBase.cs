@@ -1632,7 +1632,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 
     protected void InvalidateSelectedCells()
     {
-      foreach (var cellCoordinates in CellStorage.SelectedCellCoordinates)
+      foreach (var cellCoordinates in SelectedCells)
       {
         InvalidateSelectedCell(cellCoordinates);
       }

@@ -41,8 +41,9 @@ namespace SpreadMatrixLib
         eCtFutures = 0,
         eCtOptionOnFutures,
         eCtOptionOnPhysical,
-        contTypeFuture,
-        contTypePit,
+        /// <summary>A futures leg: the same value as <see cref="eCtFutures"/>, both name the leg's one field.</summary>
+        contTypeFuture = eCtFutures,
+        contTypePit = eCtOptionOnPhysical + 2,
         contTypeSpot
     }
 

@@ -24,6 +24,9 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.InstrumentDescription
             switch (node)
             {
                 case SNCNode.Contract:
+                // The native strategy symbol, as the spread matrix names a native spread.
+                case SNCNode.SncWithDollarsAndCoins:
+                case SNCNode.FullSncWithDollarsAndCoins:
                     StringBuilder buffer = appendStrategyCommodity(new StringBuilder());
                     return appendNearestMonthSuffix(buffer).ToString();
                 case SNCNode.Month:

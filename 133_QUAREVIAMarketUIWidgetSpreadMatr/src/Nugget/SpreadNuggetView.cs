@@ -31,6 +31,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
         {
             try
             {
+                // The data and metadata changed since the last paint are taken first.
+                _nugget.Update();
                 Layout.PaintSpreadNugget(g, _nugget, flags);
             }
             catch (System.Exception ex)

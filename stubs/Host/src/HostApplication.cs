@@ -249,7 +249,7 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IComponentsFactory), new HostComponentsFactory(_orderManager, _marketData,
                 Path.Combine(LogDirectory, TRADING_LOG_FILE_NAME), _iniFile.GetValue(HOST_SECTION, "RtdServerProgId", "OBVONIA.RTD")));
             _expressionResolutionManager = new HostExpressionResolutionManager(_marketData, _applicationThread);
-            ComponentManagerAx.RegisterExternalComponent(typeof(IExpressionResolutionManager), _expressionResolutionManager);
+            ComponentManagerAx.RegisterExternalComponent(typeof(IExpressionResolutionManager), new HostSpreadExpressionResolution(_expressionResolutionManager, _marketData));
             ComponentManagerAx.RegisterExternalComponent(typeof(IEnablementProvider), new HostEnablementProvider(Path.Combine(ConfigDirectory, CDP_DATA_FILE_NAME)));
             ComponentManagerAx.RegisterExternalComponent(typeof(IMetricReporter), new HostMetricReporter(Path.Combine(LogDirectory, METRICS_FILE_NAME)));
             ComponentManagerAx.RegisterExternalComponent(typeof(ITimeZoneManager), new HostTimeZoneManager(_iniFile));
@@ -390,6 +390,12 @@ namespace QUAREVIA.HostStandIn
                 return new ColorPickerHostWindow(componentName, colorPicker);
             }
 
+            Form spreadMatrix = openSpreadMatrix(componentName, component);
+            if (spreadMatrix != null)
+            {
+                return spreadMatrix;
+            }
+
             return component is IComponentAxBase ? openWindow(componentName, component) : hostComponent(componentName, component);
         }
 
@@ -439,6 +445,17 @@ namespace QUAREVIA.HostStandIn
                 QUAREVIAApplicationClass.RegisterRunningApplication(null);
                 _automationApplication = null;
             }
+        }
+
+        /// <summary>
+        /// The host's spread matrix window of a spread matrix's .NET side: the host's controller
+        /// over its market data and order manager, and the expression of
+        /// <c>[HostStandIn] SpreadMatrixExpression</c> (EP); null for another component.
+        /// </summary>
+        private Form openSpreadMatrix(string componentName, object component)
+        {
+            return SpreadMatrixHostWindow.Open(componentName, component, new HostSpreadMatrixController(_marketData, _orderManager, _tradingContextManager, _applicationThread),
+                _tradingContextManager, _orderManager, _iniFile.GetValue(HOST_SECTION, "SpreadMatrixExpression", "EP"));
         }
 
         /// <summary>
