@@ -93,6 +93,15 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             ((ISpreadResolver)_resolver).Resolve(expression, onResolved);
         }
 
+        /// <summary>
+        /// The host's trading mode button: switches the matrix's trading mode (its trading toolbar
+        /// and the cells' order buttons) on or off.
+        /// </summary>
+        public void SwitchTradingMode()
+        {
+            ((ISpreadMatrix)_spreadMatrix).SwitchTradingMode();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)

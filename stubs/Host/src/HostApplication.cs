@@ -454,7 +454,7 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         private Form openSpreadMatrix(string componentName, object component)
         {
-            return SpreadMatrixHostWindow.Open(componentName, component, new HostSpreadMatrixController(_marketData, _orderManager, _tradingContextManager, _applicationThread),
+            return SpreadMatrixHostWindow.Open(componentName, component, () => new HostSpreadMatrixController(_marketData, _orderManager, _tradingContextManager, _applicationThread),
                 _tradingContextManager, _orderManager, _iniFile.GetValue(HOST_SECTION, "SpreadMatrixExpression", "EP"));
         }
 

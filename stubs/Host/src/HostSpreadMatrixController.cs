@@ -70,6 +70,9 @@ namespace QUAREVIA.HostStandIn
         /// <summary>Raised with each request the host's window lists: orders, views, messages.</summary>
         public event EventHandler<DataEventArgs<string>> Requested;
 
+        /// <summary>Raised with each view the spread matrix asks the host to open.</summary>
+        public event EventHandler<HostLaunchViewEventArgs> ViewLaunched;
+
         #region ISpreadMatrixController
 
         public IMCQuoteProvider CreateMCQuoteProvider { get { return this; } }
@@ -161,10 +164,14 @@ namespace QUAREVIA.HostStandIn
             leastLiquidLeg = byVolume.Last();
         }
 
-        /// <summary>The host opens the view of the symbol; the stand-in lists the request.</summary>
+        /// <summary>
+        /// The host opens its view of the symbol (its window, through <see cref="ViewLaunched"/>);
+        /// the request is listed.
+        /// </summary>
         public void LaunchView(ELaunchViewType viewType, string symbol, double price, bool isBid)
         {
             show("LaunchView {0} {1} {2} {3}", viewType, symbol, price, isBid ? "bid" : "ask");
+            EventsHelper.SafeInvoke(ViewLaunched, this, new HostLaunchViewEventArgs(viewType, symbol, price, isBid));
         }
 
         /// <summary>The host's message log; the stand-in lists the message.</summary>
@@ -762,6 +769,26 @@ namespace QUAREVIA.HostStandIn
                 isFormulaAvailable = false;
             }
         }
+    }
+
+    /// <summary>A view the spread matrix asks the host to open: its type, symbol, price (or none) and side.</summary>
+    public sealed class HostLaunchViewEventArgs : EventArgs
+    {
+        /// <summary>The price the spread matrix gives when it names none.</summary>
+        public const double PRICE_NOT_SPECIFIED = -2147483648.0;
+
+        public HostLaunchViewEventArgs(ELaunchViewType viewType, string symbol, double price, bool isBid)
+        {
+            ViewType = viewType;
+            Symbol = symbol;
+            Price = price;
+            IsBid = isBid;
+        }
+
+        public ELaunchViewType ViewType { get; private set; }
+        public string Symbol { get; private set; }
+        public double Price { get; private set; }
+        public bool IsBid { get; private set; }
     }
 
     /// <summary>One leg of a contract or spread: the host's future and its signed ratio; for a leg still to place, its order.</summary>

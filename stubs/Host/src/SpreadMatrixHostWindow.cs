@@ -22,8 +22,10 @@ using SpreadMatrixAxControl = SpreadMatrixWrapper::QUAREVIA.Application.IC.Sprea
 namespace QUAREVIA.HostStandIn
 {
     /// <summary>
-    /// The host's spread matrix window: the spread matrix control of the expression, and under it
-    /// the requests of its controller (orders, views, messages) and the host's orders with their state.
+    /// The host's spread matrix window: its Trade button (the matrix's trading mode), the spread
+    /// matrix control of the expression, and under it the requests of its controller (orders,
+    /// views, messages) and the host's orders with their state; its trading view of a contract is
+    /// its order ticket.
     /// </summary>
     public sealed class SpreadMatrixHostWindow : Form
     {
@@ -33,6 +35,7 @@ namespace QUAREVIA.HostStandIn
         private readonly ListBox _requests = new ListBox { Dock = DockStyle.Bottom, Height = 90, IntegralHeight = false };
         private readonly ListBox _orders = new ListBox { Dock = DockStyle.Bottom, Height = 90, IntegralHeight = false };
         private readonly Timer _ordersTimer = new Timer { Interval = 500 };
+        private readonly CheckBox _trade = new CheckBox { Text = "Trade", Dock = DockStyle.Top, Appearance = Appearance.Button, Height = 24 };
 
         /// <summary>
         /// Hands the created spread matrix its trading context and the controller, and has it show
@@ -51,8 +54,11 @@ namespace QUAREVIA.HostStandIn
             Controls.Add(_spreadMatrix);
             Controls.Add(_requests);
             Controls.Add(_orders);
+            Controls.Add(_trade);
+            _trade.CheckedChanged += (sender, e) => _spreadMatrix.SwitchTradingMode();
 
             _controller.Requested += onRequested;
+            _controller.ViewLaunched += onViewLaunched;
             _spreadMatrix.SetTradingContextManager(tradingContext);
             _spreadMatrix.InitializeFactory(_controller);
             _spreadMatrix.ShowSpreadExpression(expression);
@@ -62,20 +68,15 @@ namespace QUAREVIA.HostStandIn
         }
 
         /// <summary>
-        /// The window of a created spread matrix's .NET side, with the controller and the
-        /// expression; null (the controller disposed) for another component.
+        /// The window of a created spread matrix's .NET side with a controller the host creates
+        /// for it and the expression; null for another component.
         /// </summary>
-        public static SpreadMatrixHostWindow Open(string componentName, object component, HostSpreadMatrixController controller,
+        public static SpreadMatrixHostWindow Open(string componentName, object component, Func<HostSpreadMatrixController> createController,
             HostTradingContextManager tradingContext, HostOrderManager orderManager, string expression)
         {
             var spreadMatrix = component as SpreadMatrixAxControl;
-            if (spreadMatrix == null)
-            {
-                controller.Dispose();
-                return null;
-            }
-
-            return new SpreadMatrixHostWindow(componentName, spreadMatrix, controller, tradingContext, orderManager, expression);
+            return spreadMatrix == null ? null
+                : new SpreadMatrixHostWindow(componentName, spreadMatrix, createController(), tradingContext, orderManager, expression);
         }
 
         /// <summary>The spread matrix's .NET side.</summary>
@@ -90,6 +91,7 @@ namespace QUAREVIA.HostStandIn
             {
                 _ordersTimer.Dispose();
                 _controller.Requested -= onRequested;
+                _controller.ViewLaunched -= onViewLaunched;
                 _spreadMatrix.Dispose();
                 _controller.Dispose();
             }
@@ -101,6 +103,15 @@ namespace QUAREVIA.HostStandIn
         {
             _requests.Items.Add(e.Data);
             _requests.TopIndex = _requests.Items.Count - 1;
+        }
+
+        /// <summary>The host's trading view of a contract or spread is its order ticket.</summary>
+        private void onViewLaunched(object sender, HostLaunchViewEventArgs e)
+        {
+            if (e.ViewType == SpreadMatrixLib.ELaunchViewType.VT_TRADING)
+            {
+                new HostOrderTicketWindow(_controller, e.Symbol, e.Price).Show(this);
+            }
         }
 
         /// <summary>The host's orders, newest first: id, side, size, symbol, price, state and fills.</summary>
