@@ -104,7 +104,10 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing)
+            // The control's views let go of the model's quotes before the model and the
+            // consumers of the controller are released.
+            base.Dispose(disposing);
+            if (disposing && _spreadMatrix != null)
             {
                 if (_model != null)
                 {
@@ -114,8 +117,6 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 _resolver.Dispose();
                 _factory.ReleaseFactory();
             }
-
-            base.Dispose(disposing);
         }
 
         void IReceiver<IOrderGraphics>.InjectObject(IOrderGraphics obj)

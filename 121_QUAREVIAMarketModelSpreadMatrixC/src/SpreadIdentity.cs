@@ -82,7 +82,13 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         /// <returns>A 32-bit signed integer that is the hash code for this instance.</returns>
         public override int GetHashCode()
         {
-            return HashCodeUtility.hash(HashCodeUtility.SEED, (object)_legs);
+            // Folds the legs, which Equals compares, so equal identities find each other.
+            int hash = HashCodeUtility.SEED;
+            foreach (IContractInfo leg in _legs)
+            {
+                hash = HashCodeUtility.hash(hash, leg);
+            }
+            return hash;
         }
 
         /// <summary>

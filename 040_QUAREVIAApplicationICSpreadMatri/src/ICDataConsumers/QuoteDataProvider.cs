@@ -370,7 +370,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers
 				askPair.ApplyPair(ask.price, ask.combinedDOM, ask.explicitDOM, ask.impliedDOM);
 			}
 
-			QuoteData data = new QuoteData(askPair, bidPair);
+			QuoteData data = new QuoteData(bidPair, askPair);
 			if (level == ETickFilter.tfTradedVolume)
 				data.ApplyTradedVolume(quoteProps.totalTradedVolume);
 
