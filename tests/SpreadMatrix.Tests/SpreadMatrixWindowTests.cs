@@ -19,16 +19,9 @@ namespace SpreadMatrix.Tests
         [Test]
         public void WindowShowsTheCalendarSpreadsOfTheSymbol()
         {
-            // Windows-only calls (Win32.GetKeyState on focus) have no entry point under Mono; any
-            // other exception raised while the window runs fails the test.
+            // Any exception raised while the window runs fails the test.
             var errors = new System.Collections.Generic.List<Exception>();
-            ThreadExceptionEventHandler onError = (sender, e) =>
-            {
-                if (!(e.Exception is EntryPointNotFoundException))
-                {
-                    errors.Add(e.Exception);
-                }
-            };
+            ThreadExceptionEventHandler onError = (sender, e) => errors.Add(e.Exception);
             Application.ThreadException += onError;
             ISpreadMatrixModel model = MockSpreadResolver.CreateSampleModel(SpreadMatrixViewType.Table);
             using (var form = new Form { Text = "Spread Matrix", ClientSize = new Size(640, 420), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) })
