@@ -31,7 +31,8 @@ namespace Win32Start
         private static extern void quarevia_win32_set_window_handler(Handler handler);
 
         /// <summary>
-        /// Registers the calls with libquarevia_win32.so; runs in the program's domain.
+        /// Registers the calls with libquarevia_win32.so; runs in the program's domain (called by
+        /// Win32Start, or by libquarevia_win32.so in a program not started through it).
         /// </summary>
         public static void Install()
         {

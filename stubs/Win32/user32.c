@@ -2,14 +2,18 @@
  * Stand-in for the user32 window calls of the toasts (001) and the message center (043), for
  * running them under Mono on Linux, where Windows has no API:
  * - Window properties (SetProp, GetProp, RemoveProp): kept in the shared folder of win32.c, one file
- *   per window and name holding the owner process and the value, so that other processes read them.
+ *   per window and name holding the owner process and the value, so that other processes read them;
+ *   a window handle is an X window of one display (on Windows, of one desktop), so each display
+ *   has its own folder there.
  * - FindWindowEx(NULL, after, NULL, NULL): the top-level windows that carry properties, in the order
  *   of their handles.
  * - GetWindowInfo: the window's rectangle on the screen, from the X server (a window handle of
  *   Mono's Windows Forms is its X window); libX11 is loaded when first needed.
  * - ShowWindow, ShowWindowAsync, AnimateWindow, IsIconic: run by the window's own process through
  *   the handler that Win32Start registers (quarevia_win32_set_window_handler), which shows, hides,
- *   restores or minimizes the form as Windows Forms does; without one they do nothing. A shown
+ *   restores or minimizes the form as Windows Forms does. In a program not started through
+ *   Win32Start (a test runner), the first such call loads Win32Start.exe from the library's folder
+ *   into the caller's domain and registers its handler there; without one they do nothing. A shown
  *   top-level window with the child style (a toast) is on the desktop, as on Windows: Mono keeps such
  *   a window under a hidden window of its own, so it is moved to the root window where it is.
  * - SetForegroundWindow raises the window on the X server and records it as the foreground window,
@@ -28,6 +32,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/stat.h>
 #include <unistd.h>
 
 #define SW_HIDE 0
@@ -114,9 +119,24 @@ static Window top_level(Window window)
     return window;
 }
 
+/* The folder of the window files of this process's X display. */
+static const char *display_dir(void)
+{
+    static char dir[256];
+    if (!dir[0]) {
+        const char *name = getenv("DISPLAY");
+        int n = snprintf(dir, sizeof dir, "%s/display-", quarevia_win32_shared_dir());
+        for (const char *p = name ? name : ""; *p && n + 1 < (int)sizeof dir; p++)
+            dir[n++] = *p == '/' ? '_' : *p;
+        dir[n] = 0;
+        mkdir(dir, 0700);
+    }
+    return dir;
+}
+
 static void prop_path(intptr_t hwnd, const char *name, char *path, size_t size)
 {
-    int n = snprintf(path, size, "%s/prop-%llx-", quarevia_win32_shared_dir(), (long long)hwnd);
+    int n = snprintf(path, size, "%s/prop-%llx-", display_dir(), (long long)hwnd);
     for (const unsigned char *p = (const unsigned char *)name; *p && (size_t)n + 3 < size; p++)
         n += snprintf(path + n, size - (size_t)n, "%02x", *p);
 }
@@ -183,7 +203,7 @@ intptr_t FindWindowEx(intptr_t parent, intptr_t after, const void *class_name, c
     /* Only the enumeration of all top-level windows is known: the windows with properties. */
     if (parent || class_name || title)
         return 0;
-    DIR *dir = opendir(quarevia_win32_shared_dir());
+    DIR *dir = opendir(display_dir());
     if (!dir)
         return 0;
     unsigned long long next = 0;
@@ -195,7 +215,7 @@ intptr_t FindWindowEx(intptr_t parent, intptr_t after, const void *class_name, c
         if (sscanf(entry->d_name, "prop-%llx-", &hwnd) != 1 || hwnd <= (unsigned long long)after
             || (next && hwnd >= next))
             continue;
-        snprintf(path, sizeof path, "%s/%s", quarevia_win32_shared_dir(), entry->d_name);
+        snprintf(path, sizeof path, "%s/%s", display_dir(), entry->d_name);
         if (read_prop(path, &value) == 0)
             next = hwnd;
     }
@@ -240,6 +260,35 @@ void quarevia_win32_set_window_handler(window_handler_t handler)
     window_handler = handler;
 }
 
+/* The window handler; when none is registered, registers that of Win32Start.exe (WindowCalls.Install)
+   in the calling domain through Mono's embedding API, once. */
+static window_handler_t handler(void)
+{
+    static int tried;
+    Dl_info info;
+    char path[4096];
+    if (window_handler || tried++ || !dladdr((void *)handler, &info) || !info.dli_fname)
+        return window_handler;
+    void *(*domain_get)(void) = (void *(*)(void))dlsym(RTLD_DEFAULT, "mono_domain_get");
+    void *(*assembly_open)(void *, const char *) = (void *(*)(void *, const char *))dlsym(RTLD_DEFAULT, "mono_domain_assembly_open");
+    void *(*get_image)(void *) = (void *(*)(void *))dlsym(RTLD_DEFAULT, "mono_assembly_get_image");
+    void *(*class_from_name)(void *, const char *, const char *) = (void *(*)(void *, const char *, const char *))dlsym(RTLD_DEFAULT, "mono_class_from_name");
+    void *(*method_from_name)(void *, const char *, int) = (void *(*)(void *, const char *, int))dlsym(RTLD_DEFAULT, "mono_class_get_method_from_name");
+    void *(*runtime_invoke)(void *, void *, void **, void **) = (void *(*)(void *, void *, void **, void **))dlsym(RTLD_DEFAULT, "mono_runtime_invoke");
+    snprintf(path, sizeof path, "%s", info.dli_fname);
+    char *slash = strrchr(path, '/');
+    if (!domain_get || !assembly_open || !get_image || !class_from_name || !method_from_name || !runtime_invoke || !slash)
+        return NULL;
+    snprintf(slash + 1, sizeof path - (size_t)(slash + 1 - path), "Win32Start.exe");
+    void *assembly = access(path, R_OK) == 0 ? assembly_open(domain_get(), path) : NULL;
+    void *klass = assembly ? class_from_name(get_image(assembly), "Win32Start", "WindowCalls") : NULL;
+    void *install = klass ? method_from_name(klass, "Install", 0) : NULL;
+    void *exception = NULL;
+    if (install)
+        runtime_invoke(install, NULL, NULL, &exception);
+    return window_handler;
+}
+
 /* Moves a window that lies under a hidden (unmapped) window other than the root to the root
    window, at the same place on the screen. */
 static void put_on_desktop(Window window)
@@ -270,7 +319,7 @@ static void put_on_desktop(Window window)
 
 int ShowWindow(intptr_t hwnd, int command)
 {
-    if (!window_handler)
+    if (!handler())
         return 0;
     int was_visible = window_handler(hwnd, WINDOW_SHOW, command);
     if (command != SW_HIDE)
@@ -291,12 +340,12 @@ int AnimateWindow(intptr_t hwnd, int milliseconds, uint32_t flags)
 
 int IsIconic(intptr_t hwnd)
 {
-    return window_handler ? window_handler(hwnd, WINDOW_IS_ICONIC, 0) : 0;
+    return handler() ? window_handler(hwnd, WINDOW_IS_ICONIC, 0) : 0;
 }
 
 static void foreground_path(char *path, size_t size)
 {
-    snprintf(path, size, "%s/foreground", quarevia_win32_shared_dir());
+    snprintf(path, size, "%s/foreground", display_dir());
 }
 
 int SetForegroundWindow(intptr_t hwnd)
