@@ -48,8 +48,14 @@ namespace Messaging.Tests.MessageCenter
                         host.SendNotice(MessagePriority.Urgent, "Data server", "Connection lost.");
                     }
 
-                    for (int i = 0; i < 600 && statistics.Count == 0; i++)
+                    // The centre may report its empty list before the notice: wait for the report of the notice.
+                    for (int i = 0; i < 600; i++)
+                    {
+                        lock (statistics)
+                            if (statistics.Count > 0 && statistics[statistics.Count - 1].UrgentUnreadCount == 1)
+                                break;
                         Thread.Sleep(100);
+                    }
 
                     Assert.AreNotEqual(0u, ((IExtAppController)controller).GetProcessId(), "the message center runs");
                     lock (statistics)
