@@ -166,10 +166,10 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI
         /// </summary>
         public void Synchronize()
         {
-            _layoutView.Refresh();
+            _layoutView.RefreshData();
 
-            // The order matters. The view is refreshed first so RowCount and handle mapping match
-            // the data. New maps are then built reusing existing objects. Old entries that do not
+            // The order matters. The view re-reads the rows first so RowCount and handle mapping
+            // match the data (the rows list is a plain list that tells no change). New maps are then built reusing existing objects. Old entries that do not
             // appear in the new map with the same key and object are detached and disposed.
             var oldButtonsMap = _buyButtonsMap;
             _buyButtonsMap = createOrUpdateButtons(oldButtonsMap, ButtonType.Buy);
@@ -2105,7 +2105,14 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI
                 return;
             }
 
+            // A card that gets the focus as the rows are re-read has no buttons yet; they are
+            // created with their enablement in Synchronize.
             var rowIndex = _layoutView.GetDataSourceRowIndex(rowHandle);
+            if (!_buyButtonsMap.ContainsKey(rowIndex) || !_sellButtonsMap.ContainsKey(rowIndex) || !_orderSizePanelsMap.ContainsKey(rowIndex))
+            {
+                return;
+            }
+
             var isTradingAllowedForCard = isTradingAllowed(rowHandle);
             _buyButtonsMap[rowIndex].SetIsEnabled(isTradingAllowedForCard);
             _sellButtonsMap[rowIndex].SetIsEnabled(isTradingAllowedForCard);

@@ -39,8 +39,12 @@ using QUAREVIA.Market.UI.SymbolGroupTS.COMContract;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.SymbolSearch.OBVONIA.ApplicationWrapperContract;
+using QUAREVIA.Trading.AlgoOrderMonitor.OBVONIA.ApplicationWrapperContract;
+using QUAREVIA.Trading.FxQuoteboard.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Trading.Parameters.COMInterop;
 using QUAREVIA.Trading.UI.KeyboardShortcuts;
+using QUAREVIA.Trading.UI.LegacyTradingControlsContract.AccountSelectorControl;
+using QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton;
 
 namespace QUAREVIA.HostStandIn
 {
@@ -246,7 +250,8 @@ namespace QUAREVIA.HostStandIn
 
             // The host's order manager behind the ORILib providers, the components it creates for
             // the .NET side, its expression resolution over its market data, its enablements,
-            // usage metrics, display time zone, the user's portfolios and the trading context.
+            // usage metrics, display time zone, the user's portfolios, the FX quoteboard's buy/sell
+            // buttons, the account selector and the trading context.
             _orderManager = new HostOrderManager(Path.Combine(ConfigDirectory, ORDER_MANAGER_FILE_NAME), _marketData, _applicationThread);
             ComponentManagerAx.RegisterExternalComponent(typeof(IOptProviderAccessor), _orderManager);
             ComponentManagerAx.RegisterExternalComponent(typeof(IComponentsFactory), new HostComponentsFactory(_orderManager, _marketData,
@@ -257,6 +262,8 @@ namespace QUAREVIA.HostStandIn
             ComponentManagerAx.RegisterExternalComponent(typeof(IMetricReporter), new HostMetricReporter(Path.Combine(LogDirectory, METRICS_FILE_NAME)));
             ComponentManagerAx.RegisterExternalComponent(typeof(ITimeZoneManager), new HostTimeZoneManager(_iniFile));
             ComponentManagerAx.RegisterExternalComponent(typeof(IPortfolioManager), new HostPortfolioManager(Path.Combine(PrivateDirectory, PORTFOLIOS_FILE_NAME)));
+            ComponentManagerAx.RegisterExternalComponent(typeof(IBuySellButtonFactory), new HostBuySellButtonFactory());
+            ComponentManagerAx.RegisterExternalComponent(typeof(IAccountSelectorFactory), new HostAccountSelectorFactory(_orderManager));
             _tradingContextManager = new HostTradingContextManager(int.Parse(_iniFile.GetValue(HOST_SECTION, "TradingAccount", "0")));
 
             var componentManager = new ComponentManagerAx();
@@ -525,7 +532,14 @@ namespace QUAREVIA.HostStandIn
                 return new PortfolioMonitorHostSide(portfolioMonitor, monitorLayout);
             }
 
-            return null;
+            var fxQuoteboard = component as IFxQuoteboardAx;
+            if (fxQuoteboard != null)
+            {
+                return new FxQuoteboardHostSide(fxQuoteboard);
+            }
+
+            var algoOrderMonitor = component as IAlgoOrderMonitorAx;
+            return algoOrderMonitor == null ? null : new AlgoOrderMonitorHostSide(algoOrderMonitor);
         }
 
         /// <summary>

@@ -102,6 +102,7 @@ namespace QUAREVIA.HostStandIn
                     case "High": return instrument.High;
                     case "Low": return instrument.Low;
                     case "Volume": return instrument.Volume;
+                    case "SessionClosed": return false;
                     default: return null;
                 }
             }
