@@ -49,7 +49,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// <summary>Position less (128 ContractRootSettingsObserver).</summary>
         PositionLess,
 
-        /// <summary>Position (128 ContractRootSettingsObserver).</summary>
-        Position,
+        /// <summary>Same as Net: a contract root's net position tracking (128 ContractRootSettingsObserver).</summary>
+        Position = Net,
     }
 }

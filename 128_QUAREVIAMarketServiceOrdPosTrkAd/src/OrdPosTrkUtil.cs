@@ -202,6 +202,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			switch (orderType)
 			{
 				case OrderType.None:
+				case OrderType.Unknown:
 					return eOMOrderType.eOM_None;
 				case OrderType.Market:
 					return eOMOrderType.eOM_Market;
@@ -236,6 +237,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			switch (aggressiveFlag)
 			{
 				case AggressiveFlag.Unknown:
+				case AggressiveFlag.NotSet:
 					return eOMAggressiveFlag.eOM_AF_Unknown;
 				case AggressiveFlag.Yes:
 					return eOMAggressiveFlag.eOM_AF_Yes;
@@ -268,10 +270,13 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			switch (orderSpeculationType)
 			{
 				case OrderSpeculationType.None:
+				case OrderSpeculationType.Regular:
+				case OrderSpeculationType.Unset:
 					return eOMSpeculationType.eOM_ST_None;
 				case OrderSpeculationType.Speculative:
 					return eOMSpeculationType.eOM_ST_Speculative;
 				case OrderSpeculationType.Hedging:
+				case OrderSpeculationType.NonSpeculativeHedge:
 					return eOMSpeculationType.eOM_ST_Hedging;
 				case OrderSpeculationType.Arbitrage:
 					return eOMSpeculationType.eOM_ST_Arbitrage;
@@ -335,6 +340,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			switch (orderFillEffect)
 			{
 				case OrderFillEffect.Unknown:
+				case OrderFillEffect.Unset:
 					return eOMPositionAction.eOM_PA_Unknown;
 				case OrderFillEffect.Open:
 				case OrderFillEffect.Expansion:
@@ -722,6 +728,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			switch (orderPlacementInterfaceId)
 			{
 				case OrderPlacementInterfaceId.None:
+				case OrderPlacementInterfaceId.Unknown:
 					return PlaceOrderInterfaceType.Unknown;
 				case OrderPlacementInterfaceId.SOI:
 					return PlaceOrderInterfaceType.SOI;

@@ -395,11 +395,22 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
             OrderDurationAndFillPolicy orderDurationAndFillPolicy,
             OrderParameters orderParameters)
         {
+            eOMDuration duration;
+            try
+            {
+                duration = OrdPosTrkUtil.Convert(orderDurationAndFillPolicy.Duration);
+            }
+            catch (OrdPosTrkException)
+            {
+                // A duration that the order library has no value for is not allowed.
+                return false;
+            }
+
             try
             {
                 return _ordPosTrkUtils.IsDurationAndFillPolicyAllowedForOrder(
                     contract, accountId.GatewayAccountId,
-                    OrdPosTrkUtil.Convert(orderDurationAndFillPolicy.Duration),
+                    duration,
                     orderDurationAndFillPolicy.IsNativeIceberg,
                     (DotNetComponentsLib.eOMOrderType) OrdPosTrkUtil.Convert(orderParameters.OrderType), (int) orderParameters.ExecuteInstructions);
             }

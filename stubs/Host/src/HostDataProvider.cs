@@ -35,7 +35,7 @@ namespace QUAREVIA.HostStandIn
     /// A request that says "Notify" gets each later change of its rows as the quotes move. Any other
     /// request, an unknown label, symbol or commodity ends in an error.
     /// </summary>
-    public sealed class HostDataProvider : IDisposable
+    public sealed partial class HostDataProvider : IDisposable
     {
         /// <summary>The name the CDP client opens its connection with.</summary>
         public const string PROVIDER_NAME = "QUAREVIAOleDBProvider.QUAREVIAOleDBProvider";
@@ -141,6 +141,14 @@ namespace QUAREVIA.HostStandIn
             if (current.Success)
             {
                 return answerCurrent(commandText, current.Groups[1].Value, current.Groups[2].Value, current.Groups[3].Value, recordset);
+            }
+
+            Match scale = ScaleInfoRequest.Match(commandText);
+            Match tickSize = TickSizeInfoRequest.Match(commandText);
+            if (scale.Success || tickSize.Success)
+            {
+                return scale.Success ? answerScaleInfo(commandText, scale.Groups[1].Value, scale.Groups[2].Value, scale.Groups[3].Value, recordset)
+                    : answerTickSizeInfo(commandText, tickSize.Groups[1].Value, tickSize.Groups[2].Value, recordset);
             }
 
             Match group = InstrumentsGroupRequest.Match(commandText);

@@ -35,6 +35,7 @@ namespace QUAREVIA.HostStandIn
         private const string CONTRACT_ROOTS_SECTION = "ContractRoots";
         private const string TCA_METRICS_SECTION = "TcaMetrics";
         private const string TRADING_PREFERENCES_SECTION = "TradingPreferences";
+        private const string ORDERS_SECTION = "Orders";
 
         private readonly IniFile _data;
         private readonly HostMarketData _marketData;
@@ -95,6 +96,22 @@ namespace QUAREVIA.HostStandIn
             if (_marketData != null)
             {
                 _marketData.QuotesChanged += onQuotesChanged;
+            }
+
+            // The orders the user placed before the start (the algo orders among them) are worked as placed now.
+            foreach (KeyValuePair<string, string> entry in _data.GetKeysAndValues(ORDERS_SECTION))
+            {
+                string[] f = entry.Value.Split(',');
+                HostAccount account = findAccount(int.Parse(f[0].Trim(), CultureInfo.InvariantCulture));
+                string price = f[4].Trim();
+                HostOrderObjects.PlaceOrder order = price.Length == 0 ? (HostOrderObjects.PlaceOrder)new HostOrderObjects.PlaceMarketOrder()
+                    : new HostOrderObjects.PlaceLimitOrder { limitprice = double.Parse(price, CultureInfo.InvariantCulture) };
+                order.Account = account == null ? null : account.ToOmAccount();
+                order.side = (eOMOrderSide)Enum.Parse(typeof(eOMOrderSide), "eOM_OS_" + f[2].Trim(), true);
+                order.size = decimal.Parse(f[3].Trim(), CultureInfo.InvariantCulture);
+                order.poguid = Guid.NewGuid().ToString();
+                IOrderRoutingResult result = placeOrder(f[1].Trim(), order, new AlgoIdStruct { AlgoDescription = f[5].Trim() });
+                Log.Info("[HostOrderManager] Order '{0}' of the data file: {1} {2}.", entry.Key, result.result, result.explanation);
             }
         }
 
