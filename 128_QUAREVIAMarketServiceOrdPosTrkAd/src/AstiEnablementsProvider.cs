@@ -221,6 +221,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                     return EOEMTradingInterface.EOEM_TI_SPOT_FOREX;
                 case TradingInterface.RiskView:
                     return EOEMTradingInterface.EOEM_TI_RISK_VIEW;
+                case TradingInterface.Api:
+                    return EOEMTradingInterface.EOEM_TI_API;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(tradingInterface), tradingInterface,
                         "Unknown trading interface.");

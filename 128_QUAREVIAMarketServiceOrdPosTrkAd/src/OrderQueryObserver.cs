@@ -363,6 +363,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                 case SortingCriterion.Symbol:
                     return eOMSortCriteria.sortCriteriaSymbol;
                 case SortingCriterion.AccountId:
+                case SortingCriterion.Account:
                     return eOMSortCriteria.sortCriteriaAccount;
                 case SortingCriterion.Price:
                     return eOMSortCriteria.sortCriteriaPrice;
@@ -370,16 +371,23 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                     return eOMSortCriteria.sortCriteriaOpenSize;
                 case SortingCriterion.Side:
                     return eOMSortCriteria.sortCriteriaSide;
+                case SortingCriterion.OrderType:
                 case SortingCriterion.GoodType:
                     return eOMSortCriteria.sortCriteriaGooType;
                 case SortingCriterion.StopPrice:
                     return eOMSortCriteria.sortCriteriaStopPrice;
                 case SortingCriterion.StartTime:
+                case SortingCriterion.OrderAckTime:
                     return eOMSortCriteria.sortCriteriaStartTime;
                 case SortingCriterion.ExpirationTime:
                     return eOMSortCriteria.sortCriteriaExpirationTime;
                 case SortingCriterion.Status:
+                case SortingCriterion.OrderStatus:
                     return eOMSortCriteria.sortCriteriaStatus;
+                case SortingCriterion.OrderedQuantity:
+                    return eOMSortCriteria.eOM_SC_OrderedQty;
+                case SortingCriterion.LatestFillTime:
+                    return eOMSortCriteria.eOM_SC_LatestFillTime;
                 case SortingCriterion.Transactions:
                     return eOMSortCriteria.sortCriteriaNumberTransactions;
                 case SortingCriterion.QsignificantChangeTime:

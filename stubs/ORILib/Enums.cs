@@ -268,7 +268,8 @@ namespace ORILib
         EOEM_TI_PAIRS_TRADING,
         EOEM_TI_QUOTE_TRADING,
         EOEM_TI_RISK_VIEW,
-        EOEM_TI_SPOT_FOREX
+        EOEM_TI_SPOT_FOREX,
+        EOEM_TI_API
     }
 
     /// <summary>Position tracking type; the PT_ values describe a contract root.</summary>

@@ -40,6 +40,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
                 case Market.Service.OrdPosTrkAdapterContract.OrderStatus.RejectedByGateway:
                     return OrderStatus.RejectedByGateway;
                 case Market.Service.OrdPosTrkAdapterContract.OrderStatus.InOrderBook:
+                case Market.Service.OrdPosTrkAdapterContract.OrderStatus.Working:
                     return OrderStatus.InOrderBook;
                 case Market.Service.OrdPosTrkAdapterContract.OrderStatus.InTransitTimeout:
                     return OrderStatus.InTransitTimeout;
