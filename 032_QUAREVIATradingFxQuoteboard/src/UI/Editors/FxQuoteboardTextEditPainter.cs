@@ -17,7 +17,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI.Editors
         public override void Draw(ControlGraphicsInfoArgs info)
         {
             var cell = ((FxQuoteboardTextEditViewInfo)info.ViewInfo).OwnerControl;
-            var grandParentControl = (cell == null ? null : cell.Parent.Parent) as FxQuoteboardControl;
+            var grandParentControl = (cell == null || cell.Parent == null ? null : cell.Parent.Parent) as FxQuoteboardControl;
             _cornerRadius = grandParentControl == null ? 0 : grandParentControl.CardPaintMetrics.CornerRadius;
             base.Draw(info);
         }
