@@ -26,7 +26,7 @@ using QUAREVIA.Market.Service.TradingComponentsContract.OrderGraphics;
 using QUAREVIA.Market.Service.TradingComponentsContract.TradingAccountManager;
 using QUAREVIA.Trading.AlgoOrderMonitor.Controller;
 using QUAREVIA.Trading.AlgoOrderMonitor.UI;
-using QUAREVIA.Trading.UI.LegacyTradingControlsContract.AccountSelectorControl;
+using QUAREVIA.HostStandIn;
 using OrderSide = QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide;
 
 namespace Trading.Tests
@@ -42,8 +42,30 @@ namespace Trading.Tests
         private const string DIALECT_SYMBOL = "EP Z6";
         private const uint RESOLUTION_REQUEST_ID = 5;
 
+        /// <summary>The host stand-in's order manager data (accounts 7 and 8), as shipped beside the tests.</summary>
+        private static readonly string OrderManagerFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HostStandIn", "Config", "OrderManager.ini");
+
         private static readonly AccountData _defaultAccount =
             new AccountData(new AccountId(7), "Account 7", "FCM", "7", "FCM", false);
+
+        [Test]
+        public void AccountSelectorListsTheHostsAccounts_AndTheChosenAccountBecomesTheFilter()
+        {
+            using (var hostOrders = new HostOrderManager(OrderManagerFile, null, null))
+            using (var filter = new AlgoOrderFilterControl(new HostAccountSelectorFactory(hostOrders)))
+            {
+                var selector = filter.Controls.OfType<ComboBox>().Single(c => c.Name == "AccountSelector");
+                int changes = 0;
+                filter.FilterDataChanged += (sender, e) => changes++;
+                Assert.IsTrue(filter.GetFilterData().AccountCollection.AreAllAccounts);
+
+                // "All accounts", then the host's accounts 7 and 8: the user picks account 8.
+                selector.SelectedIndex = 2;
+
+                Assert.AreEqual(1, changes);
+                Assert.AreEqual(AccountCollection.FromAccount(new AccountId(8)), filter.GetFilterData().AccountCollection);
+            }
+        }
 
         [Test]
         public void GridShowsARowWithTheOrderTextsForEachDeliveredOrder()
@@ -58,10 +80,11 @@ namespace Trading.Tests
                 { ColumnTypeId.CreateOrderColumnId(OrderEntityType.AlgoStrategy), new RawColumnData("AlgoStrategy", "Algo", "Algo strategy", string.Empty) }
             });
 
+            using (var hostOrders = new HostOrderManager(OrderManagerFile, null, null))
             using (var form = new Form { Size = new Size(900, 400) })
             {
                 // Built, started and shown in the order 064's window does it.
-                var control = new AlgoOrderMonitorControl(new Mock<IAccountSelectorFactory> { DefaultValue = DefaultValue.Mock }.Object) { Dock = DockStyle.Fill, Visible = false };
+                var control = new AlgoOrderMonitorControl(new HostAccountSelectorFactory(hostOrders)) { Dock = DockStyle.Fill, Visible = false };
                 form.Controls.Add(control);
                 form.Show();
                 var controller = new AlgoOrderMonitorController(refreshingManager.Object,

@@ -1,5 +1,5 @@
-// Test doubles of what the host hands the FX quoteboard (024/029/105/CDP interfaces and the native
-// buy/sell buttons), and the board built from them as 134's FxQuoteboardAx builds it.
+// Test doubles of what the host hands the FX quoteboard (024/029/105/CDP interfaces; the buy/sell
+// buttons are the host stand-in's), and the board built from them as 134's FxQuoteboardAx builds it.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -31,6 +31,7 @@ using QUAREVIA.Market.Service.TradingComponentsContract.TickSizeProvider;
 using QUAREVIA.Market.Service.TradingComponentsContract.TradingStateProvider;
 using QUAREVIA.Trading.FxQuoteboard.Controller;
 using QUAREVIA.Trading.FxQuoteboard.UI;
+using QUAREVIA.HostStandIn;
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract;
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton;
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract.OrderSizePanel;
@@ -125,73 +126,23 @@ namespace Trading.Tests
         public bool AsBool(int index) => (_values[index] ?? 0) != 0;
     }
 
-    /// <summary>Stand-in of the host's native buy/sell button: paints what the board sets on it.</summary>
-    internal sealed class FakeBuySellButton : IBuySellButton
+    /// <summary>The host stand-in's button factory, keeping the buttons it creates.</summary>
+    internal sealed class HostButtons : IBuySellButtonFactory
     {
-        private readonly ButtonType _type;
-        private Rectangle _bounds;
+        private readonly HostBuySellButtonFactory _factory = new HostBuySellButtonFactory();
 
-        public FakeBuySellButton(ButtonType type) { _type = type; }
-
-        public event EventHandler<OrderPlacementRequestedEventArgs> OrderPlacementRequested;
-        public ButtonMode Mode { get; private set; }
-        public string Price { get; private set; }
-        public string Volume { get; private set; }
-        public string Symbol { get; private set; }
-        public ButtonType Type => _type;
-
-        public void Click(PlaceOrderAction action)
-        {
-            OrderPlacementRequested?.Invoke(this, new OrderPlacementRequestedEventArgs(
-                _type == ButtonType.Buy ? QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton.OrderSide.Buy : QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton.OrderSide.Sell, action));
-        }
-
-        public void OnMouseHover(Point point) { }
-        public void OnMouseLeave() { }
-        public void OnMouseLeftButtonDown() { }
-        public void OnMouseLeftButtonUp() { }
-        public void SetBounds(Rectangle bounds) { _bounds = bounds; }
-        public void SetIsEnabled(bool isEnabled) { }
-
-        public void Paint(Graphics graphics)
-        {
-            using (var brush = new SolidBrush(_type == ButtonType.Buy ? Color.SteelBlue : Color.IndianRed))
-            {
-                graphics.FillRectangle(brush, _bounds);
-            }
-            TextRenderer.DrawText(graphics, (_type == ButtonType.Buy ? "BUY " : "SELL ") + Price + Environment.NewLine + Volume,
-                SystemFonts.DefaultFont, _bounds, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
-        }
-
-        public void SetData(ButtonMode mode, MarketDirection marketDirection, LastTradeType lastTradeType, string price, string volume)
-        {
-            Mode = mode;
-            Price = price;
-            Volume = volume;
-        }
-
-        public void SetOrderSize(decimal orderSize) { }
-        public void SetSymbol(string fullSymbol) { Symbol = fullSymbol; }
-        public void SetAccount(int gatewayAccountId) { }
-        public void OnPreferencesChanged() { }
-        public void OnEnablementChanged() { }
-        public void Dispose() { }
-    }
-
-    internal sealed class FakeBuySellButtonFactory : IBuySellButtonFactory
-    {
-        public readonly List<FakeBuySellButton> Buttons = new List<FakeBuySellButton>();
+        public readonly List<HostBuySellButton> Buttons = new List<HostBuySellButton>();
 
         public IBuySellButton CreateBuySellButton(IntPtr parentHandle, ButtonType type, int fontSize, int cornerRadius)
         {
-            var button = new FakeBuySellButton(type);
+            var button = (HostBuySellButton)_factory.CreateBuySellButton(parentHandle, type, fontSize, cornerRadius);
             Buttons.Add(button);
             return button;
         }
 
         public IOrderSizePanel CreateOrderSizePanel(IntPtr parentHandle, int buySellButtonWidth, int fontSize)
         {
-            return new Mock<IOrderSizePanel> { DefaultValue = DefaultValue.Mock }.Object;
+            return _factory.CreateOrderSizePanel(parentHandle, buySellButtonWidth, fontSize);
         }
     }
 
@@ -210,7 +161,7 @@ namespace Trading.Tests
 
         public readonly FakeExpressionResolutionManager Resolver = new FakeExpressionResolutionManager();
         public readonly FakeLabelProvider Labels = new FakeLabelProvider();
-        public readonly FakeBuySellButtonFactory Buttons = new FakeBuySellButtonFactory();
+        public readonly HostButtons Buttons = new HostButtons();
         public readonly Dictionary<string, MarketData> Quotes = new Dictionary<string, MarketData>();
         public readonly Mock<IOrderManagementProvider> Orders = new Mock<IOrderManagementProvider> { DefaultValue = DefaultValue.Mock };
 

@@ -4,6 +4,7 @@ using Moq;
 using NUnit.Framework;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Market.Service.TradingComponentsContract.MarketDataProvider;
+using QUAREVIA.HostStandIn;
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton;
 
 namespace Trading.Tests
@@ -51,9 +52,16 @@ namespace Trading.Tests
             Application.DoEvents();
         }
 
-        private FakeBuySellButton button(ButtonType type)
+        private HostBuySellButton button(ButtonType type)
         {
             return _board.Buttons.Buttons.Last(b => b.Type == type);
+        }
+
+        /// <summary>A left click on the button, as the quoteboard hands the host's button its mouse input.</summary>
+        private static void click(HostBuySellButton button)
+        {
+            button.OnMouseLeftButtonDown();
+            button.OnMouseLeftButtonUp();
         }
 
         [Test]
@@ -69,7 +77,7 @@ namespace Trading.Tests
             Assert.AreEqual("1.1052", button(ButtonType.Sell).Price);
             Assert.AreEqual(ButtonMode.Market, button(ButtonType.Buy).Mode);
 
-            button(ButtonType.Buy).Click(PlaceOrderAction.Market);
+            click(button(ButtonType.Buy));
 
             _board.Orders.Verify(o => o.PlaceOrder(
                 It.Is<OrderPlacementData>(d => d.Type == OrderType.Market && d.Side == QUAREVIA.Market.Service.OrdPosTrkAdapterContract.OrderSide.Buy && d.Symbol == Symbol
@@ -100,7 +108,7 @@ namespace Trading.Tests
             Assert.AreEqual(string.Empty, button(ButtonType.Buy).Symbol);
             Assert.AreEqual(string.Empty, button(ButtonType.Buy).Price);
 
-            button(ButtonType.Buy).Click(PlaceOrderAction.Market);
+            click(button(ButtonType.Buy));
 
             _board.Orders.Verify(o => o.PlaceOrder(It.IsAny<OrderPlacementData>(),
                 It.IsAny<System.Collections.Generic.IEnumerable<PositionQuantityData>>()), Times.Never());

@@ -668,7 +668,9 @@ namespace QUAREVIA.HostStandIn
                 HostOrder order;
                 lock (_manager._sync)
                 {
-                    order = _manager._orders.FirstOrDefault(o => o.Status.OrderID == orderUID.OrderID);
+                    // The client names the order by its client order id (the placement's poguid).
+                    order = _manager._orders.FirstOrDefault(o => o.GatewayAccountId == orderUID.AccountID
+                        && (o.Status.OrderID == orderUID.OrderID || o.Status.PlaceOrder.poguid == orderUID.OrderID));
                 }
 
                 double? value = order == null ? null : metric(order, metricName);
