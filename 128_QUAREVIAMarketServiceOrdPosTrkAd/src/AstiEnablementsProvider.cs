@@ -223,6 +223,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                     return EOEMTradingInterface.EOEM_TI_RISK_VIEW;
                 case TradingInterface.Api:
                     return EOEMTradingInterface.EOEM_TI_API;
+                case TradingInterface.Atomic:
+                    return EOEMTradingInterface.EOEM_TI_ATOMIC;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(tradingInterface), tradingInterface,
                         "Unknown trading interface.");

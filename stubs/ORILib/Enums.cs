@@ -269,7 +269,8 @@ namespace ORILib
         EOEM_TI_QUOTE_TRADING,
         EOEM_TI_RISK_VIEW,
         EOEM_TI_SPOT_FOREX,
-        EOEM_TI_API
+        EOEM_TI_API,
+        EOEM_TI_ATOMIC
     }
 
     /// <summary>Position tracking type; the PT_ values describe a contract root.</summary>
