@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Grid;
+using NUnit.Framework;
+using ORILib;
+using QUAREVIA.HostStandIn;
+
+namespace Host.Tests.Trading
+{
+    /// <summary>
+    /// The trading windows the host stand-in creates by name (Config/Components.ini) over its order
+    /// manager and market data.
+    /// </summary>
+    [TestFixture, Apartment(System.Threading.ApartmentState.STA)]
+    public class TradingWindowTests
+    {
+        private string _dataDirectory;
+        private HostApplication _host;
+
+        [OneTimeSetUp]
+        public void StartHost()
+        {
+            _dataDirectory = Path.Combine(Path.GetTempPath(), "Host.Tests." + Guid.NewGuid().ToString("N"));
+            _host = new HostApplication(_dataDirectory);
+            _host.Start();
+        }
+
+        [OneTimeTearDown]
+        public void StopHost()
+        {
+            _host.Dispose();
+            Directory.Delete(_dataDirectory, true);
+        }
+
+        [Test]
+        public void AlgoOrderMonitor_ListsTheAlgoOrdersOfTheTradingAccount_AndACancelledOrderChangesItsState()
+        {
+            using (Form window = _host.Open("AlgoOrderMonitorAx"))
+            {
+                window.Show();
+                GridView view = (GridView)find<GridControl>(window).MainView;
+                GridColumn state = view.Columns.Cast<GridColumn>().Single(c => c.Caption == "State");
+                GridColumn algo = view.Columns.Cast<GridColumn>().Single(c => c.Caption == "Algo");
+
+                // A new window trades in account 7, which holds the TWAP and iceberg orders of Config/OrderManager.ini.
+                waitUntil(() => view.RowCount == 2, () => "rows: " + view.RowCount);
+                CollectionAssert.AreEquivalent(new[] { "TWAP", "Iceberg" }, Enumerable.Range(0, 2).Select(r => view.GetRowCellDisplayText(r, algo)));
+
+                IOMAccount account = new HostOrderObjects.Account { AcctID = new HostOrderObjects.AcctId { gwacctid = 7 } };
+                Assert.IsTrue(_host.OrderManager.CancelAllOrders(true, "EUR/USD", account, null, eOMOrderSide.eOM_OS_Unknown,
+                    default(AlgoIdStruct), EUILevel.eullOperator, default(eOMParkedFlag), default(CancelAllOrdersInterfaceType)));
+
+                int row = Enumerable.Range(0, view.RowCount).Single(r => view.GetRowCellDisplayText(r, algo) == "TWAP");
+                waitUntil(() => view.GetRowCellDisplayText(row, state) == "Canceled", () => "state: " + view.GetRowCellDisplayText(row, state));
+                window.Close();
+            }
+        }
+
+        private static T find<T>(Control control) where T : Control
+        {
+            return control as T ?? control.Controls.Cast<Control>().Select(find<T>).FirstOrDefault(c => c != null);
+        }
+
+        /// <summary>Pumps the host's application thread until the condition holds (10 seconds at most).</summary>
+        private static void waitUntil(Func<bool> condition, Func<string> seen)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+
+            Assert.IsTrue(condition(), seen());
+        }
+    }
+}
