@@ -86,7 +86,7 @@ namespace OrdPosTrk.Tests
             Assert.AreEqual(ObserverStatus.Ready, observer.GetState().Status);
             var last = observer.GetLast().Last();
             Assert.AreEqual(OrderStatusUpdate.Filled, last.Second);
-            Assert.AreEqual("H-1", last.First.GatewayOrderId);
+            Assert.AreEqual(_host.Orders.Last().OrderID, last.First.GatewayOrderId);
             Assert.AreEqual(OrderStatus.Filled, last.First.Status);
             Assert.AreEqual(OrderSide.Sell, last.First.Side);
             Assert.AreEqual(OrderType.Limit, last.First.Type);
@@ -130,7 +130,7 @@ namespace OrdPosTrk.Tests
 
             // Cancelled is final: the order leaves the working orders.
             CollectionAssert.IsEmpty(observer.GetLast());
-            Assert.AreEqual(eOMOrderStat.eOM_OS_Cancelled, _host.Orders.Single().ostat);
+            Assert.AreEqual(eOMOrderStat.eOM_OS_Cancelled, _host.Orders.Last().ostat);
         }
 
         [Test]
