@@ -221,6 +221,10 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                     return EOEMTradingInterface.EOEM_TI_SPOT_FOREX;
                 case TradingInterface.RiskView:
                     return EOEMTradingInterface.EOEM_TI_RISK_VIEW;
+                case TradingInterface.Api:
+                    return EOEMTradingInterface.EOEM_TI_API;
+                case TradingInterface.Atomic:
+                    return EOEMTradingInterface.EOEM_TI_ATOMIC;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(tradingInterface), tradingInterface,
                         "Unknown trading interface.");
