@@ -22,20 +22,20 @@ namespace QUAREVIA.Market.Service.LabelComponents
         /// <summary>Used by 143's DataSourceLabelCellManager.</summary>
         Long = Int64,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
-        Numeric = 10,
+        Numeric = Double,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
         AggregationOnBoolean = 11,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
         AggregationOnInt = 12,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
-        Histogram = 13,
+        Histogram = GroupedTradeVolume,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
         HalfstepHeatmap = 14,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
         Enum = 15,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
-        Integer = 16,
+        Integer = Int,
         /// <summary>Used by 143's PortfolioMonitorLabelColumn.</summary>
-        DateAndTime = 17
+        DateAndTime = DateTime
     }
 }

@@ -30,7 +30,8 @@ namespace QUAREVIA.HostStandIn
                 monitorAx.SetCallback((IMonitorAxCallback)this);
             }
 
-            _monitor.SetInitContext(new PortfolioMonitorAxInitContext(layout, Guid.Empty));
+            // Each monitor has an option context of its own (the options its label columns price with).
+            _monitor.SetInitContext(new PortfolioMonitorAxInitContext(layout, Guid.NewGuid()));
         }
 
         #region IPortfolioMonitorAxCallback

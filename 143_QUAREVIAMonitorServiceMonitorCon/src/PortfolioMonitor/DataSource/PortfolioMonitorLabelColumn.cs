@@ -104,6 +104,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             // labels get all three groups. Any other type has all three groups cleared.
             var toShowConditionalColoring = _labelSpecification.Type == LabelOutputType.Boolean ||
                                             _labelSpecification.Type == LabelOutputType.Numeric ||
+                                            _labelSpecification.Type == LabelOutputType.Decimal ||
                                             _labelSpecification.Type == LabelOutputType.AggregationOnBoolean ||
                                             _labelSpecification.Type == LabelOutputType.AggregationOnInt;
             var toShowHistogram = _labelSpecification.Type == LabelOutputType.Histogram;
@@ -164,9 +165,12 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                 case LabelOutputType.AggregationOnBoolean:
                 case LabelOutputType.AggregationOnInt:
                 case LabelOutputType.Integer:
+                case LabelOutputType.Decimal:
+                case LabelOutputType.Int64:
                     return QUAREVIA.Market.Service.VisualParametersContract.DataType.Numeric;
                 case LabelOutputType.DateAndTime:
                 case LabelOutputType.String:
+                case LabelOutputType.TimeSpan:
                     return QUAREVIA.Market.Service.VisualParametersContract.DataType.Text;
                 case LabelOutputType.Histogram:
                     return QUAREVIA.Market.Service.VisualParametersContract.DataType.QuantityDistribution;
