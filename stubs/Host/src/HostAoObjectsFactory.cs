@@ -88,7 +88,7 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public ICQGSubscriptionManager CreateQuareviaSubscriptionManager()
         {
-            throw notInStandIn("subscription manager");
+            return new HostSubscriptionManager();
         }
 
         /// <inheritdoc />
@@ -100,7 +100,7 @@ namespace QUAREVIA.HostStandIn
         /// <inheritdoc />
         public ICQGRemoveStudyDialog CreateQuareviaRemoveStudyDialog()
         {
-            throw notInStandIn("remove study dialog");
+            return new HostRemoveStudyDialog();
         }
 
         /// <inheritdoc />

@@ -13,22 +13,14 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
         /// can be shared.
         /// </summary>
         public static readonly ColumnTypeFilter IndicatorColumnFilter = new ColumnTypeFilter(
-            ColumnType.Group,
-            ColumnType.Label,
-            ColumnType.Indicator,
-            ColumnType.ConditionIndicator,
-            ColumnType.LoadStatus);
-
-        public static readonly ColumnTypeFilter ConditionColumnFilter = new ColumnTypeFilter(
-            ColumnType.Label,
-            ColumnType.Indicator,
-            ColumnType.ConditionIndicator,
-            ColumnType.LoadStatus);
-
-        public static readonly ColumnTypeFilter OutputColumnFilter = new ColumnTypeFilter(
-            ColumnType.Label,
             ColumnType.Indicator,
             ColumnType.ConditionIndicator);
+
+        public static readonly ColumnTypeFilter ConditionColumnFilter = new ColumnTypeFilter(
+            ColumnType.ConditionIndicator);
+
+        public static readonly ColumnTypeFilter OutputColumnFilter = new ColumnTypeFilter(
+            ColumnType.Indicator);
 
         public static readonly ColumnTypeFilter LabelColumnFilter = new ColumnTypeFilter(
             ColumnType.Label);
@@ -39,7 +31,6 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
              );
 
         public static readonly ColumnTypeFilter UserValueColumnFilter = new ColumnTypeFilter(
-            ColumnType.Label,
             ColumnType.UserValue);
 
         public static readonly ColumnTypeFilter MandatoryColumnFilter = new ColumnTypeFilter(
