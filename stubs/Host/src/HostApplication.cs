@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 using AutomationLib;
@@ -310,7 +311,10 @@ namespace QUAREVIA.HostStandIn
             {
                 // A new window trades in the account of the host's trading context.
                 component.SetCustomName(componentName);
-                component.Initialize(new LaunchInfoAx { GatewayAccountId = _tradingContextManager.AccountId });
+                var launchInfo = new LaunchInfoAx { GatewayAccountId = _tradingContextManager.AccountId };
+                string[] monitorSymbols = proposeMonitorSymbols(component, launchInfo);
+                component.Initialize(launchInfo);
+                addMonitorSymbols(window, component, monitorSymbols);
             }
 
             return window;
@@ -494,6 +498,41 @@ namespace QUAREVIA.HostStandIn
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The symbols a new monitor starts with ([HostStandIn] MonitorSymbols of the ini, symbols of
+        /// the host's market data): the first is proposed in the launch info.
+        /// </summary>
+        private string[] proposeMonitorSymbols(IComponentAxBase component, LaunchInfoAx launchInfo)
+        {
+            if (!(component is IPortfolioMonitorAx) && !(component is IInstrumentMonitorAx))
+            {
+                return new string[0];
+            }
+
+            string[] symbols = _iniFile.GetValue(HOST_SECTION, "MonitorSymbols", string.Empty)
+                .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (symbols.Length > 0)
+            {
+                launchInfo.SetSymbolInLaunchInfo(symbols[0].Trim());
+            }
+
+            return symbols;
+        }
+
+        /// <summary>
+        /// Hands a new portfolio monitor the symbols after the proposed one, once its window is
+        /// shown and its initialization completed.
+        /// </summary>
+        private static void addMonitorSymbols(HostWindow window, IComponentAxBase component, string[] symbols)
+        {
+            var portfolioMonitor = component as IPortfolioMonitorAx;
+            if (portfolioMonitor != null && symbols.Length > 1)
+            {
+                string[] added = symbols.Skip(1).Select(symbol => symbol.Trim()).ToArray();
+                window.Shown += (sender, e) => window.BeginInvoke((Action)(() => portfolioMonitor.AddSymbols(added)));
+            }
         }
 
         /// <summary>
