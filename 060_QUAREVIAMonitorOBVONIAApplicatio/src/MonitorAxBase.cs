@@ -513,6 +513,9 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         protected virtual void ApplySharedPreferencesToController()
         {
             MonitorController.SetHighLowMode(MonitorPreferencesManager.SharedPreferences.HighLowMode);
+            // Cells off screen sleep after the shared sleeping timeout (saved in minutes; 0 never).
+            int sleepingTimeout = MonitorPreferencesManager.SharedPreferences.SleepingTimeout;
+            MonitorController.EnableCellSleeping(sleepingTimeout < 0 ? 0 : sleepingTimeout * 60);
         }
 
         /// <summary>

@@ -132,13 +132,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         }
 
         /// <summary>
-        /// Resolves a symbol unless its specification is already Fresh. A Fresh symbol has its row
+        /// Resolves a symbol unless its specification is already Resolved. A Resolved symbol has its row
         /// collapsed and any queued or pending resolve dropped, so an older request cannot
         /// overwrite it.
         /// </summary>
         private void resolveSymbolIfNeeded(SymbolId symbolId, SymbolSpecification symbolSpecification)
         {
-            if (symbolSpecification.ResolveState == ResolveState.NotStarted)
+            if (symbolSpecification.ResolveState == ResolveState.Resolved)
             {
                 collapseRow(symbolId);
                 _resolutionSleepingManager.CancelResolve(symbolId);

@@ -138,7 +138,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
          // trigger the truncated template. For example, 5 visible rows with limit 3 are truncated.
          if (visibleRows.Count > numberOfSymbolsToShow)
          {
-            return string.Format(Resources.PortfolioMonitor.CaptionTruncatedTemplate, result, truncateSeparator);
+            // The template is the shown symbols ({1}), the separator ({0}) and the count of rows ({2}).
+            return string.Format(Resources.PortfolioMonitor.CaptionTruncatedTemplate, truncateSeparator, result, visibleRows.Count);
          }
          return result.ToString();
       }
