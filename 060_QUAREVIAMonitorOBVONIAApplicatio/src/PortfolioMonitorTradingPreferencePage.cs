@@ -86,7 +86,10 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                 HostedControl.ToShowHighLowIndication = _monitorPreferencesManager.SharedPreferences.ToShowHighLowIndication;
                 // A stored HighLowMode of zero is treated as unset, keeping the control's own
                 // default value.
-                HostedControl.HighLowModeValue = _monitorPreferencesManager.SharedPreferences.HighLowMode != 0 ? _monitorPreferencesManager.SharedPreferences.HighLowMode : HostedControl.HighLowModeValue;
+                if (_monitorPreferencesManager.SharedPreferences.HighLowMode != 0)
+                {
+                    HostedControl.HighLowModeValue = _monitorPreferencesManager.SharedPreferences.HighLowMode;
+                }
                 HostedControl.ToShowAverageFillPriceIndication = _monitorPreferencesManager.SharedPreferences.ToShowAverageFillPriceIndication;
                 HostedControl.IsFastClickEnabled = _monitorPreferencesManager.SharedPreferences.IsFastClickEnabled;
                 HostedControl.IsMiddleClickEnabled = _monitorPreferencesManager.SharedPreferences.IsMiddleClickEnabled;

@@ -517,9 +517,10 @@ namespace QUAREVIA.Monitor.UI.Domain.Preferences {
       _tradeOptionsSelector.Checked = hasColoringOptions && GridStyle.IsTradeColoringUsed;
       _fontSizeSelector.FontSize.Value = _monitorControlStyle.FontSize;
       _buttonStyleSelector.Enabled = HasButtonStyleOption;
-      // The selector is loaded only when the option is offered. Otherwise it keeps whatever value
+      // The selector is loaded only when the option is offered and the style holds a button style
+      // (a new style holds none until it is reset or assigned). Otherwise it keeps whatever value
       // it had.
-      if( HasButtonStyleOption )
+      if( HasButtonStyleOption && _monitorControlStyle.ButtonStyle != AppearanceStyle.Default )
         _buttonStyleSelector.ButtonStyle.Value = _monitorControlStyle.ButtonStyle;
       _useCompactRowHeightCheckBox.Enabled = HasCompactRowHeightOption;
       _useCompactRowHeightCheckBox.Checked = HasCompactRowHeightOption && GridStyle.UseSlimRowAutoHeight;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace QUAREVIA.Monitor.UI.Domain.Preferences
@@ -16,7 +17,8 @@ namespace QUAREVIA.Monitor.UI.Domain.Preferences
         protected RadioValueSelector()
         {
             var top = 0;
-            foreach (T value in Enum.GetValues(typeof(T)))
+            // One button per value: an enum's aliases (names of the same value) share it.
+            foreach (T value in Enum.GetValues(typeof(T)).Cast<T>().Distinct())
             {
                 var item = value;
                 var button = new RadioButton { Text = item.ToString(), Left = 0, Top = top, AutoSize = true };

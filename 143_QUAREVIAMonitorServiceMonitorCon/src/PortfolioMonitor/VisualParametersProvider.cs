@@ -205,9 +205,6 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         /// </summary>
         private static ConditionalColoringGroup createConditionalColoringGroup(Column.TradingEntityType entityType)
         {
-            // The data type is resolved before the switch, so getDataType's Verify runs even for
-            // entity types that end up with null.
-            DataType dataType = VisualParametersProvider.getDataType(entityType);
             switch (entityType)
             {
                 case Column.TradingEntityType.LiveOrderDepthOwnVolumeAtPrice:
@@ -218,7 +215,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                 case Column.TradingEntityType.OrderAverageFillPrice:
                 case Column.TradingEntityType.LiveOrderAsk:
                 case Column.TradingEntityType.LiveOrderBid:
-                    return new ConditionalColoringGroup(dataType);
+                    return new ConditionalColoringGroup(VisualParametersProvider.getDataType(entityType));
                 case Column.TradingEntityType.Quantity:
                 case Column.TradingEntityType.NetPL:
                 case Column.TradingEntityType.PositionProfitAndLoss:
@@ -249,7 +246,6 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 
         private static ConditionalColoringGroup createDefaultConditionalColoringGroup(Column.TradingEntityType entityType)
         {
-            DataType dataType = VisualParametersProvider.getDataType(entityType);
             switch (entityType)
             {
                 case Column.TradingEntityType.NetPL:
@@ -265,7 +261,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     return createPositiveNegativeConditionalColoringGroup(
                         Color.FromArgb(0, 117, 0),//Green
                         Color.FromArgb(204, 0, 0),//Red
-                        dataType);
+                        VisualParametersProvider.getDataType(entityType));
                 // Quantity shares the profit and loss coloring, so positive quantities turn green
                 // and negative ones turn red.
                 case Column.TradingEntityType.Quantity:
@@ -286,7 +282,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     return createPositiveNegativeConditionalColoringGroup(
                         Color.FromArgb(21, 63, 0),//Green
                         Color.FromArgb(124, 0, 0),//Red
-                        dataType);
+                        VisualParametersProvider.getDataType(entityType));
             }
             return null;
         }
