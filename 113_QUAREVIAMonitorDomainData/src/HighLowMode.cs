@@ -8,10 +8,11 @@ namespace QUAREVIA.Monitor.Domain.Data
         None,
         Day,
         Session,
-        Current,
         /// <summary>No high/low shown; 060's MonitorsSharedPreferences.</summary>
         Hidden = None,
         /// <summary>High/low shown (the day's): 060's MonitorsSharedPreferences default; a mode 010's hint mapper serves.</summary>
-        Visible = Day
+        Visible = Day,
+        /// <summary>The current day's high/low: 058's trading preferences name the day's button so.</summary>
+        Current = Day
     }
 }
