@@ -36,13 +36,13 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         FullExpanding,
 
         /// <summary>
-        /// The entered symbol replaces the row's symbol, which is removed.
-        /// </summary>
-        AddNew,
-
-        /// <summary>
         /// The entered symbol is expanded to its futures.
         /// </summary>
-        Futures
+        Futures,
+
+        /// <summary>
+        /// The entered symbol is added as it is (143's name of <see cref="NoExpanding"/>).
+        /// </summary>
+        AddNew = NoExpanding
     }
 }
