@@ -157,6 +157,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                 // A half step heatmap carries no single value type, so its data type stays
                 // Unknown; an existing colouring group therefore keeps its data type.
                 case LabelOutputType.HalfstepHeatmap:
+                // A label whose type is not known yet (its label list has not arrived) has none.
+                case LabelOutputType.Undefined:
                     return QUAREVIA.Market.Service.VisualParametersContract.DataType.Unknown;
                 case LabelOutputType.Enum:
                     return QUAREVIA.Market.Service.VisualParametersContract.DataType.Enum;
