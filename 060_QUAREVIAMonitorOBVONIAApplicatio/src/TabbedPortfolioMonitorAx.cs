@@ -209,6 +209,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
 
       var initContext = new PortfolioMonitorAxInitContext(_layout, _monitorOptionContextGuid);
       tabView.SetInitContext(initContext);
+      // A new tab is named after its window, as the host names a new window (its metrics need a name).
+      if (!isRestoringFromArchive)
+      {
+        tabView.SetCustomName(CustomName);
+      }
 
       Log.Info("[TabbedPortfolioMonitorAx.SetInitContext] Finish.");
     }
