@@ -41,6 +41,8 @@ namespace QUAREVIA.Messaging.UI.Widgets
 			var toast = new Toast(message.Subject, message.Body,
 				MessageCenterWindowManager.Instance.GetPriorityBitmap32x32(message.Priority),
 				parameters, icon, true, (sender, e) => source.RestoreWindow(message));
+			// A notice has no sender line: the caption and body carry it.
+			toast.Control.HideHeaders();
 
 			_toasts[message.Id] = toast;
 			FormAnimator.Instance.ShowForm(toast);

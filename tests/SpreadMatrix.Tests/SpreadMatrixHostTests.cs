@@ -73,6 +73,7 @@ namespace SpreadMatrix.Tests
         {
             HostInstrument march = _host.MarketData.Find("EPH27"), june = _host.MarketData.Find("EPM27");
             double spreadAsk = march.Ask - june.Bid, marchAsk = march.Ask;
+            int before = _host.OrderManager.Orders.Count;   // the host starts with its own orders
 
             ITradeRouting routing = _window.SpreadMatrix.Model.GetTradeRouting();
             ILimitExecutionPattern pattern = routing.GetLimitExecutionPattern();
@@ -80,9 +81,9 @@ namespace SpreadMatrix.Tests
             routing.PlaceLimitOrder("SPREAD(EPH7-EPM7,,,1:1)", 1, OrderSide.Buy, spreadAsk, pattern.Serialize(), OrderFillEffect.Automatic);
             // The limit leg at the spread's ask fills; its other leg is then sold at market.
             _host.MarketData.Tick();
-            pumpUntil(() => _host.OrderManager.Orders.Count == 2);
+            pumpUntil(() => _host.OrderManager.Orders.Count == before + 2);
 
-            IOMOrderStatus[] orders = _host.OrderManager.Orders.ToArray();
+            IOMOrderStatus[] orders = _host.OrderManager.Orders.Skip(before).ToArray();
             Assert.AreEqual(new[] { "EPH27", "EPM27" }, orders.Select(o => o.PlaceOrder.Symbol).ToArray());
             Assert.AreEqual(new[] { eOMOrderSide.eOM_OS_Buy, eOMOrderSide.eOM_OS_Sell }, orders.Select(o => o.PlaceOrder.side).ToArray());
             Assert.AreEqual(marchAsk, ((IOMPlaceLimitOrder)orders[0].PlaceOrder).limitprice, 1e-9);

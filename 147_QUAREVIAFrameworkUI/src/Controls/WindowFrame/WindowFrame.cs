@@ -277,6 +277,21 @@ namespace QUAREVIA.Framework.UI.Controls.WindowFrame
         }
 
         /// <summary>
+        /// The frame draws its own caption, border and grab bar: the window keeps no non-client
+        /// area, whatever border style a derived window sets.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            const int WM_NCCALCSIZE = 0x83;
+            if (m.Msg == WM_NCCALCSIZE && m.WParam != IntPtr.Zero)
+            {
+                m.Result = IntPtr.Zero;
+                return;
+            }
+            base.WndProc(ref m);
+        }
+
+        /// <summary>
         /// Draws the thin border around the frame.
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
