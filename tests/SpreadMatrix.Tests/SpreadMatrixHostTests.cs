@@ -69,10 +69,26 @@ namespace SpreadMatrix.Tests
         }
 
         [Test]
+        public void SpreadOfElectronicLegs_IsTheTypeAndHasThePermissionsItsCellEnablesItsButtonsFor()
+        {
+            ISpreadMatrixModel model = _window.SpreadMatrix.Model;
+            IContractInfo[] contracts = model.Contracts["EP"].ToArray();
+            ITradingEntity spread = model.GetSpread(new SpreadIdentity(contracts[1], contracts[2]));
+            pumpUntil(() => spread.SyntheticQuoteDispatcher.TradingPermissions != TradingPermissions.None);
+
+            // 133's spread cell enables its Sell/Buy buttons only for a MixedSpread whose
+            // dispatcher keeps the permissions it is given.
+            Assert.AreEqual(InstrumentTypes.MixedSpread, spread.InstrumentType);
+            Assert.AreEqual(TradingPermissions.All, spread.SyntheticQuoteDispatcher.TradingPermissions);
+        }
+
+        [Test]
         public void LimitOrderOfASpreadCellsRouting_ReachesTheHostsOrderManagerAsItsLegs()
         {
             HostInstrument march = _host.MarketData.Find("EPH27"), june = _host.MarketData.Find("EPM27");
             double spreadAsk = march.Ask - june.Bid, marchAsk = march.Ask;
+            // The order manager starts with the orders of its ini.
+            int before = _host.OrderManager.Orders.Count;
 
             ITradeRouting routing = _window.SpreadMatrix.Model.GetTradeRouting();
             ILimitExecutionPattern pattern = routing.GetLimitExecutionPattern();
@@ -80,9 +96,9 @@ namespace SpreadMatrix.Tests
             routing.PlaceLimitOrder("SPREAD(EPH7-EPM7,,,1:1)", 1, OrderSide.Buy, spreadAsk, pattern.Serialize(), OrderFillEffect.Automatic);
             // The limit leg at the spread's ask fills; its other leg is then sold at market.
             _host.MarketData.Tick();
-            pumpUntil(() => _host.OrderManager.Orders.Count == 2);
+            pumpUntil(() => _host.OrderManager.Orders.Count == before + 2);
 
-            IOMOrderStatus[] orders = _host.OrderManager.Orders.ToArray();
+            IOMOrderStatus[] orders = _host.OrderManager.Orders.Skip(before).ToArray();
             Assert.AreEqual(new[] { "EPH27", "EPM27" }, orders.Select(o => o.PlaceOrder.Symbol).ToArray());
             Assert.AreEqual(new[] { eOMOrderSide.eOM_OS_Buy, eOMOrderSide.eOM_OS_Sell }, orders.Select(o => o.PlaceOrder.side).ToArray());
             Assert.AreEqual(marchAsk, ((IOMPlaceLimitOrder)orders[0].PlaceOrder).limitprice, 1e-9);

@@ -65,11 +65,28 @@ namespace QUAREVIA.Market.UI.Accessories.Contract
         #region Methods
 
         /// <summary>
-        /// The volume cell trades like the price cell beside it.
+        /// The volume cell is the market button of its side (the volumes are drawn on the market
+        /// buttons); the price cell beside it places limit orders.
         /// </summary>
         public static SpreadNuggetRegion GetVolumeRegion(DisplayedPrices cellPrice)
         {
-            return PriceCellLayoutElement.GetPriceCellRegion(cellPrice);
+            switch (cellPrice)
+            {
+                case DisplayedPrices.NativeAsk:
+                    return SpreadNuggetRegion.NativeMarketSellButtonRegion;
+                case DisplayedPrices.NativeBid:
+                    return SpreadNuggetRegion.NativeMarketBuyButtonRegion;
+                case DisplayedPrices.SyntheticAsk:
+                    return SpreadNuggetRegion.SyntheticMarketSellButtonRegion;
+                case DisplayedPrices.SyntheticBid:
+                    return SpreadNuggetRegion.SyntheticMarketBuyButtonRegion;
+                case DisplayedPrices.BestAsk:
+                    return SpreadNuggetRegion.MarketSellButtonRegionInBestPriceMode;
+                case DisplayedPrices.BestBid:
+                    return SpreadNuggetRegion.MarketBuyButtonRegionInBestPriceMode;
+                default:
+                    return PriceCellLayoutElement.GetPriceCellRegion(cellPrice);
+            }
         }
 
         public SpreadNuggetRegion GetRegion(Point point)
