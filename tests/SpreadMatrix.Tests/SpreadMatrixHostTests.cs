@@ -69,11 +69,26 @@ namespace SpreadMatrix.Tests
         }
 
         [Test]
+        public void SpreadOfElectronicLegs_IsTheTypeAndHasThePermissionsItsCellEnablesItsButtonsFor()
+        {
+            ISpreadMatrixModel model = _window.SpreadMatrix.Model;
+            IContractInfo[] contracts = model.Contracts["EP"].ToArray();
+            ITradingEntity spread = model.GetSpread(new SpreadIdentity(contracts[1], contracts[2]));
+            pumpUntil(() => spread.SyntheticQuoteDispatcher.TradingPermissions != TradingPermissions.None);
+
+            // 133's spread cell enables its Sell/Buy buttons only for a MixedSpread whose
+            // dispatcher keeps the permissions it is given.
+            Assert.AreEqual(InstrumentTypes.MixedSpread, spread.InstrumentType);
+            Assert.AreEqual(TradingPermissions.All, spread.SyntheticQuoteDispatcher.TradingPermissions);
+        }
+
+        [Test]
         public void LimitOrderOfASpreadCellsRouting_ReachesTheHostsOrderManagerAsItsLegs()
         {
             HostInstrument march = _host.MarketData.Find("EPH27"), june = _host.MarketData.Find("EPM27");
             double spreadAsk = march.Ask - june.Bid, marchAsk = march.Ask;
-            int before = _host.OrderManager.Orders.Count;   // the host starts with its own orders
+            // The order manager starts with the orders of its ini.
+            int before = _host.OrderManager.Orders.Count;
 
             ITradeRouting routing = _window.SpreadMatrix.Model.GetTradeRouting();
             ILimitExecutionPattern pattern = routing.GetLimitExecutionPattern();
