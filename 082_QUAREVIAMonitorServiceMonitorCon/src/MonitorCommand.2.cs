@@ -457,7 +457,6 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         SetToSpeculationOrder,
         Settings,
         SetupColumns,
-        ShowColumnManager,
         ShowFormattingOptions,
         ShowMidPoint,
         ShowVisualParametersDialog,

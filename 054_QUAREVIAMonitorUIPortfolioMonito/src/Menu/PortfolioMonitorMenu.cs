@@ -205,7 +205,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                     return PortfolioMonitor.MenuItemAddSymbol;
                 case MonitorCommand.AddChart:
                     return Resource.MenuItemAddChart;
-                case MonitorCommand.ShowColumnManager:
+                case MonitorCommand.OpenColumnManagerDialog:
                     return PortfolioMonitor.MenuItemShowColumnManagerDialog;
                 case MonitorCommand.SaveToTemplate:
                     return PortfolioMonitor.MenuItemShowSaveToTemplateDialog;
@@ -503,7 +503,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddStudy),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddCondition),
@@ -630,7 +630,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             var menuItems = new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
 
                 GetSeparator(),
@@ -665,7 +665,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
 
                 GetSeparator(),
@@ -717,7 +717,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
 
                 GetSeparator(),
@@ -741,7 +741,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddStudyOnStudy),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddConditionForStudy),
@@ -783,7 +783,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddCondition),
 
@@ -825,7 +825,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowColumnManager),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenColumnManagerDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddChart),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddStudy),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddCondition),
