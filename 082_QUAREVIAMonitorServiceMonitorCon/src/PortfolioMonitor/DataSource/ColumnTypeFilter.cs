@@ -47,7 +47,29 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Da
             ColumnType.LotDescription,
             ColumnType.NetPosition,
             ColumnType.RealizedPnL,
-            ColumnType.SettlementPrice);
+            ColumnType.SettlementPrice,
+            ColumnType.TradingBidAsk,
+            ColumnType.TradingDecimal,
+            ColumnType.TradingVolume,
+            ColumnType.TradingDecimalColumn,
+            ColumnType.TradingQuantity,
+            ColumnType.TradingAveragePositionStopPercent,
+            ColumnType.TradingAveragePositionStopTicks,
+            ColumnType.TradingAveragePositionProfitPercent,
+            ColumnType.TradingAveragePositionProfitTicks,
+            ColumnType.TradingFlattenPosition,
+            ColumnType.TradingWorkingEntryBuyOrders,
+            ColumnType.TradingWorkingEntrySellOrders,
+            ColumnType.TradingPositionsCount,
+            ColumnType.TradingCancelAllOrders,
+            ColumnType.TradingReversePosition,
+            ColumnType.TradingSpin,
+            ColumnType.BuyButton,
+            ColumnType.SellButton,
+            ColumnType.WorkingBelowMarketOrders,
+            ColumnType.WorkingAboveMarketOrders,
+            ColumnType.Ask,
+            ColumnType.AskSize);
 
         /// <summary>
         /// Union of the two filters: the trading column types plus the buy and sell buttons, each
