@@ -459,7 +459,6 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         SetupColumns,
         ShowFormattingOptions,
         ShowMidPoint,
-        ShowVisualParametersDialog,
         SizeColumnsToFit,
         SizeToFit,
         Sort,

@@ -313,7 +313,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                     return Resource.MenuItemAddConditionAlerts;
                 case MonitorCommand.AddConditionAlertOnCondition:
                     return Resource.MenuItemAddConditionAlertsOnCondition;
-                case MonitorCommand.ShowVisualParametersDialog:
+                case MonitorCommand.OpenVisualParametersDialog:
                     return Resource.MenuItemOpenVisualParametersDialog;
                 case MonitorCommand.ResizeColumns:
                     return Resource.MenuItemResizeColumns;
@@ -512,7 +512,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveStudyGlobal),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyAllValues),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyAllStudies),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
@@ -567,7 +567,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifySymbol),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyToExcel),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyBarBuildSpecification),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddAlerts),
@@ -636,7 +636,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyIdentifier),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyToExcel),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
@@ -671,7 +671,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyUserValue),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyToExcel),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
@@ -722,7 +722,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyTradingColumn),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
@@ -748,7 +748,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyStudy),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.PivotColumns),
@@ -789,7 +789,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyCondition),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.PivotColumns),
@@ -833,7 +833,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyChart),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyAllStudiesForChart),
-                GetOrCreateItemWithSubItems(MonitorCommand.ShowVisualParametersDialog),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.PivotColumns),
