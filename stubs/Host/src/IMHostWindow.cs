@@ -28,8 +28,6 @@ namespace QUAREVIA.HostStandIn
     public sealed class IMHostWindow : Form
     {
         private const string IM_SECTION = "IM";
-        private const string WIN32_LIBRARY = "libquarevia_win32.so";
-        private const string IPC_CLIENT_CHANNEL_NAME = "QUAREVIA.HostStandIn.IpcClient";
 
         private readonly IExtAppController _controller;
         private readonly IIMController _messenger;
@@ -110,7 +108,9 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         public void StartMessenger()
         {
-            shareWithStartedPrograms();
+            // Under Mono the controller's named events (remoting initialized, login completed) are shared
+            // with the messenger as with the message center.
+            MessageCenterHostWindow.ShareWithStartedPrograms(ControllerConstants.RemotingInitializedName, ControllerConstants.LoginCompletedName);
             _controller.SetPath(_paths);
             _controller.Start(_callback);
             string[] server = _iniFile.GetValue(IM_SECTION, "Server", "127.0.0.1:5222").Split(':');
@@ -164,30 +164,6 @@ namespace QUAREVIA.HostStandIn
         {
             StopMessenger();
             base.OnFormClosed(e);
-        }
-
-        /// <summary>
-        /// Under Mono, the operating system's side of what the controller and the program it
-        /// starts share (stubs/Win32): the controller's named events ("remoting initialized",
-        /// "login completed") are shared across processes, and the programs this process starts run
-        /// through Win32Start, which gives them the shared events. Mono does not load the IPC client
-        /// channel that .NET loads when a call first needs it, so the host registers it.
-        /// </summary>
-        private static void shareWithStartedPrograms()
-        {
-            if (Environment.OSVersion.Platform != PlatformID.Unix)
-            {
-                return;
-            }
-
-            if (Array.Find(ChannelServices.RegisteredChannels, channel => channel.ChannelName == IPC_CLIENT_CHANNEL_NAME) == null)
-            {
-                ChannelServices.RegisterChannel(new IpcClientChannel(IPC_CLIENT_CHANNEL_NAME, new BinaryClientFormatterSinkProvider()), false);
-            }
-
-            Win32Start.NamedEvents.Share(ControllerConstants.RemotingInitializedName);
-            Win32Start.NamedEvents.Share(ControllerConstants.LoginCompletedName);
-            Environment.SetEnvironmentVariable("LD_PRELOAD", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, WIN32_LIBRARY));
         }
 
         private static AccessMode parseAccess(string value)

@@ -98,7 +98,7 @@ namespace QUAREVIA.HostStandIn
         /// </summary>
         public void StartMessageCenter()
         {
-            shareWithStartedPrograms();
+            ShareWithStartedPrograms(ControllerConstants.RemotingInitializedName);
             _controller.SetPath(_paths);
             _controller.Start(_callback);
             _controller.Login(new ConnectionSettings { ProxyType = ProxyTypes.None },
@@ -159,7 +159,7 @@ namespace QUAREVIA.HostStandIn
         /// Mono does not load the IPC client channel that .NET loads when a call first needs it, so
         /// the host registers it.
         /// </summary>
-        private static void shareWithStartedPrograms()
+        internal static void ShareWithStartedPrograms(params string[] eventNames)
         {
             if (Environment.OSVersion.Platform != PlatformID.Unix)
             {
@@ -171,7 +171,11 @@ namespace QUAREVIA.HostStandIn
                 ChannelServices.RegisterChannel(new IpcClientChannel(IPC_CLIENT_CHANNEL_NAME, new BinaryClientFormatterSinkProvider()), false);
             }
 
-            Win32Start.NamedEvents.Share(ControllerConstants.RemotingInitializedName);
+            foreach (string eventName in eventNames)
+            {
+                Win32Start.NamedEvents.Share(eventName);
+            }
+
             Environment.SetEnvironmentVariable("LD_PRELOAD", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, WIN32_LIBRARY));
         }
 
