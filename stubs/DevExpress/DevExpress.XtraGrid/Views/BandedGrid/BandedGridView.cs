@@ -298,10 +298,9 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             int index = 0;
             foreach (XmlElement child in element.ChildNodes.OfType<XmlElement>().Where(node => node.Name == "Band"))
             {
-                string key = child.GetAttribute("Key");
-                GridBand band = (string.IsNullOrEmpty(key) ? null : findBand(Bands, key)) ?? target.Add();
-                if (string.IsNullOrEmpty(bandKey(band)))
-                    band.Name = key;
+                GridBand band = findBand(Bands, child.GetAttribute("Key"));
+                if (band == null)
+                    continue;
                 if (band.Collection != target || target.IndexOf(band) != index)
                     target.MoveTo(index, band);
                 index++;
