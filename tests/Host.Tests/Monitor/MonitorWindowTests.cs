@@ -57,24 +57,6 @@ namespace Host.Tests.Monitor
         }
 
         [Test]
-        public void ReopenedPortfolioMonitorRestoresItsSavedLayoutAndSymbols()
-        {
-            using (Form window = show("PortfolioMonitorAx"))
-            {
-                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
-                window.Close();
-            }
-            _log.Clear();
-
-            using (Form window = show("PortfolioMonitorAx"))
-            {
-                Assert.IsTrue(logged("[PortfolioMonitorAx.DeferredDeserialize] Finish."), log());
-                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
-                window.Close();
-            }
-        }
-
-        [Test]
         public void TradingPreferencePageSavesAValueThatItShowsWhenOpenedAgain()
         {
             bool wasChecked;

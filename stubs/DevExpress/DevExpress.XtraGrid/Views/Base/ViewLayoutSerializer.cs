@@ -13,8 +13,7 @@ namespace DevExpress.XtraGrid.Views.Base
 {
     /// <summary>
     /// Writes a view's columns (name, field, shown position, width, sorting) and the view's own
-    /// parts, such as bands, to XML, and reads them back onto the view's columns by name,
-    /// adding the listed columns the view lacks.
+    /// parts, such as bands, to XML, and reads them back onto the view's columns by name.
     /// </summary>
     internal static class ViewLayoutSerializer
     {
@@ -40,7 +39,6 @@ namespace DevExpress.XtraGrid.Views.Base
                     writer.WriteAttributeString("Width", column.Width.ToString(CultureInfo.InvariantCulture));
                     writer.WriteAttributeString("SortOrder", column.SortOrder.ToString());
                     writer.WriteAttributeString("SortIndex", sorted.IndexOf(column).ToString(CultureInfo.InvariantCulture));
-                    writer.WriteAttributeString("SortMode", column.SortMode.ToString());
                     view.SaveColumnLayout(column, writer);
                     writer.WriteEndElement();
                 }
@@ -69,12 +67,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 var sorted = new List<KeyValuePair<int, GridColumnSortInfo>>();
                 foreach (XmlElement element in root.SelectNodes("Columns/Column").OfType<XmlElement>())
                 {
-                    GridColumn column = findColumn(view, element.GetAttribute("Name"), element.GetAttribute("FieldName"))
-                        ?? addColumn(view, element.GetAttribute("Name"), element.GetAttribute("FieldName"));
-                    if (!restored.Add(column))
+                    GridColumn column = findColumn(view, element.GetAttribute("Name"), element.GetAttribute("FieldName"));
+                    if (column == null || !restored.Add(column))
                         continue;
-                    if (Enum.TryParse(element.GetAttribute("SortMode"), out ColumnSortMode sortMode))
-                        column.SortMode = sortMode;
                     if (int.TryParse(element.GetAttribute("Width"), NumberStyles.Integer, CultureInfo.InvariantCulture, out int width))
                         column.Width = width;
                     if (int.TryParse(element.GetAttribute("VisibleIndex"), NumberStyles.Integer, CultureInfo.InvariantCulture, out int visibleIndex) && visibleIndex >= 0)
@@ -115,14 +110,6 @@ namespace DevExpress.XtraGrid.Views.Base
                     return byName;
             }
             return view.Columns.ColumnByFieldName(fieldName);
-        }
-
-        private static GridColumn addColumn(ColumnView view, string name, string fieldName)
-        {
-            GridColumn column = view.Columns.AddField(fieldName);
-            if (!string.IsNullOrEmpty(name))
-                column.Name = name;
-            return column;
         }
     }
 }
