@@ -29,7 +29,6 @@ namespace QUAREVIA.HostStandIn
             Text = string.Format("{0} - Preferences - {1}", BrandingHelper.Instance.ProductName, componentName);
 
             var control = (Control)page;
-            ClientSize = new Size(Math.Max(control.Width, 480), Math.Max(control.Height, 320) + 40);
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
             _apply = new Button { Text = "Apply", Enabled = false };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
@@ -42,7 +41,6 @@ namespace QUAREVIA.HostStandIn
             };
             cancel.Click += (sender, e) => Close();
             buttons.Controls.AddRange(new Control[] { _apply, cancel, ok });
-            control.Dock = DockStyle.Fill;
             Controls.Add(control);
             Controls.Add(buttons);
             AcceptButton = ok;
@@ -50,6 +48,8 @@ namespace QUAREVIA.HostStandIn
 
             _page.SetCallback(this);
             _page.Initialize(Guid.Empty, componentName);
+            ClientSize = new Size(Math.Max(control.Width, 480), Math.Max(control.Height, 320) + 40);
+            control.Dock = DockStyle.Fill;
         }
 
         /// <summary>Whether the page was modified since it was last applied.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 using QUAREVIA.Framework.Core.Utility;
@@ -36,6 +37,22 @@ namespace QUAREVIA.Framework.Interop.Components.Preferences
         /// The hosted control.
         /// </summary>
         protected TControl HostedControl { get; private set; }
+
+        /// <summary>
+        /// The page area of the host's preferences dialog: room for the largest page, the monitors'
+        /// display preferences, or for the hosted control as laid out for the screen's font when that
+        /// is larger; pages that size themselves to it scroll when the dialog is smaller.
+        /// </summary>
+        protected override Size DefaultSize
+        {
+            get
+            {
+                var size = new Size(645, 710);
+                if (HostedControl == null)
+                    return size;
+                return new Size(Math.Max(size.Width, HostedControl.Width), Math.Max(size.Height, HostedControl.Height));
+            }
+        }
 
         /// <summary>
         /// Preference instance of the window the dialog was opened for.
