@@ -260,8 +260,8 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
                     systemWideColorsStyle.SetValue(SystemWideColors.EodTextColor, _systemWidePreferences.EodTextColor);
 
                     //sync Contract not found colors
-                    systemWideColorsStyle.SetValue(SystemWideColors.ContractNotFoundBkColor, _systemWidePreferences.ContractNotFoundBkColor);
-                    systemWideColorsStyle.SetValue(SystemWideColors.ContractNotFoundTextColor, _systemWidePreferences.ContractNotFoundTextColor);
+                    systemWideColorsStyle.SetValue(SystemWideColors.MonitorSymbolUnknownBackColor, _systemWidePreferences.ContractNotFoundBkColor);
+                    systemWideColorsStyle.SetValue(SystemWideColors.MonitorSymbolUnknownForeColor, _systemWidePreferences.ContractNotFoundTextColor);
 
                     //sync synthetics colors
                     systemWideColorsStyle.SetValue(SystemWideColors.SyntheticBackgroundColor, _systemWidePreferences.SyntheticBackgroundColor);
