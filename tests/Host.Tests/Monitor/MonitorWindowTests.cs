@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -9,6 +10,9 @@ using log4net.Repository.Hierarchy;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.HostStandIn;
+using QUAREVIA.Monitor.Domain.Data;
+using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
+using QUAREVIA.Monitor.UI.Domain;
 
 namespace Host.Tests.Monitor
 {
@@ -52,6 +56,21 @@ namespace Host.Tests.Monitor
                 Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
                 // The host's data provider served every label the monitor asked for them.
                 Assert.IsFalse(logged("[HostDataProvider.answerCurrent]"), log());
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void UnknownSymbolIsMarkedInTheContractNotFoundColour()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                all(window).OfType<IPortfolioMonitorAx>().Single().AddSymbols(new[] { "QQZZ7" });
+                Assert.IsTrue(waitFor(() => logged("FullName: QQZZ7 ResolveState: NotFound")), log());
+                // The grid paints the symbol cell of an unresolved row in the host's colour of a contract not found.
+                MonitorGridStyle gridStyle = all(window).OfType<MonitorControlBase>().First().Style.GridStyle;
+                SymbolSpecification unresolved = SymbolSpecification.CreateInState("QQZZ7", ResolveState.Unresolved, null, new Guid[0], 0, false);
+                Assert.AreEqual(Color.FromArgb(255, 192, 192).ToArgb(), gridStyle.GetSymbolStatusColors(unresolved).BackColor.ToArgb());
                 window.Close();
             }
         }
