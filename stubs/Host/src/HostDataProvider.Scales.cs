@@ -23,11 +23,12 @@ namespace QUAREVIA.HostStandIn
 
         /// <summary>
         /// One row with the scale items asked: the decimal places of the tick size make the scale
-        /// (ten to the power of minus the places) and the display specification.
+        /// (ten to the power of minus the places) and the display specification; a study output on
+        /// a symbol is shown as the symbol's prices are.
         /// </summary>
         private Error answerScaleInfo(string commandText, string itemList, string symbol, string statements, Recordset recordset)
         {
-            HostInstrument instrument = _marketData.Find(symbol);
+            HostInstrument instrument = findExpressionInstrument(symbol);
             if (instrument == null || instrument.TickSize <= 0)
             {
                 Log.Warn("[HostDataProvider.answerScaleInfo] Unknown symbol: '{0}'.", commandText);

@@ -32,6 +32,9 @@ namespace QUAREVIA.HostStandIn
     /// "request InstrumentsGroup A, B, ... for commodity 'UNDERLYING' filter options ..." is answered
     /// with one row per option of that underlying the filter (option_type, series_months) keeps and
     /// one column per attribute, in the host's column order (see <see cref="InstrumentColumns"/>).
+    /// "Request ExpressionData For 'STUDY.OUTPUT(SYMBOL)' Interval 'N Minutes' ... Range ..." is
+    /// answered with the study output's values over the bars of the host's prices (see
+    /// <see cref="answerExpressionData"/>).
     /// A request that says "Notify" gets each later change of its rows as the quotes move. Any other
     /// request, an unknown label, symbol or commodity ends in an error.
     /// </summary>
@@ -86,6 +89,7 @@ namespace QUAREVIA.HostStandIn
         private readonly HostMarketData _marketData;
         private readonly HostOptionEngine _optionEngine;
         private readonly List<HostLabel> _labels;
+        private readonly HostStudyDefinitions _studyDefinitions;
         private readonly List<LiveRows> _liveRows = new List<LiveRows>();
         private readonly List<LiveRows> _liveSysInfo = new List<LiveRows>();
         /// <summary>The host's consolidation state once the quotes moved, -1 before (the file's).</summary>
@@ -104,6 +108,7 @@ namespace QUAREVIA.HostStandIn
                 double.Parse(_data.ReadValue(OPTION_ENGINE_SECTION, "Volatility", "0.2"), CultureInfo.InvariantCulture),
                 double.Parse(_data.ReadValue(OPTION_ENGINE_SECTION, "InterestRate", "0"), CultureInfo.InvariantCulture));
             _labels = HostLabel.Read(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFileName)), LABELS_FILE_NAME));
+            _studyDefinitions = new HostStudyDefinitions(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFileName)), STUDIES_FILE_NAME));
             Log.Info("[HostDataProvider.HostDataProvider] Label list loaded: {0} labels ({1}).", _labels.Count, string.Join(", ", _labels.Select(l => l.Id).ToArray()));
             _marketData.QuotesChanged += onQuotesChanged;
             ConnectionClass.RegisterProvider(PROVIDER_NAME, answer);
@@ -156,6 +161,13 @@ namespace QUAREVIA.HostStandIn
             {
                 return scale.Success ? answerScaleInfo(commandText, scale.Groups[1].Value, scale.Groups[2].Value, scale.Groups[3].Value, recordset)
                     : answerTickSizeInfo(commandText, tickSize.Groups[1].Value, tickSize.Groups[2].Value, recordset);
+            }
+
+            Match expressionData = ExpressionDataRequest.Match(commandText);
+            if (expressionData.Success)
+            {
+                return answerExpressionData(commandText, expressionData.Groups[1].Value,
+                    int.Parse(expressionData.Groups[2].Value, CultureInfo.InvariantCulture), expressionData.Groups[3].Value, recordset);
             }
 
             Match group = InstrumentsGroupRequest.Match(commandText);

@@ -18,6 +18,9 @@ namespace QUAREVIA.HostStandIn
         private const int CLASS_GREEK = 21;
         private const int CLASS_VOLUME_TOTAL = 34;
         private const int CLASS_INTEGER = 13;
+        /// <summary>The trade direction bits of a quote's flags (bits 4-5: 1 up, 2 down, 0 flat).</summary>
+        private const int BATE_TRADE_UP = 0x10;
+        private const int BATE_TRADE_DOWN = 0x20;
 
         public string Id { get; private set; }
         public string Name { get; private set; }
@@ -104,6 +107,9 @@ namespace QUAREVIA.HostStandIn
                     case "Low": return instrument.Low;
                     case "Volume": return instrument.Volume;
                     case "SessionClosed": return false;
+                    case "NewHigh": return instrument.Last >= instrument.High ? 1 : 0;
+                    case "NewLow": return instrument.Last <= instrument.Low ? 1 : 0;
+                    case "Bate": return instrument.Change > 0 ? BATE_TRADE_UP : instrument.Change < 0 ? BATE_TRADE_DOWN : 0;
                     default: return null;
                 }
             }

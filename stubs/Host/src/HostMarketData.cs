@@ -1,5 +1,6 @@
 // Stand-in for the native host application (not part of this code and not rebuilt): the host's market
-// data, read from Config/MarketData.csv; its quotes move on a timer as a live feed's do.
+// data, read from Config/MarketData.csv; its quotes move on a timer as a live feed's do, and the host
+// keeps the prices it has seen since it started, from which it builds bars.
 
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,8 @@ namespace QUAREVIA.HostStandIn
         public string Exchange { get; internal set; }
         public double TickSize { get; internal set; }
         public double Last { get; internal set; }
+        /// <summary>The last price's move at the last tick of the quotes (0 before the first).</summary>
+        public double Change { get; internal set; }
         public double Bid { get; internal set; }
         public double Ask { get; internal set; }
         public long Volume { get; internal set; }
@@ -48,12 +51,27 @@ namespace QUAREVIA.HostStandIn
     }
 
     /// <summary>
+    /// A bar of an instrument's prices: its start and its open, high, low and close.
+    /// </summary>
+    public sealed class HostBar
+    {
+        public DateTime StartUtc { get; internal set; }
+        public double Open { get; internal set; }
+        public double High { get; internal set; }
+        public double Low { get; internal set; }
+        public double Close { get; internal set; }
+    }
+
+    /// <summary>
     /// The instruments of Config/MarketData.csv by symbol; <see cref="Start"/> moves the quotes of the
     /// futures and FX pairs by a tick or two at each interval and raises <see cref="QuotesChanged"/>.
+    /// The last prices of the futures and FX pairs are kept with their times from the start on
+    /// (the file's last price first), and <see cref="GetBars"/> builds bars of them.
     /// </summary>
     public sealed class HostMarketData : IDisposable
     {
         private readonly Dictionary<string, HostInstrument> _instruments = new Dictionary<string, HostInstrument>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<HostInstrument, List<KeyValuePair<DateTime, double>>> _prices = new Dictionary<HostInstrument, List<KeyValuePair<DateTime, double>>>();
         private readonly List<HostInstrument> _ordered = new List<HostInstrument>();
         private readonly Random _random = new Random(17);
         private readonly object _sync = new object();
@@ -83,6 +101,10 @@ namespace QUAREVIA.HostStandIn
                 };
                 _instruments[instrument.Symbol] = instrument;
                 _ordered.Add(instrument);
+                if (!instrument.IsOption && instrument.TickSize > 0)
+                {
+                    _prices[instrument] = new List<KeyValuePair<DateTime, double>> { new KeyValuePair<DateTime, double>(DateTime.UtcNow, instrument.Last) };
+                }
             }
         }
 
@@ -107,6 +129,41 @@ namespace QUAREVIA.HostStandIn
         {
             return _ordered.Where(i => i.IsOption && string.Equals(i.Underlying, underlying, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(i => i.Expiry).ThenBy(i => i.Strike).ThenBy(i => i.IsCall ? 0 : 1).ToList();
+        }
+
+        /// <summary>
+        /// The bars of <paramref name="minutes"/> minutes of the prices the host has seen of the
+        /// instrument, oldest first, each starting at a whole multiple of the interval; none for an
+        /// instrument whose prices do not move (an option).
+        /// </summary>
+        public IList<HostBar> GetBars(HostInstrument instrument, int minutes)
+        {
+            var bars = new List<HostBar>();
+            long ticks = TimeSpan.FromMinutes(Math.Max(1, minutes)).Ticks;
+            lock (_sync)
+            {
+                List<KeyValuePair<DateTime, double>> prices;
+                if (instrument == null || !_prices.TryGetValue(instrument, out prices))
+                {
+                    return bars;
+                }
+
+                foreach (KeyValuePair<DateTime, double> price in prices)
+                {
+                    var start = new DateTime(price.Key.Ticks - price.Key.Ticks % ticks, DateTimeKind.Utc);
+                    HostBar bar = bars.Count == 0 ? null : bars[bars.Count - 1];
+                    if (bar == null || bar.StartUtc != start)
+                    {
+                        bars.Add(new HostBar { StartUtc = start, Open = price.Value, High = price.Value, Low = price.Value, Close = price.Value });
+                        continue;
+                    }
+
+                    bar.High = Math.Max(bar.High, price.Value);
+                    bar.Low = Math.Min(bar.Low, price.Value);
+                    bar.Close = price.Value;
+                }
+            }
+            return bars;
         }
 
         /// <summary>Moves the quotes every <paramref name="intervalMilliseconds"/>.</summary>
@@ -134,11 +191,13 @@ namespace QUAREVIA.HostStandIn
                 {
                     int ticks = _random.Next(-2, 3);
                     i.Last = Math.Round(i.Last + ticks * i.TickSize, 6);
+                    i.Change = Math.Round(ticks * i.TickSize, 6);
                     i.Bid = Math.Round(i.Last - i.TickSize, 6);
                     i.Ask = Math.Round(i.Last + i.TickSize, 6);
                     i.Volume += i.Volume > 0 ? _random.Next(1, 50) : 0;
                     i.High = Math.Max(i.High, i.Last);
                     i.Low = Math.Min(i.Low, i.Last);
+                    _prices[i].Add(new KeyValuePair<DateTime, double>(DateTime.UtcNow, i.Last));
                     changed.Add(i);
                 }
             }

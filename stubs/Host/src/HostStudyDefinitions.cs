@@ -56,6 +56,12 @@ namespace QUAREVIA.HostStandIn
             return definition;
         }
 
+        /// <summary>The definition of that abbreviation, or null where the host defines none.</summary>
+        public HostStudyDefinition Find(string abbreviation)
+        {
+            return _definitions.FirstOrDefault(d => string.Equals(d.Abbreviation, abbreviation, StringComparison.OrdinalIgnoreCase));
+        }
+
         /// <inheritdoc />
         public object GetStudyDefinitionByGUID(string guid)
         {
