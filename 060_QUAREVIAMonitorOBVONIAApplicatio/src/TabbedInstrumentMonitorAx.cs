@@ -27,6 +27,16 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             ((InstrumentMonitorAx)tabView).TabGroupName = _tabContainerGroupName;
         }
 
+        protected override void SetInitContext(bool isRestoringFromArchive, InstrumentMonitorAx tabView)
+        {
+            base.SetInitContext(isRestoringFromArchive, tabView);
+            // A new tab is named after its window, as the host names a new window (its metrics need a name).
+            if (!isRestoringFromArchive)
+            {
+                tabView.SetCustomName(CustomName);
+            }
+        }
+
         protected override InstrumentMonitorAx AddNewTab2(bool openDefault)
         {
             var createdTab = base.AddNewTab2(openDefault);

@@ -595,6 +595,12 @@ namespace QUAREVIA.HostStandIn
                 return new PortfolioMonitorHostSide(portfolioMonitor, monitorLayout);
             }
 
+            var monitor = component as IMonitorAx;
+            if (monitor != null && component is IInstrumentMonitorAx)
+            {
+                return new InstrumentMonitorHostSide(monitor);
+            }
+
             var fxQuoteboard = component as IFxQuoteboardAx;
             if (fxQuoteboard != null)
             {
