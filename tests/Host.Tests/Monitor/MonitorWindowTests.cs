@@ -12,6 +12,7 @@ using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.HostStandIn;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
+using QUAREVIA.Monitor.Service.MonitorControllerContract.InstrumentMonitor.VirtualTable;
 using QUAREVIA.Monitor.UI.Domain;
 
 namespace Host.Tests.Monitor
@@ -56,6 +57,25 @@ namespace Host.Tests.Monitor
                 Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
                 // The host's data provider served every label the monitor asked for them.
                 Assert.IsFalse(logged("[HostDataProvider.answerCurrent]"), log());
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void InstrumentMonitorShowsTheValueOfItsSymbolsStudy()
+        {
+            using (Form window = show("InstrumentMonitorAx"))
+            {
+                // The default layout's study (the moving average of the first symbol) gets its value
+                // from the host's data provider.
+                DevExpress.XtraTreeList.TreeList grid = all(window).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                Func<string> studyValue = () => grid.Nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>()
+                    .SelectMany(node => grid.Columns.Cast<DevExpress.XtraTreeList.Columns.TreeListColumn>().Select(column => node.GetValue(column)))
+                    .OfType<IVirtualTableCellUI>().Select(cell => cell.Text).FirstOrDefault(text => !string.IsNullOrEmpty(text));
+                Assert.IsTrue(waitFor(() => studyValue() != null), log());
+                double value = double.Parse(studyValue(), System.Globalization.CultureInfo.InvariantCulture);
+                HostInstrument future = _host.MarketData.Find("EPZ26");
+                Assert.That(value, Is.InRange(future.Low, future.High));
                 window.Close();
             }
         }
