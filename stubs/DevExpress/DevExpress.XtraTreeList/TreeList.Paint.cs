@@ -86,6 +86,28 @@ namespace DevExpress.XtraTreeList
             base.OnPaint(e);
         }
 
+        private bool _isSelecting;
+
+        /// <summary>
+        /// Selects the tree list once: Mono's containers raise Enter before they record the new
+        /// active control, so a parent that selects the tree list from its Enter handler while it
+        /// gets the focus would otherwise select it again without end.
+        /// </summary>
+        protected override void Select(bool directed, bool forward)
+        {
+            if (_isSelecting)
+                return;
+            _isSelecting = true;
+            try
+            {
+                base.Select(directed, forward);
+            }
+            finally
+            {
+                _isSelecting = false;
+            }
+        }
+
         /// <inheritdoc />
         protected override void OnGotFocus(EventArgs e)
         {

@@ -294,9 +294,10 @@ namespace QUAREVIA.HostStandIn
                 get { return 0; }
             }
 
+            /// <summary>-1: the host's quotes are live, not end-of-day quotes.</summary>
             public int EodDelayMinutes
             {
-                get { return 0; }
+                get { return -1; }
             }
 
             public string ResolutionErrorMessage

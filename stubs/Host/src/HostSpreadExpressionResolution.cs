@@ -152,7 +152,7 @@ namespace QUAREVIA.HostStandIn
             public IList<Guid> QFormulaSegmentsIds { get { return new Guid[0]; } }
             public QFormulaInfo? QFormulaInfo { get { return null; } }
             public int DelayMinutes { get { return 0; } }
-            public int EodDelayMinutes { get { return 0; } }
+            public int EodDelayMinutes { get { return -1; } }
             public string ResolutionErrorMessage { get { return string.Empty; } }
             public bool UsesBidsAsksInBars { get { return false; } }
             public bool IsInverted { get { return false; } }
