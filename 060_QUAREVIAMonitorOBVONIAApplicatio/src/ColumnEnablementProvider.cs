@@ -75,7 +75,9 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                             isEnabled(_orderPlaceInQueueEnablementObserver));
                 }
                 case ColumnType.INTRADAY_CHART:
-                    // No enablement for this controlled column yet.
+                case ColumnType.UserValueColumn:
+                    // No enablement for these controlled columns yet (a user value column is the
+                    // user's own text, 087's comment column).
                     return true;
                 default:
                     // An unknown column type fails verification and is reported as disabled.

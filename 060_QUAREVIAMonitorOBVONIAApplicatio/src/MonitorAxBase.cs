@@ -43,7 +43,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
 
         /// <summary>
         /// Gets the components and the monitor preferences; the control and the controller are
-        /// created later, when the window completes its initialization.
+        /// created later, when the window is initialized or woken up.
         /// </summary>
         protected MonitorAxBase()
         {
@@ -548,25 +548,16 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         }
 
         /// <summary>
-        /// Keeps the symbol proposed at launch for the initial layout.
+        /// Keeps the symbol proposed at launch for the initial layout and creates the control and
+        /// the controller of the new window (a tabbed window applies its tabs' watch-list state
+        /// before it completes them); a restored window creates them when the base wakes it up
+        /// (OnSleepingStateChanged).
         /// </summary>
         protected override void Initialize(ILaunchInfoAx launchInfoAx)
         {
             base.Initialize(launchInfoAx);
             _proposedSymbol = launchInfoAx.ProposedSymbol;
-        }
-
-        /// <summary>
-        /// Creates the control and the controller, then lets the base restore their state.
-        /// </summary>
-        protected override void CompleteInitialization()
-        {
-            // A restored window is created when the base wakes it up (OnSleepingStateChanged).
-            if (AreResourcesReleased && !IsRestoredFromArchive)
-            {
-                createResources();
-            }
-            base.CompleteInitialization();
+            createResources();
         }
 
         /// <summary>

@@ -33,6 +33,7 @@ namespace DevExpress.XtraGrid
         private object _dataSource;
         private int _updateCount;
         private int _initCount;
+        private bool _isSelecting;
 
         /// <summary>Creates an empty grid.</summary>
         public GridControl()
@@ -317,6 +318,26 @@ namespace DevExpress.XtraGrid
                     return _mainView != null && _mainView.UseTabKey;
                 default:
                     return base.IsInputKey(keyData);
+            }
+        }
+
+        /// <summary>
+        /// Selects the grid once: Mono's containers raise Enter before they record the new active
+        /// control, so a parent that selects the grid from its Enter handler while the grid gets
+        /// the focus would otherwise select it again without end.
+        /// </summary>
+        protected override void Select(bool directed, bool forward)
+        {
+            if (_isSelecting)
+                return;
+            _isSelecting = true;
+            try
+            {
+                base.Select(directed, forward);
+            }
+            finally
+            {
+                _isSelecting = false;
             }
         }
 
