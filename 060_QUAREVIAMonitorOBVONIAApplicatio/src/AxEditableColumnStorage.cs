@@ -107,12 +107,12 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         public bool CanAddColumn(ColumnTypeId columnTypeId)
         {
             columnTypeId.VerifyArgumentNotNull(nameof(columnTypeId));
-            // Analyzer and custom columns may always be added, trading columns only when no
-            // duplicate is visible, and any other type never.
+            // Label (analyzer) and user value (custom) columns may always be added, trading
+            // columns only when no duplicate is visible, and any other type never.
             switch (columnTypeId.ColumnType)
             {
-                case ColumnType.Analyzer:
-                case ColumnType.Custom:
+                case ColumnType.DataLabelColumn:
+                case ColumnType.UserValueColumn:
                     return true;
 
                 case ColumnType.TradingColumn:

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using AutomationLib;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
+using QUAREVIA.Framework.Domain.Data.TitleManager;
 using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Framework.Interop.Components;
 using QUAREVIA.Framework.Interop.Components.Preferences;
@@ -78,6 +79,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         /// Control that shows the monitor; null while the resources are released.
         /// </summary>
         protected TControl MonitorControl { get; private set; }
+
+        /// <summary>
+        /// Titles of the window, as the controller supplies them.
+        /// </summary>
+        protected TitleManager TitleManager { get; } = new TitleManager();
 
         /// <summary>
         /// Preferences of this monitor.
@@ -734,7 +740,10 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         private void onMonitorControllerTitleChanged(object sender, EventArgs e)
         {
             var title = MonitorController.RawTitleData;
-            ChangeTitle(title == null ? Text : title.ToString(), title == null ? Text : title.ToString());
+            if (title != null && TitleManager.UpdateTitleData(title.TitleData, title.InvariantTitlePrefix, title.FormatString))
+            {
+                ChangeTitle(TitleManager.TitleData.ShortViewTitle, TitleManager.TitleData.LongViewTitle);
+            }
         }
 
         private void onInstancePreferencesUpdated(object sender, EventArgs e)

@@ -362,7 +362,9 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             // holder type comes from the base class.
             if (ContextHolderType.ColumnStorageContextHolder == contextHolderType)
             {
-                return new AxEditableColumnStorage(MonitorComponents.ColumnManager);
+                var columnStorage = new AxEditableColumnStorage(MonitorComponents.ColumnManager);
+                columnStorage.Initialize(TitleManager);
+                return columnStorage;
             }
             return base.CreateContextHolder(contextHolderType, force);
         }
