@@ -2,19 +2,26 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
 using log4net.Appender;
 using log4net.Repository.Hierarchy;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView;
 using QUAREVIA.HostStandIn;
+using QUAREVIA.Monitor.OBVONIA.ApplicationWrapperContract;
 
 namespace Host.Tests.Monitor
 {
     /// <summary>
     /// The monitors (060) as the host creates them: a new portfolio monitor gets the ini's symbols
     /// of the market data, resolves them and gets their quotes from the host's data provider; a
+    /// tabbed one takes a second tab and adds a column picked in its column manager; a
     /// monitor preference page saves a changed value that the page shows again when it is opened next.
     /// </summary>
     [TestFixture]
@@ -52,6 +59,50 @@ namespace Host.Tests.Monitor
                 Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
                 // The host's data provider served every label the monitor asked for them.
                 Assert.IsFalse(logged("[HostDataProvider.answerCurrent]"), log());
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void TabbedPortfolioMonitorOpensASecondTab()
+        {
+            using (var window = (HostWindow)show("TabbedPortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                // The tab header's "New Tab".
+                window.Component.GetType().GetMethod("AddNewTab2", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window.Component, new object[] { true });
+
+                Assert.AreEqual(2, all(window).OfType<TabControl>().Single().TabPages.Count);
+                Assert.IsTrue(waitFor(() => _log.GetEvents().Count(e => e.RenderedMessage.Contains("FullName: EPZ26 ResolveState: Resolved")) == 2), log());
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void ColumnAddedInTheColumnManagerShowsTheHostsValues()
+        {
+            using (var window = (HostWindow)show("TabbedPortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                ((Control)window.Component).Focus();
+                ((IPortfolioMonitorAx)window.Component).OpenColumnManager();
+                Application.DoEvents();
+                Form dialog = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "ColumnManagerDialog");
+
+                // The user looks for the session's high, selects it and clicks Add.
+                dialog.Controls.Find("_filterTextBox", true).Single().Text = "highest session";
+                Application.DoEvents();
+                Control panel = dialog.Controls.Find("_columnSelectorPanel", true).Single();
+                var columns = (ThemedBandedGridViewBase)panel.GetType().GetField("_gridView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                Assert.AreEqual(1, columns.RowCount);
+                columns.SelectRow(0);
+                ((Button)dialog.Controls.Find("_addButton", true).Single()).PerformClick();
+                dialog.Close();
+
+                ColumnView view = all(window).OfType<GridControl>().Select(g => g.MainView).OfType<ColumnView>().First(v => v.Columns.Cast<GridColumn>().Any(c => c.Caption == "Symbol"));
+                GridColumn high = view.Columns.Cast<GridColumn>().Single(c => c.Caption == "High");
+                // EPZ26's high in the host's market data.
+                Assert.IsTrue(waitFor(() => view.GetRowCellDisplayText(0, high) == "6040.00"), view.GetRowCellDisplayText(0, high));
                 window.Close();
             }
         }
