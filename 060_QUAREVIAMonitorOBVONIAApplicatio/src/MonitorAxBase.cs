@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using AutomationLib;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
+using QUAREVIA.Framework.Domain.Data.TitleManager;
 using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Framework.Interop.Components;
 using QUAREVIA.Framework.Interop.Components.Preferences;
@@ -43,7 +44,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
 
         /// <summary>
         /// Gets the components and the monitor preferences; the control and the controller are
-        /// created later, when the window completes its initialization.
+        /// created later, when the window is initialized or woken up.
         /// </summary>
         protected MonitorAxBase()
         {
@@ -78,6 +79,11 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         /// Control that shows the monitor; null while the resources are released.
         /// </summary>
         protected TControl MonitorControl { get; private set; }
+
+        /// <summary>
+        /// Titles of the window, as the controller supplies them.
+        /// </summary>
+        protected TitleManager TitleManager { get; } = new TitleManager();
 
         /// <summary>
         /// Preferences of this monitor.
@@ -548,25 +554,16 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         }
 
         /// <summary>
-        /// Keeps the symbol proposed at launch for the initial layout.
+        /// Keeps the symbol proposed at launch for the initial layout and creates the control and
+        /// the controller of the new window (a tabbed window applies its tabs' watch-list state
+        /// before it completes them); a restored window creates them when the base wakes it up
+        /// (OnSleepingStateChanged).
         /// </summary>
         protected override void Initialize(ILaunchInfoAx launchInfoAx)
         {
             base.Initialize(launchInfoAx);
             _proposedSymbol = launchInfoAx.ProposedSymbol;
-        }
-
-        /// <summary>
-        /// Creates the control and the controller, then lets the base restore their state.
-        /// </summary>
-        protected override void CompleteInitialization()
-        {
-            // A restored window is created when the base wakes it up (OnSleepingStateChanged).
-            if (AreResourcesReleased && !IsRestoredFromArchive)
-            {
-                createResources();
-            }
-            base.CompleteInitialization();
+            createResources();
         }
 
         /// <summary>
@@ -743,7 +740,10 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
         private void onMonitorControllerTitleChanged(object sender, EventArgs e)
         {
             var title = MonitorController.RawTitleData;
-            ChangeTitle(title == null ? Text : title.ToString(), title == null ? Text : title.ToString());
+            if (title != null && TitleManager.UpdateTitleData(title.TitleData, title.InvariantTitlePrefix, title.FormatString))
+            {
+                ChangeTitle(TitleManager.TitleData.ShortViewTitle, TitleManager.TitleData.LongViewTitle);
+            }
         }
 
         private void onInstancePreferencesUpdated(object sender, EventArgs e)
