@@ -14,10 +14,6 @@ namespace QUAREVIA.Market.Service.ColumnManagerContract.Column
 		TradingColumn = 1,
 		UserValueColumn = 2,
 		OrderColumn = 3,
-		/// <summary>Analyzer (study) column; used by 060's AxEditableColumnStorage.</summary>
-		Analyzer = 4,
-		/// <summary>Custom column; used by 060's AxEditableColumnStorage.</summary>
-		Custom = 5,
 		/// <summary>Intraday chart column; used by 060's ColumnEnablementProvider.</summary>
 		INTRADAY_CHART = 6
 	}
