@@ -48,8 +48,8 @@ namespace Host.Tests.Trading
                 GridColumn algo = view.Columns.Cast<GridColumn>().Single(c => c.Caption == "Algo");
 
                 // A new window trades in account 7, which holds the TWAP and iceberg orders of Config/OrderManager.ini.
-                waitUntil(() => view.RowCount == 2, () => "rows: " + view.RowCount);
-                CollectionAssert.AreEquivalent(new[] { "TWAP", "Iceberg" }, Enumerable.Range(0, 2).Select(r => view.GetRowCellDisplayText(r, algo)));
+                Func<string[]> algos = () => Enumerable.Range(0, view.RowCount).Select(r => view.GetRowCellDisplayText(r, algo)).OrderBy(a => a).ToArray();
+                waitUntil(() => algos().SequenceEqual(new[] { "Iceberg", "TWAP" }), () => "algos: " + string.Join(", ", algos()));
 
                 IOMAccount account = new HostOrderObjects.Account { AcctID = new HostOrderObjects.AcctId { gwacctid = 7 } };
                 Assert.IsTrue(_host.OrderManager.CancelAllOrders(true, "EUR/USD", account, null, eOMOrderSide.eOM_OS_Unknown,
