@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
 using log4net.Appender;
 using log4net.Repository.Hierarchy;
 using NUnit.Framework;
@@ -15,7 +17,8 @@ namespace Host.Tests.Monitor
     /// <summary>
     /// The monitors (060) as the host creates them: a new portfolio monitor gets the ini's symbols
     /// of the market data, resolves them and gets their quotes from the host's data provider; a
-    /// monitor preference page saves a changed value that the page shows again when it is opened next.
+    /// monitor preference page saves a changed value that the page shows again when it is opened next;
+    /// a closed monitor opens again from its archive with the columns it was closed with.
     /// </summary>
     [TestFixture]
     public class MonitorWindowTests
@@ -57,6 +60,26 @@ namespace Host.Tests.Monitor
         }
 
         [Test]
+        public void ReopenedPortfolioMonitorShowsTheColumnsAndSymbolsItWasClosedWith()
+        {
+            string closedWith;
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                closedWith = shownColumns(window);
+                window.Close();
+            }
+            _log.Clear();
+
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                Assert.AreEqual(closedWith, shownColumns(window));
+                window.Close();
+            }
+        }
+
+        [Test]
         public void TradingPreferencePageSavesAValueThatItShowsWhenOpenedAgain()
         {
             bool wasChecked;
@@ -80,6 +103,13 @@ namespace Host.Tests.Monitor
             window.Show();
             Application.DoEvents();
             return window;
+        }
+
+        /// <summary>The shown columns of the monitor's grid, left to right: field and width.</summary>
+        private static string shownColumns(Form window)
+        {
+            var view = (GridView)all(window).OfType<GridControl>().First().MainView;
+            return string.Join(", ", view.VisibleColumns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Select(c => c.FieldName + " " + c.Width));
         }
 
         private bool logged(string text)

@@ -25,6 +25,8 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
     /// </summary>
     public class BandedGridView : GridView
     {
+        private List<GridBand> _restoredBands = new List<GridBand>();
+
         /// <summary>Creates a view.</summary>
         public BandedGridView()
         {
@@ -217,17 +219,24 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         {
             var banded = column as BandedGridColumn;
             if (banded?.OwnerBand != null)
+            {
                 writer.WriteAttributeString("Band", bandKey(banded.OwnerBand));
+                writer.WriteAttributeString("BandIndex", allBands(Bands).IndexOf(banded.OwnerBand).ToString(CultureInfo.InvariantCulture));
+            }
         }
 
         /// <inheritdoc />
         internal override void RestoreColumnLayout(GridColumn column, XmlElement element)
         {
             var banded = column as BandedGridColumn;
-            string key = element.GetAttribute("Band");
-            if (banded == null || string.IsNullOrEmpty(key))
+            if (banded == null)
                 return;
-            GridBand band = findBand(Bands, key);
+            // The band the layout listed at that place owns the column; a layout without places names it by key.
+            GridBand band = int.TryParse(element.GetAttribute("BandIndex"), NumberStyles.Integer, CultureInfo.InvariantCulture, out int index)
+                && index >= 0 && index < _restoredBands.Count ? _restoredBands[index] : null;
+            string key = element.GetAttribute("Band");
+            if (band == null && !string.IsNullOrEmpty(key))
+                band = findBand(Bands, key);
             if (band != null)
                 banded.OwnerBand = band;
         }
@@ -244,6 +253,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         internal override void RestoreViewLayout(XmlElement root)
         {
             var bands = root.SelectSingleNode("Bands") as XmlElement;
+            _restoredBands = new List<GridBand>();
             if (bands != null)
                 readBands(bands, Bands);
         }
@@ -269,15 +279,19 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 
         private static GridBand findBand(GridBandCollection bands, string key)
         {
+            return allBands(bands).FirstOrDefault(band => bandKey(band) == key);
+        }
+
+        /// <summary>The bands and their children, each band before its children.</summary>
+        private static List<GridBand> allBands(GridBandCollection bands)
+        {
+            var all = new List<GridBand>();
             foreach (GridBand band in bands)
             {
-                if (bandKey(band) == key)
-                    return band;
-                GridBand child = findBand(band.Children, key);
-                if (child != null)
-                    return child;
+                all.Add(band);
+                all.AddRange(allBands(band.Children));
             }
-            return null;
+            return all;
         }
 
         private static void writeBands(XmlWriter writer, GridBandCollection bands)
@@ -286,6 +300,9 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             {
                 writer.WriteStartElement("Band");
                 writer.WriteAttributeString("Key", bandKey(band));
+                writer.WriteAttributeString("Name", band.Name ?? string.Empty);
+                writer.WriteAttributeString("Caption", band.Caption);
+                writer.WriteAttributeString("Fixed", band.Fixed.ToString());
                 writer.WriteAttributeString("Visible", band.Visible ? "true" : "false");
                 writer.WriteAttributeString("Width", band.Width.ToString(CultureInfo.InvariantCulture));
                 writeBands(writer, band.Children);
@@ -298,9 +315,19 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             int index = 0;
             foreach (XmlElement child in element.ChildNodes.OfType<XmlElement>().Where(node => node.Name == "Band"))
             {
-                GridBand band = findBand(Bands, child.GetAttribute("Key"));
+                // A listed band is the view's band of its key, else one of the view's bands without
+                // a key when it had none, else a band added as it was saved.
+                string key = child.GetAttribute("Key");
+                GridBand band = string.IsNullOrEmpty(key)
+                    ? target.FirstOrDefault(existing => string.IsNullOrEmpty(bandKey(existing)) && !_restoredBands.Contains(existing))
+                    : allBands(Bands).FirstOrDefault(existing => bandKey(existing) == key && !_restoredBands.Contains(existing));
                 if (band == null)
-                    continue;
+                {
+                    band = new GridBand { Name = child.GetAttribute("Name"), Caption = child.GetAttribute("Caption") };
+                    if (Enum.TryParse(child.GetAttribute("Fixed"), out FixedStyle fixedStyle))
+                        band.Fixed = fixedStyle;
+                }
+                _restoredBands.Add(band);
                 if (band.Collection != target || target.IndexOf(band) != index)
                     target.MoveTo(index, band);
                 index++;

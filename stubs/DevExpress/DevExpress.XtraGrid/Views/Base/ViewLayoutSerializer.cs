@@ -12,8 +12,9 @@ using DevExpress.XtraGrid.Columns;
 namespace DevExpress.XtraGrid.Views.Base
 {
     /// <summary>
-    /// Writes a view's columns (name, field, shown position, width, sorting) and the view's own
-    /// parts, such as bands, to XML, and reads them back onto the view's columns by name.
+    /// Writes a view's columns (name, field, caption, shown position, width, sorting) and the view's
+    /// own parts, such as bands, to XML, and reads them back onto the view's columns by name, else
+    /// by field; a listed column the view lacks is added.
     /// </summary>
     internal static class ViewLayoutSerializer
     {
@@ -35,10 +36,12 @@ namespace DevExpress.XtraGrid.Views.Base
                     writer.WriteStartElement("Column");
                     writer.WriteAttributeString("Name", column.Name ?? string.Empty);
                     writer.WriteAttributeString("FieldName", column.FieldName);
+                    writer.WriteAttributeString("Caption", column.Caption ?? string.Empty);
                     writer.WriteAttributeString("VisibleIndex", shown.IndexOf(column).ToString(CultureInfo.InvariantCulture));
                     writer.WriteAttributeString("Width", column.Width.ToString(CultureInfo.InvariantCulture));
                     writer.WriteAttributeString("SortOrder", column.SortOrder.ToString());
                     writer.WriteAttributeString("SortIndex", sorted.IndexOf(column).ToString(CultureInfo.InvariantCulture));
+                    writer.WriteAttributeString("SortMode", column.SortMode.ToString());
                     view.SaveColumnLayout(column, writer);
                     writer.WriteEndElement();
                 }
@@ -67,7 +70,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 var sorted = new List<KeyValuePair<int, GridColumnSortInfo>>();
                 foreach (XmlElement element in root.SelectNodes("Columns/Column").OfType<XmlElement>())
                 {
-                    GridColumn column = findColumn(view, element.GetAttribute("Name"), element.GetAttribute("FieldName"));
+                    GridColumn column = findColumn(view, element.GetAttribute("Name"), element.GetAttribute("FieldName")) ?? addColumn(view, element);
                     if (column == null || !restored.Add(column))
                         continue;
                     if (int.TryParse(element.GetAttribute("Width"), NumberStyles.Integer, CultureInfo.InvariantCulture, out int width))
@@ -110,6 +113,22 @@ namespace DevExpress.XtraGrid.Views.Base
                     return byName;
             }
             return view.Columns.ColumnByFieldName(fieldName);
+        }
+
+        /// <summary>Adds the listed column the view lacks, as it was saved; a column without a field is not added.</summary>
+        private static GridColumn addColumn(ColumnView view, XmlElement element)
+        {
+            string fieldName = element.GetAttribute("FieldName");
+            if (string.IsNullOrEmpty(fieldName))
+                return null;
+            GridColumn column = view.CreateColumn();
+            column.FieldName = fieldName;
+            column.Name = element.GetAttribute("Name");
+            column.Caption = element.GetAttribute("Caption");
+            if (Enum.TryParse(element.GetAttribute("SortMode"), out ColumnSortMode sortMode))
+                column.SortMode = sortMode;
+            view.Columns.Add(column);
+            return column;
         }
     }
 }
