@@ -534,11 +534,11 @@ namespace QUAREVIA.Framework.UI.SymbolEntryIC
 
       ResumeLayout();
 
+      // _default keeps the designer's size (InitializeComponent) before the first layout pass sets
+      // the height from it; _minWidth is the text box width after that pass (0 during it).
+      _default = Size;
       textBoxEntryTextChanged(_textBoxEntry, EventArgs.Empty);
 
-      // This runs after the first layout pass, so _default and _minWidth capture the starting
-      // size. Layout passes before this point see _minWidth as 0 and _default as empty.
-      _default = Size;
       _minWidth = _textBoxEntry.Width;
     }
 
