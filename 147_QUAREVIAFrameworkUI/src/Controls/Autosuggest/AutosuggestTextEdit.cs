@@ -203,9 +203,17 @@ namespace QUAREVIA.Framework.UI.Controls.Autosuggest
         protected override void OnLostFocus(EventArgs e)
         {
             base.OnLostFocus(e);
-            if (IsPopupOpen && !MaskBox.Focused)
+            // Checked once the focus has moved: Mono reports the loss before the editor's text box
+            // (or the list, which it activates when shown) has the focus.
+            if (IsPopupOpen && IsHandleCreated)
             {
-                closePopup(PopupCloseMode.Immediate);
+                BeginInvoke(new MethodInvoker(() =>
+                {
+                    if (IsPopupOpen && !ContainsFocus)
+                    {
+                        closePopup(PopupCloseMode.Immediate);
+                    }
+                }));
             }
         }
 
@@ -235,10 +243,12 @@ namespace QUAREVIA.Framework.UI.Controls.Autosuggest
                 _popup = new AutosuggestPopup(this);
             }
             updatePopup();
+            // Placed each time: the editor's window may have moved since the list was first shown.
+            _popup.Location = PointToScreen(new Point(0, Height));
             if (!_popup.Visible)
             {
-                _popup.Location = PointToScreen(new Point(0, Height));
                 _popup.Show(FindForm());
+                Focus();
             }
         }
 
