@@ -67,6 +67,27 @@ namespace QUAREVIA.Framework.UI.Controls.Autosuggest
         public bool InvertCharacterCasing { get; set; }
 
         /// <summary>
+        /// Copies the suggestion source, the commands, the casing and the <see cref="Closed"/>
+        /// handlers of other settings of this kind (a grid's in-place editor gets its settings so).
+        /// </summary>
+        protected override void Assign(RepositoryItem item)
+        {
+            base.Assign(item);
+            var source = item as RepositoryItemAutosuggestTextEdit;
+            if (source == null)
+            {
+                return;
+            }
+            AutosuggestManager = source.AutosuggestManager;
+            _commandItems.Clear();
+            _commandItems.AddRange(source._commandItems);
+#pragma warning disable 618
+            InvertCharacterCasing = source.InvertCharacterCasing;
+#pragma warning restore 618
+            Closed = source.Closed;
+        }
+
+        /// <summary>
         /// Raises <see cref="Closed"/>.
         /// </summary>
         internal void RaiseClosed(object sender, ClosedEventArgs e)
