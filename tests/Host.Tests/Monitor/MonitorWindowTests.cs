@@ -13,6 +13,8 @@ using log4net.Appender;
 using log4net.Repository.Hierarchy;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.Utility;
+using QUAREVIA.Framework.UI.Controls.Autosuggest;
+using QUAREVIA.Framework.UI.Controls.OverlayWindow;
 using QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView;
 using QUAREVIA.HostStandIn;
 using QUAREVIA.Monitor.Domain.Data;
@@ -82,6 +84,51 @@ namespace Host.Tests.Monitor
                 double value = double.Parse(studyValue(), System.Globalization.CultureInfo.InvariantCulture);
                 HostInstrument future = _host.MarketData.Find("EPZ26");
                 Assert.That(value, Is.InRange(future.Low, future.High));
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void SymbolTypedIntoTheInstrumentMonitorIsShown()
+        {
+            using (Form window = show("InstrumentMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => logged("FullName: EPZ26 ResolveState: Resolved")), log());
+                // The user types "e" into the monitor, which opens its symbol entry with the letter.
+                pressKey(all(window).OfType<DevExpress.XtraTreeList.TreeList>().Single(), 'e');
+                OverlayWindow entry = Application.OpenForms.OfType<OverlayWindow>().Single();
+                AutosuggestTextEdit text = all(entry).OfType<AutosuggestTextEdit>().Single();
+                // The entry is as high as its text box; its suggestion list leaves the text box the focus.
+                Assert.That(entry.Height, Is.GreaterThanOrEqualTo(text.Bottom));
+                Assert.IsTrue(waitFor(() => text.IsPopupOpen && text.ContainsFocus));
+                foreach (char key in "nqz26")
+                {
+                    text.SendKey(new Message(), new KeyPressEventArgs(key));
+                }
+                Assert.AreEqual("ENQZ26", text.Text);
+                entry.CloseOverlayWindow(Keys.Enter);
+                Assert.IsTrue(waitFor(() => window.Text.StartsWith("E-mini Nasdaq-100 Dec 26")), window.Text);
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void SymbolTypedIntoThePortfolioMonitorIsUpperCasedWhole()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                // The user types qqzz7 into the empty row's symbol cell and presses Enter.
+                GridControl grid = all(window).OfType<GridControl>().First(g => g.MainView is ColumnView v && v.Columns.Cast<GridColumn>().Any(c => c.Caption == "Symbol"));
+                pressKey(grid, 'q');
+                var text = (AutosuggestTextEdit)((ColumnView)grid.MainView).ActiveEditor;
+                foreach (char key in "qzz7")
+                {
+                    text.SendKey(new Message(), new KeyPressEventArgs(key));
+                }
+                Assert.AreEqual("QQZZ7", text.Text);
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(text, new object[] { new KeyEventArgs(Keys.Enter) });
+                Assert.IsTrue(waitFor(() => logged("FullName: QQZZ7 ResolveState: NotFound")), log());
                 window.Close();
             }
         }
@@ -169,6 +216,12 @@ namespace Host.Tests.Monitor
             window.Show();
             Application.DoEvents();
             return window;
+        }
+
+        private static void pressKey(Control control, char key)
+        {
+            typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyPressEventArgs(key) });
+            Application.DoEvents();
         }
 
         private bool logged(string text)
