@@ -248,6 +248,7 @@ namespace QUAREVIA.Framework.UI.Controls.Autosuggest
             if (!_popup.Visible)
             {
                 _popup.Show(FindForm());
+                // The list is not for typing in: the editor keeps the focus (see OnLostFocus).
                 Focus();
             }
         }
