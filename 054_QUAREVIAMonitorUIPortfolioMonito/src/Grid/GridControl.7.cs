@@ -382,10 +382,10 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
         case MonitorCommand.Pivot:
           _layoutManager.Pivot();
           break;
-        case MonitorCommand.SortAsc:
+        case MonitorCommand.SortAscending:
           _layoutManager.SortColumn(getColumnForMenuCommand(e.ClickedAreaInfo), ColumnSortOrder.Ascending);
           break;
-        case MonitorCommand.SortDesc:
+        case MonitorCommand.SortDescending:
           _layoutManager.SortColumn(getColumnForMenuCommand(e.ClickedAreaInfo), ColumnSortOrder.Descending);
           break;
         case MonitorCommand.SortManual:

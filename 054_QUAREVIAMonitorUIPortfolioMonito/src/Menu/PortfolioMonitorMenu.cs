@@ -115,6 +115,15 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             }
         }
 
+        /// <summary>
+        /// Enables the items the menu type set up last shows, with the items of their drop-downs,
+        /// before the manager disables the commands that do not apply to the clicked area.
+        /// </summary>
+        public void EnableShownItems()
+        {
+            enableItems(Items);
+        }
+
         public void SetOrderFillEffectValues(IEnumerable<OrderFillEffect> orderFillEffects)
         {
             _orderFillEffects = orderFillEffects;
@@ -319,11 +328,11 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                     return Resource.MenuItemResizeColumns;
                 case MonitorCommand.RowsOrder:
                     return Resource.MenuItemRowsOrder;
-                case MonitorCommand.SortColumnAsc:
+                case MonitorCommand.SortAscending:
                     return Resource.MenuItemSortAscending;
-                case MonitorCommand.SortColumnDesc:
+                case MonitorCommand.SortDescending:
                     return Resource.MenuItemSortDescending;
-                case MonitorCommand.SortColumnManual:
+                case MonitorCommand.SortManual:
                     return Resource.MenuItemSortManual;
                 case MonitorCommand.SortSubMenu:
                     return Resource.MenuItemSort;
@@ -499,6 +508,19 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 : _orderGraphics.GetOrderFillEffectName(fillEffect);
         }
 
+        private static void enableItems(ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                item.Enabled = true;
+                var dropDownItem = item as ToolStripDropDownItem;
+                if (dropDownItem != null)
+                {
+                    enableItems(dropDownItem.DropDownItems);
+                }
+            }
+        }
+
         private ToolStripItemCollection createDefaultMenuItems()
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
@@ -542,9 +564,9 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.SaveRowsOrderAsDefault),
                 GetOrCreateItemWithSubItems(MonitorCommand.RestoreDefaultRowsOrder),
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.SortColumnAsc),
-                GetOrCreateItemWithSubItems(MonitorCommand.SortColumnDesc),
-                GetOrCreateItemWithSubItems(MonitorCommand.SortColumnManual)
+                GetOrCreateItemWithSubItems(MonitorCommand.SortAscending),
+                GetOrCreateItemWithSubItems(MonitorCommand.SortDescending),
+                GetOrCreateItemWithSubItems(MonitorCommand.SortManual)
             };
         }
 
@@ -552,8 +574,8 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.SortColumnAsc),
-                GetOrCreateItemWithSubItems(MonitorCommand.SortColumnDesc)
+                GetOrCreateItemWithSubItems(MonitorCommand.SortAscending),
+                GetOrCreateItemWithSubItems(MonitorCommand.SortDescending)
             };
         }
 

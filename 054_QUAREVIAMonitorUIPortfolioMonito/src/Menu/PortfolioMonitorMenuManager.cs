@@ -138,6 +138,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
 		private void enableContextMenuItems()
 		{
+			_menu.EnableShownItems();
 			_menu.EnableCommands(MonitorCommand.ChartForPositionContext);
 			_menu.EnableCommands(MonitorCommand.ChartFeedForPositionContext);
 			_menu.EnableCommands(MonitorCommand.ModifyConditions);
