@@ -205,7 +205,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 return true;
             }
 
-            if (command == MonitorCommand.RenameBand)
+            if (command == MonitorCommand.RenameColumn)
             {
                 _bandRenameHelper.StartEditing();
                 return true;

@@ -154,7 +154,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                                          Context = context,
                                          Tag = e.Data.NewName
                                      };
-            raiseCommandExecutionRequested(MonitorCommand.RenameBand, new List<MonitorContextInfo> { monitorContext });
+            raiseCommandExecutionRequested(MonitorCommand.RenameColumn, new List<MonitorContextInfo> { monitorContext });
         }
 
         #endregion

@@ -423,13 +423,13 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
         case MonitorCommand.RestoreDefaultRowsOrder:
           _layoutManager.RestoreDefaultRowsOrder();
           break;
-        case MonitorCommand.VisualParametersCopy:
+        case MonitorCommand.CopyVisualParameters:
           copyVisualParameters();
           break;
-        case MonitorCommand.VisualParametersPaste:
+        case MonitorCommand.PasteVisualParameters:
           pasteVisualParameters();
           break;
-        case MonitorCommand.RenameBand:
+        case MonitorCommand.RenameColumn:
           _bandRenameHelper.StartEditing();
           break;
         default:
@@ -440,12 +440,12 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
 
     private void copyVisualParameters() {
       var context = new MonitorContextInfo();
-      raiseCommandExecutionRequested(MonitorCommand.VisualParametersCopy, new[] { context });
+      raiseCommandExecutionRequested(MonitorCommand.CopyVisualParameters, new[] { context });
     }
 
     private void pasteVisualParameters() {
       var context = new MonitorContextInfo();
-      raiseCommandExecutionRequested(MonitorCommand.VisualParametersPaste, new[] { context });
+      raiseCommandExecutionRequested(MonitorCommand.PasteVisualParameters, new[] { context });
     }
 
     private void processUnhandledMenuCommand(MenuCommandEventArgs e) {

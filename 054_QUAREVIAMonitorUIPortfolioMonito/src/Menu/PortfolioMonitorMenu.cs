@@ -216,7 +216,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                     return Resource.MenuItemAddChart;
                 case MonitorCommand.OpenColumnManagerDialog:
                     return PortfolioMonitor.MenuItemShowColumnManagerDialog;
-                case MonitorCommand.SaveToTemplate:
+                case MonitorCommand.OpenSaveToTemplateDialog:
                     return PortfolioMonitor.MenuItemShowSaveToTemplateDialog;
                 case MonitorCommand.AddStudy:
                     return Resource.MenuItemAddStudy;
@@ -240,13 +240,13 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 case MonitorCommand.ModifyAllStudiesForChart:
                     return Resource.MenuItemModifyAllStudiesForChart;
                 case MonitorCommand.RemoveInstrument:
-                case MonitorCommand.RemoveIdentifier:
+                case MonitorCommand.RemoveLabel:
                 case MonitorCommand.RemoveChart:
                 case MonitorCommand.RemoveStudy:
                 case MonitorCommand.RemoveTradingColumn:
                 case MonitorCommand.RemoveUserValue:
                     return Resource.MenuItemRemove;
-                case MonitorCommand.RenameHeader:
+                case MonitorCommand.RenameColumn:
                     return Resource.MenuItemRename;
                 case MonitorCommand.RemoveStudyGlobal:
                     return Resource.MenuItemRemoveStudyGlobal;
@@ -258,7 +258,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                     return PortfolioMonitor.MenuItemCreateNewPortfolio;
                 case MonitorCommand.Preferences:
                     return Resource.MenuItemPreferences;
-                case MonitorCommand.OptionPreferences:
+                case MonitorCommand.OpenOptionPreferencesDialog:
                     return Resource.MenuItemOptionPreferences;
                 case MonitorCommand.ConvertToQuareviaChart:
                 case MonitorCommand.ConvertToQuareviaChartOnStudy:
@@ -270,15 +270,15 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                     return PortfolioMonitor.MenuItemPivotColumns;
                 case MonitorCommand.SizeColumnToFit:
                     return Resource.MenuItemSizeColumnToFit;
-                case MonitorCommand.BestFitAllColumns:
+                case MonitorCommand.SizeAllColumnsToFit:
                     return Resource.MenuItemSizeAllColumnsToFit;
                 case MonitorCommand.SaveRowsOrderAsDefault:
                     return PortfolioMonitor.SaveRowsOrderAsDefault;
                 case MonitorCommand.RestoreDefaultRowsOrder:
                     return PortfolioMonitor.RestoreDefaultRowsOrder;
-                case MonitorCommand.CopyAllValues:
+                case MonitorCommand.CopyAll:
                     return Resource.MenuItemCopyAll;
-                case MonitorCommand.SetupColumns:
+                case MonitorCommand.OpenHideColumnsDialog:
                     return Resource.MenuItemHideShowColumns;
                 case MonitorCommand.AddFilter:
                     return PortfolioMonitor.MenuItemAddFilter;
@@ -532,18 +532,18 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.AddPortfolioGroup),
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveStudyGlobal),
-                GetOrCreateItemWithSubItems(MonitorCommand.CopyAllValues),
+                GetOrCreateItemWithSubItems(MonitorCommand.CopyAll),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyAllStudies),
                 GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.RowsOrder),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -553,7 +553,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.SizeColumnToFit),
-                GetOrCreateItemWithSubItems(MonitorCommand.BestFitAllColumns)
+                GetOrCreateItemWithSubItems(MonitorCommand.SizeAllColumnsToFit)
             };
         }
 
@@ -599,7 +599,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.OpenRealtimeView),
 
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -626,8 +626,8 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         {
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
-                GetOrCreateItemWithSubItems(MonitorCommand.RemoveIdentifier),
-                GetOrCreateItemWithSubItems(MonitorCommand.RenameHeader),
+                GetOrCreateItemWithSubItems(MonitorCommand.RemoveLabel),
+                GetOrCreateItemWithSubItems(MonitorCommand.RenameColumn),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyVisualParameters),
@@ -640,7 +640,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveUserValue),
-                GetOrCreateItemWithSubItems(MonitorCommand.RenameHeader),
+                GetOrCreateItemWithSubItems(MonitorCommand.RenameColumn),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyVisualParameters),
@@ -661,10 +661,10 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.SortSubMenu),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddFilter),
@@ -677,7 +677,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.DefaultPriceAlertOnSymbol));
             }
 
-            menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences));
+            menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog));
             menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.Preferences));
 
             return menuItems;
@@ -696,14 +696,14 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.SortSubMenu),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddFilter),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -713,7 +713,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveStudy),
-                GetOrCreateItemWithSubItems(MonitorCommand.RenameHeader),
+                GetOrCreateItemWithSubItems(MonitorCommand.RenameColumn),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyNotOnStudy),
 
                 GetSeparator(),
@@ -727,7 +727,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveTradingColumn),
-                GetOrCreateItemWithSubItems(MonitorCommand.RenameHeader),
+                GetOrCreateItemWithSubItems(MonitorCommand.RenameColumn),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyVisualParameters),
@@ -747,14 +747,14 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetOrCreateItemWithSubItems(MonitorCommand.OpenVisualParametersDialog),
 
                 GetSeparator(),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.SortSubMenu),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddFilter),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -774,16 +774,16 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.PivotColumns),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.SortSubMenu),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddFilter),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddAlerts),
                 GetOrCreateItemWithSubItems(MonitorCommand.ConvertToQuareviaChartOnCondition),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -793,7 +793,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveStudy),
-                GetOrCreateItemWithSubItems(MonitorCommand.RenameHeader),
+                GetOrCreateItemWithSubItems(MonitorCommand.RenameColumn),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyVisualParameters),
@@ -815,16 +815,16 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.PivotColumns),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.SortSubMenu),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddFilter),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddConditionAlertOnCondition),
                 GetOrCreateItemWithSubItems(MonitorCommand.ConvertToQuareviaChartOnCondition),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -834,7 +834,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             return new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.RemoveChart),
-                GetOrCreateItemWithSubItems(MonitorCommand.RenameHeader),
+                GetOrCreateItemWithSubItems(MonitorCommand.RenameColumn),
                 GetOrCreateItemWithSubItems(MonitorCommand.ModifyNotOnChart),
 
                 GetSeparator(),
@@ -859,16 +859,16 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.PivotColumns),
-                GetOrCreateItemWithSubItems(MonitorCommand.SetupColumns),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenHideColumnsDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.ResizeColumns),
                 GetOrCreateItemWithSubItems(MonitorCommand.SortSubMenu),
-                GetOrCreateItemWithSubItems(MonitorCommand.SaveToTemplate),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenSaveToTemplateDialog),
 
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddFilter),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddAlerts),
                 GetOrCreateItemWithSubItems(MonitorCommand.ConvertToQuareviaChartOnStudy),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -882,7 +882,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddAlerts),
                 GetOrCreateItemWithSubItems(MonitorCommand.ConvertCellToQuareviaChart),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -896,7 +896,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
                 GetSeparator(),
                 GetOrCreateItemWithSubItems(MonitorCommand.AddConditionAlertOnCondition),
                 GetOrCreateItemWithSubItems(MonitorCommand.ConvertCellToQuareviaChart),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences),
             };
         }
@@ -1031,7 +1031,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OpenIntradayChartView));
             menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OpenHistoricalChartView));
             menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OpenRealtimeView));
-            menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences));
+            menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog));
             menuItems.Add(GetOrCreateItemWithSubItems(MonitorCommand.Preferences));
 
             return menuItems;
@@ -1042,7 +1042,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             var menuItems = new ToolStripItemCollection(this, new ToolStripItem[0])
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.CopyToExcel),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences)
             };
 
@@ -1055,7 +1055,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             {
                 GetOrCreateItemWithSubItems(MonitorCommand.LiquidatePosition),
                 GetOrCreateItemWithSubItems(MonitorCommand.ReversePosition),
-                GetOrCreateItemWithSubItems(MonitorCommand.OptionPreferences),
+                GetOrCreateItemWithSubItems(MonitorCommand.OpenOptionPreferencesDialog),
                 GetOrCreateItemWithSubItems(MonitorCommand.Preferences)
             };
         }
@@ -1217,9 +1217,9 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
             SetTemplateParameters(MonitorCommand.PivotColumns, getGroupText());
             SetTemplateParameters(MonitorCommand.AddStudyOnStudy, curveTitle);
             SetTemplateParameters(MonitorCommand.AddConditionForStudy, curveTitle);
-            SetTemplateParameters(MonitorCommand.RenameHeader, displayColumnCaption);
+            SetTemplateParameters(MonitorCommand.RenameColumn, displayColumnCaption);
             SetTemplateParameters(MonitorCommand.RemoveStudy, displayInputParameterName);
-            SetTemplateParameters(MonitorCommand.RemoveIdentifier, columnCaption);
+            SetTemplateParameters(MonitorCommand.RemoveLabel, columnCaption);
             SetTemplateParameters(MonitorCommand.RemoveTradingColumn, columnCaption);
             SetTemplateParameters(MonitorCommand.RemoveUserValue, columnCaption);
             SetTemplateParameters(MonitorCommand.ModifyNotOnStudy, studyShortTitle);

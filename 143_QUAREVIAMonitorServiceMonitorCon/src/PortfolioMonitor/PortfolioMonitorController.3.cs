@@ -73,7 +73,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 
             switch (command)
             {
-                case MonitorCommand.CopyTableToExcel:
+                case MonitorCommand.CopyToExcel:
 
                     copyToExcel(affectedContexts);
                     break;
@@ -146,7 +146,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     openCreatePortfolioDialog();
                     break;
 
-                case MonitorCommand.HideColumns:
+                case MonitorCommand.OpenHideColumnsDialog:
 
                     openHideColumnsDialog(contextData.ContextInfo);
                     break;
@@ -181,12 +181,12 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                         SortingType.TableSetting);
                     break;
 
-                case MonitorCommand.CopyFormat:
+                case MonitorCommand.CopyVisualParameters:
 
                     processCommandCopyVisualParameters();
                     break;
 
-                case MonitorCommand.PasteFormat:
+                case MonitorCommand.PasteVisualParameters:
 
                     processCommandPasteVisualParameters();
                     break;

@@ -44,8 +44,6 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.Vi
         /// As it is in monitor.
         /// </summary>
         Default,
-        /// <summary>Used by 143's CellComparisonManager.</summary>
-        Column = 3,
         /// <summary>Used by 143's DataSourceRowManager.</summary>
         SortOnNever = 4,
         /// <summary>Used by 143's DataSourceRowManager.</summary>

@@ -166,7 +166,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			var result = string.Compare(cell1.Text, cell2.Text, true);
 			// In column sorting, text decides the order when it differs. Otherwise, and for every
 			// other sorting type, display order decides.
-			if (SortingData.SortingType == SortingType.Column && result != 0)
+			if (SortingData.SortingType == SortingType.Dynamic && result != 0)
 			{
 				return result;
 			}
