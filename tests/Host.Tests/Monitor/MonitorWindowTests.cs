@@ -185,6 +185,84 @@ namespace Host.Tests.Monitor
             }
         }
 
+        [Test]
+        public void SortDescendingFromTheSymbolHeaderMenuOrdersTheRowsBySymbol()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                pick(headerMenu(window, "Symbol"), "Rows Order", "Descending");
+
+                var view = (GridView)all(window).OfType<GridControl>().First().MainView;
+                GridColumn symbol = view.Columns.Cast<GridColumn>().Single(c => c.Caption == "Symbol");
+                Assert.AreEqual("GCEG27 EPZ26 ENQZ26", string.Join(" ", Enumerable.Range(0, 3).Select(row => view.GetRowCellDisplayText(row, symbol))));
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void HeaderMenuOpenedAgainHasItsItemsEnabled()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                headerMenu(window, "Price").Close();
+
+                ToolStripDropDown menu = headerMenu(window, "Price");
+                CollectionAssert.IsEmpty(menu.Items.Cast<ToolStripItem>().Where(i => i.Available && !(i is ToolStripSeparator) && !i.Enabled).Select(i => i.Text));
+                menu.Close();
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void RemoveFromTheHeaderMenuRemovesTheColumn()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                pick(headerMenu(window, "Price"), "Edit", "Remove");
+
+                var view = (GridView)all(window).OfType<GridControl>().First().MainView;
+                CollectionAssert.DoesNotContain(view.VisibleColumns.Cast<GridColumn>().Select(c => c.Caption), "Price");
+                window.Close();
+            }
+        }
+
+        /// <summary>
+        /// Right-clicks the band header captioned <paramref name="caption"/> as the grid does and
+        /// returns the context menu it shows.
+        /// </summary>
+        private static ToolStripDropDown headerMenu(Form window, string caption)
+        {
+            GridControl grid = all(window).OfType<GridControl>().First();
+            var view = (DevExpress.XtraGrid.Views.BandedGrid.BandedGridView)grid.MainView;
+            Point header = Enumerable.Range(0, grid.Width / 5).SelectMany(x => Enumerable.Range(1, 10).Select(y => new Point(x * 5, y * 3)))
+                .First(p => view.CalcHitInfo(p).Band != null && view.CalcHitInfo(p).Band.Caption == caption);
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object provider = grid.GetType().GetField("_viewAreaInfoProvider", flags).GetValue(grid);
+            object area = provider.GetType().GetMethod("GetViewAreaInfo", new[] { typeof(Point) }).Invoke(provider, new object[] { header });
+            grid.GetType().GetMethod("showContextMenu", flags).Invoke(grid, new[] { grid, area, header });
+            object manager = grid.GetType().GetField("_menuManager", flags).GetValue(grid);
+            return (ToolStripDropDown)manager.GetType().GetField("_menu", flags).GetValue(manager);
+        }
+
+        /// <summary>Clicks the item at the end of <paramref name="path"/> (captions) and closes the menu.</summary>
+        private static void pick(ToolStripDropDown menu, params string[] path)
+        {
+            ToolStripItemCollection items = menu.Items;
+            ToolStripItem item = null;
+            foreach (string text in path)
+            {
+                item = items.Cast<ToolStripItem>().First(i => i.Text == text);
+                Assert.IsTrue(item.Enabled, text);
+                items = (item as ToolStripDropDownItem)?.DropDownItems;
+            }
+            item.PerformClick();
+            menu.Close();
+            Application.DoEvents();
+        }
+
         private Form show(string componentName)
         {
             Form window = _host.Open(componentName);
