@@ -338,6 +338,9 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                 case MonitorCommand.OpenOptionPreferencesDialog:
                     _portfolioAxCallback.OpenOptionPreferencesDialog();
                     return;
+                case MonitorCommand.OpenSaveToTemplateDialog:
+                    ((AxEditableColumnStorage)ColumnStorage).ShowSaveToTemplateDialog(this);
+                    return;
                 default:
                     base.ProcessCommand(command);
                     break;
