@@ -716,6 +716,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                 Log.Warn("[{0}.showContextHolderDialog] No context holder of type {1}.", InheritorName, contextHolderType);
                 return;
             }
+            holder.AttachToDialog();
             holder.ShowDialog();
         }
 
