@@ -163,7 +163,6 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
         AddConditionLineAlertsOnCondition,
         AddInstruments,
         AddNewAlerts,
-        AddNewChart,
         AddNewConditionAlerts,
         AddNewStudyAlerts,
         AddOptionSeriesStudyAlertsContext,

@@ -125,7 +125,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
                     convertChartOrIndicatorToChartView(contextData.ContextInfo, false);
                     break;
 
-                case MonitorCommand.AddNewChart:
+                case MonitorCommand.AddChart:
 
                     processCommandAddChartWithoutSymbolBarBuildSpecification();
                     break;
