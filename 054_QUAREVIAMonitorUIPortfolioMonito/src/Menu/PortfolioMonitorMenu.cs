@@ -1094,7 +1094,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Menu
         /// <summary>
         /// Computes every caption parameter from the clicked column and row. Null titles become
         /// empty strings, so formatting never receives null. Example: with a custom study name
-        /// "Fast" and curve "MA", RenameHeader on an indicator header reads "Fast (MA)".
+        /// "Fast" and curve "MA", RenameColumn on an indicator header reads "Fast (MA)".
         /// </summary>
         private void updateMenuItemsText()
         {

@@ -229,6 +229,34 @@ namespace Host.Tests.Monitor
             }
         }
 
+        [Test]
+        public void CopyAllFromTheSymbolHeaderMenuCopiesTheRows()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                Clipboard.Clear();
+                pick(headerMenu(window, "Symbol"), "Copy All");
+
+                Assert.IsTrue(waitFor(() => Clipboard.GetText().Contains("GCEG27\t")), Clipboard.GetText());
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void CopyToExcelFromAPriceHeaderCopiesItsFormulas()
+        {
+            using (Form window = show("PortfolioMonitorAx"))
+            {
+                Assert.IsTrue(waitFor(() => Symbols.All(s => logged("FullName: " + s + " ResolveState: Resolved"))), log());
+                Clipboard.Clear();
+                pick(headerMenu(window, "Price"), "Copy to Excel");
+
+                Assert.IsTrue(waitFor(() => Clipboard.GetText().Contains("\"EPZ26\",\"LastQuoteToday\")")), Clipboard.GetText());
+                window.Close();
+            }
+        }
+
         /// <summary>
         /// Right-clicks the band header captioned <paramref name="caption"/> as the grid does and
         /// returns the context menu it shows.
@@ -243,6 +271,7 @@ namespace Host.Tests.Monitor
             object provider = grid.GetType().GetField("_viewAreaInfoProvider", flags).GetValue(grid);
             object area = provider.GetType().GetMethod("GetViewAreaInfo", new[] { typeof(Point) }).Invoke(provider, new object[] { header });
             grid.GetType().GetMethod("showContextMenu", flags).Invoke(grid, new[] { grid, area, header });
+            Application.DoEvents();
             object manager = grid.GetType().GetField("_menuManager", flags).GetValue(grid);
             return (ToolStripDropDown)manager.GetType().GetField("_menu", flags).GetValue(manager);
         }
@@ -258,7 +287,15 @@ namespace Host.Tests.Monitor
                 Assert.IsTrue(item.Enabled, text);
                 items = (item as ToolStripDropDownItem)?.DropDownItems;
             }
-            item.PerformClick();
+            // A click on an item of the menu itself is reported by the menu, one in a drop-down by its item.
+            if (item.Owner == menu)
+            {
+                typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(item) });
+            }
+            else
+            {
+                item.PerformClick();
+            }
             menu.Close();
             Application.DoEvents();
         }
