@@ -107,7 +107,7 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
         {
             foreach (TCommand command in commands)
             {
-                GetOrCreateItemWithSubItems(command).Enabled = true;
+                getOrCreateItem(command).Enabled = true;
             }
         }
 
@@ -118,7 +118,7 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
         {
             foreach (TCommand command in commands)
             {
-                GetOrCreateItemWithSubItems(command).Visible = false;
+                getOrCreateItem(command).Visible = false;
             }
         }
 
@@ -174,6 +174,22 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
         /// </summary>
         protected ToolStripMenuItem GetOrCreateItemWithSubItems(TCommand menuCommand)
         {
+            ToolStripMenuItem item = getOrCreateItem(menuCommand);
+            TMenuType dropDownMenuType = GetDropDownMenuType(menuCommand);
+            if (!EqualityComparer<TMenuType>.Default.Equals(dropDownMenuType, _emptyMenuType))
+            {
+                ToolStripItemCollection subItems = getMenuTypeItems(dropDownMenuType);
+                item.DropDownItems.Clear();
+                if (subItems != null)
+                {
+                    item.DropDownItems.AddRange(subItems.Cast<ToolStripItem>().ToArray());
+                }
+            }
+            return item;
+        }
+
+        private ToolStripMenuItem getOrCreateItem(TCommand menuCommand)
+        {
             ToolStripMenuItem item;
             if (!_items.TryGetValue(menuCommand, out item))
             {
@@ -186,18 +202,6 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
                 item.DropDownItemClicked += onDropDownItemClicked;
                 _items.Add(menuCommand, item);
             }
-
-            TMenuType dropDownMenuType = GetDropDownMenuType(menuCommand);
-            if (!EqualityComparer<TMenuType>.Default.Equals(dropDownMenuType, _emptyMenuType))
-            {
-                ToolStripItemCollection subItems = getMenuTypeItems(dropDownMenuType);
-                item.DropDownItems.Clear();
-                if (subItems != null)
-                {
-                    item.DropDownItems.AddRange(subItems.Cast<ToolStripItem>().ToArray());
-                }
-            }
-
             return item;
         }
 

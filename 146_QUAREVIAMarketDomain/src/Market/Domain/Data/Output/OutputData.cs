@@ -8,7 +8,7 @@ namespace QUAREVIA.Market.Domain.Data.Output
     /// A value of an output together with its formatted text. Compared by value, so a consumer
     /// can tell a new value from the one it shows.
     /// </summary>
-    public sealed class OutputData<T> : IEquatable<OutputData<T>>
+    public sealed class OutputData<T> : IEquatable<OutputData<T>>, IComparable<OutputData<T>>
     {
         private readonly T _value;
         private readonly string _formattedValue;
@@ -40,6 +40,12 @@ namespace QUAREVIA.Market.Domain.Data.Output
             return other != null
                 && EqualityComparer<T>.Default.Equals(_value, other._value)
                 && string.Equals(_formattedValue, other._formattedValue, StringComparison.Ordinal);
+        }
+
+        /// <inheritdoc/>
+        public int CompareTo(OutputData<T> other)
+        {
+            return other == null ? 1 : Comparer<T>.Default.Compare(_value, other._value);
         }
 
         /// <inheritdoc/>
