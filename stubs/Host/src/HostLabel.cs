@@ -106,6 +106,11 @@ namespace QUAREVIA.HostStandIn
                     case "High": return instrument.High;
                     case "Low": return instrument.Low;
                     case "Volume": return instrument.Volume;
+                    case "BidSize": return instrument.BidSize;
+                    case "AskSize": return instrument.AskSize;
+                    case "YesterdaySettlement": return instrument.Settlement;
+                    case "NetChange": return instrument.Last - instrument.Settlement;
+                    case "PercentNetChange": return (instrument.Last - instrument.Settlement) * 100 / instrument.Settlement;
                     case "SessionClosed": return false;
                     case "NewHigh": return instrument.Last >= instrument.High ? 1 : 0;
                     case "NewLow": return instrument.Last <= instrument.Low ? 1 : 0;

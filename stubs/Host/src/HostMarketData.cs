@@ -35,6 +35,11 @@ namespace QUAREVIA.HostStandIn
         public double Low { get; internal set; }
         /// <summary>The session's opening price (futures and FX pairs).</summary>
         public double Open { get; internal set; }
+        /// <summary>The previous day's settlement price (futures and FX pairs).</summary>
+        public double Settlement { get; internal set; }
+        /// <summary>The volume at the best bid and at the best ask.</summary>
+        public long BidSize { get; internal set; }
+        public long AskSize { get; internal set; }
         /// <summary>The underlying's symbol of an option, else null.</summary>
         public string Underlying { get; internal set; }
         /// <summary>The expiry, or DateTime.MinValue where there is none.</summary>
@@ -98,6 +103,7 @@ namespace QUAREVIA.HostStandIn
                     Underlying = f[11].Trim().Length == 0 ? null : f[11].Trim(),
                     Expiry = f[12].Trim().Length == 0 ? DateTime.MinValue : DateTime.ParseExact(f[12].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture),
                     Strike = number(f[13]), IsCall = f[14].Trim() == "C", Open = number(f[15]),
+                    Settlement = number(f[16]), BidSize = (long)number(f[17]), AskSize = (long)number(f[18]),
                 };
                 _instruments[instrument.Symbol] = instrument;
                 _ordered.Add(instrument);
