@@ -12,12 +12,15 @@ using DevExpress.XtraGrid.Columns;
 namespace DevExpress.XtraGrid.Views.Base
 {
     /// <summary>
-    /// Writes a view's columns (name, field, caption, shown position, width, sorting) and the view's
+    /// Writes a view's columns (name, field, caption, shown position, width, sorting, editing and sorting
+    /// options, cell alignment and font) and the view's
     /// own parts, such as bands, to XML, and reads them back onto the view's columns by name, else
     /// by field; a listed column the view lacks is added.
     /// </summary>
     internal static class ViewLayoutSerializer
     {
+        private static readonly System.Drawing.FontConverter FontConverter = new System.Drawing.FontConverter();
+
         private const string RootElement = "GridLayout";
 
         /// <summary>Writes the layout of a view.</summary>
@@ -42,6 +45,12 @@ namespace DevExpress.XtraGrid.Views.Base
                     writer.WriteAttributeString("SortOrder", column.SortOrder.ToString());
                     writer.WriteAttributeString("SortIndex", sorted.IndexOf(column).ToString(CultureInfo.InvariantCulture));
                     writer.WriteAttributeString("SortMode", column.SortMode.ToString());
+                    writer.WriteAttributeString("AllowEdit", column.OptionsColumn.AllowEdit.ToString());
+                    writer.WriteAttributeString("AllowSort", column.OptionsColumn.AllowSort.ToString());
+                    if (column.AppearanceCell.Options.UseTextOptions)
+                        writer.WriteAttributeString("HAlignment", column.AppearanceCell.TextOptions.HAlignment.ToString());
+                    if (column.AppearanceCell.Options.UseFont)
+                        writer.WriteAttributeString("Font", FontConverter.ConvertToInvariantString(column.AppearanceCell.Font));
                     view.SaveColumnLayout(column, writer);
                     writer.WriteEndElement();
                 }
@@ -127,6 +136,17 @@ namespace DevExpress.XtraGrid.Views.Base
             column.Caption = element.GetAttribute("Caption");
             if (Enum.TryParse(element.GetAttribute("SortMode"), out ColumnSortMode sortMode))
                 column.SortMode = sortMode;
+            if (bool.TryParse(element.GetAttribute("AllowEdit"), out bool allowEdit))
+                column.OptionsColumn.AllowEdit = allowEdit;
+            if (Enum.TryParse(element.GetAttribute("AllowSort"), out DefaultBoolean allowSort))
+                column.OptionsColumn.AllowSort = allowSort;
+            if (Enum.TryParse(element.GetAttribute("HAlignment"), out HorzAlignment alignment))
+            {
+                column.AppearanceCell.Options.UseTextOptions = true;
+                column.AppearanceCell.TextOptions.HAlignment = alignment;
+            }
+            if (element.HasAttribute("Font"))
+                column.AppearanceCell.Font = (System.Drawing.Font)FontConverter.ConvertFromInvariantString(element.GetAttribute("Font"));
             view.Columns.Add(column);
             return column;
         }
