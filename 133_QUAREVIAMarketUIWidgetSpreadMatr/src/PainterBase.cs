@@ -164,15 +164,18 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 			{
 				return;
 			}
-			GraphicsContainer container = graphics.BeginContainer();
-			graphics.SetClip(nuggetBounds);
+			// A saved state, not a nested container, keeps the cell's clip inside the painter's:
+			// libgdiplus moves the outer clip of nested containers a second time, clipping the
+			// cells of the painter's first row and column away.
+			GraphicsState state = graphics.Save();
+			graphics.IntersectClip(nuggetBounds);
 			graphics.TranslateTransform(nuggetBounds.X, nuggetBounds.Y);
 			_renderFlags.DrawBackground = toDrawBackground;
 			nugget.View.Paint(graphics, _renderFlags);
 			// The nugget is marked visible after painting so the invalidater only repaints nuggets
 			// that have been drawn.
 			nugget.Visible = true;
-			graphics.EndContainer(container);
+			graphics.Restore(state);
 
 			ISpreadNugget spreadNugget = nugget as ISpreadNugget;
 			if (spreadNugget != null
