@@ -49,7 +49,9 @@ namespace SpreadMatrix.Tests
                     {
                         bitmap.Save(path);
                     }
-                    Assert.Greater(countColours(bitmap), 3, "the table draws headers and cells");
+                    Assert.Greater(countColours(bitmap, new Rectangle(Point.Empty, bitmap.Size)), 3, "the table draws headers and cells");
+                    // The grid's first cell, under the top strip, holds the first contract.
+                    Assert.Greater(countColours(bitmap, new Rectangle(4, 62, 36, 48)), 3, "the grid's first row and column draw their cells");
                 }
                 Assert.AreEqual(SpreadMatrixViewType.Table, control.ViewType);
                 Assert.AreEqual("CLE", model.CommoditySymbols[0]);
@@ -68,12 +70,12 @@ namespace SpreadMatrix.Tests
             }
         }
 
-        private static int countColours(Bitmap bitmap)
+        private static int countColours(Bitmap bitmap, Rectangle area)
         {
             var colours = new System.Collections.Generic.HashSet<int>();
-            for (int x = 0; x < bitmap.Width; x += 3)
+            for (int x = area.Left; x < area.Right; x += 3)
             {
-                for (int y = 0; y < bitmap.Height; y += 3)
+                for (int y = area.Top; y < area.Bottom; y += 3)
                 {
                     colours.Add(bitmap.GetPixel(x, y).ToArgb());
                 }
