@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Service.ApplicationControllerContract;
 using QUAREVIA.IM.Service.Login;
 using QUAREVIA.Metadata.Service.Login;
@@ -16,6 +17,8 @@ namespace QUAREVIA.Messaging.UI.Widgets
 	/// </summary>
 	public sealed class MessageCenterClientController : MarshalByRefObject, IExtAppController, IMessageCenterController
 	{
+		private IExtAppControllerCallback _host;
+
 		/// <summary>
 		/// The object lives as long as the process, like the controller's own callback wrapper.
 		/// </summary>
@@ -26,17 +29,28 @@ namespace QUAREVIA.Messaging.UI.Widgets
 
 		void IExtAppController.Start(IExtAppControllerCallback host)
 		{
+			_host = host;
 			invoke(() => MessageCenterWindowManager.Instance.SetHost(host));
 		}
 
 		/// <summary>
 		/// The connection settings go to the form, which hands them to the session; the login module
-		/// then logs the session in on a thread of its own.
+		/// then logs the session in on a thread of its own and reports whether it succeeded to the host.
 		/// </summary>
 		void IExtAppController.Login(ConnectionSettings settings, LoginInfo loginInfo)
 		{
 			invoke(() => MessageCenterWindowManager.Instance.MessageCenterWindow.SetConnectionSettings(settings));
-			SoapLoginModule.GetInstance().AsyncLogin(new LoginInformation(loginInfo.Login, loginInfo.Password), null);
+			SoapLoginModule.GetInstance().AsyncLogin(new LoginInformation(loginInfo.Login, loginInfo.Password), (sender, e) =>
+			{
+				try
+				{
+					_host.OnLogin(e.Exception == null);
+				}
+				catch (Exception ex)
+				{
+					Log.Warn(ex, "[MessageCenterClientController.Login] The login was not reported to the host.");
+				}
+			});
 		}
 
 		void IExtAppController.Redirect(string hostname, ushort port)

@@ -204,6 +204,26 @@ namespace Messaging.Tests.MessageCenter
 
         #endregion
 
+        #region The login
+
+        [Test]
+        public void RefusedLoginIsReportedToTheHostAsNotLoggedIn()
+        {
+            using (var server = new XmppPeer("trader", "trader"))
+            {
+                server.Serve(stanza => null);
+                _controller.Redirect("127.0.0.1", (ushort)server.Port);
+
+                _controller.Login(new ConnectionSettings { ProxyType = ProxyTypes.None }, new LoginInfo { Login = "trader", Password = "wrong" });
+
+                bool loggedIn;
+                Assert.IsTrue(_host.Logins.TryTake(out loggedIn, 20000), "the host hears of the login");
+                Assert.IsFalse(loggedIn);
+            }
+        }
+
+        #endregion
+
         #region Unread messages and statistics
 
         [Test]

@@ -1,6 +1,7 @@
 namespace Messaging.Tests.MessageCenter
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
 
     using QUAREVIA.Framework.Service.ApplicationControllerContract;
@@ -8,7 +9,7 @@ namespace Messaging.Tests.MessageCenter
     using QUAREVIA.Messaging.Service.ControllerContract;
 
     /// <summary>
-    /// The host's callback: keeps the unread statistics the message center reports. It is reached
+    /// The host's callback: keeps the unread statistics and logins the message center reports. It is reached
     /// from the message center over IPC, so it is a remote object.
     /// </summary>
     public sealed class RecordingHost : MarshalByRefObject, IExtAppControllerCallback, IMessageCenterControllerCallback
@@ -22,6 +23,9 @@ namespace Messaging.Tests.MessageCenter
         {
             get { lock (_statistics) return new List<MessageStatistic>(_statistics); }
         }
+
+        /// <summary>The logins reported: logged in (true) or not.</summary>
+        public BlockingCollection<bool> Logins { get; } = new BlockingCollection<bool>();
 
         public MessageStatistic Last
         {
@@ -41,7 +45,7 @@ namespace Messaging.Tests.MessageCenter
             lock (_statistics) _statistics.Add(statistic);
         }
 
-        public void OnLogin(bool isLoggedIn) { }
+        public void OnLogin(bool isLoggedIn) { Logins.Add(isLoggedIn); }
         public void OnExit() { }
         public void OnHelp(uint helpId) { }
     }
