@@ -4,15 +4,20 @@ using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.Components.Diagnostics.DataflowTracker;
+using QUAREVIA.Framework.UI.Controls.Menu;
 using QUAREVIA.Framework.UI.DirectX;
 using QUAREVIA.Monitor.Domain.Data;
 using QUAREVIA.Monitor.Service.ComponentsContract.PriceDisplayHintProvider;
+using QUAREVIA.Monitor.Service.MonitorControllerContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.DataSource;
+using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor.View;
 using QUAREVIA.Monitor.UI.PortfolioMonitor;
 using QUAREVIA.Monitor.UI.PortfolioMonitor.Grid;
 using QUAREVIA.Monitor.UI.PortfolioMonitor.Layout;
+using QUAREVIA.Monitor.UI.PortfolioMonitor.Menu;
 using QUAREVIA.Monitor.UI.PortfolioMonitor.Preview;
 using QUAREVIA.Monitor.UI.PortfolioMonitor.Preview.Cells;
+using QUAREVIA.Monitor.UI.PortfolioMonitor.Utility;
 
 namespace Monitor.UI.Tests
 {
@@ -56,6 +61,21 @@ namespace Monitor.UI.Tests
                     Assert.AreSame(cell, dataSource.GetCell(grid.GetDataSourceColumn(symbolColumn), row));
                 }
             }
+        }
+
+        [Test]
+        public void SymbolHeaderMenu_RowsOrderShowsTheSortCommandsAfterAColumnsSortMenu()
+        {
+            var menu = new PortfolioMonitorMenu(new ShortcutKeysCache<MonitorCommand>());
+            var header = new ViewAreaInfo(null, null, null, null, ColumnGroupStyle.OneBand, ViewAreaType.SymbolHeader);
+            menu.Setup(header, PortfolioMonitorMenuType.TradingHeader);
+            menu.Setup(header, PortfolioMonitorMenuType.Default);
+
+            var rowsOrder = menu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "Rows Order");
+            var sortItems = rowsOrder.DropDownItems.Cast<ToolStripItem>().Where(i => i.Text == "Ascending" || i.Text == "Descending").ToArray();
+            Assert.AreEqual(2, sortItems.Length);
+            foreach (ToolStripItem item in sortItems)
+                Assert.AreSame(rowsOrder.DropDown, item.GetCurrentParent(), item.Text);
         }
 
         [Test]

@@ -11,7 +11,7 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
     /// <summary>
     /// A context menu built from commands. Each menu type (the clicked area) has its list of items,
     /// made by the derived class from the items of its commands; one item exists per command and
-    /// is reused by every list that shows it. Before the menu is shown the owner calls
+    /// is moved into the list that shows it. Before the menu is shown the owner calls
     /// <see cref="SetUpDisabledMenu"/> for the menu type, which shows that list with every command
     /// disabled, and then enables (<see cref="EnableCommands"/>) or hides
     /// (<see cref="HideCommands"/>) the commands that apply. After the menu has closed,
@@ -91,7 +91,7 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
                 Items.Clear();
                 if (menuItems != null)
                 {
-                    Items.AddRange(menuItems.Cast<ToolStripItem>().ToArray());
+                    showItems(Items, menuItems);
                 }
             }
             finally
@@ -182,7 +182,7 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
                 item.DropDownItems.Clear();
                 if (subItems != null)
                 {
-                    item.DropDownItems.AddRange(subItems.Cast<ToolStripItem>().ToArray());
+                    showItems(item.DropDownItems, subItems);
                 }
             }
             return item;
@@ -280,6 +280,26 @@ namespace QUAREVIA.Framework.UI.Controls.Menu
                 _menuTypeItems[menuType] = items;
             }
             return items;
+        }
+
+        /// <summary>
+        /// Puts <paramref name="items"/> into <paramref name="target"/>. An item is shown by one list
+        /// at a time, so it first leaves the menu or drop-down that showed it before.
+        /// </summary>
+        private void showItems(ToolStripItemCollection target, ToolStripItemCollection items)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                foreach (ToolStripItemCollection shown in _items.Values.Where(i => i.HasDropDownItems)
+                                                                  .Select(i => i.DropDownItems).Concat(new[] { Items }))
+                {
+                    if (shown != target && shown.Contains(item))
+                    {
+                        shown.Remove(item);
+                    }
+                }
+            }
+            target.AddRange(items.Cast<ToolStripItem>().ToArray());
         }
 
         private void onDropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
