@@ -11,11 +11,11 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         /// <summary>Sell short (128 OrdPosTrkUtil).</summary>
         SellShort,
 
-        /// <summary>Unknown (128 OrdPosTrkUtil).</summary>
+        /// <summary>Unknown (128 OrdPosTrkUtil): no extended side, the host's eoessNull.</summary>
         Unknown,
 
-        /// <summary>Default (072 OrderRoutingManager).</summary>
-        Default,
+        /// <summary>Default (072 OrderRoutingManager, 032 OrderPropertiesManager): no extended side, as <see cref="Unknown"/>.</summary>
+        Default = Unknown,
 
         /// <summary>Long, undisclosed (032 OrderPropertiesManager).</summary>
         LongUndisclosed,
