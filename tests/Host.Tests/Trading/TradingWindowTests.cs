@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
@@ -9,6 +11,8 @@ using DevExpress.XtraGrid.Views.Grid;
 using NUnit.Framework;
 using ORILib;
 using QUAREVIA.HostStandIn;
+using QUAREVIA.Trading.FxQuoteboard.UI;
+using QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton;
 
 namespace Host.Tests.Trading
 {
@@ -57,6 +61,28 @@ namespace Host.Tests.Trading
 
                 int row = Enumerable.Range(0, view.RowCount).Single(r => view.GetRowCellDisplayText(r, algo) == "TWAP");
                 waitUntil(() => view.GetRowCellDisplayText(row, state) == "Canceled", () => "state: " + view.GetRowCellDisplayText(row, state));
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void FxQuoteboard_SellPlacesAMarketSellOrder_ThatTheHostFills()
+        {
+            using (Form window = _host.Open("TabbedFxQuoteboardAx"))
+            {
+                window.Show();
+                // The card of the launch symbol ([FXQB] LastUsedSymbol, EUR/USD as shipped), its sell button once it shows the ask.
+                var board = find<FxQuoteboardControl>(window);
+                Func<HostBuySellButton> sell = () => ((Dictionary<int, IBuySellButton>)typeof(FxQuoteboardControl)
+                    .GetField("_sellButtonsMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board)).Values.Cast<HostBuySellButton>().First();
+                waitUntil(() => !string.IsNullOrEmpty(sell().Price), () => "sell button: " + sell().Symbol);
+                string symbol = sell().Symbol;
+
+                sell().OnMouseLeftButtonDown();
+                sell().OnMouseLeftButtonUp();
+
+                waitUntil(() => _host.OrderManager.Orders.Any(o => o.PlaceOrder.Symbol == symbol && o.PlaceOrder.side == eOMOrderSide.eOM_OS_Sell
+                    && o.ostat == eOMOrderStat.eOM_OS_Filled), () => "no filled sell order of " + symbol);
                 window.Close();
             }
         }
