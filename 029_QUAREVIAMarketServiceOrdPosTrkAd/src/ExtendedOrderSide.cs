@@ -8,15 +8,6 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
         Undefined,
         Short,
 
-        /// <summary>Sell short (128 OrdPosTrkUtil).</summary>
-        SellShort,
-
-        /// <summary>Unknown (128 OrdPosTrkUtil): no extended side, the host's eoessNull.</summary>
-        Unknown,
-
-        /// <summary>Default (072 OrderRoutingManager, 032 OrderPropertiesManager): no extended side, as <see cref="Unknown"/>.</summary>
-        Default = Unknown,
-
         /// <summary>Long, undisclosed (032 OrderPropertiesManager).</summary>
         LongUndisclosed,
 
@@ -28,5 +19,14 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapterContract
 
         /// <summary>Short, exempt (032 OrderPropertiesManager).</summary>
         ShortExempt,
+
+        /// <summary>Sell short (128 OrdPosTrkUtil, the host's eOM_ES_Sell_Short): <see cref="Short"/>.</summary>
+        SellShort = Short,
+
+        /// <summary>Unknown (128 OrdPosTrkUtil, the host's eOM_ES_Unknown): no extended side, <see cref="Undefined"/>.</summary>
+        Unknown = Undefined,
+
+        /// <summary>Default (072 OrderRoutingManager, 032 OrderPropertiesManager): no extended side, <see cref="Undefined"/>.</summary>
+        Default = Undefined,
     }
 }
