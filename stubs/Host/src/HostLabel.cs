@@ -91,7 +91,8 @@ namespace QUAREVIA.HostStandIn
 
         /// <summary>
         /// The label's value for the instrument: its quote, or for an option what the option engine
-        /// computed (<paramref name="option"/>); null where the instrument has none.
+        /// computed (<paramref name="option"/>) and its series' commodity, underlying and description;
+        /// null where the instrument has none.
         /// </summary>
         public object GetValue(HostInstrument instrument, HostOptionValues option)
         {
@@ -137,6 +138,9 @@ namespace QUAREVIA.HostStandIn
                 case "InterestRate": return option.InterestRate;
                 case "DaysToExpiration": return option.DaysToExpiration;
                 case "PriceStatus": return 0;
+                case "Commodity":
+                case "UnderlyingSymbol": return instrument.Underlying;
+                case "LongDescription": return longDescription(instrument);
                 default: return null;
             }
         }
@@ -180,6 +184,16 @@ namespace QUAREVIA.HostStandIn
                 count++;
             }
             return count;
+        }
+
+        /// <summary>
+        /// An option's description with its strike and right after a comma ("E-mini S&amp;P 500 Dec 26, 5900 Call");
+        /// the description as it is where its strike is not in it.
+        /// </summary>
+        private static string longDescription(HostInstrument option)
+        {
+            int strike = option.Description.LastIndexOf(" " + option.Strike.ToString(CultureInfo.InvariantCulture), StringComparison.Ordinal);
+            return strike < 0 ? option.Description : option.Description.Substring(0, strike) + "," + option.Description.Substring(strike);
         }
 
         /// <summary>A model's output, or null where the model could not compute it.</summary>

@@ -70,6 +70,22 @@ namespace Host.Tests.OptionWindow
         }
 
         [Test]
+        public void NewWindow_IsTitledWithItsSeriesAndModel()
+        {
+            HostWindow window = open();
+            try
+            {
+                // The host's data provider names the commodity, description and underlying of the series' options.
+                waitFor(() => window.Text.StartsWith("EPZ26, December, 2026 - E-mini S&P 500 Dec 26 (EPZ26) - Model: Black",
+                    StringComparison.Ordinal), "the series' title");
+            }
+            finally
+            {
+                window.Close();
+            }
+        }
+
+        [Test]
         public void ReopenedWindow_HasTheLayoutItWasClosedWith()
         {
             HostWindow window = open();
