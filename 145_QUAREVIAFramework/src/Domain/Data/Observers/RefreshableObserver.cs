@@ -27,8 +27,6 @@ namespace QUAREVIA.Framework.Domain.Data.Observers
         {
             _observer = observer;
             _repository = repository;
-            _last = observer.GetLast();
-            _state = observer.GetState();
         }
 
         /// <summary>
@@ -54,6 +52,9 @@ namespace QUAREVIA.Framework.Domain.Data.Observers
             var instance = new RefreshableObserver<T>(observer, repository);
             observer.LastChanged += instance.onLastChanged;
             observer.StateChanged += instance.onStateChanged;
+            // Read after the handlers are attached, so a change arriving in between is not lost.
+            instance._last = observer.GetLast();
+            instance._state = observer.GetState();
             repository.Add(instance);
             return instance;
         }
