@@ -369,7 +369,9 @@ namespace QUAREVIA.Options.OptionWindow.UI
 
 		public Size GetFitSize()
 		{
-			return _gridView.GetFitSize(_gridView.RowCount);
+			// The series buttons sit above the grid.
+			Size gridSize = _gridView.GetFitSize(_gridView.RowCount);
+			return new Size(gridSize.Width, gridSize.Height + _buttonsOptionSeries.Height);
 		}
 
 		public void SetStyle(OptionGridStyle style)

@@ -14,8 +14,9 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
-    /// calls, completes its initialization once shown, and on close asks it for its archive, which
-    /// is kept in a file for the next start.
+    /// calls (it takes the size that fits the component's content once the component shows its
+    /// instrument), completes its initialization once shown, and on close asks it for its archive,
+    /// which is kept in a file for the next start.
     /// </summary>
     public sealed class HostWindow : Form, IWindowAxCallback
     {
@@ -73,7 +74,9 @@ namespace QUAREVIA.HostStandIn
         public void ChangeMinMaxSize(Size minimumSize, Size maximumSize)
         {
             MinimumSize = minimumSize.IsEmpty ? Size.Empty : SizeFromClientSize(minimumSize);
-            MaximumSize = maximumSize.IsEmpty ? Size.Empty : SizeFromClientSize(maximumSize);
+            // A maximum of int.MaxValue is no maximum (the frame added to it would overflow).
+            MaximumSize = maximumSize.IsEmpty || maximumSize.Width == int.MaxValue || maximumSize.Height == int.MaxValue
+                ? Size.Empty : SizeFromClientSize(maximumSize);
         }
 
         /// <inheritdoc />
@@ -92,6 +95,10 @@ namespace QUAREVIA.HostStandIn
         public void OnLaunchInfoChanged()
         {
             Log.Debug("[HostWindow.OnLaunchInfoChanged] '{0}': no linked windows in the stand-in.", _componentName);
+
+            // The component shows its instrument now (an option window its chain): the frame takes
+            // the size that fits it.
+            ClientSize = _component.GetFitSize();
         }
 
         /// <inheritdoc />
@@ -155,5 +162,6 @@ namespace QUAREVIA.HostStandIn
             _component.ResetCallback();
             base.OnFormClosed(e);
         }
+
     }
 }

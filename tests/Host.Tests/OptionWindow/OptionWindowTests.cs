@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,6 +8,8 @@ using DevExpress.Data;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using NUnit.Framework;
 using QUAREVIA.Market.UI.Accessories.Preferences;
 using QUAREVIA.HostStandIn;
@@ -62,6 +65,28 @@ namespace Host.Tests.OptionWindow
                 // window asks for the values of the cells it shows.
                 waitFor(() => Enumerable.Range(0, view.RowCount).All(row => view.Columns.Cast<GridColumn>()
                     .All(column => !string.IsNullOrEmpty(view.GetRowCellDisplayText(row, column)))), "the option values");
+            }
+            finally
+            {
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void NewWindow_OpensLargeEnoughForEveryStrikeWithItsCallAndPutColumns()
+        {
+            HostWindow window = _host.OpenComponent(ComponentName);
+            window.Show();
+            try
+            {
+                var view = (GridView)waitForChain(window);
+                GridControl grid = find<GridControl>(window);
+                var viewInfo = (GridViewInfo)view.GetViewInfo();
+
+                // Once its chain is in, the frame fits every row and every column without scrolling.
+                waitFor(() => grid.Height >= viewInfo.CalcRealViewHeight(new Rectangle(0, 0, grid.Width, int.MaxValue))
+                    && viewInfo.ViewRects.Client.Width >= viewInfo.ViewRects.IndicatorWidth + view.VisibleColumns.Cast<GridColumn>().Sum(c => c.Width),
+                    "a frame that fits the chain");
             }
             finally
             {

@@ -225,7 +225,8 @@ namespace QUAREVIA.Framework.UI.Controls.Table.Grid.ThemedView
             var rects = viewInfo.ViewRects;
             int border = rects.Bounds.Width - rects.Client.Width;
             int width = rects.IndicatorWidth + VisibleColumns.Cast<GridColumn>().Sum(column => column.Width) + border;
-            int rowHeight = Math.Max(1, viewInfo.MinRowHeight);
+            // A row takes its height and the horizontal line under it.
+            int rowHeight = Math.Max(1, viewInfo.MinRowHeight) + (ShowHorizontalLines ? 1 : 0);
             int headers = rects.Rows.Top - rects.Client.Top;
             int height = headers + Math.Max(0, rowCount) * rowHeight + (rects.Bounds.Height - rects.Client.Height);
             return new Size(width, height);
