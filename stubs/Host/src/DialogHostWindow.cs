@@ -14,24 +14,29 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's window with the command that shows a dialog component modally over it (as the
-    /// host's menu does); once shown, the window shows the dialog at once. It lists how the dialog
-    /// was closed and the pages opened in the host meanwhile.
+    /// host's menu does); once shown, the window shows the dialog at once. Each opening shows a
+    /// dialog component created for it, disposed once closed. It lists how the dialog was closed
+    /// and the pages opened in the host meanwhile.
     /// </summary>
     public sealed class DialogHostWindow : Form
     {
         private readonly string _componentName;
-        private readonly IDialogBaseAx _dialog;
+        private readonly Func<IDialogBaseAx> _createDialog;
+        private IDialogBaseAx _dialog;
         private readonly HostDIOFacade _store;
         private readonly Button _showButton;
         private readonly ListBox _events;
 
         /// <summary>
-        /// Creates the window of a created dialog component over the host's store of pages.
+        /// Creates the window of a created dialog component, shown at the first opening, over the
+        /// host's store of pages; <paramref name="createDialog"/> creates the component anew for
+        /// each later opening.
         /// </summary>
-        internal DialogHostWindow(string componentName, IDialogBaseAx dialog, HostDIOFacade store)
+        internal DialogHostWindow(string componentName, IDialogBaseAx dialog, Func<IDialogBaseAx> createDialog, HostDIOFacade store)
         {
             _componentName = componentName;
             _dialog = QUAREVIAUtils.EnsureArgumentNotNull(dialog, "dialog");
+            _createDialog = QUAREVIAUtils.EnsureArgumentNotNull(createDialog, "createDialog");
             _store = QUAREVIAUtils.EnsureArgumentNotNull(store, "store");
 
             Text = string.Format("{0} - {1}", BrandingHelper.Instance.ProductName, componentName);
@@ -48,11 +53,23 @@ namespace QUAREVIA.HostStandIn
         public DialogResult? LastResult { get; private set; }
 
         /// <summary>
-        /// Shows the dialog modally over this window and notes how it was closed.
+        /// Shows a new dialog component modally over this window, notes how it was closed and
+        /// disposes it.
         /// </summary>
         public DialogResult ShowDialogComponent()
         {
-            var result = (DialogResult)_dialog.ShowDialog(Handle);
+            IDialogBaseAx dialog = _dialog ?? _createDialog();
+            _dialog = null;
+            DialogResult result;
+            try
+            {
+                result = (DialogResult)dialog.ShowDialog(Handle);
+            }
+            finally
+            {
+                dispose(dialog);
+            }
+
             LastResult = result;
             _events.Items.Add(string.Format("{0} closed: {1}", _componentName, result));
             return result;
@@ -69,13 +86,18 @@ namespace QUAREVIA.HostStandIn
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             _store.PageOpened -= onPageOpened;
-            var disposable = _dialog as IDisposable;
+            dispose(_dialog);
+            _dialog = null;
+            base.OnFormClosed(e);
+        }
+
+        private static void dispose(IDialogBaseAx dialog)
+        {
+            var disposable = dialog as IDisposable;
             if (disposable != null)
             {
                 disposable.Dispose();
             }
-
-            base.OnFormClosed(e);
         }
 
         private void onPageOpened(object sender, PageOpenedEventArgs e)

@@ -413,7 +413,7 @@ namespace QUAREVIA.HostStandIn
             var dialog = component as IDialogBaseAx;
             if (dialog != null)
             {
-                return new DialogHostWindow(componentName, dialog, _dioFacade);
+                return new DialogHostWindow(componentName, dialog, () => (IDialogBaseAx)createComponent(componentName), _dioFacade);
             }
 
             // The metadata provider has no window: the host asks it in a window of its own.

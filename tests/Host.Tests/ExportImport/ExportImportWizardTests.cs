@@ -143,6 +143,53 @@ namespace Host.Tests.ExportImport
             CollectionAssert.AreEqual(new[] { "_previousPageButton", "_nextPageButton", "_cancelButton" }, buttons);
         }
 
+        [Test]
+        public void WizardOpenedAgainStartsAtItsFirstPage()
+        {
+            var window = (DialogHostWindow)_host.Open("ImpExpWizardDialogAx");
+            bool reopened = false;
+            string firstPage = null;
+            // The first opening goes on from the first page and is closed on the next one.
+            EventHandler step = (sender, e) =>
+            {
+                Form wizard = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.GetType().Name == "ExportImportEntryForm");
+                object page = wizard == null ? null : wizard.GetType().GetProperty("CurrentPageControl").GetValue(wizard, null);
+                if (page == null)
+                {
+                    return;
+                }
+                if (reopened)
+                {
+                    firstPage = firstPage ?? page.GetType().Name;
+                    wizard.Close();
+                }
+                else if (page.GetType().Name == "ExportImportEntryPageControl")
+                {
+                    forward(wizard, page, page.GetType().Name, null);
+                }
+                else
+                {
+                    wizard.Close();
+                }
+            };
+
+            Application.Idle += step;
+            try
+            {
+                window.ShowDialogComponent();
+                reopened = true;
+                window.ShowDialogComponent();
+            }
+            finally
+            {
+                Application.Idle -= step;
+                window.Close();
+                window.Dispose();
+            }
+
+            Assert.AreEqual("ExportImportEntryPageControl", firstPage);
+        }
+
         private static object fieldOf(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
