@@ -1,6 +1,7 @@
 // Stand-in for the native host application (not part of this code and not rebuilt): its start.
 // Usage: mono QUAREVIA.HostStandIn.exe <component>   (MONO_IOMAP=all; under Xvfb: xvfb-run -a mono ...)
 //        mono QUAREVIA.HostStandIn.exe /splash [component]   (the splash screen shows the start-up first)
+// The data folder is bin/HostStandIn, or the folder $QUAREVIA_HOST_DATA_DIR names (filled from bin/HostStandIn).
 
 using System;
 using System.Windows.Forms;
@@ -16,6 +17,7 @@ namespace QUAREVIA.HostStandIn
     public static class Program
     {
         private const string SPLASH_SWITCH = "/splash";
+        private const string DATA_DIRECTORY_VARIABLE = "QUAREVIA_HOST_DATA_DIR";
 
         /// <summary>
         /// Runs the component named by the last argument (a name of Config/Components.ini), after
@@ -36,7 +38,8 @@ namespace QUAREVIA.HostStandIn
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            using (var host = new HostApplication(HostApplication.DefaultDataDirectory))
+            string dataDirectory = Environment.GetEnvironmentVariable(DATA_DIRECTORY_VARIABLE);
+            using (var host = new HostApplication(string.IsNullOrEmpty(dataDirectory) ? HostApplication.DefaultDataDirectory : dataDirectory))
             {
                 Form window;
                 try

@@ -8,10 +8,10 @@ namespace SupportTools.Tests.Common
     using QUAREVIA.ICSupportTools.Common;
 
     /// <summary>
-    /// Paths and quarevia.ini of the support tools. bin/ is the client's bin folder here (the
-    /// quarevia.exe placeholder beside the programs); the folders are found through the host's
-    /// PathFinder (PFDll.dll, the stand-in stubs/PathFinder, which reads bin/roaming.ini), and they
-    /// are the host stand-in's (bin/HostStandIn/).
+    /// Paths and quarevia.ini of the support tools. The client's bin folder is the tests' copy of
+    /// bin/ (<see cref="InstallationSetUp"/>: the quarevia.exe placeholder and roaming.ini); the
+    /// folders are found through the host's PathFinder (PFDll.dll, the stand-in stubs/PathFinder,
+    /// which reads the copy's roaming.ini), and they are the host stand-in's (HostStandIn/ there).
     /// </summary>
     [TestFixture]
     public class SupportToolsPathsTests
@@ -19,7 +19,7 @@ namespace SupportTools.Tests.Common
         [Test]
         public void ClientFoldersAndSettingsAreFoundThroughThePathFinder()
         {
-            string hostFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HostStandIn");
+            string hostFolder = Path.Combine(InstallationSetUp.BinDirectory, "HostStandIn");
 
             Assert.AreEqual(Path.GetFullPath(Path.Combine(hostFolder, "Log")), Path.GetFullPath(ICUtil.GetZallabexLogPath()).TrimEnd(Path.DirectorySeparatorChar));
             Assert.AreEqual(Path.GetFullPath(Path.Combine(hostFolder, "Private")), Path.GetFullPath(ICUtil.GetZallabexPrivatePath()).TrimEnd(Path.DirectorySeparatorChar));

@@ -15,9 +15,9 @@ namespace SupportTools.Tests.CrashReporter
     /// <summary>
     /// The crash reporter's start as its Main does it, against the center stand-in (stubs/CECenter)
     /// with its shipped data on the port of the client's CE agent configuration
-    /// (bin/HostStandIn/Public/CustomerExperienceAgent): the host stand-in's client 4711 is known
-    /// there with the crash report dialog allowed, and the crash dump collector's default
-    /// configuration names the client's log folder.
+    /// (HostStandIn/Public/CustomerExperienceAgent in the tests' copy of the client installation):
+    /// the host stand-in's client 4711 is known there with the crash report dialog allowed, and the
+    /// crash dump collector's default configuration names the client's log folder.
     /// </summary>
     [TestFixture]
     public class CrashReportSupervisorTests
