@@ -14,8 +14,8 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
-    /// calls (it takes the size that fits the component's content once the component shows its
-    /// instrument), completes its initialization once shown, and on close asks it for its archive,
+    /// calls (it takes the size that fits the component's content when the component first shows
+    /// its instrument), completes its initialization once shown, and on close asks it for its archive,
     /// which is kept in a file for the next start.
     /// </summary>
     public sealed class HostWindow : Form, IWindowAxCallback
@@ -24,6 +24,7 @@ namespace QUAREVIA.HostStandIn
         private readonly IComponentAxBase _component;
         private readonly string _archiveFileName;
         private readonly bool _useGlobalColors;
+        private bool _isFitted;
 
         /// <summary>
         /// Creates the frame of a created component; <paramref name="archiveFileName"/> receives its
@@ -97,8 +98,13 @@ namespace QUAREVIA.HostStandIn
             Log.Debug("[HostWindow.OnLaunchInfoChanged] '{0}': no linked windows in the stand-in.", _componentName);
 
             // The component shows its instrument now (an option window its chain): the frame takes
-            // the size that fits it.
-            ClientSize = _component.GetFitSize();
+            // the size that fits it, once; later changes (another row, order or symbol) keep the
+            // size the user has.
+            if (!_isFitted)
+            {
+                _isFitted = true;
+                ClientSize = _component.GetFitSize();
+            }
         }
 
         /// <inheritdoc />
@@ -162,6 +168,5 @@ namespace QUAREVIA.HostStandIn
             _component.ResetCallback();
             base.OnFormClosed(e);
         }
-
     }
 }

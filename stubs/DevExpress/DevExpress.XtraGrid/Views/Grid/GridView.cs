@@ -259,7 +259,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             get
             {
                 var viewInfo = ViewInfoCore as GridViewInfo;
-                int perPage = viewInfo != null && viewInfo.IsReady ? viewInfo.RowsPerPage : 1;
+                int perPage = viewInfo != null ? viewInfo.RowsPerPage : 1;
                 return Math.Max(0, RowCount - Math.Max(1, perPage));
             }
         }
