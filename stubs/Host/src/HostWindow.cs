@@ -14,8 +14,9 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
-    /// calls, completes its initialization once shown, and on close asks it for its archive, which
-    /// is kept in a file for the next start.
+    /// calls (it takes the size that fits the component's content when the component first shows
+    /// its instrument), completes its initialization once shown, and on close asks it for its archive,
+    /// which is kept in a file for the next start.
     /// </summary>
     public sealed class HostWindow : Form, IWindowAxCallback
     {
@@ -23,6 +24,7 @@ namespace QUAREVIA.HostStandIn
         private readonly IComponentAxBase _component;
         private readonly string _archiveFileName;
         private readonly bool _useGlobalColors;
+        private bool _isFitted;
 
         /// <summary>
         /// Creates the frame of a created component; <paramref name="archiveFileName"/> receives its
@@ -73,7 +75,9 @@ namespace QUAREVIA.HostStandIn
         public void ChangeMinMaxSize(Size minimumSize, Size maximumSize)
         {
             MinimumSize = minimumSize.IsEmpty ? Size.Empty : SizeFromClientSize(minimumSize);
-            MaximumSize = maximumSize.IsEmpty ? Size.Empty : SizeFromClientSize(maximumSize);
+            // A maximum of int.MaxValue is no maximum (the frame added to it would overflow).
+            MaximumSize = maximumSize.IsEmpty || maximumSize.Width == int.MaxValue || maximumSize.Height == int.MaxValue
+                ? Size.Empty : SizeFromClientSize(maximumSize);
         }
 
         /// <inheritdoc />
@@ -92,6 +96,15 @@ namespace QUAREVIA.HostStandIn
         public void OnLaunchInfoChanged()
         {
             Log.Debug("[HostWindow.OnLaunchInfoChanged] '{0}': no linked windows in the stand-in.", _componentName);
+
+            // The component shows its instrument now (an option window its chain): the frame takes
+            // the size that fits it, once; later changes (another row, order or symbol) keep the
+            // size the user has.
+            if (!_isFitted)
+            {
+                _isFitted = true;
+                ClientSize = _component.GetFitSize();
+            }
         }
 
         /// <inheritdoc />

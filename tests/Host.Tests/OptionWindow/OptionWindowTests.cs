@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,6 +8,8 @@ using DevExpress.Data;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using NUnit.Framework;
 using QUAREVIA.Market.UI.Accessories.Preferences;
 using QUAREVIA.HostStandIn;
@@ -78,6 +81,29 @@ namespace Host.Tests.OptionWindow
                 // The host's data provider names the commodity, description and underlying of the series' options.
                 waitFor(() => window.Text.StartsWith("EPZ26, December, 2026 - E-mini S&P 500 Dec 26 (EPZ26) - Model: Black",
                     StringComparison.Ordinal), "the series' title");
+            }
+            finally
+            {
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void NewWindow_OpensLargeEnoughForEveryStrikeWithItsCallAndPutColumns()
+        {
+            HostWindow window = _host.OpenComponent(ComponentName);
+            window.Show();
+            try
+            {
+                var view = (GridView)waitForChain(window);
+                GridControl grid = find<GridControl>(window);
+                var viewInfo = (GridViewInfo)view.GetViewInfo();
+
+                // Once its chain is in, the frame fits every row and every column without scrolling.
+                waitFor(() => grid.Height >= viewInfo.CalcRealViewHeight(new Rectangle(0, 0, grid.Width, int.MaxValue))
+                    && viewInfo.ViewRects.Client.Width >= viewInfo.ViewRects.IndicatorWidth + view.VisibleColumns.Cast<GridColumn>().Sum(c => c.Width)
+                    && view.TopRowIndex == 0,
+                    "a frame that fits the chain");
             }
             finally
             {
