@@ -14,9 +14,9 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
-    /// calls (it takes the size that fits the component's content when the component first shows
-    /// its instrument), completes its initialization once shown, and on close asks it for its archive,
-    /// which is kept in a file for the next start.
+    /// calls (until sized otherwise it takes the size that fits the component's content as the
+    /// component shows its instrument and title), completes its initialization once shown, and on
+    /// close asks it for its archive, which is kept in a file for the next start.
     /// </summary>
     public sealed class HostWindow : Form, IWindowAxCallback
     {
@@ -24,7 +24,7 @@ namespace QUAREVIA.HostStandIn
         private readonly IComponentAxBase _component;
         private readonly string _archiveFileName;
         private readonly bool _useGlobalColors;
-        private bool _isFitted;
+        private Size _fitSize;
 
         /// <summary>
         /// Creates the frame of a created component; <paramref name="archiveFileName"/> receives its
@@ -40,6 +40,7 @@ namespace QUAREVIA.HostStandIn
             var control = (Control)component;
             Text = string.Format("{0} - {1}", BrandingHelper.Instance.ProductName, componentName);
             ClientSize = component.GetFitSize();
+            _fitSize = ClientSize;
             control.Dock = DockStyle.Fill;
             Controls.Add(control);
         }
@@ -69,6 +70,7 @@ namespace QUAREVIA.HostStandIn
         public void ChangeTitle(string shortTitle, string fullTitle)
         {
             Text = string.IsNullOrEmpty(fullTitle) ? shortTitle : fullTitle;
+            fitContent();
         }
 
         /// <inheritdoc />
@@ -96,15 +98,7 @@ namespace QUAREVIA.HostStandIn
         public void OnLaunchInfoChanged()
         {
             Log.Debug("[HostWindow.OnLaunchInfoChanged] '{0}': no linked windows in the stand-in.", _componentName);
-
-            // The component shows its instrument now (an option window its chain): the frame takes
-            // the size that fits it, once; later changes (another row, order or symbol) keep the
-            // size the user has.
-            if (!_isFitted)
-            {
-                _isFitted = true;
-                ClientSize = _component.GetFitSize();
-            }
+            fitContent();
         }
 
         /// <inheritdoc />
@@ -126,6 +120,20 @@ namespace QUAREVIA.HostStandIn
         }
 
         #endregion
+
+        /// <summary>
+        /// A frame that still has the size it was fitted to follows its content, whose size is known
+        /// once the component shows its instrument and title (an option window its chain and series);
+        /// a frame the user or the component has sized keeps its size.
+        /// </summary>
+        private void fitContent()
+        {
+            if (ClientSize == _fitSize)
+            {
+                ClientSize = _component.GetFitSize();
+                _fitSize = ClientSize;
+            }
+        }
 
         /// <summary>
         /// Once shown, the component completes its initialization.
