@@ -14,8 +14,8 @@ namespace QUAREVIA.HostStandIn
 {
     /// <summary>
     /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
-    /// calls (until sized otherwise it takes the size that fits the component's content as the
-    /// component shows its instrument and title), completes its initialization once shown, and on
+    /// calls (until sized otherwise it takes the size that fits the component's content once the
+    /// component shows its instrument), completes its initialization once shown, and on
     /// close asks it for its archive, which is kept in a file for the next start.
     /// </summary>
     public sealed class HostWindow : Form, IWindowAxCallback
@@ -24,7 +24,7 @@ namespace QUAREVIA.HostStandIn
         private readonly IComponentAxBase _component;
         private readonly string _archiveFileName;
         private readonly bool _useGlobalColors;
-        private Size _fitSize;
+        private Size? _fitSize;
 
         /// <summary>
         /// Creates the frame of a created component; <paramref name="archiveFileName"/> receives its
@@ -40,7 +40,6 @@ namespace QUAREVIA.HostStandIn
             var control = (Control)component;
             Text = string.Format("{0} - {1}", BrandingHelper.Instance.ProductName, componentName);
             ClientSize = component.GetFitSize();
-            _fitSize = ClientSize;
             control.Dock = DockStyle.Fill;
             Controls.Add(control);
         }
@@ -70,7 +69,10 @@ namespace QUAREVIA.HostStandIn
         public void ChangeTitle(string shortTitle, string fullTitle)
         {
             Text = string.IsNullOrEmpty(fullTitle) ? shortTitle : fullTitle;
-            fitContent();
+            if (_fitSize.HasValue)
+            {
+                fitContent();
+            }
         }
 
         /// <inheritdoc />
@@ -122,13 +124,14 @@ namespace QUAREVIA.HostStandIn
         #endregion
 
         /// <summary>
-        /// A frame that still has the size it was fitted to follows its content, whose size is known
-        /// once the component shows its instrument and title (an option window its chain and series);
-        /// a frame the user or the component has sized keeps its size.
+        /// The size that fits the component's content is known once it shows its instrument (its
+        /// first launch info; an option window's chain): from then on a frame that keeps the size it
+        /// was fitted to follows the content as its instrument and title come in (the option window's
+        /// series line); a frame the user or the component has sized keeps its size.
         /// </summary>
         private void fitContent()
         {
-            if (ClientSize == _fitSize)
+            if (!_fitSize.HasValue || ClientSize == _fitSize.Value)
             {
                 ClientSize = _component.GetFitSize();
                 _fitSize = ClientSize;
