@@ -15,11 +15,22 @@ namespace QUAREVIA.HostStandIn
     /// <summary>
     /// The host's frame of one component: shows it, answers its <see cref="IWindowAxCallback"/>
     /// calls (until sized otherwise it takes the size that fits the component's content once the
-    /// component shows its instrument), completes its initialization once shown, and on
+    /// component shows its instrument; a component with no size of its own opens at the host's size
+    /// for a new window), completes its initialization once shown, and on
     /// close asks it for its archive, which is kept in a file for the next start.
     /// </summary>
     public sealed class HostWindow : Form, IWindowAxCallback
     {
+        /// <summary>
+        /// The size a component that gives none of its own has (a user control's default size).
+        /// </summary>
+        private static readonly Size CONTROL_DEFAULT_SIZE = new Size(150, 150);
+
+        /// <summary>
+        /// The host's own size for a new window whose component gives no size of its own.
+        /// </summary>
+        private static readonly Size NEW_WINDOW_SIZE = new Size(420, 360);
+
         private readonly string _componentName;
         private readonly IComponentAxBase _component;
         private readonly string _archiveFileName;
@@ -39,7 +50,8 @@ namespace QUAREVIA.HostStandIn
 
             var control = (Control)component;
             Text = string.Format("{0} - {1}", BrandingHelper.Instance.ProductName, componentName);
-            ClientSize = component.GetFitSize();
+            Size fitSize = component.GetFitSize();
+            ClientSize = fitSize == CONTROL_DEFAULT_SIZE ? NEW_WINDOW_SIZE : fitSize;
             control.Dock = DockStyle.Fill;
             Controls.Add(control);
         }

@@ -13,6 +13,7 @@ using ORILib;
 using QUAREVIA.HostStandIn;
 using QUAREVIA.Trading.FxQuoteboard.UI;
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract.BuySellButton;
+using QUAREVIA.Trading.UI.LegacyTradingControlsContract.OrderSizePanel;
 
 namespace Host.Tests.Trading
 {
@@ -83,6 +84,25 @@ namespace Host.Tests.Trading
 
                 waitUntil(() => _host.OrderManager.Orders.Any(o => o.PlaceOrder.Symbol == symbol && o.PlaceOrder.side == eOMOrderSide.eOM_OS_Sell
                     && o.ostat == eOMOrderStat.eOM_OS_Filled), () => "no filled sell order of " + symbol);
+                window.Close();
+            }
+        }
+
+        [Test]
+        public void FxQuoteboard_NewWindowShowsTheWholeCard()
+        {
+            using (Form window = _host.Open("TabbedFxQuoteboardAx"))
+            {
+                window.Show();
+                // The card ends with its order size, which the host paints in the board's grid.
+                var board = find<FxQuoteboardControl>(window);
+                Func<HostOrderSizePanel> orderSize = () => ((Dictionary<int, IOrderSizePanel>)typeof(FxQuoteboardControl)
+                    .GetField("_orderSizePanelsMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board)).Values.Cast<HostOrderSizePanel>().FirstOrDefault();
+                waitUntil(() => orderSize() != null && !orderSize().Bounds.IsEmpty, () => "no order size shown");
+
+                GridControl grid = find<GridControl>(board);
+                Assert.IsTrue(window.ClientRectangle.Contains(window.RectangleToClient(grid.RectangleToScreen(orderSize().Bounds))),
+                    "order size at {0} in a frame of {1}", orderSize().Bounds, window.ClientSize);
                 window.Close();
             }
         }
