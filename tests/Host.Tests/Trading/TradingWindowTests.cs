@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -78,31 +79,17 @@ namespace Host.Tests.Trading
                     .GetField("_sellButtonsMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board)).Values.Cast<HostBuySellButton>().First();
                 waitUntil(() => !string.IsNullOrEmpty(sell().Price), () => "sell button: " + sell().Symbol);
                 string symbol = sell().Symbol;
+                // A new window shows the whole card, down to its order size (which the host paints in the board's grid).
+                HostOrderSizePanel orderSize = ((Dictionary<int, IOrderSizePanel>)typeof(FxQuoteboardControl)
+                    .GetField("_orderSizePanelsMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board)).Values.Cast<HostOrderSizePanel>().First();
+                Rectangle shown = window.RectangleToClient(find<GridControl>(board).RectangleToScreen(orderSize.Bounds));
+                Assert.IsTrue(window.ClientRectangle.Contains(shown), "order size at {0} in a frame of {1}", shown, window.ClientSize);
 
                 sell().OnMouseLeftButtonDown();
                 sell().OnMouseLeftButtonUp();
 
                 waitUntil(() => _host.OrderManager.Orders.Any(o => o.PlaceOrder.Symbol == symbol && o.PlaceOrder.side == eOMOrderSide.eOM_OS_Sell
                     && o.ostat == eOMOrderStat.eOM_OS_Filled), () => "no filled sell order of " + symbol);
-                window.Close();
-            }
-        }
-
-        [Test]
-        public void FxQuoteboard_NewWindowShowsTheWholeCard()
-        {
-            using (Form window = _host.Open("TabbedFxQuoteboardAx"))
-            {
-                window.Show();
-                // The card ends with its order size, which the host paints in the board's grid.
-                var board = find<FxQuoteboardControl>(window);
-                Func<HostOrderSizePanel> orderSize = () => ((Dictionary<int, IOrderSizePanel>)typeof(FxQuoteboardControl)
-                    .GetField("_orderSizePanelsMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(board)).Values.Cast<HostOrderSizePanel>().FirstOrDefault();
-                waitUntil(() => orderSize() != null && !orderSize().Bounds.IsEmpty, () => "no order size shown");
-
-                GridControl grid = find<GridControl>(board);
-                Assert.IsTrue(window.ClientRectangle.Contains(window.RectangleToClient(grid.RectangleToScreen(orderSize().Bounds))),
-                    "order size at {0} in a frame of {1}", orderSize().Bounds, window.ClientSize);
                 window.Close();
             }
         }
