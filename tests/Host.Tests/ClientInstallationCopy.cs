@@ -7,8 +7,8 @@ namespace Host.Tests
 {
     /// <summary>
     /// The tests' own copy of the client installation in bin/ (the quarevia.exe placeholder,
-    /// roaming.ini and the host stand-in's folders HostStandIn/, with the Log and Temp folders the host
-    /// creates as it starts), made before the tests of an assembly run: the support tools find the
+    /// roaming.ini and the host stand-in's folders HostStandIn/, with its Log and Temp folders, which
+    /// are empty in bin/ and so made anew), made before the tests of an assembly run: the support tools find the
     /// client's folders and quarevia.ini through the path finder in the copy, so the tests leave bin/
     /// as the build laid it. An assembly's set-up fixture derives from it (SupportTools.Tests links it).
     /// </summary>
