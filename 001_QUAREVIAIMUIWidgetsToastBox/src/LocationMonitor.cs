@@ -78,7 +78,13 @@ namespace QUAREVIA.IM.UI.Widgets.ToastBox
 		/// </summary>
 		public static void AddNode(IMovingWindow node)
 		{
-			_matrixMutex.WaitOne();
+			try
+			{
+				_matrixMutex.WaitOne();
+			}
+			catch (AbandonedMutexException)
+			{
+			}
 			try
 			{
 				fillMatrix();
@@ -114,7 +120,13 @@ namespace QUAREVIA.IM.UI.Widgets.ToastBox
 		
 		public static void DeleteNode(IMovingWindow node)
 		{
-			_matrixMutex.WaitOne();
+			try
+			{
+				_matrixMutex.WaitOne();
+			}
+			catch (AbandonedMutexException)
+			{
+			}
 			try
 			{
 				_nodes.Remove(node);
@@ -183,7 +195,14 @@ namespace QUAREVIA.IM.UI.Widgets.ToastBox
 			{
 				// Waits at most half the interval (250 ms) on the UI thread. If another instance
 				// still holds the mutex, this tick is skipped.
-				locked = _matrixMutex.WaitOne(_timer.Interval / 2, false);
+				try
+				{
+					locked = _matrixMutex.WaitOne(_timer.Interval / 2, false);
+				}
+				catch (AbandonedMutexException)
+				{
+					locked = true;
+				}
 				if (!locked)
 				{
 					return;
