@@ -69,8 +69,8 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor
 
         private static GridCellData getCellData(ThemedBandedGridView view, int rowIndex, DevExpress.XtraGrid.Columns.GridColumn gridColumn)
         {
-            var viewRowIndex = view.GetVisibleIndex(rowIndex);
-            var text = view.GetRowCellDisplayText(rowIndex, gridColumn);
+            var viewRowIndex = rowIndex;
+            var text = view.GetRowCellDisplayText(view.GetVisibleRowHandle(rowIndex), gridColumn);
             // Colour parity follows the visible index rather than the row handle, so alternating
             // colours match what is shown after sorting or filtering.
             var isEven = viewRowIndex % 2 == 0;
