@@ -26,7 +26,8 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Controller
             // Two top-level rows compare on their own values.
             if (cell1.Row.ParentRow == null && cell2.Row.ParentRow == null)
             {
-                return cell1.Compare(cell2);
+                var topLevelResult = cell1.Compare(cell2);
+                return topLevelResult != 0 ? topLevelResult : _dataSource.GetRowIndex(cell1.Row).CompareTo(_dataSource.GetRowIndex(cell2.Row));
             }
 
             // A parent always precedes its own child; the result is flipped for descending sorts
