@@ -417,11 +417,11 @@ public sealed class AlgoOrderMonitorController : IArchiveSerializable, IDisposab
 
 	private int getOrderCountToRequest(int currentOrderCount)
 	{
-		// A positive OrderRequestChunkSize replaces the visible-row rule. The request never drops
-		// below the orders already held: a chunk of 50 with 120 loaded asks for 120 again, not 50.
+		// A positive OrderRequestChunkSize replaces the visible-row rule. The request adds one
+		// chunk to the orders already held: a chunk of 50 with 120 loaded asks for 170.
 		if (_orderRequestChunkSize > 0)
 		{
-			return Math.Max(_orderRequestChunkSize, currentOrderCount);
+			return currentOrderCount + _orderRequestChunkSize;
 		}
 
 		// Without a configured chunk, the request covers at least one screenful plus a margin of 5
