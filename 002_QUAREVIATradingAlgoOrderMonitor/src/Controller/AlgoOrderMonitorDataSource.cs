@@ -223,14 +223,18 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Controller
         {
             var orderIds = _orderSupervisor.GetParentOrderIds();
             // Iterates over a copy because removeRow changes _rows. Children are pruned before
-            // their parent is considered, but the children of a parent that is itself removed stay
-            // in place.
+            // their parent is considered, and the children of a parent that is itself removed are
+            // removed with it.
             foreach (var row in new List<AlgoOrderMonitorRow>(_rows.Where(row => row.ParentRow == null)))
             {
                 removeRedundantChildRows(row);
                 if (orderIds.Contains(row.OrderId))
                 {
                     continue;
+                }
+                foreach (var childRow in new List<AlgoOrderMonitorRow>(_rows.Where(r => r.ParentRow == row)))
+                {
+                    removeRow(childRow);
                 }
                 removeRow(row);
             }
