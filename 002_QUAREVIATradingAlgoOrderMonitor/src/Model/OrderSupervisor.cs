@@ -263,15 +263,18 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 						this._orderValueOutputManager.UpdateOrder(orderId, orderState);
 						this._tcaOutputManager.UpdateOrder(orderId, orderState);
 						this._tcaMetricOutputManager.UpdateOrder(orderId, orderState);
-						// Only a change of the parent flag replaces the stored state and raises
-						// OrderCollectionChanged, because the tree of parents and children depends
-						// on it; other field changes reach the value outputs through UpdateOrder
-						// without a collection event.
-						if (orderState.IsParent != this._orderIdToOrderStateMap[orderId].IsParent)
+						// The stored state is always replaced; only a change of the parent flag or
+						// of the gateway ids raises OrderCollectionChanged, because the tree of
+						// parents and children depends on them; other field changes reach the value
+						// outputs through UpdateOrder without a collection event.
+						IOrderState prevOrderState = this._orderIdToOrderStateMap[orderId];
+						if (orderState.IsParent != prevOrderState.IsParent
+							|| orderState.GatewayOrderId != prevOrderState.GatewayOrderId
+							|| orderState.ParentGatewayOrderId != prevOrderState.ParentGatewayOrderId)
 						{
 							hasChanges = true;
-							this._orderIdToOrderStateMap[orderId] = orderState;
 						}
+						this._orderIdToOrderStateMap[orderId] = orderState;
 						removedUniqueOrderIds.Remove(orderState.Id);
 					}
 					else
