@@ -105,7 +105,10 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
             if (isSubscriptionAllowed && _isSubscriptionRequested && State == ValueRequestState.NoValue)
                 Subscribe();
             else if (!isSubscriptionAllowed && State != ValueRequestState.NoValue)
+            {
                 Unsubscribe();
+                _isSubscriptionRequested = true;
+            }
         }
 
         protected bool IsSubscriptionAllowed { get; private set; }
@@ -122,7 +125,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
         protected override string GetFormattedValue(IOrderState orderState)
         {
             var value = GetValue();
-            return value != null ? string.Format(CultureInfo.InvariantCulture, value.ToString()) : string.Empty;
+            return value != null ? string.Format(CultureInfo.InvariantCulture, "{0}", value) : string.Empty;
         }
         #endregion
 
