@@ -28,6 +28,7 @@ namespace QUAREVIA.SymbolSearch.Client
 
             _response = response;
             createCategoriesDictionary();
+            fillParentAndChildCategories();
         }
 
         public DateTime UtcTimestamp
@@ -59,8 +60,8 @@ namespace QUAREVIA.SymbolSearch.Client
             // cache's own leading version byte.
             _response = new SearchConditionsResponse(version, reader);
             createCategoriesDictionary();
-            // Parent and child links are rebuilt only when loading from disk. The response
-            // constructor path skips this step.
+            // Parent and child links are rebuilt when loading from disk. The response
+            // constructor path does the same.
             fillParentAndChildCategories();
         }
 
