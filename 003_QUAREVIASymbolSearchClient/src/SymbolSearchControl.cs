@@ -748,8 +748,11 @@ namespace QUAREVIA.SymbolSearch.Client
 					if (_doDeferredSearch)
 					{
 						_doDeferredSearch = false;
-						performSearchAsync();
-						return;
+						if (this.shouldPerformSearch(false))
+						{
+							performSearchAsync();
+							return;
+						}
 					}
 
 					onSearchCompleted(searchCriteria, symbolSearchResponse);
