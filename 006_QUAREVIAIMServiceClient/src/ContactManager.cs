@@ -285,6 +285,8 @@ namespace QUAREVIA.IM.Service.Client
 			lock (_blockedContacts)
 			{
 				_blockedContacts.Add(userId);
+				Contact con = _contacts[userId];
+				_contacts[userId] = new Contact(userId, con.DisplayName, con.Group, con.Status, true);
 				// Blocking cancels the contact's presence subscription; the list is then stored on
 				// the server.
 				sendUnsubscribedResponse(userId);
@@ -333,6 +335,9 @@ namespace QUAREVIA.IM.Service.Client
 			lock (_blockedContacts)
 			{
 				_blockedContacts.Remove(userId);
+				Contact con;
+				if (_contacts.TryGetValue(userId, out con))
+					_contacts[userId] = new Contact(userId, con.DisplayName, con.Group, con.Status, false);
 				// Unblocking sends a new subscription request so presence resumes.
 				sendSubscribeRequest(userId);
 				saveBlockedContactsList();
@@ -1220,6 +1225,7 @@ namespace QUAREVIA.IM.Service.Client
 			// decide whether to fetch the vCard nickname.
 			loadRenamedContactsList();
 			_contacts.Clear();
+			_groups.Clear();
 			foreach (RosterItem item in contactList.Items)
 			{
 				string userId = item.JID.UserName;
@@ -1239,7 +1245,8 @@ namespace QUAREVIA.IM.Service.Client
 				{
 					var vCardRequest = new vCardRequest(item.JID);
 					var vCardResponse = _session.Send(vCardRequest) as vCardResponse;
-					displayName = vCardResponse.VCard.NickName;
+					if ((vCardResponse != null) && (vCardResponse.VCard != null))
+						displayName = vCardResponse.VCard.NickName;
 				}
 
 				var currentContact = new Contact(userId, displayName, item.Group, UserStatus.NotAvailable, false);

@@ -53,12 +53,16 @@ namespace Messaging.Tests.IM
             "<interface type=\"QUAREVIA.Messaging.Service.BroadcastMessageProvider.Contract.IMessageProcessor, QUAREVIA.Messaging.Service.BroadcastMessageProvider\"/></component>" +
             "</configuration>";
 
-        /// <summary>The vCard nicknames the server holds; other users are unknown to it.</summary>
+        /// <summary>The vCard nicknames the server holds (dave's vCard query gets an empty result); other users are unknown to it.</summary>
         private static readonly Dictionary<string, string> _nickNames = new Dictionary<string, string>
         {
             { "bob@localhost", "Bobby" },
             { "carol@localhost", "Carol" },
+            { "dave@localhost", null },
         };
+
+        /// <summary>Roster items a test adds after bob's.</summary>
+        private static string _moreRosterItems;
 
         private XmppPeer _peer;
         private ComponentManager _components;
@@ -67,6 +71,7 @@ namespace Messaging.Tests.IM
         [SetUp]
         public void SetUp()
         {
+            _moreRosterItems = string.Empty;
             // The login module sends the password with its hash.
             _peer = new XmppPeer("alice", PASSWORD + "," + HashUtility.GenerateHash(PASSWORD));
             _peer.Serve(respond);
@@ -96,12 +101,14 @@ namespace Messaging.Tests.IM
             var payload = stanza.FirstChild as XmlElement;
             string payloadNamespace = payload != null ? payload.NamespaceURI : null;
             if (type == "get" && payloadNamespace == "jabber:iq:roster")
-                return result(id, "<query xmlns='jabber:iq:roster'><item jid='bob@localhost' name='bob' subscription='both'><group>Desk</group></item></query>");
+                return result(id, "<query xmlns='jabber:iq:roster'><item jid='bob@localhost' name='bob' subscription='both'><group>Desk</group></item>" + _moreRosterItems + "</query>");
             if (type == "get" && payloadNamespace == "vcard-temp")
             {
                 string nickName;
                 if (!_nickNames.TryGetValue(stanza.GetAttribute("to"), out nickName))
                     return "<iq type='error' id='" + id + "'><error type='cancel'><item-not-found xmlns='urn:ietf:params:xml:ns:xmpp-stanzas'/></error></iq>";
+                if (nickName == null)
+                    return result(id, string.Empty);
                 return result(id, "<vCard xmlns='vcard-temp'><NICKNAME>" + nickName + "</NICKNAME></vCard>");
             }
             if (type == "get" && payloadNamespace == "jabber:iq:private")
@@ -187,6 +194,15 @@ namespace Messaging.Tests.IM
             Assert.AreEqual("Desk", bob.Group);
             CollectionAssert.AreEqual(new[] { "Desk" }, contacts.GetGroups());
             _peer.WaitForStanza(s => s.LocalName == "presence" && s.GetAttribute("type") == "probe" && s.GetAttribute("to") == "bob@localhost");
+        }
+
+        [Test]
+        public void ContactWhoseVCardQueryGetsAnEmptyResultIsListedUnderItsRosterName()
+        {
+            _moreRosterItems = "<item jid='dave@localhost' name='dave' subscription='both'><group>Desk</group></item>";
+            login(PASSWORD);
+
+            Assert.AreEqual("dave", _components.GetInstance<IContactManager>().GetContact("dave").DisplayName);
         }
 
         [Test]
