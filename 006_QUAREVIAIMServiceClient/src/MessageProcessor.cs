@@ -276,8 +276,8 @@ namespace QUAREVIA.IM.Service.Client
 
         /// <summary>
         /// Also runs again on every successful reconnect. The handlers are added without removing
-        /// any earlier ones first, and the bytestream manager events are subscribed each time while
-        /// disconnect never unsubscribes them.
+        /// any earlier ones first, and the bytestream manager events are unsubscribed before each
+        /// subscription so that they are attached only once.
         /// </summary>
         private void initialize()
         {
@@ -293,14 +293,26 @@ namespace QUAREVIA.IM.Service.Client
 
         /// <summary>
         /// Each removal is wrapped on its own so that one failure does not skip the others. The
-        /// incoming-request and file-packet handlers added in initializeFileTransfer are not
-        /// removed here.
+        /// incoming-request and file-packet handlers added in initializeFileTransfer are removed
+        /// here as well.
         /// </summary>
         private void disconnect()
         {
             try
             {
                 _session.RemoveHandler(typeof(DirectConnectStreamInitiationRequest), sessionStreamInitiationRequest);
+            }
+            catch
+            { }
+            try
+            {
+                _session.RemoveHandler(typeof(DirectConnectIncomingRequest), sessionIncomingPacketRequest);
+            }
+            catch
+            { }
+            try
+            {
+                _session.RemoveHandler(typeof(FileMessagePacket), sessionOnFileReceive);
             }
             catch
             { }
@@ -596,11 +608,11 @@ namespace QUAREVIA.IM.Service.Client
                 packet.Subject = message.File.Name;
                 packet.ReadFromFile(message.File.FullName);
                 // A fresh GUID is used so that the callback can be found again in BeforePacketSend
-                // by packet ID. The callback is registered after StreamPacketAsync is called, so
-                // if that event fires before the Add, the callback is not found.
+                // by packet ID. The callback is registered before StreamPacketAsync is called, so
+                // it is already present when that event fires.
                 packet.ID = Guid.NewGuid().ToString();
-                _session.StreamPacketAsync(packet);
                 _callbackByPacketId.Add(packet.ID, callback);
+                _session.StreamPacketAsync(packet);
             }
             catch (Exception ex)
             {
@@ -693,6 +705,9 @@ namespace QUAREVIA.IM.Service.Client
             _session.AddHandler(typeof(DirectConnectIncomingRequest),
                                 sessionIncomingPacketRequest);
             _session.AddHandler(typeof(FileMessagePacket), sessionOnFileReceive);
+            DirectConnectBytestreamManager.Instance.Data -= onByteStreamData;
+            DirectConnectBytestreamManager.Instance.AfterPacketSend -= onByteStreamAfterPacketSend;
+            DirectConnectBytestreamManager.Instance.BeforePacketSend -= onByteStreamBeforePacketSend;
             DirectConnectBytestreamManager.Instance.Data += onByteStreamData;
             DirectConnectBytestreamManager.Instance.AfterPacketSend += onByteStreamAfterPacketSend;
             DirectConnectBytestreamManager.Instance.BeforePacketSend += onByteStreamBeforePacketSend;
