@@ -65,7 +65,7 @@ namespace QUAREVIA.IM.Service.Client
                 obtainRequestCategories();
             }
 
-            if (!_requestCategories.ContainsKey(categoryId))
+            if (_requestCategories == null || !_requestCategories.ContainsKey(categoryId))
             {
                 return RequestCategory.Empty;
             }
@@ -81,7 +81,7 @@ namespace QUAREVIA.IM.Service.Client
             }
 
             RequestCategory[] res;
-            if (_requestSubcategories.ContainsKey(parentCategoryId))
+            if (_requestSubcategories != null && _requestSubcategories.ContainsKey(parentCategoryId))
             {
                 res = _requestSubcategories[parentCategoryId].ToArray();
             }
@@ -97,8 +97,8 @@ namespace QUAREVIA.IM.Service.Client
         {
             _session.CheckSession();
 
-            _requestCategories = new Dictionary<int, RequestCategory>();
-            _requestSubcategories = new Dictionary<int, List<RequestCategory>>();
+            var requestCategories = new Dictionary<int, RequestCategory>();
+            var requestSubcategories = new Dictionary<int, List<RequestCategory>>();
 
             var getRequestCategories = new Domain.Data.Protocol.GetRequestCategoriesRequest(new JabberID(_interceptorAddress));
             var packet = (_session.Send(getRequestCategories) as Domain.Data.Protocol.GetRequestCategoriesResponse);
@@ -109,18 +109,24 @@ namespace QUAREVIA.IM.Service.Client
                 {
                     if (category.ParentCategoryId == 0)
                     {
-                        _requestCategories.Add (category.Id, category);
+                        requestCategories.Add (category.Id, category);
                     }
                     else
                     {
-                        if (!_requestSubcategories.ContainsKey(category.ParentCategoryId))
+                        if (!requestSubcategories.ContainsKey(category.ParentCategoryId))
                         {
-                            _requestSubcategories.Add(category.ParentCategoryId, new List<RequestCategory>());
+                            requestSubcategories.Add(category.ParentCategoryId, new List<RequestCategory>());
                         }
 
-                        _requestSubcategories[category.ParentCategoryId].Add (category);
+                        requestSubcategories[category.ParentCategoryId].Add (category);
                     }
                 }
+            }
+
+            if (packet != null)
+            {
+                _requestCategories = requestCategories;
+                _requestSubcategories = requestSubcategories;
             }
         }
 
@@ -129,6 +135,11 @@ namespace QUAREVIA.IM.Service.Client
             if (_requestCategories == null)
             {
                 obtainRequestCategories();
+            }
+
+            if (_requestCategories == null)
+            {
+                return new RequestCategory[0];
             }
 
             List<RequestCategory> list = new List<RequestCategory>(_requestCategories.Values.Count);
@@ -346,7 +357,8 @@ namespace QUAREVIA.IM.Service.Client
                     return; 
                 }
 
-                if (cmp.BodiesByCulture.Count != 0 && cmp.Subject == "RequestsListChanged") 
+                if (cmp.BodiesByCulture.Count != 0 && cmp.Subject == "RequestsListChanged"
+                    && cmp.From != null && string.Equals(cmp.From.Server, _interceptorAddress, StringComparison.OrdinalIgnoreCase)) 
                 {
                     Log.Debug("RequestsListChanged packet: '{0}'", cmp.Body);
                     ClientRequest req = Domain.Data.Protocol.MessageUtility.Deserialize(cmp.Body) as ClientRequest;
