@@ -269,6 +269,7 @@ namespace QUAREVIA.Framework.UI.DirectX
             if (! renderer.ValidateDevice())
             {
                 Log.Warn("[DirectXEngine.createRenderer] Can't create renderer. Device is not valid.");
+                renderer.Dispose();
                 ClearResources();
                 return null;
             }
