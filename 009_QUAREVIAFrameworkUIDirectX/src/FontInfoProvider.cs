@@ -136,6 +136,12 @@ namespace QUAREVIA.Framework.UI.DirectX
 
             DisposeUtility.Dispose(ref _imageBufferGraphics);
             DisposeUtility.Dispose(ref _imageGraphicsContext);
+
+            if (NativeFontHandle != IntPtr.Zero)
+            {
+                DeleteObject(NativeFontHandle);
+                NativeFontHandle = IntPtr.Zero;
+            }
         }
 
         #endregion

@@ -87,10 +87,10 @@ namespace QUAREVIA.Framework.UI.DirectX
 
         public void Dispose()
         {
-            // The font texture provider passed in is disposed here. The font info provider is left
-            // to its owner.
+            // The font texture and font info providers passed in are disposed here.
             DisposeUtility.Dispose(ref _dynamicBuffer);
             DisposeUtility.Dispose(ref _fontTextureProvider);
+            _fontInfoProvider.Dispose();
         }
 
         private void addUnderline(TextInfo textInfo, Color color, float depth)
