@@ -138,10 +138,7 @@ namespace QUAREVIA.Framework.UI.DirectX
         {
             verifyCallIsValid();
 
-            // Equal points draw nothing, whatever the line width.
-            if (start == end)
-                return;
-
+            // Equal points draw a square of the line width, centered on the point.
             Boolean isVered = start.X == end.X;
             Boolean isHorizon = start.Y == end.Y;
 
