@@ -45,9 +45,9 @@ namespace QUAREVIA.Framework.UI.DirectX
         /// <returns>Converted z-order.</returns>
         public static float ConvertForImageRenderer(ZOrderOffset offset)
         {
-            // Image output is pulled 0.1 toward the viewer, e.g. Normal gives 0.9 and TopMost
-            // gives 0.0.
-            return convert(offset, TOPMOST_OFFSET);
+            // Image output is pulled 0.075 toward the viewer, e.g. Normal gives 0.925 and TopMost
+            // gives 0.025.
+            return convert(offset, TOPMOST_OFFSET * 0.75f);
         }
 
         /// <summary>
