@@ -7,19 +7,22 @@ namespace QUAREVIA.Monitor.Service.Resources
    {
       /// <summary>
       /// Each status is created once and then reused, so callers share the same MonitorCellState
-      /// instance for a status. The dictionary is not locked, so concurrent first lookups can race
-      /// on Add.
+      /// instance for a status. Access to the dictionary is locked, so concurrent first lookups
+      /// share one instance.
       /// </summary>
       private static readonly Dictionary<MonitorCellStatus, MonitorCellState> _monitorCellStateCache = new Dictionary<MonitorCellStatus, MonitorCellState>();
 
       public static MonitorCellState GetMonitorCellState(MonitorCellStatus status)
       {
-         if (!_monitorCellStateCache.TryGetValue(status, out MonitorCellState monitorCellState))
+         lock (_monitorCellStateCache)
          {
-            monitorCellState = createMonitorCellState(status);
-            _monitorCellStateCache.Add(status, monitorCellState);
+            if (!_monitorCellStateCache.TryGetValue(status, out MonitorCellState monitorCellState))
+            {
+               monitorCellState = createMonitorCellState(status);
+               _monitorCellStateCache.Add(status, monitorCellState);
+            }
+            return monitorCellState;
          }
-         return monitorCellState;
       }
 
       private static MonitorCellState createMonitorCellState(MonitorCellStatus status)
