@@ -85,8 +85,14 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
     public void RemoveSymbol(SymbolId symbolId)
     {
       Log.Debug("[LabelSupervisor.RemoveSymbol] Started. SymbolId is ({0}).", symbolId);
-      // Outputs dropped here are not released, unlike in Dispose.
-      _symbolIdToLabelsOutputsMap.Remove(symbolId);
+      // Outputs dropped here are released, as in Dispose.
+      Dictionary<LabelId, ISubscribableValueOutput> labelOutputs;
+      if (_symbolIdToLabelsOutputsMap.TryGetValue(symbolId, out labelOutputs))
+      {
+        foreach (ISubscribableValueOutput output in labelOutputs.Values)
+          ((IReleasable)output).Release();
+        _symbolIdToLabelsOutputsMap.Remove(symbolId);
+      }
       Log.Debug("[LabelSupervisor.RemoveSymbol] Finished.");
     }
 
@@ -112,8 +118,8 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
       // when processLabelList runs.
       if (_columnMetaDataProvider.IsMetaDataReady || isMandatoryLabel(labelTypeId))
         addOutputs(result, labelTypeId);
-      // Relies on createLabelSpecificationAndCdpTypeId having stored a specification, since
-      // reportLabelAddition indexes that map directly.
+      // reportLabelAddition skips the report when createLabelSpecificationAndCdpTypeId stored no
+      // specification.
       reportLabelAddition(labelTypeId);
       Log.Info("[LabelSupervisor.AddLabel] Finished.");
 
@@ -131,7 +137,7 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
       ColumnTypeId labelTypeId = _labelIdToLabelTypeIdMap[labelId];
       Log.Info("[LabelSupervisor.RemoveLabel] Started. Label type id is |{0}|, CDP label id: '{1}'.",
         labelTypeId,
-        _columnMetaDataProvider.IsMetaDataReady ? _labelTypeIdToCdpLabelTypeIdMap[labelTypeId] : "No label (metadata is not ready)");
+        _columnMetaDataProvider.IsMetaDataReady && _labelTypeIdToCdpLabelTypeIdMap.ContainsKey(labelTypeId) ? _labelTypeIdToCdpLabelTypeIdMap[labelTypeId] : "No label (metadata is not ready)");
 
       _labelIdToLabelTypeIdMap.Remove(labelId);
       // The CDP id and specification are kept while any other LabelId still uses the same label
@@ -145,7 +151,7 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
       // remove label from outputs by symbol id
       foreach (KeyValuePair<SymbolId, Dictionary<LabelId, ISubscribableValueOutput>> labelsData in _symbolIdToLabelsOutputsMap)
       {
-        labelsData.Value.Remove(labelId);
+        releaseOutput(labelsData.Value, labelId);
       }
 
       Log.Info("[LabelSupervisor.RemoveLabel] Finished.");
@@ -518,7 +524,7 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
           continue;
         foreach (SymbolId symbolId in _symbolIdToLabelsOutputsMap.Keys)
         {
-          _symbolIdToLabelsOutputsMap[symbolId].Remove(labelIdColumnTypeIdPair.Key);
+          releaseOutput(_symbolIdToLabelsOutputsMap[symbolId], labelIdColumnTypeIdPair.Key);
         }
       }
     }
@@ -743,10 +749,21 @@ namespace QUAREVIA.Monitor.Model.LabelSupervisor
 
     private void reportLabelAddition(ColumnTypeId labelTypeId)
     {
-      // Throws if the label type has no specification, which can happen when metadata returned no
-      // label data.
-      LabelSpecification labelSpecification =_labelTypeIdToLabelSpecificationMap[labelTypeId];
+      // Skips the report if the label type has no specification, which can happen when metadata
+      // returned no label data.
+      LabelSpecification labelSpecification;
+      if (_labelTypeIdToLabelSpecificationMap.TryGetValue(labelTypeId, out labelSpecification))
         _metricReporter.ReportAddLabel(labelSpecification.Name);
+    }
+
+    private static void releaseOutput(Dictionary<LabelId, ISubscribableValueOutput> outputs, LabelId labelId)
+    {
+      ISubscribableValueOutput output;
+      if (outputs.TryGetValue(labelId, out output))
+      {
+        ((IReleasable)output).Release();
+        outputs.Remove(labelId);
+      }
     }
 
     /// <summary>

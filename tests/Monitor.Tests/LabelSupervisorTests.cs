@@ -138,6 +138,22 @@ namespace Monitor.Tests
         }
 
         [Test]
+        public void RemovedSymbol_ReleasesItsLabelSubscriptions()
+        {
+            _metaData.IsMetaDataReady = true;
+            LabelSupervisor supervisor = createSupervisor();
+            SymbolId symbolId = _symbols.Add("EP", ResolveState.Resolved);
+            supervisor.AddSymbol(symbolId);
+            LabelId priceId = supervisor.AddLabel(ColumnTypeId.PRICE_LABEL_TYPE_ID);
+            ISubscribableValueOutput<double> output = supervisor.GetLabelOutput<double>(symbolId, priceId);
+            output.Subscribe();
+
+            supervisor.RemoveSymbol(symbolId);
+
+            Assert.AreEqual(ValueRequestState.NotSubscribed, output.State);
+        }
+
+        [Test]
         public void SavedLabels_AreRestoredWithTheirOutputs()
         {
             _metaData.IsMetaDataReady = true;
