@@ -108,6 +108,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
                     catch (Exception e)
                     {
                         Log.Debug(e, "Failed to extract zip file entry: {0}.", zipEntry.Name);
+                        throw;
                     }
                     finally
                     {

@@ -65,6 +65,30 @@ namespace SupportTools.Tests.FileManager
             }
         }
 
+        [Test]
+        public void ExtractionFailsWhenAnEntryCanNotBeWritten()
+        {
+            string zipPath = Path.Combine(_root, "backup.zip");
+            using (var zip = new ZipOutputStream(File.Create(zipPath)))
+            {
+                foreach (string name in new[] { "Private/mainfrm.sav", "Private/layout.ini" })
+                {
+                    zip.PutNextEntry(new ZipEntry(name));
+                    byte[] text = Encoding.ASCII.GetBytes(name);
+                    zip.Write(text, 0, text.Length);
+                }
+            }
+            string target = Path.Combine(_root, "Private");
+            Directory.CreateDirectory(Path.Combine(target, "layout.ini"));
+
+            Assembly fileManager = Assembly.Load("QUAREVIA.ICSupportTools.FileManager");
+            Type decompressorType = fileManager.GetType("QUAREVIA.ICSupportTools.FileManager.FileDecompressor", true);
+            object decompressor = Activator.CreateInstance(decompressorType, new BackgroundWorker());
+            object parameters = Activator.CreateInstance(fileManager.GetType("QUAREVIA.ICSupportTools.FileManager.FileDecompressionParameters", true), zipPath, target, "mainfrm.sav");
+
+            Assert.Throws<TargetInvocationException>(() => decompressorType.GetMethod("Execute").Invoke(decompressor, new[] { parameters, new DoWorkEventArgs(null) }));
+        }
+
         private void compress(string zipPath, string[] logFiles, string[] settingFiles)
         {
             Assembly fileManager = Assembly.Load("QUAREVIA.ICSupportTools.FileManager");
