@@ -33,6 +33,7 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
         /// Running sum of attached file lengths, checked against MAXIMUM_TOTAL_FILES_SIZE.
         /// </summary>
         private long _totalFileSize;
+        private readonly Dictionary<string, long> _attachedFileSizes = new Dictionary<string, long>();
         private IContainer components;
         private BorderedPanel _panelAttachedFiles;
         private FlowLayoutPanel _fpAttachedFiles;
@@ -83,6 +84,7 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
                     // Added only after the label exists, so a failure in addFileLink leaves the
                     // total unchanged.
                     _totalFileSize += fileSize;
+                    _attachedFileSizes[filePath] = fileSize;
                 }
             }
             catch(Exception ex)
@@ -189,7 +191,12 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
                     selectedLabel.MouseClick -= labelMouseClick;
                     string filePath = (string)selectedLabel.Tag;
                     _attachedFiles.Remove( filePath );
-                    _totalFileSize -= new FileInfo( filePath ).Length;
+                    long attachedSize;
+                    if( _attachedFileSizes.TryGetValue( filePath, out attachedSize ) )
+                    {
+                        _totalFileSize -= attachedSize;
+                        _attachedFileSizes.Remove( filePath );
+                    }
                 }
             }
             catch(Exception ex)
