@@ -105,20 +105,24 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
 
         private void browseButtonClick(object sender, EventArgs e)
         {
-            var saveFileDialog = new SaveFileDialog
-            {
-                Filter = Settings.Default.FilterZipFiles,
-                InitialDirectory = Path.GetDirectoryName(_localPathTextBox.Text),
-                FileName = Path.GetFileName(_localPathTextBox.Text)
-            };
             try
             {
+                var saveFileDialog = new SaveFileDialog
+                {
+                    Filter = Settings.Default.FilterZipFiles,
+                    InitialDirectory = Path.GetDirectoryName(_localPathTextBox.Text),
+                    FileName = Path.GetFileName(_localPathTextBox.Text)
+                };
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                 {
                     _localPathTextBox.Text = saveFileDialog.FileName;
                 }
             }
             catch (PathTooLongException ex)
+            {
+                MessageBox.Show(ex.Message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            catch (ArgumentException ex)
             {
                 MessageBox.Show(ex.Message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
@@ -139,10 +143,15 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
             try
             {
                 // Creating and closing the file proves the path is writable; an invalid path or
-                // denied access throws out of this method instead of returning false.
+                // denied access shows a warning and keeps the wizard on this page.
                 using (File.Create(filePath))
                 {
                 }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
             }
             finally
             {
