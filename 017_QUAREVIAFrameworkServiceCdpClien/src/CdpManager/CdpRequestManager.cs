@@ -266,12 +266,18 @@ namespace QUAREVIA.Framework.Service.CdpClient.CdpManager
                 // down.
                 _pendingRequestsStorage.Clear();
 
-                // The close is queued only when Open; in Opening or Failed the connection was
-                // never opened, and Stop then runs queued items including closeConnection before
-                // the stop action.
-                if (_state == CdpRequestManagerState.Open)
+                // The close is queued when Open or Opening and runs only if the connection ended up
+                // open; in Failed the connection was never opened, and Stop then runs queued items
+                // including closeConnection before the stop action.
+                if (_state == CdpRequestManagerState.Open || _state == CdpRequestManagerState.Opening)
                 {
-                    _wmQueuePump!.PostAction(new CdpOperationDelegate(closeConnection));
+                    _wmQueuePump!.PostAction(new CdpOperationDelegate(() =>
+                    {
+                        if (_state == CdpRequestManagerState.Open)
+                        {
+                            closeConnection();
+                        }
+                    }));
                 }
 
                 if (_wmQueuePump != null)
