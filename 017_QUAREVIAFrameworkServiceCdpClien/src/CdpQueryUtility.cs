@@ -287,8 +287,8 @@ namespace QUAREVIA.Framework.Service.CdpClient
 
 		/// <summary>
 		/// Appends " flag" plus the separator for every supported flag the predicate accepts, then
-		/// strips the trailing separator. If nothing matches, the buffer is empty and the removal
-		/// start becomes negative when the separator is not empty.
+		/// strips the trailing separator. If nothing matches, the buffer is empty and nothing is
+		/// stripped.
 		/// </summary>
 		private static string toString<TFlags>(TFlags flagsToConvert, IEnumerable<TFlags> supportedFlags,
 												BinaryPredicate<TFlags> predicate,
@@ -302,7 +302,8 @@ namespace QUAREVIA.Framework.Service.CdpClient
 					buffer.AppendFormat(" {0}{1}", supportedFlag, separator);
 				}
 			}
-			buffer.Remove(buffer.Length - separator.Length, separator.Length);
+			if (buffer.Length > 0)
+				buffer.Remove(buffer.Length - separator.Length, separator.Length);
 			return buffer.ToString();
 		}
 
