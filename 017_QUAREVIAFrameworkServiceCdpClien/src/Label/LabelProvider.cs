@@ -57,9 +57,20 @@ namespace QUAREVIA.Framework.Service.CdpClient.Label
             verifyParameters(parameters);
 
             IObserverValueBuilder<TData> valueBuilder = new LatestValueBuilder<TData>(dataMapper);
-            // This overload passes parameters through unchanged, so SessionInheritedMode is not
-            // replaced by the session mode here; only the other overload resolves it.
-            string request = LabelQuery.Build(legacySymbol, labels, priceScale, parameters);
+            // A copy is built with SessionInheritedMode replaced by the session mode, so the
+            // caller's parameters object is never modified.
+            var requestParameters = new LabelSubscriptionParameters
+            {
+                DataUpdateMode = parameters.DataUpdateMode,
+                DataUpdateNotificationMode =
+                    parameters.DataUpdateNotificationMode == DataUpdateNotificationMode.SessionInheritedMode
+                        ? _dataUpdateNotificationMode
+                        : parameters.DataUpdateNotificationMode,
+                SessionNumber = parameters.SessionNumber,
+                OptionContextId = parameters.OptionContextId,
+                ErrorMode = parameters.ErrorMode
+            };
+            string request = LabelQuery.Build(legacySymbol, labels, priceScale, requestParameters);
 
             return _cache.GetOrCreateItem(request, _cdpRequestManager, dataMapper, valueBuilder);
         }
