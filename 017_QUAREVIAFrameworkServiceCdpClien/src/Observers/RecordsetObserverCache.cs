@@ -41,13 +41,17 @@ namespace QUAREVIA.Framework.Service.CdpClient.Observers
 			TypedPair<String, Object> key = new TypedPair<String, Object>(cdpQuery, dataMapper);
 			// GetReference both looks up and counts a new reference; a null result means no live
 			// observer exists for this key.
-			IUnsubscribable recordsetObserver = m_cache.GetReference(key);
+			IUnsubscribable recordsetObserver;
+			lock (m_syncRoot)
+			{
+			recordsetObserver = m_cache.GetReference(key);
 			if (recordsetObserver == null)
 			{
 				// The release delegate sends each client Release back to this cache, which drops
 				// one reference instead of unsubscribing at once.
 				recordsetObserver = RecordsetObserver<TValueBuilder>.Create(cdpQuery, cdpRequestManager, observerValueBuilder, new ReleaseDelegate((p) => onObserverReleased(p)));
 				m_cache.Add(key, recordsetObserver);
+			}
 			}
 			// The cast assumes every observer stored under this key was built with the same
 			// TValueBuilder type.
