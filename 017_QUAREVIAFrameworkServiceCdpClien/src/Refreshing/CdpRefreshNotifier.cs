@@ -26,6 +26,7 @@ namespace QUAREVIA.Framework.Service.CdpClient.Refreshing
         private const int DEFAULT_FORCE_UPDATE_INTERVAL = 100; // ms
 
         private Timer _forceUpdateTimer;
+        private int _forceUpdateInterval;
 
         private readonly object _syncRoot = new object();
 
@@ -79,7 +80,11 @@ namespace QUAREVIA.Framework.Service.CdpClient.Refreshing
             {
                 setNewConsolidationState(_sysInfoObserver.GetLast());
             }
-            // Start after Stop fails here, because Stop disposes the timer and sets it to null.
+            // Recreates the timer when Stop has disposed it and set it to null.
+            if (_forceUpdateTimer == null)
+            {
+                initializeForceUpdateTimer(_forceUpdateInterval);
+            }
             _forceUpdateTimer.Start();
         }
 
@@ -159,6 +164,7 @@ namespace QUAREVIA.Framework.Service.CdpClient.Refreshing
 
         private void initializeForceUpdateTimer(int forceUpdateInterval)
         {
+            _forceUpdateInterval = forceUpdateInterval;
             _forceUpdateTimer = new Timer();
             // Stays off until Start, so nothing fires before the subscription exists.
             _forceUpdateTimer.Enabled = false;
