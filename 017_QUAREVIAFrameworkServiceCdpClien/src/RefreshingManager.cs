@@ -74,21 +74,28 @@ namespace QUAREVIA.Framework.Service.CdpClient
 			// Stop can happen between queuing and running; the refresh is then dropped.
 			if (!_isStarted)
 			{
+				_isRefreshingPerforming = false;
 				Log.Warn("[RefreshingManager.refresh] Instance is not started.");
 				return;
 			}
 
 			using (new Core.Components.Diagnostics.DataflowTracker.DisposableDataflowReporter(_dataflowTracker, DataflowCheckpoint.RefreshingStart, DataflowCheckpoint.RefreshingEnd))
 			{
-				onRefreshStarted();
-				// Data is refreshed before listeners are notified, so listeners see the new
-				// values.
-				_observersRepository.Refresh();
-				_observersRepository.NotifyListeners();
-				onRefreshFinished();
-				// Cleared only after the finish event, so a signal during the refresh is skipped
-				// and not queued. This line is not reached if an earlier step throws.
-				_isRefreshingPerforming = false;
+				try
+				{
+					onRefreshStarted();
+					// Data is refreshed before listeners are notified, so listeners see the new
+					// values.
+					_observersRepository.Refresh();
+					_observersRepository.NotifyListeners();
+					onRefreshFinished();
+				}
+				finally
+				{
+					// Cleared only after the finish event, so a signal during the refresh is skipped
+					// and not queued.
+					_isRefreshingPerforming = false;
+				}
 			}
 		}
 
@@ -104,12 +111,11 @@ namespace QUAREVIA.Framework.Service.CdpClient
 
 			if (_isStarted)
 			{
-				// Set before the handle check, so when the control has no handle nothing is queued
-				// while the flag stays set.
-				_isRefreshingPerforming = true;
+				// Set only when a refresh is queued, so the queued refresh clears it.
 				var control = _synchronizeInvoke as System.Windows.Forms.Control;
 				if (control == null || control.IsHandleCreated)
 				{
+					_isRefreshingPerforming = true;
 					_synchronizeInvoke.BeginInvoke(new RefreshDelegate(refresh), null);
 				}
 			}
