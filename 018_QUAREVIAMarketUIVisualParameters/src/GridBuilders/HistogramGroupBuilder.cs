@@ -218,13 +218,13 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             // 32-bit depth keeps alpha in the button icons.
             var result = new ImageList() { ColorDepth = ColorDepth.Depth32Bit };
             var resourceAssembly = typeof(HistogramGroupBuilder).Assembly;
-            var axisRightImage = Image.FromStream(resourceAssembly.GetManifestResourceStream(AXIS_ALIGNMENT_LEFT_RIGHT_BUTTON_IMAGE_RESOURCE));
+            var axisRightImage = Image.FromStream(resourceAssembly.GetManifestResourceStream(AXIS_ALIGNMENT_LEFT_BUTTON_IMAGE_RESOURCE));
             // The image list size comes from the first image, so all four images are expected to
             // share that size.
             result.ImageSize = axisRightImage.Size;
             result.Images.Add(axisRightImage);
-            result.Images.Add(Image.FromStream(resourceAssembly.GetManifestResourceStream(AXIS_ALIGNMENT_LEFT_BUTTON_IMAGE_RESOURCE)));
             result.Images.Add(Image.FromStream(resourceAssembly.GetManifestResourceStream(AXIS_ALIGNMENT_CENTER_BUTTON_IMAGE_RESOURCE)));
+            result.Images.Add(Image.FromStream(resourceAssembly.GetManifestResourceStream(AXIS_ALIGNMENT_LEFT_RIGHT_BUTTON_IMAGE_RESOURCE)));
             result.Images.Add(Image.FromStream(resourceAssembly.GetManifestResourceStream(AXIS_ALIGNMENT_RIGHT_BUTTON_IMAGE_RESOURCE)));
             return result;
         }
