@@ -125,6 +125,29 @@ namespace MarketUI.Tests
             ((Form)dialog).Dispose();
         }
 
+        [Test]
+        public void InvertedRangeTypedIntoANumericRuleTakesTheTypedValue()
+        {
+            var condition = new SimpleCondition
+            {
+                Operator = ConditionOperator.Between, Parameters = new[] { "10", "20" }, IsInitialized = true, ActiveState = true,
+            };
+            var conditionalColoring = new ConditionalColoringGroup(DataType.Double) { IsInitialized = true, ActiveState = true };
+            conditionalColoring.Conditions.Add(condition);
+            IVisualParametersPresenter presenter;
+            IMetadataProvider metadataProvider;
+            IVisualParametersDialog dialog = createDialog(out presenter, out metadataProvider);
+            dialog.SetContext(new Context(new VisualParameters { ConditionalColoring = conditionalColoring }));
+
+            SuperGroupRow[] groups = ((VerticalGridControl)presenter.View).Rows.Cast<RowBase>().OfType<SuperGroupRow>().ToArray();
+            var ruleOperatorRow = (Row)((GroupRowBase)groups[3].ChildRows[0]).ChildRows[0];
+            // The user types an upper bound below the lower one.
+            ruleOperatorRow.Cells[2].Value = "5";
+
+            Assert.AreEqual(new[] { "5", "5" }, dialog.Parameters.ConditionalColoring.Conditions[0].Parameters);
+            ((Form)dialog).Dispose();
+        }
+
         /// <summary>
         /// The dialog, presenter and builders as VisualParametersManager.CreateDialog makes them,
         /// with the metadata provider of 083.

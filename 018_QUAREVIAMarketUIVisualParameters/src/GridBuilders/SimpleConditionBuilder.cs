@@ -280,7 +280,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             string[] formattedConditionParameters = FormatConditionParameters(Data, _dataType);
             FirstParameterCell.Value = formattedConditionParameters[0];
             SecondParameterCell.Value = formattedConditionParameters[1];
-            // Normalises DateTime ranges as loaded, with no cell treated as edited, so an inverted
+            // Normalises Double ranges as loaded, with no cell treated as edited, so an inverted
             // stored range keeps the first value.
             AdjustConditionParametersCellValues(FirstParameterCell, SecondParameterCell, modifiedParameterCell: null, dataType: _dataType);
             UpdateParametersCellsVisibility(Data, FirstParameterCell, SecondParameterCell);
@@ -393,10 +393,9 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
             QUAREVIAUtils.VerifyArgumentNotNull(firstParameterCell, "firstParameterCell");
             QUAREVIAUtils.VerifyArgumentNotNull(secondParameterCell, "secondParameterCell");
 
-            // Only DateTime parameters are parsed and reordered here; for other data types the
-            // text is left untouched, since parsing it as a date value would throw a
-            // FormatException.
-            if (dataType != DataType.DateTime) // exception: System.FormatException: String was not recognized as a valid DateTime. 
+            // Only Double parameters are parsed and reordered here; the text of other data types,
+            // such as DateTime or String, is left untouched, since it is not a number.
+            if (dataType != DataType.Double) // exception: System.FormatException: String was not recognized as a valid DateTime. 
                 return;
             double firstValue = SimpleConditionOperatorCellFactory.ConvertConditionParameter((string)firstParameterCell.Value);
             double secondValue = SimpleConditionOperatorCellFactory.ConvertConditionParameter((string)secondParameterCell.Value);
