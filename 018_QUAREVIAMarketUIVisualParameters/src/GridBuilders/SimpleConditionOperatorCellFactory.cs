@@ -127,7 +127,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
         {
             return TextValidatorFactory.GetTextValidatorDouble(
                 allowNegative: true,
-                allowPoint: false,
+                allowPoint: true,
                 allowExponent: true,
                 formatProvider: _conditionParameterFormatProvider);
         }
