@@ -205,6 +205,10 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
         private void updateColumnIdDataFromGrid()
         {
+            if (_simpleFilterCyclicFactory.Metadata == null)
+            {
+                return;
+            }
             var curentColumnName = getSelectedValueTag<KeyValuePair<String, String>>(ColumnNameCell);
             // Compares the column the user now has selected with the one stored in Data, which
             // still holds the previous column at this point.
