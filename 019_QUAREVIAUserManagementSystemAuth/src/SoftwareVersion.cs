@@ -17,7 +17,7 @@ namespace QUAREVIA.UserManagement.System.AuthenticationContract
         public override string ToString()
         {
             string result = String.Format("{0}x{1}", Major, Minor);
-            if (SubMinor != 0)
+            if (SubMinor != 0 || Build != 0)
                 result += "x" + SubMinor;
             if (Build != 0)
                 result += "x" + Build;
