@@ -75,12 +75,14 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderGraphics
                 // available before the subscription delivers anything.
                 _tooltip = _orderGraphics.GetOrderTooltipText(_orderState);
 
-                // The subscription is made only on the first non-empty result; if the text is
-                // empty, every call subscribes again, so the observer in this field may be
-                // replaced.
-                _orderDetailsObserver = _workingOrderProvider.Subscribe(_orderState);
-                _orderDetailsObserver.StateChanged += orderDetailsObserverOnStateChanged;
-                _orderDetailsObserver.LastChanged += orderDetailsObserverOnLastChanged;
+                // The subscription is made only once; if the text is empty, later calls keep the
+                // existing observer in this field.
+                if (_orderDetailsObserver == null)
+                {
+                    _orderDetailsObserver = _workingOrderProvider.Subscribe(_orderState);
+                    _orderDetailsObserver.StateChanged += orderDetailsObserverOnStateChanged;
+                    _orderDetailsObserver.LastChanged += orderDetailsObserverOnLastChanged;
+                }
                 
                 return _tooltip;
             }
