@@ -37,6 +37,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 		IObserver<IEnumerable<IOrderState>> _orderQueryObserver;
 		readonly Dictionary<UniqueOrderId, IOrderState> _orders;
 		Boolean _areAllOrdersRequested;
+		Boolean _allOrdersWanted;
 
 		IObserver<AccountId> _currentTradingDayChangesObserver;
 
@@ -140,6 +141,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 				return;
 
 			_areAllOrdersRequested = true;
+			_allOrdersWanted = true;
 			// A null range asks for every matching order in a single query.
 			requestOrders(new OrderFilterData(_orderFilterData, null), _sortingCriterion, _sortingOrder);
 		}
@@ -277,14 +279,18 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 			_lastOrderRequestedIndex = -1;
 			_currentRequestedRange = null;
 			AreAllOrdersReceived = false;
+			_areAllOrdersRequested = false;
 
 			// Tell subscribers orders are empty
 			Boolean needNotify = _orders.Count() > 0;
 			_orders.Clear();
 			if (needNotify)
 				OrderCollectionChanged.SafeInvoke(this, new DataEventArgs<IEnumerable<IOrderState>>(_orders.Values));
-			// Reloads as many orders as were last requested, in pages.
-			RequestOrders(_requestedOrdersCount);
+			// Reloads all orders if they were requested, otherwise as many as were last requested, in pages.
+			if (_allOrdersWanted)
+				RequestAllOrders();
+			else
+				RequestOrders(_requestedOrdersCount);
 		}
 
 		#region Observer_eventhandlers
