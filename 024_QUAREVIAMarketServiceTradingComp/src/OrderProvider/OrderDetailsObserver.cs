@@ -102,16 +102,13 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 		private void onObserverStateChange(IObserver<IOrderState> observer)
 		{
 			merge(observer);
-			// While Active, a source state change only re-merges and republishes the order. The
-			// aggregate status is recomputed only when not Active.
+			// While Active, a source state change re-merges and republishes the order. The
+			// aggregate status is recomputed in either case.
 			if (_state.Status == ObserverStatus.Active)
 			{
 				EventsHelper.SafeInvoke(LastChanged, this, new DataEventArgs<IOrderState>(_order));
 			}
-			else
-			{
-				calculateStateAndNotify();
-			}
+			calculateStateAndNotify();
 		}
 		private void calculateStateAndNotify()
 		{
