@@ -178,7 +178,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
             {
                 var newOrders = convertOrderStates(_orderQueryObserver.GetLast());
                 merge(newOrders);
-                // After this, _orderQueryObserver is null, which calculateState treats as Ready.
+                // After this, _orderQueryObserver is null, so calculateState reports Ready unless the notification observer is Broken.
                 releaseOrderQueryObserver();
             }
         }
@@ -199,6 +199,10 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
         {
             if (_orderQueryObserver == null)
             {
+                if (_orderNotificationObserver.GetState().Status == ObserverStatus.Broken)
+                {
+                    return new ObserverState(ObserverStatus.Broken, "Data unavailable");
+                }
                 return new ObserverState(ObserverStatus.Ready, "Data available");
             }
 
