@@ -165,14 +165,14 @@ namespace QUAREVIA.Market.Service.TradingComponents.TickSizeProvider
             _scaleTickSizeObserver = _scaleProvider.Subscribe(_fullSymbol, SCALE_PROVIDER_REQUEST_TICK_SIZE_COLUMN,
                 DataUpdateMode.Default, _dataMapper);
 
-            // Only DataAvailable is handled at once. Any other state waits for StateChanged.
-            if (_scaleTickSizeObserver.GetState().Status == ObserverStatus.DataAvailable)
+            // Later state changes arrive through StateChanged. A state already past Requesting is
+            // handled at once, because no state change event may follow.
+            _scaleTickSizeObserver.StateChanged += onScaleTickSizeObserverStateChanged;
+
+            if (_scaleTickSizeObserver.GetState().Status != ObserverStatus.Requesting)
             {
                 onScaleTickSizeObserverStateChanged(this, new DataEventArgs<ObserverState>(_scaleTickSizeObserver.GetState()));
-                return;
             }
-
-            _scaleTickSizeObserver.StateChanged += onScaleTickSizeObserverStateChanged;
         }
 
         private void onScaleTickSizeObserverStateChanged(object sender, DataEventArgs<ObserverState> e)
@@ -188,6 +188,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.TickSizeProvider
             {
                 // Value updates are forwarded only once data is available. Attaching before
                 // reading means an update between the two is not lost.
+                _scaleTickSizeObserver.LastChanged -= onScaleTickSizeObserverLastChanged;
                 _scaleTickSizeObserver.LastChanged += onScaleTickSizeObserverLastChanged;
                 _last = convertTickSizeToSeries(_scaleTickSizeObserver.GetLast());
             }
