@@ -184,6 +184,12 @@ namespace QUAREVIA.Market.Service.StudyEngine
             // Clone to avoid modifying the "Chart Settings" of given bar build specification
             // to avoid the side effects.
             IBarBuildSpecification barBuildSpecCopy = barBuildSpecification.Clone();
+            int quareviaTimeInterval;
+            int quareviaContinuation;
+            int quareviaContFutSpread;
+            int quareviaDistanceAdjust;
+            QUAREVIAUtils.Cast<IBarBuildSpecification, BarBuildSpec>(barBuildSpecCopy).HostedQuareviaBarBuildSpecification.GetTimeInterval(
+                out quareviaTimeInterval, out quareviaContinuation, out quareviaContFutSpread, out quareviaDistanceAdjust);
             // The copy takes this instance's chart settings. The result keeps this instance's time
             // interval, recalculation mode and oldest date and takes everything else from the
             // argument.
@@ -191,6 +197,13 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
             ICQGBarBuildSpec newQuareviaBarBuildSpec =
                 QUAREVIAUtils.Cast<IBarBuildSpecification, BarBuildSpec>(barBuildSpecCopy).HostedQuareviaBarBuildSpecification;
+            int quareviaChartContinuation;
+            int quareviaChartContFutSpread;
+            int quareviaChartDistanceAdjust;
+            newQuareviaBarBuildSpec.GetTimeInterval(
+                out quareviaTimeInterval, out quareviaChartContinuation, out quareviaChartContFutSpread, out quareviaChartDistanceAdjust);
+            newQuareviaBarBuildSpec.SetTimeInterval(
+                quareviaTimeInterval, quareviaContinuation, quareviaContFutSpread, quareviaDistanceAdjust);
             // The whole hosted object is replaced by the copy's, which shares no COM object with
             // the argument. References taken earlier from HostedQuareviaBarBuildSpecification no
             // longer follow this instance.
