@@ -234,13 +234,18 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 			_studyCurves.SuspendStudyCurvesUpdateNotification();
 
-			// Only values that differ from the cached ones are sent. If none differ, nothing is
-			// refreshed.
-			bool changed = changeHostedStudyParameters(parameters);
-			if (changed)
-				UpdateSelfAndDerived();
-
-			_studyCurves.ResumeStudyCurvesUpdateNotification();
+			try
+			{
+				// Only values that differ from the cached ones are sent. If none differ, nothing is
+				// refreshed.
+				bool changed = changeHostedStudyParameters(parameters);
+				if (changed)
+					UpdateSelfAndDerived();
+			}
+			finally
+			{
+				_studyCurves.ResumeStudyCurvesUpdateNotification();
+			} // end try-finally
 		} // end method
 
 		/// <summary>
