@@ -1291,15 +1291,17 @@ namespace QUAREVIA.Framework.UI.WindowManagement.NodeManagement
 		}
 		
 		/// <summary>
-		/// Walks the saved list bottom first. Topmost forms are pinned into the topmost band; other
+		/// Walks the saved list top first. Topmost forms are pinned into the topmost band; other
 		/// forms are placed relative to the previously handled form, while the first of them keeps
 		/// its position.
 		/// </summary>
 		public void RestoreZOrder()
 		{
 			List<WeakReference> aliveFormNodeList = _allFormNodeList.FindAll(IsAliveFormNode);
+			aliveFormNodeList.Reverse();
 
 			IntPtr tmpHandle = IntPtr.Zero;
+			IntPtr tmpTopMostHandle = IntPtr.Zero;
 			FormNode[] forms = AllFormNodes;
 			foreach (WeakReference weakReference in aliveFormNodeList)
 			{
@@ -1309,13 +1311,16 @@ namespace QUAREVIA.Framework.UI.WindowManagement.NodeManagement
 					// The node is looked up again by handle among the current nodes so that only
 					// forms still in the tree and with a live handle are handled.
 					frameNode = findFramebyHandle(frameNode.Form.Handle, forms);
+					if (frameNode == null)
+						continue;
 					Form form = frameNode.Form;
 
 					// Size and position are never changed, only the stacking.
 					int flags = SWP_NOSIZE | SWP_NOMOVE;
 					if (form.TopMost)
 					{
-						Win32.SetWindowPos(form.Handle, HWND_TOPMOST, 0, 0, 0, 0, flags);
+						Win32.SetWindowPos(form.Handle, (tmpTopMostHandle == IntPtr.Zero) ? HWND_TOPMOST : tmpTopMostHandle, 0, 0, 0, 0, flags);
+						tmpTopMostHandle = form.Handle;
 					}
 					else
 					{
