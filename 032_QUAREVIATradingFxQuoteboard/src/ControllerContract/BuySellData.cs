@@ -42,8 +42,11 @@ namespace QUAREVIA.Trading.FxQuoteboard.ControllerContract
         public bool IsNewOrderSize { get; internal set; }
 
         /// <summary>
-        /// Shared empty button: disabled, flat, order size zero, and flagged as new.
+        /// Empty button: disabled, flat, order size zero, and flagged as new. A fresh instance is returned on each access.
         /// </summary>
-        public static readonly BuySellData Empty = new BuySellData(string.Empty, string.Empty, BuySellButton.ButtonMode.Disabled, BuySellButton.MarketDirection.Flat, BuySellButton.LastTradeType.None, true, 0, true);
+        public static BuySellData Empty
+        {
+            get { return new BuySellData(string.Empty, string.Empty, BuySellButton.ButtonMode.Disabled, BuySellButton.MarketDirection.Flat, BuySellButton.LastTradeType.None, true, 0, true); }
+        }
     }
 }
