@@ -257,10 +257,10 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
                 .RootSymbol;
             PositionTrackingType positionTrackingType = _contractRootSettingsProvider.GetPositionTrackingType(rootSymbol);
             OpenCloseType openCloseType = _contractRootSettingsProvider.GetOpenCloseType(rootSymbol);
-            // This flag is true only when the net position is not shown and the preferred mode is
-            // not Bracket. It is passed to the utility to choose which fill effects are offered.
-            bool isCombinedPositionView = !_tradingPreferencesProvider.GlobalTradingPreferences.IsCombinedNetPositionShown &&
-                                          GetPreferredOrderMode(symbolId) != OrderMode.Bracket;
+            // This flag is true when the net position is shown or the preferred mode is Bracket.
+            // It is passed to the utility to choose which fill effects are offered.
+            bool isCombinedPositionView = _tradingPreferencesProvider.GlobalTradingPreferences.IsCombinedNetPositionShown ||
+                                          GetPreferredOrderMode(symbolId) == OrderMode.Bracket;
             return _ordPosTrkUtility.GetAvailableOrderFillEffectValues(positionTrackingType, openCloseType,
                                                                       isCombinedPositionView);
         }
