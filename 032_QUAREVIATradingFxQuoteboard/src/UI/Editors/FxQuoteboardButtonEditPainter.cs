@@ -36,12 +36,12 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI.Editors
 
         /// <summary>
         /// Takes the corner radius from the control two levels above the editor. It falls back to 0
-        /// when there is no such control; with an owner that has no parent, Parent.Parent throws.
+        /// when there is no such control, including when the owner has no parent.
         /// </summary>
         public override void Draw(ControlGraphicsInfoArgs info)
         {
             var cell = ((FxQuoteboardButtonEditViewInfo)info.ViewInfo).OwnerControl;
-            var grandParentControl = (cell == null ? null : cell.Parent.Parent) as FxQuoteboardControl;
+            var grandParentControl = (cell == null || cell.Parent == null ? null : cell.Parent.Parent) as FxQuoteboardControl;
             var cornerRadius = grandParentControl == null ? 0 : grandParentControl.CardPaintMetrics.CornerRadius;
             // The points are stored per instance and shared by the border and button painting in
             // this pass. The painter instance is also registered, so concurrent draws would
