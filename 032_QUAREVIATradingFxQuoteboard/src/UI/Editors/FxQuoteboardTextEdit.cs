@@ -24,12 +24,12 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI.Editors
         }
 
         /// <summary>
-        /// Any key combination that contains Tab's bits counts as input, so the editor keeps Tab
+        /// Any key combination whose key code is Tab counts as input, so the editor keeps Tab
         /// instead of letting focus move.
         /// </summary>
         protected override bool IsInputKey(Keys keyData)
         {
-            if ((keyData & Keys.Tab) == Keys.Tab)
+            if ((keyData & Keys.KeyCode) == Keys.Tab)
             {
                 return true;
             }
