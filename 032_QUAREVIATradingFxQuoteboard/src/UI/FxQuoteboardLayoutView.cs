@@ -37,10 +37,9 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI
         /// </summary>
         protected override void CreateILayoutControlImplementor()
         {
-            // GetType() returns this sealed type. GetField finds the private "implementorCore"
-            // field only if it is declared on this type, since private base-class fields are not
-            // returned.
-            var coreImplementorField = GetType().GetField(IMPLEMENTOR_LAYOUT_CONTROL_FIELD_NAME, BindingFlags.NonPublic | BindingFlags.Instance);
+            // The private "implementorCore" field is looked up on LayoutView, where it is
+            // declared, since private base-class fields are not returned for a derived type.
+            var coreImplementorField = typeof(LayoutView).GetField(IMPLEMENTOR_LAYOUT_CONTROL_FIELD_NAME, BindingFlags.NonPublic | BindingFlags.Instance);
             if (coreImplementorField == null)
             {
                 Log.Error($"[{nameof(FxQuoteboardLayoutView)}.{nameof(CreateILayoutControlImplementor)}] '{IMPLEMENTOR_LAYOUT_CONTROL_FIELD_NAME}' field was not found. Standard layout control implementor will be used.");

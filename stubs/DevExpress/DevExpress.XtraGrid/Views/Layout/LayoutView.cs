@@ -30,7 +30,7 @@ namespace DevExpress.XtraGrid.Views.Layout
     public class LayoutView : ColumnView, ILayoutControlOwner, ISupportLookAndFeel, IPanelControlOwner
     {
         private readonly ScrollInfo _scrollInfo;
-        private LayoutViewLayoutControlImplementor _implementor;
+        private LayoutViewLayoutControlImplementor implementorCore;
         private int _visibleRecordIndex;
         private int _cardHorzInterval = 2;
         private int _cardVertInterval = 2;
@@ -130,14 +130,14 @@ namespace DevExpress.XtraGrid.Views.Layout
         {
             get
             {
-                if (_implementor == null)
+                if (implementorCore == null)
                 {
                     CreateILayoutControlImplementor();
-                    if (_implementor == null)
-                        _implementor = new LayoutViewLayoutControlImplementor(this);
-                    _implementor.Initialize();
+                    if (implementorCore == null)
+                        implementorCore = new LayoutViewLayoutControlImplementor(this);
+                    implementorCore.Initialize();
                 }
-                return _implementor;
+                return implementorCore;
             }
         }
 
@@ -202,7 +202,7 @@ namespace DevExpress.XtraGrid.Views.Layout
         /// <summary>Makes the layout control implementor, which holds the paint styles.</summary>
         protected virtual void CreateILayoutControlImplementor()
         {
-            _implementor = new LayoutViewLayoutControlImplementor(this);
+            implementorCore = new LayoutViewLayoutControlImplementor(this);
         }
 
         /// <summary>Lays the card template out if the view changed.</summary>
