@@ -1232,7 +1232,7 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 
 		/// <summary>
 		/// Columns are written in grid display order. Non-label columns and columns without a key
-		/// are dropped, and Strike is written under the supervisor's option type for its entity.
+		/// are dropped, and Strike is written under the call option type.
 		/// </summary>
 		private void writeColumnLayoutToIni(IIniFile iniFile)
 		{
@@ -1270,7 +1270,7 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 				}
 
 				sb.AppendFormat(COLUMN_DESCRIPTION_FORMAT,
-					_optionSupervisor.GetOptionType(column.OptionEntityId),
+					getOptionType(column.OptionEntityId),
 					columnKey);
 			}
 
