@@ -296,10 +296,11 @@ namespace QUAREVIA.Options.OptionWindow.Controller
         private void copyRtdData(IEnumerable<OptionWindowRow> rows, IEnumerable<OptionWindowColumn> columns,
                                  IEnumerable<SymbolSpecification> symbolSpecifications)
         {
-            // This is true when any column is the strike column, not only when all are; the symbol
-            // columns are then left out, matching copyCaptions which is given the same nulls.
-            var onlyStrikesCopied = columns.Any(column => _dataSource.IsStrikeColumn(column));
-            var firstCallColumn = onlyStrikesCopied ? null : columns.FirstOrDefault(column => _optionSupervisor.GetOptionType(column.OptionEntityId) == OptionType.Call);
+            // This is true only when every column is the strike column; the symbol columns are
+            // then left out, matching copyCaptions which is given the same nulls.
+            var onlyStrikesCopied = columns.All(column => _dataSource.IsStrikeColumn(column));
+            // The strike column has no option type of its own and reads as Call, so it is skipped.
+            var firstCallColumn = onlyStrikesCopied ? null : columns.FirstOrDefault(column => !_dataSource.IsStrikeColumn(column) && _optionSupervisor.GetOptionType(column.OptionEntityId) == OptionType.Call);
             var firstPutColumn = onlyStrikesCopied ? null : columns.FirstOrDefault(column => _optionSupervisor.GetOptionType(column.OptionEntityId) == OptionType.Put);
 
             var clipboardString = copyCaptions(columns, firstCallColumn, firstPutColumn);
