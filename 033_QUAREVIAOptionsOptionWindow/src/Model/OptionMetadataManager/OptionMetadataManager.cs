@@ -458,13 +458,9 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
         {
             _dataflowTracker.ReportCheckpoint(this, DataflowCheckpoint.OptionInstrumentDataChanged);
 
-            // Grouping runs before the same-reference check, so a null data argument throws here
-            // rather than reaching the empty branch below.
-            var groupedInstrumentData = filterAndGroupOptionInstrumentData(data);
-
             // The same collection instance as last time is ignored, which stops repeated
             // notifications for one snapshot.
-            if (_lastOptionInstrumentData == data)
+            if (data != null && _lastOptionInstrumentData == data)
                 return;
 
             _lastOptionInstrumentData = data;
@@ -479,6 +475,9 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
             // contents until a complete one arrives.
             if (!data.First().IsCompleted)
                 return;
+
+            // Grouping runs only for a non-empty, complete snapshot.
+            var groupedInstrumentData = filterAndGroupOptionInstrumentData(data);
 
             _strikeSpecifications.Clear();
             _symbolSpecifications.Clear();
