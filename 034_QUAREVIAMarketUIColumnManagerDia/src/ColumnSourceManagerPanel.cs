@@ -864,8 +864,9 @@ namespace QUAREVIA.Market.UI.ColumnManagerDialog
             }
             else if (e.ClickedItem == _renameItemMenuItem)
             {
-                // ShowEditor is reached from the menu without the mouse-down flag, so the rename
-                // only opens if the editing flag is already set.
+                // ShowEditor is reached from the menu without the mouse-down flag, so the editing
+                // flag is armed here before the editor is requested.
+                _toAllowEditing = true;
                 _treeList.ShowEditor();
             }
         }
