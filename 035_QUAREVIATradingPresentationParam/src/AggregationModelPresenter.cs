@@ -97,9 +97,11 @@ namespace QUAREVIA.Trading.Presentation.Parameters
             {
                 if (disposing)
                 {
+                    unsubscribeModel();
                     DisposeUtility.Dispose(ref _toolTip);
                     DisposeUtility.Dispose(ref _view);
-                    _settings.Changed -= RaiseChangesAvailable;
+                    if (_settings != null)
+                        _settings.Changed -= RaiseChangesAvailable;
                 }
             }
             finally
@@ -260,7 +262,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
             {
                 _view.Rows.IterateForward(new ForEachGroupRow(row =>
                 {
-                    var collapsed = _settings.GetRowCollapsed(row);
+                    var collapsed = _settings?.GetRowCollapsed(row);
                     if (collapsed != null)
                     {
                         row.Collapsed = collapsed.Value;
