@@ -165,10 +165,12 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 			{
 				if (disposing)
 				{
+					unsubscribeModel();
 					_view.Dispose();
-					// This assumes settings were set. The parameterless constructor never calls
-					// SetSettings, so _settings is null until it is.
-					_settings.Changed -= RaiseChangesAvailable;
+					// The parameterless constructor never calls SetSettings, so _settings is null
+					// until it is.
+					if (_settings != null)
+						_settings.Changed -= RaiseChangesAvailable;
 				}
 			}
 			finally
@@ -411,6 +413,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 			_replaceOrderChangeMask = new BitVector32();
 			_replaceOrderTypeChangeMask = new BitVector32();
 			_replaceOrderSlipTicksChangeMask = new BitVector32();
+			_monitorDOMThresholdChangeMask = new BitVector32();
 
 			// -1 means that no leg, or more than one leg, is working. applyWorkingLegsPolicy
 			// compares against this value later.
@@ -532,8 +535,7 @@ namespace QUAREVIA.Trading.Presentation.Parameters
 				// Monitor DOM threshold.
 
 				_monitorDOMThresholdRow.Cells[viewIndex].Value = modelLeg.MonitorDOMThreshold;
-				// _monitorDOMThresholdChangeMask is not reset with the other masks above, so bits
-				// from a previous model stay set.
+				// _monitorDOMThresholdChangeMask is reset with the other masks above.
 				_monitorDOMThresholdChangeMask[1 << modelIndex] = modelLeg.ShouldSerializeMonitorDOMThreshold();
 				setReplaceOrderGroupDetailCellsEnabled(viewIndex, modelLeg.ReplaceOrder, modelLeg.MonitorDOMThreshold);
 
