@@ -42,11 +42,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
                     new KeyValuePair<RenderProperty, Converter<uint, Color>>(RenderProperty.LNMAnchorBGColor, rgbToColor),
                     new KeyValuePair<RenderProperty, Converter<uint, Color>>(RenderProperty.LNMAnchorBorderColor, rgbToColor),
                 });
-            // The top scale text is always white, whatever colour the user chooses.
+            // The top scale text follows the colour the user chooses.
             _colorsMapping.Add(ControlPropertyName.HorizontalScaleTextColor, new[]
                 {
                     new KeyValuePair<RenderProperty, Converter<uint, Color>>(RenderProperty.ForeColor, rgbToColor),
-                    new KeyValuePair<RenderProperty, Converter<uint, Color>>(RenderProperty.scaleTopTextColor, whiteRgbToColor),
+                    new KeyValuePair<RenderProperty, Converter<uint, Color>>(RenderProperty.scaleTopTextColor, rgbToColor),
                     new KeyValuePair<RenderProperty, Converter<uint, Color>>(RenderProperty.scaleTopWeekendTextColor, lightRgbToColor),
                 });
             _colorsMapping.Add(ControlPropertyName.VerticalScaleTextColor, new[]
