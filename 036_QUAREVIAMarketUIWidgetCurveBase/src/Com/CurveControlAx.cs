@@ -265,6 +265,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
 				}
 				return true;
 			};
+			foreach (CurveData curveData in curvesToRemove)
+			{
+				if (removePredicate(curveData))
+					DataManager.RemoveCurve(curveData.Id);
+			}
 			// After this call the list holds only existing curves whose id also appears in curves.
 			// The loop below uses it to choose between update and add.
 			curvesToRemove.RemoveAll(removePredicate);
