@@ -16,7 +16,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
     /// };
     /// </note>
     [ComVisible(true),
-    InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
+    InterfaceType(ComInterfaceType.InterfaceIsIDispatch),
     Guid("1E8EC8D0-41F2-49b5-A1A4-4F376B792F66")]
     public interface ICurveControlAxEventSource
     {
