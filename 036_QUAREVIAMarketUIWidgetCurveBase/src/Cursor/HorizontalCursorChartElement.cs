@@ -311,6 +311,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
                                     else
                                     {
                                         _cursors.Remove(cursorsUnder[cursorsUnder.Count - 1]);
+                                        OnListChanged();
                                     }
 
                                     e.HandledBy = this;
@@ -520,6 +521,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
             {
                 _cursors.Remove(_currentCursor);
                 _currentCursor = null;
+                OnListChanged();
             }
         }
 

@@ -575,6 +575,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
                             else
                             {
                                 _cursors.Remove(overlappingCursors[overlappingCursors.Count-1]);
+                                OnListChanged();
                             }
 
                             e.HandledBy = this;
