@@ -770,6 +770,10 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
                     ContractData data = contract;
                     _cursors.RemoveAll(delegate(VerticalCursor cursor) { return ReferenceEquals(data, cursor.ContractData); });
                 }
+                if (_currentCursor != null && !_cursors.Contains(_currentCursor))
+                {
+                    _currentCursor = null;
+                }
                 // Reuses the added handler to remap the remaining cursors to their new indexes and
                 // redraw.
                 dataManagerContractAdded(sender, e);
