@@ -79,9 +79,9 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
         {
             QUAREVIA.Framework.UI.Charting.Scales.Range<int> indexRange = HorizontalScaleTracker.VisibleIndexRange;
             int left = Math.Max(0, indexRange.Left);
-            int right = Math.Min(DataManager.Contracts.Count, indexRange.Right);
-            // The bound is inclusive, so index can equal Contracts.Count whenever the visible
-            // range reaches that far.
+            int right = Math.Min(DataManager.Contracts.Count - 1, indexRange.Right);
+            // The bound is inclusive, so right is capped at the last contract index even when the
+            // visible range reaches further.
             for (index = left; index <= right; ++index)
             {
                 OHLL value = curve.Values[index];
