@@ -62,15 +62,14 @@ namespace QUAREVIA.Framework.UI.Rendering
 		private Hashtable _fontsCacheTable;
 
 		private Graphics _graphics;
+		private Image _image;
 
 		private FontHelper()
 		{
 			_fontsCacheTable = new Hashtable();
 
-			using (Image image = new Bitmap(4, 4))
-			{
-				_graphics = Graphics.FromImage(image);
-			}
+			_image = new Bitmap(4, 4);
+			_graphics = Graphics.FromImage(_image);
 
 			// Pixel units match fonts created in pixels, so measurements come back in pixels.
 			_graphics.PageUnit = GraphicsUnit.Pixel;
@@ -221,6 +220,9 @@ namespace QUAREVIA.Framework.UI.Rendering
 			downSpace = 0;
 			leftSpace = 0;
 			rightSpace = 0;
+
+			if (sizeX <= 0 || sizeY <= 0)
+				return;
 
 			using (Bitmap image = new Bitmap(sizeX, sizeY))
 			using (Graphics graph = Graphics.FromImage(image))
