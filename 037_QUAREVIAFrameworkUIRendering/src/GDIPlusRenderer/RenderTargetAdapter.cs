@@ -877,7 +877,7 @@ namespace QUAREVIA.Framework.UI.Rendering.GDIPlusRenderer
 		/// <param name="angle">Angle in radians</param>
 		public virtual void RotateTransform(double angle)
 		{
-			_graphics.RotateTransform((float)angle);
+			_graphics.RotateTransform((float)(angle * 180.0 / Math.PI));
 		}
 		#endregion // IRender interface
 
