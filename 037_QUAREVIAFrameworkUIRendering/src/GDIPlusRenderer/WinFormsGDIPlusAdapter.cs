@@ -45,13 +45,15 @@ namespace QUAREVIA.Framework.UI.Rendering.GDIPlusRenderer
 		}
 
 		/// <summary>
-		/// Only checks that BeginRender succeeded; _graphics is left set, so a later BeginRender on
-		/// the same adapter throws.
+		/// Checks that BeginRender succeeded and clears _graphics, so a later BeginRender on
+		/// the same adapter can start a new render.
 		/// </summary>
 		public void EndRender()
 		{
 			if (_graphics == null)
 				throw new InvalidOperationException("The rendering was not started yet");
+
+			_graphics = null;
 		}
 
 		#endregion
