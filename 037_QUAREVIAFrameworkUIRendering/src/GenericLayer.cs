@@ -238,6 +238,8 @@ namespace QUAREVIA.Framework.UI.Rendering
 										double x = reader.ReadDouble();
 										double y = reader.ReadDouble();
 										points[i] = new PointD(x, y);
+										if (hasVectorTransformation)
+											points[i] = _transformation.TransformPoint(points[i]);
 									}
 									bool hasBorders = reader.ReadBoolean();
 									bool isFilled = reader.ReadBoolean();
