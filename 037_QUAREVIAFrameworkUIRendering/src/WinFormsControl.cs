@@ -109,6 +109,7 @@ namespace QUAREVIA.Framework.UI.Rendering
 					{
 						_renderDocument.Invalidated -= this.OnDocumentInvalidated;
 						_renderDocument = null;
+						_pendingSizeChange = null;
 					}
 
 					_renderDocument = value;
@@ -208,12 +209,11 @@ namespace QUAREVIA.Framework.UI.Rendering
 		{
 			add
 			{
-				_userEvent = null;
 				_userEvent += value;
 			}
 			remove
 			{
-				_userEvent = null;
+				_userEvent -= value;
 			}
 		}
 		private event EventHandler<UserInputEventArgs> _userEvent;
