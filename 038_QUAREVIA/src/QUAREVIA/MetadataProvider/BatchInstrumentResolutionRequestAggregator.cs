@@ -38,7 +38,15 @@ namespace QUAREVIA.MetadataProvider
             if (doAggregate(ref request, ref handler))
             {
                 Log.Info($"[{nameof(BatchInstrumentResolutionRequestAggregator)}.{nameof(RequestInstruments)}] {request}.");
-                _imsDataAccess.RequestInstruments(request, handler, _requestExecutionTimeout);
+                try
+                {
+                    _imsDataAccess.RequestInstruments(request, handler, _requestExecutionTimeout);
+                }
+                catch (Exception ex)
+                {
+                    handler(null, ex.Message);
+                    throw;
+                }
             }
         }
 
@@ -162,10 +170,18 @@ namespace QUAREVIA.MetadataProvider
                     Log.Info($"[{nameof(BatchInstrumentResolutionRequestAggregator)}.{nameof(onTimeTick)}] " +
                         $"Consolidation time elapsed, request {consolidation.Request}.");
 
-                    _imsDataAccess.RequestInstruments(
-                        consolidation.Request,
-                        consolidation.HandleResponse,
-                        _requestExecutionTimeout);
+                    try
+                    {
+                        _imsDataAccess.RequestInstruments(
+                            consolidation.Request,
+                            consolidation.HandleResponse,
+                            _requestExecutionTimeout);
+                    }
+                    catch (Exception ex)
+                    {
+                        consolidation.HandleResponse(null, ex.Message);
+                        throw;
+                    }
                 }
             }
             catch (Exception ex)
