@@ -75,17 +75,32 @@ namespace QUAREVIA.MetadataProvider
             }
 
             // The lock is released between the first lookup and this insert, so two identical
-            // requests arriving together can both reach this point; Dictionary.Add then throws
-            // ArgumentException for the second.
+            // requests arriving together can both reach this point; the second then joins the
+            // entry registered by the first.
             lock (_requestsInProgress)
             {
-                var requests = new List<InstrumentListRequest>();
-                requests.Add(request);
+                if (_requestsInProgress.TryGetValue(requestKey, out Tuple<ChunkProgressState, Dictionary<int, List<DotNetComponentsLib.InstrumentBasicInfo>>, List<InstrumentListRequest>> existingRequest))
+                {
+                    chunkData = existingRequest.Item2.Values.SelectMany(x => x).ToList();
+                    types = existingRequest.Item1.Clone();
+                    existingRequest.Item3.Add(request);
+                }
+                else
+                {
+                    var requests = new List<InstrumentListRequest>();
+                    requests.Add(request);
 
-                _requestsInProgress.Add(requestKey,
-                    Tuple.Create(ChunkProgressState.NonStarted,
-                        new Dictionary<int, List<DotNetComponentsLib.InstrumentBasicInfo>>(),
-                        requests));
+                    _requestsInProgress.Add(requestKey,
+                        Tuple.Create(ChunkProgressState.NonStarted,
+                            new Dictionary<int, List<DotNetComponentsLib.InstrumentBasicInfo>>(),
+                            requests));
+                }
+            }
+
+            if (chunkData != null)
+            {
+                request.OnResponse(chunkData.ToArray(), types);
+                return request;
             }
 
             // The entry must be registered before RequestMetadata is called, because the callback
