@@ -178,8 +178,8 @@ namespace QUAREVIA.MetadataProvider
 
             foreach (string symbol in symbols)
             {
-                // wasHandled is true when the symbol still needs a subscription.
-                bool wasHandled = requestParams.NeedUpdates && !_subscriptionCounter.AddSubscriptionIfExists(symbol, requestParams);
+                // wasHandled is true when a symbol answered from the cache still needs a subscription.
+                bool wasHandled = !symbolsWithoutData.Contains(symbol) && requestParams.NeedUpdates && !_subscriptionCounter.AddSubscriptionIfExists(symbol, requestParams);
                 if (symbolsWithoutData.Contains(symbol) || wasHandled)
                 {
                     var requestItem = makeRequestItem(symbol, requestParams);
