@@ -225,12 +225,17 @@ namespace QUAREVIA.MetadataProvider
             }
 
             /// <summary>
-            /// Data is assumed to be set already; an update that arrives before the first
-            /// successful response would dereference a null Data.
+            /// An update that arrives before the first successful response is ignored, since Data
+            /// is still null then.
             /// </summary>
             public void OnUpdate(IEnumerable<OptionListItemUpdate> updateItems, MetadataContainer metadata)
             {
                 QUAREVIA.Framework.Core.Utility.Log.Info($"[{this}.{nameof(OnUpdate)}]");
+
+                if (Data == null)
+                {
+                    return;
+                }
 
                 foreach (var update in updateItems)
                 {
