@@ -43,7 +43,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
 			return new SqlParameter[]
 					   {
 						   new SqlParameter("@InstrumentKey", input.InstrumentKey), 
-						   new SqlParameter("@LastDerivedFromInstrumentPrice ", input.LastDerivedFromInstrumentPrice), 
+						   new SqlParameter("@LastDerivedFromInstrumentPrice", input.LastDerivedFromInstrumentPrice), 
 					   };
 		}
 
