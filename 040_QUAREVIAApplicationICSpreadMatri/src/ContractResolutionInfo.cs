@@ -133,7 +133,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
         {
             // Seeds with the contract number, then mixes in the row contract, the two fields
             // Equals compares.
-            return HashCodeUtility.hash(HashCodeUtility.hash(HashCodeUtility.SEED, _contractNumber), RowContract);
+            return HashCodeUtility.hash(HashCodeUtility.hash(HashCodeUtility.SEED, _contractNumber),
+                RowContract == null ? 0 : StringComparer.CurrentCultureIgnoreCase.GetHashCode(RowContract));
         }
         #endregion
     }
