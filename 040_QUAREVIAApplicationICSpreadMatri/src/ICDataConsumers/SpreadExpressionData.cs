@@ -68,8 +68,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers
                     shortLegs[i] = legInfo.CommodityDisplayShort;
                     longLegs[i] = legInfo.CommodityDisplayLong;
                 }
-                // Deduplicates on the native Commodity, but records commodityName, which may be
-                // rewritten below, so the check and the stored list can differ.
+                // Deduplicates on the native Commodity here, and again on commodityName, which may
+                // be rewritten below, before recording it.
                 if (!_uniqueCommodities.Contains(legInfo.Commodity))
                 {
                     string commodityRawName = legInfo.Commodity;
@@ -123,9 +123,12 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers
                             }
                         }
                     }
-                    CommodityInfo commodityInfo = new CommodityInfo(commodityName, commodityRawName, illAffectedIC, contractType);
-                    _uniqueCommoditiyInfos.Add(commodityInfo);
-                    _uniqueCommodities.Add(commodityName);
+                    if (!_uniqueCommodities.Contains(commodityName))
+                    {
+                        CommodityInfo commodityInfo = new CommodityInfo(commodityName, commodityRawName, illAffectedIC, contractType);
+                        _uniqueCommoditiyInfos.Add(commodityInfo);
+                        _uniqueCommodities.Add(commodityName);
+                    }
                 }
                 _expressionLegs[i] = new SpreadExpressionLegInfo(legInfo);
             }
