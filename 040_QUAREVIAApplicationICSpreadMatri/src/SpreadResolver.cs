@@ -255,9 +255,14 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             _spreadMatrixController.RiseMessageLog(messageBoxText);
             Log.Info(messageBoxText);
 
+            EventHandler<ResolveSpreadExpressionEventArgs> failedCallback = _resolutionCallback;
             cleanBeforeNextResolution();
             restoreTitle();
+            EventHandler<ResolveSpreadExpressionEventArgs> restoredCallback = _resolutionCallback;
+            _resolutionCallback = failedCallback;
             safeCallResolutionCallback(new ResolveSpreadExpressionEventArgs(new QUAREVIAException(reason)));
+            if (!ResolveInProgress)
+                _resolutionCallback = restoredCallback;
         }
 
         private void finishExpressionResolution()
@@ -453,6 +458,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 _commodityRolloverInfos.Clear();
                 _restoreTitleToLastResolved = false;
                 cleanBeforeNextResolution();
+                _resolutionCallback = _resolutionRolloverCallback;
                 ResolveInProgress = true;
                 EventsHelper.SafeInvoke(SymbolResolved, this,
                     new SymbolChangedEventArgs(_lastProposedRolloverExpression, _lastProposedRolloverExpression,
@@ -465,8 +471,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 
                 _spreadMatrixController.RiseMessageLog(messageBoxText);
 
-                // No callback is set at this point, so the client hears about this rebuild only
-                // through SymbolResolved.
+                // The callback of the last resolved expression is set again, so the client
+                // receives the rebuilt model.
                 _spreadExpressionResolver.ResolveExpression(_lastProposedRolloverExpression,
                     expressionResolvedCallback);
             }
