@@ -255,9 +255,9 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 return null;
             }
 
-            // Unlike FormatOrderSize, this and formatPrice read the scale observer without a null
-            // check, so they rely on subscribe having already run.
-            if (_scaleDataObserver.GetState().Status != ObserverStatus.Success)
+            // Like FormatOrderSize, this and formatPrice check the scale observer for null, so they
+            // return no result before subscribe has run.
+            if (_scaleDataObserver == null || _scaleDataObserver.GetState().Status != ObserverStatus.Success)
                 return null;
 
             var scaleData = _scaleDataObserver.GetLast();
@@ -296,9 +296,12 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 
         public void Dispose()
         {
-            // Only the working-order observer is released here; Subscribe and Unsubscribe return
-            // early once disposed, so the other observers are not reached through them afterwards.
-            unsubscribeFromWorkingOrders();
+            // Everything subscribed is released here; Subscribe and Unsubscribe return early once
+            // disposed, so the observers are not reached through them afterwards.
+            if (_subscriptionRequested)
+                unsubscribe();
+            else
+                unsubscribeFromWorkingOrders();
             _subscriptionRequested = false;
             _disposed = true;
         }
@@ -323,6 +326,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
         public void SetFullSymbol(string fullSymbol)
         {
             _fullSymbol = fullSymbol;
+            if (_subscriptionRequested)
+                unsubscribe();
             subscribe();
         }
 
@@ -338,9 +343,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
         private void subscribe()
         {
             // Subscription happens only after both a Subscribe request and a non-empty symbol have
-            // arrived; whichever comes last triggers it. SetFullSymbol calls this on every symbol
-            // change without unsubscribing, so the null checks in the subscribe helpers keep
-            // existing observers instead of replacing them.
+            // arrived; whichever comes last triggers it. SetFullSymbol unsubscribes before calling
+            // this on every symbol change, so observers are created for the new symbol.
             if (!_subscriptionRequested || string.IsNullOrEmpty(_fullSymbol))
                 return;
             subscribeOnWorkingOrders();
@@ -471,8 +475,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
         #region progress scale data
 
         /// <summary>
-        /// The null checks keep repeated subscribe calls, such as after a symbol change, from
-        /// adding duplicate observers and state entries.
+        /// The null checks keep repeated subscribe calls from adding duplicate observers and
+        /// state entries.
         /// </summary>
         private void subscribeOnScaleData()
         {
@@ -524,7 +528,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             // empty string.
             if (!price.HasValue)
                 return string.Empty;
-            if (_scaleDataObserver.GetState().Status != ObserverStatus.Success)
+            if (_scaleDataObserver == null || _scaleDataObserver.GetState().Status != ObserverStatus.Success)
                 return string.Empty;
 
             var scaleData = _scaleDataObserver.GetLast();
