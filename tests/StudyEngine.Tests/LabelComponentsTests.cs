@@ -65,6 +65,20 @@ namespace StudyEngine.Tests
         }
 
         [Test]
+        public void OutputsOfOneLabelShareOneSubscription()
+        {
+            _cdp.Labels.Values["LAST"] = 10.0;
+            var first = createPriceOutput("LAST");
+            var second = createPriceOutput("LAST");
+
+            first.Subscribe();
+            second.Subscribe();
+
+            Assert.AreEqual(1, _cdp.Labels.Requests.Count);
+            Assert.AreEqual(10.0, second.Value.Value);
+        }
+
+        [Test]
         public void UnsubscribedOutputIsNotSubscribed()
         {
             _cdp.Labels.Values["LAST"] = 10.0;

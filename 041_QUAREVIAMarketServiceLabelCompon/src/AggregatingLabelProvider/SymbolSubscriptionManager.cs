@@ -70,12 +70,22 @@ namespace QUAREVIA.Market.Service.LabelComponents.AggregatingLabelProvider
                 return;
             }
 
+            // With the labels unchanged the subscription is kept; observers added or removed in
+            // the meantime are taken into the map and given the current data.
+            if (_observer != null && !isLabelCollectionsAreDifferent())
+            {
+                updateMaps();
+                updateObservers();
+                return;
+            }
+
             Framework.Domain.DataContract.Observers.IObserver<IDataRow> newObserver =
                 _labelprovider.Subscribe(_subscriptionId.Symbol, _updatableObserversMapper.Labels, _rowDataMapper,
                     _subscriptionId.SubscriptionParameters);
 
             if (_observer == null)
             {
+                _labelCollectionCookie = _updatableObserversMapper.LabelCollectionCookie;
                 subscribe(newObserver);
                 return;
             }
@@ -83,7 +93,10 @@ namespace QUAREVIA.Market.Service.LabelComponents.AggregatingLabelProvider
             // An existing subscription is replaced only when the stored cookie differs from the
             // mapper's.
             if (isLabelCollectionsAreDifferent())
+            {
+                _labelCollectionCookie = _updatableObserversMapper.LabelCollectionCookie;
                 _observer.ResubscribeDelayed(newObserver);
+            }
         }
 
         private bool isLabelCollectionsAreDifferent()
@@ -101,7 +114,11 @@ namespace QUAREVIA.Market.Service.LabelComponents.AggregatingLabelProvider
             // The map must be filled before the first push, because values and states reach only
             // observers in it.
             updateMaps();
+            updateObservers();
+        }
 
+        private void updateObservers()
+        {
             // When data is already available, the last row is pushed; SetLast itself moves each
             // observer to Available.
             if (_observer.GetState().Status == ObserverStatus.Available)
