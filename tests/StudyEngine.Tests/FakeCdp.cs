@@ -124,6 +124,10 @@ namespace StudyEngine.Tests
     {
         public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         public readonly List<IList<LabelSubscriptionData>> Requests = new List<IList<LabelSubscriptionData>>();
+        private readonly List<Action> _feeds = new List<Action>();
+
+        /// <summary>Sends every subscription a new row with the current values.</summary>
+        public void Push() => _feeds.ForEach(feed => feed());
 
         public QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<TData> Subscribe<TData>(string legacySymbol, IList<string> labels, PriceScale priceScale, IDataMapper<TData> dataMapper, LabelSubscriptionParameters parameters) =>
             throw new NotSupportedException();
@@ -132,7 +136,9 @@ namespace StudyEngine.Tests
         {
             Requests.Add(labels.ToList());
             var observer = new PushObserver<TData>();
-            observer.Push(dataMapper.Create(new FakeDataRow(labels.Select(l => Values[l.Label]).ToArray())));
+            Action feed = () => observer.Push(dataMapper.Create(new FakeDataRow(labels.Select(l => Values[l.Label]).ToArray())));
+            _feeds.Add(feed);
+            feed();
             return observer;
         }
     }

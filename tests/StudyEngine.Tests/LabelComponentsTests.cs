@@ -6,6 +6,7 @@ using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Domain.Data.Output;
 using QUAREVIA.Market.Service.LabelComponents;
 using QUAREVIA.Market.Service.LabelComponents.AggregatingLabelProvider;
+using QUAREVIA.Market.Service.LabelComponents.GroupedTradeVolume;
 
 namespace StudyEngine.Tests
 {
@@ -76,6 +77,28 @@ namespace StudyEngine.Tests
 
             Assert.AreEqual(1, _cdp.Labels.Requests.Count);
             Assert.AreEqual(10.0, second.Value.Value);
+        }
+
+        [Test]
+        public void GroupedVolumeCountsFromTheEndOfTheLastGroup()
+        {
+            var output = new GroupedTradeVolumeOutput(_cdp.Labels, _cdp.ScaleProvider, "EP");
+            pushVolume(1000m, traded: false);
+            output.Subscribe();
+
+            pushVolume(1100m, traded: true);
+            // Trading stops with the group's last trade.
+            pushVolume(1200m, traded: false);
+            pushVolume(1250m, traded: true);
+
+            Assert.AreEqual(50m, output.Value.Value.Volume);
+        }
+
+        private void pushVolume(decimal volume, bool traded)
+        {
+            _cdp.Labels.Values["T_CVol"] = volume;
+            _cdp.Labels.Values["TradeStatus"] = traded ? 1.0 : 0.0;
+            _cdp.Labels.Push();
         }
 
         [Test]

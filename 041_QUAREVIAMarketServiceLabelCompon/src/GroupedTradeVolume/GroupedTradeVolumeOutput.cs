@@ -285,6 +285,9 @@ namespace QUAREVIA.Market.Service.LabelComponents.GroupedTradeVolume
                     Log.Warn("[GroupedTradeVolumeOutput.calculateLast] "
                         + "Volume changed, but `WasTradedRecently` flag is turned off at the same time.");
 
+                    _lastRawValue = contractVolume;
+                    _lastEndGroupedVolume = contractVolume.Volume;
+
                     return;
                 }
                 // Иначе: WasTradedRecently == false && contractVolume.WasTradedRecently == false
