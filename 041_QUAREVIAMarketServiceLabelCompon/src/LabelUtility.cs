@@ -139,7 +139,7 @@ namespace QUAREVIA.Market.Service.LabelComponents
                     break;
 
                 case LabelDataType.Time:
-                    labelType = LabelOutputType.Double;
+                    labelType = LabelOutputType.DateTime;
                     break;
 
                 case LabelDataType.FixedPoint:
