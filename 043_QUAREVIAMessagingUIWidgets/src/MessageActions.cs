@@ -156,7 +156,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
             }
             // Opens the default mail client. Each body is followed by a blank line, and newlines
             // are sent as encoded CR LF.
-            Process.Start(String.Format("mailto:{0}?subject={1}&body={2}",address,"E-mail message", builder.ToString().Replace("\n","%0d%0a")));
+            Process.Start(String.Format("mailto:{0}?subject={1}&body={2}",address,"E-mail message", Uri.EscapeDataString(builder.ToString().Replace("\r\n","\n").Replace("\n","\r\n"))));
         }
     }
 }
