@@ -841,9 +841,9 @@ namespace QUAREVIA.Messaging.UI.Widgets
 
 		private void MessageCenterForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Any close other than an application exit only hides the form, so its state and
-			// subscriptions remain alive.
-			if (e.CloseReason != CloseReason.ApplicationExitCall)
+			// Any close other than an application exit or a system shutdown only hides the form,
+			// so its state and subscriptions remain alive.
+			if (e.CloseReason != CloseReason.ApplicationExitCall && e.CloseReason != CloseReason.WindowsShutDown)
 			{
 				e.Cancel = true;
 				Visible = false;
