@@ -316,7 +316,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 
 		private static string getDependendMessagesViewFilter(IMessageCenterMessage message)
 		{
-			string baseFilter = COLUMN_CATEGORY + "='{0}' AND (" + COLUMN_LINKEDID + "='{1}' OR " + COLUMN_ID + " = '{1}')";
+			string baseFilter = "ISNULL(" + COLUMN_CATEGORY + ", '')='{0}' AND (" + COLUMN_LINKEDID + "='{1}' OR " + COLUMN_ID + " = '{1}')";
 			string category = (message.Category ?? string.Empty).Replace("'", "''");
 			string complete;
 			if (message.LinkedId == Guid.Empty)

@@ -71,7 +71,7 @@ namespace Messaging.Tests.MessageCenter
             public string Subject { get; set; }
             public bool IsRead { get; set; }
             public MessagePriority Priority { get; set; }
-            public string Category { get { return "Linked"; } }
+            public string Category { get; set; } = "Linked";
         }
 
         private LinkedMessages _linked;
@@ -312,6 +312,18 @@ namespace Messaging.Tests.MessageCenter
             onUi(() => _linked.Raise(reaction));
 
             Assert.AreEqual("Other", shown().Single().Subject);
+        }
+
+        [Test]
+        public void ExpiredMessageWithoutCategoryTakesTheMessageLinkedToItAway()
+        {
+            var first = new LinkedMessage { Id = Guid.NewGuid(), Category = null, Subject = "Outage", Body = "Exchange down.", ReceivedAt = DateTime.Now };
+            var reaction = new LinkedMessage { Id = Guid.NewGuid(), LinkedId = first.Id, Category = null, Subject = "Outage over", Body = "Exchange up.", ReceivedAt = DateTime.Now, ExpireAt = DateTime.UtcNow.AddMinutes(-1) };
+
+            onUi(() => _linked.Raise(first));
+            onUi(() => _linked.Raise(reaction));
+
+            CollectionAssert.IsEmpty(shown());
         }
 
         [Test]
