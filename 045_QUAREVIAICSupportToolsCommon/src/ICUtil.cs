@@ -684,7 +684,8 @@ namespace QUAREVIA.ICSupportTools.Common
             if (!string.IsNullOrEmpty(iniFilePath))
             {
                 // A value ending in a separator has no file name and must be an existing folder.
-                // Any other value must be an existing file. Otherwise the local fallback is used.
+                // Any other value must be an existing file or folder. Otherwise the local fallback
+                // is used.
                 var fileName = Path.GetFileName(iniFilePath);
                 if (string.IsNullOrEmpty(fileName))
                 {
@@ -693,7 +694,7 @@ namespace QUAREVIA.ICSupportTools.Common
                         iniFilePath = null;
                     }
                 }
-                else if (!File.Exists(iniFilePath))
+                else if (!File.Exists(iniFilePath) && !Directory.Exists(iniFilePath))
                 {
                     iniFilePath = null;
                 }
@@ -705,9 +706,9 @@ namespace QUAREVIA.ICSupportTools.Common
                 iniFilePath = Path.Combine(_basePath, localPath);
             }
 
-            // Only a path ending in a separator gets the file name appended, e.g. "C:\x\private\"
-            // becomes "C:\x\private\quarevia.ini".
-            if (string.IsNullOrEmpty(Path.GetFileName(iniFilePath)))
+            // A path ending in a separator or naming an existing folder gets the file name
+            // appended, e.g. "C:\x\private\" becomes "C:\x\private\quarevia.ini".
+            if (string.IsNullOrEmpty(Path.GetFileName(iniFilePath)) || Directory.Exists(iniFilePath))
             {
                 iniFilePath = Path.Combine(iniFilePath, iniFileName);
             }
