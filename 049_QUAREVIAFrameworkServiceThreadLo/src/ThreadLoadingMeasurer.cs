@@ -93,6 +93,10 @@ namespace QUAREVIA.Framework.Service.ThreadLoadingMeasurer
         {
             lock (_synchRoot)
             {
+                if (_stopping)
+                {
+                    return;
+                }
                 _timerStartTime = DateTime.UtcNow;
                 // One-shot: fires once after the delay and never repeats until re-armed.
                 _timer.Change(_measurementDelay, Timeout.Infinite);
