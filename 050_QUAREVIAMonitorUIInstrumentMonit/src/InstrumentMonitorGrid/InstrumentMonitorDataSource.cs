@@ -599,7 +599,7 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.InstrumentMonitorGrid
         private void virtualTable_RowCollapsedStateChanged(object sender, QUAREVIA.Framework.Domain.DataContract.Observers.DataEventArgs<IVirtualTableRowUI> e)
         {
             TreeListNode node = GetRow(e.Data);
-            node.Expanded = !node.Expanded;
+            node.Expanded = !e.Data.IsCollapsed;
         }
 
         private void virtualTable_RowVisibleStateChanged(object sender, QUAREVIA.Framework.Domain.DataContract.Observers.DataEventArgs<IVirtualTableRowUI> e)
