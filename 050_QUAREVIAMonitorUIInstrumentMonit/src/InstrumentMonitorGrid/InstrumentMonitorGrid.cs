@@ -558,6 +558,7 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.InstrumentMonitorGrid
       private void priceFontSizingStyleChanged(object sender, EventArgs e)
       {
          applyPriceFontSizingStyle(_gridStyle.PriceFontSizingStyle);
+         updateColumnPanelRowHeight(_gridStyle);
       }
 
       private void systemWideColorsStyleChanged(object sender, EventArgs e)
