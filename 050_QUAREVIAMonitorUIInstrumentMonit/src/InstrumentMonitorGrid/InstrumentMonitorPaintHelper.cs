@@ -44,7 +44,7 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.InstrumentMonitorGrid
             color = gridStyle.TextColor;
          }
          //
-         return gridStyle.CorrectTextColorToHighContrastOption(color, backColor);
+         return (gridStyle != null) ? gridStyle.CorrectTextColorToHighContrastOption(color, backColor) : color;
       }
 
       public override void DrawNodeCell(CustomDrawNodeCellEventArgs e)
