@@ -42,16 +42,16 @@ namespace QUAREVIA.CustomerExperience.Common.ComponentModel
         }
 
         /// <summary>
-        /// Reset is offered only when a DefaultValueAttribute exists and the current value already
-        /// equals that default.
+        /// Reset is offered only when a DefaultValueAttribute exists and the current value differs
+        /// from that default.
         /// </summary>
         public override bool CanResetValue(object component)
         {
             DefaultValueAttribute attr = (DefaultValueAttribute)Attributes[typeof(DefaultValueAttribute)];
             if (attr == null)
                 return false;
-            // A DefaultValueAttribute with a null value throws here.
-            return attr.Value.Equals(GetValue(component));
+            // A DefaultValueAttribute may carry a null value.
+            return !Equals(attr.Value, GetValue(component));
         }
 
         public override void ResetValue(object component)
