@@ -59,13 +59,14 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
 		}
 
 		/// <summary>
-		/// This overload sets the Type but not its name, so Equals compares a null type name here.
+		/// This overload sets both the Type and its assembly-qualified name from the given config.
 		/// </summary>
 		public ActionConfigurationRaw(ActionConfigurationBase config)
 			: base(config.EnsureArgumentNotNull().ID, config.Name, config.ConfigurationSetID)
 		{
 			config.VerifyArgumentNotNull("config");
 			_actionType = config.GetType();
+			_actionTypeName = _actionType.AssemblyQualifiedName;
 			_xmlData = XmlUtility.SerializeObject(config);
 		}
 
