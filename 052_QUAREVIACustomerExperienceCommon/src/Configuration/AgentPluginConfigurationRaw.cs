@@ -50,9 +50,10 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
 					}
 					else
 					{
-						// If the cast fails, configInstance is now null, and the call to
-						// ReplicateTo below dereferences it.
+						// If the cast fails, configInstance falls back to an empty configuration
+						// before the call to ReplicateTo below.
 						Log.Warn("Failed to deserialized data into {0} subclass of {1}.", ConfigurationType, typeof(AgentPluginConfigurationBase));
+						configInstance = new AgentPluginEmptyConfiguration();
 					}
 				}
 
