@@ -97,6 +97,15 @@ namespace CustomerExperience.Tests
             Assert.AreEqual("(TRUE)", new FilterConfigurationBase().Expression);
         }
 
+        [Test, SetCulture("de-DE")]
+        public void ConditionExpressionWritesFractionsWithAPointInACommaCulture()
+        {
+            var condition = new NumberFilterConfiguration { GreaterThanOrEqual = 0.5 };
+            condition.EqualsTo.Add(1.5);
+
+            Assert.AreEqual("(value >= 0.5) AND (value == 1.5)", condition.Expression);
+        }
+
         private static ConfigurationSet createSet(FilterConfigurationBase[] filters, AggregationConfiguration[] studies)
         {
             var set = new ConfigurationSet(new ConfigurationSetData(3, "Tests", AgentOperationMode.Permanently, new DayTimeFrameCollection(), BinaryDataUploadMode.CeFTS, 64, false));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Globalization;
 using System.Text;
 using System.Xml.Serialization;
 using QUAREVIA.CustomerExperience.Common.Metadata;
@@ -232,9 +233,7 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
         {
             if (GreaterThanOrEqualInternal != null)
             {
-                // The bound is formatted with the current culture's ToString, so decimals may show
-                // a comma separator.
-                return String.Format("({0} {1} {2})", VALUE_CAPTION, OPERATOR_GREATER_THAN_OR_EQUAL, GreaterThanOrEqualInternal);
+                return String.Format(CultureInfo.InvariantCulture, "({0} {1} {2})", VALUE_CAPTION, OPERATOR_GREATER_THAN_OR_EQUAL, GreaterThanOrEqualInternal);
             }
             return null;
         }
@@ -248,7 +247,7 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
         {
             if (LessThanOrEqualInternal != null)
             {
-                return String.Format("({0} {1} {2})", VALUE_CAPTION, OPERATOR_LESS_THAN_OR_EQUAL, LessThanOrEqualInternal);
+                return String.Format(CultureInfo.InvariantCulture, "({0} {1} {2})", VALUE_CAPTION, OPERATOR_LESS_THAN_OR_EQUAL, LessThanOrEqualInternal);
             }
             return null;
         }

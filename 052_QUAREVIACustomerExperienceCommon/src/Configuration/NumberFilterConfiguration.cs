@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.CustomerExperience.Common.ComponentModel;
 
@@ -107,13 +108,13 @@ namespace QUAREVIA.CustomerExperience.Common.Configuration
         }
 
         /// <summary>
-        /// The value is formatted with the current culture, so a culture with a comma decimal
-        /// separator yields for example " == 1,5" instead of " == 1.5".
+        /// The value is formatted with the invariant culture, so a fractional number always
+        /// yields for example " == 1.5", whatever the current culture.
         /// </summary>
         protected override string GetComparisonExpression(bool equals, object value)
         {
             string sign = equals ? "==" : "!=";
-            return string.Format(" {0} {1}", sign, value);
+            return string.Format(CultureInfo.InvariantCulture, " {0} {1}", sign, value);
         }
 
         #region Private data
