@@ -230,8 +230,9 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 					Log.Warn("Agent did not exit properly. Killing the process.");
 
 					_agentProcess.Kill();
-					_agentProcess = null;
 				}
+				_agentProcess = null;
+				_agentStopRequestedWaitHandle.Reset();
 				return true;
 			} catch (Exception ex) {
 				Log.Error(ex, "Failed to stop Agent.");
@@ -276,20 +277,26 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 				return false;
 			}
 
+			bool agentIsRunning = false;
 			try {
 				// The order matters. The agent is stopped first because its executable may live in
-				// the directory about to be deleted. The old directory is removed before the new
-				// package is extracted. The hash and directory are then saved together, so the
+				// the directory about to be deleted. The new package is extracted before the old
+				// directory is removed. The hash and directory are then saved together, so the
 				// next launch passes a matching AgentHash to the updater and starts the new
 				// executable. The agent is restarted only if it had been running.
-				bool agentIsRunning = stopAgent();
-
-				// Delete old.
-				deleteOldAgentDirectory();
+				agentIsRunning = stopAgent();
 
 				// Install new.
+				string oldDirectory = PrivateData.AgentBinDirectory;
+				string newDirectory = extractPackage(hash, package);
+
+				// Delete old.
+				if (!string.Equals(oldDirectory, newDirectory, StringComparison.OrdinalIgnoreCase)) {
+					deleteOldAgentDirectory();
+				}
+
 				PrivateData.AgentHash = hash;
-				PrivateData.AgentBinDirectory = extractPackage(hash, package);
+				PrivateData.AgentBinDirectory = newDirectory;
 				PrivateData.Save();
 
 				// Restart if needed.
@@ -299,6 +306,9 @@ namespace QUAREVIA.CustomerExperience.AgentLauncher {
 				return true;
 			} catch (Exception ex) {
 				Log.Error(ex, "Failed to install downloaded agent update.");
+				if (agentIsRunning) {
+					StartAgent();
+				}
 			}
 			return false;
 		}
