@@ -301,10 +301,12 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             _draggedOrder = e.Data;
             int? rowHandle = GridControl.GetRowHandle(GridControl.FocusedCellData.FocusedRow);
             var column = GridControl.GetGridColumn(GridControl.FocusedCellData.FocusedColumn);
-            // The flag and the dragged order stay set even when no drag starts here; the order is
-            // then used by the next drag that starts.
+            // The flag and the dragged order are cleared when no drag starts here, so the next
+            // drag that starts does not pick them up.
             if (rowHandle == null || column == null)
             {
+                GridControl.StackedOrdersView.IsDraggingFromView = false;
+                _draggedOrder = null;
                 return;
             }
 
