@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.Components.Diagnostics.DataflowTracker;
@@ -61,6 +63,31 @@ namespace Monitor.UI.Tests
                     Assert.AreSame(cell, dataSource.GetCell(grid.GetDataSourceColumn(symbolColumn), row));
                 }
             }
+        }
+
+        [Test]
+        public void OrderSizeSpin_TakesTheSizeTheCommandReturns()
+        {
+            var dataSource = new DataSourceMock();
+            dataSource.AddColumn("Symbol", ColumnType.SymbolFullNameOrSpecification);
+            var control = new PortfolioMonitorControl();
+            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
+                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
+            var grid = (GridControl)control.GridControl;
+            // The order size handler answers a step of one from 5 with 6.
+            grid.CommandExecutionRequested += (sender, e) =>
+            {
+                MonitorContextInfo context = e.AffectedContexts.First();
+                context.Tag = 5 + ((OrderSizeChangeInfo)context.Tag).Distance;
+            };
+            var editor = (BaseSpinEdit)grid.RepositoryItems[GridControl.SPIN_CELL_EDITOR_NAME].CreateEditor();
+            editor.Text = "5";
+
+            // One wheel step up.
+            typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(editor, new object[] { new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120) });
+
+            Assert.AreEqual("6", editor.Text);
         }
 
         [Test]

@@ -241,6 +241,7 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
       // write-back is visible here.
       var resultInfo = CollectionsUtil.GetElement(context, 0);
       control.Text = resultInfo.Tag.ToString();
+      e.Handled = true;
     }
 
     private void onCustomPriceCellEditorSpin(object sender, SpinEventArgs e)
