@@ -193,8 +193,10 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid {
             Action<PaintArgs> drawForeground =
                 ControlPaint.GetSpinArrowDrawMethod(spinButtonObjectInfoArgs.UpButtonInfo ==
                                                     editorButtonObjectInfoArgs);
-            // inTableButtonProperties is read without a null check here, unlike in the fill step
-            // above.
+            // Nothing is drawn unless the editor is an in-table spin edit with button images
+            // configured.
+            if (inTableButtonProperties == null || inTableButtonProperties.ButtonImages == null)
+                return;
             AppearanceObject paintAppearance = inTableButtonProperties.UseBackAppearance
                 ? editorButtonObjectInfoArgs.BackAppearance
                 : editorButtonObjectInfoArgs.Appearance;
