@@ -84,7 +84,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 // measuring.
                 using (var g = GridControl.CreateGraphics())
                 {
-                    var tmpSize = Painter.Paint.CalcTextSize(g, QUAREVIA_SWISS_ASK_SYMBOL, font, StringFormat.GenericDefault, int.MaxValue);
+                    var tmpSize = Painter.Paint.CalcTextSize(g, QUAREVIA_SWISS_ASK_SYMBOL, quareviaSwissFont, StringFormat.GenericDefault, int.MaxValue);
                     var swissSymbolSize = new Size((int)Math.Ceiling(tmpSize.Width), (int)Math.Ceiling(tmpSize.Height));
 
                     symbolWidth = swissSymbolSize.Width;
