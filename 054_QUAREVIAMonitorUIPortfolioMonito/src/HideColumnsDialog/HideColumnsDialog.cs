@@ -78,6 +78,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.HideColumnsDialog
 		/// </summary>
 		private void fillColumnsListBoxByVisibilityData()
 		{
+			_columnsListBox.Items.Clear();
 			for (int i = 0; i < _visibilityData.Count; i++)
 				_columnsListBox.Items.Add(_visibilityData[i], _visibilityData[i].Visible);
 		}
