@@ -44,6 +44,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Layout
             {
                 // The cached bitmap is mutated, so an image returned earlier changes colour too.
                 changeBitmapColor(_lastUsedSortingShapeImage.First, color);
+                _lastUsedSortingShapeImage = new TypedPair<Bitmap, DColor>(_lastUsedSortingShapeImage.First, color);
             }
 
             return _lastUsedSortingShapeImage.First;
