@@ -89,7 +89,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor
             this.ShortcutKeysCache.AssignShortcutKeys(MonitorCommand.IncreaseDecimalPlaces, Keys.Control | Keys.OemPeriod);
 
             this.ShortcutKeysCache.AssignShortcutKeys(MonitorCommand.DecreaseDecimalPlaces, Keys.Control | Keys.Oemcomma);
-            this.ShortcutKeysCache.AssignShortcutKeys(MonitorCommand.IncreaseFontSize, Keys.Control | Keys.OemPeriod);
+            this.ShortcutKeysCache.AssignShortcutKeys(MonitorCommand.IncreaseFontSize, Keys.Control | Keys.Shift | Keys.OemPeriod);
             this.ShortcutKeysCache.AssignShortcutKeys(MonitorCommand.DecreaseFontSize, Keys.Control | Keys.Shift | Keys.Oemcomma);
             this.ShortcutKeysCache.AssignShortcutKeys(MonitorCommand.ApplyBasicFormattingToColumn, Keys.Control | Keys.Alt | Keys.F);
 
