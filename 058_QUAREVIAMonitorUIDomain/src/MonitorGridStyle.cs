@@ -499,6 +499,10 @@ namespace QUAREVIA.Monitor.UI.Domain
 			RowColumnDividerColor = other.RowColumnDividerColor;
 			OddRowBackColor = other.OddRowBackColor;
 			EvenRowBackColor = other.EvenRowBackColor;
+			TableBorderColor = other.TableBorderColor;
+			IsSymbolColoringUsed = other.IsSymbolColoringUsed;
+			AsteriskColor = other.AsteriskColor;
+			ModificationMarkerColor = other.ModificationMarkerColor;
 			AreStudiesColored = other.AreStudiesColored;
 			ToShowHighLowIndication = other.ToShowHighLowIndication;
 			ToShowAverageFillPriceIndication = other.ToShowAverageFillPriceIndication;
@@ -508,6 +512,7 @@ namespace QUAREVIA.Monitor.UI.Domain
 			ThermometerHighColor = other.ThermometerHighColor;
 			ThermometerLowColor = other.ThermometerLowColor;
 			ThermometerOpenColor = other.ThermometerOpenColor;
+			ThermometerBorderColor = other.ThermometerBorderColor;
 			NewHiLoPercentage = other.NewHiLoPercentage;
 			UseSlimRowAutoHeight = other.UseSlimRowAutoHeight;
 			ShowRowHeadersColumn = other.ShowRowHeadersColumn;
@@ -869,6 +874,8 @@ namespace QUAREVIA.Monitor.UI.Domain
 			ToShowAverageFillPriceIndication = DefaultToShowAverageFillPriceIndication;
 			IsSymbolColoringUsed = DefaultIsSymbolColoringUsed;
 			IsPriceColoringUsed = DEFAULT_IS_PRICE_COLORING_USED;
+			IsTradeColoringUsed = DEFAULT_IS_TRADE_COLORING_USED;
+			TradeColoringMode = DEFAULT_TRADE_COLORING_MODE;
 			UseSlimRowAutoHeight = DefaultUseSlimRowAutoHeight;
 			ShowRowHeadersColumn = DefaultShowRowHeadersColumn;
 			HighlightLastTrade = DEFAULT_HIGHLIGHT_LAST_TRADE;

@@ -64,6 +64,29 @@ namespace Monitor.UI.Tests
         }
 
         [Test]
+        public void Assign_CopiesTheTableAndThermometerBorderColors()
+        {
+            var other = new MonitorGridStyle { TableBorderColor = Color.Navy, ThermometerBorderColor = Color.Olive };
+
+            _style.Assign(other);
+
+            Assert.AreEqual(Color.Navy, _style.TableBorderColor);
+            Assert.AreEqual(Color.Olive, _style.ThermometerBorderColor);
+        }
+
+        [Test]
+        public void Reset_TurnsTradeColoringBackToItsDefaults()
+        {
+            _style.IsTradeColoringUsed = true;
+            _style.TradeColoringMode = TradeColoringMode.ByAggressiveSide;
+
+            _style.Reset();
+
+            Assert.AreEqual(MonitorGridStyle.DEFAULT_IS_TRADE_COLORING_USED, _style.IsTradeColoringUsed);
+            Assert.AreEqual(MonitorGridStyle.DEFAULT_TRADE_COLORING_MODE, _style.TradeColoringMode);
+        }
+
+        [Test]
         public void CellStatusBackColor_MarksDataInProgressAndLeavesOtherStatusesAlone()
         {
             Assert.AreEqual(_style.CellWithDataInProgessBackColor, _style.GetCellStatusBackColor(MonitorCellStatus.DataInProgress));
