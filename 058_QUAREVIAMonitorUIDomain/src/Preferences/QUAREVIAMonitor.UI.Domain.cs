@@ -379,11 +379,11 @@ namespace QUAREVIA.Monitor.UI.Domain.Preferences {
         _previewController.PreviewControl.ApplyNewFitSize( _previewPanel.Size );
     }
     /// <summary>
-    /// Reads _previewController without a null check, so this runs only after Initialize has
-    /// attached a preview.
+    /// Passes the choice to the preview only once Initialize has attached one.
     /// </summary>
     private void onStudyTitleOptionsSelectorIsStudyParametersSelectedChanged( object sender, EventArgs e ) {
-      _previewController.AreIndicatorParametersShown = _studyTitleOptionsSelector.IsStudyParametersSelected;
+      if( _previewController != null )
+        _previewController.AreIndicatorParametersShown = _studyTitleOptionsSelector.IsStudyParametersSelected;
       onModified();
     }
     private void onPriceOptionsSelectorToUsePriceColoringChanged( object sender, EventArgs e ) {
