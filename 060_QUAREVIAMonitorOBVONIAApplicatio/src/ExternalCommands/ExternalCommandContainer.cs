@@ -44,15 +44,23 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
         return;
       // Layout-change notifications are suspended so that a batch of commands triggers a single
       // layout update on resume instead of one per command.
+      int executed = 0;
       monitorController.SuspendDataLayoutChanged();
-      foreach (ExternalCommandBase command in _commands)
-        command.Execute(monitorController);
-      // If a command throws, this resume is skipped and the list is kept, so the same commands run
-      // again on the next call.
-      monitorController.ResumeDataLayoutChanged(true);
-      // The list is cleared only after every command has run, so each stored command executes once
-      // on success.
-      _commands.Clear();
+      try
+      {
+        foreach (ExternalCommandBase command in _commands)
+        {
+          command.Execute(monitorController);
+          ++executed;
+        }
+      }
+      finally
+      {
+        // Layout updates are resumed even if a command throws, so suspend and resume stay balanced.
+        monitorController.ResumeDataLayoutChanged(true);
+        // Commands that have run are removed, so each stored command executes once.
+        _commands.RemoveRange(0, executed);
+      }
     }
 
     /// <summary> Adds the command to container. </summary>
