@@ -104,15 +104,17 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper {
         }
 
         /// <summary>
-        /// Assumes OnInitialize created the manager. After a failure before that point, the field
+        /// OnInitialize may have failed before creating the manager. In that case the field
         /// is still null here.
         /// </summary>
         protected override void OnDispose() {
-            _monitorPreferencesManager.InstancePreferences.Updated -= onInstancePreferencesUpdated;
-            _monitorPreferencesManager.SharedPreferences.Updated -= onSharedPreferencesUpdated;
-            _monitorPreferencesManager.SystemWidePreferences.Updated -= onSystemWidePreferencesUpdated;
+            if (_monitorPreferencesManager != null) {
+                _monitorPreferencesManager.InstancePreferences.Updated -= onInstancePreferencesUpdated;
+                _monitorPreferencesManager.SharedPreferences.Updated -= onSharedPreferencesUpdated;
+                _monitorPreferencesManager.SystemWidePreferences.Updated -= onSystemWidePreferencesUpdated;
 
-            DisposeUtility.Dispose(ref _monitorPreferencesManager);
+                DisposeUtility.Dispose(ref _monitorPreferencesManager);
+            }
 
             base.OnDispose();
         }
