@@ -49,8 +49,17 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.Preferences
             foreach (var themeId in allThemes)
             {
                 // This is virtual, so ThemesManager returns its cached or pending themes here,
-                // including unsaved duplicates. A theme marked for removal fails its verification.
-                var theme = GetTheme(themeId);
+                // including unsaved duplicates. A theme marked for removal fails its verification
+                // and is skipped.
+                IColorTheme theme;
+                try
+                {
+                    theme = GetTheme(themeId);
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
                 // Case should be ignored while compare names
                 themesNames.Add(theme.Name.ToUpper());
             }
