@@ -401,7 +401,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
       // unchanged.
       if (_layout == PortfolioMonitorLayoutAx.Matrix)
       {
-        _layout = PortfolioMonitorLayoutAx.Tab;
+        ((IPortfolioMonitorAx)this).SetLayout(PortfolioMonitorLayoutAx.Tab);
       }
     }
 
