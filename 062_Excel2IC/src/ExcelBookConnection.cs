@@ -98,6 +98,8 @@ namespace Excel2IC
                              }
                              else if (t.IsFaulted)
                              {
+                                 if (ReferenceEquals(_bookService, channel))
+                                     _bookService = null;
                                  t.Exception.Handle(onConnectionError);
                              }
                          }, TaskScheduler.FromCurrentSynchronizationContext());
@@ -137,6 +139,9 @@ namespace Excel2IC
         /// </summary>
         private bool onConnectionError(Exception ex)
         {
+            if (_subscriptions == null)
+                return true;
+
             //reset errors' occurance
             foreach (var sub in _subscriptions.Values)
                 sub.Unsubscribe(null);
@@ -381,6 +386,9 @@ namespace Excel2IC
             // being replaced by disconnect.
             _bookService = null;
 
+            if (_subscriptions == null)
+                return;
+
             foreach (var sub in _subscriptions.Values)
             {
                 // Handlers get a null value, or an empty range with row 0, so they can clear what
@@ -395,6 +403,9 @@ namespace Excel2IC
 
         private void onError(string error, Exception ex)
         {
+            if (_subscriptions == null)
+                return;
+
             foreach (var sub in _subscriptions.Values)
                 sub.OnError(error, ex);
         }
@@ -597,7 +608,7 @@ namespace Excel2IC
                     _breakSignal = new ManualResetEvent(false);
                     _waitTasks = new Dictionary<WaitHandle, Action>();
                     
-                    new Thread(waitHandlesThreadProc).Start(); //only thread creation is asynchronous
+                    new Thread(waitHandlesThreadProc) { IsBackground = true }.Start(); //only thread creation is asynchronous
                 }
 
                 _waitTasks[waitHandle] = completionHandler;
@@ -650,7 +661,16 @@ namespace Excel2IC
 
                 // WaitAny accepts at most 64 handles, which limits this to 63 books being waited
                 // on at once.
-                int signaled = WaitHandle.WaitAny(handles);
+                int signaled;
+                try
+                {
+                    signaled = WaitHandle.WaitAny(handles);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // A handle was cancelled and disposed after the array was built; rebuild it.
+                    continue;
+                }
 
                 if (signaled != handles.Length - 1) //if it's not break -- then completed notification received
                 {
