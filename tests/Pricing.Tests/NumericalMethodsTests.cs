@@ -62,6 +62,33 @@ namespace Pricing.Tests
             }
         }
 
+        /// <summary>
+        /// f(x) = 1 - x, falling through its root 1.
+        /// </summary>
+        private sealed class Falling : IDifferentiableFunction1D
+        {
+            public double CalculateValue(double x)
+            {
+                return 1 - x;
+            }
+
+            public double CalculateDerivative(double x)
+            {
+                return -1;
+            }
+        }
+
+        [Test]
+        public void AGuessOnTheUpperBoundOfAFallingFunctionIsBracketed()
+        {
+            var solver = new BrentSolver(new MonotonicBracketingStrategy(0.1, 1.6, 0, 2), 1e-10, 100);
+
+            EquationSolvingResult result = solver.Solve(new Falling(), 2.0);
+
+            Assert.IsTrue(result.IsAccuracyReached);
+            Assert.AreEqual(1, result.Root, 1e-8);
+        }
+
         [Test]
         public void ARootOutsideTheBoundsIsNotBracketed()
         {

@@ -105,8 +105,9 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Equation
             double functionValue = targetFunction.CalculateValue(guess) - rightHandSide;
 
             // A positive value places the guess as the right point and steps left; otherwise the
-            // guess is the left point and the search steps right.
-            if (functionValue > 0)
+            // guess is the left point and the search steps right. When that first step would be
+            // clamped back onto the guess at a definition bound, the other side is taken instead.
+            if ((functionValue > 0) == (validateX(functionValue > 0 ? guess - bracketWidth : guess + bracketWidth) != guess))
             {
                 rightPoint = guess;
                 leftPoint = validateX(guess - bracketWidth);
