@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using NUnit.Framework;
 using QUAREVIA.Options.OBVONIA.PricingCalculators;
 using QUAREVIA.Options.OBVONIA.PricingCalculators.ExoticOptions.AssetOrNothing;
+using QUAREVIA.Options.OBVONIA.PricingCalculators.ExoticOptions.Lookback;
 using QUAREVIA.Options.OBVONIA.PricingCalculators.ExoticOptions.VanillaBarrier;
 using QUAREVIA.Options.OBVONIA.PricingCalculators.QUAREVIAOptionsModelInterfaces;
 using QUAREVIA.Options.OBVONIA.PricingCalculators.VanillaOptions.Bachelier;
@@ -274,6 +275,31 @@ namespace Pricing.Tests
             }
             // Currency underlying with the default foreign rate of 0.05.
             Assert.AreEqual(100 * Math.Exp(-0.05), sum, 1e-4);
+        }
+
+        [Test]
+        public void LookbackOptionsWithoutCostOfCarryArePricedAsWithAlmostNone()
+        {
+            // Parameters: 3 foreign rate, 4 lookback type (0 floating, 1 fixed strike), 5 lowest
+            // and 6 highest price. A foreign rate equal to the interest rate leaves no carry.
+            foreach (int lookbackType in new[] { 0, 1 })
+            {
+                foreach (bool call in new[] { true, false })
+                {
+                    double[] prices = new double[2];
+                    for (int i = 0; i < 2; i++)
+                    {
+                        var model = new LookbackModelWrapper();
+                        model.SetParameterValue(3, 0.05 + i * 1e-6);
+                        model.SetParameterValue(4, lookbackType);
+                        model.SetParameterValue(5, 90);
+                        model.SetParameterValue(6, 110);
+                        SetInputs(model, call, 100, 100, 365, 0.05, 0.2);
+                        prices[i] = Calc(model, Output.OUTPUT_TYPE_THEO_VALUE);
+                    }
+                    Assert.AreEqual(prices[1], prices[0], 1e-4, "lookback type {0}, call {1}", lookbackType, call);
+                }
+            }
         }
 
         [Test]

@@ -131,11 +131,19 @@ namespace QUAREVIA.Options.Service.PricingCalculators.ExoticOptions.FixedLookbac
            * The same naming convention for variables as in the Reiner-Rubinstein formula.
            */
             double b = CostOfCarryRate.Calculate(_underlyingType, r, _dividendYield, _foreignInterestRate);
+            if (t == 0d || sigma == 0d)
+            {
+                // Without diffusion the path is deterministic, so the extreme is known in advance.
+                double forward = s * Math.Exp(b * t);
+                double extreme = _optionTypeAdjustment > 0d
+                    ? Math.Max(_priceLimit, Math.Max(s, forward))
+                    : Math.Min(_priceLimit, Math.Min(s, forward));
+                return _optionTypeAdjustment * Math.Exp(-r * t) * (extreme - _strike);
+            }
             double vSqrtT = Math.Sqrt(t);
-            // A zero sigma or t divides by zero here, and a nonpositive price limit makes the
-            // logarithm undefined.
+            // A nonpositive price limit makes the logarithm undefined.
             double h = (Math.Log(s / _priceLimit) + (b + sigma * sigma * 0.5) * t) / (sigma * vSqrtT);
-            // With zero cost of carry k is zero and the final division by k is undefined.
+            // With zero cost of carry k is zero, so the limiting form of the final term is used.
             double k = (b + b) / (sigma * sigma);
             // The sign adjustment flips the arguments of the normal distribution so that a single
             // formula prices both calls and puts.
@@ -143,11 +151,20 @@ namespace QUAREVIA.Options.Service.PricingCalculators.ExoticOptions.FixedLookbac
             double cnd2 = _cnd.Calculate(_optionTypeAdjustment * (h - sigma * vSqrtT));
             double cnd3 = _cnd.Calculate(_optionTypeAdjustment * (h - k * (sigma * vSqrtT)));
             double l = Math.Exp(b * t) * cnd1;
+            double carryTerm;
+            if (b == 0d)
+            {
+                carryTerm = sigma * vSqrtT * (h * cnd1 + _optionTypeAdjustment * Math.Exp(-0.5 * h * h) / Math.Sqrt(2d * Math.PI));
+            }
+            else
+            {
+                carryTerm = (l - Math.Pow(s / _priceLimit, -k) * cnd3) / k;
+            }
 
             // The leading sign keeps the put value positive, because for a put the price limit and
             // cnd2 terms reverse in sign.
             return _optionTypeAdjustment * Math.Exp(-r * t) *
-                    (_priceLimit - _strike - _priceLimit * cnd2 + s * (l + (l  - Math.Pow(s / _priceLimit, -k) * cnd3) / k));
+                    (_priceLimit - _strike - _priceLimit * cnd2 + s * (l + carryTerm));
         }
 
         private double _underlyingPrice;
