@@ -128,6 +128,8 @@ namespace QUAREVIA.Options.Service.PricingCalculators.ExoticOptions.FloatingLook
             // sigma^2 / (2b). For example, 0.04 / 0.1 = 0.4, which gives a power exponent of -1 /
             // 0.4 = -2.5. When b is zero this value is infinite.
             double sigmaSquryOverTwoB = sigmaSqury/(b + b);
+            // Standard normal density at d1, used by the limit of the up-strike leg when b is zero.
+            double nD1 = Math.Exp(-0.5 * d1 * d1) / Math.Sqrt(2 * Math.PI);
 
             double downStrikeValue;
             double upStrikeValue;
@@ -135,12 +137,16 @@ namespace QUAREVIA.Options.Service.PricingCalculators.ExoticOptions.FloatingLook
             if (_optionType == Domain.Data.OptionType.Call)
             {
                 downStrikeValue = s*epr*ebt*eD1 - _priceExtreme*epr*eD2;
-                upStrikeValue = s * epr * sigmaSquryOverTwoB * (Math.Pow(s / _priceExtreme, -1 / sigmaSquryOverTwoB) * eD3 - ebt * (1 - eD1));
+                upStrikeValue = b == 0
+                    ? s * epr * denominator * (nD1 - d1 * (1 - eD1))
+                    : s * epr * sigmaSquryOverTwoB * (Math.Pow(s / _priceExtreme, -1 / sigmaSquryOverTwoB) * eD3 - ebt * (1 - eD1));
             }
             else
             {
                 downStrikeValue = _priceExtreme * epr * oneMinusEd2 -  s * ebt * epr * (1 - eD1);
-                upStrikeValue = s * epr * sigmaSquryOverTwoB * (-Math.Pow((s / _priceExtreme), -1 / sigmaSquryOverTwoB) * (1 - eD3) + ebt * eD1);
+                upStrikeValue = b == 0
+                    ? s * epr * denominator * (nD1 + d1 * eD1)
+                    : s * epr * sigmaSquryOverTwoB * (-Math.Pow((s / _priceExtreme), -1 / sigmaSquryOverTwoB) * (1 - eD3) + ebt * eD1);
             }
 
             // The price is the sum of the two legs.
