@@ -106,7 +106,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderNotificationManager
                 bool isBuyOrderAtBestBidExists;
                 bool isSellOrderAtBestAskExists;
                 // Only the orders from the main filter are checked, not all orders.
-                checkOrdersExistForBestBidAsk(bestAskOrderPrice, bestBidOrderPrice, 
+                checkOrdersExistForBestBidAsk(bestBidOrderPrice, bestAskOrderPrice, 
                               out isBuyOrderAtBestBidExists, out isSellOrderAtBestAskExists);
 
                 // When orders lie away from the cell price no single newest order is reported.
