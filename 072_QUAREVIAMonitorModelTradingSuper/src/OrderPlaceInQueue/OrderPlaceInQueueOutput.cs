@@ -234,6 +234,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderPlaceInQueue
         private string formatVolume(decimal value, ScaleData scaleData, bool placeInQueueModeChanged)
         {
             if (!placeInQueueModeChanged &&
+                _orderPlaceInQueueMode == OrderPlaceInQueueMode.Lots &&
                 _lastValue != null &&
                 _lastValue.Value == value &&
                 Equals(scaleData, _lastScaleData))
