@@ -117,9 +117,9 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
             string rootSymbol = _symbolSupervisor.GetSymbolSpecification(symbolId).RootSymbol;
             var positionTrackingType = _contractRootSettingsProvider.GetPositionTrackingType(rootSymbol);
             var openCloseType = _contractRootSettingsProvider.GetOpenCloseType(rootSymbol);
-            // The value handed on is the inverse of the preference, so it is true when the
-            // combined net position is hidden.
-            var isCombinedNetPositionShown = !_tradingPreferencesProvider.GlobalTradingPreferences.IsCombinedNetPositionShown;
+            // The value handed on is the preference itself, so it is true when the
+            // combined net position is shown.
+            var isCombinedNetPositionShown = _tradingPreferencesProvider.GlobalTradingPreferences.IsCombinedNetPositionShown;
 
             return _ordPosTrkUtility.GetAvailableOrderFillEffectValues(positionTrackingType, openCloseType, isCombinedNetPositionShown)
                 .Select(OrdersUtility.Convert)
@@ -348,10 +348,11 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
 
         private void setOrderSpeculationType(SymbolId symbolId, Tuple<OrderSpeculationType, bool> orderSpeculationType)
         {
-            // Only the type is compared, so a call that changes just the default flag is dropped.
-            // A user choice equal to the current default therefore stays flagged as default.
+            // When only the default flag changes, the flag is stored without raising a change event.
+            // A user choice equal to the current default is therefore no longer flagged as default.
             if (_orderSpeculationTypeMap[symbolId].Item1 == orderSpeculationType.Item1)
             {
+                _orderSpeculationTypeMap[symbolId] = orderSpeculationType;
                 return;
             }
 
