@@ -183,8 +183,11 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.PositionManager
 
             var positionData = _positionObserver.GetLast();
             var lastPositionQuantityData = _positionQuantityDataObserver.GetLast();
-            // The quantity observer's last value is dereferenced without a null check, so it must
-            // already hold data once a scale is present.
+            // A null value is also returned until the quantity observer has delivered data.
+            if (lastPositionQuantityData == null)
+            {
+                return null;
+            }
             var positionQuantity = lastPositionQuantityData.PositionQuantityData;
             // A combined position can exist only for both sides across all days, with some long
             // quantity greater than 0 and some short quantity less than 0. The average price is
