@@ -106,9 +106,10 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager
             if (adaptedDistance < 0)
             {
                 // Below the lowest DOM price the ladder continues in full ticks: the overshoot
-                // past index 0 is added to that price's tick distance. Example: _domData[0] at
-                // tick distance 10 and adaptedDistance -3 give tick distance 13.
-                res = _contractPriceCalculator.GetDistance(_domData[0]).Value - adaptedDistance;
+                // past index 0 is added to that price's tick distance, in ladder direction.
+                // Example with rising prices: _domData[0] at tick distance 10 and adaptedDistance
+                // -3 give tick distance 7.
+                res = _contractPriceCalculator.GetDistance(_domData[0]).Value + distance - unadaptDistance(0);
             }
             else
             {
@@ -148,11 +149,12 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager
             if (nearestPrice.Value < _domData[0])
             {
                 // A price below the DOM range is placed by its tick offset from the lowest DOM
-                // price, shifted by the origin index. This branch relies on _originPriceIndex
-                // having a value, which RoundToNearest checks before returning non-null.
+                // price, shifted by the ladder distance of index 0. This branch relies on
+                // _originPriceIndex having a value, which RoundToNearest checks before returning
+                // non-null.
                 return _contractPriceCalculator.GetDistance(nearestPrice.Value).Value
                         - _contractPriceCalculator.GetDistance(_domData[0]).Value
-                        + _originPriceIndex.Value;
+                        + unadaptDistance(0);
             }
             // Above the range the offset is counted from the last DOM entry, which sits at index
             // Count - 1.
