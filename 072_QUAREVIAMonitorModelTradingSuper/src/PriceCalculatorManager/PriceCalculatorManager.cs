@@ -580,7 +580,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager {
             int currentDomDepth = _symbolIdToDomDepthMap[symbolId];
             
             // Updates data observers if we need more rows or rows are too much left.
-            bool needMoreRows = customPriceDistance != null ? currentDomDepth - maxDomDepth < DOM_DEPTH_CHANGE_STEP : currentDomDepth < maxDomDepth;
+            bool needMoreRows = currentDomDepth < maxDomDepth;
             // With a custom price the subscription shrinks only once it exceeds the required depth
             // by the maximum delta (12 rows). Without one, any excess over the manager's depth
             // shrinks it back at once.
