@@ -133,6 +133,21 @@ namespace Trading.Tests
         }
 
         [Test]
+        public void AccountChangeRegistersTheSymbolWithTheNewAccount()
+        {
+            var enablements = service<ITradingEnablementsHolder>();
+            enablements.Setup(h => h.IsConnectionEstablished).Returns(true);
+            service<ISymbolSupervisor>().Setup(s => s.GetResolvedSymbolIds()).Returns(_symbolIds);
+            _supervisor.OnTradingConnectionStatusChanged();
+            var newAccount = new AccountId(8);
+            enablements.Setup(h => h.AccountId).Returns(newAccount);
+
+            _supervisor.OnTradingAccountChanged();
+
+            _orderManagementProvider.Verify(p => p.PrepareTradingOnSymbol(SYMBOL, newAccount, It.IsAny<int>()), Times.Once());
+        }
+
+        [Test]
         public void CancelOfAnOrderThatCannotBeCancelledSendsNothing()
         {
             IOrderState order = limitOrder(100.25, 5, 0);

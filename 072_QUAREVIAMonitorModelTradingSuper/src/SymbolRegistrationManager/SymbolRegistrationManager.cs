@@ -180,13 +180,14 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.SymbolRegistrationManager
         #region Private Methods (4) 
 
         /// <summary>
-        /// With a live connection this only adds. Symbols already registered are skipped, and
-        /// symbols that lost enablement or account are not removed here.
+        /// With a live connection this unregisters all symbols and registers them again, so the
+        /// current account and enablements apply. Otherwise all symbols are unregistered.
         /// </summary>
         private void replaceAllSymbols()
         {
             if (_tradingEnablementsHolder.IsConnectionEstablished)
             {
+                removeAllSymbols();
                 addAllSymbols();
             }
             else
