@@ -298,6 +298,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
                 }
 
                 SymbolId newSpecificButtonNameModeSymbolId = null;
+                SymbolId oldSpecificButtonNameModeSymbolId = this._specificButtonNameMode != null ? this._specificButtonNameMode.SymbolId : null;
                 // Clearing the specific mode must still refresh the symbol that had it, so the old
                 // symbol id is kept before the field is overwritten.
                 if (value == null && this._specificButtonNameMode != null)
@@ -310,6 +311,11 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
                 }
 
                 this._specificButtonNameMode = value;
+                if (oldSpecificButtonNameModeSymbolId != null && !oldSpecificButtonNameModeSymbolId.Equals(newSpecificButtonNameModeSymbolId))
+                {
+                    this.updateButtonsCellOutputs(oldSpecificButtonNameModeSymbolId, raiseDataLayoutChangedEventNeeded: true);
+                }
+
                 if (newSpecificButtonNameModeSymbolId != null)
                 {
                     this.updateButtonsCellOutputs(newSpecificButtonNameModeSymbolId, raiseDataLayoutChangedEventNeeded: true);
@@ -1739,7 +1745,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
             // Limit when the distance exceeds the suppression range in plain mode; inversion flips
             // the result. Example: range 3, distance 5, plain gives true (limit); distance 2 gives
             // false (stop); a distance equal to the range counts as not beyond it.
-            return (priceDistance > stopsSuppressedByLimitsRangeValue.Value) == isOrderTypeInverted;
+            return (priceDistance > stopsSuppressedByLimitsRangeValue.Value) != isOrderTypeInverted;
         }
 
         /// <summary>
