@@ -686,7 +686,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor
         {
             if(newSize == 0)
             {
-                ExceptionUtils.CreateAndLog("TradingSupervisor", "ModifyOrder", "Cannot modify order size to zero for symbol {0} and user action {1}, use cancel method if you need or provider new valid order size.", symbolId, orderModificationType);
+                throw ExceptionUtils.CreateAndLog("TradingSupervisor", "ModifyOrder", "Cannot modify order size to zero for symbol {0} and user action {1}, use cancel method if you need or provider new valid order size.", symbolId, orderModificationType);
             }
 
             this._orderRoutingManager.ModifyOrder(symbolId, order, newPrice, newSize, convertFromUserAction(orderModificationType));

@@ -133,6 +133,17 @@ namespace Trading.Tests
         }
 
         [Test]
+        public void ModifyToZeroSizeIsRefused()
+        {
+            IOrderState order = limitOrder(100.25, 7, 3);
+
+            Assert.Catch(() => _supervisor.ModifyOrder(_symbolId, order, 100.25, 0, OrderModificationType.ChangeSize));
+
+            _orderManagementProvider.Verify(p => p.ModifyOrder(It.IsAny<string>(), It.IsAny<OrderModificationData>(),
+                It.IsAny<IOrderState>(), It.IsAny<IEnumerable<PositionQuantityData>>()), Times.Never());
+        }
+
+        [Test]
         public void AccountChangeRegistersTheSymbolWithTheNewAccount()
         {
             var enablements = service<ITradingEnablementsHolder>();
