@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Coversant.SoapBox.Base;
 using Coversant.SoapBox.Core;
 using Coversant.SoapBox.Core.IQ;
@@ -53,8 +54,8 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 
             System.Xml.XmlElement query = properties["iq"]["query"];
 
-			XMLNodeUtilities.SetElementText(query, "DateFrom", DateFrom.ToString(), _iqTypeId);
-			XMLNodeUtilities.SetElementText(query, "DateTo", DateTo.ToString(), _iqTypeId);
+			XMLNodeUtilities.SetElementText(query, "DateFrom", DateFrom.ToString("o", CultureInfo.InvariantCulture), _iqTypeId);
+			XMLNodeUtilities.SetElementText(query, "DateTo", DateTo.ToString("o", CultureInfo.InvariantCulture), _iqTypeId);
         }
         public override void SetProperties(System.Xml.XmlNode properties)
         {
@@ -64,11 +65,11 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 
             System.Xml.XmlElement dateFromNode = query["DateFrom", _iqTypeId];
             if (dateFromNode != null)
-                DateTime.TryParse(dateFromNode.InnerText, out _dateFrom);
+                DateTime.TryParse(dateFromNode.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out _dateFrom);
 
             System.Xml.XmlElement dateToNode = query["DateTo", _iqTypeId];
             if (dateToNode != null)
-                DateTime.TryParse(dateToNode.InnerText, out _dateTo);
+                DateTime.TryParse(dateToNode.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out _dateTo);
         }
     }
 }
