@@ -57,9 +57,9 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 		public override IVisualParametersMetadata GetParameterMetadata(ConditionalColoringGroupParameters parameter,
 			ConditionalColoringGroup group)
 		{
-			// No per-parameter captions exist for this group, so callers always get null here
-			// instead of empty metadata.
-			return null;
+			// No per-parameter captions exist for this group, so callers always get empty
+			// metadata here.
+			return new VisualParametersMetadataBase(string.Empty, string.Empty);
 		}
 
 		/// <summary>
