@@ -246,6 +246,16 @@ namespace QUAREVIA.Market.Service.VisualParameters.Metadata
 						string.Format(Resources.SimpleConditionOperatorHeaderPattern, Resources.SimpleConditionHasNoValueOperator),
 						Resources.SimpleConditionOperatorHeaderTooltip);
 
+				case ConditionOperator.IsTrue:
+					return new VisualParametersMetadataBase(
+						string.Format(Resources.SimpleConditionOperatorHeaderPattern, Resources.ConditionOperatorIsTrue),
+						Resources.SimpleConditionOperatorHeaderTooltip);
+
+				case ConditionOperator.IsFalse:
+					return new VisualParametersMetadataBase(
+						string.Format(Resources.SimpleConditionOperatorHeaderPattern, Resources.ConditionOperatorIsFalse),
+						Resources.SimpleConditionOperatorHeaderTooltip);
+
 				case ConditionOperator.Contains:
 					return new VisualParametersMetadataBase(
 						string.Format(
