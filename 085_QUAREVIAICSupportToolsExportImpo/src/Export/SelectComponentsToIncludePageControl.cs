@@ -85,7 +85,10 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
                         }
                     }
                 }
-                _availableComponentsListBox.SelectedValue = selectedComponent;
+                if (selectedComponent == null)
+                {
+                    _availableComponentsListBox.SelectedValue = selectedComponent;
+                }
                 // The ticks are reapplied from the selected components dictionary, which outlives
                 // list reloads. Components ticked under another type stay selected.
                 checkSelectedComponents();
