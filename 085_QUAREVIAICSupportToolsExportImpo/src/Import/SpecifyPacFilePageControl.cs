@@ -62,14 +62,14 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Import
                 try
                 {
                     openFileDialog.InitialDirectory = Path.GetDirectoryName(PacFilePath);
+                    openFileDialog.FileName = Path.GetFileName(PacFilePath);
                 }
                 catch
                 {
                     openFileDialog.InitialDirectory = Environment.GetFolderPath(
                                                           Environment.SpecialFolder.Desktop);
+                    openFileDialog.FileName = string.Empty;
                 }
-
-                openFileDialog.FileName = Path.GetFileName(PacFilePath);
             }
 
             // A path too long for the dialog is shown as a warning instead of escaping the click
