@@ -251,12 +251,12 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
             IEnumerable<LabelData?>? labelCollection = _labelCollectionManager.GetLabelCollection();
             // Запрос коллекции лэйблов уже может привести к отработке события в CDP-Framework-е и, соответсвенно, в LabelCollectionManager-е.
             // Поэтому после запроса коллекции проверяем не создалась ли она в обработчике события CollectionChanged в onLabelCollectionManagerCollectionChanged.
-            if (labelCollection != null)
+            if (CollectionsUtil.IsEmpty(labelCollection) == false)
             {
                 processCdpLabelList(labelCollection);
                 return;
             }
-            // Subscribe only when the label list was not yet available; if it was, processing has
+            // Subscribe only when the label list was not yet available or was empty; otherwise processing has
             // already run and the ready flag is set.
             _labelCollectionManager.CollectionChanged += onLabelCollectionManagerCollectionChanged;
         }
