@@ -87,8 +87,11 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine
     /// </summary>
     void IMarketIndicator<TValue?>.SubscribeForValue()
     {
-      if (_isAttached && isSynchronized() && !_isInProgressState)
+      if (!_isSubscribed && _isAttached && isSynchronized() && !_isInProgressState)
+      {
+        subscribeEvent();
         subscribeIndicator();
+      }
 
       _isSubscribed = true;
     }
@@ -96,7 +99,10 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine
     void IMarketIndicator<TValue?>.UnsubscribeFromValue()
     {
       if (_isAttached && isSynchronized() && !_isInProgressState)
+      {
+        unsubscribeEvent();
         unsubscribeIndicator();
+      }
 
       _isSubscribed = false;
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using NUnit.Framework;
 using QUAREVIA.Framework.Domain.Data.TimeSeries;
 using QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine;
@@ -72,6 +73,24 @@ namespace StudyEngine.Tests
             IStudyOutput output = manager.RootStudy.Curves[0].StudyOutputs[0];
             output.SubscribeForValue();
             StringAssert.StartsWith("NQ|", string.Join(",", _cdp.Expressions.Subscriptions.Keys));
+            manager.Dispose();
+        }
+
+        [Test]
+        public void OutputSubscribedAfterTheSwitchForwardsValueChanges()
+        {
+            var manager = (IDelayedSynchronizationStudyManager)_factory.CreateStudyManager(_template, _chartSpecification, "NQ");
+            _queue.Add(manager);
+            _queue.ProcessAll();
+            IStudyOutput output = manager.RootStudy.Curves[0].StudyOutputs[0];
+            int changes = 0;
+            output.ValueChanged += (s, e) => ++changes;
+
+            output.SubscribeForValue();
+            _cdp.Expressions.Subscriptions.Values.Single().Push(new FakeSeries(4321.5));
+
+            Assert.AreEqual(1, changes);
+            Assert.AreEqual(4321.5, output.Value.Value.DecimalValue);
             manager.Dispose();
         }
 
