@@ -198,7 +198,7 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine
       QUAREVIAUtils.Verify(LabelNumber == subjacentStudy.LabelNumber, "Invalid label number.");
       QUAREVIAUtils.Verify(_underlyingStudy == null && subjacentStudy.UnderlyingStudy == null
                    || _underlyingStudy != null && subjacentStudy.UnderlyingStudy != null
-                   && _underlyingStudy.Tag == subjacentStudy.UnderlyingStudy.Tag,
+                   && object.Equals(_underlyingStudy.Tag, subjacentStudy.UnderlyingStudy.Tag),
                    "Invalid underlying study.");
       
       setData(subjacentStudy, null);
