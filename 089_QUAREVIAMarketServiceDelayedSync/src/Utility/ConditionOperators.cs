@@ -75,9 +75,10 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine.Utility
             foreach (IStudyCurve curve in modifyingStudy.Curves)
             {
                 IStudyCurve originalCurve = getCurveByTag(patternStudy, curve.Tag);
-                // Unlike appending, there is no null check here, so this relies on the pattern
-                // study having a curve with the same tag.
-                replaceConditions(curve, originalCurve, ignoreExistent);
+                // As with appending, a null curve is only possible here for root studies, and that
+                // curve is then skipped.
+                if (originalCurve != null)
+                    replaceConditions(curve, originalCurve, ignoreExistent);
             }
         }
 
@@ -173,7 +174,7 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine.Utility
             {                
                 var initialCurve = initialStudy == null ? null : getCurveByTag(initialStudy, modifiedStudyCurve.Tag);
 
-                var curveAbsentConditions = initialStudy == null 
+                var curveAbsentConditions = initialCurve == null 
                     ? getConditions(modifiedStudyCurve.Conditions) //if modified study doesn't have a pair study - all conditions are absent
                     : getAbsentConditions(initialCurve, modifiedStudyCurve); 
 
