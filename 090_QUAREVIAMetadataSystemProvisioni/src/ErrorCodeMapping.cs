@@ -175,13 +175,13 @@ namespace QUAREVIA.Metadata.System.Provisioning.WSContract
       if (newException == null)
       {
         // With no message, the parameterless constructor is preferred. The string fallback then
-        // passes null or an empty string, and a null message makes getTypes throw.
+        // passes an empty string, since a null argument would make getTypes throw.
         if (string.IsNullOrEmpty(message))
         {
           newException = (Exception)instantiate(exceptionType);
           if (newException == null)
           {
-            newException = (Exception)instantiate(exceptionType, new object[] { message });
+            newException = (Exception)instantiate(exceptionType, new object[] { message ?? string.Empty });
           }
         }
         else
