@@ -39,6 +39,32 @@ namespace TradingParameters.Tests
         }
 
         [Test]
+        public void ProportionAdjustmentReadsBackAsTheSamePercentage()
+        {
+            var model = createSpread();
+            model.Legs[1].ProportionAdjustment = 29;
+            var tickSizes = new[] { 0.25, 0.5 };
+
+            var read = createSpread();
+            SpreadSerializer.Deserialize(SpreadSerializer.Serialize(model, tickSizes), tickSizes, read);
+
+            Assert.AreEqual(29u, read.Legs[1].ProportionAdjustment);
+        }
+
+        [Test]
+        public void PlainLimitLegReadsBackWithoutReplaceOrders()
+        {
+            var tickSizes = new[] { 0.25, 0.5 };
+            var json = SpreadSerializer.Serialize(createSpread(), tickSizes);
+
+            var read = createSpread();
+            read.Legs[1].ReplaceOrder = true;
+            SpreadSerializer.Deserialize(json, tickSizes, read);
+
+            Assert.IsFalse(read.Legs[1].ReplaceOrder);
+        }
+
+        [Test]
         public void SpreadJsonWithAnotherLegCountIsRefused()
         {
             var json = SpreadSerializer.Serialize(createSpread(), new[] { 1.0, 1.0 });

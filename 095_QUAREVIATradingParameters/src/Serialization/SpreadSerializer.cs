@@ -237,9 +237,8 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 				// out.
 				leg.VolumeMultiplier = this.VolumeMultiplier == 0 ? 1 : this.VolumeMultiplier;
 				leg.WorkingThreshold = this.IgnoredQty == 0m ? 0m : this.IgnoredQty;
-				// Going back from fraction to percentage truncates, so 1.005 gives 100 and not
-				// 101.
-				leg.ProportionAdjustment = this.ProportionAdj == 0 ? 100 : (uint) (this.ProportionAdj * 100);
+				// Going back from fraction to percentage rounds to the nearest whole percentage.
+				leg.ProportionAdjustment = this.ProportionAdj == 0 ? 100 : (uint) Math.Round(this.ProportionAdj * 100);
 				leg.Working = this.IsPrimary;
 
 				if (this.PrimaryOrdersLimit != null)
@@ -247,8 +246,8 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 					this.PrimaryOrdersLimit.FillLegProperties(leg);
 				}
 
-				// The model's replace-order settings change only for trailing and pay-up legs;
-				// market and limit legs keep what they had.
+				// Limit legs turn replace orders off, trailing and pay-up legs turn them on;
+				// market legs keep what they had.
 				if (this.SecondaryOrdersMarket != null)
 				{
 					leg.WatchedOrderType = Spread.LegOrderType.Market;
@@ -256,6 +255,7 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 				else if (this.SecondaryOrdersLimit != null)
 				{
 					leg.WatchedOrderType = Spread.LegOrderType.Limit;
+					leg.ReplaceOrder = false;
 					// Offsets are converted back from price to whole ticks. With a tick size of
 					// 0.25, an offset of 0.75 gives 3, and rounding absorbs floating-point error.
 					leg.InitialOffset = (int)Math.Round(this.SecondaryOrdersLimit.InitialOffset / tickSize);
@@ -347,12 +347,11 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 				leg.PriceLadderMaxSize = this.PriceLadderMaxSize == 0 ? Spread.Leg.PriceLadderMaxSizeDefault : this.PriceLadderMaxSize;
 				leg.PriceLevelDistance = this.PriceLevelDistance == 0 ? 1 : this.PriceLevelDistance;
 				leg.PassiveLevelsNumber = this.PassiveLevelsNumber == 0 ? 0 : this.PassiveLevelsNumber;
-				// The channel is replaced only when the model's current value is non-zero, so a
-				// channel of 0 stays 0.
-				if (leg.SensitivityChannel != 0)
-				{
-					leg.SensitivityChannel = this.SensitivityChannel < 0 ? Spread.Leg.SensitivityChannelInfinity : (uint)this.SensitivityChannel;
-				}
+				// A missing channel reads back as not set, so a channel of 0 also reads back as
+				// not set.
+				leg.SensitivityChannel = this.SensitivityChannel == 0
+					? (uint?)null
+					: (this.SensitivityChannel < 0 ? Spread.Leg.SensitivityChannelInfinity : (uint)this.SensitivityChannel);
 				// A zero value reads back as null, so 0 and "not set" cannot be told apart after
 				// reading.
 				leg.DeltaThreshold = this.DeltaThreshold == 0 ? (uint?)null : this.DeltaThreshold;
