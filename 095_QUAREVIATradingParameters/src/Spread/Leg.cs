@@ -762,6 +762,8 @@ namespace QUAREVIA.Trading.Parameters.Spread
 				{
 					PriceLadderMaxSize = PriceLadderMinSize;
 				}
+
+				PassiveLevelsNumber = PassiveLevelsNumber;
 			}
 		}
 		public bool ShouldSerializePriceLadderMinSize()
@@ -1356,7 +1358,12 @@ namespace QUAREVIA.Trading.Parameters.Spread
 					   _legOffset = _legOffset,
 					   _hedgeType = _hedgeType,
 					   _isShortSale = _isShortSale,
-					   _isShortable = _isShortable
+					   _isShortable = _isShortable,
+					   _primaryBifurcation = _primaryBifurcation,
+					   _sensitivityChannel = _sensitivityChannel,
+					   _farFromMarketMode = _farFromMarketMode,
+					   _deltaThreshold = _deltaThreshold,
+					   _correctionPeriod = _correctionPeriod
 				   };
 		}
         #endregion
