@@ -283,7 +283,8 @@ namespace QUAREVIA.Trading.Parameters.Spread
 					SymbolColor = SymbolColor,
 					OverfillManagement = OverfillManagement,
 					SkipSecondaryPriceAdjustment = SkipSecondaryPriceAdjustment,
-					RoundingMode = RoundingMode
+					RoundingMode = RoundingMode,
+					AlignToStrategyLots = AlignToStrategyLots
 				};
 
 			return copy;
