@@ -333,7 +333,9 @@ namespace QUAREVIA.ICSupportTools.Controls.Wizard
                     else if (EnumUtil.Contains((button.Anchor), AnchorStyles.Right))
                     {
                         rightestPosition = Math.Min(rightestPosition, button.Left);
-                        leftestPosition = Math.Max(leftestPosition, button.Right);
+                        leftestPosition = (leftestPosition == this.Width)
+                            ? button.Right
+                            : Math.Max(leftestPosition, button.Right);
                     }
                 }
             }
