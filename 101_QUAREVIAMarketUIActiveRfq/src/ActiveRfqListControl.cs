@@ -82,6 +82,7 @@ namespace QUAREVIA.Market.UI.ActiveRfq
 			{
 				_grid.BeginUpdate();
 				_grid.GridBoundColumns.Clear();
+				_columns.Clear();
 
 				Array.ForEach(
 					columns,
