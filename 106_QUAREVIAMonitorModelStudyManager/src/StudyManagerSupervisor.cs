@@ -606,6 +606,8 @@ namespace QUAREVIA.Monitor.Model.StudyManagerSupervisor
 
 			addAllStudyManagersToSynchronizationQueue();
 
+			modifiedManagerSafety.Dispose();
+
 			Log.Info("[StudyManagerSupervisor.ProcessModifiedStudyManager] Completed.");
 		}
 
@@ -1333,11 +1335,10 @@ namespace QUAREVIA.Monitor.Model.StudyManagerSupervisor
 				// There are no any managers created from template due to absent symbol.
 				if (studyManager != null)
 				{
-					// Each manager receives a clone adjusted to its own symbol. Because the
-					// variable is reassigned, every later symbol starts from the previous symbol's
-					// adjusted clone rather than from the original specification.
-					chartSpecification = createAppropriateChartSpecification(symbolId, chartSpecification);
-					studyManager.ReplaceChartSpecification(chartSpecification);
+					// Each manager receives a clone adjusted to its own symbol. Every symbol
+					// starts from the original specification.
+					IChartSpecification symbolChartSpecification = createAppropriateChartSpecification(symbolId, chartSpecification);
+					studyManager.ReplaceChartSpecification(symbolChartSpecification);
 					studyManagers.Add(studyManager);
 				}
 			}
@@ -1397,9 +1398,13 @@ namespace QUAREVIA.Monitor.Model.StudyManagerSupervisor
 
 				foreach (ChartId chartId in chartIds)
 				{
-					// The manager is used without a null check, so every symbol and chart pair
-					// passed in must already have a manager.
+					// Pairings without a manager are skipped, for example those whose symbol did
+					// not resolve.
 					IStudyManager studyManager = _studyManagersMap.GetStudyManager(symbolId, chartId);
+					if (studyManager == null)
+					{
+						continue;
+					}
 
 					if (toReplaceSymbol)
 					{
