@@ -191,6 +191,22 @@ namespace Charting.Tests
             Assert.AreEqual(new[] { 3 }, received.Select(contract => contract.ContractId).ToArray());
         }
 
+        [Test]
+        public void LoadingASavedStateAgainKeepsOneCursorPerContract()
+        {
+            ICurveControlAx host = _control;
+            CurveManagerState state = CurveManagerState.Load(host.SaveState());
+            state.CurrentVerticalCursor = 2;
+            string saved = state.Save();
+
+            host.LoadState(saved);
+            host.LoadState(saved);
+
+            CurveManagerState loaded = CurveManagerState.Load(host.SaveState());
+            CollectionAssert.IsEmpty(loaded.VerticalCursors);
+            Assert.AreEqual(2, loaded.CurrentVerticalCursor);
+        }
+
         private static Point centerOf(Rectangle extents)
         {
             return new Point(extents.Left + extents.Width / 2, extents.Top + extents.Height / 2);

@@ -197,6 +197,16 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
         }
 
         /// <summary>
+        /// Removes all cursors, redraws and fires <see cref="ListChanged"/>.
+        /// </summary>
+        public void RemoveAllCursors()
+        {
+            _cursors.Clear();
+            CurrentCursor = null;
+            RedrawCursors();
+        }
+
+        /// <summary>
         /// Redraws cursors.
         /// </summary>
         public void RedrawCursors()

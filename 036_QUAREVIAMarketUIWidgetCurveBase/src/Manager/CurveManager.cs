@@ -250,6 +250,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
 
                 if (_state.VerticalCursors != null)
                 {
+                    layout.VerticalCursors.RemoveAllCursors();
                     foreach (int v in _state.VerticalCursors)
                     {
                         layout.VerticalCursors.AddCursor(v);
