@@ -133,6 +133,32 @@ namespace Trading.Tests
         }
 
         [Test]
+        public void ModifyToZeroSizeIsRefused()
+        {
+            IOrderState order = limitOrder(100.25, 7, 3);
+
+            Assert.Catch(() => _supervisor.ModifyOrder(_symbolId, order, 100.25, 0, OrderModificationType.ChangeSize));
+
+            _orderManagementProvider.Verify(p => p.ModifyOrder(It.IsAny<string>(), It.IsAny<OrderModificationData>(),
+                It.IsAny<IOrderState>(), It.IsAny<IEnumerable<PositionQuantityData>>()), Times.Never());
+        }
+
+        [Test]
+        public void AccountChangeRegistersTheSymbolWithTheNewAccount()
+        {
+            var enablements = service<ITradingEnablementsHolder>();
+            enablements.Setup(h => h.IsConnectionEstablished).Returns(true);
+            service<ISymbolSupervisor>().Setup(s => s.GetResolvedSymbolIds()).Returns(_symbolIds);
+            _supervisor.OnTradingConnectionStatusChanged();
+            var newAccount = new AccountId(8);
+            enablements.Setup(h => h.AccountId).Returns(newAccount);
+
+            _supervisor.OnTradingAccountChanged();
+
+            _orderManagementProvider.Verify(p => p.PrepareTradingOnSymbol(SYMBOL, newAccount, It.IsAny<int>()), Times.Once());
+        }
+
+        [Test]
         public void CancelOfAnOrderThatCannotBeCancelledSendsNothing()
         {
             IOrderState order = limitOrder(100.25, 5, 0);

@@ -197,6 +197,16 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
         }
 
         /// <summary>
+        /// Removes all cursors, redraws and fires <see cref="ListChanged"/>.
+        /// </summary>
+        public void RemoveAllCursors()
+        {
+            _cursors.Clear();
+            CurrentCursor = null;
+            RedrawCursors();
+        }
+
+        /// <summary>
         /// Redraws cursors.
         /// </summary>
         public void RedrawCursors()
@@ -575,6 +585,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
                             else
                             {
                                 _cursors.Remove(overlappingCursors[overlappingCursors.Count-1]);
+                                OnListChanged();
                             }
 
                             e.HandledBy = this;
@@ -768,6 +779,10 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Cursor
                 {
                     ContractData data = contract;
                     _cursors.RemoveAll(delegate(VerticalCursor cursor) { return ReferenceEquals(data, cursor.ContractData); });
+                }
+                if (_currentCursor != null && !_cursors.Contains(_currentCursor))
+                {
+                    _currentCursor = null;
                 }
                 // Reuses the added handler to remap the remaining cursors to their new indexes and
                 // redraw.
