@@ -6,6 +6,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
 using System.Runtime.Serialization.Formatters;
+using System.Security.Principal;
 
 namespace QUAREVIA.Framework.Service.Remoting
 {
@@ -36,6 +37,7 @@ namespace QUAREVIA.Framework.Service.Remoting
       properties ["name"] = _channelName;
       properties ["portName"] = string.Format (_ipcPortNameTmpl, _processId);
       properties ["exclusiveAddressUse"] = false;
+      properties ["authorizedGroup"] = WindowsIdentity.GetCurrent ().Name;
       var formatterProvider = new BinaryServerFormatterSinkProvider();
       // Fixes the error "The formatter denied the attempt to deserialize the ObjectRef".
       formatterProvider.TypeFilterLevel = TypeFilterLevel.Full;
