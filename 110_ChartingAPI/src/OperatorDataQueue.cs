@@ -145,11 +145,11 @@ namespace ChartingAPI
 
         public void CopyTo(double[] array, int arrayIndex)
         {
-            // Source indices run from arrayIndex up to Count minus arrayIndex, written from
-            // destination 0. With arrayIndex 0 this copies all Count values in logical order.
-            for (int colIndex = arrayIndex, end = _count - arrayIndex; colIndex < end; ++colIndex)
+            // Source indices run from 0 up to Count, written from destination arrayIndex in
+            // logical order.
+            for (int colIndex = 0, end = _count; colIndex < end; ++colIndex)
             {
-                int destinationIndex = colIndex - arrayIndex;
+                int destinationIndex = colIndex + arrayIndex;
                 if (destinationIndex >= array.Length)
                     break;
                 array[destinationIndex] = this[colIndex];
