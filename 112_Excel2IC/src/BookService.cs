@@ -82,7 +82,9 @@ namespace Excel2IC
                 // getCallbacks yields each client once.
                 foreach (var cb in getCallbacks())
                 {
-                    cb.OnBookClose();
+                    // A client that went away without unsubscribing must not block shutdown.
+                    try { cb.OnBookClose(); }
+                    catch (Exception) { }
                 }
                 try
                 {
