@@ -163,7 +163,13 @@ namespace Excel2IC
                     else
                     {
                         // seems overlapped with another item
-                        _rows.RemoveRange(row - _firstRow.Value, _rows.Count - row + _firstRow.Value);
+                        var cut = row - _firstRow.Value;
+                        if (cut < _rows.Count)
+                        {
+                            _rows.RemoveRange(cut, _rows.Count - cut);
+                            firstUpdated = Math.Min(firstUpdated, cut);
+                            lastUpdated = Math.Max(lastUpdated, cut - 1);
+                        }
                         break;
                     }
                     continue;
@@ -179,6 +185,12 @@ namespace Excel2IC
                 }
 
                 var index = row - _firstRow.Value;
+
+                // A blank row separates this stamp from the cached block, so the block ends there.
+                if (index > _rows.Count)
+                {
+                    break;
+                }
 
                 // sanity check
                 if (index > 0 && !updateAscending(time, _rows[index - 1].Time))

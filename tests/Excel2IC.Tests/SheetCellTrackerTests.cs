@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using Excel2IC;
@@ -110,6 +111,20 @@ namespace Excel2IC.Tests
             _sheet.Enter("B2", new object[] { 7 });
 
             CollectionAssert.IsEmpty(_tracker.Subscriptions);
+        }
+
+        [Test]
+        public void AClearedStampCutsTheRowsBelowItAtTheClient()
+        {
+            _sheet.Enter("A1",
+                new object[] { new DateTime(2024, 1, 2, 10, 0, 0), 1.5 },
+                new object[] { new DateTime(2024, 1, 2, 10, 1, 0), 1.6 },
+                new object[] { new DateTime(2024, 1, 2, 10, 2, 0), 1.7 });
+            _tracker.AddRangeSubscription(6, _client, "A1:B10", false);
+
+            _sheet.Enter("A2", new object[] { null });
+
+            Assert.AreEqual("range 6 1 ", _client.Calls.Last());
         }
 
         #endregion
