@@ -117,9 +117,9 @@ namespace Excel2IC
 
         public void AddCellSubscription(int subscriptionId, IBookServiceCallback callback, string coord)
         {
-            // Adding an id that is already present is ignored, so repeated requests do not
-            // duplicate notifications.
-            if (_subscriptions.Find(x => x.Id == subscriptionId) != null)
+            // Adding an id that is already present for the same callback is ignored, so repeated
+            // requests do not duplicate notifications.
+            if (_subscriptions.Find(x => x.Id == subscriptionId && x.Callback == callback) != null)
             {
                 return;
             }
@@ -138,7 +138,7 @@ namespace Excel2IC
 
         public void AddRangeSubscription(int subscriptionId, IBookServiceCallback callback, string range, bool separateDT)
         {
-            if (_subscriptions.Find(x => x.Id == subscriptionId) != null)
+            if (_subscriptions.Find(x => x.Id == subscriptionId && x.Callback == callback) != null)
             {
                 return;
             }

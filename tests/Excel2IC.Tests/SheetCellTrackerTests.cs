@@ -114,6 +114,18 @@ namespace Excel2IC.Tests
         }
 
         [Test]
+        public void TwoClientsUsingTheSameIdBothGetTheCell()
+        {
+            var other = new RecordingBookServiceCallback();
+            _tracker.AddCellSubscription(1, _client, "B2");
+            _tracker.AddCellSubscription(1, other, "B2");
+
+            _sheet.Enter("B2", new object[] { 7 });
+
+            CollectionAssert.Contains(other.Calls, "value 1 7");
+        }
+
+        [Test]
         public void AClearedStampCutsTheRowsBelowItAtTheClient()
         {
             _sheet.Enter("A1",
