@@ -33,7 +33,14 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
 		/// <summary>
 		/// Default locations settings used for CSA workstations.
 		/// </summary>
-		public static readonly CrashDumpLocationConfiguration[] DefaultLocations = new CrashDumpLocationConfiguration[]
+		public static readonly CrashDumpLocationConfiguration[] DefaultLocations = CreateDefaultLocations ();
+
+		/// <summary>
+		/// Builds a new set of default locations settings.
+		/// </summary>
+		protected static CrashDumpLocationConfiguration[] CreateDefaultLocations ()
+		{
+			return new CrashDumpLocationConfiguration[]
 		{
 			new CrashDumpLocationConfiguration ("CrashDumpInZALLABEX",
                                                 @"$(ZALLABEXPathFinder.log)\strc_*.dmp",
@@ -45,18 +52,27 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
                                                 @"c:\gateway.example\applications\**\strc_*.dmp",
                                                 string.Empty),
 		};
+		}
 
 		/// <summary>
 		/// Default crash report dialog dumps and logs location settings.
 		/// </summary>
 		static readonly CrashReportDialogDumpLocationConfiguration DefaultCrashReportDialogDumpsLocation =
-			new CrashReportDialogDumpLocationConfiguration (
+			CreateDefaultCrashReportDialogDumpsLocation ();
+
+		/// <summary>
+		/// Builds a new default crash report dialog dumps and logs location settings.
+		/// </summary>
+		private static CrashReportDialogDumpLocationConfiguration CreateDefaultCrashReportDialogDumpsLocation ()
+		{
+			return new CrashReportDialogDumpLocationConfiguration (
 				CrashDumpCollectorPluginConfiguration.CrashReportDialogDataElementName,
 				String.Join (Environment.NewLine,
 					@"$(ZALLABEXPathFinder.log)\strc_quarevia_*.dmp",
 					@"$(ZALLABEXPathFinder.log)\strc_sp_crash_quarevia_*.dmp",
 					@"$(ZALLABEXPathFinder.log)\strc_mtf2_quarevia_*.dmp"),
 				@"$(ZALLABEXPathFinder.log)\*.log");
+		}
 
 		#region Constructors-and-Destructor...
 
@@ -79,10 +95,10 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
 		protected CrashDumpCollectorConfigurationBase (Int32 id, Int32 configurationSetID, Int32 pluginID) :
 			base (id, configurationSetID, pluginID)
 		{
-			// The shared default entries are added by reference, so changing one edits it for
-			// every configuration that holds it.
-			_items.AddRange (DefaultLocations);
-			CrashReportDialogItem = DefaultCrashReportDialogDumpsLocation;
+			// New copies of the default entries are added, so each configuration edits only
+			// its own entries.
+			_items.AddRange (CreateDefaultLocations ());
+			CrashReportDialogItem = CreateDefaultCrashReportDialogDumpsLocation ();
 			ProcessedCrashDumpsListFilePath = @"$(ZALLABEXPathFinder.log)\processed-dumps.xml";
 		}
 

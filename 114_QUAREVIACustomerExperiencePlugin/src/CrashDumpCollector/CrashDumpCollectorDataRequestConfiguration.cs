@@ -27,7 +27,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
 			base.SetDefaultDataRequestConfiguration ();
 			// Every call appends the three defaults again; calling it twice on one instance
 			// duplicates them.
-			Items.AddRange (DefaultLocations);
+			Items.AddRange (CreateDefaultLocations ());
 		}
 
 		/// <summary>
