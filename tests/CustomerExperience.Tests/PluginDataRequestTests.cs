@@ -7,6 +7,7 @@ using NUnit.Framework;
 
 using QUAREVIA.CustomerExperience.Agent;
 using QUAREVIA.CustomerExperience.Common;
+using QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector;
 using QUAREVIA.Framework.Core.Components;
 
 namespace CustomerExperience.Tests
@@ -23,6 +24,21 @@ namespace CustomerExperience.Tests
         {
             string directory = Path.Combine(Path.GetTempPath(), "ce-tests-context");
             AgentContext.Initialize(directory, directory, directory, AgentDataOperationMode.Full);
+        }
+
+        [Test]
+        public void AGzippedCrashDumpUnpackedForTheZipIsNotCollectedAgain()
+        {
+            string dumps = Path.Combine(Path.GetTempPath(), "ce-gz-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dumps);
+            using (var gz = new System.IO.Compression.GZipStream(File.Create(Path.Combine(dumps, "strc_1.dmp.gz")), System.IO.Compression.CompressionMode.Compress))
+                gz.Write(new byte[] { 1, 2, 3 }, 0, 3);
+            var configuration = new CrashDumpRetrieverConfiguration { UnzipGzFilesBeforeZip = true, ProcessedCrashDumpsListFilePath = Path.Combine(dumps, "processed.xml") };
+            string mask = Path.Combine(dumps, "*.gz");
+
+            Assert.AreEqual(1, new CrashDumpRetriever(configuration, false).CollectAndZipFilesByMask(mask, string.Empty).ResultFiles.Count);
+            Assert.AreEqual(0, new CrashDumpRetriever(configuration, false).CollectAndZipFilesByMask(mask, string.Empty).ResultFiles.Count, "the next scan skips it");
+            Directory.Delete(dumps, true);
         }
 
         [Test]

@@ -171,7 +171,8 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
                             string unzippedFileName = Path.Combine(_logsTempPath, Path.GetFileNameWithoutExtension(fileInfo.Name));
                             // A batch is flushed only when it already holds data, so a single file
                             // near the cap still gets a batch of its own.
-                            if (currentDataTotal + tempFileSize > SIZE_LIMIT_FOR_LOGS_TEMP_DIR && currentDataTotal > 0)
+                            if ((currentDataTotal + tempFileSize > SIZE_LIMIT_FOR_LOGS_TEMP_DIR && currentDataTotal > 0)
+                                || unzippedFilesInfo.Any(item => string.Equals(item.TempFileSystemInfo.FullName, unzippedFileName, StringComparison.OrdinalIgnoreCase)))
                             {
                                 collectFilesResult.Merge(FilterAndZipFiles(unzippedFilesInfo, options));
                                 tempFileCollection.Delete();
@@ -313,6 +314,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
 
             // NOTE: This list is to hold original filepaths for failed files also.
             List<String> processedSourceFilesList = new List<String>();
+            var originalPathsByTempPath = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             foreach (var originalTempPair in filesInfo)
             {
                 try
@@ -321,6 +323,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
                     // The source path is recorded before any check, so missing, oversized and
                     // failed files are all listed as processed.
                     processedSourceFilesList.Add(originalTempPair.OriginalFileSystemInfo.FullName);
+                    originalPathsByTempPath[originalTempPair.TempFileSystemInfo.FullName] = originalTempPair.OriginalFileSystemInfo.FullName;
                     if (!fileInfo.Exists)
                     {
                         if (throwOnError)
@@ -346,7 +349,11 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
                     if (filesToZipCurrentResult.Count != 0 &&
                         processedDataSize + fileInfo.Length > SIZE_LIMIT_FOR_DATA_ELEMENT)
                     {
-                        var zipResult = zipFiles(filesToZipCurrentResult, addFileNamesToProcessedHistory);
+                        var zipResult = zipFiles(filesToZipCurrentResult, false);
+                        if (addFileNamesToProcessedHistory)
+                        {
+                            addZippedFilesToProcessedHistory(zipResult.ZippedFiles, originalPathsByTempPath);
+                        }
 
                         if (!string.IsNullOrEmpty(zipResult.ZipFilePath))
                         {
@@ -374,7 +381,11 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
             {
                 try
                 {
-                    var zipResult = zipFiles(filesToZipCurrentResult, addFileNamesToProcessedHistory);
+                    var zipResult = zipFiles(filesToZipCurrentResult, false);
+                    if (addFileNamesToProcessedHistory)
+                    {
+                        addZippedFilesToProcessedHistory(zipResult.ZippedFiles, originalPathsByTempPath);
+                    }
 
                     if (!string.IsNullOrEmpty(zipResult.ZipFilePath))
                     {
@@ -396,12 +407,12 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
             // Only files that were zipped are deleted or renamed; skipped files stay untouched.
             if (options.HasFlag(FilterAndZipOptions.DeleteSourceFilesAfterZip))
             {
-                DirectoryUtil.DeleteFilesSafe(zippedFilesInfoResult.Select(fsi => fsi.FullName));
+                DirectoryUtil.DeleteFilesSafe(zippedFilesInfoResult.Select(fsi => getOriginalPath(originalPathsByTempPath, fsi.FullName)));
             }
 
             if (options.HasFlag(FilterAndZipOptions.RenamePreparedSourceFilesAfterZip))
             {
-                zippedFilesInfoResult.ForEach(item => renamePreparedIntoProcessed(item, throwOnError));
+                zippedFilesInfoResult.ForEach(item => renamePreparedIntoProcessed(new FileInfo(getOriginalPath(originalPathsByTempPath, item.FullName)), throwOnError));
             }
 
             return new FilterAndZipResult(filesZippedResult, processedSourceFilesList, skippedTooBigFiles.ToArray(), zippedFilesInfoResult, _configuration);
@@ -456,6 +467,20 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
                 }
             }
             return new ZipResult { ZipFilePath = zipFilePath, ZippedFiles = zippedFilesInfo };
+        }
+
+        private static string getOriginalPath(IDictionary<string, string> originalPathsByTempPath, string path)
+        {
+            string originalPath;
+            return originalPathsByTempPath.TryGetValue(path, out originalPath) ? originalPath : path;
+        }
+
+        private void addZippedFilesToProcessedHistory(IEnumerable<FileSystemInfo> zippedFiles, IDictionary<string, string> originalPathsByTempPath)
+        {
+            foreach (var file in zippedFiles)
+            {
+                AddFileNameToProcessedHistory(getOriginalPath(originalPathsByTempPath, file.FullName));
+            }
         }
 
         private class ZipResult
