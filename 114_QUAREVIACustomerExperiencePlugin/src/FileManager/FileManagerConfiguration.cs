@@ -21,7 +21,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
 		#region Static Fields
 
 		/// <summary>
-		/// One default tracked value; every new configuration copies this instance into its own
+		/// One default tracked value; every new configuration adds its own copy of it to its
 		/// list.
 		/// </summary>
 		private static readonly PCPropertyIniValueConfiguration[] INI_PROPERTIES_DEFAULT_COLLECTION = new[]
@@ -67,9 +67,9 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
 		{
 			// The collected files are binary data, never an input of conditions or studies.
 			Attributes |= DataElementAttributes.NonInput;
-			// The default entry is shared by reference, so editing it through one configuration
-			// changes it for all.
-			_iniPropertyConfigurations.AddRange(INI_PROPERTIES_DEFAULT_COLLECTION);
+			// Each configuration gets its own copy of the default entry, so edits stay local.
+			foreach (var entry in INI_PROPERTIES_DEFAULT_COLLECTION)
+				_iniPropertyConfigurations.Add(new PCPropertyIniValueConfiguration(entry.Name, entry.File, entry.Section, entry.Key));
 		}
 
 		#endregion // Constructors

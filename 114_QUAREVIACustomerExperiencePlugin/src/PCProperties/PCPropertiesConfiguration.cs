@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using QUAREVIA.CustomerExperience.Common;
 using QUAREVIA.CustomerExperience.Common.ComponentModel;
@@ -87,9 +88,9 @@ namespace QUAREVIA.CustomerExperience.Plugins.PCProperties
 			_specialProperties.Add(new PCPropertyDiskCapacity());
             _specialProperties.Add(new PCPropertyInstalledQUAREVIASoftware());
 			// The default arrays are shared statics. The lists get their own copies of the
-			// references, so editing a list does not change the defaults.
-			_wmiPropertyConfigurations.AddRange(WMI_INFO_DEFAULT_COLLECTION);
-			_iniPropertyConfigurations.AddRange(INI_INFO_DEFAULT_COLLECTION);
+			// entries, so editing a list or an entry does not change the defaults.
+			_wmiPropertyConfigurations.AddRange(WMI_INFO_DEFAULT_COLLECTION.Select(entry => new PCPropertyWmiValueConfiguration(entry.Name, entry.ManagementPath, entry.ClassName, entry.PropertyName)));
+			_iniPropertyConfigurations.AddRange(INI_INFO_DEFAULT_COLLECTION.Select(entry => new PCPropertyIniValueConfiguration(entry.Name, entry.File, entry.Section, entry.Key)));
 		}
 
 		[DisplayName("Special Properties")]
