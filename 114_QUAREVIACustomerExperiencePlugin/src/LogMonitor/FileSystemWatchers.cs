@@ -95,18 +95,24 @@ namespace QUAREVIA.CustomerExperience.Plugins.LogMonitor
 				QUAREVIAUtils.VerifyArgument(watcher != null, "sender must be of FileSystemWatcher type");
 
 				EventHandler<FileSystemEventArgs> directoryEventHandler;
-				if (_fileCreatedOrChangedEventHandlers.TryGetValue(watcher.Path, out directoryEventHandler))
+				bool invoke = false;
+				lock (_syncObject)
 				{
-					DateTime newTimestamp = File.GetLastWriteTimeUtc(e.FullPath);
+					if (_fileCreatedOrChangedEventHandlers.TryGetValue(watcher.Path, out directoryEventHandler))
+					{
+						DateTime newTimestamp = File.GetLastWriteTimeUtc(e.FullPath);
 
-					DateTime fileTimestamp;
-					if (!_fileTimestamps.TryGetValue(e.FullPath, out fileTimestamp) ||
-					    (newTimestamp - fileTimestamp) > FILE_TIMESTAMP_DELTA)
-						// Invoke only when the file has been written open or when it was created.
-						EventsHelper.InvokeEventHandler(directoryEventHandler, sender, e);
+						DateTime fileTimestamp;
+						if (!_fileTimestamps.TryGetValue(e.FullPath, out fileTimestamp) ||
+						    (newTimestamp - fileTimestamp) > FILE_TIMESTAMP_DELTA)
+							invoke = true;
 
-					_fileTimestamps[e.FullPath] = newTimestamp;
+						_fileTimestamps[e.FullPath] = newTimestamp;
+					}
 				}
+				if (invoke)
+					// Invoke only when the file has been written open or when it was created.
+					EventsHelper.InvokeEventHandler(directoryEventHandler, sender, e);
 			}
 			catch (Exception e2)
 			{
