@@ -7,7 +7,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.NetworkDiagnostics
 	[Serializable]
 	public sealed class NetstatConfiguration : NetworkDiagnosticsDataRequestConfigurationBase
 	{
-		private string _additionalOptions;
+		private string _additionalOptions = string.Empty;
 
 		[DisplayName("Additional Options")]
 		[Description(@"Additional command line options for the netstat commands. 
