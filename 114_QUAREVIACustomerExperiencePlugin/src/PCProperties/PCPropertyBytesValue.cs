@@ -47,7 +47,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.PCProperties
         {
             foreach (var value in getValueFromBase(configuration))
             {
-                if (value != null)
+                if (value != null && !"(null)".Equals(value))
                     yield return getNumericalValue(Convert.ToDecimal(value));
                 else
                     yield return "(null)";
