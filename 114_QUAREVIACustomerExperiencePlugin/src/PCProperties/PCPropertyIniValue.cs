@@ -54,7 +54,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.PCProperties
             }
             catch (System.Exception ex)
             {
-                Log.Debug(ex, "Failed get information about {0} ini value.", _configuration.Name);
+                Log.Debug(ex, "Failed get information about {0} ini value.", _configuration?.Name);
             }
             yield return value;
         }
