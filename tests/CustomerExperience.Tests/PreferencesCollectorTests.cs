@@ -52,12 +52,23 @@ namespace CustomerExperience.Tests
             CollectionAssert.AreEquivalent(new[] { "[a.ini].[S].[K]=2" }, iniEntries(manager));
         }
 
-        private object createDataManager(ZALLABEXPreferencesCollectorConfigurationBase configuration)
+        [Test]
+        public void TwoPrivateFoldersKeepSeparateSnapshots()
+        {
+            var configuration = new ZALLABEXPreferencesCollectorPluginConfiguration();
+            object first = createDataManager(configuration);
+            object second = createDataManager(configuration, Path.Combine(_root, "private2"));
+
+            PropertyInfo lastPath = first.GetType().GetProperty("LastPath", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.AreNotEqual(lastPath.GetValue(first), lastPath.GetValue(second));
+        }
+
+        private object createDataManager(ZALLABEXPreferencesCollectorConfigurationBase configuration, string privatePath = null)
         {
             BaseComponent component = ComponentRegister.GetAgentComponent((int)AgentComponentID.ZallabexPreferencesCollector, true);
             Type type = typeof(ZALLABEXPreferencesCollectorImpl).Assembly.GetType("QUAREVIA.CustomerExperience.Plugins.ZALLABEXPreferencesCollector.DataManager", true);
             return Activator.CreateInstance(type, BindingFlags.NonPublic | BindingFlags.Instance, null,
-                new object[] { configuration, component, Path.Combine(_root, "private") }, null);
+                new object[] { configuration, component, privatePath ?? Path.Combine(_root, "private") }, null);
         }
 
         /// <summary>

@@ -112,11 +112,11 @@ namespace QUAREVIA.CustomerExperience.Plugins.ZALLABEXPreferencesCollector
             if (dirMap.TryGetValue(_privatePath, out mappedDir))
                 return mappedDir;
 
-            // Picks the lowest number whose directory does not exist yet, for example "1" and "2"
-            // exist, so "3" is chosen.
+            // Picks the lowest number whose directory does not exist yet and that is not already
+            // mapped, for example "1" and "2" exist, so "3" is chosen.
             int dirNameCounter = 1;
             var dirNameStr = dirNameCounter.ToString();
-            while (Directory.Exists(Path.Combine(_currentPath, dirNameStr)))
+            while (Directory.Exists(Path.Combine(_currentPath, dirNameStr)) || dirMap.Values.Contains(dirNameStr))
             {
                 dirNameCounter++;
                 dirNameStr = dirNameCounter.ToString();
