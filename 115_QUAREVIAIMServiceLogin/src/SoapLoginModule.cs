@@ -101,6 +101,7 @@ namespace QUAREVIA.IM.Service.Login
 		private Exception										_loginException;
 		private IUserSession									_session;
 		private bool                                            _tryingToRelogin;
+		private bool                                            _reloginRunning;
 		private readonly ReloginDelayCalculator							_reloginDelayCalculator = new ReloginDelayCalculator();
 		private EventsHelperT<EventHandler<ConnectionDynamicEventArgs>> _connectionDynamicEvent
 			= new EventsHelperT<EventHandler<ConnectionDynamicEventArgs>>(safeInvokeErrorHandler);
@@ -270,19 +271,37 @@ namespace QUAREVIA.IM.Service.Login
 		{
 			lock(_loginSyncRoot)
 			{
-				if(_login != null && !_tryingToRelogin)
-				{
-					_reloginDelayCalculator.ResetReloginDelayLimits();
-
-					do
-					{
-						DoLogin(_login, _reloginDelayCalculator.GetReloginDelay());
-
-						_reloginDelayCalculator.IncrementReloginDelayLimits();
-
-					} while (_loginException!=null);
-				}
+				if(_login == null || _tryingToRelogin || _reloginRunning || LoggedIn)
+					return;
+				_reloginRunning = true;
 			}
+
+			try
+			{
+				_reloginDelayCalculator.ResetReloginDelayLimits();
+
+				do
+				{
+					DoLogin(_login, _reloginDelayCalculator.GetReloginDelay());
+
+					_reloginDelayCalculator.IncrementReloginDelayLimits();
+
+				} while (_loginException!=null);
+			}
+			finally
+			{
+				lock(_loginSyncRoot)
+					_reloginRunning = false;
+			}
+
+			MethodInvoker callback;
+			lock(_loginSyncRoot)
+			{
+				callback = _loginCallback;
+				_loginCallback = null;
+			}
+			if(callback != null)
+				callback();
 		}
 
 		private void checkState()
@@ -319,7 +338,7 @@ namespace QUAREVIA.IM.Service.Login
 			AsyncLoginDelegate loginDelegate = new AsyncLoginDelegate(DoLogin);
 			lock(_loginSyncRoot)
 			{
-				loginDelegate.BeginInvoke(login, 0, asynchLoginCallbackHandler, loginDelegate);
+				loginDelegate.BeginInvoke(_login, 0, asynchLoginCallbackHandler, loginDelegate);
 			}
 		}
 

@@ -130,7 +130,7 @@ namespace Messaging.Tests.IM
         {
             SoapLoginEventArgs result = null;
             var done = new ManualResetEvent(false);
-            SoapLoginModule.GetInstance().AsyncLogin(new LoginInformation("alice", password), (sender, e) =>
+            SoapLoginModule.GetInstance().AsyncLogin(password == null ? null : new LoginInformation("alice", password), (sender, e) =>
             {
                 result = e;
                 done.Set();
@@ -180,6 +180,16 @@ namespace Messaging.Tests.IM
             Assert.IsFalse(_session.IsSessionValid());
             Assert.IsFalse(SoapLoginModule.GetInstance().TryingToRelogin, "a refused login is not tried again");
             Assert.IsEmpty(changes, "a failed login raises no connection change");
+        }
+
+        [Test]
+        public void LoginWithoutCredentialsLogsInAgainWithTheStoredOnes()
+        {
+            login(PASSWORD);
+            _session.Logout();
+
+            Assert.IsNull(login(null).Exception);
+            Assert.IsTrue(_session.IsSessionValid());
         }
 
         [Test]
