@@ -33,6 +33,9 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper.Preferences
 		{
 			base.OnInitialize();
 
+			if ( !BrandingHelper.Instance.Initialized )
+				BrandingHelper.Instance.Initialize( new QUAREVIA.Framework.UI.Branding.OBVONIABrandInfo(), new BrandingIniFileAccessor() );
+
 			PreferencesManagerComponent preferencesManager = ComponentManagerAx.ComponentManagerInstance.CreateObject<PreferencesManagerComponent>();
 			_instancePreferences = new OptionViewPreferences( preferencesManager.PreferenceManager, InstanceId );
 			_instancePreferences.Load();
