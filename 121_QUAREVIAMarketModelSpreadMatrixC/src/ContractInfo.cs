@@ -64,7 +64,7 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
 
         public override int GetHashCode()
         {
-            return hash(hash(SEED, (object)_contractNumber), (object)_commodity);
+            return hash(hash(SEED, (object)_contractNumber), (object)StringComparer.CurrentCultureIgnoreCase.GetHashCode(_commodity));
         }
     }
 }
