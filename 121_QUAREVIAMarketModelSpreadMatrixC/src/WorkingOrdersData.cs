@@ -104,8 +104,8 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         }
 
         /// <summary>
-        /// PRICE_NOT_SET is ignored. The flag is raised only when the price changes to one of the
-        /// order prices. An Unknown state stays Unknown.
+        /// PRICE_NOT_SET is ignored. The flag is raised only when the price changes to or from one
+        /// of the order prices. An Unknown state stays Unknown.
         /// </summary>
         public MarketDataChangeType SetCurrentPrice(double currentPrice)
         {
@@ -116,7 +116,8 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
 
             if (_currentPrice != currentPrice &&
                 _orderPrices != null &&
-                _orderPrices.BinarySearch(currentPrice, DoubleUtility.Comparer) >= 0)
+                (_orderPrices.BinarySearch(currentPrice, DoubleUtility.Comparer) >= 0 ||
+                 _orderPrices.BinarySearch(_currentPrice, DoubleUtility.Comparer) >= 0))
             {
                 result = result | MarketDataChangeType.WorkingOrdersState;
             }

@@ -68,7 +68,7 @@ namespace Contracts.Tests
             Assert.AreEqual(WorkingOrdersState.SomeOfTheSelected, orders.State);
 
             change = orders.SetCurrentPrice(100.25);
-            Assert.AreEqual(MarketDataChangeType.None, change, "leaving an order price raises nothing");
+            Assert.AreEqual(MarketDataChangeType.WorkingOrderStates, change, "leaving an order price changes the state too");
             Assert.AreEqual(WorkingOrdersState.SomeOfAnother, orders.State);
         }
 
