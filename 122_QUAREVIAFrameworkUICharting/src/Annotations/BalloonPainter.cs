@@ -296,13 +296,13 @@ namespace QUAREVIA.Framework.UI.Charting.Annotations
 
 			var desiredWidth = balloonParams.BalloonSize.Width + balloonParams.TailSize.Width;
 			// When the bounds are narrower than balloon plus tail, body vertices 2 to 5 are
-			// shifted by the X of the last vertex. The snap point, tail end and last vertex stay
-			// where they are.
+			// shifted by the horizontal distance from the snap point to the last vertex. The snap
+			// point, tail end and last vertex stay where they are.
 			if (bounds.HasValue)
 			{
 				if (bounds.Value.Width < desiredWidth)
 				{
-					var offset = points[points.Count - 1].X;
+					var offset = points[points.Count - 1].X - _snapPoint.X;
 					for (int i = 2; i < points.Count - 1; i++)
 					{
 						points[i] = new PointD(points[i].X - offset, points[i].Y);
