@@ -156,8 +156,15 @@ namespace QUAREVIA.Framework.UI.Charting
         {
             checkIfDisposed();
             Extents = rect;
-            // A resize redraws the elements but runs no layout pass.
-            Represent();
+            // Once initialized, a resize runs a layout pass; before that it only redraws the elements.
+            if (IsInitialized)
+            {
+                PerformLayout();
+            }
+            else
+            {
+                Represent();
+            }
         }
 
         /// <summary>
