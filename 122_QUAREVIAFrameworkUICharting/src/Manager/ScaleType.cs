@@ -24,8 +24,8 @@ namespace QUAREVIA.Framework.UI.Charting.Manager
 
         public bool Equals(ScaleType other)
         {
-            // Comparison ignores case in both fields. GetHashCode is not overridden here, so
-            // hashed collections do not follow this equality.
+            // Comparison ignores case in both fields. GetHashCode is overridden below to
+            // follow this equality in hashed collections.
             if (0 != String.Compare(Type, other.Type, StringComparison.InvariantCultureIgnoreCase))
             {
                 return false;
@@ -37,6 +37,18 @@ namespace QUAREVIA.Framework.UI.Charting.Manager
             }
 
             return true;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is ScaleType && Equals((ScaleType)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            int typeHash = Type == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(Type);
+            int subTypeHash = SubType == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(SubType);
+            return unchecked(typeHash * 31 + subTypeHash);
         }
 
     }
