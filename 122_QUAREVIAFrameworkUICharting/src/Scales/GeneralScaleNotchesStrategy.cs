@@ -115,7 +115,7 @@ namespace QUAREVIA.Framework.UI.Charting.Scales
                 // The first notch lies strictly above the lower bound. With lower 2.0 and step
                 // 0.5, floor(4) + 1 = 5, so the first notch is 2.5. The upper bound is likewise
                 // excluded.
-                int firstNotchAfterLowerBoundIndex = (int)(Math.Floor(lowerBarrelBound / subminorRange) + 1);
+                long firstNotchAfterLowerBoundIndex = (long)(Math.Floor(lowerBarrelBound / subminorRange) + 1);
                 double currentNotchPosition = firstNotchAfterLowerBoundIndex * subminorRange;
 
                 while (DoubleUtility.Compare(currentNotchPosition, upperBarrelBound) < 0)
