@@ -70,7 +70,7 @@ namespace QUAREVIA.Framework.UI.Charting.Scales.Strategy
             scaleState.ZoomingStrategy.MagnifyAbsolute(1.0, scaleState.ZoomingState); // clear magnification first
             scaleState.RecalculateTransformation();
 
-            double scale = scaleState.Transformation.Slope;
+            double scale = Math.Abs(scaleState.Transformation.Slope);
 
             scaleState.ZoomingStrategy.MagnifyAbsolute(magnifyValue / scale, scaleState.ZoomingState);
             scaleState.RecalculateTransformation();
