@@ -180,8 +180,12 @@ namespace QUAREVIA.Framework.UI.Charting.Scales
                 if (_inscriptionAreaWidth == 0)
                 {
                     IRenderPropertiesProvider font = DefaultRenderProperties;
-                    // Only the font size has a fallback; the name and style lookups that follow
-                    // index the provider without a null check.
+                    // Without render properties the default width is returned and not cached, so
+                    // it is measured once properties are available.
+                    if (font == null)
+                    {
+                        return DEFAULT_INSCRIPTION_AREA_WIDTH;
+                    }
                     float size = font != null ? (float)font[RenderProperty.FontSize] : DEFAULT_FONT_SIZE;
                     string name = (string)font[RenderProperty.FontName];
                     FontDescription.FontStyle style = (FontDescription.FontStyle)font[RenderProperty.FontStyle];
