@@ -207,6 +207,27 @@ namespace Charting.Tests
             Assert.AreEqual(2, loaded.CurrentVerticalCursor);
         }
 
+        [Test]
+        public void AnOperationQueuedByARunningOneRunsInTheSameRun()
+        {
+            var manager = new DeferredOperationsManager();
+            bool secondRan = false;
+            manager.Enqueue(new Step(() => manager.Enqueue(new Step(() => secondRan = true))));
+
+            manager.ProcessQueue();
+
+            Assert.IsTrue(secondRan);
+        }
+
+        private sealed class Step : IDeferredOperation
+        {
+            private readonly Action _run;
+            public Step(Action run) { _run = run; }
+            public OperationPriority OperationPriority { get { return OperationPriority.Normal; } }
+            public void Execute() { _run(); }
+            public bool Merge(IDeferredOperation oper) { return false; }
+        }
+
         private static Point centerOf(Rectangle extents)
         {
             return new Point(extents.Left + extents.Width / 2, extents.Top + extents.Height / 2);

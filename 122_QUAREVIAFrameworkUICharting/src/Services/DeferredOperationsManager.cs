@@ -122,9 +122,9 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 						IList<IDeferredOperation> value = current.Value;
 						if (value != null)
 						{
-							foreach (IDeferredOperation current2 in value)
+							for (int i = 0; i < value.Count; i++)
 							{
-								current2.Execute();
+								value[i].Execute();
 							}
 							// Lists are cleared only after all their operations run. If an
 							// operation throws, the lists that follow keep their items, and that
@@ -142,15 +142,21 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 
 		protected virtual void OnOperationAdded(EventArgs e)
 		{
-			// At most one posted run is pending. The flag resets only after ProcessQueue returns,
-			// so a throw leaves the flag set and stops later posting.
+			// At most one posted run is pending. The flag resets after ProcessQueue returns
+			// or throws.
 			if (!this._isAsyncRequestSent && !this._processingLevel.HasValue)
 			{
 				this._isAsyncRequestSent = true;
 				SendOrPostCallback d = delegate(object state)
 				{
-					this.ProcessQueue();
-					this._isAsyncRequestSent = false;
+					try
+					{
+						this.ProcessQueue();
+					}
+					finally
+					{
+						this._isAsyncRequestSent = false;
+					}
 				};
 				this._asyncOperation.Post(d, null);
 			}
