@@ -78,7 +78,7 @@ namespace QUAREVIA.Framework.Test.Mocks.MessageProcessor
 
         public void RegisterAsyncRequestHandler<TMessageType>(object ownerKey, TaskPriority priority, MessageArrivedHandler<Request<TMessageType>> messageHandler) where TMessageType : ISerializable
         {
-            registerMessageHandler<Request<TMessageType>>(messageHandler);
+            registerMessageHandler<Request<TMessageType>>(priority, messageHandler);
         }
 
         public void RegisterAsyncMessageHandler<TMessageType>(object ownerKey, TaskPriority priority, MessageArrivedHandler<TMessageType> messageHandler)
