@@ -305,10 +305,9 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
 
         public object ExecuteScalar(string spName, DbParameter[] parameterValues)
         {
-            // Recorded with no parameters, so Verify fails for any parameter expected on a scalar
-            // call.
+            // Recorded with the parameters passed, so Verify can check them.
             _actual.Add(new Expectation(spName,
-                                        new IDataParameter[0]));
+                                        parameterValues ?? new IDataParameter[0]));
 
             IDataReader reader = getNextResult(parameterValues == null
                                      ? new SqlParameter[0]
