@@ -256,16 +256,21 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 		public void Start() { }
 
 		/// <summary>
-		/// Only these three providers are disposed and cleared; every other cached provider keeps
-		/// its instance after Stop.
+		/// Only these three providers are disposed and cleared; the providers built on them are
+		/// cleared so they are rebuilt, and every other cached provider keeps its instance after Stop.
 		/// </summary>
 		public void Stop()
 		{
-			// Once cleared, the next read of AccountProvider builds a new one, while providers
-			// created earlier still hold the old, disposed instance.
+			// Once cleared, the next read of AccountProvider builds a new one, and the dependent
+			// providers are rebuilt on their next read with the new instances.
 			release(ref _accountProvider);
 			release(ref _tradingPreferencesProvider);
 			release(ref _astiEnablementsProvider);
+			_positionProvider = null;
+			_orderQueryProvider = null;
+			_orderNotificationProvider = null;
+			_orderManagementProvider = null;
+			_positionManager = null;
 		}
 
 		#endregion

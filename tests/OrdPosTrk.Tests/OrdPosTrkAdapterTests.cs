@@ -5,6 +5,7 @@ using System.Linq;
 using NUnit.Framework;
 using ORILib;
 using QUAREVIA.Framework.Core.Components;
+using QUAREVIA.Framework.Core.ComponentsContract;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Service.ComponentsFactoryContract;
@@ -164,6 +165,18 @@ namespace OrdPosTrk.Tests
             Assert.AreEqual(ConnectionStatus.Quotes | ConnectionStatus.Trading | ConnectionStatus.Data, changed.Status);
             // The trading components count the order link as the logon.
             Assert.IsTrue(changed.Status.Contains(ConnectionStatus.LogonComplete));
+        }
+
+        [Test]
+        public void AdapterStoppedAndStartedAgain_PlacesOrdersOfTheAccount()
+        {
+            _adapter.OrderManagementProvider.PlaceOrder(market("C-6", OrderSide.Buy, 1m), new PositionQuantityData[0]);
+            ((IRunnableComponent)_adapter).Stop();
+            ((IRunnableComponent)_adapter).Start();
+
+            _adapter.OrderManagementProvider.PlaceOrder(market("C-7", OrderSide.Buy, 1m), new PositionQuantityData[0]);
+
+            StringAssert.Contains("C-7", File.ReadAllText(_tradingLog));
         }
 
         private static LimitOrderPlacementData limit(string clientId, OrderSide side, decimal size, double price)
