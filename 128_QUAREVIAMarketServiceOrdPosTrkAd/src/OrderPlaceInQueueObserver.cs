@@ -56,12 +56,15 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         #region IObserver<IEnumerable<OrderPlaceInQueueData>>
 
         /// <summary>
-        /// Returns the live values of the dictionary. A caller that enumerates it while an update
-        /// arrives can hit a collection-changed exception.
+        /// Returns a copy of the values of the dictionary, taken under its lock, so later updates
+        /// do not change what the caller enumerates.
         /// </summary>
         public IEnumerable<OrderPlaceInQueueData> GetLast()
         {
-            return _orderPlaceInQueueData.Values;
+            lock (_orderPlaceInQueueData)
+            {
+                return new List<OrderPlaceInQueueData>(_orderPlaceInQueueData.Values);
+            }
         }
 
         public ObserverState GetState()
@@ -114,14 +117,17 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
             {
                 // Both values must be the markers to remove the order; if only one is a marker,
                 // the entry is stored as it stands.
-                if (data.LotsBefore == INVALID_DECIMAL_VALUE && data.OrdersBefore == INVALID_VALUE)
+                lock (_orderPlaceInQueueData)
                 {
-                    _orderPlaceInQueueData.Remove(orderUID.OrderID);
-                }
-                else
-                {
-                    var updateData = new OrderPlaceInQueueData(orderUID.OrderID, data.Price, data.LotsBefore, data.OrdersBefore);
-                    _orderPlaceInQueueData[orderUID.OrderID] = updateData;
+                    if (data.LotsBefore == INVALID_DECIMAL_VALUE && data.OrdersBefore == INVALID_VALUE)
+                    {
+                        _orderPlaceInQueueData.Remove(orderUID.OrderID);
+                    }
+                    else
+                    {
+                        var updateData = new OrderPlaceInQueueData(orderUID.OrderID, data.Price, data.LotsBefore, data.OrdersBefore);
+                        _orderPlaceInQueueData[orderUID.OrderID] = updateData;
+                    }
                 }
 
                 // The first update after Preparing or Unavailable only raises StateChanged and
@@ -134,7 +140,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                 }
                 else
                 {
-                    // GetLast passes the live dictionary view, not a copy, so handlers see any
+                    // GetLast passes a copy of the dictionary values, so handlers do not see
                     // later changes to it.
                     EventsHelper.SafeInvoke(LastChanged, this, new DataEventArgs<IEnumerable<OrderPlaceInQueueData>>(GetLast()));
                 }
@@ -207,7 +213,10 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         /// </summary>
         private void setUnavailableStatus(string reason)
         {
-            _orderPlaceInQueueData.Clear();
+            lock (_orderPlaceInQueueData)
+            {
+                _orderPlaceInQueueData.Clear();
+            }
 
             var previousStatus = _state.Status;
             _state = new ObserverState(ObserverStatus.Unavailable, reason);
