@@ -36,8 +36,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 
             // Default value.
             _state = new ObserverState(ObserverStatus.Undefined, string.Empty);
-            // Cleared and refilled in place on each response, so a reference returned by GetLast
-            // keeps showing the latest data rather than a snapshot.
+            // Replaced by a new list on each response, so a reference returned by GetLast is a
+            // snapshot that is never changed afterwards.
             _ordersData = new List<IOrderState>();
         }
 
@@ -112,9 +112,9 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
             {
                 queryResponse.VerifyArgumentNotNull("queryResponse");
 
-                // Clearing first means a response that is not an order status response, or carries
+                // Starting from an empty list means a response that is not an order status response, or carries
                 // a null list, leaves the observer with an empty result rather than stale orders.
-                _ordersData.Clear();
+                var ordersData = new List<IOrderState>();
                 var orderStatusResponse = queryResponse as IOMS2CQueryResponseOrderStatus;
                 if (orderStatusResponse != null)
                 {
@@ -126,17 +126,18 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
                         int ordersCount = orderStatusData.Count;
                         for (int i = 0; i < ordersCount; i++)
                         {
-                            _ordersData.Add(OrdPosTrkUtil.Convert(orderStatusData[i]));
+                            ordersData.Add(OrdPosTrkUtil.Convert(orderStatusData[i]));
                         }
                     }
                 }
                 else
                 {
                     // Note: request processing can be empty (e.g. in case when there are no open orders).
-                    // _ordersData is already empty and has appropriate state in this case.
+                    // ordersData is already empty and has appropriate state in this case.
                 }
 
                 // Update cached orders data and status.
+                _ordersData = ordersData;
                 if (_state.Status != ObserverStatus.Ready)
                 {
                     // The first response only moves the state to Ready and raises StateChanged;
@@ -318,7 +319,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
         {
             // The data is cleared on every call, but StateChanged fires only when the status
             // actually changes, so repeated failures do not notify again.
-            _ordersData.Clear();
+            _ordersData = new List<IOrderState>();
             var lastStatus = _state.Status;
             _state = new ObserverState(ObserverStatus.Unavailable, reason);
 
@@ -434,7 +435,7 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 
         private IQueryProvider _provider;
 
-        private readonly List<IOrderState> _ordersData;
+        private List<IOrderState> _ordersData;
         private ObserverState _state;
     }
 }
