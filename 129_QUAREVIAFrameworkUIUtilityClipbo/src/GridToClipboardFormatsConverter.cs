@@ -74,8 +74,8 @@ namespace QUAREVIA.Framework.UI.Utility.Clipboard
 			var header = Encoding.ASCII.GetBytes(htmlDescription);
 			var htmlMs = new MemoryStream();
 			htmlMs.Write(header, 0, header.Length);
-			ms.Position = 0;
-			ms.WriteTo(htmlMs);
+			var body = encoder.GetBytes(htmlText);
+			htmlMs.Write(body, 0, body.Length);
 
 			// The returned stream is positioned at its end. The caller owns it and must rewind it
 			// before reading.
