@@ -83,7 +83,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.ColumnPicker
 			bool res = true;
 			foreach (KeyValuePair<string, IList<int>> kvp in _selectedIndices)
 			{
-				if (kvp.Value.Count < _limits[kvp.Key])
+				if ((kvp.Value == null ? 0 : kvp.Value.Count) < _limits[kvp.Key])
 				{
 					res = false;
 					break;
