@@ -101,6 +101,19 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.ColumnPicker
     }
 
     /// <summary>
+    /// Each showing starts as canceled, so a choice from an earlier showing is not reused.
+    /// </summary>
+    protected override void OnVisibleChanged(EventArgs e)
+    {
+      if(Visible)
+      {
+        _dialogResult = ConfirmDialogResult.OperationCanceled;
+      }
+
+      base.OnVisibleChanged(e);
+    }
+
+    /// <summary>
     /// Draws a separator 3 px above the checkbox. It ends at the message's right edge or 10 px
     /// short of this control's right edge, whichever comes first. At width 428 with a label right
     /// edge of 462, it ends at 418.
