@@ -73,6 +73,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.ColumnPicker
       _form.Controls.Add(_dialogView);
       _form.ResumeLayout(false);
       _form.ShowDialog(owner);
+      _form.Controls.Remove(_dialogView);
       _form.Dispose();
       // Cleared after the modal loop ends, so a CloseDialog raised while no form is shown is
       // ignored.
