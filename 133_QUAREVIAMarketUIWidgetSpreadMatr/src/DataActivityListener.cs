@@ -486,6 +486,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 		private void onDispatcherDataChanged(IQuoteDispatcher dispatcher, Predicate<IQuoteDispatcher> isDataActivePredicate,
 			Action<IQuoteDispatcher> unsubscribeFromChangedDataAction, Action<IQuoteDispatcher> unsubscribeFromAllDataAction)
 		{
+			var monthTurnedActive = false;
+			var monthHandled = false;
 			lock (_syncObj)
 			{
 				// A change in data that is still not active leaves the month waiting and all its
@@ -541,16 +543,23 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 						//otherwise dispatcher should be renewed.
 						dispatcher.AdjustSubscription();
 
-						//Notify any listener that month has turned active.
-						if (isActiveMonthIncreased)
-						{
-							OnActiveMonthsChanged();
-						}
+						monthTurnedActive = isActiveMonthIncreased;
+						monthHandled = true;
 						// A dispatcher appears at most once in the inactive lists, and the loop
 						// must end because indices was just modified while being enumerated.
-						return;
+						break;
+					}
+					if (monthHandled)
+					{
+						break;
 					}
 				}
+			}
+
+			//Notify any listener that month has turned active, outside the lock.
+			if (monthTurnedActive)
+			{
+				OnActiveMonthsChanged();
 			}
 		}
 

@@ -60,6 +60,41 @@ namespace SpreadMatrix.Tests
             Assert.IsEmpty(errors, string.Join("\n", errors));
         }
 
+        [Test]
+        public void MonthTurningActiveOnADataThreadNotifiesTheWidgetWithTheListenersLockFree()
+        {
+            // A widget thread waiting for that lock (StopListen, RemoveMonth) must not deadlock.
+            Type type = typeof(SpreadMatrixControl).Assembly.GetType("QUAREVIA.Market.UI.Widget.SpreadMatrix.DataActivityListener");
+            object listener = Activator.CreateInstance(type);
+            ISpreadMatrixModel model = MockSpreadResolver.CreateSampleModel(SpreadMatrixViewType.Table);
+            var dispatcher = (MockQuoteDispatcher)model.GetOutright(model.Contracts["CLE"][0]).NativeQuoteDispatcher;
+            dispatcher.ApplyQuote(QuoteData.Uninitialized);
+            using (var widget = new Control())
+            {
+                widget.CreateControl();
+                type.GetMethod("Initialize").Invoke(listener, new object[] { model, widget });
+                type.GetProperty("Filter").SetValue(listener, Enum.ToObject(type.GetProperty("Filter").PropertyType, 1));
+                type.GetProperty("ConfiguredMonthIndices").SetValue(listener, new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IList<int>> { { "CLE", new[] { 0 } } });
+                object syncObj = type.GetField("_syncObj", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(listener);
+                var lockFree = new System.Collections.Generic.List<bool>();
+                type.GetEvent("ActiveMonthsChanged").AddEventHandler(listener, new EventHandler<EventArgs>((sender, e) =>
+                {
+                    bool taken = Monitor.TryEnter(syncObj);
+                    lockFree.Add(taken);
+                    if (taken) Monitor.Exit(syncObj);
+                }));
+                type.GetMethod("StartListen").Invoke(listener, null);
+                lockFree.Clear();
+
+                new Thread(() => dispatcher.ApplyQuote(new QuoteData(new PriceVolumePair(97.4), new PriceVolumePair(97.5)))).Start();
+                for (DateTime end = DateTime.Now.AddSeconds(10); lockFree.Count == 0 && DateTime.Now < end; Thread.Sleep(10))
+                {
+                    Application.DoEvents();
+                }
+                CollectionAssert.AreEqual(new[] { true }, lockFree);
+            }
+        }
+
         private static void pump(TimeSpan time)
         {
             DateTime end = DateTime.Now + time;
