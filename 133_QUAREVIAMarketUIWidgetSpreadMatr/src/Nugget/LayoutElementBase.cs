@@ -31,17 +31,17 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 
     public Rectangle LayoutRect
     {
-      get { return GetLayoutProperty(_layoutRect); }
+      get { UpdateLayout(); return _layoutRect; }
     }
 
     public int Width
     {
-      get { return GetLayoutProperty(_layoutRect.Width); }
+      get { UpdateLayout(); return _layoutRect.Width; }
     }
 
     public int Height
     {
-      get { return GetLayoutProperty(_layoutRect.Height); }
+      get { UpdateLayout(); return _layoutRect.Height; }
     }
     #endregion Public properties
 

@@ -47,7 +47,7 @@ namespace QUAREVIA.Market.UI.Accessories.Contract
 
         public Rectangle PriceCellRect
         {
-            get { return GetLayoutProperty(_priceElement.LayoutRect); }
+            get { UpdateLayout(); return _priceElement.LayoutRect; }
         }
 
         public Size PriceCellSize
@@ -57,7 +57,7 @@ namespace QUAREVIA.Market.UI.Accessories.Contract
 
         public Rectangle VolumeRect
         {
-            get { return GetLayoutProperty(_volumeRect); }
+            get { UpdateLayout(); return _volumeRect; }
         }
 
         #endregion
