@@ -6,6 +6,8 @@ using NUnit.Framework;
 using QUAREVIA.Market.Model.SpreadMatrixContract;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix;
 using QUAREVIA.Market.UI.Widget.SpreadMatrix.Preview;
+using QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget;
+using QUAREVIA.Framework.UI.Nugget;
 
 namespace SpreadMatrix.Tests
 {
@@ -95,6 +97,16 @@ namespace SpreadMatrix.Tests
             }
         }
 
+        [Test]
+        public void DataFlaggedWhileTheNuggetUpdatesIsUpdatedNextTime()
+        {
+            // Metadata starts dirty; updating it flags new data, as a quote arriving meanwhile does.
+            var nugget = new FlaggingNugget();
+            nugget.Update();
+            nugget.Update();
+            Assert.AreEqual(1, nugget.DataUpdates);
+        }
+
         private static void pump(TimeSpan time)
         {
             DateTime end = DateTime.Now + time;
@@ -116,6 +128,25 @@ namespace SpreadMatrix.Tests
                 }
             }
             return colours.Count;
+        }
+
+        private sealed class FlaggingNugget : MarketNuggetBase
+        {
+            public int DataUpdates;
+            public FlaggingNugget() : base("CLEZ7", new Container(), new Control()) { SetDirty(DirtyFlags.MetaData); }
+            protected override void UpdateData() { DataUpdates++; }
+            protected override void UpdateMetaData() { SetDirty(DirtyFlags.Data); }
+            protected override INuggetView GetDefaultView() { return null; }
+            protected override INuggetStyle GetDefaultStyle() { return null; }
+
+            private sealed class Container : INuggetContainer
+            {
+                public bool IsDisposed { get { return false; } }
+                public void Invalidate(INugget nugget) { }
+                public void ForEach(Action<INugget> nugget) { }
+                public void RegisterNuggetStyle(INuggetStyle style) { }
+                public INuggetStyle GetNuggetStyle(Type type) { return null; }
+            }
         }
     }
 }

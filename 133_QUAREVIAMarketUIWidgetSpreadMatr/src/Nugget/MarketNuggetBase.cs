@@ -89,8 +89,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
         /// <param name="flags">Dirty flags.</param>
         protected void SetDirty(DirtyFlags flags)
         {
-			DirtyFlags oldFlags = _dirtyFlags;
-			_dirtyFlags |= flags;
+			DirtyFlags oldFlags;
+			lock (_flagsLock)
+			{
+				oldFlags = _dirtyFlags;
+				_dirtyFlags |= flags;
+			}
 
 			// Only the first flag set after a clean state invalidates, so a burst of changes
 			// causes one repaint; hidden or disposed nuggets just collect flags.
@@ -121,14 +125,23 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 		/// </summary>
 		public void Update()
 		{
+			// Flags are taken and cleared before the update, so flags set during the update by
+			// SetDirty are kept and trigger a new invalidation.
+			DirtyFlags flags;
+			lock (_flagsLock)
+			{
+				flags = _dirtyFlags;
+				_dirtyFlags = DirtyFlags.None;
+			}
+
 			try
 			{
-				if ((_dirtyFlags & DirtyFlags.Data) == DirtyFlags.Data)
+				if ((flags & DirtyFlags.Data) == DirtyFlags.Data)
 				{
 					UpdateData();
 				}
 
-				if ((_dirtyFlags & DirtyFlags.MetaData) == DirtyFlags.MetaData)
+				if ((flags & DirtyFlags.MetaData) == DirtyFlags.MetaData)
 				{
 					UpdateMetaData();
 				}
@@ -137,12 +150,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 			{
 				Log.Error("MarketNuggetBase update failed due to exception {0}", ex.ToString());
 				// On failure the flags are kept, so the next Update retries the same work.
+				lock (_flagsLock)
+				{
+					_dirtyFlags |= flags;
+				}
 				throw;
 			}
-
-			// Flags set during the update by SetDirty are cleared here too, and they did not
-			// trigger a new invalidation because the old flags were not None.
-			_dirtyFlags = DirtyFlags.None;
 		}
 		
 		/// <summary>
@@ -187,6 +200,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
         #region MarketNugetBase private members
 
         private DirtyFlags _dirtyFlags = 0;
+		private readonly object _flagsLock = new object();
 		private readonly ISynchronizeInvoke _syncInvoke;
 		private bool _isDisposed = false;
 		#endregion
