@@ -51,12 +51,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 
     public Rectangle PriceRect
     {
-      get { return GetLayoutProperty(_priceRect); }
+      get { UpdateLayout(); return GetLayoutProperty(_priceRect); }
     }
 
     public Rectangle LabelRect
     {
-      get { return GetLayoutProperty(_labelRect); }
+      get { UpdateLayout(); return GetLayoutProperty(_labelRect); }
     }
     #endregion Public Properties
 
@@ -154,10 +154,9 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
         
         //update label rectangles
         _priceRect.Width += dx;
-        // All extra width goes to the price cell, so the label and sign keep their size and are
-        // pushed right.
+        // All extra width goes to the price cell, so the label keeps its size and is pushed
+        // right; the sign stays left of the price.
         _labelRect.X += dx;
-        _deltaSignRect.X += dx;
 
         //update nugget size
         nuggetSize.Width = newWidth;
