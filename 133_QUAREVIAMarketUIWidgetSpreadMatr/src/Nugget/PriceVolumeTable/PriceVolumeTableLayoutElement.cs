@@ -106,7 +106,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget.PriceVolumeTable
             get { return _emptyCellsPosition; }
             set
             {
-                // Changing the position reorders only the list for the current orientation.
+                // Changing the position reorders the lists for both orientations.
                 if (this.SetLayoutProperty(ref _emptyCellsPosition, value))
                 {
                     updateAllCellsCollection();
@@ -582,39 +582,40 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget.PriceVolumeTable
 
         /// <summary>
         /// Moves the EmptyAsk and EmptyBid cells to the ends required by EmptyCellsPosition. Each
-        /// list always holds exactly one of each, so FindIndex always finds them. Only the list for
-        /// the current orientation is reordered.
+        /// list always holds exactly one of each, so FindIndex always finds them. The lists for
+        /// both orientations are reordered.
         /// </summary>
         private void updateAllCellsCollection()
         {
-            List<PriceVolumeCellLayoutElement> cells = _allCells[_layoutOrientation];
-
-            int index = cells.FindIndex(element => element.CellPrice == DisplayedPrices.EmptyAsk);
-            PriceVolumeCellLayoutElement emptyAskCell = cells[index];
-            cells.RemoveAt(index);
-
-            index = cells.FindIndex(element => element.CellPrice == DisplayedPrices.EmptyBid);
-            PriceVolumeCellLayoutElement emptyBidCell = cells[index];
-            cells.RemoveAt(index);
-
-            // An EmptyCellsPosition value not listed here leaves both empty cells removed from the
-            // list.
-            switch (_emptyCellsPosition)
+            foreach (List<PriceVolumeCellLayoutElement> cells in _allCells.Values)
             {
-                case EmptyCellsPosition.AlongTheEdges:
-                    cells.Insert(0, emptyAskCell);
-                    cells.Add(emptyBidCell);
-                    break;
-                case EmptyCellsPosition.AtTheBeginning:
-                    // Inserting the bid first and then the ask at index 0 leaves the order ask,
-                    // bid at the start.
-                    cells.Insert(0, emptyBidCell);
-                    cells.Insert(0, emptyAskCell);
-                    break;
-                case EmptyCellsPosition.AtTheEnd:
-                    cells.Add(emptyAskCell);
-                    cells.Add(emptyBidCell);
-                    break;
+                int index = cells.FindIndex(element => element.CellPrice == DisplayedPrices.EmptyAsk);
+                PriceVolumeCellLayoutElement emptyAskCell = cells[index];
+                cells.RemoveAt(index);
+
+                index = cells.FindIndex(element => element.CellPrice == DisplayedPrices.EmptyBid);
+                PriceVolumeCellLayoutElement emptyBidCell = cells[index];
+                cells.RemoveAt(index);
+
+                // An EmptyCellsPosition value not listed here leaves both empty cells removed from the
+                // list.
+                switch (_emptyCellsPosition)
+                {
+                    case EmptyCellsPosition.AlongTheEdges:
+                        cells.Insert(0, emptyAskCell);
+                        cells.Add(emptyBidCell);
+                        break;
+                    case EmptyCellsPosition.AtTheBeginning:
+                        // Inserting the bid first and then the ask at index 0 leaves the order ask,
+                        // bid at the start.
+                        cells.Insert(0, emptyBidCell);
+                        cells.Insert(0, emptyAskCell);
+                        break;
+                    case EmptyCellsPosition.AtTheEnd:
+                        cells.Add(emptyAskCell);
+                        cells.Add(emptyBidCell);
+                        break;
+                }
             }
         }
 
