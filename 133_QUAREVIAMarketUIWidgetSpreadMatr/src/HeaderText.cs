@@ -30,11 +30,16 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 			}
 
 			// A null or empty suffix matches every contract, so Symbol becomes the whole contract;
-			// when the contract does not end with the suffix, Symbol stays empty.
+			// when the contract does not end with the suffix, Symbol stays empty and the whole
+			// contract is drawn as the suffix part.
 			if (Contract.EndsWith(Suffix))
 			{
 				int symbolLength = Contract.Length - Suffix.Length;
 				Symbol = Contract.Substring(0, symbolLength);
+			}
+			else
+			{
+				Suffix = Contract;
 			}
 		}
 	}

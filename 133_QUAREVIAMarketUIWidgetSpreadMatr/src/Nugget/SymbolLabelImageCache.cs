@@ -83,7 +83,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
 				// whole label is then drawn as one part.
 				String commodity = parseCommodityFromSymbol(symbolLabel, monthSuffix);
 
-				image = createOutrightSymbolLabelImage(g, commodity, monthSuffix);
+				image = createOutrightSymbolLabelImage(g, commodity, commodity.Length == 0 ? symbolLabel : monthSuffix);
 
 				_symbolLabelImages.Add(symbolLabel, image);
 			}
