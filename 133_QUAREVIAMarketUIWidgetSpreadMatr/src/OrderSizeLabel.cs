@@ -215,8 +215,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            // While the button is held, the hover state follows the pointer, so dragging out and
-            // releasing outside does not fire a click.
+            // While the button is held, the hover state follows the pointer; a release outside
+            // does not fire a click (see OnMouseUp).
             if (IsPressed)
             {
                 IsHovered = ClientRectangle.Contains(e.Location);
@@ -236,7 +236,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
         {
             // Computed before IsPressed is cleared, because a click needs the press to have begun
             // on this label.
-            var eventFired = IsPressed && IsHovered && e.Button == MouseButtons.Left;
+            var eventFired = IsPressed && ClientRectangle.Contains(e.Location) && e.Button == MouseButtons.Left;
 
             IsPressed = false;
 

@@ -107,6 +107,23 @@ namespace SpreadMatrix.Tests
             Assert.AreEqual(1, nugget.DataUpdates);
         }
 
+        [Test]
+        public void SizeLabelClickedAtOnceFiresItsLink()
+        {
+            Type type = typeof(SpreadMatrixControl).Assembly.GetType("QUAREVIA.Market.UI.Widget.SpreadMatrix.OrderSizeLabel");
+            using (var label = (Label)Activator.CreateInstance(type, true))
+            {
+                int clicks = 0;
+                label.Size = new Size(40, 20);
+                type.GetField("LinkClicked").SetValue(label, (EventHandler)((sender, e) => clicks++));
+                // Pressed and released without waiting for the system hover delay.
+                var args = new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) };
+                type.GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(label, args);
+                type.GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(label, args);
+                Assert.AreEqual(1, clicks);
+            }
+        }
+
         private static void pump(TimeSpan time)
         {
             DateTime end = DateTime.Now + time;
