@@ -124,6 +124,23 @@ namespace SpreadMatrix.Tests
             }
         }
 
+        [Test]
+        public void PreviewResizedAfterItsFirstPaintSnapshotsItsWholeArea()
+        {
+            using (var form = new Form { ClientSize = new Size(300, 240), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) })
+            using (var preview = new SpreadMatrixPreview(SpreadMatrixViewType.Table) { Size = new Size(150, 80) })
+            {
+                form.Controls.Add(preview);
+                form.Show();
+                pump(TimeSpan.FromSeconds(1));
+                // GetBitmap resizes the preview to 394 x 197 before drawing it.
+                using (Bitmap bitmap = preview.GetBitmap())
+                {
+                    Assert.AreEqual(255, bitmap.GetPixel(300, 150).A, "the snapshot is drawn beyond the first paint's size");
+                }
+            }
+        }
+
         private static void pump(TimeSpan time)
         {
             DateTime end = DateTime.Now + time;

@@ -185,6 +185,12 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Preview
 			// The inner control is resized before base raises SizeChanged, so handlers see
 			// matching sizes.
 			_spreadMatrixControl.Size = ClientSize;
+			if (_bufferedGraphics != null)
+			{
+				_bufferedGraphics.Dispose();
+				_bufferedGraphics = null;
+			}
+			_invalidated = true;
 			base.OnSizeChanged(e);
 		}
 
