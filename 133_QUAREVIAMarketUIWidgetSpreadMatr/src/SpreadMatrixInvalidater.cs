@@ -68,8 +68,9 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 			//We can't use Monitor.TryEnter because this 'lock' can be used by Timer while disposing
 			lock (_timerSyncRoot)
 			{
-				// A second Dispose throws ObjectDisposedException.
-				checkDisposed();
+				// A second Dispose does nothing.
+				if (_isDisposed)
+					return;
 
 				_invalidateClientAreaTimer.Dispose();
 				_isDisposed = true;
