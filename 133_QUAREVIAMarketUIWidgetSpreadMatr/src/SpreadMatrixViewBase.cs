@@ -1316,7 +1316,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
       // Scrolling up subtracts and scrolling down adds, so the result is clamped to Minimum or
       // Maximum according to the sign of the delta. Example: value 10, Minimum 0, step 30
       // scrolling up gives -20, which is clamped to 0.
-      var scrollValue = (e.Delta > 0) ? Math.Min(summedValue, _spreadMatrixPanel.VScrollBar.Maximum) : Math.Max(summedValue, _spreadMatrixPanel.VScrollBar.Minimum);
+      var scrollValue = (e.Delta > 0) ? Math.Max(summedValue, _spreadMatrixPanel.VScrollBar.Minimum) : Math.Min(summedValue, _spreadMatrixPanel.VScrollBar.Maximum);
       // Highlighting is refreshed only when the bar actually moved, because the cell under the
       // stationary cursor changes with the scroll offset.
       if (_spreadMatrixPanel.VScrollBar.Value != scrollValue)
