@@ -208,8 +208,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
             {
                 calculated = 0;
                 // The loop runs over all Columns starting at the _nuggetsMinIndex offset. With
-                // offset 1, the last index read is Columns.
-                for (int i = 0; i < _storage.Columns; i++)
+                // offset 1, the last index read is Columns - 1.
+                for (int i = 0; i < _storage.Columns - _nuggetsMinIndex; i++)
                 {
                     int sizeCandidate = _symbolPaintingHelper.GetHeaderSize(_storage.GetColumnHeader(i + _nuggetsMinIndex)).Height;
                     if (sizeCandidate > calculated)
