@@ -192,8 +192,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
             if (_storage != null && _storage.Rows > 0 && _symbolPaintingHelper != null)
             {
                 calculated = 0;
-                // Header indices run from 1 to Rows, one past the last storage row index.
-                for (int i = 0; i < _storage.Rows; i++)
+                // Header indices run from 1 to Rows - 1, the last storage row index.
+                for (int i = 0; i < _storage.Rows - 1; i++)
                 {
                     int sizeCandidate = _symbolPaintingHelper.GetHeaderSize(_storage.GetRowHeader(i + 1)).Width;
                     if (sizeCandidate > calculated)
