@@ -261,6 +261,9 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
                     _predefinedQuantities = new decimal[value.Length];
                     value.CopyTo(_predefinedQuantities, 0);
                     initializeOrderSizeButtons();
+                    applySpreadMatrixStyle();
+                    updateAnchoring();
+                    updateVisibility();
                 }
             }
         }
