@@ -10,8 +10,10 @@ namespace QUAREVIA.Market.Service.VisualParametersContract.Matcher
 		public StringMatcher(IConditionBase conditionBase) :
 			base(conditionBase)
 		{
-			// Reads the first parameter for every operator, including HasValue and HasNoValue.
-			_conditionValue = StringUtil.Trim(Condition.Parameters[0]).ToLower();
+			// Reads the first parameter for every operator except HasValue and HasNoValue.
+			_conditionValue = (Condition.Operator == ConditionOperator.HasValue || Condition.Operator == ConditionOperator.HasNoValue)
+				? String.Empty
+				: StringUtil.Trim(Condition.Parameters[0]).ToLower();
 		}
 
 		public override bool IsMatch(object valueObject)
