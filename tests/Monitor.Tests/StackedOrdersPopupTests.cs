@@ -79,6 +79,20 @@ namespace Monitor.Tests
             Assert.AreEqual("Account 17", view.GetRowCellValue(buyRow, "AccountName"));
         }
 
+        [Test]
+        public void Update_KeepsListingOrdersNotPlacedYet()
+        {
+            var orders = new IOrderState[] { new Order(OrderSide.Buy, 3), new Order(OrderSide.Sell, 2) };
+            _popup.RequestAdditionalOrderInfo += (sender, e) => { e.OrderInfoIconData = new OrderInfoIconData(); e.Handled = true; };
+            _popup.Show(new Point(100, 100), "EP orders", orders);
+
+            _popup.Update("EP orders", orders);
+            Application.DoEvents();
+
+            Form form = Application.OpenForms.Cast<Form>().Single(f => f.Text == "EP orders");
+            Assert.AreEqual(2, ((GridView)findGrid(form).MainView).RowCount);
+        }
+
         private static GridControl findGrid(Control parent)
         {
             foreach (Control child in parent.Controls)

@@ -170,8 +170,8 @@ namespace QUAREVIA.Market.UI.Accessories.StackedOrders
 		/// <summary>
 		/// Updates dataSource in place so the grid keeps its bound row objects. Rows whose Id is
 		/// missing from updateFromList are removed first, new Ids are appended, and changed rows
-		/// are reinitialized. Returns true if any of these happened. A duplicate Id in either list
-		/// makes createIdIndex throw.
+		/// are reinitialized. Returns true if any of these happened. Rows with an empty Id are always
+		/// replaced. A duplicate non-empty Id in either list makes createIdIndex throw.
 		/// </summary>
 		public static bool MergeToDataSource(List<OrderStateView> dataSource, List<OrderStateView> updateFromList)
 		{
@@ -296,6 +296,11 @@ namespace QUAREVIA.Market.UI.Accessories.StackedOrders
 			Dictionary<string, OrderStateView> index = new Dictionary<string, OrderStateView>(list.Count, StringComparer.Ordinal);
 			foreach (OrderStateView info in list)
 			{
+				if (String.IsNullOrEmpty(info.Id))
+				{
+					continue;
+				}
+
 				index.Add(info.Id, info);
 			}
 
