@@ -205,7 +205,11 @@ namespace QUAREVIA.Market.UI.Accessories.StackedOrders
 			if (e.CloseReason == ToolStripDropDownCloseReason.AppFocusChange)
 			{
 				// Asynchronous event to avoid possible deadlock - the event may be raised as a result of project explorer position binding.
-				_owner.BeginInvoke(Closed, this, e);
+				EventHandler closed = Closed;
+				if (closed != null)
+				{
+					_owner.BeginInvoke(closed, this, e);
+				}
 			}
 			else
 			{
