@@ -406,7 +406,7 @@ namespace QUAREVIA.Framework.Service.OleDbConsumer
         {
             // Setting DBPROP_ROWSET_ASYNCH to background population makes Execute return before
             // the rowset is fully populated.
-            const int DBPROP_ROWSET_ASYNCH = 201;
+            const int DBPROP_ROWSET_ASYNCH = 0x10A;
             const int DBPROPVAL_ASYNCH_BACKGROUNDPOPULATION = 8;
 
             // Request background population of the rowset.
