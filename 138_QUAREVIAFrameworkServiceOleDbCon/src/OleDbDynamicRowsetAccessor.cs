@@ -104,18 +104,21 @@ namespace QUAREVIA.Framework.Service.OleDbConsumer
         }
 
         /// <summary>
-        /// The rowset proxy is only released when an accessor handle exists. When initialize failed
-        /// before CreateAccessor, the handle is still zero and the proxy is not released here.
+        /// The accessor is only released when an accessor handle exists. When initialize failed
+        /// before CreateAccessor, the handle is still zero and only the proxy is released here.
         /// </summary>
         private void release()
         {
-            if (_accessorHandle != IntPtr.Zero && _rowsetRcw != null)
+            if (_rowsetRcw != null)
             {
-                Int32 refCount;
-                OleDbProviderEnums.OleDbHResult release =
-                    _rowsetRcw.GetInterface<OleDbProviderInterfaces.IAccessor>().ReleaseAccessor(_accessorHandle, out refCount);
-                if (release != OleDbProviderEnums.OleDbHResult.S_OK)
-                    Log.Error("[OleDbDynamicRowsetAccessor.release] IAccessor.ReleaseAccessor failed, HRESULT {0}", release);
+                if (_accessorHandle != IntPtr.Zero)
+                {
+                    Int32 refCount;
+                    OleDbProviderEnums.OleDbHResult release =
+                        _rowsetRcw.GetInterface<OleDbProviderInterfaces.IAccessor>().ReleaseAccessor(_accessorHandle, out refCount);
+                    if (release != OleDbProviderEnums.OleDbHResult.S_OK)
+                        Log.Error("[OleDbDynamicRowsetAccessor.release] IAccessor.ReleaseAccessor failed, HRESULT {0}", release);
+                }
                 _rowsetRcw.Release();
                 _rowsetRcw = null;
             }
@@ -221,7 +224,7 @@ namespace QUAREVIA.Framework.Service.OleDbConsumer
                         result[i] = data.ReadInt16(offset);
                         break;
                     case (Int16) OleDbProviderEnums.DBTYPEENUM.DBTYPE_I1:
-                        result[i] = data.ReadByte(offset);
+                        result[i] = unchecked((SByte) data.ReadByte(offset));
                         break;
                     case (Int16) OleDbProviderEnums.DBTYPEENUM.DBTYPE_I2:
                         result[i] = data.ReadInt16(offset);
