@@ -1052,6 +1052,7 @@ namespace QUAREVIA.Framework.UI.WindowManagement.Snapping
 									resizebleEdge);
 								List<Point> resizableLines = defineResizebleLines(resizingWindow, resizebleEdge);
 								findResizebleWindows(currentWindow, resizebleWindows, resizableLines);
+								break;
 							}
 						}
 					}

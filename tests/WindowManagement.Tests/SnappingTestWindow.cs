@@ -28,10 +28,7 @@ namespace WindowManagement.Tests
 
         public event EventHandler<ResizingEventArgs> Resizing;
 
-        public SnappingArea[] SnappingAreas
-        {
-            get { return new[] { new SnappingArea(SnappingMode.OuterSnapping) }; }
-        }
+        public SnappingArea[] SnappingAreas { get; set; } = { new SnappingArea(SnappingMode.OuterSnapping) };
 
         /// <summary>
         /// The user drags the window by its caption to <paramref name="location"/>.

@@ -142,6 +142,18 @@ namespace WindowManagement.Tests
         }
 
         [Test]
+        public void WindowBesideAWindowOfTwoSnappingAreasSnaps()
+        {
+            SnappingTestWindow left = window(200, 200, 200, 150);
+            left.SnappingAreas = new[] { new SnappingArea(SnappingMode.OuterSnapping), new SnappingArea(SnappingMode.OuterSnapping) };
+            SnappingTestWindow dragged = window(left.Right, 220, 200, 150);
+
+            dragged.DragTo(new Point(left.Right + 6, 220));
+
+            Assert.AreEqual(new Point(left.Right, 220), dragged.Location);
+        }
+
+        [Test]
         public void NativeAdapterAnswersTheProposedMoveWithTheSnappedBounds()
         {
             const int WM_ENTERSIZEMOVE = 0x0231;
