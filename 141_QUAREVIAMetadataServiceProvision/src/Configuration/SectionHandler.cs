@@ -40,16 +40,19 @@ namespace QUAREVIA.Metadata.Service.Provisioning.Configuration
 
             if (!reader.IsEmptyElement)
             {
-                while (reader.Read())
+                bool advanced = false;
+                while (advanced || reader.Read())
                 {
+                    advanced = false;
                     switch (reader.NodeType)
                     {
                         case XmlNodeType.Element:
                         {
                             string key   = reader.Name;
-                            // ReadElementString moves the reader past the element, so the next
-                            // Read goes on to the following sibling.
+                            // ReadElementString moves the reader past the element onto the following
+                            // node, so the loop handles that node without another Read.
                             string value = reader.ReadElementString();
+                            advanced = true;
                             if (Properties.Contains(key))
                             {
                                 ConfigurationProperty prop = Properties[key];  
