@@ -14,6 +14,7 @@ namespace QUAREVIA.Metadata.Service.Provisioning.Update
     {
         private MicrosoftAutoUpdater _updaterManager;
         private bool _downloadCancel;
+        private bool _downloadFailed;
 
         #region IAutoUpdater Members
 
@@ -42,9 +43,20 @@ namespace QUAREVIA.Metadata.Service.Provisioning.Update
 
             // The wrapper subscribes itself to _updaterManager in its constructor, and the local
             // is not used otherwise.
+            _downloadFailed = false;
             UpdaterEventsWrapper wrapper = new UpdaterEventsWrapper(this, _updaterManager, false);
 
             _updaterManager.Download();
+            if (_downloadFailed)
+            {
+                return;
+            }
+            if (_downloadCancel)
+            {
+                // Ends the cycle as the asynchronous path does, reporting the cancellation.
+                InvokeUpdateComplete(wrapper, _updaterManager, new CompletionEventArgs { Canceled = true });
+                return;
+            }
             _updaterManager.Update();
         }
 
@@ -185,6 +197,7 @@ namespace QUAREVIA.Metadata.Service.Provisioning.Update
                 // A failed download ends the cycle with a DownloadException that wraps the cause.
                 if (!args.Success)
                 {
+                    _autoUpdater._downloadFailed = true;
                     args = new CompletionEventArgs
                         (new DownloadException("Download failed.", args.Exception));
                     _autoUpdater.InvokeUpdateComplete(this, _updater, args);
