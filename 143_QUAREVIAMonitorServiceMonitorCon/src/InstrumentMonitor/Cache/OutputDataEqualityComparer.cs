@@ -40,9 +40,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.Cache
         }
 
         /// <summary>
-        /// Leaves out the curve tag and ignores case differently than Equals. Indicators that
-        /// compare equal still get the same hash, provided the name hash agrees for names that
-        /// differ only in case.
+        /// Leaves out the curve tag and ignores case in the name, as Equals does. Indicators that
+        /// compare equal get the same hash.
         /// </summary>
         public int GetHashCode(IndicatorData obj)
         {
@@ -53,7 +52,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.Cache
             }
 
             result = HashCodeUtility.hash(result, obj.IsCondition);
-            result = HashCodeUtility.hash(result, obj.IndicatorName);
+            result = HashCodeUtility.hash(result, obj.IndicatorName == null ? null : obj.IndicatorName.ToUpperInvariant());
             
             result = HashCodeUtility.hash(result, obj.StudyPositionInTree);
 
