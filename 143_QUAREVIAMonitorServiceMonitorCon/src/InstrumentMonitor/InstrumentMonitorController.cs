@@ -396,7 +396,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
             // The first byte picks the layout: 0 and 1 are older archives written through the base
             // class layout, FACADE_MERGED_SERIALIZATION_VERSION is what Serialize writes now, and
             // any other value fails verification and nothing further is read.
-            byte version = archive.ReadByte();
+            byte version = archive.PeekByte();
             switch (version)
             {
                 case 0:
@@ -406,6 +406,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
                     deserializeVersion1(archive);
                     break;
                 case FACADE_MERGED_SERIALIZATION_VERSION:
+                    archive.ReadByte();
                     deserializeVersion2(archive);
                     break;
                 default:
