@@ -311,15 +311,16 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
 
 				// The old indicator is unsubscribed before being replaced, otherwise its
 				// subscription would stay open with no cell left to release it.
-				if (_indicatorData.IsCondition)
+				if (_isCurrentlySubscribed && _indicatorData.IsCondition)
 				{
 					_indicatorData.Condition.UnsubscribeFromValue();
 				}
-				else if (!_indicatorData.IsEmpty)
+				else if (_isCurrentlySubscribed && !_indicatorData.IsEmpty)
 				{
 					_indicatorData.Output.UnsubscribeFromValue();
 				}
 
+				_isCurrentlySubscribed = false;
 				_indicatorData = value;
 				UpdateSubscription();
 				Invalidate();
