@@ -1075,8 +1075,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController
 			var indicatorData = contextData.IndicatorData.Value;
 			if (!indicatorData.Curve.CanBeUnderlyingForStudy)
 			{
-				getErrorMessage(MonitorCommand.AddStudyOnStudy, string.Format("'{0}' can not be base for other studies", 
-								indicatorData.Curve.Tag));
+				QUAREVIAUtils.Verify(false, getErrorMessage(MonitorCommand.AddStudyOnStudy, string.Format("'{0}' can not be base for other studies", 
+								indicatorData.Curve.Tag)));
 			}
 			Log.Info("[MonitorControllerBase.processCommandAddStudyOnStudy] Start.");
 			AnalyticsController.IcDialogLauncher.LaunchAddStudyOnStudyDialog(indicatorData.StudyPositionInTree, indicatorData.Curve.Tag);
