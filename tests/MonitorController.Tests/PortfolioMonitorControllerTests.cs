@@ -91,6 +91,19 @@ namespace MonitorController.Tests
             Assert.AreEqual(0, dataSource.Rows.Count);
         }
 
+        [Test]
+        public void RowsDroppedOntoOneOfThemselves_AreMovedWithoutError()
+        {
+            IPortfolioMonitorDataSource dataSource = dataSourceHandedToControl();
+            _controller.AddSymbols("EP", "NQ", "ES");
+            var rows = dataSource.Rows.ToArray();
+
+            Mock.Get(_control.Object.GridControl).Raise(grid => grid.DragDropRowsCompleted += null,
+                new DragDropPortfolioMonitorRowsEventArgs(rows[2], new[] { rows[1], rows[2] }));
+
+            Assert.AreEqual(3, dataSource.Rows.Count);
+        }
+
         private IPortfolioMonitorDataSource dataSourceHandedToControl()
         {
             IInvocation initialize = _control.Invocations.Single(invocation => invocation.Method.Name == nameof(IPortfolioMonitorControl.Initialize));

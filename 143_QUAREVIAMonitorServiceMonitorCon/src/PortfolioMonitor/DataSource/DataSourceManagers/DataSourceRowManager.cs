@@ -347,10 +347,11 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			else
 			{
 				// Example: [A,B,C,D], move [B] after C: after removal [A,C,D], C is at 1, insert
-				// at 2 gives [A,C,B,D]. IndexOf returns -1 when the anchor is absent, so pasting
-				// after such an anchor inserts at the front.
+				// at 2 gives [A,C,B,D]. IndexOf returns -1 when the anchor is absent (e.g. it is
+				// one of the moved symbols), so the moved symbols then go to the front.
 				index = modifiedCollection.IndexOf(anchorSymbolId);
 				index += pasteBefore ? 0 : 1;
+				index = Math.Max(index, 0);
 			}
 			modifiedCollection.InsertRange(index, symbolIdsToArrange);
 		}
