@@ -371,9 +371,14 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
         /// </summary>
         public void OnTradingAccountChanged()
         {
+            // As in OpenDetailedDomView, with no account selected the views keep their own account.
+            if (_tradingEnablementsHolder.AccountId == null)
+            {
+                return;
+            }
+
             foreach (var view in _symbolIdToDetailedDomViewMap.Values)
             {
-                // Assumes a non-null AccountId, unlike OpenDetailedDomView, which checks it.
                 view.SetAccount(_tradingEnablementsHolder.AccountId.GatewayAccountId, string.Empty);
             }
         }
