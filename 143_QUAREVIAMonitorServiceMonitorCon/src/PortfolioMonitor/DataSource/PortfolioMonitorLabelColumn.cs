@@ -115,7 +115,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                 {
                     visualParameters.ConditionalColoring = new ConditionalColoringGroup(DataType);
                 }
-                else if (visualParameters.ConditionalColoring.DataType == DataType.Unknown && 
+                else if (visualParameters.ConditionalColoring.DataType != DataType && 
                     DataType != DataType.Unknown)
                 {
                     visualParameters.ConditionalColoring.DataType = DataType;
