@@ -56,7 +56,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
                 {
                     // The drop price is calculated for this order's price type at the target
                     // distance. Without a price, nothing is sent.
-                    double? dropOrderPrice = dropTargetDistanceProvider.GetLastPrice(dropTarget.Distance);
+                    double? dropOrderPrice = dropTargetDistanceProvider == null ? null : dropTargetDistanceProvider.GetLastPrice(dropTarget.Distance);
                     if (dropOrderPrice == null)
                     {
                         return;
