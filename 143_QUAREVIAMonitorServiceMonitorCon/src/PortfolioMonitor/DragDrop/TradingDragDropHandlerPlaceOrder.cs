@@ -480,7 +480,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
         private string getFormattedCumulativeVolume()
         {
             var volume = getCumulativeVolume();
-            var scaleInfo = _scaleDataObserver.GetLast();
+            var scaleInfo = _scaleDataObserver?.GetLast();
             // Until both volume data and scale data have arrived the volume text is NA_TEXT.
             if (volume == null || scaleInfo == null)
             {
