@@ -885,11 +885,11 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         }
 
         /// <summary>
-        /// Unlike most members, this does not start the controller, so it needs Start to have run
-        /// already.
+        /// Like most members, this starts the controller if it was not started.
         /// </summary>
         public IEnumerable<OrderFillEffect> GetAvailableOrderFillEffectValues(SymbolId symbolId)
         {
+            checkAndStartIfNecessary();
             return _tradingSupervisor.GetAvailableOrderFillEffectValues(symbolId);
         }
 
