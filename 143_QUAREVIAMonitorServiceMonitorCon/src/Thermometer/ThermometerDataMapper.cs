@@ -64,7 +64,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.Thermometer
 
 		public IList<string> GetLabels()
 		{
-			const string openLabel = "OPen";
+			const string openLabel = "Open";
 
 			const string currentLast = "LastPrice";
 			const string currentLastTradeToday = "LastTradeToday";
