@@ -213,10 +213,10 @@ namespace QUAREVIA.Monitor.Service.MonitorController
         private void deserializeVersion0(IBitReader archive)
         {
             // Assigned directly, so a stored id is not checked for being empty. The captions below
-            // do go through their non-empty setters.
+            // are assigned directly as well, since they may be stored empty.
             _id = archive.ReadString();
-            this.LongCaption = archive.ReadString();
-            this.ShortCaption = archive.ReadString();
+            _longCaption = archive.ReadString();
+            _shortCaption = archive.ReadString();
 
             _appliedParameters.Deserialize(archive);
         }

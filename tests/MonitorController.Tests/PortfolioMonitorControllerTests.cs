@@ -4,12 +4,14 @@ using System.Linq;
 using Moq;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.PortfolioContract;
+using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Service.AoObjectsFactory;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Market.Service.StudyEngine;
 using QUAREVIA.Market.Service.StudyEngineContract;
+using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Monitor.Service.MonitorController;
 using QUAREVIA.Monitor.Service.MonitorControllerContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor;
@@ -102,6 +104,18 @@ namespace MonitorController.Tests
                 new DragDropPortfolioMonitorRowsEventArgs(rows[2], new[] { rows[1], rows[2] }));
 
             Assert.AreEqual(3, dataSource.Rows.Count);
+        }
+
+        [Test]
+        public void AContextWithoutCaptions_IsReadBackFromItsArchive()
+        {
+            var writer = new BitWriter();
+            new VisualParametersContext(new VisualParameters(), "EP").Serialize(writer);
+
+            var context = new VisualParametersContext();
+            context.Deserialize(new BitReader(writer.Bytes));
+
+            Assert.AreEqual("EP", context.Id);
         }
 
         private IPortfolioMonitorDataSource dataSourceHandedToControl()
