@@ -50,6 +50,7 @@ namespace QUAREVIA.Trading.Parameters.COMWrappers
 		{
 			// Show is modeless and returns at once, so the handlers stay attached until the dialog
 			// is disposed; handleDialogDisposed removes them then.
+			unsubscibeFromEvents();
 			subscribeToEvents();
 			_target.Show(wrapWindow(ownerHandle));
 		}
