@@ -4,12 +4,14 @@ using System.Linq;
 using Moq;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.PortfolioContract;
+using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Framework.Service.AoObjectsFactory;
 using QUAREVIA.Framework.Service.CdpClientContract;
 using QUAREVIA.Framework.UI.Branding;
 using QUAREVIA.Framework.UI.BrandingContract;
 using QUAREVIA.Market.Service.StudyEngine;
 using QUAREVIA.Market.Service.StudyEngineContract;
+using QUAREVIA.Market.Service.VisualParametersContract;
 using QUAREVIA.Monitor.Service.MonitorController;
 using QUAREVIA.Monitor.Service.MonitorControllerContract;
 using QUAREVIA.Monitor.Service.MonitorControllerContract.PortfolioMonitor;
@@ -89,6 +91,31 @@ namespace MonitorController.Tests
             _controller.AddSymbols("EP", "NQ");
 
             Assert.AreEqual(0, dataSource.Rows.Count);
+        }
+
+        [Test]
+        public void RowsDroppedOntoOneOfThemselves_AreMovedWithoutError()
+        {
+            IPortfolioMonitorDataSource dataSource = dataSourceHandedToControl();
+            _controller.AddSymbols("EP", "NQ", "ES");
+            var rows = dataSource.Rows.ToArray();
+
+            Mock.Get(_control.Object.GridControl).Raise(grid => grid.DragDropRowsCompleted += null,
+                new DragDropPortfolioMonitorRowsEventArgs(rows[2], new[] { rows[1], rows[2] }));
+
+            Assert.AreEqual(3, dataSource.Rows.Count);
+        }
+
+        [Test]
+        public void AContextWithoutCaptions_IsReadBackFromItsArchive()
+        {
+            var writer = new BitWriter();
+            new VisualParametersContext(new VisualParameters(), "EP").Serialize(writer);
+
+            var context = new VisualParametersContext();
+            context.Deserialize(new BitReader(writer.Bytes));
+
+            Assert.AreEqual("EP", context.Id);
         }
 
         private IPortfolioMonitorDataSource dataSourceHandedToControl()
