@@ -55,12 +55,6 @@ namespace QUAREVIA.CustomerExperience.Plugins.CrashDumpCollector
 		}
 
 		/// <summary>
-		/// Default crash report dialog dumps and logs location settings.
-		/// </summary>
-		static readonly CrashReportDialogDumpLocationConfiguration DefaultCrashReportDialogDumpsLocation =
-			CreateDefaultCrashReportDialogDumpsLocation ();
-
-		/// <summary>
 		/// Builds a new default crash report dialog dumps and logs location settings.
 		/// </summary>
 		private static CrashReportDialogDumpLocationConfiguration CreateDefaultCrashReportDialogDumpsLocation ()

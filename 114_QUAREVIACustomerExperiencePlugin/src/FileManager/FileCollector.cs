@@ -349,11 +349,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
                     if (filesToZipCurrentResult.Count != 0 &&
                         processedDataSize + fileInfo.Length > SIZE_LIMIT_FOR_DATA_ELEMENT)
                     {
-                        var zipResult = zipFiles(filesToZipCurrentResult, false);
-                        if (addFileNamesToProcessedHistory)
-                        {
-                            addZippedFilesToProcessedHistory(zipResult.ZippedFiles, originalPathsByTempPath);
-                        }
+                        var zipResult = zipFiles(filesToZipCurrentResult, addFileNamesToProcessedHistory, originalPathsByTempPath);
 
                         if (!string.IsNullOrEmpty(zipResult.ZipFilePath))
                         {
@@ -381,11 +377,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
             {
                 try
                 {
-                    var zipResult = zipFiles(filesToZipCurrentResult, false);
-                    if (addFileNamesToProcessedHistory)
-                    {
-                        addZippedFilesToProcessedHistory(zipResult.ZippedFiles, originalPathsByTempPath);
-                    }
+                    var zipResult = zipFiles(filesToZipCurrentResult, addFileNamesToProcessedHistory, originalPathsByTempPath);
 
                     if (!string.IsNullOrEmpty(zipResult.ZipFilePath))
                     {
@@ -453,7 +445,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
         /// <summary>
         /// Writes one archive with a GUID name under CollectedData; the list must not be empty.
         /// </summary>
-        private ZipResult zipFiles(ICollection<FileSystemInfo> filesToZipInfo, bool addFileNamesToProcessedHistory)
+        private ZipResult zipFiles(ICollection<FileSystemInfo> filesToZipInfo, bool addFileNamesToProcessedHistory, IDictionary<string, string> originalPathsByTempPath)
         {
             QUAREVIAUtils.VerifyArgument(!filesToZipInfo.IsEmpty(), "filePaths collection is empty.");
             DirectoryUtil.EnsureDirectoryExists(_currentPath);
@@ -463,7 +455,7 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
             {
                 foreach (var file in zippedFilesInfo)
                 {
-                    AddFileNameToProcessedHistory(file.FullName);
+                    AddFileNameToProcessedHistory(getOriginalPath(originalPathsByTempPath, file.FullName));
                 }
             }
             return new ZipResult { ZipFilePath = zipFilePath, ZippedFiles = zippedFilesInfo };
@@ -473,14 +465,6 @@ namespace QUAREVIA.CustomerExperience.Plugins.FileManager
         {
             string originalPath;
             return originalPathsByTempPath.TryGetValue(path, out originalPath) ? originalPath : path;
-        }
-
-        private void addZippedFilesToProcessedHistory(IEnumerable<FileSystemInfo> zippedFiles, IDictionary<string, string> originalPathsByTempPath)
-        {
-            foreach (var file in zippedFiles)
-            {
-                AddFileNameToProcessedHistory(getOriginalPath(originalPathsByTempPath, file.FullName));
-            }
         }
 
         private class ZipResult
