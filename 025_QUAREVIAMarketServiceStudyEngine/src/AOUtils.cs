@@ -154,7 +154,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
         public static IList<TypedPair<string, string>> CollectColorSignalParameters(ICQGStudy study)
         {
             var colorSignalParameters = new List<TypedPair<string, string>>();
-            var quareviaParameters = (ICQGCollection)study.GetParameters();
+            var quareviaParameters = study.GetParameters();
 
             int count = quareviaParameters.Count;
             for (int i = 0; i < count; ++i)
@@ -182,7 +182,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
         /// </returns>
         public static bool AffectsBaseStudyConditions(ICQGStudy study)
         {
-            var quareviaParameters = (ICQGCollection)study.GetParameters();
+            var quareviaParameters = study.GetParameters();
 
             int count = quareviaParameters.Count;
             for (int i = 0; i < count; ++i)
@@ -483,7 +483,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
         {
             // This scans in collection order and stops at the first match. Null means the study
             // has no color signal parameter.
-            var quareviaParameters = (ICQGCollection)quareviaStudy.GetParameters();
+            var quareviaParameters = quareviaStudy.GetParameters();
 
             int count = quareviaParameters.Count;
             for (int i = 0; i < count; ++i)

@@ -183,12 +183,12 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			_longCaptionWithConsideredSymbol	= chartInfo.GetLongCaption( QuareviaBarBuildSpec, _quareviaRootStudy, (short)ConsiderSymbolInChartCaption.Yes );
 			_rootStudyTypeId					= AOUtils.GetStudyTypeId( _quareviaRootStudy );
 			// Only Appearance-class parameters are kept; these are what Equals compares.
-			_rootStudyParameters				= AOObjectsConverter.CreateParameterCollection( (ICQGCollection)_quareviaRootStudy.GetParameters(), ParameterClass.Appearance );
+			_rootStudyParameters				= AOObjectsConverter.CreateParameterCollection( _quareviaRootStudy.GetParameters(), ParameterClass.Appearance );
 			// Reset before the scan so a recompute does not keep an earlier true. An empty curve
 			// collection leaves it false.
 			_areConditionSupported				= false;
 
-			ICQGCollection	curves	= (ICQGCollection)_quareviaRootStudy.GetCurves();
+			ICQGCollection	curves	= _quareviaRootStudy.GetCurves();
 			for ( int curveIndex = 0; curveIndex < curves.Count; ++curveIndex ) {
 				if ( Convert.ToBoolean( ((ICQGCurve)curves[ curveIndex ]).CanAddCondition ) ) {
 					_areConditionSupported = true;

@@ -135,7 +135,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			_title			= quareviaCondition.Title;
 			_color			= ColorConverter.ConvertToColor( quareviaCondition.Color );
 			_shapeIndex		= quareviaCondition.DisplaySymbol;
-			_parameters		= AOObjectsConverter.CreateParameterCollection( (ICQGCollection)quareviaCondition.GetParameters() );
+			_parameters		= AOObjectsConverter.CreateParameterCollection( quareviaCondition.GetParameters() );
 		}
 
 		private void initializeConditionData( ICondition templateCondition, ICQGConditionInstance quareviaCondition ) {

@@ -45,7 +45,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			Clear();
 			for ( int conditionIndex = 0; conditionIndex < newConditionsCount; ++conditionIndex ) {
 				var	newQuareviaCondition		= (ICQGConditionInstance)newQuareviaConditions[ conditionIndex ];
-				var	existingCondition	= (Condition)previousConditions.Find( condition => ( (IMarketIndicator< bool? >)condition ).Name == newQuareviaCondition.Name );
+				var	existingCondition	= (Condition)previousConditions.Find( condition => condition.Name == newQuareviaCondition.Name );
 				if ( existingCondition != null ) {
 					existingCondition.ReplaceHostedQuareviaCondition( newQuareviaConditions, newQuareviaCondition, timeSeriesSpecification, updateExpressionOnlyIfParametersChanged );
 					base.Add( existingCondition );
@@ -71,7 +71,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 		}
 
 		protected override string GetKeyForItem( ICondition item ) {
-			return ( (IMarketIndicator< bool? >)item ).Name;
+			return item.Name;
 		}
 
 		// Implementation

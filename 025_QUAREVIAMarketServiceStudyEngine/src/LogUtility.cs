@@ -37,7 +37,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 				// Dumps both views, the hosted AO manager's studies and the wrapper's studies, so
 				// a mismatch between them shows up in the log.
 				logStudies(studyManager.HostedQuareviaStudyManager);
-				logStudies((IStudyManager) studyManager);
+				logStudies(studyManager);
 			}
 			catch (Exception ex)
 			{
@@ -97,7 +97,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 		private static void logCurves(ICQGStudy quareviaStudy)
 		{
-			var curves = (ICQGCollection) quareviaStudy.GetCurves();
+			var curves = quareviaStudy.GetCurves();
 
 			for (int count = curves.Count, i = 0; i < count; i++)
 			{
@@ -111,7 +111,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 		{
 			for (var j = 0; j < quareviaCurve.OutputCount; j++)
 			{
-				var displayString = ((ICQGExpression) quareviaCurve.get_OutputExpressionWithOffset(j)).GetDisplayString();
+				var displayString = quareviaCurve.get_OutputExpressionWithOffset(j).GetDisplayString();
 				var outputName = quareviaCurve.get_OutputName(j);
 				var visible = quareviaCurve.get_OutputVisible(j) != 0;
 				Log.Debug(@"     {0}) {1} - {2}: {3}", j, visible ? "visible" : "hidden ", outputName, displayString);
@@ -120,7 +120,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 		private static void logConditions(ICQGCurve quareviaCurve)
 		{
-			var conditions = (ICQGCollection) quareviaCurve.Conditions;
+			var conditions = quareviaCurve.Conditions;
 			var count = conditions.Count;
 
 			Log.Debug(@"     Curve has {0} conditions:", count);

@@ -78,7 +78,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			if ( wasStudyDefinitionRemoved( quareviaStudyToCheck ) ) {
 				return false;
 			}
-			if ( !( Convert.ToBoolean( ( (ICQGStudyDefinition)quareviaStudyToCheck.GetStudyDefinition() ).Hidden ) ||
+			if ( !( Convert.ToBoolean( quareviaStudyToCheck.GetStudyDefinition().Hidden ) ||
 					Convert.ToBoolean( quareviaStudyToCheck.Deleted ) ) ) {
 				return true;
 			}
@@ -86,7 +86,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			// Recursion follows derived studies, so its depth equals the longest derivation chain.
 			for ( int studiesCount = quareviaStudies.Count, studyIndex = 0; studyIndex < studiesCount; ++studyIndex ) {
 				var	quareviaStudy		= (ICQGStudy)quareviaStudies[ studyIndex ];
-				var	quareviaBaseStudy	= (ICQGStudy)quareviaStudy.GetBaseStudy();
+				var	quareviaBaseStudy	= quareviaStudy.GetBaseStudy();
 				if ( quareviaBaseStudy != null &&
 					 quareviaBaseStudy.InstanceID == quareviaStudyToCheck.InstanceID &&
 					 ShallStudyPresentInStudyManager( quareviaStudy, quareviaStudyManager ) ) {
@@ -101,7 +101,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 		private static bool wasStudyDefinitionRemoved( ICQGStudy quareviaStudyToCheck ) {
 			// Walks from the study to the root through GetBaseStudy. A COMException anywhere in
 			// the chain counts as a removed definition.
-			for ( ICQGStudy quareviaStudy = quareviaStudyToCheck; quareviaStudy != null; quareviaStudy = (ICQGStudy)quareviaStudy.GetBaseStudy() ) {
+			for ( ICQGStudy quareviaStudy = quareviaStudyToCheck; quareviaStudy != null; quareviaStudy = quareviaStudy.GetBaseStudy() ) {
 				try {
 					quareviaStudy.GetStudyDefinition();
 				}

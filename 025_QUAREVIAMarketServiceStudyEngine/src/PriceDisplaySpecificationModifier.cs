@@ -42,13 +42,13 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			// The plain and adaptive specifications go through the same JSON round trip, one after
 			// the other, with the same scale and adjusted-scale flag.
 			var jsonInfo = _quareviaCurve.ModifyOutputInfoScale(_outputIndex,
-				(int) scaleData.Scale, priceDisplaySpecificationJson, AOUtils.HasAdjustedPriceScale(scaleData));
+				scaleData.Scale, priceDisplaySpecificationJson, AOUtils.HasAdjustedPriceScale(scaleData));
 			priceDisplaySpecification = _priceFormatter.FromJson(jsonInfo);
 
 			var adaptivePriceDisplaySpecification = scaleData.AdaptivePriceDisplaySpecification;
 			var adaptivePriceDisplaySpecificationJson = _priceFormatter.ToJson(adaptivePriceDisplaySpecification);
 			jsonInfo = _quareviaCurve.ModifyOutputInfoScale(_outputIndex,
-				(int) scaleData.Scale, adaptivePriceDisplaySpecificationJson, AOUtils.HasAdjustedPriceScale(scaleData));
+				scaleData.Scale, adaptivePriceDisplaySpecificationJson, AOUtils.HasAdjustedPriceScale(scaleData));
 			adaptivePriceDisplaySpecification = _priceFormatter.FromJson(jsonInfo);
 
 			// Every field except the two display specifications is copied unchanged from the

@@ -269,9 +269,9 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 			UpdateHidden();
 			_parameters = AOObjectsConverter.CreateParameterCollection(
-				(ICQGCollection) _quareviaStudy.GetParameters());
+				_quareviaStudy.GetParameters());
 			_studyCurves.ReplaceHostedStudyCurves(
-				(ICQGCollection) _quareviaStudy.GetCurves(), UpdateConditions, _scaleProvider, _expressionProvider, _timeSeriesSpecification, _studyCurveObserverRegister,
+				_quareviaStudy.GetCurves(), UpdateConditions, _scaleProvider, _expressionProvider, _timeSeriesSpecification, _studyCurveObserverRegister,
 				_studyOutputDefinitionCache);
 			updateCustomObjectsTypeIds();
 		} // end method
@@ -345,7 +345,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			if (IsRootStudy)
 			{
 				initializeStudyData(quareviaStudy);
-				_studyCurves.ReplaceHostedStudyCurves((ICQGCollection) _quareviaStudy.GetCurves(), UpdateConditions, _scaleProvider, _expressionProvider, timeSeriesSpecification, _studyCurveObserverRegister, _studyOutputDefinitionCache);
+				_studyCurves.ReplaceHostedStudyCurves(_quareviaStudy.GetCurves(), UpdateConditions, _scaleProvider, _expressionProvider, timeSeriesSpecification, _studyCurveObserverRegister, _studyOutputDefinitionCache);
 				// Now study should initialize from AO-created AutomationLib.ICQGStudy instance.
 				updateCustomObjectsTypeIds();
 				return;
@@ -358,10 +358,10 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			// checked.
 			_quareviaStudy = quareviaStudy;
 			_parameters = AOObjectsConverter.CreateParameterCollection(
-				(ICQGCollection) _quareviaStudy.GetParameters());
+				_quareviaStudy.GetParameters());
 
 			_hostedInstanceId = _quareviaStudy.InstanceID;
-			_studyCurves.ReplaceHostedStudyCurves((ICQGCollection) _quareviaStudy.GetCurves(), UpdateConditions, _scaleProvider, _expressionProvider, timeSeriesSpecification, _studyCurveObserverRegister, _studyOutputDefinitionCache);
+			_studyCurves.ReplaceHostedStudyCurves(_quareviaStudy.GetCurves(), UpdateConditions, _scaleProvider, _expressionProvider, timeSeriesSpecification, _studyCurveObserverRegister, _studyOutputDefinitionCache);
 			UpdateHidden();
 			updateCustomObjectsTypeIds();
 		} // end method
@@ -381,7 +381,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 		internal void UpdateHidden()
 		{
-			var studyDefinition = (ICQGStudyDefinition) _quareviaStudy.GetStudyDefinition();
+			var studyDefinition = _quareviaStudy.GetStudyDefinition();
 			// Hidden when the definition is hidden or when the hosted study is marked deleted.
 			_isHidden = Convert.ToBoolean(studyDefinition.Hidden) || Convert.ToBoolean(_quareviaStudy.Deleted);
 		} // end method
@@ -391,7 +391,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 		private void initializeStudyData(ICQGStudy quareviaStudy)
 		{
 			_quareviaStudy = quareviaStudy;
-			var studyDefinition = (ICQGStudyDefinition) quareviaStudy.GetStudyDefinition();
+			var studyDefinition = quareviaStudy.GetStudyDefinition();
 
 			_typeId = AOUtils.GetStudyTypeId(studyDefinition);
 			_isCustom = AOUtils.IsCustom(studyDefinition);
@@ -400,7 +400,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 			_abbreviation = _quareviaStudy.Abbreviation;
 			_labelNumber = _quareviaStudy.LabelNumber;
 			_hostedInstanceId = _quareviaStudy.InstanceID;
-			_parameters = AOObjectsConverter.CreateParameterCollection((ICQGCollection) _quareviaStudy.GetParameters());
+			_parameters = AOObjectsConverter.CreateParameterCollection(_quareviaStudy.GetParameters());
 			UpdateHidden();
 		} // end method
 
@@ -444,7 +444,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 		private void validateStudyTypeId(ICQGStudy quareviaStudy)
 		{
-			var studyDefinition = (ICQGStudyDefinition) quareviaStudy.GetStudyDefinition();
+			var studyDefinition = quareviaStudy.GetStudyDefinition();
 
 			// A hosted study of a different type is rejected with an exception, so the cached type
 			// data never describes another type.

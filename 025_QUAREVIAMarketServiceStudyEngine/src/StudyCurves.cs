@@ -161,7 +161,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 		private void initializeCollection(IMarketIndicators<IStudyCurve> templateStudyCurves, UpdateConditionsDelegate updateConditions, IScaleProvider scaleProvider, IExpressionProvider expressionProvider, TimeSeriesSpecification timeSeriesSpecification, ICQGStudy quareviaStudy, IStudyEngineObjectObserverRegister<IStudyCurve> studyCurveObserverRegister, IStudyOutputDefinitionCache studyOutputDefinitionCache)
 		{
-			_quareviaStudyCurves = (ICQGCollection) quareviaStudy.GetCurves();
+			_quareviaStudyCurves = quareviaStudy.GetCurves();
 			var curvesCount = _quareviaStudyCurves.Count;
 			for (var i = 0; i < curvesCount; ++i)
 			{

@@ -385,7 +385,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 			// Walks from the given study up through its base studies; the stack reverses the order
 			// so cloning starts at the root.
-			for (; study != null; study = study.GetBaseStudy() as ICQGStudy)
+			for (; study != null; study = study.GetBaseStudy())
 			{
 				studiesPath.Push(study);
 			}
@@ -409,12 +409,12 @@ namespace QUAREVIA.Market.Service.StudyEngine
 
 		private static void removeAllConditions(ICQGStudy studyToRemoveConditions)
 		{
-			var curves = (ICQGCollection) studyToRemoveConditions.GetCurves();
+			var curves = studyToRemoveConditions.GetCurves();
 			var curvesCount = curves.Count;
 			for (var i = 0; i < curvesCount; ++i)
 			{
 				var curve = (ICQGCurve) curves[i];
-				var conditions = (ICQGCollection) curve.Conditions;
+				var conditions = curve.Conditions;
 				var conditionsCount = conditions.Count;
 				for (var j = 0; j < conditionsCount; ++j)
 				{

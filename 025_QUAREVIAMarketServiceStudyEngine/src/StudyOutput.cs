@@ -241,7 +241,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
             _lastScaleData = scaleData;
 
             var formatInfoParams = FormatInfoParams.Create(_lastModifiedScaleData.ExpressionInfoClass,
-                (int)_lastModifiedScaleData.Scale, _lastModifiedScaleData.ExtraResolution,
+                _lastModifiedScaleData.Scale, _lastModifiedScaleData.ExtraResolution,
                 _lastModifiedScaleData.ExtraResolutionForHighPrecision,
                 _lastModifiedScaleData.PriceDisplaySpecification);
             // Volume formatting is chosen from the unmodified scale data, while all format

@@ -188,7 +188,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
             foreach (Study quareviaStudyWrapper in _studiesFromTree.Values)
             {
                 // A study with no base study gets a null parent id and becomes the root.
-                long? underlyingStudyId = (quareviaStudyWrapper.HostedQuareviaStudy.GetBaseStudy() as ICQGStudy)?.InstanceID;
+                long? underlyingStudyId = quareviaStudyWrapper.HostedQuareviaStudy.GetBaseStudy()?.InstanceID;
                 studyIdTree.Add(quareviaStudyWrapper.HostedInstanceId, underlyingStudyId);
             }
             return studyIdTree;

@@ -78,7 +78,7 @@ namespace QUAREVIA.Market.Service.StudyEngine.CustomObjects
         public void Dispose()
         {
             _customObjectsObserver.CustomObjectChanged -= onCustomStudyChanged;
-            ((IDisposable)_customObjectsObserver).Dispose();
+            _customObjectsObserver.Dispose();
         }
 
         #endregion

@@ -285,7 +285,7 @@ namespace QUAREVIA.Market.Service.StudyEngine.Expression
             // this instance.
             _expressionObserver.LastChanged -= expressionObserverValueChanged;
             _expressionObserver.StateChanged -= expressionObserverStateChanged;
-            ((IReleasable)_expressionObserver).Release();
+            _expressionObserver.Release();
             _expressionObserver = null;
             PerformAdditionalUnsubscription();
         }
