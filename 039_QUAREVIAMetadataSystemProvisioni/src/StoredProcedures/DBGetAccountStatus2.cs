@@ -42,9 +42,9 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
       // A missing system type is sent as DBNull rather than left unset, so the procedure always
       // receives the parameter.
       if (this._inputData.SystemTypeCd.HasValue)
-        sqlParameter3.Value = (object) this._inputData.SystemTypeCd.Value;
+        sqlParameter3.Value = this._inputData.SystemTypeCd.Value;
       else
-        sqlParameter3.Value = (object) DBNull.Value;
+        sqlParameter3.Value = DBNull.Value;
       // Output parameters are kept in fields because extractResults reads their values after the
       // command has run.
       this._seatAccountStatusParam = new SqlParameter("@SeatAccountStatusCd", SqlDbType.SmallInt);
@@ -72,7 +72,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         accountStatusOutput.UserAccountStatus = new short?((short) this._userAccountStatusParam.Value);
       if (this._seatAccountStatusParam.Value != DBNull.Value)
         accountStatusOutput.SeatAccountStatus = new short?((short) this._seatAccountStatusParam.Value);
-      return (object) accountStatusOutput;
+      return accountStatusOutput;
     }
 
     protected override void checkError(int nError)

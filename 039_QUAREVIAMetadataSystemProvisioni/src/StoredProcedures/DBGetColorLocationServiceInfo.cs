@@ -60,7 +60,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
       // The location key is stored under the LegacyServiceLevel name, not under a location name.
       if (str2 != "")
         dictionary.Add("LegacyServiceLevel", str2);
-      return (object) dictionary;
+      return dictionary;
     }
   }
 }

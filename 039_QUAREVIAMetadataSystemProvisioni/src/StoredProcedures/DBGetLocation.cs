@@ -34,7 +34,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
       DBGetLocation.Input input = (DBGetLocation.Input) inputData;
       SqlParameter sqlParameter = new SqlParameter("@Server", SqlDbType.VarChar);
       sqlParameter.Direction = ParameterDirection.Input;
-      sqlParameter.Value = (object) input.Server;
+      sqlParameter.Value = input.Server;
       return new SqlParameter[1]
       {
         sqlParameter
@@ -49,7 +49,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       DBGetLocation.Output output = new DBGetLocation.Output();
       if (reader == null)
-        return (object) output;
+        return output;
       // Ordinals are looked up once before the loop; a missing column throws here even when no
       // rows come back.
       int ordinal1 = reader.GetOrdinal("LocationDescription");
@@ -68,7 +68,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         databaseInfo.IpAddress = DBGetLocation.getString(reader, ordinal4);
         output.Location = databaseInfo;
       }
-      return (object) output;
+      return output;
     }
 
     /// <summary>

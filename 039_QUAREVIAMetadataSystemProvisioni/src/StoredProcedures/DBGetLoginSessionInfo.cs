@@ -41,7 +41,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       DBGetLoginSessionInfo.Input input = (DBGetLoginSessionInfo.Input) inputData;
       SqlParameter sqlParameter1 = new SqlParameter("@LoginSessionKey", SqlDbType.Int);
-      sqlParameter1.Value = (object) input.LoginSessionKey;
+      sqlParameter1.Value = input.LoginSessionKey;
       this._systemKeyParameter = new SqlParameter("@SystemKey", SqlDbType.Int);
       this._systemKeyParameter.Direction = ParameterDirection.Output;
       this._quareviaUserKeyParameter = new SqlParameter("@QUAREVIAUserKey", SqlDbType.Int);
@@ -92,7 +92,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     /// </summary>
     protected override object extractResults()
     {
-      return (object) new DBGetLoginSessionInfo.Output()
+      return new DBGetLoginSessionInfo.Output()
       {
         EntityKeys = {
           UserKey = ((int) this._quareviaUserKeyParameter.Value),

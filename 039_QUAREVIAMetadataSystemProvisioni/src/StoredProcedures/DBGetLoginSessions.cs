@@ -26,11 +26,11 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       DBGetLoginSessions.Input input = (DBGetLoginSessions.Input) inputData;
       SqlParameter sqlParameter1 = new SqlParameter("@QUAREVIAUserKey", SqlDbType.Int);
-      sqlParameter1.Value = (object) input.QUAREVIAUserKey;
+      sqlParameter1.Value = input.QUAREVIAUserKey;
       SqlParameter sqlParameter2 = new SqlParameter("@SystemKey", SqlDbType.Int);
-      sqlParameter2.Value = (object) input.SystemKey;
+      sqlParameter2.Value = input.SystemKey;
       SqlParameter sqlParameter3 = new SqlParameter("@SystemSessions", SqlDbType.Bit);
-      sqlParameter3.Value = (object) input.SystemSessions;
+      sqlParameter3.Value = input.SystemSessions;
       return new SqlParameter[3]
       {
         sqlParameter1,
@@ -46,7 +46,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       DBGetLoginSessions.Output output = new DBGetLoginSessions.Output();
       if (reader == null)
-        return (object) output;
+        return output;
       ArrayList arrayList = new ArrayList();
       while (reader.Read())
       {
@@ -56,13 +56,13 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         loginSessionDescriptor.LoginSessionKey = (int) reader["LoginSessionKey"];
         loginSessionDescriptor.LoginDateTime = (DateTime) reader["LoginDateTime"];
         loginSessionDescriptor.MachineName = reader["MachineName"] as string;
-        arrayList.Add((object) loginSessionDescriptor);
+        arrayList.Add(loginSessionDescriptor);
       }
       // The reader is closed here, before the base Run disposes it as well.
       reader.Close();
       output.LoginSessions = new LoginSessionDescriptor[arrayList.Count];
-      arrayList.CopyTo((Array) output.LoginSessions);
-      return (object) output;
+      arrayList.CopyTo(output.LoginSessions);
+      return output;
     }
 
     internal class Input

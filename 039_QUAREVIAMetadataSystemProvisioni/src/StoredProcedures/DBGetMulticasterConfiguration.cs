@@ -55,9 +55,9 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       this._input = (DBGetMulticasterConfiguration.Input) inputData;
       SqlParameter sqlParameter1 = new SqlParameter("@SystemKey", SqlDbType.Int);
-      sqlParameter1.Value = (object) this._input.SystemKey;
+      sqlParameter1.Value = this._input.SystemKey;
       SqlParameter sqlParameter2 = new SqlParameter("@Protocol", SqlDbType.Int);
-      sqlParameter2.Value = (object) this._input.ProtocolTypeCd;
+      sqlParameter2.Value = this._input.ProtocolTypeCd;
       return new SqlParameter[2]
       {
         sqlParameter1,
@@ -72,7 +72,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     protected override object checkResult(IDataReader reader)
     {
       XmlDocument xmlDocument = this._input.ConfigurationElement.OwnerDocument;
-      DBGetMulticasterConfiguration.appendComment(string.Format("source: Multicast tables"), (XmlNode) this._input.ConfigurationElement);
+      DBGetMulticasterConfiguration.appendComment(string.Format("source: Multicast tables"), this._input.ConfigurationElement);
       XmlElement element1 = xmlDocument.CreateElement("senders", MulticasterConstants.NamespaceUri);
       XmlElement element2 = xmlDocument.CreateElement("receivers", MulticasterConstants.NamespaceUri);
       // The first result set must be read completely before NextResult, because both the receivers
@@ -90,7 +90,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
           // A null entry marks a group code that appeared more than once, and all of its rows are
           // then left out.
           if (xmlElement != null)
-            element2.AppendChild((XmlNode) xmlElement);
+            element2.AppendChild(xmlElement);
         }
       }
       if (reader.NextResult())
@@ -101,15 +101,15 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         foreach (XmlElement xmlElement in sortedList.Values)
         {
           if (xmlElement != null)
-            element1.AppendChild((XmlNode) xmlElement);
+            element1.AppendChild(xmlElement);
         }
       }
       // An empty senders or receivers container is not appended.
       if (element1.ChildNodes.Count > 0)
-        this._input.ConfigurationElement.AppendChild((XmlNode) element1);
+        this._input.ConfigurationElement.AppendChild(element1);
       if (element2.ChildNodes.Count > 0)
-        this._input.ConfigurationElement.AppendChild((XmlNode) element2);
-      return (object) null;
+        this._input.ConfigurationElement.AppendChild(element2);
+      return null;
     }
 
     private static void addAttribute(string attributeName, string attributeValue, XmlElement xmlElement)
@@ -122,7 +122,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     private static void appendComment(string commentText, XmlNode node)
     {
       XmlComment xmlComment = node.OwnerDocument.CreateComment(commentText);
-      node.AppendChild((XmlNode) xmlComment);
+      node.AppendChild(xmlComment);
     }
 
     private static DBGetMulticasterConfiguration.InterfaceAddressCollector readInterfaceAddresses(IDataReader reader)
@@ -141,7 +141,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       if (interfaces == null)
       {
-        DBGetMulticasterConfiguration.appendComment(string.Format("No valid cards for multicast group {0} for service {1}", (object) mcGroup, (object) this._input.SystemKey), (XmlNode) this._input.ConfigurationElement);
+        DBGetMulticasterConfiguration.appendComment(string.Format("No valid cards for multicast group {0} for service {1}", mcGroup, this._input.SystemKey), this._input.ConfigurationElement);
         return false;
       }
       DBGetMulticasterConfiguration.addAttribute("interface-addresses", interfaces, configNode);
@@ -159,8 +159,8 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
       string index = reader["MulticastGroupCd"].ToString();
       if (senders.ContainsKey(index))
       {
-        senders[index] = (XmlElement) null;
-        DBGetMulticasterConfiguration.appendComment(string.Format("Multicast Group {0} has duplicate entries", (object) index), (XmlNode) this._input.ConfigurationElement);
+        senders[index] = null;
+        DBGetMulticasterConfiguration.appendComment(string.Format("Multicast Group {0} has duplicate entries", index), this._input.ConfigurationElement);
       }
       else
       {
@@ -171,7 +171,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         DBGetMulticasterConfiguration.addAttribute("multicast-address", reader["MulticastIPAddress"].ToString(), element);
         string str = reader["ExpectedPayloadDataType"].ToString();
         // PackedBinary is the default and is left out; only other payload types are written.
-        if (!object.Equals((object) str, (object) "PackedBinary"))
+        if (!object.Equals(str, "PackedBinary"))
           DBGetMulticasterConfiguration.addAttribute("expected-payload-data-type", str, element);
         DBGetMulticasterConfiguration.DefaultValueAdder defaultValueAdder = new DBGetMulticasterConfiguration.DefaultValueAdder(reader, element);
         defaultValueAdder.Add("time-consolidation-limit", "TimeConsolidationLimit");
@@ -191,8 +191,8 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
       string index = reader["MulticastGroupCd"].ToString();
       if (receivers.ContainsKey(index))
       {
-        receivers[index] = (XmlElement) null;
-        DBGetMulticasterConfiguration.appendComment(string.Format("Multicast Group {0} has duplicate entries", (object) index), (XmlNode) this._input.ConfigurationElement);
+        receivers[index] = null;
+        DBGetMulticasterConfiguration.appendComment(string.Format("Multicast Group {0} has duplicate entries", index), this._input.ConfigurationElement);
       }
       else
       {
@@ -207,7 +207,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         if (!(bool) reader["PayloadExpected"])
           DBGetMulticasterConfiguration.addAttribute("payload-expected", reader["PayloadExpected"].ToString().ToLower(), element);
         string str = reader["ExpectedPayloadDataType"].ToString();
-        if (!object.Equals((object) str, (object) "PackedBinary"))
+        if (!object.Equals(str, "PackedBinary"))
           DBGetMulticasterConfiguration.addAttribute("expected-payload-data-type", str, element);
         int mcg = (int) reader["SystemGroupMulticastGroupKey"];
         if (!this.setInterfaceAddressesAttribute(element, interfaces.GetInterfaceAddresses(mcg), index))
@@ -246,13 +246,13 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         List<string> interfaces;
         if (this._ipByMulticastGroup.TryGetValue(systemGroupMulticastGroupKey, out interfaces))
           return DBGetMulticasterConfiguration.InterfaceAddressCollector.buildInterfaceList(interfaces);
-        return (string) null;
+        return null;
       }
 
       private static string buildInterfaceList(List<string> interfaces)
       {
         if (interfaces.Count == 0)
-          return (string) null;
+          return null;
         string[] array = interfaces.ToArray();
         return string.Join(",", array);
       }
@@ -289,7 +289,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
           return ordinal;
         // The fallback column must exist when the main one is NULL, or GetOrdinal throws; a NULL
         // default is written as an empty string.
-        return this._reader.GetOrdinal(string.Format("Default{0}", (object) columnName));
+        return this._reader.GetOrdinal(string.Format("Default{0}", columnName));
       }
     }
   }
