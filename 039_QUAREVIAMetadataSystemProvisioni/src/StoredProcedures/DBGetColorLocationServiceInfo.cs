@@ -53,13 +53,13 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     protected override object extractResults()
     {
       Dictionary<string, string> dictionary = new Dictionary<string, string>();
-      string str1 = this._lineColorParameter.Value.ToString();
-      string str2 = this._locationParameter.Value.ToString();
-      if (str1 != "")
-        dictionary.Add("LegacyLineColor", str1);
+      string lineColor = this._lineColorParameter.Value.ToString();
+      string location = this._locationParameter.Value.ToString();
+      if (lineColor != "")
+        dictionary.Add("LegacyLineColor", lineColor);
       // The location key is stored under the LegacyServiceLevel name, not under a location name.
-      if (str2 != "")
-        dictionary.Add("LegacyServiceLevel", str2);
+      if (location != "")
+        dictionary.Add("LegacyServiceLevel", location);
       return dictionary;
     }
   }

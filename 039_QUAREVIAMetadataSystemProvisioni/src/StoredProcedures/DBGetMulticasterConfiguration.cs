@@ -169,10 +169,10 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
           DBGetMulticasterConfiguration.addAttribute("group-type", reader["MulticastGroupType"].ToString(), element);
         DBGetMulticasterConfiguration.addAttribute("port", reader["MulticastPortNumber"].ToString(), element);
         DBGetMulticasterConfiguration.addAttribute("multicast-address", reader["MulticastIPAddress"].ToString(), element);
-        string str = reader["ExpectedPayloadDataType"].ToString();
+        string payloadDataType = reader["ExpectedPayloadDataType"].ToString();
         // PackedBinary is the default and is left out; only other payload types are written.
-        if (!object.Equals(str, "PackedBinary"))
-          DBGetMulticasterConfiguration.addAttribute("expected-payload-data-type", str, element);
+        if (!object.Equals(payloadDataType, "PackedBinary"))
+          DBGetMulticasterConfiguration.addAttribute("expected-payload-data-type", payloadDataType, element);
         DBGetMulticasterConfiguration.DefaultValueAdder defaultValueAdder = new DBGetMulticasterConfiguration.DefaultValueAdder(reader, element);
         defaultValueAdder.Add("time-consolidation-limit", "TimeConsolidationLimit");
         defaultValueAdder.Add("size-consolidation-limit", "SizeConsolidationLimit");
@@ -206,9 +206,9 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         // The payload-expected attribute is only written when it is false, as "false".
         if (!(bool) reader["PayloadExpected"])
           DBGetMulticasterConfiguration.addAttribute("payload-expected", reader["PayloadExpected"].ToString().ToLower(), element);
-        string str = reader["ExpectedPayloadDataType"].ToString();
-        if (!object.Equals(str, "PackedBinary"))
-          DBGetMulticasterConfiguration.addAttribute("expected-payload-data-type", str, element);
+        string payloadDataType = reader["ExpectedPayloadDataType"].ToString();
+        if (!object.Equals(payloadDataType, "PackedBinary"))
+          DBGetMulticasterConfiguration.addAttribute("expected-payload-data-type", payloadDataType, element);
         int mcg = (int) reader["SystemGroupMulticastGroupKey"];
         if (!this.setInterfaceAddressesAttribute(element, interfaces.GetInterfaceAddresses(mcg), index))
           return;
