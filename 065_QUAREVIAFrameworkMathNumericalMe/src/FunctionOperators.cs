@@ -24,14 +24,14 @@ namespace QUAREVIA.Framework.Math.NumericalMethods
 			double IDifferentiableFunction1D.CalculateDerivative(double x)
 			{
 				double innerDerivative = _firstFunction.CalculateDerivative(x);
-				double innerValue = ((IFunction1D)_firstFunction).CalculateValue(x);
+				double innerValue = _firstFunction.CalculateValue(x);
 				return _secondFunction.CalculateDerivative(innerValue) * innerDerivative;
 			}
 
 			double IFunction1D.CalculateValue(double x)
 			{
-				double innerValue = ((IFunction1D)_firstFunction).CalculateValue(x);
-				return ((IFunction1D)_secondFunction).CalculateValue(innerValue);
+				double innerValue = _firstFunction.CalculateValue(x);
+				return _secondFunction.CalculateValue(innerValue);
 			}
 		}
 

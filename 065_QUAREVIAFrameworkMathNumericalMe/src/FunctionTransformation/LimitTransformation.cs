@@ -65,7 +65,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.FunctionTransformation
 
 		public double CalculateValue(double x)
 		{
-			return cutFunction(((IFunction1D)_originalFunction).CalculateValue(x));
+			return cutFunction(_originalFunction.CalculateValue(x));
 		}
 
 		private double cutFunction(double functionValue)

@@ -18,12 +18,12 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.FunctionTransformation
 
 		public double CalculateValue(double x)
 		{
-			return 1.0 / ((IFunction1D)_originalFunction).CalculateValue(x);
+			return 1.0 / _originalFunction.CalculateValue(x);
 		}
 
 		public double CalculateDerivative(double x)
 		{
-			double value = ((IFunction1D)_originalFunction).CalculateValue(x);
+			double value = _originalFunction.CalculateValue(x);
 			// Derivative of 1/f is −f'/f².
 			return -_originalFunction.CalculateDerivative(x) / (value * value);
 		}

@@ -51,7 +51,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.FunctionTransformation
 
 		public double CalculateValue(double x)
 		{
-			return ((IFunction1D)_originalFunction).CalculateValue(x / _xScale) * _yScale;
+			return _originalFunction.CalculateValue(x / _xScale) * _yScale;
 		}
 
 		public double CalculateDerivative(double x)

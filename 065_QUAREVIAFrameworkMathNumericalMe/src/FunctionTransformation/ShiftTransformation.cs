@@ -48,7 +48,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.FunctionTransformation
 
 		public double CalculateValue(double x)
 		{
-			return ((IFunction1D)_originalFunction).CalculateValue(x - _xShift) + _yShift;
+			return _originalFunction.CalculateValue(x - _xShift) + _yShift;
 		}
 
 		public double CalculateDerivative(double x)

@@ -27,8 +27,8 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Integration
 			{
 				// Standard starting guess cos(π(i − 0.25)/(n + 0.5)) for the i-th root, taken in
 				// descending order.
-				double initialApproximation = Cos(PI * ((double)nodeIndex - 0.25) / ((double)numberOfNodes + 0.5));
-				NumericalMethodsContract.Equation.EquationSolvingResult equationSolvingResult = _solver.Solve((IDifferentiableFunction1D)target, initialApproximation);
+				double initialApproximation = Cos(PI * (nodeIndex - 0.25) / (numberOfNodes + 0.5));
+				NumericalMethodsContract.Equation.EquationSolvingResult equationSolvingResult = _solver.Solve(target, initialApproximation);
 				if (!equationSolvingResult.IsAccuracyReached)
 				{
 					throw new ArithmeticException(string.Format("Failed to find {0}-th node abscissa ", nodeIndex));

@@ -33,14 +33,14 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Integration
 				double beforePrevious = previous;
 				previous = current;
 				// Bonnet recurrence: k·P_k = (2k − 1)·x·P(k−1) − (k − 1)·P(k−2).
-				current = ((2.0 * k - 1.0) * x * previous - (k - 1.0) * beforePrevious) / (double)k;
+				current = ((2.0 * k - 1.0) * x * previous - (k - 1.0) * beforePrevious) / k;
 			}
 			if (!shouldCalculateDerivative)
 			{
 				return current;
 			}
 			// P_n' = n(x·P_n − P(n−1))/(x² − 1), which divides by zero at x = ±1.
-			return (double)_degree * (x * current - previous) / (x * x - 1.0);
+			return _degree * (x * current - previous) / (x * x - 1.0);
 		}
 	}
 }

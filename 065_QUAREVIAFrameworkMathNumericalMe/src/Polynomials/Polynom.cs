@@ -130,7 +130,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Polynomials
 			double[] derivativeCoefs = new double[polynomial.Coefficients.Length - 1];
 			for (int i = 0; i < derivativeCoefs.Length; i++)
 			{
-				derivativeCoefs[i] = polynomial.Coefficients[i + 1] * (double)(i + 1);
+				derivativeCoefs[i] = polynomial.Coefficients[i + 1] * (i + 1);
 			}
 			return new Polynom(derivativeCoefs);
 		}
