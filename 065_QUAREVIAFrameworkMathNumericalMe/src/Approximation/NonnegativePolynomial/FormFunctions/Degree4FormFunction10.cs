@@ -32,10 +32,10 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 			// Shared factor 2*_a[0]*(x-l)*(x-r). Each derivative below multiplies it by the
 			// remaining factors of the value, with the sign of the product rule for that
 			// parameter.
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			_derivatives[0] = (0.0 - num) * ((x - _a[1]) * (x - _a[1]) + _a[2] * _a[2]);
-			_derivatives[1] = _a[0] * num * (x - _a[1]);
-			_derivatives[2] = (0.0 - _a[0]) * num * _a[2];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			_derivatives[0] = (0.0 - sharedFactor) * ((x - _a[1]) * (x - _a[1]) + _a[2] * _a[2]);
+			_derivatives[1] = _a[0] * sharedFactor * (x - _a[1]);
+			_derivatives[2] = (0.0 - _a[0]) * sharedFactor * _a[2];
 			return _derivatives;
 		}
 
@@ -93,16 +93,16 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			double num2 = x - _rightBound - _a[1] * _a[1];
-			double num3 = x - _rightBound - _a[2] * _a[2];
-			double num4 = x - _rightBound - _a[3] * _a[3];
-			_derivatives[0] = num * num2 * num3 * num4;
-			_derivatives[1] = (0.0 - _a[0]) * num * _a[1] * num3 * num4;
-			_derivatives[2] = (0.0 - _a[0]) * num * num2 * _a[2] * num4;
-			// This line is written out in full rather than through num, so it carries the factor
-			// _a[0]^2 directly.
-			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * num2 * num3 * -2.0 * _a[3];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			double a1RootFactor = x - _rightBound - _a[1] * _a[1];
+			double a2RootFactor = x - _rightBound - _a[2] * _a[2];
+			double a3RootFactor = x - _rightBound - _a[3] * _a[3];
+			_derivatives[0] = sharedFactor * a1RootFactor * a2RootFactor * a3RootFactor;
+			_derivatives[1] = (0.0 - _a[0]) * sharedFactor * _a[1] * a2RootFactor * a3RootFactor;
+			_derivatives[2] = (0.0 - _a[0]) * sharedFactor * a1RootFactor * _a[2] * a3RootFactor;
+			// This line is written out in full rather than through sharedFactor, so it carries the
+			// factor _a[0]^2 directly.
+			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * a1RootFactor * a2RootFactor * -2.0 * _a[3];
 			return _derivatives;
 		}
 
@@ -439,16 +439,16 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = x - _helper.InIntervalValue(_a[1]);
-			double num2 = num * num;
-			// num3 already carries the factor 2*_a[0]^2*(x - r). The signs of the derivatives
-			// below come from the negated scale.
-			double num3 = 2.0 * _a[0] * _a[0] * (x - _rightBound);
-			double num4 = (x - _a[2]) * (x - _a[2]) + _a[3] * _a[3];
-			_derivatives[0] = (0.0 - 2.0 * _a[0]) * (x - _rightBound) * num2 * num4;
-			_derivatives[1] = num3 * _helper.InIntervalDerivative(_a[1]) * num * num4;
-			_derivatives[2] = num3 * num2 * (x - _a[2]);
-			_derivatives[3] = num3 * num2 * -_a[3];
+			double doubleRootFactor = x - _helper.InIntervalValue(_a[1]);
+			double doubleRootFactorSquared = doubleRootFactor * doubleRootFactor;
+			// sharedFactor already carries the factor 2*_a[0]^2*(x - r). The signs of the
+			// derivatives below come from the negated scale.
+			double sharedFactor = 2.0 * _a[0] * _a[0] * (x - _rightBound);
+			double quadraticFactor = (x - _a[2]) * (x - _a[2]) + _a[3] * _a[3];
+			_derivatives[0] = (0.0 - 2.0 * _a[0]) * (x - _rightBound) * doubleRootFactorSquared * quadraticFactor;
+			_derivatives[1] = sharedFactor * _helper.InIntervalDerivative(_a[1]) * doubleRootFactor * quadraticFactor;
+			_derivatives[2] = sharedFactor * doubleRootFactorSquared * (x - _a[2]);
+			_derivatives[3] = sharedFactor * doubleRootFactorSquared * -_a[3];
 			return _derivatives;
 		}
 
@@ -494,16 +494,16 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			double num2 = x - _leftBound + _a[1] * _a[1];
-			double num3 = x - _leftBound + _a[2] * _a[2];
-			double num4 = x - _rightBound - _a[3] * _a[3];
-			_derivatives[0] = num * num2 * num3 * num4;
-			// Here num holds 2*_a[0], so _a[0]*num*_a[1] is the full 2*_a[0]^2*_a[1] factor of
-			// d/d_a[1].
-			_derivatives[1] = _a[0] * num * _a[1] * num3 * num4;
-			_derivatives[2] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * num2 * 2.0 * _a[2] * num4;
-			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * num2 * num3 * -2.0 * _a[3];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			double a1RootFactor = x - _leftBound + _a[1] * _a[1];
+			double a2RootFactor = x - _leftBound + _a[2] * _a[2];
+			double a3RootFactor = x - _rightBound - _a[3] * _a[3];
+			_derivatives[0] = sharedFactor * a1RootFactor * a2RootFactor * a3RootFactor;
+			// Here sharedFactor holds 2*_a[0], so _a[0]*sharedFactor*_a[1] is the full
+			// 2*_a[0]^2*_a[1] factor of d/d_a[1].
+			_derivatives[1] = _a[0] * sharedFactor * _a[1] * a2RootFactor * a3RootFactor;
+			_derivatives[2] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * a1RootFactor * 2.0 * _a[2] * a3RootFactor;
+			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * a1RootFactor * a2RootFactor * -2.0 * _a[3];
 			return _derivatives;
 		}
 
@@ -541,14 +541,14 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			double num2 = x - _leftBound + _a[1] * _a[1];
-			double num3 = x - _rightBound - _a[2] * _a[2];
-			double num4 = x - _rightBound - _a[3] * _a[3];
-			_derivatives[0] = (0.0 - num) * num2 * num3 * num4;
-			_derivatives[1] = (0.0 - _a[0]) * num * _a[1] * num3 * num4;
-			_derivatives[2] = _a[0] * num * num2 * _a[2] * num4;
-			_derivatives[3] = _a[0] * num * num2 * num3 * _a[3];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			double a1RootFactor = x - _leftBound + _a[1] * _a[1];
+			double a2RootFactor = x - _rightBound - _a[2] * _a[2];
+			double a3RootFactor = x - _rightBound - _a[3] * _a[3];
+			_derivatives[0] = (0.0 - sharedFactor) * a1RootFactor * a2RootFactor * a3RootFactor;
+			_derivatives[1] = (0.0 - _a[0]) * sharedFactor * _a[1] * a2RootFactor * a3RootFactor;
+			_derivatives[2] = _a[0] * sharedFactor * a1RootFactor * _a[2] * a3RootFactor;
+			_derivatives[3] = _a[0] * sharedFactor * a1RootFactor * a2RootFactor * _a[3];
 			return _derivatives;
 		}
 
