@@ -79,7 +79,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       // Error -105 is turned into an invalid user name or password exception; every other code
       // goes to the base handling.
-      if (nError == -105)
+      if (nError == USER_NOT_FOUND)
         throw new QUAREVIA.Metadata.Service.ProvisioningContract.Exceptions.InvalidUserNameOrPasswordException();
       base.checkError(nError);
     }

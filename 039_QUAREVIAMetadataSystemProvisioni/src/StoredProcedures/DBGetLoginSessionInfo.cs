@@ -80,7 +80,7 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
     {
       if (nError == -1)
         throw new SessionNotFoundException();
-      if (nError == -101)
+      if (nError == SESSION_NOT_ACTIVE)
         throw new SessionNotActiveException();
       base.checkError(nError);
     }
