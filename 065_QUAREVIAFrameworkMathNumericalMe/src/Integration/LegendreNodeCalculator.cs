@@ -11,7 +11,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Integration
 	/// </summary>
 	internal sealed class LegendreNodeCalculator : IQuadratureNodeCalculator
 	{
-		private static readonly NewtonSolver _solver = new NewtonSolver(3E-14, 100u);
+		private static readonly NewtonSolver _solver = new NewtonSolver(ACCURACY, MAX_ITERATIONS);
 
 		private const double ACCURACY = 3E-14;
 

@@ -16,7 +16,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[3];
 
 		public Degree4FormFunction9(Interval approximationInterval)
-			: base(approximationInterval, 3u, new double[3] { 1.0, 0.1, 0.5 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[3] { 1.0, 0.1, 0.5 })
 		{
 		}
 
@@ -82,7 +82,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction1(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -134,7 +134,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction10(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			// The helper is built from the same interval as the base class, so mapped roots and
 			// bounds agree.
@@ -184,7 +184,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction11(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.0, 0.1 })
 		{
 		}
 
@@ -233,7 +233,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction12(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.0, 0.1 })
 		{
 		}
 
@@ -285,7 +285,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction13(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -329,7 +329,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction14(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -372,7 +372,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction15(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 1.0, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 1.0, 0.0, 0.1 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -427,7 +427,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction16(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 1.0, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 1.0, 0.0, 0.1 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -483,7 +483,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction2(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -530,7 +530,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction3(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -574,7 +574,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction4(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -616,7 +616,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction5(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -659,7 +659,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction6(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
