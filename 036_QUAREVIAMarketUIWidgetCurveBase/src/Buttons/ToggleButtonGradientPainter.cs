@@ -69,9 +69,9 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Buttons
         {
             // With zero height the steps divide by zero, but the loop then draws nothing.
             int gradientHeight = endY - startY;
-            var startDrawingColor = System.Drawing.Color.FromArgb((int) startColor.A, (int) startColor.R, (int) startColor.G,
-                (int) startColor.B);
-            var endDrawingColor = System.Drawing.Color.FromArgb((int) endColor.A, (int) endColor.R, (int) endColor.G, (int) endColor.B);
+            var startDrawingColor = System.Drawing.Color.FromArgb(startColor.A, startColor.R, startColor.G,
+                startColor.B);
+            var endDrawingColor = System.Drawing.Color.FromArgb(endColor.A, endColor.R, endColor.G, endColor.B);
 
             var startHue = startDrawingColor.GetHue();
             var startSat = startDrawingColor.GetSaturation();

@@ -160,9 +160,9 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Com
         /// <returns>Brightness of the specified <see cref="Color"/></returns>
         public static float GetBrightness(Color color)
         {
-            float r = (float)color.R / 255.0f;
-            float g = (float)color.G / 255.0f;
-            float b = (float)color.B / 255.0f;
+            float r = color.R / 255.0f;
+            float g = color.G / 255.0f;
+            float b = color.B / 255.0f;
             // Brightness here is the HSV value, the largest channel. It is not the HSL lightness
             // returned by System.Drawing.Color.GetBrightness. SetBrightness passes this value back
             // in as v.

@@ -743,7 +743,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
                 // This throws InvalidOperationException when the control offers no
                 // IChartControlService.
                 IChartControlService ctrlSrv = this.GetServiceSafe<IChartControlService>();
-                NoHistorySymbolEntryController symbolEntryController = new NoHistorySymbolEntryController((ISymbolAutosuggestProvider)null);
+                NoHistorySymbolEntryController symbolEntryController = new NoHistorySymbolEntryController(null);
                 Control c = ctrlSrv.SynchronizeInvoke as Control;
                 if (c != null && originalArgs.OriginalArgs.KeyChar != ' ')
                 {

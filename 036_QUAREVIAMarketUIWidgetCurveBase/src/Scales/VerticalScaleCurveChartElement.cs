@@ -453,7 +453,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
             {
                 var contextMenuItems = new[] 
                 {
-                    new ToolStripMenuItem("Auto Scale", (EventHandler)null),
+                    new ToolStripMenuItem("Auto Scale", null),
                 };
 
                 // The handler receives the Checked state from before the click; autoScaleClick
@@ -497,7 +497,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
 
             // Strategies are singletons, so reference comparison detects a real change and avoids
             // needless redraws.
-            IPanningStrategy panningMode = (mode == PanningMode.Auto) ? (IPanningStrategy)PanningAutoStrategy.Instance : (IPanningStrategy)PanningManualStrategy.Instance;
+            IPanningStrategy panningMode = (mode == PanningMode.Auto) ? (IPanningStrategy)PanningAutoStrategy.Instance : PanningManualStrategy.Instance;
 
             if (scale.PanningStrategy != panningMode)
             {
@@ -516,7 +516,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Scales
             QUAREVIAUtils.VerifyArgumentNotNull(scale, "scale");
             QUAREVIAUtils.VerifyArgument(scale == Scale, "Invalid scale");
 
-            IZoomingStrategy zoomingMode = (mode == ZoomingMode.Auto) ? (IZoomingStrategy)ZoomingAutoStrategy.Instance : (IZoomingStrategy)ZoomingManualStrategy.Instance;
+            IZoomingStrategy zoomingMode = (mode == ZoomingMode.Auto) ? (IZoomingStrategy)ZoomingAutoStrategy.Instance : ZoomingManualStrategy.Instance;
             if (scale.ZoomingStrategy != zoomingMode)
             {
                 scale.ZoomingStrategy = zoomingMode;

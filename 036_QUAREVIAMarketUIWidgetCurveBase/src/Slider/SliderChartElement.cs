@@ -222,8 +222,8 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Slider
                 // The strip background and curve are drawn only when the viewport covers less than
                 // the whole strip, to within one pixel; when the whole curve is visible only the
                 // viewport is drawn.
-                _viewport.DrawControl = DoubleUtility.Compare(start, (double)Extents.Left, 1) != 0 ||
-                                        DoubleUtility.Compare(end, (double)Extents.Right, 1) != 0;
+                _viewport.DrawControl = DoubleUtility.Compare(start, Extents.Left, 1) != 0 ||
+                                        DoubleUtility.Compare(end, Extents.Right, 1) != 0;
 
                 if (_viewport.DrawControl)
                 {
