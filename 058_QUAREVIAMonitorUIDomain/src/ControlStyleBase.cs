@@ -65,7 +65,7 @@ namespace QUAREVIA.Monitor.UI.Domain
 			BeginEdit();
 			// Disposing the returned object ends this edit level, with or without notification as
 			// chosen here.
-			return new LockObject(toNotifyAboutChanges ? EndEditAndNotify : (ThreadStart)EndEditSilently);
+			return new LockObject(toNotifyAboutChanges ? EndEditAndNotify : EndEditSilently);
 		}
 
 

@@ -29,8 +29,8 @@ namespace QUAREVIA.Monitor.UI.Domain
 
             // The centre uses integer division, so an even width puts it right of the true middle;
             // for example Left 0 and Width 20 give x = 10.
-            int x = bounds.Left + (int)(bounds.Width / 2);
-            int y = bounds.Top + (int)(bounds.Height / 2);
+            int x = bounds.Left + (bounds.Width / 2);
+            int y = bounds.Top + (bounds.Height / 2);
             // The four target-market shapes fill the whole cell with the brush before the mark is
             // painted. None of them has a case in the painting switch, so the filled cell is their
             // only visible output.
@@ -555,7 +555,7 @@ namespace QUAREVIA.Monitor.UI.Domain
         {
             // k shifts the shape left by space - width, so the tip at x + k + (space - width)
             // lands exactly on x. For space 15 and width 3, k is -12.
-            int k = (int)(-(space - 1 * width));
+            int k = -(space - 1 * width);
             Point[] pointArr = new Point[7];
             pointArr[0] = new Point(x + k - width / 2, y + width / 2);
             pointArr[1] = new Point(x + k + space / 2, y + width / 2);
@@ -588,7 +588,7 @@ namespace QUAREVIA.Monitor.UI.Domain
         {
             // y_var moves the drawing origin up by space - 1.5 * width, truncated, so the
             // down-right head ends near the anchor row.
-            int k = (int)(-(space - 1 * width));
+            int k = -(space - 1 * width);
             int y_var = (int)(-(space - 1.5 * width));
 
             PointF[] pointArr = new PointF[7];
@@ -618,7 +618,7 @@ namespace QUAREVIA.Monitor.UI.Domain
 
         private static void paintUpRightArrowShape(Graphics graphics, Brush brush, int width, int space, int x, int y)
         {
-            int k = (int)(-(space - 1 * width));
+            int k = -(space - 1 * width);
             // This mirrors the down-right arrow: y_var is positive, so the origin moves down and
             // the head points up-right toward the top anchor.
             int y_var = (int)(space - 1.5 * width);
