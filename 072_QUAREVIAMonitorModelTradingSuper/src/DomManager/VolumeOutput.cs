@@ -248,7 +248,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.DomManager
 
             if (scaleData != null && volume != null)
             {
-                FormatInfoParams formatInfoParams = FormatInfoParams.Create(scaleData.ExpressionInfoClass, (int)scaleData.Scale,
+                FormatInfoParams formatInfoParams = FormatInfoParams.Create(scaleData.ExpressionInfoClass, scaleData.Scale,
                                                                             scaleData.ExtraResolution, scaleData.ExtraResolutionForHighPrecision,
                                                                             scaleData.PriceDisplaySpecification);
                 return _priceFormatter.FormatVolume(volume.Value, formatInfoParams);

@@ -100,14 +100,14 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderPlaceInQueue
       if (_orderPlaceInQueueObserver != null)
       {
         _orderPlaceInQueueObserver.LastChanged -= onOrderPlaceInQueueObserverLastChanged;
-        ((IReleasable)_orderPlaceInQueueObserver).Release();
+        _orderPlaceInQueueObserver.Release();
         _orderPlaceInQueueObserver = null;
       }
 
       if (_workingOrderObserver != null)
       {
         _workingOrderObserver.LastChanged -= onWorkingOrderObserverLastChanged;
-        ((IReleasable)_workingOrderObserver).Release();
+        _workingOrderObserver.Release();
         _workingOrderObserver = null;
       }
 

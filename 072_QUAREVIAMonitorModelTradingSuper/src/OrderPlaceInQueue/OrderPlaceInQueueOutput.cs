@@ -245,9 +245,8 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderPlaceInQueue
             if (scaleData == null)
                 return string.Empty;
 
-            // Scale is cast to int for the formatter.
             var formatInfoParams = FormatInfoParams.Create(scaleData.ExpressionInfoClass,
-                                                           (int)scaleData.Scale,
+                                                           scaleData.Scale,
                                                            scaleData.ExtraResolution,
                                                            scaleData.ExtraResolutionForHighPrecision,
                                                            scaleData.PriceDisplaySpecification);

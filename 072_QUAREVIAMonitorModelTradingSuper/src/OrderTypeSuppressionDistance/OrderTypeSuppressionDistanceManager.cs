@@ -254,7 +254,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.OrderTypeSuppressionDistance
 			// are processed.
 			MethodUtil.Func<SymbolId, bool> processFunction = isEnabled()
 				? (symbolId => subscribeSymbol(symbolId, _symbolIdToSuppressionDistanceOutputMap[symbolId])) 
-				: (MethodUtil.Func<SymbolId, bool>)(symbolId => _symbolIdToSuppressionDistanceOutputMap[symbolId].Unsubscribe());
+				: (symbolId => _symbolIdToSuppressionDistanceOutputMap[symbolId].Unsubscribe());
 			processOutputs(processFunction);
 		}
 

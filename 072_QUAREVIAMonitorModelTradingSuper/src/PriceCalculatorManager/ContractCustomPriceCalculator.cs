@@ -255,7 +255,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.PriceCalculatorManager
                                                                                    _priceType);
             // Only compressed mode subscribes to volume for this symbol.
             _contractPriceCalculator = _domCompressionMode == DomCompressionMode.Compressed
-                                           ? (IContractPriceCalculator)CompressedContractPriceCalculator.Create
+                                           ? CompressedContractPriceCalculator.Create
                                                      (_priceCalculatorFactory,
                                                       _marketDataProvider,
                                                       _tickSizeProvider,

@@ -407,7 +407,7 @@ namespace QUAREVIA.Monitor.Model.TradingSupervisor.TradingControlManager
                 // flag keeps both paths consistent with the button mode.
                 var goOn = markeData.AskPrice == null && markeData.BidPrice == null;
                 var isLimitOrder = goOn ?
-                    (bool?)(this._ordPosTrkUtility.IsLimitOrderAction(symbolSpecification.FullSymbol, this._tradingEnablementsHolder.AccountId, isBuySide, price.Value.PriceValue, markeData.LastTrade, markeData.Settlement, markeData.BidPrice, markeData.AskPrice)
+                    (this._ordPosTrkUtility.IsLimitOrderAction(symbolSpecification.FullSymbol, this._tradingEnablementsHolder.AccountId, isBuySide, price.Value.PriceValue, markeData.LastTrade, markeData.Settlement, markeData.BidPrice, markeData.AskPrice)
                         != isOrderTypeInverted) :
                     this.isLimitOrderType(symbolId, isOrderTypeInverted, priceDistance.Value, priceType);
 
