@@ -57,7 +57,7 @@ namespace QUAREVIA.Framework.UI.Charting.Interactivity
 			ICursorProvider cursorProvider = _element.GetService<ICursorProvider>();
 			if (cursorProvider != null)
 			{
-				cursorProvider.SetCursor(_element, (Cursor)null);
+				cursorProvider.SetCursor(_element, null);
 			}
 
 			IWidgetServices widget = _element.GetService<IWidgetServices>();

@@ -18,7 +18,7 @@ namespace QUAREVIA.Framework.UI.Charting.Interactivity
 		protected override double GetZoomCoefficient(Point mouseLocation)
 		{
 			// A zero-width owner gives an infinite or NaN coefficient.
-			return 2.0 * (double)(base.LastMouseLocation.X - mouseLocation.X) / (double)base.Owner.Extents.Width;
+			return 2.0 * (base.LastMouseLocation.X - mouseLocation.X) / base.Owner.Extents.Width;
 		}
 	}
 }

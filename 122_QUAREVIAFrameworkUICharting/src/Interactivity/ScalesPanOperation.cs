@@ -37,15 +37,15 @@ namespace QUAREVIA.Framework.UI.Charting.Interactivity
 				Point location = ((QUAREVIA.Framework.UI.Rendering.UserInputEventArgs<System.Windows.Forms.MouseEventArgs>)e).OriginalArgs.Location;
 				if (location != base.LastMouseLocation)
 				{
-					double value = (double)(base.LastMouseLocation.Y - location.Y);
-					double value2 = (double)(location.X - base.LastMouseLocation.X);
+					double value = base.LastMouseLocation.Y - location.Y;
+					double value2 = location.X - base.LastMouseLocation.X;
 					// The owner must supply both scaling services, since no null check is made.
 					// Each scale is switched to manual zooming after the pan, so automatic fitting
 					// does not undo the move.
-					IScalingService scalingService = (IScalingService)this._owner.GetService<IVerticalScalingService>();
+					IScalingService scalingService = this._owner.GetService<IVerticalScalingService>();
 					scalingService.Pan(this._verticalScale, value);
 					scalingService.SetZoomingMode(this._verticalScale, ZoomingMode.Manual);
-					IScalingService scalingService2 = (IScalingService)this._owner.GetService<IHorizontalScalingService>();
+					IScalingService scalingService2 = this._owner.GetService<IHorizontalScalingService>();
 					scalingService2.Pan(this._horizontalScale, value2);
 					scalingService2.SetZoomingMode(this._horizontalScale, ZoomingMode.Manual);
 				}

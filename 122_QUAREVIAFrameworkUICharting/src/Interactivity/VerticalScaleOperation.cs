@@ -15,7 +15,7 @@ namespace QUAREVIA.Framework.UI.Charting.Interactivity
 		/// </summary>
 		protected override double GetZoomCoefficient(Point mouseLocation)
 		{
-			return (double)(base.LastMouseLocation.Y - mouseLocation.Y) / (double)base.Owner.Extents.Height;
+			return (double)(base.LastMouseLocation.Y - mouseLocation.Y) / base.Owner.Extents.Height;
 		}
 	}
 }

@@ -119,10 +119,10 @@ namespace QUAREVIA.Framework.UI.Charting.Scales
             }
 
             PanningStrategy = (Strategy.Panning)state[0] == Strategy.Panning.Auto
-                ? (Strategy.IPanningStrategy)Strategy.PanningAutoStrategy.Instance
+                ? Strategy.PanningAutoStrategy.Instance
                 : Strategy.PanningManualStrategy.Instance;
             ZoomingStrategy = (Strategy.Zooming)state[1] == Strategy.Zooming.Auto
-                ? (Strategy.IZoomingStrategy)Strategy.ZoomingAutoStrategy.Instance
+                ? Strategy.ZoomingAutoStrategy.Instance
                 : Strategy.ZoomingManualStrategy.Instance;
         }
 
