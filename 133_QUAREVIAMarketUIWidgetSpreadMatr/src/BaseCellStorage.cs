@@ -332,7 +332,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(nugget, "nugget");
 
-			_cells[column][row] = (INugget)nugget;
+			_cells[column][row] = nugget;
 			// Storing an existing nugget at a new position updates its location, but the old cell
 			// still holds it.
 			_nuggetMap[nugget] = new GridIndex(column, row);

@@ -1437,7 +1437,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Nugget
                 }
             }
 
-            var priceData = native ? _nativePriceData : (ISpreadNuggetPriceData)_syntheticPriceData;
+            var priceData = native ? _nativePriceData : _syntheticPriceData;
 
             string priceString, operation;
             if (isSell)

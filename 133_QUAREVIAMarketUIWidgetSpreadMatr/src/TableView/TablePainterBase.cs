@@ -154,7 +154,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
             // Adds the scroll offset so the index is into the whole table, not the visible part.
             // The result may be negative or past the end; callers clamp it.
             int y = pointInClientArea.Y + _paintingOffset.Height - this.ClientRectangle.Y;
-            index.Row = (int)Math.Floor((double)y / (double)this.CellAreaSize.Height);
+            index.Row = (int)Math.Floor((double)y / this.CellAreaSize.Height);
         }
 
         protected void SetColumnIndex(Point pointInClientArea, ref GridIndex index)
@@ -165,7 +165,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
                 return;
             }
             int x = pointInClientArea.X + _paintingOffset.Width - this.ClientRectangle.X;
-            index.Column = (int)Math.Floor((double)x / (double)this.CellAreaSize.Width);
+            index.Column = (int)Math.Floor((double)x / this.CellAreaSize.Width);
         }
     }
 }

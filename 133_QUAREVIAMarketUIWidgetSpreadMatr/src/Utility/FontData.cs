@@ -59,7 +59,7 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.Utility
         public bool Equals(FontData x, FontData y)
         {
             if (x != null)
-                return x.Equals((object)y);
+                return x.Equals(y);
             if (y != null)
                 return false;
             // both objects are null meaning that they are equal
