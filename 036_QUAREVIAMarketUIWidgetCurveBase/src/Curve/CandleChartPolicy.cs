@@ -51,10 +51,10 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
                     double y1 = Math.Round(VerticalScale.ConvertBarrelsToPoints(value.Open));
                     double y2 = Math.Round(VerticalScale.ConvertBarrelsToPoints(value.High));
                     double y3 = Math.Round(VerticalScale.ConvertBarrelsToPoints(value.Low));
-                    double num1 = Math.Round(VerticalScale.ConvertBarrelsToPoints(value.Last));
+                    double lastY = Math.Round(VerticalScale.ConvertBarrelsToPoints(value.Last));
                     // The body spans from the lower to the higher of Open and Last, so its height
                     // is never negative; when Open equals Last the height is zero.
-                    layer.FillRectangle(barXRange.Left, Math.Min(num1, y1), barXRange.Right - barXRange.Left, Math.Abs(num1 - y1));
+                    layer.FillRectangle(barXRange.Left, Math.Min(lastY, y1), barXRange.Right - barXRange.Left, Math.Abs(lastY - y1));
                     double majorNotch = HorizontalNotchesService.GetMajorNotch(index);
                     layer.DrawLine(majorNotch, y2, majorNotch, y3);
                 }
@@ -145,10 +145,10 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
         /// </summary>
         private QUAREVIA.Framework.UI.Charting.Scales.Range<double> getBarXRange(CurveData curve, int index)
         {
-            int val1 = Math.Min(curve.Width, (int)HorizontalScaleTracker.ScaledNotchWidth / 2) / 2;
-            int num = Math.Max(1, val1);
+            int unclampedHalfWidth = Math.Min(curve.Width, (int)HorizontalScaleTracker.ScaledNotchWidth / 2) / 2;
+            int halfWidth = Math.Max(1, unclampedHalfWidth);
             double majorNotch = HorizontalNotchesService.GetMajorNotch(index);
-            return new QUAREVIA.Framework.UI.Charting.Scales.Range<double>(majorNotch - num, majorNotch + num);
+            return new QUAREVIA.Framework.UI.Charting.Scales.Range<double>(majorNotch - halfWidth, majorNotch + halfWidth);
         }
     }
 }

@@ -196,11 +196,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
          }
 
          var point = BasePosition;
-         double num1 = BOX_PADDING*2.0 + width;
-         double num2 = height;
+         double boxWidth = BOX_PADDING*2.0 + width;
+         double boxHeight = height;
          // The base position is the bottom-left corner, so the box grows upward from it.
-         double y = point.Y - num2;
-         return new RectangleD(point.X, y, num1, num2);
+         double y = point.Y - boxHeight;
+         return new RectangleD(point.X, y, boxWidth, boxHeight);
       }
 
       /// <summary>
@@ -328,14 +328,14 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
       /// </summary>
       protected override bool UpdateLayers()
       {
-         var flag = true;
+         var updated = true;
          if (Visible)
          {
             ResetMetrics();
             var defaultRenderProperties = DefaultRenderProperties;
-            var property1 = PropertiesUtils.GetProperty<Color>(defaultRenderProperties, RenderProperty.ValueBoxForegroundColor);
-            var property2 = PropertiesUtils.GetProperty<Color>(defaultRenderProperties, RenderProperty.ValueBoxBackgroundColor);
-            var property3 = PropertiesUtils.GetProperty<Color>(defaultRenderProperties, RenderProperty.ValueBoxBorderColor);
+            var foregroundColor = PropertiesUtils.GetProperty<Color>(defaultRenderProperties, RenderProperty.ValueBoxForegroundColor);
+            var backgroundColor = PropertiesUtils.GetProperty<Color>(defaultRenderProperties, RenderProperty.ValueBoxBackgroundColor);
+            var borderColor = PropertiesUtils.GetProperty<Color>(defaultRenderProperties, RenderProperty.ValueBoxBorderColor);
             var layer = DefaultCanvas.GetOrCreateLayer(ID, GetType().Name, ZOrderLevel.ValueBox);
             layer.RenderingPriority = RenderingPriority.ChartElementUpperLayer;
             if (layer.IsEmpty)
@@ -344,11 +344,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
                var renderRect = GetRenderRect();
                if (!renderRect.IsEmpty)
                {
-                  layer.FillColor(property2);
-                  layer.LineColor(property3);
+                  layer.FillColor(backgroundColor);
+                  layer.LineColor(borderColor);
                   layer.FillRectangle(renderRect);
                   layer.DrawRectangle(renderRect);
-                  layer.FontColor(property1);
+                  layer.FontColor(foregroundColor);
                   // Text starts 4 pixels inside the left edge, and values are right-aligned 2
                   // pixels inside the right edge.
                   var left = renderRect.Left + 4.0;
@@ -371,11 +371,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
                   }
                }
 
-               flag = true;
+               updated = true;
             }
          }
 
-         return flag;
+         return updated;
       }
 
       /// <summary>

@@ -164,9 +164,9 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Curve
       /// </summary>
       private static double hitTestDistance(PointD a, PointD b, PointD p)
       {
-         double num = (a.Y - b.Y) * p.X + (b.X - a.X) * p.Y + (a.X * b.Y - a.Y * b.X);
-         double den = (System.Math.Sqrt(System.Math.Pow(b.X - a.X, 2) + System.Math.Pow(b.Y - a.Y, 2)));
-         return System.Math.Abs(num/den);
+         double numerator = (a.Y - b.Y) * p.X + (b.X - a.X) * p.Y + (a.X * b.Y - a.Y * b.X);
+         double denominator = (System.Math.Sqrt(System.Math.Pow(b.X - a.X, 2) + System.Math.Pow(b.Y - a.Y, 2)));
+         return System.Math.Abs(numerator/denominator);
       }
       private void drawCurve(ILayer layer, CurveData curveData, int startIndex, int endIndex)
       {

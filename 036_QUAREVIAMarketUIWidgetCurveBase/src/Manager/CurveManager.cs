@@ -324,7 +324,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
             // The live view is saved and replayed into a separate chart built for the printer
             // renderer, so printing never changes the on-screen layout. The using block disposes
             // that chart once the dialog returns.
-            string str = SaveImpl(CurveLayout);
+            string savedState = SaveImpl(CurveLayout);
 
             CurveLayout layout;
             var renderManager = _control.RenderManager;
@@ -334,7 +334,7 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
                 // LoadImpl picks horizontal cursors by the live chart's curve type, because
                 // CurveTypeService resolves through this.Chart. The contract selection is
                 // reapplied to the shared data manager.
-                LoadImpl(layout, str);
+                LoadImpl(layout, savedState);
                 ICurveTypeService srv = chart.GetService<ICurveTypeService>();
                 QUAREVIAUtils.EnsureValueNotNull(srv, "ICurveTypeService service not found");
                 // The print chart's service starts as Undefined, and data manager events only
@@ -445,8 +445,8 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Manager
         private void ScaleInitialization()
         {
             CurveLayout.DoLayout();
-            string str = Save();
-            Load(str);
+            string savedState = Save();
+            Load(savedState);
         }
 
         /// <summary>
