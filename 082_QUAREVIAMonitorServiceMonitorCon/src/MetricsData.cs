@@ -145,14 +145,14 @@ namespace QUAREVIA.Monitor.Service.MonitorControllerContract
             // Every count that Equals reads is folded in, so equal instances hash alike. Keep this
             // list in step with Equals when a count is added. Changing the fold order changes
             // every hash value.
-            int num = HashCodeUtility.SEED;
-            num = HashCodeUtility.hash(num, SymbolsCompletedCount);
-            num = HashCodeUtility.hash(num, SymbolsTotalCount);
-            num = HashCodeUtility.hash(num, CellsCompletedCount);
-            num = HashCodeUtility.hash(num, CellsTotalCount);
-            num = HashCodeUtility.hash(num, StudiesCompletedCount);
-            num = HashCodeUtility.hash(num, StudiesTotalCount);
-            return num;
+            int hashCode = HashCodeUtility.SEED;
+            hashCode = HashCodeUtility.hash(hashCode, SymbolsCompletedCount);
+            hashCode = HashCodeUtility.hash(hashCode, SymbolsTotalCount);
+            hashCode = HashCodeUtility.hash(hashCode, CellsCompletedCount);
+            hashCode = HashCodeUtility.hash(hashCode, CellsTotalCount);
+            hashCode = HashCodeUtility.hash(hashCode, StudiesCompletedCount);
+            hashCode = HashCodeUtility.hash(hashCode, StudiesTotalCount);
+            return hashCode;
         }
 
         /// <summary>
