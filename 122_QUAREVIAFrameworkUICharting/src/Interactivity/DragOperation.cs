@@ -54,13 +54,13 @@ namespace QUAREVIA.Framework.UI.Charting.Interactivity
 				Point location = ((UserInputEventArgs<MouseEventArgs>)e).OriginalArgs.Location;
 				if (!this._isStarted)
 				{
-					int num = Math.Abs(location.X - this._initialMouseLocation.X);
-					int num2 = Math.Abs(location.Y - this._initialMouseLocation.Y);
+					int horizontalOffset = Math.Abs(location.X - this._initialMouseLocation.X);
+					int verticalOffset = Math.Abs(location.Y - this._initialMouseLocation.Y);
 					Size dragSize = SystemInformation.DragSize;
 					// The offsets are doubled against the system drag size, so the drag starts at
 					// half the usual threshold. With a 4x4 drag size, a 3-pixel move starts it (6
 					// > 4).
-					this._isStarted = (num * 2 > dragSize.Width || num2 * 2 > dragSize.Height);
+					this._isStarted = (horizontalOffset * 2 > dragSize.Width || verticalOffset * 2 > dragSize.Height);
 				}
 				lastMouseLocation = location;
 				result = true;

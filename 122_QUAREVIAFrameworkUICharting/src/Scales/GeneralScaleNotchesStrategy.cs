@@ -101,9 +101,9 @@ namespace QUAREVIA.Framework.UI.Charting.Scales
                 // reordered.
                 if (lowerBarrelBound > upperBarrelBound)
                 {
-                    double tmp = lowerBarrelBound;
+                    double oldLowerBarrelBound = lowerBarrelBound;
                     lowerBarrelBound = upperBarrelBound;
-                    upperBarrelBound = tmp;
+                    upperBarrelBound = oldLowerBarrelBound;
                 }
 
                 // Steps are counted in subminor units. For row (5.0, 2.5, 0.5, 0.5) at order 100,

@@ -53,17 +53,17 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 
 		protected virtual void deserialize(XmlReader configuration)
 		{
-			object obj = this.getSerializer().Deserialize(configuration);
-			if (obj == null)
+			object deserializedObject = this.getSerializer().Deserialize(configuration);
+			if (deserializedObject == null)
 			{
 				this.Configuration = null;
 				return;
 			}
 			// A deserialized object that is not of ConfigurationType is dropped, and the current
 			// configuration is kept.
-			if (this.ConfigurationType.IsAssignableFrom(obj.GetType()))
+			if (this.ConfigurationType.IsAssignableFrom(deserializedObject.GetType()))
 			{
-				this.Configuration = (XmlConfigBase)obj;
+				this.Configuration = (XmlConfigBase)deserializedObject;
 			}
 		}
 

@@ -75,35 +75,35 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 		/// </summary>
 		protected virtual void CopyTo(T target)
 		{
-			DeferredOperationBase<T> deferredOperationBase = target as DeferredOperationBase<T>;
-			if (deferredOperationBase._operationCallback != null && this._operationCallback != null)
+			DeferredOperationBase<T> targetOperation = target as DeferredOperationBase<T>;
+			if (targetOperation._operationCallback != null && this._operationCallback != null)
 			{
-				Delegate[] invocationList = deferredOperationBase._operationCallback.GetInvocationList();
-				Delegate[] invocationList2 = this._operationCallback.GetInvocationList();
-				Delegate[] array = invocationList2;
+				Delegate[] targetInvocationList = targetOperation._operationCallback.GetInvocationList();
+				Delegate[] sourceInvocationList = this._operationCallback.GetInvocationList();
+				Delegate[] array = sourceInvocationList;
 				for (int i = 0; i < array.Length; i++)
 				{
-					Delegate @delegate = array[i];
-					bool flag = false;
-					Delegate[] array2 = invocationList;
+					Delegate sourceDelegate = array[i];
+					bool alreadyCombined = false;
+					Delegate[] array2 = targetInvocationList;
 					for (int j = 0; j < array2.Length; j++)
 					{
-						Delegate delegate2 = array2[j];
-						if (delegate2 == @delegate)
+						Delegate targetDelegate = array2[j];
+						if (targetDelegate == sourceDelegate)
 						{
-							flag = true;
+							alreadyCombined = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!alreadyCombined)
 					{
-						deferredOperationBase._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(deferredOperationBase._operationCallback, @delegate);
+						targetOperation._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(targetOperation._operationCallback, sourceDelegate);
 					}
 				}
 			}
 			else
 			{
-				deferredOperationBase._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(deferredOperationBase._operationCallback, this._operationCallback);
+				targetOperation._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(targetOperation._operationCallback, this._operationCallback);
 			}
 		}
 	}
