@@ -80,15 +80,13 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 			{
 				Delegate[] targetInvocationList = targetOperation._operationCallback.GetInvocationList();
 				Delegate[] sourceInvocationList = this._operationCallback.GetInvocationList();
-				Delegate[] array = sourceInvocationList;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < sourceInvocationList.Length; i++)
 				{
-					Delegate sourceDelegate = array[i];
+					Delegate sourceDelegate = sourceInvocationList[i];
 					bool alreadyCombined = false;
-					Delegate[] array2 = targetInvocationList;
-					for (int j = 0; j < array2.Length; j++)
+					for (int j = 0; j < targetInvocationList.Length; j++)
 					{
-						Delegate targetDelegate = array2[j];
+						Delegate targetDelegate = targetInvocationList[j];
 						if (targetDelegate == sourceDelegate)
 						{
 							alreadyCombined = true;
