@@ -57,7 +57,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor
         {
             // Only bands whose first column is not a header column become output columns, so a
             // band with no columns would throw here and the copy would be logged as failed.
-            return ((BandedGridView) view).Bands
+            return view.Bands
                 .Cast<GridBand>()
                 .Where(band => !view.IsHeaderColumn(band.Columns[0]))
                 .Select(band =>

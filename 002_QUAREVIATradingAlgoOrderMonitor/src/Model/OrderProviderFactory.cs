@@ -362,7 +362,7 @@ internal sealed class OrderProviderFactory : IDisposable
 				{
 				_provider.OrderCollectionChanged -= onProviderOrderCollectionChanged;
 
-				((IUnsubscribable)_provider).Unsubscribe();
+				_provider.Unsubscribe();
 				}
 			}
 
