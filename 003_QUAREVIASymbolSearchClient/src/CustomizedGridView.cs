@@ -101,7 +101,7 @@ namespace QUAREVIA.SymbolSearch.Client
             // icons.
             if(e.Menu != null && e.MenuType == GridMenuType.Column && e.Allow)
             {
-                foreach(DXMenuItem menuItem in ((DXSubMenuItem)e.Menu).Items)
+                foreach(DXMenuItem menuItem in e.Menu.Items)
                 {
                     if(Equals(menuItem.Tag, GridStringId.MenuColumnBestFit))
                     {
