@@ -166,7 +166,7 @@ namespace QUAREVIA.IM.Service.Client
                 }
             }
 
-            return (IMLocalPreferences)((IIMLocalPreferences)_localPreferences).Clone();
+            return (IMLocalPreferences)_localPreferences.Clone();
         }
         //--------------------------------------------------
         /// <summary>
