@@ -56,7 +56,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
         // If no PC properties configuration is found, the report is sent without PC properties.
         var pcPropertiesConfiguration =
           CEEnvironment.CenterActionHandler.GetAssignedOrDefaultAgentComponentConfiguration(
-            ((AccountData) CEEnvironment.CustomerData).AccountID,
+            CEEnvironment.CustomerData.AccountID,
             AgentComponentID.PCProperties) as PCPropertiesConfiguration;
 
         if (pcPropertiesConfiguration != null)
@@ -118,7 +118,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
         allDataElements.AddRange(dataElements);
         allDataElements.AddRange(dataUploadSchedulingResult.DataElements);
 
-        var dataTransportContainer = new DataTransportContainer(((AccountData) CEEnvironment.CustomerData).AccountID,
+        var dataTransportContainer = new DataTransportContainer(CEEnvironment.CustomerData.AccountID,
                                                                 allDataElements);
 
         // A storage failure gets its own exception type so callers can tell it from other
@@ -141,7 +141,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
 
           // The transmitter is capped at 256 KB/s and is disposed once the monitor returns.
           using (BaseFileTransmitter fileTransmitter =
-            DataUploadManager.CreateFileTransmitter(((AccountData) CEEnvironment.CustomerData).AccountID,
+            DataUploadManager.CreateFileTransmitter(CEEnvironment.CustomerData.AccountID,
                                                     CEEnvironment.FtsConfiguration.UploadMode,
                                                     CEEnvironment.CenterActionHandler,
                                                     _maximumDataUploadSpeed))

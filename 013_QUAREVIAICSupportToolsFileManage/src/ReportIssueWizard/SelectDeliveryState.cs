@@ -19,7 +19,7 @@ namespace QUAREVIA.ICSupportTools.FileManager.ReportIssueWizard
 		}
 
 		protected SelectDeliveryState(SelectDeliveryState previousState)
-			: base((SelectAdditionalFilesState)previousState)
+			: base(previousState)
 		{
 			// Carries the chosen delivery forward so later states can read the archive path.
 			_deliveryInfo = previousState.DeliveryInfo;
