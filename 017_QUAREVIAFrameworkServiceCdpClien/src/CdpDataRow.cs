@@ -246,7 +246,7 @@ namespace QUAREVIA.Framework.Service.CdpClient
             }
             else
             {
-                value = (uint)Convert.ToUInt32(data);
+                value = Convert.ToUInt32(data);
             }
 
             if (value == INVALID_UINT32_VALUE) return null;

@@ -327,7 +327,7 @@ namespace QUAREVIA.Framework.Service.CdpClient
 		{
 			return sessionFlags == SessionFlags.None 
 				? string.Empty 
-				: toString((SessionFlags)sessionFlags, _supportedSessionFlags,
+				: toString(sessionFlags, _supportedSessionFlags,
                         ((first, second) => ((first & second) != SessionFlags.None)),
                         string.Empty); 
 		}

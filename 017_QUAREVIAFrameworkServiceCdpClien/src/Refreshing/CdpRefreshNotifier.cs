@@ -125,7 +125,7 @@ namespace QUAREVIA.Framework.Service.CdpClient.Refreshing
         {
             _sysInfoObserver.LastChanged -= onConsolidationLastChanged;
             _sysInfoObserver.StateChanged -= onConsolidationStateChanged;
-            ((IReleasable)_sysInfoObserver).Release();
+            _sysInfoObserver.Release();
             _sysInfoObserver = null;
         }
 
