@@ -28,15 +28,15 @@ namespace QUAREVIA.Market.UI.VisualParameters
     public static Image CreateImageFromResource(string resourceName)
     {
       QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(resourceName, "resourceName");
-      string resourceName1 = string.Format((IFormatProvider) null, RESOURCE_NAME_FORMAT, new object[1]
+      string resourceName1 = string.Format(null, RESOURCE_NAME_FORMAT, new object[1]
       {
-        (object) resourceName
+        resourceName
       });
       // The name is case-sensitive and must match the embedded resource exactly; a missing
       // resource yields null rather than an exception.
       Stream manifestResourceStream = typeof (Utility).Assembly.GetManifestResourceStream(resourceName1);
       if (manifestResourceStream == null)
-        return (Image) null;
+        return null;
       using (ImageList imageList = new ImageList())
       {
         imageList.ColorDepth = ColorDepth.Depth32Bit;
@@ -55,7 +55,7 @@ namespace QUAREVIA.Market.UI.VisualParameters
       QUAREVIAUtils.VerifyArgumentNotNull((object) toolTip, nameof (toolTip));
       toolTip.InitialDelay = 1000;
       toolTip.MaxWidth = MAX_TOOL_TIP_WIDTH;
-      ((SimpleToolTip) toolTip).Padding = new Padding(2);
+      toolTip.Padding = new Padding(2);
       // int.MaxValue keeps the tooltip visible while the pointer stays on the control.
       toolTip.PopUpDelay = int.MaxValue;
       // Shows tooltips even when the dialog is not the active window.
@@ -68,7 +68,7 @@ namespace QUAREVIA.Market.UI.VisualParameters
       dualMap.Add(QUAREVIAButtonStyle.Normal, AppearanceStyle.Flat);
       dualMap.Add(QUAREVIAButtonStyle.Outline, AppearanceStyle.Skinned);
       dualMap.Add(QUAREVIAButtonStyle._3D, AppearanceStyle._3D);
-      return (IReadOnlyDualMap<QUAREVIAButtonStyle, AppearanceStyle>) dualMap;
+      return dualMap;
     }
   }
 }

@@ -221,7 +221,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 				case 2:
 					{
 						var result = SimpleConditionOperatorCellFactory.CreateDropDownCell();
-						((System.Windows.Forms.ComboBox)result.Control).Items.AddRange(_conditionOperatorCaptions);
+						result.Control.Items.AddRange(_conditionOperatorCaptions);
 						return result;
 					}
 				case 3:

@@ -101,7 +101,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 			var operators = CollectionsUtil.ListDynamicCast<string, object>(Metadata.HeatmapOperatorCaptions.Keys).ToArray();
 			// Add CBO Items
 			// The items MUST be added before CellPolicy!!!
-			((System.Windows.Forms.ComboBox)(HeatmapOperatorCell.Control)).Items.AddRange(operators);
+			HeatmapOperatorCell.Control.Items.AddRange(operators);
 			_crossButtonImage = Utility.CreateImageFromResource(CROSS_BUTTON_IMAGE_RESOURCE);
 			_groupRowCrossButtonPolicy = new CellPolicyButton(_crossButtonImage, HeatmapOperatorCell, ContentAlignment.MiddleLeft);
 			HeatmapOperatorCell.ApplyPolicy(_groupRowCrossButtonPolicy);

@@ -148,7 +148,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
         public static void FillDropDownList(DropDownCell dropDownCell, object[] items)
         {
-            ComboBox comboBox = (ComboBox)dropDownCell.Control;
+            ComboBox comboBox = dropDownCell.Control;
             // BeginUpdate/EndUpdate suspend combo box painting while the items are replaced.
             comboBox.BeginUpdate();
             comboBox.Items.Clear();
@@ -446,7 +446,7 @@ namespace QUAREVIA.Market.UI.VisualParameters.GridBuilders
 
             // The complement of None requests metadata for all parameters, which gives the rule's
             // overall caption and tooltip.
-            IVisualParametersMetadata metadata = ((IVisualParametersGroupMetadata<SimpleCondition, SimpleConditionParameters>)Metadata).GetParameterMetadata(~SimpleConditionParameters.None, Data);
+            IVisualParametersMetadata metadata = Metadata.GetParameterMetadata(~SimpleConditionParameters.None, Data);
             _groupRow.Caption = metadata.Caption;
 
             _groupRow.Grid.SetToolTip(_groupRowCheckBoxPolicy.CheckBox, metadata.ToolTip);
