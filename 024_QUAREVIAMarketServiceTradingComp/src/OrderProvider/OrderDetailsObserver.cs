@@ -179,7 +179,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 			if (null != _orderTransactionsQueryObserver)
 			{
 				_orderTransactionsQueryObserver.StateChanged -= orderTransactionsQueryObserverOnStateChanged;
-				((IReleasable)_orderTransactionsQueryObserver).Release();
+				_orderTransactionsQueryObserver.Release();
 				_orderTransactionsQueryObserver = null;
 			}
 		}
@@ -196,7 +196,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderProvider
 			{
 				_orderNotificationObserver.LastChanged -= orderNotificationObserverOnLastChanged;
 				_orderNotificationObserver.StateChanged -= orderNotificationObserverOnStateChanged;
-				((IReleasable)_orderNotificationObserver).Release();
+				_orderNotificationObserver.Release();
 				_orderNotificationObserver = null;
 			}
 		}

@@ -108,7 +108,7 @@ namespace QUAREVIA.Market.Service.TradingComponents.OrderSizeFormatter
             {
                 _scaleDataObserver.LastChanged -= _scaleDataObserver_LastChanged;
                 _scaleDataObserver.StateChanged -= _scaleDataObserver_StateChanged;
-                ((IReleasable)_scaleDataObserver).Release();
+                _scaleDataObserver.Release();
             }
 
             _disposed = true;
