@@ -31,7 +31,7 @@ namespace QUAREVIA.Framework.Service.RtdLinkBuilder
             }
             catch (Exception ex)
             {
-                Log.Error(ex, "[RtdLinkBuilder.BuildLink] Call failed for symbol: {0} and label name: {1}.", (object) symbol, (object) labelName);
+                Log.Error(ex, "[RtdLinkBuilder.BuildLink] Call failed for symbol: {0} and label name: {1}.", symbol, labelName);
                 return string.Empty;
             }
         }
