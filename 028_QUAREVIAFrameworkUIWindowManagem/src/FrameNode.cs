@@ -228,7 +228,7 @@ namespace QUAREVIA.Framework.UI.WindowManagement.NodeManagement
             }
             // The tab is selected first, then the widget's control is moved to the top of its
             // siblings' z-order so it is the one shown.
-            supportTabbing.ActivateTab(((WidgetNode)e.Node).Widget);
+            supportTabbing.ActivateTab(e.Node.Widget);
             e.Node.Widget.Control.BringToFront();
         }
 
@@ -239,7 +239,7 @@ namespace QUAREVIA.Framework.UI.WindowManagement.NodeManagement
             {
                 return;
             }
-            supportTabbing.RemoveTab(((WidgetNode)e.Node).Widget);
+            supportTabbing.RemoveTab(e.Node.Widget);
         }
 
         private void nodeManager_WidgetAdded(object sender, WidgetAddedEventArgs e)
@@ -253,7 +253,7 @@ namespace QUAREVIA.Framework.UI.WindowManagement.NodeManagement
             {
                 return;
             }
-            supportTabbing.AddTab(((WidgetNode)e.Node).Widget, "Text");
+            supportTabbing.AddTab(e.Node.Widget, "Text");
         }
 
         private void supportTabbing_RemovingTabRequest(IWidget widget)
