@@ -1762,7 +1762,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI
 
             var fieldName = buttonType == ButtonType.Buy ? BUY_COLUMN_ID : SELL_COLUMN_ID;
             var buttonColumn = _layoutView.Columns.ColumnByFieldName(fieldName);
-            var buttonRepositoryItemInfo = (LayoutRepositoryItemViewInfo)buttonColumn.LayoutViewField.ViewInfo;
+            var buttonRepositoryItemInfo = buttonColumn.LayoutViewField.ViewInfo;
             buttonRepositoryItemInfo.CalculateViewInfo();
             var x = card.Location.X + buttonColumn.LayoutViewField.Location.X + buttonColumn.LayoutViewField.Padding.Left;
             var y = card.Location.Y + buttonColumn.LayoutViewField.Location.Y + buttonColumn.LayoutViewField.Padding.Top;
@@ -1774,7 +1774,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI
             const int buyColumnWidthExtraSize = 2;
             // The extra 2 px makes this wider than the buy field. The result is used as the width
             // of the order size panel's image buttons.
-            var repositoryItemInfo = (LayoutRepositoryItemViewInfo)_layoutView.Columns.ColumnByFieldName(BUY_COLUMN_ID).LayoutViewField.ViewInfo;
+            var repositoryItemInfo = _layoutView.Columns.ColumnByFieldName(BUY_COLUMN_ID).LayoutViewField.ViewInfo;
             repositoryItemInfo.CalculateViewInfo();
             return repositoryItemInfo.RepositoryItemViewInfo.Bounds.Width + buyColumnWidthExtraSize;
         }
@@ -1792,7 +1792,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.UI
             const int orderSizeColumnWidthExtraSize = 2;
             const int orderSizeRowHeightExtraSize = 0;
             var orderSizeColumn = _layoutView.Columns.ColumnByFieldName(ORDER_SIZE_COLUMN_ID);
-            var repositoryItemViewInfo = (LayoutRepositoryItemViewInfo)orderSizeColumn.LayoutViewField.ViewInfo;
+            var repositoryItemViewInfo = orderSizeColumn.LayoutViewField.ViewInfo;
             repositoryItemViewInfo.CalculateViewInfo();
             var x = card.Location.X + orderSizeColumn.LayoutViewField.Location.X + orderSizeColumn.LayoutViewField.Padding.Left;
             var y = card.Location.Y + orderSizeColumn.LayoutViewField.Location.Y + orderSizeColumn.LayoutViewField.Padding.Top;
