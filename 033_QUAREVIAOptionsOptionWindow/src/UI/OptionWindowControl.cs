@@ -97,7 +97,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
 
 			setFont(FontSize.Original);
 
-			_symbolEntryController = new NoHistorySymbolEntryController((ISymbolAutosuggestProvider)null);
+			_symbolEntryController = new NoHistorySymbolEntryController(null);
 
 			_contextMenuManager = new OptionWindowContextMenuManager();
 			_contextMenuManager.ContextMenuCommandSelected += onContextMenuCommandSelected;
