@@ -181,7 +181,7 @@ namespace QUAREVIA.MetadataProvider
 				SymbolPrefixId = instrument.SymbolPrefixId,
 				ListId = instrument.ListId,
 				TickSize = instrument.CalculatedTickSize,
-				PriceScale = (byte)instrument.ContractScale,
+				PriceScale = instrument.ContractScale,
 				HasPriceTickOffset = symbolPrefix.ContributorParameters.Any(hasPriceTickOffset) ||
 					instrument.ContributorParameters.Any(hasPriceTickOffset),
 				CanTransmit = instrument.CanTransmit,
@@ -391,7 +391,7 @@ namespace QUAREVIA.MetadataProvider
 				Note = commodity.Note,
 				QuotedIn = commodity.QuotedIn,
 				ExchangeId = commodity.ExchangeId,
-				LookupExchangeId = (int)commodity.LegacyLookupExchangeId,
+				LookupExchangeId = commodity.LegacyLookupExchangeId,
 				InitialMargin = commodity.InitialMargin,
 				MaintenanceMargin = commodity.MaintenanceMargin,
 				MinTickSize = commodity.MinTickSize,
