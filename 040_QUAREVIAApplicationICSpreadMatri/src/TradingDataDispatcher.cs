@@ -287,8 +287,8 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
             
             // The order-size format takes its extra precision from the instrument's scale data, so
             // sizes follow the same resolution as the prices.
-            return _orderGraphics.FormatOrderSize(orderSize, (int)maxLength,
-                (int)data.ExtraResolutionForHighPrecision);
+            return _orderGraphics.FormatOrderSize(orderSize, maxLength,
+                data.ExtraResolutionForHighPrecision);
         }
 
         /// <inheritdoc />
