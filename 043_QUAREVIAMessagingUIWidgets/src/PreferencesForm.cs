@@ -86,7 +86,7 @@ namespace QUAREVIA.Messaging.UI.Widgets
 
 		private void initCaption()
 		{
-			Caption = new BaseCaption().Control as FrameCaption;
+			Caption = new BaseCaption().Control;
 			Caption.Frame = this;
 			Caption.ShowTitle = true;
 			Caption.Text = MESSAGECENTER_PREFERENCES_CAPTION;			
