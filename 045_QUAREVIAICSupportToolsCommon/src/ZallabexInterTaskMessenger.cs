@@ -271,7 +271,7 @@ namespace QUAREVIA.ICSupportTools.Common
 				var data = prepareData(ref i_data, (int)i_messageType, i_messageParam);
 				uint numberOfWritten;
 				if (!NativeMethods.WriteFile(safeMailslotHandle, data, (uint)data.Length, out numberOfWritten, IntPtr.Zero) ||
-					data.Length != (long)numberOfWritten) {
+					data.Length != numberOfWritten) {
 					throw new Win32Exception("Failed to write message to mailslot: " + getMailslotPath(i_processName));
 				}
 			}
