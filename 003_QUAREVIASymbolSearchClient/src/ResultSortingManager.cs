@@ -343,12 +343,12 @@ namespace QUAREVIA.SymbolSearch.Client
 					Group strGroup = match.Groups["str"];
 					if (strGroup.Success)
 					{
-						string str = strGroup.Value;
+						string textToken = strGroup.Value;
 
 						// Skips the empty matches the regex produces.
-						if (!string.IsNullOrEmpty(str))
+						if (!string.IsNullOrEmpty(textToken))
 						{
-							tokens.Add(str);
+							tokens.Add(textToken);
 						}
 					}
 
