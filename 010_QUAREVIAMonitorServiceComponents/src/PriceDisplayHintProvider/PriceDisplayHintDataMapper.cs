@@ -76,15 +76,15 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             item.TradeChangeType = bate.CalculateTradeChangeType();
             // Columns 2 and 3 hold the RecentHighForDay and RecentLowForDay labels. Their values
             // are read only as zero or non-zero flags.
-            short num = dataRow.AsInt16(2);
-            short num2 = dataRow.AsInt16(3);
+            short recentHighForDay = dataRow.AsInt16(2);
+            short recentLowForDay = dataRow.AsInt16(3);
             // A non-zero first flag wins over the second. When both are zero, TickRange keeps its
             // default value.
-            if (num != 0)
+            if (recentHighForDay != 0)
             {
                 item.TickRange = TickRange.NewHigh;
             }
-            else if (num2 != 0)
+            else if (recentLowForDay != 0)
             {
                 item.TickRange = TickRange.NewLow;
             }
