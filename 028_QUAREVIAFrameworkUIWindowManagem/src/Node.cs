@@ -31,8 +31,8 @@ namespace QUAREVIA.Framework.UI.WindowManagement.NodeManagement
         {
             // The generated id is the runtime type name, an underscore and 32 hex digits with no
             // hyphens, for example "FrameNode_" followed by the digits of a new GUID.
-            string tmp = this.GetType().Name+"_"+Guid.NewGuid().ToString("N");
-            construct(nodeManager, tmp);
+            string generatedNodeId = this.GetType().Name+"_"+Guid.NewGuid().ToString("N");
+            construct(nodeManager, generatedNodeId);
         }
 
         internal Node(NodeManager nodeManager, string nodeId)
