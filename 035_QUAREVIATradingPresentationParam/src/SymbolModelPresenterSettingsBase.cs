@@ -44,10 +44,10 @@ namespace QUAREVIA.Trading.Presentation.Parameters
             string key;
             if (!tryGetPropertyKey(QUAREVIAUtils.EnsureArgumentNotNull(row), CollapsedBool, out key))
                 return null;
-            var obj = _settings[key];
+            var storedValue = _settings[key];
             // The stored value is converted with the invariant culture, so a bool kept as text,
             // such as "True", still reads back.
-            return obj != null ? Convert.ToBoolean(obj, CultureInfo.InvariantCulture) : (bool?)null;
+            return storedValue != null ? Convert.ToBoolean(storedValue, CultureInfo.InvariantCulture) : (bool?)null;
         }
 
         protected ISettingsBag Settings
