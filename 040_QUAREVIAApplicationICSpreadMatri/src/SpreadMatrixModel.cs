@@ -1151,18 +1151,19 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
                 pair1 = new[] { spreadLegs[0], spreadLegs[1] };
                 pair2 = new[] { spreadLegs[2], spreadLegs[3] };
             }
-            string str1;
-            string str2;
-            // The non-short-circuit | is needed here. Both calls must run so that str1 and str2
-            // are both definitely assigned before the string checks that follow. With ||, str2
-            // would not be assigned when the first call succeeds, and the code would not compile.
-            if (!(createStrategyDescription(out str1, InstrumentDescriptionType.NativeSpread, pair1)
-                | createStrategyDescription(out str2, InstrumentDescriptionType.NativeSpread, pair2))
-                || string.IsNullOrEmpty(str1) || string.IsNullOrEmpty(str2))
+            string pair1Description;
+            string pair2Description;
+            // The non-short-circuit | is needed here. Both calls must run so that pair1Description and
+            // pair2Description are both definitely assigned before the string checks that follow. With
+            // ||, pair2Description would not be assigned when the first call succeeds, and the code would
+            // not compile.
+            if (!(createStrategyDescription(out pair1Description, InstrumentDescriptionType.NativeSpread, pair1)
+                | createStrategyDescription(out pair2Description, InstrumentDescriptionType.NativeSpread, pair2))
+                || string.IsNullOrEmpty(pair1Description) || string.IsNullOrEmpty(pair2Description))
             {
                 return false;
             }
-            description = string.Format("SPREAD({0}-{1},,,1:1)", str1, str2);
+            description = string.Format("SPREAD({0}-{1},,,1:1)", pair1Description, pair2Description);
             return true;
         }
 
