@@ -384,17 +384,17 @@ namespace QUAREVIA.ICSupportTools.Common
             }
 
             // Three digits cannot overflow an int.
-            var num1 = int.Parse(match.Groups["num1"].Value);
-            var num2 = int.Parse(match.Groups["num2"].Value);
+            var upperPart = int.Parse(match.Groups["num1"].Value);
+            var lowerPart = int.Parse(match.Groups["num2"].Value);
 
             // Each part must be in 0..255.
-            if (num1 > 255 || num2 > 255)
+            if (upperPart > 255 || lowerPart > 255)
             {
                 return false;
             }
 
             // "012-034" gives 12 * 1000 + 34 = 12034. The range is 0..255255.
-            enablementNumber = num1 * 1000 + num2;
+            enablementNumber = upperPart * 1000 + lowerPart;
 
             return true;
         }
@@ -440,19 +440,19 @@ namespace QUAREVIA.ICSupportTools.Common
             }
 
             // 12034 gives 12 and 34.
-            var num1 = enablementNumber / 1000;
-            var num2 = enablementNumber % 1000;
+            var upperPart = enablementNumber / 1000;
+            var lowerPart = enablementNumber % 1000;
 
             // The lower part must also be at most 255: 12300 splits into 12 and 300 and is
             // rejected.
-            if (num1 < 0 || num2 < 0 || num1 > 255 || num2 > 255)
+            if (upperPart < 0 || lowerPart < 0 || upperPart > 255 || lowerPart > 255)
             {
                 return false;
             }
 
             // d3 pads each part to three digits, so 12034 becomes "012-034", the same form the
             // parser accepts.
-            enablementString = string.Format("{0:d3}-{1:d3}", num1, num2);
+            enablementString = string.Format("{0:d3}-{1:d3}", upperPart, lowerPart);
 
             return true;
         }
