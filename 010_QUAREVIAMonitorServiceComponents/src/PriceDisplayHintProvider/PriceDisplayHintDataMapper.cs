@@ -15,8 +15,7 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
     public sealed class PriceDisplayHintDataMapper : EquatableType, IDataMapper<PriceDisplayHint>
     {
         /// <summary>
-        /// Sales condition codes marking the aggressor side. getAggressiveTradeSide matches on the
-        /// same literals.
+        /// Sales condition codes marking the aggressor side. getAggressiveTradeSide matches on them.
         /// </summary>
         private const int SALES_CONDITION_BUY_SIDE_AGGRESSOR = 21;
         private const int SALES_CONDITION_SELL_SIDE_AGGRESSOR = 22;
@@ -90,8 +89,8 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             }
 
             // Columns 4 and 5 exist only when GetLabels added two high/low labels. This check
-            // against 0 has to agree with None adding none.
-            if (this._highLowMode != 0)
+            // has to agree with None adding none.
+            if (this._highLowMode != HighLowMode.None)
             {
                 item.High = dataRow.AsNullableDouble(4);
                 item.Low = dataRow.AsNullableDouble(5);
@@ -101,7 +100,7 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             {
                 // The sales condition label comes after the high/low labels. It is column 6 when
                 // those two are present and column 4 otherwise.
-                int dataIndex = this._highLowMode != 0 ? 6 : 4;
+                int dataIndex = this._highLowMode != HighLowMode.None ? 6 : 4;
                 int? lastTradeSalesConditionCode = dataRow.AsNullableInt32(dataIndex);
                 item.AggressiveTradeSide = getAggressiveTradeSide(lastTradeSalesConditionCode);
             }
@@ -160,9 +159,9 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             {
                 switch (lastTradeSalesConditionCode.GetValueOrDefault())
                 {
-                    case 21:
+                    case SALES_CONDITION_BUY_SIDE_AGGRESSOR:
                         return TradeSide.Buy;
-                    case 22:
+                    case SALES_CONDITION_SELL_SIDE_AGGRESSOR:
                         return TradeSide.Sell;
                 }
             }
