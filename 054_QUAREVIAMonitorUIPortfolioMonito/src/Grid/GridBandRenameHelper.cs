@@ -74,7 +74,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             var me = (MouseEventArgs)(DXMouseEventArgs)e;
 
             var location = me.Location;
-            var hitInfo = ((BandedGridView)_gridControl.MainView).CalcHitInfo(location);
+            var hitInfo = _gridControl.MainView.CalcHitInfo(location);
 
             var activatedBand = hitInfo.Band;
 

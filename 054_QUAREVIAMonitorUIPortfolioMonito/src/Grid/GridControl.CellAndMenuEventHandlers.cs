@@ -394,7 +394,7 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
           break;
         case MonitorCommand.SizeColumnToFit: {
             var column = getColumnForMenuCommand(e.ClickedAreaInfo);
-            var gridColumn = GetGridColumn(column) as BandedGridColumn;
+            var gridColumn = GetGridColumn(column);
             _layoutManager.SizeColumnsToFit(gridColumn, isGroupHeader(e.ClickedAreaInfo.ViewAreaType));
         } break;
         case MonitorCommand.SizeAllColumnsToFit:

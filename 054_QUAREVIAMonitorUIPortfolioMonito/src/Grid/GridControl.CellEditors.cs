@@ -75,7 +75,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 // is made per cell because this editor and the plain one have different button
                 // sets.
                 e.RepositoryItem = cell.IsInsideMarketOrdersExist
-                    ? (RepositoryItem)_workingInsideMarketOrderEditor
+                    ? _workingInsideMarketOrderEditor
                     : _workingOrderEditor;
                 return;
             }
@@ -88,7 +88,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 if (isFirstChildRow(row))
                 {
                     e.RepositoryItem = row.SymbolSpecification.HasDetailedOrderBook && row.IsExchangeDetailedDomEnabled
-                        ? (RepositoryItem)_domButtonsEditorWithDetailedDom
+                        ? _domButtonsEditorWithDetailedDom
                         : _domButtonsEditor;
                 }
                 return;

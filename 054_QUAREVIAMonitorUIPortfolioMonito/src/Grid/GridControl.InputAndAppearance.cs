@@ -453,8 +453,8 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 
             // Chart columns compare by caption and ChartId; both must match.
             return object.Equals(
-                ((IPortfolioMonitorColumn)first).GetCaption(false),
-                ((IPortfolioMonitorColumn)second).GetCaption(false)) &&
+                first.GetCaption(false),
+                second.GetCaption(false)) &&
                         first.ChartId == second.ChartId;
         }
 
@@ -537,8 +537,8 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             // The row parity selects the base appearance, and the basic formatting of the row is
             // then applied on top of it.
             AppearanceObject evenOrOddRowAppearance = isOddRow(rowHandle)
-                ? ((BandedGridView)base.MainView).PaintAppearance.OddRow
-                : ((BandedGridView)base.MainView).PaintAppearance.EvenRow;
+                ? base.MainView.PaintAppearance.OddRow
+                : base.MainView.PaintAppearance.EvenRow;
 
             target.Assign(evenOrOddRowAppearance);
 
@@ -657,25 +657,25 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 target.Font =
                     VisualParametersUtils.GetFont(
                         activeFormattingGroup,
-                        ((MonitorPanelStyleBase)GridStyle).FontSizingStyle);
+                        GridStyle.FontSizingStyle);
 
                 return;
             }
 
             IMonitorVisualParametersContext parametersContext =
-                ((IVisualParametersContextProvider)pointedColumn).Context;
+                pointedColumn.Context;
 
             // When the visual parameters already set a font style, the font is left as it is.
             if (VisualParametersUtils.IsFontStyleApplied(
                 parametersContext,
-                ((IVisualParametersContextProvider)row).Context))
+                row.Context))
             {
                 return;
             }
 
             // Top-level rows of columns with market depth coloring are drawn bold.
             if (null != parametersContext
-                && null != ((IVisualParametersContext)parametersContext).Parameters.MarketDepthColoring
+                && null != parametersContext.Parameters.MarketDepthColoring
                 && null == row.ParentRow)
             {
                 target.Font = getFont(target, FontStyle.Bold);

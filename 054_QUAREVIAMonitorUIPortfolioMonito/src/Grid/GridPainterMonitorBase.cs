@@ -533,7 +533,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 		/// </summary>
 		protected override void DrawBandPanelBottomLines()
 		{
-			var bottomLineRect = ((BandedGridViewInfo)ViewInfo).ViewRects.BandPanel;
+			var bottomLineRect = ViewInfo.ViewRects.BandPanel;
 			bottomLineRect = ViewInfo.CalcCellHorizontalLine(bottomLineRect);
 			if (!IsNeedDrawRect(bottomLineRect))
 				return;

@@ -383,7 +383,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Layout
             // When the current style matches, the requested keys are the first-level bands.
             // Otherwise they are the second-level bands. Only bands backed by an indicator column
             // produce a key.
-            IBandGroupManager bandsOrder = GroupStyle == groupStyle ? (IBandGroupManager)_firstLevelBandGroupManager : _secondLevelBandGroupManager;
+            IBandGroupManager bandsOrder = GroupStyle == groupStyle ? _firstLevelBandGroupManager : _secondLevelBandGroupManager;
             foreach (var bandKey in bandsOrder.BandsOrder)
             {
                 var column = getColumnByBandKey(bandKey);
@@ -451,7 +451,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Layout
             {
                 // The column is inserted at index 0 and pinned to a width of 20, with no editing,
                 // sorting or resizing.
-                column = (BandedGridColumn)GridView.Columns.Insert(0);
+                column = GridView.Columns.Insert(0);
                 column.FieldName = _rowHeadersColumnKey.ToString();
                 column.UnboundType = UnboundColumnType.Object;
                 column.Name = "Row Headers Column";

@@ -67,7 +67,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Layout
             }
             else if (hasChanges)
             {
-                ((BandedGridView)GridView).InvalidateBandHeader(null);
+                GridView.InvalidateBandHeader(null);
             }
 
             // True when counts changed, notifications are running or any caption differed.

@@ -68,7 +68,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Layout
                     var pixel = bitmap.GetPixel(x, y);
                     // Fully transparent pixels are kept. Every other pixel takes the new colour
                     // with its own alpha, so the shape and its edge smoothing stay intact.
-                    if (pixel.A > (byte)0)
+                    if (pixel.A > 0)
                     {
                         bitmap.SetPixel(x, y, DColor.FromArgb(pixel.A, color));
                     }

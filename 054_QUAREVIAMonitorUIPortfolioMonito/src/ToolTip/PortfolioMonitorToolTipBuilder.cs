@@ -947,7 +947,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.ToolTip
                // The shape image is drawn stretched to the full cell bounds.
                graphics.DrawImage(shapeRectangle, cellBounds);
             }
-            : (CustomDrawDelegate)null;
+            : null;
       }
 
       /// <summary>

@@ -182,7 +182,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Utility
 			QUAREVIA.Framework.UI.Controls.Types.BasicColors basicColors = GridPainterMonitorBase.CalculateSymbolCellColors(visualParametersContextProvider, symbolSpecification, dataSourceRow.PriceDisplayHint, cellBasicFormattingGroup, GridControl.GridStyle, false);
 			FontStyle style = calculateFontStyle(cellBasicFormattingGroup);
 			string fontFamily = calculateFontFamily(cellBasicFormattingGroup);
-			float fontSize = calculateFontSize(cellBasicFormattingGroup, ((MonitorPanelStyleBase)GridControl.GridStyle).FontSizingStyle);
+			float fontSize = calculateFontSize(cellBasicFormattingGroup, GridControl.GridStyle.FontSizingStyle);
 			// Symbol cells are always left aligned.
 			return new GridCellData(basicColors.BackColor, basicColors.ForeColor, HorizontalAlignment.Left, isResolving ? FontStyle.Italic : style, symbolSpecification.FullSymbol, fontFamily, fontSize);
 		}
@@ -218,7 +218,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Utility
 			{
 				fontSize = Domain.FontSizingStyle.GetFontSize(group.FontSize.Value);
 			}
-			return ((PropertyCollectionBase<FontSize, Font>)fontStyle).GetValue(fontSize).SizeInPoints;
+			return fontStyle.GetValue(fontSize).SizeInPoints;
 		}
 
 		private static string calculateFontFamily(BasicFormattingGroup group)
@@ -292,7 +292,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Utility
 			Color color = gridStyle.ActualHeaderTextColor;
 			HeadersIntersectionCellData headersIntersectionCellData = new HeadersIntersectionCellData(color);
 			headersIntersectionCellData.AppendText(getCaption(GridControl.GetSymbolDataSourceColumn()));
-			return new GridData(getColumnsData(), getRowsData(), headersIntersectionCellData, ((MonitorPanelStyleBase)gridStyle).HeaderBackColor, color, gridStyle.TableBorderColor, gridStyle.OddRowBackColor, gridStyle.EvenRowBackColor);
+			return new GridData(getColumnsData(), getRowsData(), headersIntersectionCellData, gridStyle.HeaderBackColor, color, gridStyle.TableBorderColor, gridStyle.OddRowBackColor, gridStyle.EvenRowBackColor);
 		}
 
 		private string getCaption(DevExpress.XtraGrid.Views.BandedGrid.GridBand band, bool toGetParentCaption = false)
@@ -308,7 +308,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Utility
 				{
 					return portfolioMonitorIndicatorColumn.GetIndicatorCaption(true);
 				}
-				return ((IPortfolioMonitorColumn)portfolioMonitorIndicatorColumn).GetCaption(true);
+				return portfolioMonitorIndicatorColumn.GetCaption(true);
 			}
 			return dataSourceColumn.GetCaption(true);
 		}

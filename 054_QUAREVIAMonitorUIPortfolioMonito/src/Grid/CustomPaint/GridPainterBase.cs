@@ -577,7 +577,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.CustomPaint
 
 			ViewInfo.UpdateCellAppearance(cellInfo);
 			if (IsRowHeaderColumn(cellInfo.Column))
-				cellInfo.Appearance.Assign(((ThemedBandedGridView)View).GetRowHeaderAppearance(cellInfo.RowHandle));
+				cellInfo.Appearance.Assign(View.GetRowHeaderAppearance(cellInfo.RowHandle));
 
 			using (ClippingHelper.SetClipping(this, clip))
 				DrawRowCell(cellInfo);
@@ -743,7 +743,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.CustomPaint
 			if (ViewInfo.LastVisibleAndFixedLeftColumn == null)//last visible column is not fixed left
 				return;
 			//little bit of hack, using clip rect as line rect
-			clipRect.Width = (int)ViewInfo.CellBorderWidth;
+			clipRect.Width = ViewInfo.CellBorderWidth;
 			Color borderColor = View.GetCellLineColor();
 			drawVerticalCellLine(clipRect, borderColor);
 		}

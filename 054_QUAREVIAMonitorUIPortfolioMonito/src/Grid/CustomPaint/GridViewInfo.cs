@@ -25,7 +25,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid.CustomPaint
     public class GridViewInfo : ThemedBandedGridViewInfo
     {
         public GridViewInfo(GridView gridView)
-            : base((ThemedBandedGridView)gridView)
+            : base(gridView)
         {
         }
 
