@@ -213,12 +213,12 @@ namespace QUAREVIA.Monitor.Service.MonitorController
             new ModifyChartDialog(_aoFactory).Show(chartSpecification,
                 _studyManagerSupervisor.IsGlobalRecalculationModeUsed(chartId), symbol,
                 /* showForModify: */ true, showSettingsOnLaunch,
-                (ModifyChartDelegate<ChartId>)((newChartSpecification, modifiedChartId, isGlobalRecalculationModeUsed) =>
+                (newChartSpecification, modifiedChartId, isGlobalRecalculationModeUsed) =>
                 {
                     _studyManagerSupervisor.ReplaceChartSpecification(modifiedChartId, newChartSpecification,
                         isGlobalRecalculationModeUsed);
                     onDataLayoutChanged();
-                }), chartId);
+                }, chartId);
         }
 
         /// <summary>
@@ -230,14 +230,14 @@ namespace QUAREVIA.Monitor.Service.MonitorController
             IBarBuildSpecification barBuildSpecification = _symbolSupervisor.GetSymbolBarBuildSpecification(symbolId);
             string symbol = _symbolSupervisor.GetSymbolSpecification(symbolId).ProposedSymbol;
             new ModifyChartDialog(_aoFactory).Show(barBuildSpecification, symbol,
-                (ModifyBarBuildSpecificationDelegate<SymbolId>)((newBarBuildSpecification, modifiedSymbolId) =>
+                (newBarBuildSpecification, modifiedSymbolId) =>
                 {
                     if (_symbolSupervisor.ReplaceBarBuildSpecification(modifiedSymbolId, newBarBuildSpecification))
                     {
                         _studyManagerSupervisor.UpdateStudyManagers(new[] { modifiedSymbolId });
                         onDataLayoutChanged();
                     }
-                }), symbolId);
+                }, symbolId);
         }
 
         /// <summary>

@@ -949,7 +949,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
             // reads back in exactly this order, so reordering either side corrupts the layout.
             base.Serialize(archive);
             _virtualTableController.Serialize(archive);
-            ((IArchiveSerializable)_instrumentMonitorControl).Serialize(archive);
+            _instrumentMonitorControl.Serialize(archive);
         }
 
         private void deserializeVersion0(IBitReader archive)
@@ -961,7 +961,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
             _virtualTableController.RefreshStructure();
             _virtualTableController.RefreshData();
 
-            ((IArchiveSerializable)_instrumentMonitorControl).Deserialize(archive);
+            _instrumentMonitorControl.Deserialize(archive);
             // The count comes from the archive and can exceed the rebuilt table; surplus flags are
             // still read to keep the stream aligned, but applied only to existing rows. Rows
             // already in the stored state are not toggled.
@@ -989,7 +989,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
 
             _virtualTableController.Deserialize(archive);
 
-            ((IArchiveSerializable)_instrumentMonitorControl).Deserialize(archive);
+            _instrumentMonitorControl.Deserialize(archive);
 
             // Actually the active symbol has already been resolved from MonitorControllerBase._symbolToResolveIds
             // But this fix is harmless and could be useful in case _symbolToResolveIds does not contain
@@ -1008,7 +1008,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
 
             _virtualTableController.Deserialize(archive);
 
-            ((IArchiveSerializable)_instrumentMonitorControl).Deserialize(archive);
+            _instrumentMonitorControl.Deserialize(archive);
 
             // Actually the active symbol has already been resolved from MonitorControllerBase._symbolToResolveIds
             // But this fix is harmless and could be useful in case _symbolToResolveIds does not contain

@@ -123,7 +123,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     {
       // An empty or null sequence returns before any column is created, so no added-column
       // notification goes out.
-      if (CollectionsUtil.IsEmpty((System.Collections.IEnumerable) columns))
+      if (CollectionsUtil.IsEmpty(columns))
         return;
       IEnumerable<IPortfolioMonitorColumn> portfolioMonitorColumns = this.addColumns(columns);
       // Notifications are sent for the created column objects returned by addColumns, not for the
@@ -172,11 +172,11 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     public override void Serialize(IBitWriter archive)
     {
       // Keep the logged version equal to the byte written below.
-      Log.Debug("[PortfolioMonitorController.Serialize] Started. Version: {0}.", (object) 5);
+      Log.Debug("[PortfolioMonitorController.Serialize] Started. Version: {0}.", 5);
       QUAREVIAUtils.VerifyArgumentNotNull((object) archive, nameof (archive));
       // Write this version byte before any payload; Deserialize reads it first to pick the
       // matching reader, so a format change needs a new number and a new case there.
-      archive.WriteByte((byte) 5);
+      archive.WriteByte(5);
       this.serializeRecentVersion(archive);
       Log.Debug("[PortfolioMonitorController.Serialize] Finished.");
     }
@@ -191,7 +191,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
         this.suspendRefresh();
         this._portfolioMonitorControl.GridControl.SuspendDrawing();
         byte version = archive.ReadByte();
-        Log.Info("[PortfolioMonitorController.Deserialize] Started. Version: {0}.", (object) version);
+        Log.Info("[PortfolioMonitorController.Deserialize] Started. Version: {0}.", version);
         // The version byte written by Serialize selects the reader; every format from 0 through 5
         // stays readable so older saved layouts still load.
         switch (version)
@@ -217,7 +217,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
           default:
             // An unknown version fails verification here; the post-load steps below then still run
             // against whatever state the controller already held.
-            QUAREVIAUtils.Verify(false, "Not supported serialization version {0} of type {1}.", (object) version, (object) this.GetType());
+            QUAREVIAUtils.Verify(false, "Not supported serialization version {0} of type {1}.", version, this.GetType());
             break;
         }
         // Runs after the versioned reader so order placement reflects the current enablement
@@ -260,9 +260,9 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       {
         this._filteringParametersContextHolder.HasBeenModified -= new EventHandler<EventArgs>(this.onFilteringParametersContextHolderHasBeenModified);
         this._filteringParametersContextHolder.Dispose();
-        this._filteringParametersContextHolder = (FilteringParametersContextHolder) null;
+        this._filteringParametersContextHolder = null;
       }
-      this._monitorPerformanceNotifier.Unregister((ILayoutItemsCalculator) this._layoutItemsCalculator);
+      this._monitorPerformanceNotifier.Unregister(this._layoutItemsCalculator);
       this.QFormulaManager.CustomSymbolChanged -= new DataEventHandler<TypedPair<SymbolId, string>>(this.onCustomObjectManagerCustomSymbolChanged);
       this._tradingController.AccountUpdated -= new EventHandler<DataEventArgs<AccountData>>(this.onTradingControllerAccountUpdated);
       this._tradingController.DataLayoutChanged -= new EventHandler<EventArgs>(this.onTradingControllerDataLayoutChanged);
@@ -294,7 +294,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       {
         this._resolutionSleepingManager.ResolutionStarted -= new EventHandler<DataEventArgs<IEnumerable<SymbolId>>>(this.onResolutionSleepingManagerResolutionStarted);
         this._resolutionSleepingManager.ResolvedExpressionsProcessingCompleted -= new EventHandler<EventArgs>(this.onResolvedExpressionsProcessingCompleted);
-        this._resolutionSleepingManager = (ResolutionSleepingManager) null;
+        this._resolutionSleepingManager = null;
       }
       // The base class is disposed last, after every subclass-owned resource has been released.
       base.Dispose();
@@ -351,7 +351,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     {
       // Only symbols currently held by the supervisor are valid here; any other id fails
       // verification.
-      QUAREVIAUtils.Verify(SymbolSupervisor.GetSymbolIds().Contains(symbolId), "Unexpected symbol provided. SymbolId: {0}.", (object) symbolId);
+      QUAREVIAUtils.Verify(SymbolSupervisor.GetSymbolIds().Contains(symbolId), "Unexpected symbol provided. SymbolId: {0}.", symbolId);
       return SymbolSupervisor.GetSymbolSpecification(symbolId);
     }
 
@@ -411,8 +411,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       bool isRow = rowId.HasValue && rowId.Value >= 0 && rowId.Value < dataSource.Rows.Count;
       // A column id is used as a direct index with no range check, so the caller must pass only
       // ids of existing columns.
-      IPortfolioMonitorColumn column = columnId.HasValue ? dataSource.Columns[columnId.Value] : (IPortfolioMonitorColumn) null;
-      PortfolioMonitorIndicatorColumn indicatorColumn = column != null && column.Match(ColumnTypeFilter.IndicatorColumnFilter) ? (PortfolioMonitorIndicatorColumn) column : (PortfolioMonitorIndicatorColumn) null;
+      IPortfolioMonitorColumn column = columnId.HasValue ? dataSource.Columns[columnId.Value] : null;
+      PortfolioMonitorIndicatorColumn indicatorColumn = column != null && column.Match(ColumnTypeFilter.IndicatorColumnFilter) ? (PortfolioMonitorIndicatorColumn) column : null;
       bool isIndicatorCell = isRow && indicatorColumn != null;
       // Chart and study context come either from a click on an indicator cell or from the matching
       // flag on an indicator header.
@@ -420,8 +420,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       bool isStudyContext = isIndicatorCell || this.isIndicatorHeaderContextSpecified(contextInfo, MonitorContext.IndicatorStudy);
       PortfolioMonitorContextData portfolioMonitorContextData = new PortfolioMonitorContextData();
       portfolioMonitorContextData.ContextInfo = contextInfo;
-      IPortfolioMonitorRow portfolioMonitorRow = isRow ? this.getRow(portfolioMonitorContextData.ContextInfo) : (IPortfolioMonitorRow) null;
-      portfolioMonitorContextData.SymbolId = isRow ? portfolioMonitorRow.SymbolId : (SymbolId) null;
+      IPortfolioMonitorRow portfolioMonitorRow = isRow ? this.getRow(portfolioMonitorContextData.ContextInfo) : null;
+      portfolioMonitorContextData.SymbolId = isRow ? portfolioMonitorRow.SymbolId : null;
       portfolioMonitorContextData.ChartId = indicatorColumn != null && isChartContext ? indicatorColumn.ChartId : null;
       if (indicatorColumn != null && isStudyContext)
       {
@@ -430,7 +430,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
           // Child rows take indicator data from their parent row's cell, so a study menu on a
           // child refers to the same indicator instance as its root row.
           IPortfolioMonitorRow rootRow = portfolioMonitorRow.ParentRow ?? portfolioMonitorRow;
-          CellBase cell = (CellBase) this._dataSourceManager.DataSource.GetCell((IPortfolioMonitorColumn) indicatorColumn, rootRow);
+          CellBase cell = (CellBase) this._dataSourceManager.DataSource.GetCell(indicatorColumn, rootRow);
           portfolioMonitorContextData.IndicatorData = new IndicatorData?(cell.IndicatorData);
         }
         else
@@ -438,19 +438,19 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       }
       if (column != null && column.Match(ColumnTypeFilter.UserValueColumnFilter))
         portfolioMonitorContextData.UserValueEntityId = ((PortfolioMonitorUserValueColumn) column).UserValueEntityId;
-      PortfolioMonitorLabelColumn monitorLabelColumn = column != null && column.Match(ColumnTypeFilter.LabelColumnFilter) ? (PortfolioMonitorLabelColumn) column : (PortfolioMonitorLabelColumn) null;
+      PortfolioMonitorLabelColumn monitorLabelColumn = column != null && column.Match(ColumnTypeFilter.LabelColumnFilter) ? (PortfolioMonitorLabelColumn) column : null;
       // A Default context flag counts as label context even without a row, so header menus on
       // label columns still carry the label id.
       bool isLabelContext = isRow && monitorLabelColumn != null || MonitorContextInfo.HasAtLeastOneFlag(contextInfo.Context, MonitorContext.Default);
       portfolioMonitorContextData.LabelId = monitorLabelColumn != null && isLabelContext ? monitorLabelColumn.LabelId : null;
-      PortfolioMonitorTradingColumn monitorTradingColumn = column != null && column.Match(ColumnTypeFilter.TradingColumnFilter) ? column as PortfolioMonitorTradingColumn : (PortfolioMonitorTradingColumn) null;
+      PortfolioMonitorTradingColumn monitorTradingColumn = column != null && column.Match(ColumnTypeFilter.TradingColumnFilter) ? column as PortfolioMonitorTradingColumn : null;
       // The same Default-flag rule applies to trading columns: the trading entity id is set for
       // header menus as well as for cells.
       bool isTradingContext = isRow && monitorTradingColumn != null || MonitorContextInfo.HasAtLeastOneFlag(contextInfo.Context, MonitorContext.Default);
       portfolioMonitorContextData.TradingEntityId = monitorTradingColumn != null && isTradingContext ? monitorTradingColumn.TradingEntityId : null;
       if (portfolioMonitorRow != null)
         portfolioMonitorContextData.Distance = new int?(((PortfolioMonitorRow) portfolioMonitorRow).GetDistance());
-      return (MonitorContextData) portfolioMonitorContextData;
+      return portfolioMonitorContextData;
     }
 
     protected override void OpenDefaultDoubleClickView(MonitorContextData contextData)

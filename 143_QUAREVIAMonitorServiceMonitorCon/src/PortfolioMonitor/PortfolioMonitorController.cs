@@ -256,18 +256,18 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       // The label, trading, DOM depth, user value and price hint components are handed over as
       // their interfaces. This controller keeps the concrete instances so that it can still call
       // SetQuoteMode, AddDefaultLabels and similar members directly.
-      this._dataSourceManager = new PortfolioMonitorDataSourceManager(this.SymbolSupervisor, this.AnalyticsController, (ILabelController) this._labelController, (ITradingController) this._tradingController, (IDomDepthManager) this._domDepthManager, (IUserValueEntityManager) this._userValueEntityManager, (IPriceDisplayHintProvider) this._priceDisplayHintProvider, conditionImageProvider, enablementProvider, orderGraphics);
+      this._dataSourceManager = new PortfolioMonitorDataSourceManager(this.SymbolSupervisor, this.AnalyticsController, this._labelController, this._tradingController, this._domDepthManager, this._userValueEntityManager, this._priceDisplayHintProvider, conditionImageProvider, enablementProvider, orderGraphics);
       this._layoutItemsCalculator = new PortfolioMonitorLayoutItemsCalculator(this.SymbolSupervisor, this._dataSourceManager.ColumnsFilterManager);
       this._controlDialogs = new PortfolioMonitorControlDialogs(this._portfolioMonitorControl);
-      this.AnalyticsLayout = (IAnalyticsLayout) new PortfolioMonitorAnalyticsLayout(this.SymbolSupervisor, this._monitorPerformanceNotifier, this._controlDialogs, this._dataSourceManager.ColumnsFilterManager);
-      this._visualParametersContextHolder = new VisualParametersContextHolder(this._portfolioMonitorControl, (IMonitorDataSource) this._dataSourceManager.DataSource, this._visualParametersMetadataProvider);
+      this.AnalyticsLayout = new PortfolioMonitorAnalyticsLayout(this.SymbolSupervisor, this._monitorPerformanceNotifier, this._controlDialogs, this._dataSourceManager.ColumnsFilterManager);
+      this._visualParametersContextHolder = new VisualParametersContextHolder(this._portfolioMonitorControl, this._dataSourceManager.DataSource, this._visualParametersMetadataProvider);
       this._filteringParametersContextHolder = new FilteringParametersContextHolder(this._portfolioMonitorControl.WatchListControl, this._dataSourceManager);
       // Starts with every trading preference switched off. The value is replaced elsewhere in the
       // partial class, since the field is not readonly.
       this._tradingPreferences = new TradingPreferences(false, false, false, false);
       this._resolutionSleepingManager = new ResolutionSleepingManager(this._dataSourceManager.DataSource, this.SymbolResolver);
       this._metricsCollector = new MetricsCollector(this._portfolioMonitorAnalyticsController, this._dataSourceManager.DataSource, this.SymbolSupervisor);
-      this._launchInfoProvider = new LaunchInfoProvider(this.SymbolSupervisor, this.AnalyticsController, (ITradingController) this._tradingController, this._portfolioMonitorControl, this._iniFile);
+      this._launchInfoProvider = new LaunchInfoProvider(this.SymbolSupervisor, this.AnalyticsController, this._tradingController, this._portfolioMonitorControl, this._iniFile);
       this.AlertManager = new IcAlertManager(aoFactory, this.AnalyticsController, this.SymbolSupervisor, systemMessageSender);
       this._titleProvider = new TitleProvider(this._portfolioMonitorAnalyticsController, this._tradingController, this._dataSourceManager.DataSource, this._portfolioMonitorControl);
       this._columnCustomNameManager = new ColumnCustomNameManager(this._dataSourceManager.DataSource);
@@ -294,13 +294,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       SymbolId symbolId = this.SetupDefaultLayout(symbol, defaultViewSettings);
       // SetupDefaultLayout may return null, for example when no symbol row was added. In that case
       // there is nothing to resolve.
-      if (symbolId != (EntityId) null)
+      if (symbolId != null)
         this.resolveSymbols(new[] { symbolId });
       this._titleProvider.UpdateCurrentTitleAndNotify();
       this._portfolioMonitorControl.GridControl.MoveFocusToFirst();
       // Reorders only the label columns, using the order returned by AddDefaultLabels. Columns of
       // other types keep their positions.
-      this.setGridControlColumnsOrder<LabelId, PortfolioMonitorLabelColumn>((IEnumerable<LabelId>) labelIds, ColumnTypeFilter.LabelColumnFilter, (MethodUtil.Func<PortfolioMonitorLabelColumn, LabelId>) (column => column.LabelId));
+      this.setGridControlColumnsOrder<LabelId, PortfolioMonitorLabelColumn>(labelIds, ColumnTypeFilter.LabelColumnFilter, column => column.LabelId);
     }
 
     /// <summary>
@@ -345,7 +345,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       this.displayNoStudiesOnAddingChartMessage(count, num);
       // Merge returns null when no symbol row resulted from the merge. Resolution and the
       // symbol-updated notification happen only for a real row.
-      if (symbolId != (EntityId) null)
+      if (symbolId != null)
       {
         this.resolveSymbols(new[] { symbolId });
         string proposedSymbol = this.SymbolSupervisor.GetSymbolSpecification(symbolId).ProposedSymbol;
@@ -391,7 +391,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       QUAREVIAUtils.VerifyArgument(!chartType.Equals(Guid.Empty), nameof (chartType));
       this.StartAnalyticsController();
       ChartId columnChartId = this._launchInfoProvider.GetSelectedColumnChartId();
-      if (columnChartId == (EntityId) null)
+      if (columnChartId == null)
       {
         this.AddChart(chartType);
       }
@@ -423,13 +423,13 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       QUAREVIAUtils.VerifyArgumentNotNull((object) labelNames, nameof (labelNames));
       // Each label name becomes a data label column with no visual parameters, so default visuals
       // apply. The sequence is enumerated lazily inside addColumns.
-      this.addColumns(labelNames.Select<string, ColumnData>((Func<string, ColumnData>) (labelName => new ColumnData(ColumnTypeId.CreateDataLabelId(labelName), (VisualParameters) null))));
+      this.addColumns(labelNames.Select<string, ColumnData>(labelName => new ColumnData(ColumnTypeId.CreateDataLabelId(labelName), null)));
     }
 
     public void AddTradingEntities(IEnumerable<TradingEntityType> tradingEntityTypes)
     {
       QUAREVIAUtils.VerifyArgumentNotNull((object) tradingEntityTypes, nameof (tradingEntityTypes));
-      this.addColumns(tradingEntityTypes.Select<TradingEntityType, ColumnData>((Func<TradingEntityType, ColumnData>) (entityType => new ColumnData(ColumnTypeId.CreateTradingColumnId(entityType), (VisualParameters) null))));
+      this.addColumns(tradingEntityTypes.Select<TradingEntityType, ColumnData>(entityType => new ColumnData(ColumnTypeId.CreateTradingColumnId(entityType), null)));
     }
 
     /// <summary>
@@ -447,7 +447,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       IEnumerable<LabelId> labelIds = this._labelController.AddDefaultLabels();
       this._portfolioMonitorAnalyticsController.SetupDefaultLayout(defaultViewSettings, this.AnalyticsLayout.CanAddChart());
       this.addPortfolio(portfolioName);
-      this.setGridControlColumnsOrder<LabelId, PortfolioMonitorLabelColumn>((IEnumerable<LabelId>) labelIds, ColumnTypeFilter.LabelColumnFilter, (MethodUtil.Func<PortfolioMonitorLabelColumn, LabelId>) (column => column.LabelId));
+      this.setGridControlColumnsOrder<LabelId, PortfolioMonitorLabelColumn>(labelIds, ColumnTypeFilter.LabelColumnFilter, column => column.LabelId);
     }
 
     public void SetupLabelDefaultView(string symbol)
@@ -456,21 +456,21 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       this.addSymbol(symbol, true);
       // The capacity of 8 matches the final column count: three initial columns plus five added
       // below.
-      IList<ColumnData> columnDataCollection = (IList<ColumnData>) new List<ColumnData>(8)
+      IList<ColumnData> columnDataCollection = new List<ColumnData>(8)
       {
-        new ColumnData(ColumnTypeId.PRICE_LABEL_TYPE_ID, (VisualParameters) null),
-        new ColumnData(ColumnTypeId.PRICE_NC_LABEL_TYPE_ID, (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateDataLabelId("PerCentNetLastTrade"), (VisualParameters) null)
+        new ColumnData(ColumnTypeId.PRICE_LABEL_TYPE_ID, null),
+        new ColumnData(ColumnTypeId.PRICE_NC_LABEL_TYPE_ID, null),
+        new ColumnData(ColumnTypeId.CreateDataLabelId("PerCentNetLastTrade"), null)
       };
       // PerCentNetLastTrade appears twice on purpose. The first instance is plain; the second
       // carries histogram visual parameters, so the same value is shown both as a number and as a
       // histogram.
       VisualParameters histogramParameters = VisualParametersProvider.CreateVisualParametersWithHistogram(this._visualParametersMetadataProvider);
       columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("PerCentNetLastTrade"), histogramParameters));
-      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("MT_LastBidVolume"), (VisualParameters) null));
-      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("Bid"), (VisualParameters) null));
-      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("Ask"), (VisualParameters) null));
-      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("MT_LastAskVolume"), (VisualParameters) null));
+      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("MT_LastBidVolume"), null));
+      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("Bid"), null));
+      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("Ask"), null));
+      columnDataCollection.Add(new ColumnData(ColumnTypeId.CreateDataLabelId("MT_LastAskVolume"), null));
       this.addColumns(columnDataCollection);
       // After the columns are added, the grid is scrolled back to its left edge and focus is moved
       // to the first cell, so the new layout is shown from its start.
@@ -491,22 +491,22 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
       // Capacity 16 leaves room beyond the fourteen listed columns. The list order is the order in
       // which columns are added to the grid: price labels, then overlays, then buy, order views,
       // DOM, sell, ladder and separator.
-      this.addColumns((IEnumerable<ColumnData>) new List<ColumnData>(16)
+      this.addColumns(new List<ColumnData>(16)
       {
-        new ColumnData(ColumnTypeId.PRICE_LABEL_TYPE_ID, (VisualParameters) null),
-        new ColumnData(ColumnTypeId.PRICE_NC_LABEL_TYPE_ID, (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.LastTradeSide), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.OverlayIndicator), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.PositionOverlay), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.AccountPositionOverlay), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.IceberqOrderOverlay), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.BuyButton), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.MarketOrderView), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.QuickOrderView), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.DomView), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.SellButton), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.DomTickSizeLadder), (VisualParameters) null),
-        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.PriceSeparator), (VisualParameters) null)
+        new ColumnData(ColumnTypeId.PRICE_LABEL_TYPE_ID, null),
+        new ColumnData(ColumnTypeId.PRICE_NC_LABEL_TYPE_ID, null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.LastTradeSide), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.OverlayIndicator), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.PositionOverlay), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.AccountPositionOverlay), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.IceberqOrderOverlay), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.BuyButton), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.MarketOrderView), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.QuickOrderView), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.DomView), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.SellButton), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.DomTickSizeLadder), null),
+        new ColumnData(ColumnTypeId.CreateTradingColumnId(TradingEntityType.PriceSeparator), null)
       });
       // The trading default filters are applied only after the trading columns exist, so the
       // filters can refer to them.

@@ -113,7 +113,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
 				}
 			}
 		}
-		bool IVirtualTableUI.HasPriceAlertEnablements => ((AlertEnablements)_alertEnablements).Contains(AlertEnablements.PriceAlerts);
+		bool IVirtualTableUI.HasPriceAlertEnablements => _alertEnablements.Contains(AlertEnablements.PriceAlerts);
 
 		public Color HeaderColor { get; private set; }
 
@@ -182,7 +182,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull(cell, nameof(cell));
 
-			IndicatorData indicatorData = ((IVirtualTableCell)_flatRowsList[cell.Row.Index][cell.Column.Index]).Indicator;
+			IndicatorData indicatorData = _flatRowsList[cell.Row.Index][cell.Column.Index].Indicator;
 
 			// A cell without an indicator cannot take a condition. Curve is only read once the
 			// indicator is known to be non-empty.

@@ -353,7 +353,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
                 ICondition condition = _isCollapsed ? getFirstActiveChildCondition(i) : null;
                 bool areConditionsCustomModified = _isCollapsed ? getAreChildConditionsCustomModified(i) : false;
 
-                ((IVirtualTableCell)cell).UpdateActiveChildCondition(condition, areConditionsCustomModified);
+                cell.UpdateActiveChildCondition(condition, areConditionsCustomModified);
             }
         }
 
@@ -494,7 +494,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor.VirtualTa
                 VirtualTableRow childRow = (VirtualTableRow) childRowUI;
                 VirtualTableCell cell = childRow[columnIndex];
 
-                if (((IVirtualTableCell)cell).IsCustomModified)
+                if (cell.IsCustomModified)
                 {
                     return true;
                 }

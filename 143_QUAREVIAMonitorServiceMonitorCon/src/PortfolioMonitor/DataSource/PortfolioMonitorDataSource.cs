@@ -530,7 +530,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull( context, "context" );
 			return _columns.Find(
-				c => context.Equals( ( (IVisualParametersContextProvider)c ).Context ) );
+				c => context.Equals( c.Context ) );
 		}
 
 		/// <summary>
@@ -540,7 +540,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull( context, "context" );
 			IPortfolioMonitorColumn column = _columns.Find(
-				c => context.Equals( ( (IVisualParametersContextProvider)c ).Context ) );
+				c => context.Equals( c.Context ) );
 			return column != null ? column.DataType : DataType.Unknown;
 		}
 
@@ -551,7 +551,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull( context, "context" );
 			return _rows.Find(
-				r => context.Equals( ( (IVisualParametersContextProvider)r ).Context ) );
+				r => context.Equals( r.Context ) );
 		}
 
 		/// <summary>
@@ -571,7 +571,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 		{
 			QUAREVIAUtils.VerifyArgumentNotNull( context, "context" );
 			IVisualParametersContextProvider row = _rows.Find(
-				r => context.Equals( ( (IVisualParametersContextProvider)r ).Context ) );
+				r => context.Equals( r.Context ) );
 
 			if( row == null )
 				yield break;
@@ -686,7 +686,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 				return false;
 
 			var indicatorColumn = (IPortfolioMonitorIndicatorColumn) column;
-			if( !( (IPortfolioMonitorColumn)indicatorColumn ).IsVisible || !indicatorColumn.IsStudyCompatibleWithUnderlying )
+			if( !indicatorColumn.IsVisible || !indicatorColumn.IsStudyCompatibleWithUnderlying )
 				return false;
 			
 			CellBase cell = GetCellData( row, indicatorColumn );
@@ -1391,7 +1391,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			var indicatorColumns = GetColumns( ColumnTypeFilter.IndicatorColumnFilter );
 			foreach( IPortfolioMonitorIndicatorColumn column in indicatorColumns )
 			{
-				if( findColumnsPredicate( column ) && containsIndicatorForAlert<T>( (IPortfolioMonitorColumn)column ) )
+				if( findColumnsPredicate( column ) && containsIndicatorForAlert<T>( column ) )
 					return true;
 			}
 			return false;

@@ -381,7 +381,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
             DragDropInfo.TargetCell = GetCell(_dropTarget);
             // The source cell is shown in the target's row, so the preview highlights the dragged
             // column at the row being dropped on.
-            DragDropInfo.SourceCell = _dropTarget == null ? null : GetCell((IPortfolioMonitorColumn)DragSource.Column, _dropTarget.Row);
+            DragDropInfo.SourceCell = _dropTarget == null ? null : GetCell(DragSource.Column, _dropTarget.Row);
             doUpdateDragWindow();
         }
 
@@ -487,7 +487,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DragDrop
                 return NA_TEXT;
             }
 
-            var info = FormatInfoParams.Create(scaleInfo.ExpressionInfoClass, (int)scaleInfo.Scale,
+            var info = FormatInfoParams.Create(scaleInfo.ExpressionInfoClass, scaleInfo.Scale,
                            scaleInfo.ExtraResolution, scaleInfo.ExtraResolutionForHighPrecision, scaleInfo.PriceDisplaySpecification);
             return _priceFormatter.FormatVolume(volume.Value, info);
         }

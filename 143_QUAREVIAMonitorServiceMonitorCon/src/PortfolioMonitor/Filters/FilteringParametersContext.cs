@@ -157,7 +157,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.Filters
         {
             unchecked
             {
-                return (int)HashCodeUtility.hash(HashCodeUtility.SEED, FilterId);
+                return HashCodeUtility.hash(HashCodeUtility.SEED, FilterId);
             }
         }
         #endregion

@@ -57,7 +57,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
 			get
 			{
 				// Boxed volume, or null when no output data is present.
-				return isOutputDataAvailable() ? LastOutputData.Value.Volume : (object) null;
+				return isOutputDataAvailable() ? LastOutputData.Value.Volume : null;
 			}
 		}
 

@@ -52,8 +52,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
         {
             get
             {
-                return null == ((IVisualParametersContextProvider)Column).Context
-                    || HistogramGroup.IsHistogramAllowDrawText(((IVisualParametersContextProvider)Column).Context.Parameters.Histogram);
+                return null == Column.Context
+                    || HistogramGroup.IsHistogramAllowDrawText(Column.Context.Parameters.Histogram);
             }
         }
     }

@@ -44,8 +44,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             get
             {
                 // Same rule as in numeric cells: no context means plain text is always drawn.
-                return null == ((IVisualParametersContextProvider) Column).Context
-                    || HistogramGroup.IsHistogramAllowDrawText(((IVisualParametersContextProvider)Column).Context.Parameters.Histogram);
+                return null == Column.Context
+                    || HistogramGroup.IsHistogramAllowDrawText(Column.Context.Parameters.Histogram);
             }
         }
 
@@ -62,7 +62,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
         {
             ToolTipData toolTipData = base.GetToolTipData();
             var conditionsData = NumericCellUtils.CreateSimpleConditionsData(
-                ((IVisualParametersContextProvider)Column).Context, Value);
+                Column.Context, Value);
 
             return new ToolTipData(toolTipData.FirstTitle, toolTipData.SecondTitle, toolTipData.ContentData, conditionsData);
         }

@@ -94,7 +94,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             var body = new List<ToolTipBodyData> { toolTipBody };
             body.AddRange(createConditionsData(areIndicatorParametersShown));
 
-            var conditionsData = NumericCellUtils.CreateSimpleConditionsData(((IVisualParametersContextProvider)Column).Context, Value);
+            var conditionsData = NumericCellUtils.CreateSimpleConditionsData(Column.Context, Value);
 
             return new ToolTipData(Row.SymbolSpecification.DisplaySymbol, studyCaption, body, conditionsData);
         }

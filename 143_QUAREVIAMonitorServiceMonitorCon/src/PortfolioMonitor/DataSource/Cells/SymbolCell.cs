@@ -208,7 +208,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
         {
             // Rows that do not supply a VisualParametersContext leave the cell without a context,
             // and the passed context is ignored.
-            if (!(((IVisualParametersContextProvider)Row).Context is VisualParametersContext rowContext))
+            if (!(Row.Context is VisualParametersContext rowContext))
             {
                 Context = null;
                 return;

@@ -37,7 +37,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                 // The cast to EntityId makes this an EntityId comparison rather than a
                 // UserValueEntityId one.
                 PortfolioMonitorUserValueColumn existingColumn = _dataSource.FindColumn<PortfolioMonitorUserValueColumn>(ColumnTypeFilter.UserValueColumnFilter,
-                    column => (EntityId)column.UserValueEntityId == userValueEntityId);
+                    column => column.UserValueEntityId == userValueEntityId);
                 if (null == existingColumn)
                 {
                     columnsToAdd.Add(new PortfolioMonitorUserValueColumn(userValueEntityId, _userValueEntityManager.GetUserValueSpecification(userValueEntityId)));

@@ -73,8 +73,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
             {
                 // A column without a visual parameters context always draws text. Otherwise the
                 // column's histogram settings decide whether text is drawn over the histogram.
-                return ((IVisualParametersContextProvider)Column).Context == null || QUAREVIA.Market.Service.VisualParametersContract.Histogram.HistogramGroup.IsHistogramAllowDrawText(
-    ((QUAREVIA.Market.Service.VisualParametersContract.IVisualParametersContext)((IVisualParametersContextProvider)Column).Context).Parameters.Histogram);
+                return Column.Context == null || QUAREVIA.Market.Service.VisualParametersContract.Histogram.HistogramGroup.IsHistogramAllowDrawText(
+    Column.Context.Parameters.Histogram);
             }
         }
 

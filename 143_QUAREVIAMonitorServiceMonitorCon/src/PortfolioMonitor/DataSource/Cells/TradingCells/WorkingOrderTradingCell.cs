@@ -275,7 +275,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor.DataSource
                 if (!isOutputDataAvailable()) return null;
                 // The copied or compared value adds the inside-market size to the total; with no
                 // total it is null even if inside-market orders exist.
-                return LastOutputData.Value.TotalOrdersSize.HasValue ? (object)(LastOutputData.Value.TotalOrdersSize.Value + LastOutputData.Value.InsideMarketOrdersData.OrdersSize) : null;
+                return LastOutputData.Value.TotalOrdersSize.HasValue ? LastOutputData.Value.TotalOrdersSize.Value + LastOutputData.Value.InsideMarketOrdersData.OrdersSize : null;
             }
         }
 
