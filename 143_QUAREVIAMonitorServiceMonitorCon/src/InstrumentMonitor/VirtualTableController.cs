@@ -1123,17 +1123,17 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
         /// <returns> true if any new columns are added.  Else returns false.</returns>
         private bool addNewColumns()
         {
-            bool flag = false;
+            bool isAnyColumnAdded = false;
             foreach (var chartId in _analyticsController.GetChartIds())
             {
                 if (_virtualTable.FindColumnById(chartId) == null)
                 {
                     IChartSpecification specification = _analyticsController.GetChartSpecification(chartId);
                     _virtualTable.AddColumn(specification, chartId);
-                    flag = true;
+                    isAnyColumnAdded = true;
                 }
             }
-            return flag;
+            return isAnyColumnAdded;
         }
     }
 }

@@ -339,10 +339,10 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     {
       QUAREVIAUtils.VerifyArgumentNotNull((object) studyManager, nameof (studyManager));
       this.StartAnalyticsController();
-      int count = this.AnalyticsController.GetChartIds().Count;
+      int chartCountBefore = this.AnalyticsController.GetChartIds().Count;
       SymbolId symbolId = this.Merge(symbol, studyManager, isGlobalRecalculationModeUsed);
-      int num = this.AnalyticsController.GetChartIds().Count;
-      this.displayNoStudiesOnAddingChartMessage(count, num);
+      int chartCountAfter = this.AnalyticsController.GetChartIds().Count;
+      this.displayNoStudiesOnAddingChartMessage(chartCountBefore, chartCountAfter);
       // Merge returns null when no symbol row resulted from the merge. Resolution and the
       // symbol-updated notification happen only for a real row.
       if (symbolId != null)
@@ -377,8 +377,8 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     {
       int studiesCount = this.AnalyticsController.GetStudiesCount();
       base.AddStudy(studyTypeId);
-      int num = this.AnalyticsController.GetStudiesCount();
-      this.displayNoChartsOnAddingStudyMessage(studiesCount, num);
+      int studiesCountAfter = this.AnalyticsController.GetStudiesCount();
+      this.displayNoChartsOnAddingStudyMessage(studiesCount, studiesCountAfter);
     }
 
     /// <summary>
