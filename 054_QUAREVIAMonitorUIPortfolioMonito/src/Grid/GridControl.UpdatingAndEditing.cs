@@ -683,8 +683,8 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
 				// selected row; with neither, nothing is raised and false is returned.
 				if (focusedRow is not null || selectedRows.Length > 0)
 				{
-					var viewAreaInfo2 = new ViewAreaInfo(focusedRow, selectedRows, null, null, _layoutManager.GroupStyle, ViewAreaType.SymbolCell);
-					raiseCommandExecutionRequested(MonitorCommand.DeleteItem, ViewAreaInfoProvider.ConvertToMonitorContextInfo(viewAreaInfo2, _dataSource));
+					var selectedRowsViewAreaInfo = new ViewAreaInfo(focusedRow, selectedRows, null, null, _layoutManager.GroupStyle, ViewAreaType.SymbolCell);
+					raiseCommandExecutionRequested(MonitorCommand.DeleteItem, ViewAreaInfoProvider.ConvertToMonitorContextInfo(selectedRowsViewAreaInfo, _dataSource));
 					return true;
 				}
 			}
