@@ -228,7 +228,7 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
       var control = (Control)(BaseSpinEdit)sender;
       // Shift makes each spin move by SHIFT_SPIN_STEP instead of 1; spinning down negates the
       // step.
-      int step = (Control.ModifierKeys & Keys.Shift) == Keys.Shift ? SHIFT_SPIN_STEP : 1;
+      int step = (Control.ModifierKeys & Keys.Shift) == Keys.Shift ? SHIFT_SPIN_STEP : DEFAULT_SPIN_STEP;
       if (!e.IsSpinUp) {
         step = -step;
       }
@@ -247,7 +247,7 @@ internal sealed partial class GridControl : GridTable, IGridControl, IArchiveSer
     private void onCustomPriceCellEditorSpin(object sender, SpinEventArgs e)
     {
       var spinEdit = (BaseSpinEdit)sender;
-      int step = (Control.ModifierKeys & Keys.Shift) == Keys.Shift ? SHIFT_SPIN_STEP : 1;
+      int step = (Control.ModifierKeys & Keys.Shift) == Keys.Shift ? SHIFT_SPIN_STEP : DEFAULT_SPIN_STEP;
       if (!e.IsSpinUp) {
         step = -step;
       }

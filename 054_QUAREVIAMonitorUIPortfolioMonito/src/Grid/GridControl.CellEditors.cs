@@ -242,7 +242,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             {
                 var buttonDetailedDom = new EditorButton(ButtonPredefines.Glyph)
                                             {
-                                                Width = 16, // host would resize them anyway, just set default value
+                                                Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                                 ToolTip = Monitor.Service.Resources.PortfolioMonitor.DetailedDomButtonTooltip,
                                                 Tag = DomButtonTag.DetailedDom
                                             };
@@ -252,21 +252,21 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             var buttonPlus = new EditorButton(ButtonPredefines.Glyph)
                                  {
                                      Caption = "+",
-                                     Width = 16, // host would resize them anyway, just set default value
+                                     Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                      ToolTip = Monitor.Service.Resources.PortfolioMonitor.AddDomRowsToolTip,
                                      Tag = DomButtonTag.AddDomRows
                                  };
             var buttonMinus = new EditorButton(ButtonPredefines.Glyph)
                                   {
                                       Caption = "-",
-                                      Width = 16, // host would resize them anyway, just set default value
+                                      Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                       ToolTip = Monitor.Service.Resources.PortfolioMonitor.RemoveDomRowsToolTip,
                                       Tag = DomButtonTag.RemoveDomRows
                                   };
 
             var buttonDomCompressionMode = new EditorButton(ButtonPredefines.Glyph)
                                                {
-                                                   Width = 16, // host would resize them anyway, just set default value
+                                                   Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                                    ToolTip = Monitor.Service.Resources.PortfolioMonitor.DomCompressionModeToolTip,
                                                    IsLeft = true,
                                                    Tag = DomButtonTag.DomCompressionMode,

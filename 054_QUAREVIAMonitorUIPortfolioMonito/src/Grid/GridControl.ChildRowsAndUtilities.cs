@@ -50,7 +50,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
         /// Widths that the working-orders button is allowed to take. Nothing in this part reads the
         /// list.
         /// </summary>
-        private static readonly List<int> _workingOrdersButtonValidWidth = new List<int> { 24, 16, 12 };
+        private static readonly List<int> _workingOrdersButtonValidWidth = new List<int> { WORKING_ORDERS_ICON_MAX_WIDTH, WORKING_ORDERS_ICON_MIDDLE_WIDTH, WORKING_ORDERS_ICON_MIN_WIDTH };
 
         /// <summary>
         /// Returns the data-source column only when the selected band is a leaf, meaning it has no

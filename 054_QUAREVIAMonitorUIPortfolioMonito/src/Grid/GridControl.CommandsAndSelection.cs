@@ -69,7 +69,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
         {
             // Editor buttons are told apart by an integer Tag. Only the tag value 3 marks the DOM
             // compression mode button, so any other or non-integer tag is ignored here.
-            const int expectedTag = 3;
+            const int expectedTag = DOM_COMPRESSION_MODE_BUTTON_TAG;
             return editorButton != null && editorButton.Tag != null && editorButton.Tag is int && (int)editorButton.Tag == expectedTag;
         }
 

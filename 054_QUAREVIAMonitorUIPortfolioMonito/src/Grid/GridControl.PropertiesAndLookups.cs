@@ -245,7 +245,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
         {
             // The version byte is written before the layout so Deserialize can pick the reading
             // routine.
-            const byte version = 0;
+            const byte version = SERIALIZATION_VERSION;
             archive.WriteByte(version);
             _layoutManager.Serialize(archive);
         }
