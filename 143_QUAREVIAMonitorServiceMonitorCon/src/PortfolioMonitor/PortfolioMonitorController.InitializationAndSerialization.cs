@@ -596,7 +596,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
             // Archives older than version 2 have no leading facade version byte, so the peeked
             // byte belongs to the base payload and must not be consumed. From version 2 on, the
             // byte is read here before the base data.
-            if (version < 2)
+            if (version < FACADE_MERGED_SERIALIZATION_VERSION)
             {
                 base.Deserialize(archive);
                 // Supervisors must learn the symbols restored by base.Deserialize before their own
@@ -754,7 +754,7 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
 
             // Up to 5 chart views are launched without asking. For 6 or more the user must
             // confirm, and a refusal launches nothing.
-            return chartViewCount <= 5 ||
+            return chartViewCount <= CONFIRMATION_LIMIT_OF_CHART_VIEWS ||
                    _portfolioMonitorControl.Confirm(message, title);
         }
 

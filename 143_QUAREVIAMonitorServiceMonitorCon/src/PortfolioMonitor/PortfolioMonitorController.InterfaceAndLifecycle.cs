@@ -172,11 +172,11 @@ namespace QUAREVIA.Monitor.Service.MonitorController.PortfolioMonitor
     public override void Serialize(IBitWriter archive)
     {
       // Keep the logged version equal to the byte written below.
-      Log.Debug("[PortfolioMonitorController.Serialize] Started. Version: {0}.", 5);
+      Log.Debug("[PortfolioMonitorController.Serialize] Started. Version: {0}.", SERIALIZATION_VERSION);
       QUAREVIAUtils.VerifyArgumentNotNull((object) archive, nameof (archive));
       // Write this version byte before any payload; Deserialize reads it first to pick the
       // matching reader, so a format change needs a new number and a new case there.
-      archive.WriteByte(5);
+      archive.WriteByte(SERIALIZATION_VERSION);
       this.serializeRecentVersion(archive);
       Log.Debug("[PortfolioMonitorController.Serialize] Finished.");
     }
