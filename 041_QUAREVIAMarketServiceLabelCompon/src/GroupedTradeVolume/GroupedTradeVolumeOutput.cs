@@ -305,7 +305,7 @@ namespace QUAREVIA.Market.Service.LabelComponents.GroupedTradeVolume
 
             var formatInfoParams = FormatInfoParams.Create(
                 scaleData.ExpressionInfoClass,
-                (int) scaleData.Scale,
+                scaleData.Scale,
                 scaleData.ExtraResolution,
                 scaleData.ExtraResolutionForHighPrecision,
                 scaleData.PriceDisplaySpecification);
