@@ -40,7 +40,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 		public override void GetProperties(XmlNode properties)
 		{
 			base.GetProperties(properties);
-			XmlElement query = (XmlElement)properties["iq"][QUERY];
+			XmlElement query = properties["iq"][QUERY];
 			XMLNodeUtilities.SetElementText(query, MESSAGE_ID, _messageId, _iqTypeId);
 		}
 
