@@ -819,7 +819,7 @@ namespace QUAREVIA.Monitor.UI.InstrumentMonitor.InstrumentMonitorGrid
                 }
 
                 IVirtualTableColumnUI vColumn = GetColumn(column);
-                column.AppearanceCell.Font = VisualParametersUtils.GetFont(((IVisualParametersContextProvider)vColumn).Context, priceFontSizingStyle);
+                column.AppearanceCell.Font = VisualParametersUtils.GetFont(vColumn.Context, priceFontSizingStyle);
             }
 
             _instrumentMonitorGrid.EndUpdate();
