@@ -380,7 +380,7 @@ namespace QUAREVIA.Trading.UI.KeyboardShortcuts
             // load is tried again on the next call.
             if (USEnglishKeyboardLayout == IntPtr.Zero)
             {
-                USEnglishKeyboardLayout = Win32.LoadKeyboardLayout("00000409", (uint)0);
+                USEnglishKeyboardLayout = Win32.LoadKeyboardLayout("00000409", 0);
             }
             // Map type 0 turns the virtual-key code into a scan code for the US layout, so names
             // do not depend on the user's active layout.
