@@ -77,7 +77,7 @@ namespace QUAREVIA.IM.Service.Controller
                 return;
             }
             _taskProcessor.AsyncInvoke(
-                (Action<MethodInvoker, WaitHandle[]>)actionInQueueThread, action, waitHandles);
+                actionInQueueThread, action, waitHandles);
         }
 
         private void actionInQueueThread(MethodInvoker action, WaitHandle[] waitHandles)
