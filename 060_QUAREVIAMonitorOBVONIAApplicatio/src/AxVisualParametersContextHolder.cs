@@ -131,7 +131,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
                 // The subtype must be created before Deserialize, since the archive holds only a
                 // flag and not the type itself.
                 LastSelectedContext = archive.ReadBool() ?
-                                          (VisualParametersContext)new MixedVisualParametersContext() :
+                                          new MixedVisualParametersContext() :
                                           new VisualParametersContext();
                 LastSelectedContext.Deserialize(archive);
             }

@@ -401,7 +401,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             // The layout must mirror deserialize: first the version byte, then the controller
             // archive, then the base class data. Reordering these breaks every saved archive.
             writer.WriteByte(DEFERRED_SERIALIZATION_VERSION);
-            ((IArchiveSerializable)MonitorController).Serialize(writer);
+            MonitorController.Serialize(writer);
 
             base.DeferredSerialize(writer);
 
@@ -733,7 +733,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper
             // that restore from overwriting the shared default.
             using (lockDefaultWatchListState())
             {
-                ((IArchiveSerializable)MonitorController).Deserialize(archive);
+                MonitorController.Deserialize(archive);
             }
         }
 

@@ -29,10 +29,10 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     /// <param name="monitorController"> The monitor controller. </param>
     public override void Execute(IMonitorController monitorController)
     {
-      Log.Info("[{0}.{1}] Start.", (object) nameof (ChangeRecalculationModeCommand), (object) nameof (Execute));
+      Log.Info("[{0}.{1}] Start.", nameof (ChangeRecalculationModeCommand), nameof (Execute));
       QUAREVIAUtils.EnsureArgumentNotNull(monitorController, nameof (monitorController));
       monitorController.SetRecalculationMode(_recalculationMode);
-      Log.Info("[{0}.{1}] Finish.", (object) nameof (ChangeRecalculationModeCommand), (object) nameof (Execute));
+      Log.Info("[{0}.{1}] Finish.", nameof (ChangeRecalculationModeCommand), nameof (Execute));
     }
 
     /// <summary> Serializes the command. </summary>
@@ -41,7 +41,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     {
       // The leading byte is the format version that Deserialize checks; it is written as a literal
       // and must stay equal to SERIALIZATION_VERSION.
-      archive.WriteByte((byte) 0);
+      archive.WriteByte(0);
       ArchiveUtils.WriteInt32(archive, (int) _recalculationMode.Code);
       // Only the end-of-bar-and-period mode carries extra data, so the seconds field is written
       // for that code alone and every other mode ends after its code.
@@ -59,10 +59,10 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
       byte version = archive.ReadByte();
       // Any version other than 0 fails verification, so a newer format needs its own branch here
       // before it is written anywhere.
-      if (version == (byte) 0)
+      if (version == 0)
         deserializeVersion0(archive);
       else
-        QUAREVIAUtils.Verify(false, "Not supported serialization version {0} of type {1}.", (object) version, (object) typeof (ChangeRecalculationModeCommand));
+        QUAREVIAUtils.Verify(false, "Not supported serialization version {0} of type {1}.", version, typeof (ChangeRecalculationModeCommand));
     }
 
     /// <summary> Implements the deserialization of version 0. </summary>

@@ -38,7 +38,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     /// There are components that depend on all another components. These components are imbedded DIO-based components, i.e.
     /// special.Component, special.Vector in formula studies.
     /// </remarks>
-    public virtual IEnumerable<Guid> GetDioComponentsIds() => (IEnumerable<Guid>) new Guid[0];
+    public virtual IEnumerable<Guid> GetDioComponentsIds() => new Guid[0];
 
     /// <summary> Releases references to DataConnection-based data, fCharts, charts, etc. </summary>
     /// <remarks> This method is used to release all DataConnection-based data in case it needs to be serialized. </remarks>

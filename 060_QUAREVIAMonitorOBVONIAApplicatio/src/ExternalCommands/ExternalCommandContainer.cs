@@ -31,7 +31,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     }
 
     /// <summary> Gets the commands from container. </summary>
-    public IList<ExternalCommandBase> Commands => (IList<ExternalCommandBase>) _commands;
+    public IList<ExternalCommandBase> Commands => _commands;
 
     /// <summary> Executes all commands from container. </summary>
     /// <param name="monitorController"> The monitor controller. </param>
@@ -77,7 +77,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
       _commands.Add(command);
       // The pre-process action receives the live list after each addition, so it may reorder,
       // merge or drop entries, including the new one.
-      _preProcessAction((IList<ExternalCommandBase>) _commands);
+      _preProcessAction(_commands);
     }
 
     /// <summary> Gets an enumeration of the DIO components' ids. </summary>
@@ -92,7 +92,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
         foreach (Guid dioComponentsId in command.GetDioComponentsIds())
           guidSet.Add(dioComponentsId);
       }
-      return (IEnumerable<Guid>) guidSet;
+      return guidSet;
     }
 
     /// <summary> Serializes the container. </summary>
@@ -101,7 +101,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     {
       // Layout: version byte, then the command count, then for each command its type as an Int32
       // followed by that command's own payload.
-      archive.WriteByte((byte) 0);
+      archive.WriteByte(0);
       ArchiveUtils.WriteInt32(archive, _commands.Count);
       foreach (ExternalCommandBase command in _commands)
         serializeCommand(archive, command);
@@ -115,10 +115,10 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
       // appending to them.
       _commands.Clear();
       byte version = archive.ReadByte();
-      if (version == (byte) 0)
+      if (version == 0)
         deserializeVersion0(archive);
       else
-        QUAREVIAUtils.Verify(false, "Not supported serialization version {0} of type {1}.", (object) version, (object) typeof (ExternalCommandContainer));
+        QUAREVIAUtils.Verify(false, "Not supported serialization version {0} of type {1}.", version, typeof (ExternalCommandContainer));
     }
 
     /// <summary> Implements the deserialization of version 0. </summary>
@@ -173,8 +173,8 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
           command = new SetGatewayAccountCommand();
           break;
         default:
-          QUAREVIAUtils.Verify(false, "Unexpected command type {0} for enumeration {1}.", (object) externalCommandType, (object) externalCommandType.GetType());
-          return (ExternalCommandBase) null;
+          QUAREVIAUtils.Verify(false, "Unexpected command type {0} for enumeration {1}.", externalCommandType, externalCommandType.GetType());
+          return null;
       }
       command.Deserialize(archive);
       return command;
