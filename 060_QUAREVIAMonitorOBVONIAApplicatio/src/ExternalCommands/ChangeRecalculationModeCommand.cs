@@ -39,9 +39,8 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     /// <param name="archive"> The bit writer. </param>
     public override void Serialize(IBitWriter archive)
     {
-      // The leading byte is the format version that Deserialize checks; it is written as a literal
-      // and must stay equal to SERIALIZATION_VERSION.
-      archive.WriteByte(0);
+      // The leading byte is the format version that Deserialize checks.
+      archive.WriteByte(SERIALIZATION_VERSION);
       ArchiveUtils.WriteInt32(archive, (int) _recalculationMode.Code);
       // Only the end-of-bar-and-period mode carries extra data, so the seconds field is written
       // for that code alone and every other mode ends after its code.

@@ -101,7 +101,7 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     {
       // Layout: version byte, then the command count, then for each command its type as an Int32
       // followed by that command's own payload.
-      archive.WriteByte(0);
+      archive.WriteByte(SERIALIZATION_VERSION);
       ArchiveUtils.WriteInt32(archive, _commands.Count);
       foreach (ExternalCommandBase command in _commands)
         serializeCommand(archive, command);
