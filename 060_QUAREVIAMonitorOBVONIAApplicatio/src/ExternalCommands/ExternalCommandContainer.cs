@@ -125,8 +125,8 @@ namespace QUAREVIA.Monitor.OBVONIA.ApplicationWrapper.ExternalCommands
     /// <param name="archive"> The bit reader. </param>
     private void deserializeVersion0(IBitReader archive)
     {
-      int num = ArchiveUtils.ReadInt32(archive);
-      for (int index = 0; index < num; ++index)
+      int commandCount = ArchiveUtils.ReadInt32(archive);
+      for (int index = 0; index < commandCount; ++index)
         _commands.Add(deserializeCommand(archive));
     }
 
