@@ -67,7 +67,7 @@ namespace QUAREVIA.Market.UI.StudyEngineUtility.Dialogs
             // notified.
             if (condition.ShapeIndex != selectedMarkItShapeIndex)
             {
-                curve.SetConditionShapeIndex(((IMarketIndicator<bool?>)condition).Name, selectedMarkItShapeIndex);
+                curve.SetConditionShapeIndex(condition.Name, selectedMarkItShapeIndex);
 
                 if (onConditionsModifiedDelegate != null)
                 {
