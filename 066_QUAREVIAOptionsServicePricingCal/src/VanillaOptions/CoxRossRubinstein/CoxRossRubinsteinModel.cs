@@ -198,7 +198,7 @@ namespace QUAREVIA.Options.Service.PricingCalculators.VanillaOptions.CoxRossRubi
 			{
 				// The 0 to 10 range is in half-multiples of the spread between the first up and
 				// down prices. 0 disables smoothing.
-				_smoothingFactor = (int)ArgumentVerifier.IsInClosedRange( value, 0, 10, "SmoothingFactor" );
+				_smoothingFactor = ArgumentVerifier.IsInClosedRange( value, 0, 10, "SmoothingFactor" );
 			}
 		}
 
@@ -207,7 +207,7 @@ namespace QUAREVIA.Options.Service.PricingCalculators.VanillaOptions.CoxRossRubi
 			// At least 2 steps are required because gamma reads level-2 nodes, indexes 3 to 5. The
 			// array is a triangle holding levels 0 to n. For example, n=50 gives 52*51/2 = 1326
 			// slots.
-			_numberOfTimeSteps = (int)ArgumentVerifier.IsGreater( numberOfSteps, 1, "numberOfSteps" );
+			_numberOfTimeSteps = ArgumentVerifier.IsGreater( numberOfSteps, 1, "numberOfSteps" );
 			// maximum number of nodes in pricing tree
 			_optionValues = new double[( _numberOfTimeSteps + 2 ) * ( _numberOfTimeSteps + 1 ) / 2];
 		}
