@@ -38,7 +38,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
         public override void GetProperties(XmlNode properties)
         {
             base.GetProperties(properties);
-            XmlElement presence = (XmlElement)properties["presence"];
+            XmlElement presence = properties["presence"];
             presence.AppendChild(presence.OwnerDocument.CreateElement(NICK_ELEMENT, NICK_NAMESPACE)).InnerText = _displayName;
         }
 

@@ -59,8 +59,8 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
             base.GetProperties(properties);
 
             // Assumes the base call has already created an iq element with a query child; if
-            // either is missing, the cast or indexer yields null and the next call fails.
-            XmlElement packet = (XmlElement) properties["iq"]["query"];
+            // either is missing, the indexer yields null and the next call fails.
+            XmlElement packet = properties["iq"]["query"];
 
             XMLNodeUtilities.SetElementText(packet, "BroadcastMessageId", BroadcastMessageId.ToString(), _iqTypeId);
             XMLNodeUtilities.SetElementText(packet, "ReadStatus", ReadStatus.ToString(), _iqTypeId);
@@ -70,7 +70,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
         {
             base.SetProperties(properties);
 
-            XmlElement packet = (XmlElement) properties["iq"]["query"];
+            XmlElement packet = properties["iq"]["query"];
 
             // Missing elements leave the field at its current value, so a sparse packet reads as
             // Guid.Empty and false rather than failing.

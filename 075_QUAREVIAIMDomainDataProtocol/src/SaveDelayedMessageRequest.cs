@@ -65,7 +65,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 
             // The DelayedPacket element sits directly under iq, not under a query element, unlike
             // the broadcast packets.
-            XmlElement packet = (XmlElement)properties["iq"];
+            XmlElement packet = properties["iq"];
 
             // The text written here must be what MessageUtility.Deserialize accepts, since
             // SetProperties reads it back from the element text.
@@ -79,7 +79,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
             base.SetProperties(properties);
 
             // A missing DelayedPacket element makes packet null and the InnerText access throws.
-            XmlElement packet = (XmlElement)properties["iq"][DELAYED_PACKET];
+            XmlElement packet = properties["iq"][DELAYED_PACKET];
 
             // The "as" cast leaves the field null when the text holds some other type, instead of
             // throwing.

@@ -68,7 +68,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 
             // The element is written directly under iq in the type-name namespace; SetProperties
             // looks it up with the same name and namespace.
-            XMLNodeUtilities.SetElementText((XmlElement)properties["iq"],
+            XMLNodeUtilities.SetElementText(properties["iq"],
                 CHILD_ELEMENT,
                 _newDisplayName,
                 _iqTypeId);
@@ -78,7 +78,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
         {
             base.SetProperties(properties);
 
-            XmlElement displayName = (XmlElement)properties["iq"][CHILD_ELEMENT, _iqTypeId];
+            XmlElement displayName = properties["iq"][CHILD_ELEMENT, _iqTypeId];
 
             if (displayName != null)
             {

@@ -69,7 +69,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
 
             // Written under iq in the type-name namespace, the same place SetProperties reads
             // from.
-            XMLNodeUtilities.SetElementText((XmlElement)properties["iq"],
+            XMLNodeUtilities.SetElementText(properties["iq"],
                 CHILD_ELEMENT,
                 this.UserRole,
                 _iqTypeId);
@@ -79,7 +79,7 @@ namespace QUAREVIA.IM.Domain.Data.Protocol
         {
             base.SetProperties(properties);
 
-            XmlElement userRole = (XmlElement)properties["iq"][CHILD_ELEMENT, _iqTypeId];
+            XmlElement userRole = properties["iq"][CHILD_ELEMENT, _iqTypeId];
 
             if (userRole != null)
             {
