@@ -352,10 +352,10 @@ namespace QUAREVIA.Options.Service.PricingCalculators.ExoticOptions.AssetOrNothi
                                                       "Model was not initialized by any pricing data.");
             // This holds the derivative of d1 with respect to time, scaled by 2T; the 0.5 below
             // undoes that scaling.
-            double tmp = _costOfCarryRate + _volatility * _volatility * 0.5 - _lnSX / _timeToExpiration;
+            double scaledD1TimeDerivative = _costOfCarryRate + _volatility * _volatility * 0.5 - _lnSX / _timeToExpiration;
             return ArgumentVerifier.IsValidOutput(
                 _underlyingPrice * _eToBRT *
-                ((_costOfCarryRate - _interestRate) * _signedCNDOfD1 + _optionTypeAdjustment * tmp * _nD1 * 0.5 * _oneDivVSqrt), "Theta greek");
+                ((_costOfCarryRate - _interestRate) * _signedCNDOfD1 + _optionTypeAdjustment * scaledD1TimeDerivative * _nD1 * 0.5 * _oneDivVSqrt), "Theta greek");
         }
 
         /// <summary>
