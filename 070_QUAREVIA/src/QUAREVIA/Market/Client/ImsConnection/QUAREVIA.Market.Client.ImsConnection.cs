@@ -497,10 +497,10 @@ namespace QUAREVIA.Market.Client.ImsConnection
 
         private int getClientROM()
         {
-            int num;
+            int sessionKey;
             try
             {
-                num = int.Parse(getQuareviaIniFile().ReadValue("QUAREVIAInfo", "SerialNumber", "", IniFileOptions.None, 255));
+                sessionKey = int.Parse(getQuareviaIniFile().ReadValue("QUAREVIAInfo", "SerialNumber", "", IniFileOptions.None, 255));
             }
             catch (Exception inner)
             {
@@ -508,8 +508,8 @@ namespace QUAREVIA.Market.Client.ImsConnection
             }
 
             // Zero is rejected as a value even though it parses.
-            QUAREVIAUtils.Verify(num != 0, "Received login session key from quarevia.ini file equals to 0.");
-            return num;
+            QUAREVIAUtils.Verify(sessionKey != 0, "Received login session key from quarevia.ini file equals to 0.");
+            return sessionKey;
         }
     }
     internal sealed class SplitMetadataMessageHandler : MessageHandler<MetadataRequest, MetadataResponse>
