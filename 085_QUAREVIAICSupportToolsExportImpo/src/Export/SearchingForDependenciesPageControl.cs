@@ -125,7 +125,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
             if (selectedNodeDataItem != null)
             {
                 _typeLabel.Text =
-                    EnumUtil.GetEnumDescription((System.Enum) selectedNodeDataItem.Info.Type);
+                    EnumUtil.GetEnumDescription(selectedNodeDataItem.Info.Type);
                 _creatorLabel.Text = selectedNodeDataItem.Info.Creator;
             }
             else
@@ -139,7 +139,7 @@ namespace QUAREVIA.ICSupportTools.ExportImport.Export
             if (selectedNodeDataItem != null && selectedNodeDataItem.ReferencedByComponent != null)
             {
                 _parentNameLabel.Text = selectedNodeDataItem.ReferencedByComponent.Name;
-                _parentTypeLabel.Text = EnumUtil.GetEnumDescription((System.Enum) selectedNodeDataItem.ReferencedByComponent.Info.Type);
+                _parentTypeLabel.Text = EnumUtil.GetEnumDescription(selectedNodeDataItem.ReferencedByComponent.Info.Type);
                 _parentCreatorLabel.Text = selectedNodeDataItem.ReferencedByComponent.Info.Creator;
             }
             else
