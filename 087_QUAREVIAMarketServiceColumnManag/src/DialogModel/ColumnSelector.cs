@@ -89,7 +89,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.DialogModel
         {
             if (columnItems == null)
             {
-                ((Collection<IColumnItem>)_allColumnItems).Clear();
+                _allColumnItems.Clear();
                 return;
             }
             IEnumerable<IColumnItem> dynamicCastCollection = CollectionsUtil.ListDynamicCast<IColumnItem>(columnItems);

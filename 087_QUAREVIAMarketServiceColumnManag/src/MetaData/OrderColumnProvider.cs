@@ -192,7 +192,7 @@ namespace QUAREVIA.Market.Service.ColumnManager.MetaData
                 // even if it was never attached.
                 _tcaMetricListObserver.StateChanged -= onTcaMetricListObserverStateChanged;
                 _tcaMetricListObserver.LastChanged -= onTcaMetricListObserverLastChanged;
-                ((IReleasable)_tcaMetricListObserver).Release();
+                _tcaMetricListObserver.Release();
                 // Nulling the observer makes Stop idempotent and makes AreColumnsReady report
                 // false afterwards.
                 _tcaMetricListObserver = null;
