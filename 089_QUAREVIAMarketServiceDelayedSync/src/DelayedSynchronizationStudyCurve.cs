@@ -71,13 +71,13 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine {
 
     IMarketIndicators<IStudyOutput> IStudyCurve.StudyOutputs {
       get {
-        return (IMarketIndicators<IStudyOutput>) _studyOutputs;
+        return _studyOutputs;
       }
     }
 
     IMarketIndicators<ICondition> IStudyCurve.Conditions {
       get {
-        return (IMarketIndicators<ICondition>) _conditions;
+        return _conditions;
       }
     }
 

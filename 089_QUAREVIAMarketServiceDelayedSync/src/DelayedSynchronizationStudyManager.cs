@@ -201,7 +201,7 @@ namespace QUAREVIA.Market.Service.DelayedSynchronizationStudyEngine {
       // Only the subjacent manager is disposed; the superjacent manager is left to whoever passed
       // it in.
       if (_subjacentStudyManager != null) {
-        ((IDisposable) _subjacentStudyManager).Dispose();
+        _subjacentStudyManager.Dispose();
       }
     }
 
