@@ -319,10 +319,10 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 				this.MinQtyIncrease = leg.ShouldSerializeMinSizeIncrement() ? leg.MinSizeIncrement : 0;
 				// Values not set in the model become 0, which drops them from the JSON and brings
 				// back the model defaults on reading.
-				this.PriceLadderMinSize = (uint)(leg.ShouldSerializePriceLadderMinSize() ? leg.PriceLadderMinSize : 0);
-				this.PriceLadderMaxSize = (uint)(leg.ShouldSerializePriceLadderMaxSize() ? leg.PriceLadderMaxSize : 0);
-				this.PriceLevelDistance = (uint)(leg.ShouldSerializePriceLevelDistance() ? leg.PriceLevelDistance : 0);
-				this.PassiveLevelsNumber = (uint)(leg.ShouldSerializePassiveLevelsNumber() ? leg.PassiveLevelsNumber : 0);
+				this.PriceLadderMinSize = leg.ShouldSerializePriceLadderMinSize() ? leg.PriceLadderMinSize : 0;
+				this.PriceLadderMaxSize = leg.ShouldSerializePriceLadderMaxSize() ? leg.PriceLadderMaxSize : 0;
+				this.PriceLevelDistance = leg.ShouldSerializePriceLevelDistance() ? leg.PriceLevelDistance : 0;
+				this.PassiveLevelsNumber = leg.ShouldSerializePassiveLevelsNumber() ? leg.PassiveLevelsNumber : 0;
 				if (leg.SensitivityChannel.HasValue)
 				{
 					// Infinity is written as -1, which FillLegProperties turns back into
@@ -330,9 +330,9 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 					this.SensitivityChannel = leg.SensitivityChannel.Value != Spread.Leg.SensitivityChannelInfinity ? (int)leg.SensitivityChannel.Value : -1;
 				}
 
-				this.DeltaThreshold = (uint)(leg.DeltaThreshold.HasValue ? leg.DeltaThreshold.Value : 0);
-				this.CorrectionPeriod = (uint)(leg.CorrectionPeriod.HasValue ? leg.CorrectionPeriod.Value : 0);
-				this.PrimaryBifurcationDistance = (uint)(leg.PrimaryBifurcation.HasValue ? leg.PrimaryBifurcation.Value : 0);
+				this.DeltaThreshold = leg.DeltaThreshold.HasValue ? leg.DeltaThreshold.Value : 0;
+				this.CorrectionPeriod = leg.CorrectionPeriod.HasValue ? leg.CorrectionPeriod.Value : 0;
+				this.PrimaryBifurcationDistance = leg.PrimaryBifurcation.HasValue ? leg.PrimaryBifurcation.Value : 0;
 
 				this.FarFromMarketMode = leg.FarFromMarketMode.HasValue ? leg.FarFromMarketMode.Value.ToString() : null;
 				// TopOnly is left out, and a missing value reads back as TopOnly.
