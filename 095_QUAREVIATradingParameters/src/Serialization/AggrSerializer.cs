@@ -38,8 +38,8 @@ namespace QUAREVIA.Trading.Parameters.Serialization
 			serialized.VerifyArgumentNotNullOrEmpty("serialized");
 			model.VerifyArgumentNotNull("model");
 
-			var obj = (Root)Utility.Deserialize(serialized, Json);
-			obj.FillModel(model);
+			var root = (Root)Utility.Deserialize(serialized, Json);
+			root.FillModel(model);
 		}
 
 		#endregion  Public Interface
