@@ -326,7 +326,7 @@ namespace QUAREVIA.ICSupportTools.Controls.Wizard
                 var button = control as Button;
                 if (button != null && button.Visible)
                 {
-                    if (EnumUtil.Contains(((Control)button).Anchor, AnchorStyles.Left))
+                    if (EnumUtil.Contains(button.Anchor, AnchorStyles.Left))
                     {
                         result = Math.Max(result, button.Right);
                     }
