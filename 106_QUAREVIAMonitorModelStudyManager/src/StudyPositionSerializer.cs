@@ -24,7 +24,7 @@ namespace QUAREVIA.Monitor.Model.StudyManagerSupervisor
         /// <inheritdoc/>
         public void Serialize(IBitWriter archive, object objectToSerialize)
         {
-            ((EntityId)(StudyPositionInTree)objectToSerialize).Serialize(archive);
+            ((StudyPositionInTree)objectToSerialize).Serialize(archive);
         }
 
         /// <inheritdoc/>
