@@ -640,7 +640,7 @@ namespace QUAREVIA.Trading.UI.Parameters
 		{
 			if (SymbolModelPresenter == null)
 				return;
-			((IContextHelpRequestor)SymbolModelPresenter).ContextHelpRequested += raiseContextHelpRequested;
+			SymbolModelPresenter.ContextHelpRequested += raiseContextHelpRequested;
 
 			SymbolModelPresenter.ChangesAvailable += handleChangesAvailable;
 		}
@@ -671,7 +671,7 @@ namespace QUAREVIA.Trading.UI.Parameters
 		{
 			if (SymbolModelPresenter == null)
 				return;
-			((IContextHelpRequestor)SymbolModelPresenter).ContextHelpRequested -= raiseContextHelpRequested;
+			SymbolModelPresenter.ContextHelpRequested -= raiseContextHelpRequested;
 
 			SymbolModelPresenter.ChangesAvailable -= handleChangesAvailable;
 		}
