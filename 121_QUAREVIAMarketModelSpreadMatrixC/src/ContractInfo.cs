@@ -64,7 +64,7 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
 
         public override int GetHashCode()
         {
-            return hash(hash(SEED, (object)_contractNumber), (object)StringComparer.CurrentCultureIgnoreCase.GetHashCode(_commodity));
+            return hash(hash(SEED, _contractNumber), StringComparer.CurrentCultureIgnoreCase.GetHashCode(_commodity));
         }
     }
 }

@@ -93,7 +93,7 @@ namespace QUAREVIA.Market.Model.SpreadMatrixContract
         public string GetDescriptionForTooltip(bool isBuyOrder, IQuoteDispatcher dispatcher)
         {
             Func<decimal, string> formatVolumeFunc = dispatcher == null
-                ? (Func<decimal, string>) (size => size.ToString(CultureInfo.InvariantCulture))
+                ? (size => size.ToString(CultureInfo.InvariantCulture))
                 : dispatcher.FormatVolumeHiPrecision;
 
             var lotsDescription = State == WorkingOrdersState.Unknown
