@@ -193,7 +193,7 @@ public static class OrderSizeUtils
 			// Below 100K the step is applied to the unit count. "5K" with step 1 gives 5001.
 			if (powerOfTen == 1000.0 && quantity < 100.0)
 			{
-				quantity = Math.Floor(quantity * powerOfTen + (double)stepValue + 0.500000000000001);
+				quantity = Math.Floor(quantity * powerOfTen + stepValue + 0.500000000000001);
 			}
 			else if (powerOfTen == 1000.0 && quantity == 100.0 && stepValue < 0)
 			{
@@ -201,13 +201,13 @@ public static class OrderSizeUtils
 			}
 			else if (powerOfTen > 1000.0 && quantity == 1.0 && stepValue < 0)
 			{
-				quantity = Math.Floor(quantity * powerOfTen + 0.500000000000001) + powerOfTen * (double)stepValue / 1000.0;
+				quantity = Math.Floor(quantity * powerOfTen + 0.500000000000001) + powerOfTen * stepValue / 1000.0;
 			}
 			else
 			{
 				// In the remaining cases the step counts in the shown unit. "2M" with step 1 gives
 				// "3M".
-				quantity += (double)stepValue;
+				quantity += stepValue;
 				quantity = Math.Floor(quantity * powerOfTen + 0.500000000000001);
 			}
 		}
