@@ -67,12 +67,12 @@ public static class ExpirationConversion
 	public static string ToLongExpirationMonth(DateTime expiration)
 	{
 		// DateTime.Month is 1 to 12, so the index is always 0 to 11.
-		int num = expiration.Month - 1;
-		int num2 = expiration.Year;
+		int monthIndex = expiration.Month - 1;
+		int year = expiration.Year;
 		// Keeps only the last two digits of the year, so 2025 becomes 25 and 2005 becomes "05"
 		// after "00" formatting.
-		num2 %= 100;
-		return $"{_longMonthName[num]} {num2.ToString("00", CultureInfo.InvariantCulture)}";
+		year %= 100;
+		return $"{_longMonthName[monthIndex]} {year.ToString("00", CultureInfo.InvariantCulture)}";
 	}
 
 	/// <summary>
@@ -82,10 +82,10 @@ public static class ExpirationConversion
 	/// <returns>Short month name with a 2-digit year.</returns>
 	public static string ToShortExpirationMonth(DateTime expiration)
 	{
-		int num = expiration.Month - 1;
-		int num2 = expiration.Year;
-		num2 %= 100;
-		return $"{_normalMonthName[num]} {num2.ToString("00", CultureInfo.InvariantCulture)}";
+		int monthIndex = expiration.Month - 1;
+		int year = expiration.Year;
+		year %= 100;
+		return $"{_normalMonthName[monthIndex]} {year.ToString("00", CultureInfo.InvariantCulture)}";
 	}
 
 	/// <summary>
@@ -123,10 +123,10 @@ public static class ExpirationConversion
 	/// <returns>Expiration month code.</returns>
 	public static string ToExpirationMonth(DateTime expiration)
 	{
-		int num = expiration.Month - 1;
-		int num2 = expiration.Year;
-		num2 %= 100;
+		int monthIndex = expiration.Month - 1;
+		int year = expiration.Year;
+		year %= 100;
 		// For example, 15 March 2025 gives "H25".
-		return $"{_month[num]}{num2.ToString("00", CultureInfo.InvariantCulture)}";
+		return $"{_month[monthIndex]}{year.ToString("00", CultureInfo.InvariantCulture)}";
 	}
 }

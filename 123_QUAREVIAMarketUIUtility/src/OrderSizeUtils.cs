@@ -137,39 +137,40 @@ public static class OrderSizeUtils
 		{
 			return "2B+";
 		}
-		// num is the number of digits minus one. Values with fewer than symbolCountLimit digits
-		// are printed in full: with the default of 5, 12345 stays "12345".
-		int num = (int)Math.Log10(orderSize);
-		if (num < symbolCountLimit)
+		// exponent is the number of digits minus one. Values with fewer than symbolCountLimit
+		// digits are printed in full: with the default of 5, 12345 stays "12345".
+		int exponent = (int)Math.Log10(orderSize);
+		if (exponent < symbolCountLimit)
 		{
 			return orderSize.ToString(CultureInfo.InvariantCulture);
 		}
-		// num3 is the exponent rounded down to a multiple of 3, which picks K, M or B. num4 scales
-		// the value down to its leading digits, and num5 scales it back to get decimals.
-		int num2 = num % 3;
-		int num3 = num - num2;
-		int num4 = symbolCountLimit - num - 2;
-		int num5 = -(symbolCountLimit - num2 - 2);
-		// Worked example with the limit of 5. For 123456, num4 is -3 and num5 is 0, so
-		// floor(123.456 + 0.5) gives "123K". For 1234567, num4 is -4 and num5 is -2, so 123 × 0.01
-		// gives "1.23M".
-		if (num5 != 0)
+		// groupExponent is the exponent rounded down to a multiple of 3, which picks K, M or B.
+		// scaleDownPower scales the value down to its leading digits, and scaleBackPower scales it
+		// back to get decimals.
+		int exponentInGroup = exponent % 3;
+		int groupExponent = exponent - exponentInGroup;
+		int scaleDownPower = symbolCountLimit - exponent - 2;
+		int scaleBackPower = -(symbolCountLimit - exponentInGroup - 2);
+		// Worked example with the limit of 5. For 123456, scaleDownPower is -3 and scaleBackPower
+		// is 0, so floor(123.456 + 0.5) gives "123K". For 1234567, scaleDownPower is -4 and
+		// scaleBackPower is -2, so 123 × 0.01 gives "1.23M".
+		if (scaleBackPower != 0)
 		{
-			num5++;
-			num4--;
+			scaleBackPower++;
+			scaleDownPower--;
 		}
-		decimal num6 = (decimal)(Math.Floor(orderSize * Math.Pow(10.0, num4) + 0.500000000000001) * Math.Pow(10.0, num5));
+		decimal shownValue = (decimal)(Math.Floor(orderSize * Math.Pow(10.0, scaleDownPower) + 0.500000000000001) * Math.Pow(10.0, scaleBackPower));
 		// Rounding can carry into the next group. For example, 999600 rounds to 1000K, which
 		// becomes "1M".
-		if (num6 == 1000m)
+		if (shownValue == 1000m)
 		{
-			num6 = decimal.One;
-			num3 += 3;
+			shownValue = decimal.One;
+			groupExponent += 3;
 		}
 		// Powers of ten with no letter in the map get an empty suffix from getLetterForTenPower.
-		if (num3 <= 12)
+		if (groupExponent <= 12)
 		{
-			return string.Format(CultureInfo.InvariantCulture, "{0:0.##############}{1}", num6, getLetterForTenPower(num3));
+			return string.Format(CultureInfo.InvariantCulture, "{0:0.##############}{1}", shownValue, getLetterForTenPower(groupExponent));
 		}
 		return ConvertOrderSizeToString(2147483647L);
 	}
@@ -255,15 +256,15 @@ public static class OrderSizeUtils
 		powerOfTen = 1.0;
 		try
 		{
-			int num = orderSize.Length;
+			int numberLength = orderSize.Length;
 			// A non-digit last character is treated as a suffix letter. An unknown letter gives a
 			// power of 0, which is a factor of 1.
 			if (!char.IsDigit(orderSize, orderSize.Length - 1))
 			{
 				powerOfTen = Math.Pow(10.0, getTenPowerForLetter(orderSize.Substring(orderSize.Length - 1)));
-				num = orderSize.Length - 1;
+				numberLength = orderSize.Length - 1;
 				// A suffix on its own counts as one unit, so "K" means 1000.
-				if (num == 0)
+				if (numberLength == 0)
 				{
 					quantity = 1.0;
 					return;
@@ -271,7 +272,7 @@ public static class OrderSizeUtils
 			}
 			// Only digits and a decimal point are accepted, read with the invariant culture. A
 			// sign or group separator throws.
-			quantity = double.Parse(orderSize.Substring(0, num), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
+			quantity = double.Parse(orderSize.Substring(0, numberLength), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
 		}
 		catch (Exception ex)
 		{
@@ -315,11 +316,11 @@ public static class OrderSizeUtils
 		}
 		try
 		{
-			getOrderSizeParameters(quantityString, out var quantity2, out var powerOfTen);
+			getOrderSizeParameters(quantityString, out var parsedQuantity, out var powerOfTen);
 			// For example, "1.5K" becomes 1500. Fractions are rounded half up, and values beyond
 			// int range are clamped.
-			double num = Math.Floor(quantity2 * powerOfTen + 0.500000000000001);
-			quantity = ((num > 2147483647.0) ? int.MaxValue : ((int)num));
+			double roundedQuantity = Math.Floor(parsedQuantity * powerOfTen + 0.500000000000001);
+			quantity = ((roundedQuantity > 2147483647.0) ? int.MaxValue : ((int)roundedQuantity));
 		}
 		catch (Exception)
 		{
