@@ -84,7 +84,7 @@ public static class OrderSizeUtils
 			return quantity;
 		}
 		// The editor cap is 2140000000, which is below int.MaxValue.
-		return Math.Min(quantity, 2140000000);
+		return Math.Min(quantity, MAX_EDITOR_ORDER_SIZE_VALUE);
 	}
 
 	/// <summary>
@@ -103,7 +103,7 @@ public static class OrderSizeUtils
 	/// <param name="orderSize">Order size.</param>
 	/// <param name="symbolCountLimit">Notation length limit.</param>
 	/// <returns>Converted value.</returns>
-	public static string ConvertOrderSizeToString(int orderSize, int symbolCountLimit = 5)
+	public static string ConvertOrderSizeToString(int orderSize, int symbolCountLimit = SYMBOL_COUNT_LIMITS)
 	{
 		return ConvertOrderSizeToString((long)orderSize, symbolCountLimit);
 	}
@@ -114,7 +114,7 @@ public static class OrderSizeUtils
 	/// <param name="orderSize">Order size.</param>
 	/// <param name="symbolCountLimit">Notation length limit.</param>
 	/// <returns>Converted value.</returns>
-	public static string ConvertOrderSizeToString(decimal orderSize, int symbolCountLimit = 5)
+	public static string ConvertOrderSizeToString(decimal orderSize, int symbolCountLimit = SYMBOL_COUNT_LIMITS)
 	{
 		return ConvertOrderSizeToString(Convert.ToInt64(orderSize), symbolCountLimit);
 	}
@@ -125,7 +125,7 @@ public static class OrderSizeUtils
 	/// <param name="orderSize">Order size.</param>
 	/// <param name="symbolCountLimit">Notation length limit.</param>
 	/// <returns>Converted value.</returns>
-	public static string ConvertOrderSizeToString(long orderSize, int symbolCountLimit = 5)
+	public static string ConvertOrderSizeToString(long orderSize, int symbolCountLimit = SYMBOL_COUNT_LIMITS)
 	{
 		if (orderSize < 0)
 		{
@@ -159,7 +159,7 @@ public static class OrderSizeUtils
 			scaleBackPower++;
 			scaleDownPower--;
 		}
-		decimal shownValue = (decimal)(Math.Floor(orderSize * Math.Pow(10.0, scaleDownPower) + 0.500000000000001) * Math.Pow(10.0, scaleBackPower));
+		decimal shownValue = (decimal)(Math.Floor(orderSize * Math.Pow(10.0, scaleDownPower) + ALMOST_HALF) * Math.Pow(10.0, scaleBackPower));
 		// Rounding can carry into the next group. For example, 999600 rounds to 1000K, which
 		// becomes "1M".
 		if (shownValue == 1000m)
@@ -194,7 +194,7 @@ public static class OrderSizeUtils
 			// Below 100K the step is applied to the unit count. "5K" with step 1 gives 5001.
 			if (powerOfTen == 1000.0 && quantity < 100.0)
 			{
-				quantity = Math.Floor(quantity * powerOfTen + stepValue + 0.500000000000001);
+				quantity = Math.Floor(quantity * powerOfTen + stepValue + ALMOST_HALF);
 			}
 			else if (powerOfTen == 1000.0 && quantity == 100.0 && stepValue < 0)
 			{
@@ -202,14 +202,14 @@ public static class OrderSizeUtils
 			}
 			else if (powerOfTen > 1000.0 && quantity == 1.0 && stepValue < 0)
 			{
-				quantity = Math.Floor(quantity * powerOfTen + 0.500000000000001) + powerOfTen * stepValue / 1000.0;
+				quantity = Math.Floor(quantity * powerOfTen + ALMOST_HALF) + powerOfTen * stepValue / 1000.0;
 			}
 			else
 			{
 				// In the remaining cases the step counts in the shown unit. "2M" with step 1 gives
 				// "3M".
 				quantity += stepValue;
-				quantity = Math.Floor(quantity * powerOfTen + 0.500000000000001);
+				quantity = Math.Floor(quantity * powerOfTen + ALMOST_HALF);
 			}
 		}
 		catch (Exception)
@@ -221,9 +221,9 @@ public static class OrderSizeUtils
 			return "0";
 		}
 		// Stepping never goes beyond the editor maximum.
-		if (quantity > 2140000000.0)
+		if (quantity > MAX_EDITOR_ORDER_SIZE_VALUE)
 		{
-			quantity = 2140000000.0;
+			quantity = MAX_EDITOR_ORDER_SIZE_VALUE;
 		}
 		return ConvertOrderSizeToString(Convert.ToInt64(quantity));
 	}
@@ -245,7 +245,7 @@ public static class OrderSizeUtils
 		}
 		if (isLimitedByEditorMaximumValue)
 		{
-			quantity = Math.Min(quantity, 2140000000);
+			quantity = Math.Min(quantity, MAX_EDITOR_ORDER_SIZE_VALUE);
 		}
 		return true;
 	}
@@ -319,7 +319,7 @@ public static class OrderSizeUtils
 			getOrderSizeParameters(quantityString, out var parsedQuantity, out var powerOfTen);
 			// For example, "1.5K" becomes 1500. Fractions are rounded half up, and values beyond
 			// int range are clamped.
-			double roundedQuantity = Math.Floor(parsedQuantity * powerOfTen + 0.500000000000001);
+			double roundedQuantity = Math.Floor(parsedQuantity * powerOfTen + ALMOST_HALF);
 			quantity = ((roundedQuantity > 2147483647.0) ? int.MaxValue : ((int)roundedQuantity));
 		}
 		catch (Exception)
