@@ -56,12 +56,12 @@ namespace QUAREVIA.Framework.Test.Mocks.ErrorReporter
 
         public void Alarm(int handle, string format, params object[] args)
         {
-            Alarm(handle, (Exception) null, format, args);
+            Alarm(handle, null, format, args);
         }
 
         public void Alarm(string format, params object[] args)
         {
-            Alarm(DEFAULT_HANDLE_NUMBER, (Exception) null, format, args);
+            Alarm(DEFAULT_HANDLE_NUMBER, null, format, args);
         }
 
         public void Alarm(int handle, Exception ee, string format, params object[] args)
