@@ -249,7 +249,7 @@ namespace QUAREVIA.Options.OBVONIA.Approximation
 				// concurrent calls on one instance would overwrite each other's state.
 				setCoefs(i_nCoefs, intPtrToArray(i_coefs, i_nCoefs));
 
-				o_value = ((IFunction1D)_approximationFunction).CalculateValue(i_x);
+				o_value = _approximationFunction.CalculateValue(i_x);
 			}
 			catch (Exception ex)
 			{
@@ -271,7 +271,7 @@ namespace QUAREVIA.Options.OBVONIA.Approximation
 				var coefs = intPtrToArray(i_coefs, i_nCoefs);
 				this.setCoefs(i_nCoefs, coefs);
 
-				o_derivative = ((IDifferentiableFunction1D)_approximationFunction).CalculateDerivative(i_x);
+				o_derivative = _approximationFunction.CalculateDerivative(i_x);
 			}
 			catch (Exception ex)
 			{
