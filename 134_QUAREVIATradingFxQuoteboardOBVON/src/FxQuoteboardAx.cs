@@ -782,12 +782,12 @@ namespace QUAREVIA.Trading.FxQuoteboard.OBVONIA.ApplicationWrapper
         /// </summary>
         private void deferredSerializeRecentVersion(IBitWriter archive)
         {
-            SerializationUtils.Serialize(archive, (IArchiveSerializable)_fxQuoteboardController);
+            SerializationUtils.Serialize(archive, _fxQuoteboardController);
         }
 
         private void deferredDeserializeVersion0(IBitReader reader)
         {
-            SerializationUtils.Deserialize(reader, (IArchiveSerializable)_fxQuoteboardController);
+            SerializationUtils.Deserialize(reader, _fxQuoteboardController);
         }
 
         /// <summary>

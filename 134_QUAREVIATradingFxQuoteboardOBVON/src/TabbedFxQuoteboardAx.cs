@@ -23,7 +23,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.OBVONIA.ApplicationWrapper {
             // Only tabs that exist now are updated here. Tabs added later get their clone in
             // SetTabViewCallback.
             foreach (var tabView in TabViews) {
-                ((FxQuoteboardAx)tabView).SetCallback(RcwProxy.CloneRcw(_fxQuoteboardAxCallback));
+                tabView.SetCallback(RcwProxy.CloneRcw(_fxQuoteboardAxCallback));
             }
         }
 
@@ -43,7 +43,7 @@ namespace QUAREVIA.Trading.FxQuoteboard.OBVONIA.ApplicationWrapper {
             _fxQuoteboardAxCallback = null;
 
             foreach (var tabView in TabViews) {
-                ((FxQuoteboardAx)tabView).ResetCallback();
+                tabView.ResetCallback();
             }
         }
 
