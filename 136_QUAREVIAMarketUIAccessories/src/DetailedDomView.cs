@@ -97,29 +97,29 @@ namespace QUAREVIA.Market.UI.Accessories
 			// from GetColor.
 			var detailedDomColorSettings = new DetailedDomColorSettings();
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaVolumeAskBackColor,
-				(uint)detailedDOMColorSettings.VolumeAskBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.VolumeAskBackgroundColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaVolumeAskFontColor,
-				(uint)detailedDOMColorSettings.VolumeAskTextColor.ToColorRef());
+				detailedDOMColorSettings.VolumeAskTextColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaVolumeBidBackColor,
-				(uint)detailedDOMColorSettings.VolumeBidBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.VolumeBidBackgroundColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaVolumeBidFontColor,
-				(uint)detailedDOMColorSettings.VolumeBidTextColor.ToColorRef());
+				detailedDOMColorSettings.VolumeBidTextColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaQueueAskFontColor,
-				(uint)detailedDOMColorSettings.QueueAskFontColor.ToColorRef());
+				detailedDOMColorSettings.QueueAskFontColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaQueueInMarketFontColor,
-				(uint)detailedDOMColorSettings.QueueInMarketFontColor.ToColorRef());
+				detailedDOMColorSettings.QueueInMarketFontColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaQueueBidFontColor,
-				(uint)detailedDOMColorSettings.QueueBidFontColor.ToColorRef());
+				detailedDOMColorSettings.QueueBidFontColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaQueueAskBackColor,
-				(uint)detailedDOMColorSettings.QueueAskBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.QueueAskBackgroundColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaQueueBidBackColor,
-				(uint)detailedDOMColorSettings.QueueBidBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.QueueBidBackgroundColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaDOMAskBackColor,
-				(uint)detailedDOMColorSettings.DomAskBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.DomAskBackgroundColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaDOMInMarketBackColor,
-				(uint)detailedDOMColorSettings.DomInMarketBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.DomInMarketBackgroundColor.ToColorRef());
 			detailedDomColorSettings.SetColor(EDetailedDomColors.quareviaDOMBidBackColor,
-				(uint)detailedDOMColorSettings.DomBidBackgroundColor.ToColorRef());
+				detailedDOMColorSettings.DomBidBackgroundColor.ToColorRef());
 
 			_detailedDomView.SetColorSettings(detailedDomColorSettings);
 		}
