@@ -84,7 +84,7 @@ namespace QUAREVIA.Messaging.Service.MessageCenter
             }
 
             //provide clone of the preferences
-            return (MessageCenterLocalPreferences)((ICloneable)_localPreferences).Clone();
+            return (MessageCenterLocalPreferences)_localPreferences.Clone();
         }
 
         /// <summary>Save local (per machine) preferences.</summary>
@@ -123,7 +123,7 @@ namespace QUAREVIA.Messaging.Service.MessageCenter
 
             // The event fires even when the write failed; the new value is cloned, while the old
             // one is passed as the previous cached instance.
-            onLocalPreferencesChanged(new LocalPreferencesChangedEventArgs(((ICloneable)_localPreferences).Clone() as IMessageCenterLocalPreferences, oldPreferences));
+            onLocalPreferencesChanged(new LocalPreferencesChangedEventArgs(_localPreferences.Clone() as IMessageCenterLocalPreferences, oldPreferences));
         }
 
         event EventHandler<LocalPreferencesChangedEventArgs> IPreferencesManager.LocalPreferencesChanged
