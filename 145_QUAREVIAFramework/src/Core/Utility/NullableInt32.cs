@@ -72,7 +72,7 @@ namespace QUAREVIA.Framework.Core.Utility
         /// <summary>The value for a database parameter: the boxed integer, or <see cref="DBNull.Value"/>.</summary>
         public object ToSqlValue()
         {
-            return _hasValue ? (object)_value : DBNull.Value;
+            return _hasValue ? _value : DBNull.Value;
         }
 
         /// <summary>A present value.</summary>

@@ -46,7 +46,7 @@ namespace QUAREVIA.Framework.Domain.Data.Collections
         public void ApplyFilter(Predicate<T> filter, bool fromSource)
         {
             _filter = filter;
-            IEnumerable<T> candidates = fromSource ? (IEnumerable<T>)_source : _items;
+            IEnumerable<T> candidates = fromSource ? _source : _items;
             _items = select(candidates);
             EventsHelper.InvokeEventHandler(CollectionReplaced, this, EventArgs.Empty);
         }
