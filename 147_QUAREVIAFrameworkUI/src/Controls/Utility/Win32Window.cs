@@ -39,7 +39,7 @@ namespace QUAREVIA.Framework.UI.Controls.Utility
             }
 
             Control control = Control.FromHandle(handle);
-            return control != null ? (IWin32Window)control : new Win32Window(handle);
+            return control != null ? control : new Win32Window(handle);
         }
     }
 }

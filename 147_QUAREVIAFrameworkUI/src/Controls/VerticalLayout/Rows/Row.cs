@@ -229,7 +229,7 @@ namespace QUAREVIA.Framework.UI.Controls.VerticalLayout.Rows
             {
                 if (cell != null && cell.Visible && cell.Bounds.Contains(point))
                 {
-                    return string.IsNullOrEmpty(cell.Tooltip) ? (GridElement)this : cell;
+                    return string.IsNullOrEmpty(cell.Tooltip) ? this : cell;
                 }
             }
             return this;
