@@ -82,7 +82,7 @@ namespace QUAREVIA.Framework.Service.OleDbConsumer
 
             // S_OK (zero) means a row was found and DB_S_ENDOFROWSET means there were none; any
             // other HRESULT throws.
-            QUAREVIAUtils.Verify((Int32)result == 0 || result == OleDbHResult.DB_S_ENDOFROWSET,
+            QUAREVIAUtils.Verify(result == OleDbHResult.S_OK || result == OleDbHResult.DB_S_ENDOFROWSET,
                             "IRowset.GetNextRows failed, HRESULT: {0}.", result);
 
             return result == OleDbHResult.DB_S_ENDOFROWSET;
