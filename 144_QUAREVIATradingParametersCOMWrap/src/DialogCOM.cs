@@ -140,9 +140,8 @@ namespace QUAREVIA.Trading.Parameters.COMWrappers
 
 		public ChromeStyle ChromeStyle
 		{
-			// The dialog value is cast to AppearanceStyle before it is converted to the COM
-			// ChromeStyle.
-			get { return ((AppearanceStyle) _target.AppearanceStyle).Convert(); }
+			// The dialog's AppearanceStyle is converted to the COM ChromeStyle.
+			get { return _target.AppearanceStyle.Convert(); }
 			set
 			{
 				AppearanceStyle type = value.Convert();
