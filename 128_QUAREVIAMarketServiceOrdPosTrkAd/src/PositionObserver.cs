@@ -279,8 +279,8 @@ namespace QUAREVIA.Market.Service.OrdPosTrkAdapter
 			for (uint i = 0; i < legsCount; i++)
 			{
 				var positionDetail = positionData.GetOutrightClearingPositionDetailsItem(i);
-				var tmp = convert(positionDetail);
-				outrights.Add(tmp);
+				var legPositionData = convert(positionDetail);
+				outrights.Add(legPositionData);
 			}
 
 			return new CompositePositionData(masterPosition, outrights);
