@@ -45,7 +45,7 @@ namespace Coversant.SoapBox.Core.Stream
                     condition = node.LocalName;
             }
             string message = "Stream error: " + condition + (text.Length > 0 ? " (" + text + ")" : string.Empty);
-            UnderlyingException = condition == "conflict" ? new ConflictStreamException(message) : (Exception)new IOException(message);
+            UnderlyingException = condition == "conflict" ? new ConflictStreamException(message) : new IOException(message);
         }
     }
 }
