@@ -477,7 +477,7 @@ namespace QUAREVIA.HostStandIn
             var timeResolution = (TimeResolution)Enum.Parse(typeof(TimeResolution), _iniFile.GetValue(HOST_SECTION, "SymbolGroupTSTimeResolution", TimeResolution.Second.ToString()), true);
             return symbolGroupEditor != null ? new SymbolGroupHostWindow(componentName, symbolGroupEditor, symbolGroups)
                 : timeAndSales != null ? new SymbolGroupTSHostWindow(componentName, timeAndSales, symbolGroups, _marketData, timeResolution, timeZoneOffset)
-                : (Form)new ActiveRfqHostWindow(componentName, rfqList, Path.Combine(ConfigDirectory, "Rfqs.csv"), _marketData, timeZoneOffset);
+                : new ActiveRfqHostWindow(componentName, rfqList, Path.Combine(ConfigDirectory, "Rfqs.csv"), _marketData, timeZoneOffset);
         }
 
         /// <summary>
@@ -669,7 +669,7 @@ namespace QUAREVIA.HostStandIn
             if (portfolioMonitor != null && symbols.Length > 1)
             {
                 string[] added = symbols.Skip(1).Select(symbol => symbol.Trim()).ToArray();
-                window.Shown += (sender, e) => window.BeginInvoke((Action)(() => portfolioMonitor.AddSymbols(added)));
+                window.Shown += (sender, e) => window.BeginInvoke(() => portfolioMonitor.AddSymbols(added));
             }
         }
 

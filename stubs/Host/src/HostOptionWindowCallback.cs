@@ -35,7 +35,7 @@ namespace QUAREVIA.HostStandIn
         {
             _iniFile = QUAREVIAUtils.EnsureArgumentNotNull(iniFile, "iniFile");
             string modelName;
-            ((ICQGOptionsModelInfo)new BlackModelWrapper()).GetModelName(false, out modelName);
+            new BlackModelWrapper().GetModelName(false, out modelName);
             ModelName = modelName;
         }
 

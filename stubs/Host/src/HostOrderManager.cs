@@ -104,7 +104,7 @@ namespace QUAREVIA.HostStandIn
                 string[] f = entry.Value.Split(',');
                 HostAccount account = findAccount(int.Parse(f[0].Trim(), CultureInfo.InvariantCulture));
                 string price = f[4].Trim();
-                HostOrderObjects.PlaceOrder order = price.Length == 0 ? (HostOrderObjects.PlaceOrder)new HostOrderObjects.PlaceMarketOrder()
+                HostOrderObjects.PlaceOrder order = price.Length == 0 ? new HostOrderObjects.PlaceMarketOrder()
                     : new HostOrderObjects.PlaceLimitOrder { limitprice = double.Parse(price, CultureInfo.InvariantCulture) };
                 order.Account = account == null ? null : account.ToOmAccount();
                 order.side = (eOMOrderSide)Enum.Parse(typeof(eOMOrderSide), "eOM_OS_" + f[2].Trim(), true);
@@ -157,7 +157,7 @@ namespace QUAREVIA.HostStandIn
                 _consumers.Add(provider);
             }
 
-            typeof(TConsumer).GetMethod("SetProviderAsync").Invoke(consumer, new[] { provider, (object)consumer });
+            typeof(TConsumer).GetMethod("SetProviderAsync").Invoke(consumer, new[] { provider, consumer });
 
             var metricsConsumer = consumer as ITCAMetricsListConsumer;
             if (metricsConsumer != null)

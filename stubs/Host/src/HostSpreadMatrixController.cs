@@ -538,7 +538,7 @@ namespace QUAREVIA.HostStandIn
 
             HostOrderObjects.PlaceOrder order = limitPrice.HasValue
                 ? new HostOrderObjects.PlaceLimitOrder { limitprice = limitPrice.Value }
-                : (HostOrderObjects.PlaceOrder)new HostOrderObjects.PlaceMarketOrder();
+                : new HostOrderObjects.PlaceMarketOrder();
             order.Account = account;
             order.Symbol = leg.Instrument.Symbol;
             order.poguid = Guid.NewGuid().ToString();
@@ -546,7 +546,7 @@ namespace QUAREVIA.HostStandIn
             order.size = quantity * Math.Abs(leg.Ratio);
             order.openclose = (OriPositionAction)(int)positionAction;
             IOrderRoutingResult result;
-            ((IOrderProvider)_orderManager).PlaceOrder(order.Symbol, true, order, default(AlgoIdStruct), _orderManager.State, EUILevel.eullOperator,
+            _orderManager.PlaceOrder(order.Symbol, true, order, default(AlgoIdStruct), _orderManager.State, EUILevel.eullOperator,
                 PlaceOrderInterfaceType.Unknown, "Spread matrix", null, 0, false, out result);
             show("  {0} {1} {2} {3} -> {4}", order.side == eOMOrderSide.eOM_OS_Buy ? "Buy" : "Sell", order.size, order.Symbol,
                 limitPrice.HasValue ? limitPrice.Value.ToString(CultureInfo.InvariantCulture) + " LMT" : "MKT", result.result);
@@ -557,7 +557,7 @@ namespace QUAREVIA.HostStandIn
 
         private IOMAccount findAccount(int gatewayAccountId)
         {
-            IAccountStructCollection accounts = ((IAccountProvider)_orderManager).GetAccountCollection(false);
+            IAccountStructCollection accounts = _orderManager.GetAccountCollection(false);
             for (uint i = 0; i < accounts.GetCount(); i++)
             {
                 var gwAccount = new GWAccountStruct();

@@ -23,11 +23,11 @@ namespace QUAREVIA.HostStandIn
         public PortfolioMonitorHostSide(IPortfolioMonitorAx monitor, PortfolioMonitorLayoutAx layout)
         {
             _monitor = QUAREVIAUtils.EnsureArgumentNotNull(monitor, "monitor");
-            _monitor.SetCallback((IPortfolioMonitorAxCallback)this);
+            _monitor.SetCallback(this);
             var monitorAx = _monitor as IMonitorAx;
             if (monitorAx != null)
             {
-                monitorAx.SetCallback((IMonitorAxCallback)this);
+                monitorAx.SetCallback(this);
             }
 
             // Each monitor has an option context of its own (the options its label columns price with).
