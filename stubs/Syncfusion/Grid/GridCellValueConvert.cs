@@ -34,7 +34,7 @@ namespace Syncfusion.Windows.Forms.Grid
                 {
                 }
             }
-            IFormatProvider provider = numberFormat != null && !(value is DateTime) ? (IFormatProvider)numberFormat : culture;
+            IFormatProvider provider = numberFormat != null && !(value is DateTime) ? numberFormat : culture;
             var formattable = value as IFormattable;
             if (formattable != null && !string.IsNullOrEmpty(format))
                 return formattable.ToString(format, provider);
