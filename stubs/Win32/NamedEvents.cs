@@ -116,11 +116,11 @@ namespace Win32Start
                 {
                     foreach (SharedEvent shared in _events)
                     {
-                        bool local = shared.Handle.WaitOne(0);
-                        if (local != shared.State)
+                        bool localState = shared.Handle.WaitOne(0);
+                        if (localState != shared.State)
                         {
-                            quarevia_win32_event_put(shared.File, local ? 1 : 0);
-                            shared.State = local;
+                            quarevia_win32_event_put(shared.File, localState ? 1 : 0);
+                            shared.State = localState;
                             continue;
                         }
 
