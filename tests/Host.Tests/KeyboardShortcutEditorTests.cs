@@ -79,7 +79,7 @@ namespace Host.Tests
             cell.Focus();
             Application.DoEvents();
 
-            Control editBox = ((ControlHostCell)cell).Control;
+            Control editBox = cell.Control;
             Assert.IsInstanceOf<ShortcutEditBox>(editBox);
             Message message = Message.Create(editBox.Handle, WM_KEYDOWN, (IntPtr)(int)key, IntPtr.Zero);
             editBox.PreProcessMessage(ref message);
