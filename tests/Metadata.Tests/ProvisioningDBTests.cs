@@ -29,10 +29,10 @@ namespace Metadata.Tests
             Assert.AreEqual(5001, db.StartTask(0, 77, 3, null));
 
             dataAccess.AddExpectedCall("dbo.PRV_LogDQEvent",
-                new SqlParameter("@UserName", (object)"ops"), new SqlParameter("@ActionNote", (object)"manual fix"));
+                new SqlParameter("@UserName", "ops"), new SqlParameter("@ActionNote", "manual fix"));
             dataAccess.AddExpectedCall("dbo.PRV_StartTask",
-                new SqlParameter("@SystemKey", DBNull.Value), new SqlParameter("@TaskTypeCd", (object)3),
-                new SqlParameter("@DQEventHistoryKey", (object)77), new SqlParameter("@EntityKey", DBNull.Value));
+                new SqlParameter("@SystemKey", DBNull.Value), new SqlParameter("@TaskTypeCd", 3),
+                new SqlParameter("@DQEventHistoryKey", 77), new SqlParameter("@EntityKey", DBNull.Value));
             dataAccess.Verify();
         }
 
