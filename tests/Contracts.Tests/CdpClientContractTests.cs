@@ -218,10 +218,10 @@ namespace Contracts.Tests
         [Test]
         public void TimeStampsMustBeUtc()
         {
-            var local = new DateTime(2024, 3, 15, 12, 0, 0, DateTimeKind.Unspecified);
+            var unspecifiedTime = new DateTime(2024, 3, 15, 12, 0, 0, DateTimeKind.Unspecified);
 
-            Assert.Throws<ArgumentException>(() => new TimeStampedArray(local, new List<double?>()));
-            Assert.Throws<ArgumentException>(() => new TimeStampedValue(local, 1));
+            Assert.Throws<ArgumentException>(() => new TimeStampedArray(unspecifiedTime, new List<double?>()));
+            Assert.Throws<ArgumentException>(() => new TimeStampedValue(unspecifiedTime, 1));
         }
 
         [Test]
