@@ -551,9 +551,9 @@ namespace QUAREVIA.Market.Client.ImsConnection
             // settings.
             foreach (XmlElement childNode in xmlDocument.DocumentElement.ChildNodes)
             {
-                string attribute = childNode.GetAttribute("name");
-                string attribute2 = childNode.GetAttribute("value");
-                argumentsDictionary[attribute] = attribute2;
+                string argumentName = childNode.GetAttribute("name");
+                string argumentValue = childNode.GetAttribute("value");
+                argumentsDictionary[argumentName] = argumentValue;
             }
         }
     }
@@ -739,11 +739,11 @@ namespace QUAREVIA.Market.Client.ImsConnection
                 Log.Error(ex, "Login server request failed.");
                 return;
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 _lastFailTimeout = false;
-                ex2.RethrowIfFatal();
-                Log.Error(ex2, "Login server request failed.");
+                ex.RethrowIfFatal();
+                Log.Error(ex, "Login server request failed.");
                 return;
             }
 
