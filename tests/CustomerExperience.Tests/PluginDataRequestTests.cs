@@ -63,7 +63,12 @@ namespace CustomerExperience.Tests
                     manager.Startup();
                     try
                     {
-                        Assert.IsTrue(CenterFixture.WaitFor(() => !fixture.ReadCenterFile("data-requests.txt").Contains("Issued"), TimeSpan.FromSeconds(20)),
+                        // The center rewrites the file in place, so an empty read is a write in progress.
+                        Assert.IsTrue(CenterFixture.WaitFor(() =>
+                        {
+                            string requests = fixture.ReadCenterFile("data-requests.txt");
+                            return requests.Length > 0 && !requests.Contains("Issued");
+                        }, TimeSpan.FromSeconds(20)),
                             "the agent polls the request and reports its result");
                         StringAssert.Contains("\tSuccess\t", fixture.ReadCenterFile("data-requests.txt"));
 
