@@ -1,256 +1,488 @@
-using System.ComponentModel;
-
 namespace QUAREVIA.Monitor.Service.MonitorControllerContract
 {
-    /// <summary>
-    /// The command have to executed in Monitor.
-    /// </summary>
     public enum MonitorCommand
     {
         /// <summary>
-        /// Request Data.
+        /// Unknown is zero, so a default-initialised command means no command. Every later value is
+        /// implicit and depends on declaration order: inserting or removing a member shifts all the
+        /// values after it. Add new commands at the end.
         /// </summary>
-        [Description("Load Data")]
-        ActionRequestData,
+        Unknown = 0,
+        AddSymbol,
+        AddChart,
+        AddChartWithoutSymbolBarBuildSpecification,
+        AddStudyOnRoot,
+        AddStudyOnStudy,
+        SelectConditions,
+        SelectConditionsForMarkingStudy,
+        ModifySymbolBarBuildSpecification,
+        ModifyChart,
+        ModifyChartWithoutSymbolBarBuildSpecification,
+        ModifyStudy,
+        ModifyAllStudyParameters,
+        ModifyAllStudyParametersForChart,
+        ModifyIndicatorCell,
+        ModifyFormula,
+        ModifySymbol,
+        RemoveSymbol,
+        RemoveLabel,
+        RemoveChart,
+        RemoveIndicator,
+        RemoveStudies,
+        ConvertSymbolChartsToChartView,
+        ConvertChartToChartView,
+        ConvertIndicatorToChartView,
+        ConvertStudyManagerToChartView,
+        ConvertIndicatorCellToChartView,
+        CopyAll,
+        OpenDefaultDoubleClickView,
+        Edit,
+        Cut,
+        Copy,
+        Paste,
+        Delete,
+        Insert,
+        Duplicate,
+        ResizeColumnsGroup,
+        SizeColumnToFit,
+        SizeAllColumnsToFit,
+        RowsOrderGroup,
+        SaveRowsOrderAsDefault,
+        SortAscending,
+        SortDescending,
+        SortManual,
+        SortColumnGroup,
+        RestoreDefaultRowsOrder,
+        OpenVisualParametersDialog,
+        OpenFilteringParametersDialog,
+        Preferences,
+        AddPortfolioGroup,
+        AddPortfolio,
+        OpenPortfolioDialog,
+        OpenCreatePortfolioDialog,
+        OpenHideColumnsDialog,
+        PivotColumns,
+        AddFilter,
+        SetIndicatorColor,
+        SetConditionSymbol,
+        AddAlerts,
+        AddStudyAlertsOnStudy,
+        AddStudyAlerts,
+        AddConditionAlertsOnCondition,
+        AddConditionAlerts,
+        AddPriceAlerts,
+        AddDefaultPriceAlerts,
+        AddPriceAlertsOnSymbol,
+        AddDefaultPriceAlertsOnSymbol,
+        ShowHideWatchList,
+        ShowHideRowHeadersColumn,
+        ExpandSymbolsForCommodity,
+        ExpandSymbolsForFormula,
+        CopyVisualParameters,
+        PasteVisualParameters,
+        EditLabel,
+        EditTradingColumn,
+        EditOutput,
+        EditCondition,
+        EditChart,
+        ApplyParametersToContext,
+        ProcessMarketButtonClick,
+        ProcessButtonClick,
+        ProcessRfqButtonClick,
+        AddDomRows,
+        RemoveDomRows,
+        RemoveTradingEntity,
+        IncrementOrderSize,
+        RequestFractionalOrderSizePlaces,
+        ProcessOrderSizeChange,
+        ProcessShortcut,
+        AdjustOrderType,
+        CancelWorkingOrder,
+        ProcessSpinEditClick,
+        SwitchGridDrawingMode,
+        ExpandRow,
+        CollapseRow,
+        LiquidatePosition,
+        ReversePosition,
+        OpenOrderDeskView,
+        ProcessVolumeCellClick,
+        ShowStackedOrders,
+        ResetCustomContractPrice,
+        SetCustomContractPrice,
+        CalculateCustomPrice,
+        ProcessCustomContractPriceEditing,
+        GetPriceAsPlainText,
+        CenterPricesInAllMonitors,
+        CopyToExcel,
+        OpenColumnManagerDialog,
+        OpenSaveToTemplateDialog,
+        OpenOptionPreferencesDialog,
+        OpenIntradayChartView,
+        OpenHistoricalChartView,
+        OpenRealtimeView,
+        OpenTimeAndSalesView,
+        OpenSnapQuoteView,
+        OpenOptionView,
+        ProcessNewUserValue,
+        RemoveUserValueEntity,
+        EditUserValueColumn,
+        RenameColumn,
+        ApplyCustomIndicatorColumnName,
+        RemoveUserValue,
+        SetOrderSpeculationTypeSpeculation,
+        SetOrderSpeculationTypeArbitrage,
+        SetOrderSpeculationTypeHedge,
+        SetOrderFillEffectAuto,
+        SetOrderFillEffectOpen,
+        SetOrderFillEffectClose,
+        SetOrderFillEffectCloseYesterday,
+        DetailedDomButtonStateChanged,
+        DomCompressionModeButtonStateChanged,
         /// <summary>
-        /// Request Quote.
+        /// Placed last rather than beside the other fill effect members, which leaves the values of
+        /// all earlier members unchanged.
         /// </summary>
-        [Description("Load Quotes")]
-        ActionRequestQuote,
-        /// <summary>
-        /// Reset quotes.
-        /// </summary>
-        [Description("Clear Quotes")]
-        ActionResetQuote,
-        /// <summary>
-        /// Toggle Fast Market.
-        /// </summary>
-        [Description("Toggle Fast Market")]
-        ActionToggleFastMarket,
-        /// <summary>
-        /// Enable/disable expand contract.
-        /// </summary>
-        [Description("Expand")]
-        ActionExpandContract,
-        /// <summary>
-        /// Delete Symbol.
-        /// </summary>
-        [Description("Delete")]
-        ActionDelete,
-        /// <summary>
-        /// Delete synthetic contract.
-        /// </summary>
-        [Description("Delete")]
-        ActionDeleteSyntheticContract,
-        /// <summary>
-        /// Insert synthetic contract.
-        /// </summary>
-        [Description("Insert")]
-        ActionInsertSyntheticContract,
+        SetOrderFillEffectNone,
 
-        #region Indicators
-
-        /// <summary>
-        /// Add indicator for all contracts, which doesn't have it.
-        /// </summary>
-        [Description("Add Indicator")]
-        ActionAddIndicatorToAll,
-        /// <summary>
-        /// Add indicator for context of cell.
-        /// </summary>
-        [Description("Add Indicator")]
-        ActionAddIndicatorToContract,
-        /// <summary>
-        /// Add related indicator for context.
-        /// </summary>
-        [Description("Add Related Indicator")]
-        ActionAddRelatedIndicator,
-        /// <summary>
-        /// Add related indicator for row.
-        /// </summary>
-        [Description("Add designated indicator to all rows")]
-        ActionAddRelatedIndicatorByAllRows,
-        /// <summary>
-        /// Set user default settings for the context indicator.
-        /// </summary>
-        [Description("Set As User Default")]
-        ActionSetIndicatorAsDefault,
-        /// <summary>
-        /// Remove the indicator from all contracts, which has it.
-        /// </summary>
-        [Description("Remove Indicator")]
-        ActionRemoveIndicatorFromAll,
-
-        #endregion
-
-        #region Links
-
-        /// <summary>
-        /// Move on the other, selected, View in links chain.
-        /// </summary>
-        [Description("Move to Link In Chain")]
-        ActionMoveInLink,
-        /// <summary>
-        /// Show the Sort Order dialog.
-        /// </summary>
-        [Description("Sort Order...")]
-        ActionShowSortOrderDialog,
-        /// <summary>
-        /// Sort by column.
-        /// </summary>
-        [Description("Sort By")]
-        ActionSortByRow,
-        /// <summary>
-        /// Remove sorting switch off.
-        /// </summary>
-        [Description("Remove Sorting")]
-        ActionRemoveSorting,
-        /// <summary>
-        /// Show dlg with adding indicators.
-        /// </summary>
-        [Description("Add Indicators…")]
-        ActionShowAddIndicatorsToLinkDialog,
-        /// <summary>
-        /// Remove all indicators from all views in the link chain.
-        /// </summary>
-        [Description("Remove All Indicators")]
-        ActionRemoveAllIndicatorsFromLink,
-        /// <summary>
-        /// Add an indicator to all monitors beyond the link chain.
-        /// </summary>
-        [Description("Add Indicator To All Non-Linked")]
-        ActionAddIndicatorToAllNonLinked,
-        /// <summary>
-        /// Remove indicator from all monitors beyond the link chain.
-        /// </summary>
-        [Description("Remove Indicator From All Non-Linked")]
-        ActionRemoveIndicatorFromAllNonLinked,
-
-        #endregion
-
-        #region Column
-
-        /// <summary>
-        /// Insert symbol.
-        /// </summary>
-        [Description("Add Symbol")]
-        ActionAddSymbol,
-        /// <summary>
-        /// Add symbol above selected row.
-        /// </summary>
-        [Description("Above")]
-        ActionAddSymbolAbove,
-        /// <summary>
-        /// Add symbol below selected row.
-        /// </summary>
-        [Description("Below")]
-        ActionAddSymbolBelow,
-        /// <summary>
-        /// Add symbol to group above selected row.
-        /// </summary>
-        [Description("Add Symbol To Group Above")]
-        ActionAddSymbolToGroupAbove,
-        /// <summary>
-        /// Add symbol to group below selected row.
-        /// </summary>
-        [Description("Add Symbol To Group Below")]
-        ActionAddSymbolToGroupBelow,
-        /// <summary>
-        /// Enable/disable highlight in cell (indicator).
-        /// </summary>
-        [Description("Highlight Contract")]
-        ActionHighlightContract,
-        /// <summary>
-        /// Enable/disable border in cell (indicator).
-        /// </summary>
-        [Description("Add Border")]
-        ActionAddBorder,
-        /// <summary>
-        /// Update all indicators for selected row.
-        /// </summary>
-        [Description("Redraw All Indicators For Row")]
-        ActionUpdateAllIndicatorsForRow,
-        /// <summary>
-        /// Edit data. It can be connected with indicator or quotes (color, width, scale, etc.).
-        /// </summary>
-        [Description("Properties...")]
-        ActionShowPropertiesForm,
-        /// <summary>
-        /// Sort by column.
-        /// </summary>
-        [Description("Sort Monitor By This Column")]
-        ActionColumnSortBy,
-        /// <summary>
-        /// Expand group.
-        /// </summary>
-        [Description("Expand Group")]
-        ActionExpandGroup,
-        /// <summary>
-        /// Sort by column.
-        /// </summary>
-        [Description("Sort Monitor By This Column")]
-        ActionColumnSortByRow,
-        /// <summary>
-        /// Remove column sorting switch off.
-        /// </summary>
-        [Description("Remove Column Sorting")]
-        ActionRemoveColumnSorting,
-        /// <summary>
-        /// Set width to column.
-        /// </summary>
-        [Description("Fit To Header")]
-        ActionSetColumnWidthByHeader,
-        /// <summary>
-        /// Set width to column to incorporate widest text.
-        /// </summary>
-        [Description("Fit To Data")]
-        ActionSetColumnWidthByData,
-        /// <summary>
-        /// Set width to column to match the widest cell.
-        /// </summary>
-        [Description("Set Width")]
-        ActionSetColumnWidthByMaxCell,
-
-        #endregion
-
-        #region Group
-
-        /// <summary>
-        /// Update selected group.
-        /// </summary>
-        [Description("Refresh Group")]
-        ActionUpdateGroup,
-        /// <summary>
-        /// Clear symbols from group.
-        /// </summary>
-        [Description("Clear Cells")]
-        ActionGroupClearSymbols,
-        /// <summary>
-        /// Clear studies from group.
-        /// </summary>
-        [Description("Clear Cells")]
-        ActionGroupClearStudies,
-        /// <summary>
-        /// Clear all from group.
-        /// </summary>
-        [Description("Clear All")]
-        ActionGroupClearAll,
-        /// <summary>
-        /// Group all.
-        /// </summary>
-        [Description("Group All")]
-        ActionGroupAll,
-        /// <summary>
-        /// Ungroup all.
-        /// </summary>
-        [Description("Ungroup All")]
-        ActionUngroupAll,
-        /// <summary>
-        /// Add indicators.
-        /// </summary>
-        [Description("Add Indicators...")]
-        ActionShowGroupAddIndicatorsDialog,
-
-        #endregion
+        // The commands the monitors' menus, toolbars and controllers (050, 054, 058, 143) use
+        // beyond the ones above; appended, so the values above stay.
+        ActivateContext,
+        ActivateSpinEditClick,
+        AddAlert,
+        AddAlertLess,
+        AddAlertLessOrEqual,
+        AddAlertMore,
+        AddAlertMoreOrEqual,
+        AddCell,
+        AddCondition,
+        AddConditionAlert,
+        AddConditionAlertOnCondition,
+        AddConditionAlertsContext,
+        AddConditionForStudy,
+        AddConditionLineAlerts,
+        AddConditionLineAlertsOnCondition,
+        AddInstruments,
+        AddNewAlerts,
+        AddNewConditionAlerts,
+        AddNewStudyAlerts,
+        AddOptionSeriesStudyAlertsContext,
+        AddPortfolioInstruments,
+        AddPriceAlert,
+        AddPriceLineDragControlAlerts,
+        AddPriceLineDragControlAlertsOnValue,
+        AddPriceLineDragControlAlertsToDefaultValue,
+        AddStudy,
+        AddStudyAlertOnStudy,
+        AddStudyAlertOnStudyHeader,
+        AddStudyAlertsContext,
+        AddStudyLineAlerts,
+        AddStudyLineAlertsOnStudy,
+        AddStudyLineDragControlAlerts,
+        AddStudyOnAvailableStudy,
+        AddTableHeading,
+        AddTableRow,
+        AddUserValueClicked,
+        AlertUsingCellEntity,
+        AlertUsingCurrentSettings,
+        AnchoredRowsView,
+        ApplyBasicFormattingToColumn,
+        ApplyPredefinedLayout,
+        ApplySelectionLayout,
+        ApplyTemplate,
+        BuildOptionStrategyMask,
+        ButtonClicked,
+        CellDoubleClick,
+        CenterPricesInAll,
+        ChangeUserValue,
+        ChartAdd,
+        ChartFeedForPositionContext,
+        ChartFeedNoPositionContext,
+        ChartForPositionContext,
+        ChartNoPositionContext,
+        ChartRemove,
+        ClearAlertHistory,
+        ClearAlertsContext,
+        ClearAllColumns,
+        ClearCells,
+        ClearCellsInRows,
+        ColumnBestFit,
+        ColumnConditionAdd,
+        ColumnDetailsShow,
+        ColumnGroupButton,
+        ColumnRemoveAll,
+        ColumnResize,
+        ColumnResizeReset,
+        ColumnStudyAdd,
+        ConditionAdd,
+        ConditionRowModify,
+        ConvertAllToQuareviaChart,
+        ConvertCellToQuareviaChart,
+        ConvertIndicatorCellToChart,
+        ConvertIndicatorToChartContext,
+        ConvertPriceToChart,
+        ConvertPriceToStudyContext,
+        ConvertStudyToChartContext,
+        ConvertToChart,
+        ConvertToQuareviaChart,
+        ConvertToQuareviaChartOnCondition,
+        ConvertToQuareviaChartOnStudy,
+        CopyAlert,
+        CopyCells,
+        CopyCellsInColumns,
+        CopyCondition,
+        CopyFilteredValue,
+        CopyParameters,
+        CopySelectedRows,
+        CopySelectionLayout,
+        CopyStackedOrders,
+        CopyStudy,
+        CopySymbolsForPasteSpecial,
+        CopySymbolsToClipboard,
+        CopyValue,
+        CopyVisualParameterCell,
+        CreateCollarAlert,
+        CreateCollarAlertUsingIndicator,
+        CreateTargetAlert,
+        CreateTargetAlertUsingIndicator,
+        CustomContractPriceEditing,
+        CutCells,
+        CutSelectedRows,
+        CutStackedOrders,
+        DecreaseDecimalPlaces,
+        DecreaseFontSize,
+        DefaultColumnGroup,
+        DefaultPriceAlert,
+        DefaultPriceAlertOnSymbol,
+        DefaultSizeColumn,
+        DefaultSizeColumnsToFit,
+        DefaultSortAscending,
+        DefaultSortBy,
+        DefaultSortDescending,
+        DefaultSorting,
+        DeleteColumnGroup,
+        DeleteItem,
+        DeleteSelectedNotes,
+        DeleteSelectedRows,
+        DeleteTableRows,
+        DomButtonStateChanged,
+        DomCompressionModeChanged,
+        DomRowInsert,
+        DomRowRemove,
+        DropDownHistoricalChartButtonClicked,
+        DropDownIntradayChartButtonClicked,
+        DropDownOptionStripeButtonClicked,
+        DropDownSnapQuoteButtonClicked,
+        DropDownTimeSalesButtonClicked,
+        EditColumnsContext,
+        EditCurrent,
+        EditFormulaContext,
+        EditFormulaRawIndicator,
+        EditOptionChain,
+        EditSymbolUsingBarBuildSpecification,
+        EditSymbolUsingSymbolString,
+        EditWatchListFilter,
+        EditingInit,
+        EditingRemove,
+        EditingRestore,
+        EditingStart,
+        EndGridControlInplaceEditorEdit,
+        EnterSymbol,
+        FilterBy,
+        FilterClear,
+        FilterDlg,
+        GridConfiguration,
+        IncreaseDecimalPlaces,
+        IncreaseFontSize,
+        IncrementOrderCustomPrice,
+        IndicatorColorsBack,
+        IndicatorColorsChange,
+        IndicatorGroupByNone,
+        IndicatorGroupByTable,
+        InsOnChart,
+        InsertColumnByName,
+        InsertRow,
+        InsertWorkingOrder,
+        InstrumentMonitorSettings,
+        InvalidateCustomPriceCell,
+        LiquidatePositionButtonClick,
+        MarkItSelectConditions,
+        MarketDomOrdersClick,
+        Minus,
+        ModifyAlertConditions,
+        ModifyAll,
+        ModifyAllStudies,
+        ModifyAllStudiesForChart,
+        ModifyBarBuildSpecification,
+        ModifyCell,
+        ModifyCellContext,
+        ModifyCellPrice,
+        ModifyCellPriceContext,
+        ModifyColumn,
+        ModifyCondition,
+        ModifyConditionCells,
+        ModifyConditions,
+        ModifyFormulaCell,
+        ModifyIdentifier,
+        ModifyInstrument,
+        ModifyNotOnChart,
+        ModifyNotOnStudy,
+        ModifySelected,
+        ModifyStudies,
+        ModifyTradingColumn,
+        ModifyUserValue,
+        MonitorCellProperties,
+        MoveSelectedRows,
+        NewColumn,
+        NoCommand,
+        None,
+        OpenDoubleClickDefaultView,
+        OpenOptionsView,
+        OpenPortfolio,
+        OpenPortfolioExplorer,
+        OpenPortfolioManager,
+        OpenSearchDialog,
+        OrderFillEffect,
+        OrderFillEffectOffsetNewValue,
+        OrderFillEffectOffsetThenOpenNewValue,
+        OrderFillEffectOpenNewValue,
+        OrderFillEffectOpenThenOffsetNewValue,
+        OrderFillEffectUnspecifiedNewValue,
+        OrderSize,
+        OrderSizeButtonClick,
+        OrderSizeNewValue,
+        OrderSpeculation,
+        OrderSpeculationTypeAlgorithmicTradingNewValue,
+        OrderSpeculationTypeDayTradingNewValue,
+        OrderSpeculationTypeSpeculationNewValue,
+        PasteAddedSymbols,
+        PasteCells,
+        PasteInsertedSymbols,
+        PasteParameters,
+        PasteRow,
+        PasteStackedOrders,
+        PasteSymbolsFromClipboard,
+        PasteVisualParameterCell,
+        PerformDefaultAction,
+        Pivot,
+        PlusOneBid,
+        Portfolio,
+        PriceAlert,
+        PriceAlertModify,
+        PriceAlertOnSymbol,
+        PriceAlertRemove,
+        PriceAlertSetOutputs,
+        PriceAlerts,
+        QuoteDisseminationEnableTightLimit,
+        QuoteDisseminationResponsiveQuoting,
+        QuoteDisseminationSetPublish,
+        QuoteEntryMenuSeparator,
+        QuoteModeBidAsk,
+        QuoteModeBidAskMidpoint,
+        QuoteModeSpokenBidAsk,
+        RecalculateOutputs,
+        RemoveAlertConditionContext,
+        RemoveBand,
+        RemoveCell,
+        RemoveChange,
+        RemoveChartContext,
+        RemoveColumn,
+        RemoveDomColumn,
+        RemoveIndicatorAlertCondition,
+        RemoveIndicatorAlertConditions,
+        RemoveIndicatorAlertOutput,
+        RemoveIndicatorAlertOutputs,
+        RemoveIndicatorForOneChart,
+        RemoveInstrument,
+        RemoveOptionSeriesPriceAlertContext,
+        RemovePriceAlert,
+        RemovePriceAlertContext,
+        RemovePriceContext,
+        RemoveRow,
+        RemoveSelectedItems,
+        RemoveStackedOrders,
+        RemoveStudy,
+        RemoveStudyContext,
+        RemoveStudyGlobal,
+        RemoveTradingColumn,
+        RemoveTradingData,
+        RemoveUserValueByDistance,
+        RemoveUserValueTextCell,
+        RemoveValue,
+        ReplaceOnChart,
+        RequestCancelOrdersInCell,
+        RequestCustomPriceSet,
+        ResetCell,
+        ResetContractPrice,
+        ResetVisualParameterCells,
+        ResizeColumns,
+        ReversePositionButtonClick,
+        RfqButtonClicked,
+        RowBuyMarket,
+        RowCancel,
+        RowCancelWorkingOrders,
+        RowInOrderDeskButtonClick,
+        RowReverse,
+        RowsOrder,
+        SaveAs,
+        SavePredefinedLayout,
+        SaveTemplate,
+        SelectConditionsForAvailableStudy,
+        SendPortfolio,
+        SendSelectedRows,
+        SetArrowSymbolCodeForCondition,
+        SetColor,
+        SetColorForIndicator,
+        SetConditionValue,
+        SetKeywords,
+        SetPriceAlert,
+        SetToBeforeOfPosition,
+        SetToFullCoverage,
+        SetToNoCoverage,
+        SetToOverHedged,
+        SetToPartialCoverage,
+        SetToPossibleHedgeOrder,
+        SetToSpecificHedgeOrder,
+        SetToSpeculationOrder,
+        Settings,
+        ShowFormattingOptions,
+        ShowMidPoint,
+        SizeColumnsToFit,
+        SizeToFit,
+        Sort,
+        SortSubMenu,
+        Sorting,
+        StackedTradingOrders,
+        StudiesModify,
+        StudyAdd,
+        StudyDelete,
+        StudySettingsShow,
+        SwitchInstrument,
+        SymbolButtonClicked,
+        TableSharing,
+        ToggleQuickTrading,
+        ToggleShowHideTableHeaders,
+        ToogleHorizontalDomDraw,
+        TradingClickGuiTradeTemplateButton,
+        TradingEditPriceOrder,
+        TradingMenuSeparator,
+        TradingTrustedBuyLimit,
+        TradingTrustedBuyMarket,
+        TradingTrustedSell,
+        TriggerDefaultOrder,
+        TriggerMarketOrder,
+        TriggerRfqOrder,
+        UseMonitorVisualParameters,
+        UsePortfolioVisualParameters,
+        ViewSettings,
+        VisualParameters,
+        VolumeCellClicked,
+        VolumeMove,
+        VolumeSetTypedValue,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus1 = 486,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus2 = 487,
+        /// <summary>Used by 143's PortfolioMonitorController.</summary>
+        Minus3 = 488
     }
 }

@@ -15,8 +15,7 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
     public sealed class PriceDisplayHintDataMapper : EquatableType, IDataMapper<PriceDisplayHint>
     {
         /// <summary>
-        /// Sales condition codes marking the aggressor side. getAggressiveTradeSide matches on the
-        /// same literals.
+        /// Sales condition codes marking the aggressor side. getAggressiveTradeSide matches on them.
         /// </summary>
         private const int SALES_CONDITION_BUY_SIDE_AGGRESSOR = 21;
         private const int SALES_CONDITION_SELL_SIDE_AGGRESSOR = 22;
@@ -76,22 +75,22 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             item.TradeChangeType = bate.CalculateTradeChangeType();
             // Columns 2 and 3 hold the RecentHighForDay and RecentLowForDay labels. Their values
             // are read only as zero or non-zero flags.
-            short num = dataRow.AsInt16(2);
-            short num2 = dataRow.AsInt16(3);
+            short recentHighForDay = dataRow.AsInt16(2);
+            short recentLowForDay = dataRow.AsInt16(3);
             // A non-zero first flag wins over the second. When both are zero, TickRange keeps its
             // default value.
-            if (num != 0)
+            if (recentHighForDay != 0)
             {
                 item.TickRange = TickRange.NewHigh;
             }
-            else if (num2 != 0)
+            else if (recentLowForDay != 0)
             {
                 item.TickRange = TickRange.NewLow;
             }
 
             // Columns 4 and 5 exist only when GetLabels added two high/low labels. This check
-            // against 0 has to agree with None adding none.
-            if (this._highLowMode != 0)
+            // has to agree with None adding none.
+            if (this._highLowMode != HighLowMode.None)
             {
                 item.High = dataRow.AsNullableDouble(4);
                 item.Low = dataRow.AsNullableDouble(5);
@@ -101,7 +100,7 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             {
                 // The sales condition label comes after the high/low labels. It is column 6 when
                 // those two are present and column 4 otherwise.
-                int dataIndex = this._highLowMode != 0 ? 6 : 4;
+                int dataIndex = this._highLowMode != HighLowMode.None ? 6 : 4;
                 int? lastTradeSalesConditionCode = dataRow.AsNullableInt32(dataIndex);
                 item.AggressiveTradeSide = getAggressiveTradeSide(lastTradeSalesConditionCode);
             }
@@ -160,9 +159,9 @@ namespace QUAREVIA.Monitor.Service.Components.PriceDisplayHintProvider
             {
                 switch (lastTradeSalesConditionCode.GetValueOrDefault())
                 {
-                    case 21:
+                    case SALES_CONDITION_BUY_SIDE_AGGRESSOR:
                         return TradeSide.Buy;
-                    case 22:
+                    case SALES_CONDITION_SELL_SIDE_AGGRESSOR:
                         return TradeSide.Sell;
                 }
             }

@@ -11,7 +11,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Integration
 	/// </summary>
 	internal sealed class LegendreNodeCalculator : IQuadratureNodeCalculator
 	{
-		private static readonly NewtonSolver _solver = new NewtonSolver(3E-14, 100u);
+		private static readonly NewtonSolver _solver = new NewtonSolver(ACCURACY, MAX_ITERATIONS);
 
 		private const double ACCURACY = 3E-14;
 
@@ -27,8 +27,8 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Integration
 			{
 				// Standard starting guess cos(π(i − 0.25)/(n + 0.5)) for the i-th root, taken in
 				// descending order.
-				double initialApproximation = Cos(PI * ((double)nodeIndex - 0.25) / ((double)numberOfNodes + 0.5));
-				NumericalMethodsContract.Equation.EquationSolvingResult equationSolvingResult = _solver.Solve((IDifferentiableFunction1D)target, initialApproximation);
+				double initialApproximation = Cos(PI * (nodeIndex - 0.25) / (numberOfNodes + 0.5));
+				NumericalMethodsContract.Equation.EquationSolvingResult equationSolvingResult = _solver.Solve(target, initialApproximation);
 				if (!equationSolvingResult.IsAccuracyReached)
 				{
 					throw new ArithmeticException(string.Format("Failed to find {0}-th node abscissa ", nodeIndex));

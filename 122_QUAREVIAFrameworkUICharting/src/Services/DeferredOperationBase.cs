@@ -75,35 +75,33 @@ namespace QUAREVIA.Framework.UI.Charting.Services
 		/// </summary>
 		protected virtual void CopyTo(T target)
 		{
-			DeferredOperationBase<T> deferredOperationBase = target as DeferredOperationBase<T>;
-			if (deferredOperationBase._operationCallback != null && this._operationCallback != null)
+			DeferredOperationBase<T> targetOperation = target as DeferredOperationBase<T>;
+			if (targetOperation._operationCallback != null && this._operationCallback != null)
 			{
-				Delegate[] invocationList = deferredOperationBase._operationCallback.GetInvocationList();
-				Delegate[] invocationList2 = this._operationCallback.GetInvocationList();
-				Delegate[] array = invocationList2;
-				for (int i = 0; i < array.Length; i++)
+				Delegate[] targetInvocationList = targetOperation._operationCallback.GetInvocationList();
+				Delegate[] sourceInvocationList = this._operationCallback.GetInvocationList();
+				for (int i = 0; i < sourceInvocationList.Length; i++)
 				{
-					Delegate @delegate = array[i];
-					bool flag = false;
-					Delegate[] array2 = invocationList;
-					for (int j = 0; j < array2.Length; j++)
+					Delegate sourceDelegate = sourceInvocationList[i];
+					bool alreadyCombined = false;
+					for (int j = 0; j < targetInvocationList.Length; j++)
 					{
-						Delegate delegate2 = array2[j];
-						if (delegate2 == @delegate)
+						Delegate targetDelegate = targetInvocationList[j];
+						if (targetDelegate == sourceDelegate)
 						{
-							flag = true;
+							alreadyCombined = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!alreadyCombined)
 					{
-						deferredOperationBase._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(deferredOperationBase._operationCallback, @delegate);
+						targetOperation._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(targetOperation._operationCallback, sourceDelegate);
 					}
 				}
 			}
 			else
 			{
-				deferredOperationBase._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(deferredOperationBase._operationCallback, this._operationCallback);
+				targetOperation._operationCallback = (DeferredOperationBase<T>.OperationCallback)Delegate.Combine(targetOperation._operationCallback, this._operationCallback);
 			}
 		}
 	}

@@ -16,7 +16,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[3];
 
 		public Degree4FormFunction9(Interval approximationInterval)
-			: base(approximationInterval, 3u, new double[3] { 1.0, 0.1, 0.5 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[3] { 1.0, 0.1, 0.5 })
 		{
 		}
 
@@ -32,10 +32,10 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 			// Shared factor 2*_a[0]*(x-l)*(x-r). Each derivative below multiplies it by the
 			// remaining factors of the value, with the sign of the product rule for that
 			// parameter.
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			_derivatives[0] = (0.0 - num) * ((x - _a[1]) * (x - _a[1]) + _a[2] * _a[2]);
-			_derivatives[1] = _a[0] * num * (x - _a[1]);
-			_derivatives[2] = (0.0 - _a[0]) * num * _a[2];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			_derivatives[0] = (0.0 - sharedFactor) * ((x - _a[1]) * (x - _a[1]) + _a[2] * _a[2]);
+			_derivatives[1] = _a[0] * sharedFactor * (x - _a[1]);
+			_derivatives[2] = (0.0 - _a[0]) * sharedFactor * _a[2];
 			return _derivatives;
 		}
 
@@ -82,7 +82,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction1(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -93,16 +93,16 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			double num2 = x - _rightBound - _a[1] * _a[1];
-			double num3 = x - _rightBound - _a[2] * _a[2];
-			double num4 = x - _rightBound - _a[3] * _a[3];
-			_derivatives[0] = num * num2 * num3 * num4;
-			_derivatives[1] = (0.0 - _a[0]) * num * _a[1] * num3 * num4;
-			_derivatives[2] = (0.0 - _a[0]) * num * num2 * _a[2] * num4;
-			// This line is written out in full rather than through num, so it carries the factor
-			// _a[0]^2 directly.
-			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * num2 * num3 * -2.0 * _a[3];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			double a1RootFactor = x - _rightBound - _a[1] * _a[1];
+			double a2RootFactor = x - _rightBound - _a[2] * _a[2];
+			double a3RootFactor = x - _rightBound - _a[3] * _a[3];
+			_derivatives[0] = sharedFactor * a1RootFactor * a2RootFactor * a3RootFactor;
+			_derivatives[1] = (0.0 - _a[0]) * sharedFactor * _a[1] * a2RootFactor * a3RootFactor;
+			_derivatives[2] = (0.0 - _a[0]) * sharedFactor * a1RootFactor * _a[2] * a3RootFactor;
+			// This line is written out in full rather than through sharedFactor, so it carries the
+			// factor _a[0]^2 directly.
+			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * a1RootFactor * a2RootFactor * -2.0 * _a[3];
 			return _derivatives;
 		}
 
@@ -134,7 +134,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction10(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			// The helper is built from the same interval as the base class, so mapped roots and
 			// bounds agree.
@@ -184,7 +184,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction11(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.0, 0.1 })
 		{
 		}
 
@@ -233,7 +233,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction12(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.0, 0.1 })
 		{
 		}
 
@@ -285,7 +285,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction13(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -329,7 +329,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction14(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -372,7 +372,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction15(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 1.0, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 1.0, 0.0, 0.1 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -427,7 +427,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[4];
 
 		public Degree5FormFunction16(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 1.0, 0.0, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 1.0, 0.0, 0.1 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -439,16 +439,16 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = x - _helper.InIntervalValue(_a[1]);
-			double num2 = num * num;
-			// num3 already carries the factor 2*_a[0]^2*(x - r). The signs of the derivatives
-			// below come from the negated scale.
-			double num3 = 2.0 * _a[0] * _a[0] * (x - _rightBound);
-			double num4 = (x - _a[2]) * (x - _a[2]) + _a[3] * _a[3];
-			_derivatives[0] = (0.0 - 2.0 * _a[0]) * (x - _rightBound) * num2 * num4;
-			_derivatives[1] = num3 * _helper.InIntervalDerivative(_a[1]) * num * num4;
-			_derivatives[2] = num3 * num2 * (x - _a[2]);
-			_derivatives[3] = num3 * num2 * -_a[3];
+			double doubleRootFactor = x - _helper.InIntervalValue(_a[1]);
+			double doubleRootFactorSquared = doubleRootFactor * doubleRootFactor;
+			// sharedFactor already carries the factor 2*_a[0]^2*(x - r). The signs of the
+			// derivatives below come from the negated scale.
+			double sharedFactor = 2.0 * _a[0] * _a[0] * (x - _rightBound);
+			double quadraticFactor = (x - _a[2]) * (x - _a[2]) + _a[3] * _a[3];
+			_derivatives[0] = (0.0 - 2.0 * _a[0]) * (x - _rightBound) * doubleRootFactorSquared * quadraticFactor;
+			_derivatives[1] = sharedFactor * _helper.InIntervalDerivative(_a[1]) * doubleRootFactor * quadraticFactor;
+			_derivatives[2] = sharedFactor * doubleRootFactorSquared * (x - _a[2]);
+			_derivatives[3] = sharedFactor * doubleRootFactorSquared * -_a[3];
 			return _derivatives;
 		}
 
@@ -483,7 +483,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction2(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -494,16 +494,16 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			double num2 = x - _leftBound + _a[1] * _a[1];
-			double num3 = x - _leftBound + _a[2] * _a[2];
-			double num4 = x - _rightBound - _a[3] * _a[3];
-			_derivatives[0] = num * num2 * num3 * num4;
-			// Here num holds 2*_a[0], so _a[0]*num*_a[1] is the full 2*_a[0]^2*_a[1] factor of
-			// d/d_a[1].
-			_derivatives[1] = _a[0] * num * _a[1] * num3 * num4;
-			_derivatives[2] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * num2 * 2.0 * _a[2] * num4;
-			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * num2 * num3 * -2.0 * _a[3];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			double a1RootFactor = x - _leftBound + _a[1] * _a[1];
+			double a2RootFactor = x - _leftBound + _a[2] * _a[2];
+			double a3RootFactor = x - _rightBound - _a[3] * _a[3];
+			_derivatives[0] = sharedFactor * a1RootFactor * a2RootFactor * a3RootFactor;
+			// Here sharedFactor holds 2*_a[0], so _a[0]*sharedFactor*_a[1] is the full
+			// 2*_a[0]^2*_a[1] factor of d/d_a[1].
+			_derivatives[1] = _a[0] * sharedFactor * _a[1] * a2RootFactor * a3RootFactor;
+			_derivatives[2] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * a1RootFactor * 2.0 * _a[2] * a3RootFactor;
+			_derivatives[3] = _a[0] * _a[0] * (x - _leftBound) * (x - _rightBound) * a1RootFactor * a2RootFactor * -2.0 * _a[3];
 			return _derivatives;
 		}
 
@@ -530,7 +530,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction3(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -541,14 +541,14 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 
 		public override double[] CalculateDerivatives(double x)
 		{
-			double num = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
-			double num2 = x - _leftBound + _a[1] * _a[1];
-			double num3 = x - _rightBound - _a[2] * _a[2];
-			double num4 = x - _rightBound - _a[3] * _a[3];
-			_derivatives[0] = (0.0 - num) * num2 * num3 * num4;
-			_derivatives[1] = (0.0 - _a[0]) * num * _a[1] * num3 * num4;
-			_derivatives[2] = _a[0] * num * num2 * _a[2] * num4;
-			_derivatives[3] = _a[0] * num * num2 * num3 * _a[3];
+			double sharedFactor = 2.0 * _a[0] * (x - _leftBound) * (x - _rightBound);
+			double a1RootFactor = x - _leftBound + _a[1] * _a[1];
+			double a2RootFactor = x - _rightBound - _a[2] * _a[2];
+			double a3RootFactor = x - _rightBound - _a[3] * _a[3];
+			_derivatives[0] = (0.0 - sharedFactor) * a1RootFactor * a2RootFactor * a3RootFactor;
+			_derivatives[1] = (0.0 - _a[0]) * sharedFactor * _a[1] * a2RootFactor * a3RootFactor;
+			_derivatives[2] = _a[0] * sharedFactor * a1RootFactor * _a[2] * a3RootFactor;
+			_derivatives[3] = _a[0] * sharedFactor * a1RootFactor * a2RootFactor * _a[3];
 			return _derivatives;
 		}
 
@@ -574,7 +574,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction4(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 0.1 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 0.1 })
 		{
 		}
 
@@ -616,7 +616,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction5(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}
@@ -659,7 +659,7 @@ namespace QUAREVIA.Framework.Math.NumericalMethods.Approximation.NonnegativePoly
 		private double[] _coefficients = new double[6];
 
 		public Degree5FormFunction6(Interval approximationInterval)
-			: base(approximationInterval, 4u, new double[4] { 1.0, 0.1, 0.1, 1.0 })
+			: base(approximationInterval, PARAMETERSCOUNT, new double[4] { 1.0, 0.1, 0.1, 1.0 })
 		{
 			_helper = new FormFunctionHelper(approximationInterval);
 		}

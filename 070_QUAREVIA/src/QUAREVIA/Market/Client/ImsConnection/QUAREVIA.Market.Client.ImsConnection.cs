@@ -497,10 +497,10 @@ namespace QUAREVIA.Market.Client.ImsConnection
 
         private int getClientROM()
         {
-            int num;
+            int sessionKey;
             try
             {
-                num = int.Parse(getQuareviaIniFile().ReadValue("QUAREVIAInfo", "SerialNumber", "", IniFileOptions.None, 255));
+                sessionKey = int.Parse(getQuareviaIniFile().ReadValue("QUAREVIAInfo", "SerialNumber", "", IniFileOptions.None, 255));
             }
             catch (Exception inner)
             {
@@ -508,8 +508,8 @@ namespace QUAREVIA.Market.Client.ImsConnection
             }
 
             // Zero is rejected as a value even though it parses.
-            QUAREVIAUtils.Verify(num != 0, "Received login session key from quarevia.ini file equals to 0.");
-            return num;
+            QUAREVIAUtils.Verify(sessionKey != 0, "Received login session key from quarevia.ini file equals to 0.");
+            return sessionKey;
         }
     }
     internal sealed class SplitMetadataMessageHandler : MessageHandler<MetadataRequest, MetadataResponse>
@@ -551,9 +551,9 @@ namespace QUAREVIA.Market.Client.ImsConnection
             // settings.
             foreach (XmlElement childNode in xmlDocument.DocumentElement.ChildNodes)
             {
-                string attribute = childNode.GetAttribute("name");
-                string attribute2 = childNode.GetAttribute("value");
-                argumentsDictionary[attribute] = attribute2;
+                string argumentName = childNode.GetAttribute("name");
+                string argumentValue = childNode.GetAttribute("value");
+                argumentsDictionary[argumentName] = argumentValue;
             }
         }
     }
@@ -739,11 +739,11 @@ namespace QUAREVIA.Market.Client.ImsConnection
                 Log.Error(ex, "Login server request failed.");
                 return;
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 _lastFailTimeout = false;
-                ex2.RethrowIfFatal();
-                Log.Error(ex2, "Login server request failed.");
+                ex.RethrowIfFatal();
+                Log.Error(ex, "Login server request failed.");
                 return;
             }
 

@@ -75,7 +75,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 // is made per cell because this editor and the plain one have different button
                 // sets.
                 e.RepositoryItem = cell.IsInsideMarketOrdersExist
-                    ? (RepositoryItem)_workingInsideMarketOrderEditor
+                    ? _workingInsideMarketOrderEditor
                     : _workingOrderEditor;
                 return;
             }
@@ -88,7 +88,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
                 if (isFirstChildRow(row))
                 {
                     e.RepositoryItem = row.SymbolSpecification.HasDetailedOrderBook && row.IsExchangeDetailedDomEnabled
-                        ? (RepositoryItem)_domButtonsEditorWithDetailedDom
+                        ? _domButtonsEditorWithDetailedDom
                         : _domButtonsEditor;
                 }
                 return;
@@ -242,7 +242,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             {
                 var buttonDetailedDom = new EditorButton(ButtonPredefines.Glyph)
                                             {
-                                                Width = 16, // host would resize them anyway, just set default value
+                                                Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                                 ToolTip = Monitor.Service.Resources.PortfolioMonitor.DetailedDomButtonTooltip,
                                                 Tag = DomButtonTag.DetailedDom
                                             };
@@ -252,21 +252,21 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             var buttonPlus = new EditorButton(ButtonPredefines.Glyph)
                                  {
                                      Caption = "+",
-                                     Width = 16, // host would resize them anyway, just set default value
+                                     Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                      ToolTip = Monitor.Service.Resources.PortfolioMonitor.AddDomRowsToolTip,
                                      Tag = DomButtonTag.AddDomRows
                                  };
             var buttonMinus = new EditorButton(ButtonPredefines.Glyph)
                                   {
                                       Caption = "-",
-                                      Width = 16, // host would resize them anyway, just set default value
+                                      Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                       ToolTip = Monitor.Service.Resources.PortfolioMonitor.RemoveDomRowsToolTip,
                                       Tag = DomButtonTag.RemoveDomRows
                                   };
 
             var buttonDomCompressionMode = new EditorButton(ButtonPredefines.Glyph)
                                                {
-                                                   Width = 16, // host would resize them anyway, just set default value
+                                                   Width = DOM_BUTTONS_WIDTH, // host would resize them anyway, just set default value
                                                    ToolTip = Monitor.Service.Resources.PortfolioMonitor.DomCompressionModeToolTip,
                                                    IsLeft = true,
                                                    Tag = DomButtonTag.DomCompressionMode,
