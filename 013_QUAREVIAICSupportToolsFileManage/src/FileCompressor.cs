@@ -95,10 +95,10 @@ namespace QUAREVIA.ICSupportTools.FileManager
                         using (var gzDataSource = new GZipStream(fsds.GetDataSource().GetSource(), CompressionMode.Decompress))
                         {
                            // The whole unpacked file is held in memory before it is added.
-                           var stream1 = new MemoryStream();
-                           gzDataSource.CopyTo(stream1);
-                           stream1.Position = 0;
-                           zipFile.Add(new StreamDataSource(stream1), zipFileName);
+                           var unpackedStream = new MemoryStream();
+                           gzDataSource.CopyTo(unpackedStream);
+                           unpackedStream.Position = 0;
+                           zipFile.Add(new StreamDataSource(unpackedStream), zipFileName);
                         }
                      }
                      else

@@ -28,13 +28,13 @@ namespace QUAREVIA.Market.UI.VisualParameters
     public static Image CreateImageFromResource(string resourceName)
     {
       QUAREVIAUtils.VerifyArgumentNotNullOrEmpty(resourceName, "resourceName");
-      string resourceName1 = string.Format(null, RESOURCE_NAME_FORMAT, new object[1]
+      string fullResourceName = string.Format(null, RESOURCE_NAME_FORMAT, new object[1]
       {
         resourceName
       });
       // The name is case-sensitive and must match the embedded resource exactly; a missing
       // resource yields null rather than an exception.
-      Stream manifestResourceStream = typeof (Utility).Assembly.GetManifestResourceStream(resourceName1);
+      Stream manifestResourceStream = typeof (Utility).Assembly.GetManifestResourceStream(fullResourceName);
       if (manifestResourceStream == null)
         return null;
       using (ImageList imageList = new ImageList())

@@ -61,10 +61,10 @@ namespace QUAREVIA.Framework.UI.WindowManagement.Snapping
                 }
 
                 // Initialize the rectangles and return them
-                int count2 = 0;
+                int areaIndex = 0;
                 for (int i = 0; i < count; i++)
                 {
-                    SnappingArea area = areas[count2];                           
+                    SnappingArea area = areas[areaIndex];                           
                     Rectangle rect = MathUtilities.Contract(Window.Bounds, area.Padding);
                     if ((area.Mode & SnappingMode.BothSides) == SnappingMode.BothSides)
                     {
@@ -81,9 +81,9 @@ namespace QUAREVIA.Framework.UI.WindowManagement.Snapping
                     }
                     else
                     {
-                        _snappingRectangles[i] = new SnappingRectangle(rect, areas[count2].Mode);
+                        _snappingRectangles[i] = new SnappingRectangle(rect, areas[areaIndex].Mode);
                     }
-                    count2++;
+                    areaIndex++;
                 }
 
                 return _snappingRectangles;

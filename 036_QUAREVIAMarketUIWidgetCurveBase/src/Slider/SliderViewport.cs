@@ -121,8 +121,8 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Slider
 				if (DrawControl)
 				{
 					// making line color a little dimmer
-					float brightness2 = ControlColor.GetBrightness(curveColor);
-					curveColor = ControlColor.SetBrightness(curveColor, brightness2 < 0.5f ? brightness2 + 0.2f : brightness2 - 0.2f);
+					float curveBrightness = ControlColor.GetBrightness(curveColor);
+					curveColor = ControlColor.SetBrightness(curveColor, curveBrightness < 0.5f ? curveBrightness + 0.2f : curveBrightness - 0.2f);
 
 					layer.LineColor(curveColor);
 					layer.FillColor(curveColor);

@@ -52,20 +52,20 @@ namespace QUAREVIA.Metadata.System.Provisioning.DB.StoredProcedures
         return output;
       // Ordinals are looked up once before the loop; a missing column throws here even when no
       // rows come back.
-      int ordinal1 = reader.GetOrdinal("LocationDescription");
-      int ordinal2 = reader.GetOrdinal("LocationName");
-      int ordinal3 = reader.GetOrdinal("Server");
-      int ordinal4 = reader.GetOrdinal("IpAddress");
+      int descriptionOrdinal = reader.GetOrdinal("LocationDescription");
+      int nameOrdinal = reader.GetOrdinal("LocationName");
+      int serverOrdinal = reader.GetOrdinal("Server");
+      int ipAddressOrdinal = reader.GetOrdinal("IpAddress");
       while (reader.Read())
       {
         DatabaseInfo databaseInfo = new DatabaseInfo();
         // The procedure returns no catalog, so Catalog is set to an empty string rather than left
         // null.
         databaseInfo.Catalog = string.Empty;
-        databaseInfo.LocationDescription = DBGetLocation.getString(reader, ordinal1);
-        databaseInfo.LocationName = DBGetLocation.getString(reader, ordinal2);
-        databaseInfo.Server = DBGetLocation.getString(reader, ordinal3);
-        databaseInfo.IpAddress = DBGetLocation.getString(reader, ordinal4);
+        databaseInfo.LocationDescription = DBGetLocation.getString(reader, descriptionOrdinal);
+        databaseInfo.LocationName = DBGetLocation.getString(reader, nameOrdinal);
+        databaseInfo.Server = DBGetLocation.getString(reader, serverOrdinal);
+        databaseInfo.IpAddress = DBGetLocation.getString(reader, ipAddressOrdinal);
         output.Location = databaseInfo;
       }
       return output;

@@ -37,17 +37,17 @@ namespace QUAREVIA.Framework.UI.Charting.Interactivity
 				Point location = ((QUAREVIA.Framework.UI.Rendering.UserInputEventArgs<System.Windows.Forms.MouseEventArgs>)e).OriginalArgs.Location;
 				if (location != base.LastMouseLocation)
 				{
-					double value = base.LastMouseLocation.Y - location.Y;
-					double value2 = location.X - base.LastMouseLocation.X;
+					double verticalOffset = base.LastMouseLocation.Y - location.Y;
+					double horizontalOffset = location.X - base.LastMouseLocation.X;
 					// The owner must supply both scaling services, since no null check is made.
 					// Each scale is switched to manual zooming after the pan, so automatic fitting
 					// does not undo the move.
-					IScalingService scalingService = this._owner.GetService<IVerticalScalingService>();
-					scalingService.Pan(this._verticalScale, value);
-					scalingService.SetZoomingMode(this._verticalScale, ZoomingMode.Manual);
-					IScalingService scalingService2 = this._owner.GetService<IHorizontalScalingService>();
-					scalingService2.Pan(this._horizontalScale, value2);
-					scalingService2.SetZoomingMode(this._horizontalScale, ZoomingMode.Manual);
+					IScalingService verticalScalingService = this._owner.GetService<IVerticalScalingService>();
+					verticalScalingService.Pan(this._verticalScale, verticalOffset);
+					verticalScalingService.SetZoomingMode(this._verticalScale, ZoomingMode.Manual);
+					IScalingService horizontalScalingService = this._owner.GetService<IHorizontalScalingService>();
+					horizontalScalingService.Pan(this._horizontalScale, horizontalOffset);
+					horizontalScalingService.SetZoomingMode(this._horizontalScale, ZoomingMode.Manual);
 				}
 				return true;
 			}

@@ -216,9 +216,9 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TradingControls
             {
                 // The minimum covers only the Size label and the text box. The other controls can
                 // be moved or hidden to fit.
-                int width = _qtyLabel.PreferredSize.Width + _qtyLabel.Margin.Horizontal;
-                int width2 = _qtyTextBox.Width + _qtyTextBox.Margin.Horizontal;
-                return new Size(width + width2, _panel.Height);
+                int labelWidth = _qtyLabel.PreferredSize.Width + _qtyLabel.Margin.Horizontal;
+                int textBoxWidth = _qtyTextBox.Width + _qtyTextBox.Margin.Horizontal;
+                return new Size(labelWidth + textBoxWidth, _panel.Height);
             }
         }
 
