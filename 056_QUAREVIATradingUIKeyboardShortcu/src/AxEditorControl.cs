@@ -401,21 +401,6 @@ namespace QUAREVIA.Trading.UI.KeyboardShortcuts
 
                 case Keys.Insert:
                 case Keys.Delete:
-
-                case Keys.OemSemicolon:
-                case Keys.Oemplus:
-                case Keys.Oemcomma:
-                case Keys.OemMinus:
-                case Keys.OemPeriod:
-                case Keys.OemQuestion:
-                case Keys.Oemtilde:
-                case Keys.OemOpenBrackets:
-                case Keys.OemPipe:
-                case Keys.OemCloseBrackets:
-                case Keys.OemQuotes:
-                case Keys.Oem8:
-                case Keys.OemBackslash:
-                case Keys.OemClear:
                     // Adding 0x100 to the scan code sets the extended-key flag once it is shifted
                     // into bit 24 of the lParam below. Without it these keys get the names of
                     // their numeric-keypad or other non-extended twins.

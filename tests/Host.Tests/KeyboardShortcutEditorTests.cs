@@ -70,6 +70,14 @@ namespace Host.Tests
             Assert.AreEqual("F5 is already assigned to Buy @ the market.", errorTooltip("TRI.Prefs.Open"));
         }
 
+        [Test]
+        public void PunctuationKeyIsShownByItsOwnName()
+        {
+            pressKey("TRI.Params.Reset", Keys.OemQuestion);
+
+            Assert.AreEqual("/", ((ShortcutEditCell)findRow("TRI.Params.Reset").GetSpannedCell(1)).Control.Text);
+        }
+
         /// <summary>
         /// Enters the command's shortcut cell and presses the key in its edit box.
         /// </summary>
