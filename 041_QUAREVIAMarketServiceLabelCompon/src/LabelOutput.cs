@@ -121,7 +121,7 @@ namespace QUAREVIA.Market.Service.LabelComponents
             if (data.HasValue || data.IsCompleted)
                 return ValueRequestState.Ready;
             else
-                return ValueRequestState.NoValue;
+                return ValueRequestState.InProgress;
         }
 
         protected virtual OutputData<T> GetValue()

@@ -93,7 +93,7 @@ namespace StudyEngine.Tests
     {
         private readonly object[] _values;
         public FakeDataRow(params object[] values) { _values = values; }
-        public bool IsCompleted => true;
+        public bool IsCompleted { get; set; } = true;
         public int Length => _values.Length;
         public object this[int index] => _values[index];
         public double? AsNullableDouble(int index) => _values[index] == null ? (double?)null : Convert.ToDouble(_values[index]);
@@ -124,6 +124,8 @@ namespace StudyEngine.Tests
     {
         public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         public readonly List<IList<LabelSubscriptionData>> Requests = new List<IList<LabelSubscriptionData>>();
+        /// <summary>Whether the rows sent are the request's final data.</summary>
+        public bool IsCompleted { get; set; } = true;
         private readonly List<Action> _feeds = new List<Action>();
 
         /// <summary>Sends every subscription a new row with the current values.</summary>
@@ -136,7 +138,7 @@ namespace StudyEngine.Tests
         {
             Requests.Add(labels.ToList());
             var observer = new PushObserver<TData>();
-            Action feed = () => observer.Push(dataMapper.Create(new FakeDataRow(labels.Select(l => Values[l.Label]).ToArray())));
+            Action feed = () => observer.Push(dataMapper.Create(new FakeDataRow(labels.Select(l => Values[l.Label]).ToArray()) { IsCompleted = IsCompleted }));
             _feeds.Add(feed);
             feed();
             return observer;

@@ -50,6 +50,18 @@ namespace StudyEngine.Tests
         }
 
         [Test]
+        public void FieldWithoutValueIsInProgressUntilTheRequestCompletes()
+        {
+            _cdp.Labels.Values["LAST"] = null;
+            _cdp.Labels.IsCompleted = false;
+            var output = createPriceOutput("LAST");
+
+            output.Subscribe();
+
+            Assert.AreEqual(ValueRequestState.InProgress, output.State);
+        }
+
+        [Test]
         public void OutputsOfOneSymbolShareOneSubscription()
         {
             _cdp.Labels.Values["LAST"] = 10.0;
