@@ -15,8 +15,8 @@ namespace QUAREVIA.Market.Service.StudyEngine
         private readonly QuareviaObjectEventsHandler _quareviaObjectEventsHandler;
 
         /// <summary>
-        /// Nesting depth of Suspend calls. Each Resume must match a Suspend; onObjectChanged does
-        /// not read this count, so events are still raised.
+        /// Nesting depth of Suspend calls. Each Resume must match a Suspend; onObjectChanged raises
+        /// no event while it is above zero.
         /// </summary>
         private int _suspendUpdateCallsCount;
 
@@ -95,7 +95,7 @@ namespace QUAREVIA.Market.Service.StudyEngine
         private void onObjectChanged(object sender, ObjectChangedEventArgs e)
         {
             // Only output-count changes are forwarded; all other engine event types are ignored.
-            if (e.EventType == (Int32)_StudyEngineEventTypes.STUDY_OUTPUT_COUNT_CHANGED)
+            if (_suspendUpdateCallsCount == 0 && e.EventType == (Int32)_StudyEngineEventTypes.STUDY_OUTPUT_COUNT_CHANGED)
             {
                 // inform all subscribers when object has been changed
                 QuareviaStudyOutputCountChanged.InvokeEventHandler(this, EventArgs.Empty);

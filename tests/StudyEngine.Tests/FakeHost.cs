@@ -88,7 +88,9 @@ namespace StudyEngine.Tests
         public int SetConditions(object[] conditions) { _conditions.Clear(); _conditions.AddRange(conditions); return 1; }
         public void RemoveCondition(string conditionGuid) => _conditions.RemoveAll(c => ((ICQGConditionInstance)c).GUID == conditionGuid);
         public object GetStudy() => _study;
-        public void SetEventsHandler(ICQGObjectEvents handler) { }
+        /// <summary>The handler the curve reports its changes to.</summary>
+        public ICQGObjectEvents EventsHandler { get; private set; }
+        public void SetEventsHandler(ICQGObjectEvents handler) => EventsHandler = handler;
     }
 
     internal sealed class FakeStudy : ICQGStudy
@@ -201,6 +203,7 @@ namespace StudyEngine.Tests
     internal sealed class FakeHost : IAoObjectsFactory
     {
         public readonly FakeStudyDefinitionManager DefinitionManager = new FakeStudyDefinitionManager();
+        public readonly List<FakeStudyManager> StudyManagers = new List<FakeStudyManager>();
 
         /// <summary>Adds a study type whose one curve has the given outputs.</summary>
         public FakeStudyDefinition AddDefinition(Guid typeId, params string[] outputs)
@@ -233,7 +236,12 @@ namespace StudyEngine.Tests
         public IQUAREVIAAlertManager GetQuareviaAlertManager() => null;
         public ICQGStudyDefinitionManager GetQuareviaStudyDefenitionManager() => DefinitionManager;
         public ICQGSymbolSessionAssociationManager GetSymbolSessionAssociationManager() => null;
-        public ICQGStudyManager CreateQuareviaStudyManager() => new FakeStudyManager(this);
+        public ICQGStudyManager CreateQuareviaStudyManager()
+        {
+            var manager = new FakeStudyManager(this);
+            StudyManagers.Add(manager);
+            return manager;
+        }
         public ICQGStudy CreateQuareviaStudy(Guid studyTypeId)
         {
             var definition = DefinitionManager.Definitions.FirstOrDefault(d => new Guid(d.GUID) == studyTypeId);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using AutomationLib;
 using NUnit.Framework;
 using QUAREVIA.Market.Domain.Data;
 using QUAREVIA.Market.Service.StudyEngine;
@@ -68,6 +69,24 @@ namespace StudyEngine.Tests
 
                 feed.Push(new FakeSeries(10.0, null));
                 Assert.AreEqual(10.0, output.Value.Value.DecimalValue);
+            }
+        }
+
+        [Test]
+        public void SuspendedCurveObserverReportsNoOutputCountChange()
+        {
+            var definition = _host.AddDefinition(Guid.NewGuid(), "Avg");
+            var register = _factory.CreateStudyEngineObjectObserverRegister<IStudyCurve>();
+            var chart = _factory.CreateChartSpecification(new Guid(definition.GUID), _factory.CreateDefaultBarBuildSpecification(), "EP");
+            using (IStudyManager manager = _factory.CreateStudyManager(chart, "EP", register))
+            {
+                int changes = 0;
+                register.ObjectStateChanged += (s, e) => ++changes;
+                register.GetStudyEngineObjectObserver(manager.RootStudy.Curves[0]).SuspendUpdateNotification();
+
+                _host.StudyManagers.Last().StudyList[0].Curves[0].EventsHandler.OnEvent((int)_StudyEngineEventTypes.STUDY_OUTPUT_COUNT_CHANGED, string.Empty);
+
+                Assert.AreEqual(0, changes);
             }
         }
 
