@@ -226,6 +226,10 @@ namespace QUAREVIA.Market.UI.VisualParameters
                         _data = _parentBuilder._data;
                     updateGridFromData();
                 }
+                // A builder without rows of its own inherits the data too, so its children,
+                // added below, inherit it in turn.
+                else if (HasParentBuilder && _parentBuilder.IsAttachedToData)
+                    _data = _parentBuilder._data;
 
                 // Children receive this builder's child info, so their rows nest under this
                 // builder's own row when it has one, or go into the same collection when it does

@@ -148,16 +148,36 @@ namespace MarketUI.Tests
             ((Form)dialog).Dispose();
         }
 
+        [Test]
+        public void GroupAddedUnderARowlessBuilderAfterTheDataShowsAndEditsTheData()
+        {
+            var root = new TreeBuilder();
+            IVisualParametersPresenter presenter;
+            IMetadataProvider metadataProvider;
+            IVisualParametersDialog dialog = createDialog(root, out presenter, out metadataProvider);
+            int appliedCount = 0;
+            dialog.ParametersApplied += (sender, e) => appliedCount++;
+            dialog.SetContext(new Context(new VisualParameters { Histogram = new HistogramGroup() }));
+
+            // A builder without rows of its own, holding the histogram group, comes after the data.
+            root.Add(new VisualParametersGridBuilder(new VisualParametersGridBuilder[] { new HistogramGroupBuilder() }));
+
+            SuperGroupRow histogram = ((VerticalGridControl)presenter.View).Rows.Cast<RowBase>().OfType<SuperGroupRow>().Single();
+            var thicknessCell = (DropDownCell)histogram.ChildRows.Cast<Row>().Single(r => Equals(r.Cells[0].Value, "Thickness:")).Cells[1];
+            Assert.AreEqual("Medium (default)", thicknessCell.Value);
+            thicknessCell.Control.SelectedIndex = thicknessCell.Control.Items.IndexOf("Thick");
+
+            Assert.AreEqual(HistogramBarsThickness.Thick, dialog.Parameters.Histogram.Thickness);
+            Assert.AreEqual(1, appliedCount);
+            ((Form)dialog).Dispose();
+        }
+
         /// <summary>
         /// The dialog, presenter and builders as VisualParametersManager.CreateDialog makes them,
         /// with the metadata provider of 083.
         /// </summary>
         private static IVisualParametersDialog createDialog(out IVisualParametersPresenter presenter, out IMetadataProvider metadataProvider)
         {
-            Type metadataProviderType = Type.GetType("QUAREVIA.Market.Service.VisualParameters.Metadata.MetadataProvider, QUAREVIA.Market.Service.VisualParameters", true);
-            metadataProvider = (IMetadataProvider)Activator.CreateInstance(metadataProviderType, true);
-
-            IVisualParametersDialog dialog = new VisualParametersDialog();
             var builders = new VisualParametersGridBuilder[]
             {
                 new BasicFormattingGroupBuilder(),
@@ -166,9 +186,33 @@ namespace MarketUI.Tests
                 new ConditionalColoringGroupBuilder(),
                 new HistogramGroupBuilder()
             };
-            presenter = new VisualParametersPresenter(new VisualParametersGridBuilder(builders), metadataProvider);
+            return createDialog(new VisualParametersGridBuilder(builders), out presenter, out metadataProvider);
+        }
+
+        private static IVisualParametersDialog createDialog(VisualParametersGridBuilder root, out IVisualParametersPresenter presenter, out IMetadataProvider metadataProvider)
+        {
+            Type metadataProviderType = Type.GetType("QUAREVIA.Market.Service.VisualParameters.Metadata.MetadataProvider, QUAREVIA.Market.Service.VisualParameters", true);
+            metadataProvider = (IMetadataProvider)Activator.CreateInstance(metadataProviderType, true);
+
+            IVisualParametersDialog dialog = new VisualParametersDialog();
+            presenter = new VisualParametersPresenter(root, metadataProvider);
             dialog.SetVisualParametersPresenter(presenter);
             return dialog;
+        }
+
+        /// <summary>
+        /// A root builder that takes children after it is in the grid, as a collection group does.
+        /// </summary>
+        private sealed class TreeBuilder : VisualParametersGridBuilder
+        {
+            public TreeBuilder() : base(new VisualParametersGridBuilder[0])
+            {
+            }
+
+            public void Add(VisualParametersGridBuilder childBuilder)
+            {
+                AddChildBuilder(childBuilder);
+            }
         }
 
         /// <summary>
