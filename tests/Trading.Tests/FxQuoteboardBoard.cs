@@ -164,6 +164,7 @@ namespace Trading.Tests
         public readonly HostButtons Buttons = new HostButtons();
         public readonly Dictionary<string, MarketData> Quotes = new Dictionary<string, MarketData>();
         public readonly Mock<IOrderManagementProvider> Orders = new Mock<IOrderManagementProvider> { DefaultValue = DefaultValue.Mock };
+        public readonly Mock<ITradingStateProvider> TradingState = new Mock<ITradingStateProvider> { DefaultValue = DefaultValue.Mock };
 
         public FxQuoteboardBoard()
         {
@@ -186,7 +187,7 @@ namespace Trading.Tests
                 new[] { new TickSizeData(TickSizeType.PriceDependent, 0, null, null, null, 0.0001, 10.0) }, new ObserverState(ObserverStatus.Ok, string.Empty)));
 
             // A connected account, as the trading state provider reports it once logged on.
-            var tradingState = new Mock<ITradingStateProvider> { DefaultValue = DefaultValue.Mock };
+            var tradingState = TradingState;
             tradingState.SetupGet(t => t.AccountData).Returns(new AccountData(new AccountId(77), "FX account", "FCM", "FX-77", "FCM", false));
             tradingState.SetupGet(t => t.IsConnectionEstablished).Returns(true);
             tradingState.SetupGet(t => t.IsEnablementReceived).Returns(true);

@@ -101,6 +101,20 @@ namespace Trading.Tests
         }
 
         [Test]
+        public void AccountChange_PreparesTheSymbolAgainUnderTheNewAccount()
+        {
+            open(Symbol, null, Symbol);
+            var account = new AccountData(new QUAREVIA.Market.Domain.Data.AccountId(78), "FX account 2", "FCM", "FX-78", "FCM", false);
+
+            _board.TradingState.SetupGet(t => t.AccountData).Returns(account);
+            _board.TradingState.Raise(t => t.AccountChanged += null, new QUAREVIA.Framework.Domain.DataContract.Observers.DataEventArgs<AccountData>(account));
+
+            // The symbol prepared under account 77 is completed and prepared under 78.
+            _board.Orders.Verify(o => o.CompleteTradingOnSymbol(It.IsAny<int>()), Times.Once());
+            _board.Orders.Verify(o => o.PrepareTradingOnSymbol(Symbol, account.AccountId, It.IsAny<int>()), Times.Once());
+        }
+
+        [Test]
         public void UnknownSymbol_ShowsNoPrices_AndItsButtonsPlaceNoOrder()
         {
             open("F.US.XYZ", null);

@@ -178,16 +178,15 @@ namespace QUAREVIA.Trading.FxQuoteboard.Model
         #region Implementation
 
         /// <summary>
-        /// Adds all if connection is established, otherwise removes all, which also may fix missing symbol.
+        /// Removes all, then adds all if connection is established, which also may fix missing symbol.
         /// </summary>
         private void replaceAllSymbols()
         {
-            // When connected only adds happen, so symbols registered under an earlier account or
-            // enablement stay registered; AddSymbol skips ids already in the set.
+            // Symbols registered under an earlier account or enablement are completed first, so
+            // the adds prepare them again under the current state.
+            removeAllSymbols();
             if (_tradingStateProvider.IsConnectionEstablished)
                 addAllSymbols();
-            else
-                removeAllSymbols();
         }
 
         private void addAllSymbols()
