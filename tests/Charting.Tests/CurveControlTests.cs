@@ -12,6 +12,7 @@ using QUAREVIA.Market.UI.Widget.CurveBase;
 using QUAREVIA.Market.UI.Widget.CurveBase.Com;
 using QUAREVIA.Market.UI.Widget.CurveBase.Manager;
 using QUAREVIA.Market.UI.Widget.CurveBase.Scales;
+using QUAREVIA.Market.UI.Widget.CurveBase.Slider;
 using Curve = QUAREVIA.Market.UI.Widget.CurveBase.Com.Curve;
 using VerticalScale = QUAREVIA.Framework.UI.Charting.Scales.VerticalScale;
 
@@ -189,6 +190,27 @@ namespace Charting.Tests
 
             Assert.IsNotNull(received);
             Assert.AreEqual(new[] { 3 }, received.Select(contract => contract.ContractId).ToArray());
+        }
+
+        [Test]
+        public void AClickOnTheSliderHandleClosesAnOpenedSliderAndOpensAClosedOne()
+        {
+            CurveControl curveControl = _control.Controls.OfType<CurveControl>().Single();
+            var slider = (SliderContainer)chartOf(_control).GetService<IDisclosureService>();
+            Assert.AreEqual(DisclosureAction.Opened, slider.Action);
+
+            click(curveControl, MouseButtons.Left, handleOf(slider.DisclosureElement));
+            Assert.AreEqual(DisclosureAction.Closed, slider.Action);
+            Assert.IsFalse(slider.Slider.Visible);
+
+            click(curveControl, MouseButtons.Left, handleOf(slider.DisclosureElement));
+            Assert.AreEqual(DisclosureAction.Opened, slider.Action);
+            Assert.IsTrue(slider.Slider.Visible);
+        }
+
+        private static Point handleOf(SliderDisclosureElement disclosure)
+        {
+            return new Point(disclosure.Extents.Left + disclosure.Extents.Width / 2, disclosure.Extents.Top + 1);
         }
 
         [Test]

@@ -70,20 +70,20 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Slider
 		}
 
 		/// <summary>
-		/// Does whatever the disclosure service reports as its current action; any other action
-		/// value leaves the strip as it is.
+		/// Closes the slider that the disclosure service reports as opened and opens a closed one;
+		/// any other action value leaves the strip as it is.
 		/// </summary>
 		public override void OnClick()
 		{
 			IDisclosureService service = GetService<IDisclosureService>();
 			switch (service.Action)
 			{
-				case DisclosureAction.Close:
-					service.Close();
+				case DisclosureAction.Closed:
+					service.Open();
 					break;
 
-				case DisclosureAction.Open:
-					service.Open();
+				case DisclosureAction.Opened:
+					service.Close();
 					break;
 
 				default:
@@ -143,8 +143,8 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase.Slider
 				// centre.
 				double arrowLeftX = arrowCenterX - arrowSize / 2;
 				PointD[] arrowPoints = new PointD[3];
-				// Close points the arrow down (tip at the bottom) and Open points it up (tip at
-				// the top), showing what a click will do.
+				// A closed slider points the arrow down (tip at the bottom) and an opened one
+				// points it up (tip at the top).
 				switch (disclosureService.Action)
 				{
 					case DisclosureAction.Close:
