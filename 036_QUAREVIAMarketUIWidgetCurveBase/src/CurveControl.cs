@@ -127,10 +127,11 @@ namespace QUAREVIA.Market.UI.Widget.CurveBase
                     // The previous holder is told it lost capture before the new one is granted,
                     // so two listeners never both believe they own the mouse.
                     _capture.OnCaptureChanged(EventArgs.Empty);
+                    _capture = null;
                 }
 
-                // CaptureGranted is raised while _capture still points at the old holder or null,
-                // so the new listener does not get this event through the capture path.
+                // CaptureGranted is raised while _capture is null, so neither the old holder nor
+                // the new listener gets this event through the capture path.
                 onCaptureGranted();
 
                 _capture = listener;

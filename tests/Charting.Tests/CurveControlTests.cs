@@ -214,6 +214,28 @@ namespace Charting.Tests
         }
 
         [Test]
+        public void ACaptureTakenFromAHolderTellsItOnceAndSendsItNoCaptureGranted()
+        {
+            IInteractionProvider provider = _control.Controls.OfType<CurveControl>().Single();
+            var holder = new Listener();
+            provider.Capture(holder);
+            holder.Events.Clear();
+
+            provider.Capture(new Listener());
+
+            Assert.AreEqual(1, holder.Lost);
+            CollectionAssert.IsEmpty(holder.Events);
+        }
+
+        private sealed class Listener : IInteractionListener
+        {
+            public readonly System.Collections.Generic.List<UserInputType> Events = new System.Collections.Generic.List<UserInputType>();
+            public int Lost;
+            public bool OnUserEvent(UserInputEventArgs e) { Events.Add(e.InputType); return true; }
+            public void OnCaptureChanged(EventArgs e) { Lost++; }
+        }
+
+        [Test]
         public void LoadingASavedStateAgainKeepsOneCursorPerContract()
         {
             ICurveControlAx host = _control;
