@@ -179,10 +179,11 @@ namespace QUAREVIA.MetadataProvider
                 return;
             }
 
-            _symbolPrefixKey = response.SymbolPrefixKey;
             // Instruments that fail to convert are logged and left out, so one bad entry does not
-            // fail the whole list.
+            // fail the whole list. The key is set after the dictionary, so an update that passes
+            // the key check in OnUpdate always finds it.
             _instruments = new ConcurrentDictionary<int, InstrumentInfo>();
+            _symbolPrefixKey = response.SymbolPrefixKey;
             foreach (var instrumentId in response.InstrumentList)
             {
                 try
