@@ -219,7 +219,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 					new AsyncResolveEventArgs<CommodityInfo>
 						(
 							info.CommoditySymbol,
-							reason ?? string.Empty
+							string.IsNullOrEmpty(reason) ? "No reason was given." : reason
 						);
 			}
 

@@ -105,6 +105,38 @@ namespace SpreadMatrix.Tests
             Assert.IsInstanceOf<IOMPlaceMarketOrder>(orders[1].PlaceOrder);
         }
 
+        [Test]
+        public void CommodityRequestFailedWithoutAReason_StillAnswersItsCaller()
+        {
+            // 040's commodity resolver over a provider that fails the request with no reason.
+            System.Reflection.Assembly wrapper = System.Reflection.Assembly.Load("QUAREVIA.Application.IC.SpreadMatrixWrapper");
+            Type infoType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfo");
+            Type argsType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.AsyncResolveEventArgs`1").MakeGenericType(infoType);
+            var provider = new FailingCommodityProvider();
+            object resolver = Activator.CreateInstance(wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfoResolver"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new object[] { provider }, null);
+            object info = Activator.CreateInstance(infoType, "EP", "EP", false, ContractTypes.CalendarSpread);
+            var answers = new System.Collections.Generic.List<EventArgs>();
+            EventHandler onAnswer = (sender, e) => answers.Add(e);
+            Delegate callback = Delegate.CreateDelegate(typeof(EventHandler<>).MakeGenericType(argsType), onAnswer.Target, onAnswer.Method);
+            wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ICommodityInfoResolver").GetMethod("ResolveCommoditySeries").Invoke(resolver, new[] { info, callback });
+
+            provider.Consumer.RequestFailed(provider.RequestId, string.Empty);
+
+            Assert.AreEqual(1, answers.Count);
+            Assert.IsFalse((bool)argsType.GetField("IsResolutionSuccessful").GetValue(answers[0]));
+        }
+
+        private sealed class FailingCommodityProvider : SpreadMatrixLib.ICommodityInfoProvider
+        {
+            public SpreadMatrixLib.ICommodityInfoConsumer Consumer;
+            public readonly int RequestId = 7;
+
+            public void Subscribe(SpreadMatrixLib.ICommodityInfoConsumer consumer) { Consumer = consumer; }
+            public void Unsubscribe(SpreadMatrixLib.ICommodityInfoConsumer consumer) { }
+            public void PlaceRequest(string commodity, out int requestId) { requestId = RequestId; }
+        }
+
         private static void pumpUntil(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();

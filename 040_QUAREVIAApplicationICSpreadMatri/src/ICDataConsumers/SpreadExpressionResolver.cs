@@ -257,7 +257,7 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers
             if(!string.IsNullOrEmpty(reason))
                 message += string.Format(" With reason :'{0}'.", reason);
             Log.Info(message);
-            EventsHelper.SafeInvoke(callback, this, new AsyncResolveEventArgs<ISpreadExpressionInfo>(proposedExpression, reason));
+            EventsHelper.SafeInvoke(callback, this, new AsyncResolveEventArgs<ISpreadExpressionInfo>(proposedExpression, string.IsNullOrEmpty(reason) ? "No reason was given." : reason));
         }
 
         private static bool verifySpreadExpressionResolutionResult(ISpreadExpression expression, string proposedExpression, out string reason)
