@@ -141,6 +141,26 @@ namespace SpreadMatrix.Tests
             }
         }
 
+        [Test]
+        public void HeadersCornerMovedToANewLocationIsPaintedThere()
+        {
+            Type type = typeof(SpreadMatrixControl).Assembly.GetType("QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView.HeadersIntersectionPainter");
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            using (var style = new SpreadMatrixStyle())
+            using (var painter = (IDisposable)Activator.CreateInstance(type, true, true, style))
+            using (var bitmap = new Bitmap(100, 100))
+            {
+                type.GetProperty("HeadersOffset", flags).SetValue(painter, new Size(40, 30));
+                type.GetProperty("Location", flags).SetValue(painter, new Point(50, 50));
+                var corner = new Rectangle(50, 50, 40, 30);
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    type.GetMethod("PaintContent", flags).Invoke(painter, new object[] { new PaintEventArgs(g, corner) });
+                }
+                Assert.Greater(countColours(bitmap, corner), 1, "the corner's grid lines are drawn at its location");
+            }
+        }
+
         private static void pump(TimeSpan time)
         {
             DateTime end = DateTime.Now + time;

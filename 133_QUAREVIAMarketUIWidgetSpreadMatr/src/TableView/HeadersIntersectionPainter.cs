@@ -91,9 +91,8 @@ namespace QUAREVIA.Market.UI.Widget.SpreadMatrix.TableView
             }
             set
             {
-                // The client rectangle takes the previous location before _location changes, so it
-                // lags one assignment behind.
-                _clientRectangle.Location = _location;
+                // The client rectangle moves with the new location.
+                _clientRectangle.Location = value;
                 _location = value;
                 // The arrow rectangle depends on the text and the client rectangle, so it is
                 // recomputed after every change that affects either.
