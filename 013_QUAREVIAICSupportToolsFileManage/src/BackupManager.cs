@@ -100,8 +100,8 @@ namespace QUAREVIA.ICSupportTools.FileManager
             // is not left waiting after PrepareToRestore.
             if (moveSettingsFolder(settingsPath, previousSettingsPath) == false)
             {
-                QUAREVIAUtils.Verify(false, "Failed to move old private directory to a new location.");
                 FileManagerContext.ZallabexInterTaskMessenger?.Send(ZallabexInterTaskMessage.CQGPC_IT_RESTORE_ENDED);
+                QUAREVIAUtils.Verify(false, "Failed to move old private directory to a new location.");
                 return;
             }
 
@@ -126,11 +126,12 @@ namespace QUAREVIA.ICSupportTools.FileManager
             }
             catch (Exception e)
             {
-                // On any failure the partly restored folder is deleted by the move back, and the
-                // previous settings return to their original path before the exception is
-                // rethrown.
+                // On any failure the partly restored folder is deleted by the move back, the
+                // previous settings return to their original path and the application is told the
+                // restore ended before the exception is rethrown.
                 Log.Error(e, "Failed to restore settings from backup. Reverting changes.");
                 moveSettingsFolder(previousSettingsPath, settingsPath);
+                FileManagerContext.ZallabexInterTaskMessenger?.Send(ZallabexInterTaskMessage.CQGPC_IT_RESTORE_ENDED);
                 throw;
             }
         }
