@@ -218,6 +218,7 @@ namespace QUAREVIA.ICSupportTools.FileManager
             {
                 base.IsPaused = value;
                 _fileCompressor.IsPaused = value;
+                _fileDecompressor.IsPaused = value;
                 _quareviaIniMerger.IsPaused = value;
             }
         }

@@ -96,6 +96,36 @@ namespace SupportTools.Tests.FileManager
             Assert.IsTrue(_restoreEnded, "the application is told the restore ended");
         }
 
+        [Test]
+        public void PausedRestoreUnpacksNothingUntilItResumes()
+        {
+            writeBackup("Private/mainfrm.sav", "Private/layout.ini");
+            LongOperation manager = newBackupManager();
+            manager.IsPaused = true;
+            DateTime unpackingFrom = DateTime.MaxValue;
+            bool unpackedWhilePaused = false;
+
+            // Once the settings were moved aside and the folder made anew, unpacking would start.
+            Exception failure = restore(manager, () =>
+            {
+                if (unpackingFrom == DateTime.MaxValue && Directory.Exists(_privatePath + ".FA") && Directory.Exists(_privatePath))
+                {
+                    unpackingFrom = DateTime.Now;
+                }
+
+                if (manager.IsPaused && unpackingFrom < DateTime.Now.AddSeconds(-2))
+                {
+                    unpackedWhilePaused = File.Exists(Path.Combine(_privatePath, "layout.ini"));
+                    manager.IsPaused = false;
+                }
+            });
+
+            Assert.IsNull(failure);
+            Assert.IsFalse(unpackedWhilePaused, "nothing is unpacked while the restore is paused");
+            Assert.IsTrue(File.Exists(Path.Combine(_privatePath, "layout.ini")), "unpacked once resumed");
+            Assert.IsTrue(_restoreEnded);
+        }
+
         private static LongOperation newBackupManager()
         {
             Type managerType = Assembly.Load("QUAREVIA.ICSupportTools.FileManager").GetType("QUAREVIA.ICSupportTools.FileManager.BackupManager", true);
