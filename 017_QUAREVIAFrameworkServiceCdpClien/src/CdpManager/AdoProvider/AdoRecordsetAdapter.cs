@@ -21,8 +21,12 @@ namespace QUAREVIA.Framework.Service.CdpClient.CdpManager.AdoProvider
             try
             {
                 // Moving the cursor and then testing BOF and EOF together detects an empty
-                // recordset; this changes the cursor position.
-                _recordset.MovePrevious();
+                // recordset; this changes the cursor position. At BOF, which an empty recordset
+                // already is, ADO raises an error for moving back, so the cursor stays there.
+                if (!_recordset.BOF)
+                {
+                    _recordset.MovePrevious();
+                }
                 return _recordset.BOF && _recordset.EOF;
             }
             catch (Exception exception)
