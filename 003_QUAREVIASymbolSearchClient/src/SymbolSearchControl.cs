@@ -466,8 +466,8 @@ namespace QUAREVIA.SymbolSearch.Client
 			try
 			{
 				// The exchange to 1 acts as a lock-free guard: a second call while a fetch is
-				// running returns here, so retries from failures, reconnects and the retry link
-				// never start two fetches at once.
+				// running returns here, so reconnects and the retry link never start two fetches
+				// at once.
 				if (Interlocked.Exchange(ref _isRetrievingSearchConditions, 1) == 1)
 				{
 					return;
@@ -513,9 +513,9 @@ namespace QUAREVIA.SymbolSearch.Client
 					_actionInProgress = Resources.LoadingCategories;
 					break;
 				case OperationState.Completed:
-					// The flag is reset on the UI thread before the failure path below may start a
-					// new fetch; resetting it later would make that retry return immediately at
-					// the guard.
+					// The flag is reset on the UI thread as soon as the fetch ends; left set, a
+					// later retry (the retry link or a reconnect) would return immediately at the
+					// guard.
 					Interlocked.Exchange(ref _isRetrievingSearchConditions, 0);
 					// Completion can arrive more than once, for example after a retry; the
 					// controls are populated and any pending search run only on the first success.
@@ -560,12 +560,12 @@ namespace QUAREVIA.SymbolSearch.Client
 				Log.Error(exception, "Retrieving search conditions failed");
 			}
 
-			// Failures retry immediately as long as the connection reports Connected and
-			// conditions are still missing; on disconnect the reconnect event starts the next
-			// attempt instead.
+			// A failure while the connection reports Connected and conditions are still missing
+			// offers the retry link, so the next attempt waits for the user; on disconnect the
+			// reconnect event starts the next attempt instead.
 			if (this.shouldRetrieveSearchConditions())
 			{
-				retrieveSearchConditionsAsync();
+				this.mainInformationBar.ShowMessage(Resources.FailedToRetrieveSearchConditionsRetry, Framework.UI.Controls.InformationBar.InformationBarShowOptions.ParseLinks | Framework.UI.Controls.InformationBar.InformationBarShowOptions.CanCloseByNextMessage);
 			}
 		}
 

@@ -101,6 +101,15 @@ namespace QUAREVIA.SymbolSearch.Client.Properties {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to retrieve search conditions. &lt;a name=&quot;retry&quot;&gt;Retry&lt;/a&gt;.
+        /// </summary>
+        internal static string FailedToRetrieveSearchConditionsRetry {
+            get {
+                return ResourceManager.GetString("FailedToRetrieveSearchConditionsRetry", resourceCulture);
+            }
+        }
+        
         internal static string InternalServerError {
             get {
                 return ResourceManager.GetString("InternalServerError", resourceCulture);

@@ -9,6 +9,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using NUnit.Framework;
 using QUAREVIA.Framework.Interop.Components.LaunchInfo;
 using QUAREVIA.Framework.Interop.ComponentsContract;
+using QUAREVIA.Framework.UI.Controls.InformationBar;
 using QUAREVIA.HostStandIn;
 using QUAREVIA.ImsServer;
 using QUAREVIA.SymbolSearch.Client;
@@ -158,6 +159,40 @@ namespace Host.Tests.SymbolSearch
 
             Assert.AreEqual(viewsBefore, _host.AutomationApplication.RequestedViews.Length);
             CollectionAssert.IsEmpty(hostSide().Alerts);
+        }
+
+        [Test]
+        public void SearchConditionsThatFailWhileConnectedAreAskedForAgainOnlyFromTheRetryLink()
+        {
+            // Two categories with one id: the client can't take the search conditions the IMS sends.
+            string failingDataFile = Path.Combine(_dataDirectory, "ImsData.xml");
+            File.WriteAllText(failingDataFile, File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "ImsData.xml"))
+                .Replace("<filter ", "<category id=\"1\" name=\"Futures again\" searchable=\"1\" /><filter "));
+            FieldInfo data = typeof(ImsServer).GetField("_data", BindingFlags.Instance | BindingFlags.NonPublic);
+            object servedData = data.GetValue(_server);
+            data.SetValue(_server, new ImsData(failingDataFile));
+            try
+            {
+                CloseWindow();
+                OpenWindow();
+                InformationBar bar = descendants((Control)_window.Component).OfType<InformationBar>().Single(control => control.Name == "mainInformationBar");
+                Control mainPanel = descendants((Control)_window.Component).Single(control => control.Name == "mainPanel");
+                waitUntil(() => bar.CurrentMessage == "Failed to retrieve search conditions. Retry");
+
+                // The IMS answers again, but nothing asks it until the link is clicked.
+                data.SetValue(_server, servedData);
+                pump(TimeSpan.FromSeconds(1));
+                Assert.IsFalse(mainPanel.Enabled);
+
+                LinkLabel label = descendants(bar).OfType<LinkLabel>().Single();
+                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(label, new object[] { new LinkLabelLinkClickedEventArgs(label.Links[0]) });
+                waitUntil(() => mainPanel.Enabled);
+            }
+            finally
+            {
+                data.SetValue(_server, servedData);
+            }
         }
 
         #endregion
