@@ -332,9 +332,11 @@ namespace QUAREVIA.Framework.UI.Controls.InformationBar
 
         private void onLabelLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
+            // The handler may close the bar, which clears the label's links; it runs once the
+            // label has finished its own handling of the click.
             LinkLabelLinkClickedEventHandler handler = LinkClicked;
             if (handler != null)
-                handler(this, e);
+                BeginInvoke(handler, this, e);
         }
 
         private void onFadingTimerTick(object sender, EventArgs e)
