@@ -43,21 +43,21 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper
 			Log.Info("[CommodityInfoResolver] Begin contracts for commodity resolution: {0}.", commodityInfo.CommoditySymbol);
 			int requestID;
 
-			// The request is placed before the maps are filled, so a reply arriving in between
-			// would find no entry and be dropped as unknown.
-			try
-			{
-				_commodityInfoProvider.PlaceRequest(commodityInfo.CommodityRowName, out requestID);
-				Log.Info("[CommodityInfoResolver] Contracts for commodity resolution: {0} with ID {1}.", commodityInfo.CommoditySymbol, requestID);
-			}
-			catch (System.Exception ex)
-			{
-				ErrorHandlingUtils.HandleError(ex, "ICommodityInfoProvider cause an exception on PlaceRequest call.");
-				return;
-			}
-
+			// Placing and storing under the lock keeps a reply from another thread from being handled
+			// before its entry is stored.
 			lock (_accessToMapsOfPendingRequestsSynch)
 			{
+				try
+				{
+					_commodityInfoProvider.PlaceRequest(commodityInfo.CommodityRowName, out requestID);
+					Log.Info("[CommodityInfoResolver] Contracts for commodity resolution: {0} with ID {1}.", commodityInfo.CommoditySymbol, requestID);
+				}
+				catch (System.Exception ex)
+				{
+					ErrorHandlingUtils.HandleError(ex, "ICommodityInfoProvider cause an exception on PlaceRequest call.");
+					return;
+				}
+
 				_callbacks.Add(requestID, callback);
 				_commodityInfos.Add(requestID, commodityInfo);
 			}

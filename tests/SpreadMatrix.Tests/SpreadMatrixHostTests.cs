@@ -127,6 +127,82 @@ namespace SpreadMatrix.Tests
             Assert.IsFalse((bool)argsType.GetField("IsResolutionSuccessful").GetValue(answers[0]));
         }
 
+        [Test]
+        public void CommodityReplyFromAnotherThreadBeforePlaceRequestReturns_StillAnswersItsCaller()
+        {
+            // 040's commodity resolver over a provider that fails the request from another thread at once.
+            System.Reflection.Assembly wrapper = System.Reflection.Assembly.Load("QUAREVIA.Application.IC.SpreadMatrixWrapper");
+            Type infoType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfo");
+            Type argsType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.AsyncResolveEventArgs`1").MakeGenericType(infoType);
+            var provider = new FastCommodityProvider();
+            object resolver = Activator.CreateInstance(wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfoResolver"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new object[] { provider }, null);
+            object info = Activator.CreateInstance(infoType, "EP", "EP", false, ContractTypes.CalendarSpread);
+            var answers = new System.Collections.Generic.List<EventArgs>();
+            EventHandler onAnswer = (sender, e) => answers.Add(e);
+            Delegate callback = Delegate.CreateDelegate(typeof(EventHandler<>).MakeGenericType(argsType), onAnswer.Target, onAnswer.Method);
+            wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ICommodityInfoResolver").GetMethod("ResolveCommoditySeries").Invoke(resolver, new[] { info, callback });
+
+            provider.Reply.Join();
+
+            Assert.AreEqual(1, answers.Count);
+        }
+
+        [Test]
+        public void ExpressionReplyFromAnotherThreadBeforePlaceRequestReturns_StillAnswersItsCaller()
+        {
+            // 040's spread expression resolver over a provider that fails the request from another thread at once.
+            System.Reflection.Assembly wrapper = System.Reflection.Assembly.Load("QUAREVIA.Application.IC.SpreadMatrixWrapper");
+            Type argsType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.AsyncResolveEventArgs`1").MakeGenericType(typeof(ISpreadExpressionInfo));
+            var provider = new FastExpressionProvider();
+            object resolver = Activator.CreateInstance(wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.SpreadExpressionResolver"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new object[] { provider }, null);
+            var answers = new System.Collections.Generic.List<EventArgs>();
+            EventHandler onAnswer = (sender, e) => answers.Add(e);
+            Delegate callback = Delegate.CreateDelegate(typeof(EventHandler<>).MakeGenericType(argsType), onAnswer.Target, onAnswer.Method);
+            wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ISpreadExpressionResolver").GetMethod("ResolveExpression").Invoke(resolver, new object[] { "EPH7-EPM7", callback });
+
+            provider.Reply.Join();
+
+            Assert.AreEqual(1, answers.Count);
+        }
+
+        private sealed class FastExpressionProvider : SpreadMatrixLib.ISpreadExpressionsProvider
+        {
+            public SpreadMatrixLib.ISpreadExpressionsConsumer Consumer;
+            public Thread Reply;
+
+            public void Subscribe(SpreadMatrixLib.ISpreadExpressionsConsumer consumer) { Consumer = consumer; }
+            public void Unsubscribe(SpreadMatrixLib.ISpreadExpressionsConsumer consumer) { }
+            public void CancelRequest(int requestId) { }
+            public int PlaceRequest(string expression, out bool isSynchronous, out SpreadMatrixLib.ISpreadExpression spreadExpression, out string reason)
+            {
+                isSynchronous = false;
+                spreadExpression = null;
+                reason = string.Empty;
+                Reply = new Thread(() => Consumer.RequestFailed(7, "No such spread."));
+                Reply.Start();
+                Reply.Join(500);
+                return 7;
+            }
+        }
+
+        private sealed class FastCommodityProvider : SpreadMatrixLib.ICommodityInfoProvider
+        {
+            public SpreadMatrixLib.ICommodityInfoConsumer Consumer;
+            public Thread Reply;
+
+            public void Subscribe(SpreadMatrixLib.ICommodityInfoConsumer consumer) { Consumer = consumer; }
+            public void Unsubscribe(SpreadMatrixLib.ICommodityInfoConsumer consumer) { }
+            public void PlaceRequest(string commodity, out int requestId)
+            {
+                requestId = 7;
+                Reply = new Thread(() => Consumer.RequestFailed(7, "No such commodity."));
+                Reply.Start();
+                Reply.Join(500);
+            }
+        }
+
         private sealed class FailingCommodityProvider : SpreadMatrixLib.ICommodityInfoProvider
         {
             public SpreadMatrixLib.ICommodityInfoConsumer Consumer;

@@ -72,38 +72,38 @@ namespace QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers
             string closeReason;
             int requestID;
 
-            try
-            {
-                // A throwing request also leaves the callback uninvoked, so callers must not wait
-                // on it.
-                requestID = _spreadExpressionProvider.PlaceRequest(proposedExpression, out isSynchronous, out spreadExpression,
-                                                                   out closeReason);
-            }
-            catch (Exception ex)
-            {
-                // For example, if the requested expression is invalid.
-                ErrorHandlingUtils.HandleError(ex, "_spreadExpressionProvider.PlaceRequest cause an exception!");
-                return;
-            }
-
-            // On the synchronous path the callback runs before this method returns and nothing is
-            // stored.
-            if (isSynchronous)
-            {
-                Log.Info("[SpreadExpressionResolver] Spread expression '{0}' was resolved synchronously.", proposedExpression);
-                if (spreadExpression == null)
-                {
-                    handleExpressionResolutionFailed(proposedExpression, closeReason, callback);
-                    return;
-                }
-                handleExpressionResolutionSucceeded(proposedExpression, spreadExpression, callback);
-                return;
-            }
-
-            // Stored only after PlaceRequest returns; a completion arriving before this point
-            // finds no entry and is reported as an unknown ID.
+            // Placing and storing under the lock keeps a completion from another thread from being
+            // handled before its entry is stored.
             lock (_accessToMapsOfPendingRequestsSynch)
             {
+                try
+                {
+                    // A throwing request also leaves the callback uninvoked, so callers must not wait
+                    // on it.
+                    requestID = _spreadExpressionProvider.PlaceRequest(proposedExpression, out isSynchronous, out spreadExpression,
+                                                                       out closeReason);
+                }
+                catch (Exception ex)
+                {
+                    // For example, if the requested expression is invalid.
+                    ErrorHandlingUtils.HandleError(ex, "_spreadExpressionProvider.PlaceRequest cause an exception!");
+                    return;
+                }
+
+                // On the synchronous path the callback runs before this method returns and nothing is
+                // stored.
+                if (isSynchronous)
+                {
+                    Log.Info("[SpreadExpressionResolver] Spread expression '{0}' was resolved synchronously.", proposedExpression);
+                    if (spreadExpression == null)
+                    {
+                        handleExpressionResolutionFailed(proposedExpression, closeReason, callback);
+                        return;
+                    }
+                    handleExpressionResolutionSucceeded(proposedExpression, spreadExpression, callback);
+                    return;
+                }
+
                 // Dictionary.Add throws if the provider reuses an ID that is still pending.
                 _pendingCallbacks.Add(requestID, callback);
                 _pendingExpressions.Add(requestID, proposedExpression);
