@@ -210,6 +210,7 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             _bandNameEditor.LostFocus -= onBandNameEditorLostFocus;
             _bandNameEditor.MouseDown += onBandNameEditorMouseDown;
             _bandNameEditor.Capture = false;
+            var newName = _bandNameEditor.Text;
             _gridControl.Controls.Remove(_bandNameEditor);
             _bandNameEditor.Dispose();
 
@@ -217,7 +218,6 @@ namespace QUAREVIA.Monitor.UI.PortfolioMonitor.Grid
             // grid focused.
             _gridControl.Focus();
 
-            var newName = _bandNameEditor.Text;
             _bandNameEditor = null;
             // Because of operator precedence this reads as (commit and text changed) or Enter. For
             // example, Tab with unchanged text commits nothing, while Enter with unchanged text
