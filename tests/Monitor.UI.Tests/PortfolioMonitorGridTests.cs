@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.BandedGrid;
+using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 using NUnit.Framework;
 using QUAREVIA.Framework.Core.Components.Diagnostics.DataflowTracker;
 using QUAREVIA.Framework.UI.Controls.Menu;
@@ -103,6 +104,45 @@ namespace Monitor.UI.Tests
             Assert.AreEqual(2, sortItems.Length);
             foreach (ToolStripItem item in sortItems)
                 Assert.AreSame(rowsOrder.DropDown, item.GetCurrentParent(), item.Text);
+        }
+
+        [Test]
+        public void DoubleClickOnABandHeader_RenamesItsColumnWithTheNameCommittedByEnter()
+        {
+            var dataSource = new DataSourceMock();
+            dataSource.AddColumn("Symbol", ColumnType.SymbolFullNameOrSpecification);
+            dataSource.AddColumn("Last", ColumnType.Label);
+            var control = new PortfolioMonitorControl();
+            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
+                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
+            var grid = (GridControl)control.GridControl;
+            MonitorContextInfo renamed = null;
+            grid.CommandExecutionRequested += (sender, e) =>
+            {
+                if (e.Command == MonitorCommand.RenameColumn)
+                    renamed = e.AffectedContexts.Single();
+            };
+            using (var form = new Form { Width = 640, Height = 240, Text = "Portfolio monitor" })
+            {
+                control.Dock = DockStyle.Fill;
+                form.Controls.Add(control);
+                form.Show();
+                control.UpdateData();
+                for (int i = 0; i < 20; i++)
+                    Application.DoEvents();
+
+                GridBand band = grid.View.Bands.Cast<GridBand>().Single(b => b.Caption == "Last");
+                var bounds = ((BandedGridViewInfo)grid.View.GetViewInfo()).BandsInfo.FindBand(band).Bounds;
+                Cursor.Position = grid.PointToScreen(new System.Drawing.Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { EventArgs.Empty });
+                var editor = grid.Controls.OfType<TextEdit>().Single();
+                editor.Text = "Last trade";
+                typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { new KeyEventArgs(Keys.Return) });
+            }
+
+            Assert.IsNotNull(renamed);
+            Assert.AreEqual("Last trade", renamed.Tag);
+            Assert.AreEqual(1, renamed.ColumnId);
         }
 
         [Test]

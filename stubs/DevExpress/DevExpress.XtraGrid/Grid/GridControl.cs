@@ -266,9 +266,10 @@ namespace DevExpress.XtraGrid
         /// <inheritdoc />
         protected override void OnDoubleClick(EventArgs e)
         {
-            base.OnDoubleClick(e);
             Point p = PointToClient(MousePosition);
-            _mainView?.Handler?.ProcessDoubleClick(new DXMouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0));
+            var args = new DXMouseEventArgs(MouseButtons.Left, 2, p.X, p.Y, 0);
+            base.OnDoubleClick(args);
+            _mainView?.Handler?.ProcessDoubleClick(args);
         }
 
         /// <inheritdoc />
