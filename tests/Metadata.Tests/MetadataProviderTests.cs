@@ -14,6 +14,8 @@ using QUAREVIA.ImsServer;
 using QUAREVIA.Market.Client.ImsConnection;
 using QUAREVIA.Market.Domain.Metadata.Instrument;
 using QUAREVIA.Market.Domain.Metadata.Protocol;
+using QUAREVIA.Market.Domain.Metadata.Protocol.Enums;
+using QUAREVIA.Metadata.Domain.Metadata.Instrument.Enums;
 
 namespace Metadata.Tests
 {
@@ -153,6 +155,51 @@ namespace Metadata.Tests
 
             Assert.IsTrue(answered.WaitOne(WAIT), "the request ends");
             Assert.AreEqual("Timeout", error);
+        }
+
+        [Test]
+        public void ReplyReachesTheHandlerWhenAnotherRequestOfItFailsToBeSent()
+        {
+            var answers = new List<string>();
+            MetadataResponseHandler onExchanges = (response, errorDescription) =>
+            {
+                lock (answers) answers.Add(response != null ? "exchanges" : errorDescription);
+            };
+            var handling = new ManualResetEvent(false);
+            var handled = new ManualResetEvent(false);
+            try
+            {
+                // A reply still in its handler holds up the replies that came after it.
+#pragma warning disable CS0618 // Type or member is obsolete
+                _imsDataAccess.RequestInstrumentList(new InstrumentListRequest("EP", "US", InstrumentListType.Futures, RequestActionType.Subscribe, 0, false, ReturnMetadataFor.SYMBOL, false),
+                    (response, errorDescription) => { handling.Set(); handled.WaitOne(WAIT); }, WAIT);
+#pragma warning restore CS0618
+                _imsDataAccess.RequestMetadata(new MetadataRequest(0, MetadataType.NoMetadata, CSpecType.CST_ANY_INSTRUMENT, false), onExchanges, WAIT);
+                var none = new List<int>();
+                _imsDataAccess.FindSymbols(new SearchCriteria("nasdaq", none, none, none, none, none));
+                Assert.IsTrue(handling.WaitOne(WAIT), "the first reply is being handled");
+                _server.Dispose();
+                waitUntil(() => _imsDataAccess.ConnectionStatus != ConnectionStatus.Connected);
+
+                _imsDataAccess.RequestMetadata(new MetadataRequest(0, MetadataType.NoMetadata, CSpecType.CST_ANY_INSTRUMENT, false), onExchanges, WAIT);
+                handled.Set();
+
+                waitUntil(() => { lock (answers) return answers.Count == 2; });
+                lock (answers)
+                {
+                    StringAssert.StartsWith("Failed to send message", answers[0]);
+                    Assert.AreEqual("exchanges", answers[1]);
+                }
+            }
+            finally
+            {
+                handled.Set();
+                _server = new ImsServer(_dataFile, _port);
+                _server.Start();
+                waitUntil(() => _imsDataAccess.ConnectionStatus == ConnectionStatus.Connected);
+            }
+            Thread.Sleep(TimeSpan.FromSeconds(1));
+            lock (answers) Assert.AreEqual(2, answers.Count, "the request that was not sent is not sent when the IMS comes back");
         }
 
         [Test]

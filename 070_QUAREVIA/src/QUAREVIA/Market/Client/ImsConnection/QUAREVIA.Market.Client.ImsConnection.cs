@@ -74,15 +74,21 @@ namespace QUAREVIA.Market.Client.ImsConnection
             // being handled before its entry is stored.
             lock (_syncObject)
             {
+                bool sent = true;
                 uint key = _messageProcessor.SendRequest(request, SystemTypeCode.Unspecified, null, timeout, delegate (object sender, ServerTimeoutEventArgs args)
                 {
                     timeoutHandler(sender, args, callback, request);
                 }, delegate (object sender, Exception args)
                 {
+                    sent = false;
                     sendErrorHandler(sender, args, callback, request);
                 });
-                // A timeout or send error raised before this line finds no entry under the key.
-                _responseHandlers[key] = new RequestInfo(request, callback, Stopwatch.GetTimestamp(), timeout);
+                // A send error is raised inside SendRequest, before this line, and has already ended
+                // the request, so a request that was not sent gets no entry.
+                if (sent)
+                {
+                    _responseHandlers[key] = new RequestInfo(request, callback, Stopwatch.GetTimestamp(), timeout);
+                }
             }
         }
 
@@ -125,25 +131,26 @@ namespace QUAREVIA.Market.Client.ImsConnection
             Log.Error("Error {0} while sending a request: {1}", ex, request);
             // The entry is removed before the callback runs, so a late reply to the same request
             // is not delivered a second time.
-            removeItemByCallback(callback);
+            removeItemByCallback(callback, request);
             callback(default(ResponseType), $"Failed to send message: {ex}");
         }
 
         private void timeoutHandler(object sender, ServerTimeoutEventArgs args, AsyncResponse callback, RequestType request)
         {
             Log.Error("Timeout while sending a request: {0}", request);
-            removeItemByCallback(callback);
+            removeItemByCallback(callback, request);
             notifyAboutTimeout(callback);
         }
 
-        private void removeItemByCallback(AsyncResponse callback)
+        private void removeItemByCallback(AsyncResponse callback, RequestType request)
         {
 
-            // Entries are matched by callback, not by message id, so if the same callback is
-            // registered for several requests, only the first one found is removed.
+            // Entries are matched by callback and request, not by message id, so a callback
+            // registered for several requests loses only the entry of the request that ended; a
+            // request resent after a failover keeps its request object.
             foreach (KeyValuePair<uint, RequestInfo> item in _responseHandlers)
             {
-                if (callback == item.Value.Callback)
+                if (callback == item.Value.Callback && ReferenceEquals(request, item.Value.Request))
                 {
                     _responseHandlers.TryRemove(item.Key, out _);
                     return;
