@@ -337,10 +337,10 @@ namespace QUAREVIA.Monitor.Service.MonitorController.InstrumentMonitor
                     int parentIndex = -1;
 
                     RowSerializationInfo parentRSInfo = info.Parent;
-                    if (parentRSInfo != null)
+                    // A parent entry whose own row was not found leaves parentIndex -1, so its
+                    // children go to the root level.
+                    if (parentRSInfo != null && parentRSInfo.Row != null)
                     {
-                        // This assumes a parent entry whose own row was not found is never reached
-                        // here. parentRSInfo.Row would then be null.
                         parentIndex = parentRSInfo.Row.Index;
                     }
 
