@@ -41,18 +41,9 @@ namespace Monitor.UI.Tests
             for (int i = 0; i < 3; i++)
                 dataSource.GetOrCreateCell<CellMock>(i, 0).Text = dataSource.Rows[i].SymbolSpecification.ProposedSymbol;
 
-            var control = new PortfolioMonitorControl();
-            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
-                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
-            using (var form = new Form { Width = 640, Height = 240, Text = "Portfolio monitor" })
+            PortfolioMonitorControl control = createControl(dataSource);
+            using (show(control))
             {
-                control.Dock = DockStyle.Fill;
-                form.Controls.Add(control);
-                form.Show();
-                control.UpdateData();
-                for (int i = 0; i < 20; i++)
-                    Application.DoEvents();
-
                 var grid = (GridControl)control.GridControl;
                 BandedGridColumn symbolColumn = grid.GetSymbolColumn();
                 Assert.AreEqual(3, grid.View.RowCount);
@@ -71,9 +62,7 @@ namespace Monitor.UI.Tests
         {
             var dataSource = new DataSourceMock();
             dataSource.AddColumn("Symbol", ColumnType.SymbolFullNameOrSpecification);
-            var control = new PortfolioMonitorControl();
-            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
-                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
+            PortfolioMonitorControl control = createControl(dataSource);
             var grid = (GridControl)control.GridControl;
             // The order size handler answers a step of one from 5 with 6.
             grid.CommandExecutionRequested += (sender, e) =>
@@ -112,9 +101,7 @@ namespace Monitor.UI.Tests
             var dataSource = new DataSourceMock();
             dataSource.AddColumn("Symbol", ColumnType.SymbolFullNameOrSpecification);
             dataSource.AddColumn("Last", ColumnType.Label);
-            var control = new PortfolioMonitorControl();
-            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
-                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
+            PortfolioMonitorControl control = createControl(dataSource);
             var grid = (GridControl)control.GridControl;
             MonitorContextInfo renamed = null;
             grid.CommandExecutionRequested += (sender, e) =>
@@ -122,15 +109,8 @@ namespace Monitor.UI.Tests
                 if (e.Command == MonitorCommand.RenameColumn)
                     renamed = e.AffectedContexts.Single();
             };
-            using (var form = new Form { Width = 640, Height = 240, Text = "Portfolio monitor" })
+            using (show(control))
             {
-                control.Dock = DockStyle.Fill;
-                form.Controls.Add(control);
-                form.Show();
-                control.UpdateData();
-                for (int i = 0; i < 20; i++)
-                    Application.DoEvents();
-
                 GridBand band = grid.View.Bands.Cast<GridBand>().Single(b => b.Caption == "Last");
                 var bounds = ((BandedGridViewInfo)grid.View.GetViewInfo()).BandsInfo.FindBand(band).Bounds;
                 Cursor.Position = grid.PointToScreen(new System.Drawing.Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
@@ -159,6 +139,27 @@ namespace Monitor.UI.Tests
 
             CollectionAssert.AreEqual(new[] { "A", "B" }, fixedGroup.BandsOrder.ToArray());
             CollectionAssert.AreEqual(new[] { "D", "C" }, draggableGroup.BandsOrder.ToArray());
+        }
+
+        private static PortfolioMonitorControl createControl(DataSourceMock dataSource)
+        {
+            var control = new PortfolioMonitorControl();
+            control.Initialize(dataSource, null, null, new TradingNotificationsManagerPreviewStub(), new ColumnNotificationsManagerPreviewStub(),
+                new DataflowTrackerStub(), new DirectXEngineManagerStub(), null, null);
+            return control;
+        }
+
+        /// <summary>The control in a form on screen, with its data shown.</summary>
+        private static Form show(PortfolioMonitorControl control)
+        {
+            var form = new Form { Width = 640, Height = 240, Text = "Portfolio monitor" };
+            control.Dock = DockStyle.Fill;
+            form.Controls.Add(control);
+            form.Show();
+            control.UpdateData();
+            for (int i = 0; i < 20; i++)
+                Application.DoEvents();
+            return form;
         }
     }
 }

@@ -109,17 +109,9 @@ namespace SpreadMatrix.Tests
         public void CommodityRequestFailedWithoutAReason_StillAnswersItsCaller()
         {
             // 040's commodity resolver over a provider that fails the request with no reason.
-            System.Reflection.Assembly wrapper = System.Reflection.Assembly.Load("QUAREVIA.Application.IC.SpreadMatrixWrapper");
-            Type infoType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfo");
-            Type argsType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.AsyncResolveEventArgs`1").MakeGenericType(infoType);
             var provider = new FailingCommodityProvider();
-            object resolver = Activator.CreateInstance(wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfoResolver"),
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new object[] { provider }, null);
-            object info = Activator.CreateInstance(infoType, "EP", "EP", false, ContractTypes.CalendarSpread);
-            var answers = new System.Collections.Generic.List<EventArgs>();
-            EventHandler onAnswer = (sender, e) => answers.Add(e);
-            Delegate callback = Delegate.CreateDelegate(typeof(EventHandler<>).MakeGenericType(argsType), onAnswer.Target, onAnswer.Method);
-            wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ICommodityInfoResolver").GetMethod("ResolveCommoditySeries").Invoke(resolver, new[] { info, callback });
+            Type argsType;
+            var answers = resolveCommodity(provider, out argsType);
 
             provider.Consumer.RequestFailed(provider.RequestId, string.Empty);
 
@@ -131,17 +123,9 @@ namespace SpreadMatrix.Tests
         public void CommodityReplyFromAnotherThreadBeforePlaceRequestReturns_StillAnswersItsCaller()
         {
             // 040's commodity resolver over a provider that fails the request from another thread at once.
-            System.Reflection.Assembly wrapper = System.Reflection.Assembly.Load("QUAREVIA.Application.IC.SpreadMatrixWrapper");
-            Type infoType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfo");
-            Type argsType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.AsyncResolveEventArgs`1").MakeGenericType(infoType);
             var provider = new FastCommodityProvider();
-            object resolver = Activator.CreateInstance(wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfoResolver"),
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new object[] { provider }, null);
-            object info = Activator.CreateInstance(infoType, "EP", "EP", false, ContractTypes.CalendarSpread);
-            var answers = new System.Collections.Generic.List<EventArgs>();
-            EventHandler onAnswer = (sender, e) => answers.Add(e);
-            Delegate callback = Delegate.CreateDelegate(typeof(EventHandler<>).MakeGenericType(argsType), onAnswer.Target, onAnswer.Method);
-            wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ICommodityInfoResolver").GetMethod("ResolveCommoditySeries").Invoke(resolver, new[] { info, callback });
+            Type argsType;
+            var answers = resolveCommodity(provider, out argsType);
 
             provider.Reply.Join();
 
@@ -165,6 +149,25 @@ namespace SpreadMatrix.Tests
             provider.Reply.Join();
 
             Assert.AreEqual(1, answers.Count);
+        }
+
+        /// <summary>
+        /// Asks 040's commodity resolver over the provider for the series of EP and returns the
+        /// answers its callback gets.
+        /// </summary>
+        private static System.Collections.Generic.List<EventArgs> resolveCommodity(SpreadMatrixLib.ICommodityInfoProvider provider, out Type argsType)
+        {
+            System.Reflection.Assembly wrapper = System.Reflection.Assembly.Load("QUAREVIA.Application.IC.SpreadMatrixWrapper");
+            Type infoType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfo");
+            argsType = wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.AsyncResolveEventArgs`1").MakeGenericType(infoType);
+            object resolver = Activator.CreateInstance(wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.CommodityInfoResolver"),
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, new object[] { provider }, null);
+            object info = Activator.CreateInstance(infoType, "EP", "EP", false, ContractTypes.CalendarSpread);
+            var answers = new System.Collections.Generic.List<EventArgs>();
+            EventHandler onAnswer = (sender, e) => answers.Add(e);
+            Delegate callback = Delegate.CreateDelegate(typeof(EventHandler<>).MakeGenericType(argsType), onAnswer.Target, onAnswer.Method);
+            wrapper.GetType("QUAREVIA.Application.IC.SpreadMatrixWrapper.ICDataConsumers.ICommodityInfoResolver").GetMethod("ResolveCommoditySeries").Invoke(resolver, new[] { info, callback });
+            return answers;
         }
 
         private sealed class FastExpressionProvider : SpreadMatrixLib.ISpreadExpressionsProvider
